@@ -147,6 +147,13 @@ namespace GrapeCity.ActiveReports.Design
 
 		private PropertyGrid _propertyGrid;
 		private IToolboxService _toolboxService;
+		private bool _enablePreview;
+		private bool _enableScripting;
+		private bool _areReportTabsVisible;
+		private bool _areReportTabsPanelVisible;
+		private HashSet<string> _resolvedCredentials;
+		private DisposableList _hostDisposables;
+		private bool _destroySection;
 		private EventHandler pageReportDesignerAllowedActionsChangedHandler;
 
 		/// <summary>

@@ -171,7 +171,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                     _paperSizeName = value.Name;
                     Page.Width = !value.Width.IsZero ? value.Width : throw new ArgumentException(Resources.CommonResources.Invalid_Grid_Value_Exception);
                     Page.Height = !value.Height.IsZero ? value.Height : throw new ArgumentException(Resources.CommonResources.Invalid_Grid_Value_Exception);
-                    PageKindWriter.SetPaperKindProperty(value.Name, Page.CustomProperties);
+                    PageKindWriter.SetPaperKindProperty(value.Name, Page.CustomProperties, PaperSizeService.PaperSizes.ToArray());
                     // Pages are synchronized first, and the root designer is resized afterwards to
                     // reflect the new dimensions.
                     _designer.SynchronizeFixedPageWithPages(true, true);
