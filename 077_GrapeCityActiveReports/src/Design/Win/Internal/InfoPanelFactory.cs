@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// Builds header and footer text boxes and places them inside the margins using the settings'
     /// margin values.
     /// </summary>
-    internal class InfoPanelFactory : IInfoPanelFactory
+    internal class InfoPanelFactory : IPageSettingsInfoPanelsFactory
     {
         private Func<string, Length, Length, PageReportModel.TextBox> _createTextBox;
         private PageSettingsModel _settings;

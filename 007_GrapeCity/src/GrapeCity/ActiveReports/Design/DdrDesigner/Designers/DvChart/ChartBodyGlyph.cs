@@ -112,15 +112,27 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
         internal Bitmap RenderChartToBitmap(Rectangle rect, IChart theChart)
         {
+            var (res, model) = RenderChartToBitmap(theChart, rect, _designer.MetricsProvider, _designer.FontsFactory, _designer.ConversionService.ScalingFactor, Color.White);
+            // The layout from each render is kept on the designer, so every paint replaces it.
+            _designer.SetModel(model);
+            return res;
+        }
+
+        /// <summary>
+        /// Renders the chart into a bitmap of the pixel size of <paramref name="rect"/> (the wizards' and style
+        /// editors' previews call it without a designer); a transparent chart background is painted with
+        /// <paramref name="backgroundFallbackColor"/>, or left clear when that is null.
+        /// </summary>
+        internal static (Bitmap, ChartModel) RenderChartToBitmap(IChart theChart, Rectangle rect, ITextMetricsProvider metricsProvider, GrapeCity.ActiveReports.Drawing.Core.IFontsFactory fontsFactory, float factor, Color? backgroundFallbackColor = null)
+        {
             var res = new Bitmap(rect.Width, rect.Height, PixelFormat.Format32bppArgb);
             var graphic = Graphics.FromImage(res);
-            float factor = _designer.ConversionService.ScalingFactor;
             // The zoom factor is applied first; the twips unit conversion then sits on top of it.
             graphic.ScaleTransform(factor, factor);
             GraphicsUnitConverter.TwipsUnit(graphic);
             IConfigurationManager configManager = GlobalServices.Instance.EnsureConfigurationManager(null);
 
-            var canvas = GraphicsCanvasFactory.Create(graphic, _designer.FontsFactory, new GraphicsCanvasFactory.CanvasSettings { LineBreaking = configManager.GetLineBreaking() });
+            var canvas = GraphicsCanvasFactory.Create(graphic, fontsFactory, new GraphicsCanvasFactory.CanvasSettings { LineBreaking = configManager.GetLineBreaking() });
             float hRes = 1440 / graphic.DpiX;
             float vRes = 1440 / graphic.DpiY;
 
@@ -132,15 +144,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             rect.Height = (int)(rect.Height * vRes / factor);
 
             Color bgColor = theChart.Style.BackgroundColor.ToColor();
-            // A transparent background is painted white so the preview stays visible.
-            BrushEx brush = canvas.CreateSolidBrush(bgColor.IsTransparent() ? Color.White : theChart.Style.BackgroundColor.ToColor());
-            canvas.FillRectangle(brush, rect);
+            Color? fill = bgColor.IsTransparent() ? backgroundFallbackColor : bgColor;
+            if (fill != null)
+                canvas.FillRectangle(canvas.CreateSolidBrush(fill.Value), rect);
 
             var textProvider = new TextLayoutService(theChart.Style.Language);
-            // The layout from each render is kept on the designer, so every paint replaces it.
-            _designer.SetModel(ChartRenderer.Render(theChart, _designer.MetricsProvider, canvas, null, new RectangleF(rect.X, rect.Y, rect.Width, rect.Height), textProvider));
-
-            return res;
+            var model = ChartRenderer.Render(theChart, metricsProvider, canvas, null, new RectangleF(rect.X, rect.Y, rect.Width, rect.Height), textProvider);
+            return (res, model);
         }
     }
 }
