@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 
             // When the connection string cannot say whether it carries login details, only OLEDB
             // goes on to prompt; every other provider gets empty credentials.
-            if ((existCredentialIsInConnectionString == HasLoginResult.NotDefined) && (dataSource?.ConnectionProperties?.DataProvider != "OLEDB"))
+            if ((existCredentialIsInConnectionString == HasLoginResult.NotSupported) && (dataSource?.ConnectionProperties?.DataProvider != "OLEDB"))
             {
                 return new Credentials(string.Empty, string.Empty);
             }

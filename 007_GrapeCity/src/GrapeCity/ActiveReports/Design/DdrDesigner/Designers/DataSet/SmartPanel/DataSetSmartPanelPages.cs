@@ -178,7 +178,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 
             // This placeholder field exists only so the editors can be constructed.
             // SetChildEnabledState rebinds them to the selected field.
-            var designField = new DesignFieldDesigner();
+            var designField = new DataSetDesigner.DesignFieldDesigner();
 
             _nameEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.Name, designField, "Name");
             _valueEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.ValueLabel, designField, "Value");
@@ -469,7 +469,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 var indention = LayoutUtils.GetIndention(ControlRendering, _fieldsListGroup);
 
                 _fieldsListGroup.SetBounds(indention, 0, ClientSize.Width - (indention * 2), 0, BoundsSpecified.Width);
-                _fieldsListView.Columns[0].Width = 20.ScaleToCurrentDpiX();
+                _fieldsListView.Columns[0].Width = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiScaling.ScaleToCurrentDpiX(20);
                 _fieldsListView.Columns[2].Width = DelimiterSize.Width;
                 var ch = _fieldsListView.Columns[1];
                 // Name and Value split the width left after the fixed Type and delimiter columns
@@ -579,7 +579,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                     
                 if(_filters.Count > 0)
                 {
-                    _designer.Filters.AddRangeWithNotify(_filters.Select(a => new DataSetDesignFilter(a, _designer.Name)));
+                    _designer.Filters.AddRangeWithNotify(_filters.Select(a => new DataSetDesigner.DataSetDesignFilter(a, _designer.Name)));
                 }
                     
             }
@@ -592,7 +592,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
         {
         }
 
-        public override DesignFilter CreateFilter() => new DataSetDesignFilter(new Filter(), string.Empty);
+        public override DesignFilter CreateFilter() => new DataSetDesigner.DataSetDesignFilter(new Filter(), string.Empty);
     }
 
     internal sealed class DataSetGeneralPage : DataSetBasePage
