@@ -372,7 +372,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
         private void BindGrid(DesignFilter a)
         {
-            var exprInfoBindingList = new ExpressionInfoCollectionBindingList(a.InValues);
+            var exprInfoBindingList = new ExpressionInfoCollectionBindingList(a.InValues, null);
             _inValuesEditor.DataSource = exprInfoBindingList;
             ((DataGridViewComboboxColumnEx)_inValuesEditor.Columns[0]).DropDownItems = GetDropDownItems().Cast<object>().ToArray();
         }

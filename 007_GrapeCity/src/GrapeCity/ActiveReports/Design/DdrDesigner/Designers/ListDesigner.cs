@@ -225,7 +225,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         {
             // A list refuses any drop that contains a content placeholder.
             if (ReportDesignHelpers.DataContainsContentPlaceHolder(GetDesignerHost(), data))
-                return new CompositionCapabilities(isCmpAcceptable: false);
+                return new CompositionCapabilities(false);
             return base.CanAccept(data);
         }
 

@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
             if (this is TablixDesigner)
             {
-                (this as TablixDesigner).ViewModel.Update(false, false);
+                (this as TablixDesigner).ViewModel.Update(false);
             }
         }
 

@@ -238,7 +238,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 				using (new SuspendLayoutTransaction(this, true))
 				{
 					Controls.Add(new LayoutCheckBoxGroup(ServiceProvider, new GrapeCity.ActiveReports.Design.DdrDesigner.Tools.GroupingWrapper(Grouping,
-						(GrapeCity.ActiveReports.PageReportModel.ReportItem) Designer.Component), autoSizeGroup: false, useContainerGroup: true));
+						(GrapeCity.ActiveReports.PageReportModel.ReportItem) Designer.Component), false, true));
 				}
 			}
 		}

@@ -171,7 +171,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 						// added and the item is placed.
 						ReportItem reportItem = serializedReportItem.Deserialize(host, a =>
 						{
-							a.RenameRecursively(report, host.Container);
+							GrapeCity.ActiveReports.Design.Win.Internal.ReportItemRenamer.RenameRecursively(a, report, host.Container);
 						});
 
 						report.AddDependencies((ReportItemEntry)this.DragDrop.DataObjectNavigator.SerializedData, reportItem);

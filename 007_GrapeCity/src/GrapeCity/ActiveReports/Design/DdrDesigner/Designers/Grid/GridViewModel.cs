@@ -1137,7 +1137,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 		}
 
 
-		public void Update(bool forceUpdate = true)
+		public void Update(bool forceUpdate = true, bool updateSelection = false)
 		{
 			// A parent grid turns column synchronisation on once and hides its own column headers,
 			// because the parent sets the column widths.
@@ -1149,6 +1149,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 
 			SyncWithGridModel();
 			UpdateRowColumnDescriptors();
+			// The selected cells are refreshed too when asked (after a drop replaced cell items).
+			if (updateSelection)
+				UpdateSelection();
 		}
 
 		private void UpdateRowColumnDescriptors()

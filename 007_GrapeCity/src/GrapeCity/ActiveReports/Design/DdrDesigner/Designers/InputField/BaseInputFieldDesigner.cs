@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
           // The location is read before Delete, because the old item leaves its parent here.
           parentDesigner.Delete(ReportItem);
 
-          GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DestroyRecursively(Host, ReportItem, GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetFplDesigner(this), true);
+          GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DestroyRecursively(Host, (GrapeCity.ActiveReports.PageReportModel.ReportItem)ReportItem, GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetFplDesigner(this), true);
 
           var newDesigner = CreateNewDesigner(newType);
           // The site name is set to match the item name, so the designer host and the report refer

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 					_geoViewportProjection = (ProjectionProperty.GetValue(this) as ExpressionInfo);
 					// While isGeo holds, the projection is forced to Equirectangular and made
 					// read-only below.
-					ProjectionProperty.SetValue(this, ExpressionInfo.FromString(GrapeCity.ActiveReports.PageReportModel.MapProjection.Equirectangular.ToString()));
+					ProjectionProperty.SetValue(this, ExpressionInfo.FromString(GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapProjection.Equirectangular.ToString()));
 				}
 				else if (_geoViewportProjection != null)
 				{

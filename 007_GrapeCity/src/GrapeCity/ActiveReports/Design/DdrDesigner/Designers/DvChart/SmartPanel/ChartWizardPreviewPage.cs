@@ -231,7 +231,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             switch (e.ChangeType)
             {
-                case DesignerActionUIStateChangeType.Refresh:
                 case DesignerActionUIStateChangeType.Show:
                     RefreshUIControls();
                     break;

@@ -1,5 +1,6 @@
 using RadioButtonEx = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.RadioButtonEx;
 using LabelEx = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.LabelEx;
+using CheckBoxEx = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.CheckBoxEx;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 {
