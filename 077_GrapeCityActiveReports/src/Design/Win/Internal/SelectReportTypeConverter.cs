@@ -10,5 +10,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
         public ReportWizardReportType ReportType { get; set; }
         public PageSettingsModel PageSettings { get; set; }
+        public DataRegionType? DataRegionType { get; set; }
     }
 }

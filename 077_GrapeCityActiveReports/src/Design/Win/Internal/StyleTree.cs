@@ -103,6 +103,45 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return false;
         }
 
+        /// <summary>
+        /// Finds the node of a tablix, table or chart style group under the given node; any other group finds none.
+        /// </summary>
+        private static bool TryFindGroupNode<T>(IStyleNode node, T group, IEnumerable<String> names, out IStyleNode node2, bool exact)
+            where T : struct, Enum
+        {
+            switch (group)
+            {
+                case TablixStyleGroup tablixGroup:
+                    return TryFindTablixGroupNode(node, tablixGroup, names, out node2, exact);
+                case TableStyleGroup tableGroup:
+                    return TryFindTableGroupNode(node, tableGroup, names, out node2, exact);
+                case ChartStyleGroup chartGroup:
+                    return TryFindChartGroupNode(node, chartGroup, names, out node2, exact);
+                default:
+                    node2 = null;
+                    return false;
+            }
+        }
+
+        /// <summary>
+        /// Creates the node of a tablix, table or chart style group; any other group gets none.
+        /// </summary>
+        private static IStyleNode CreateGroupNode<T>(Style style, IStyleNode node, T group, IStyleEvaluator evaluator)
+            where T : struct, Enum
+        {
+            switch (group)
+            {
+                case TablixStyleGroup tablixGroup:
+                    return CreateTablixGroupNode(style, node, tablixGroup, evaluator);
+                case TableStyleGroup tableGroup:
+                    return CreateTableGroupNode(style, node, tableGroup, evaluator);
+                case ChartStyleGroup chartGroup:
+                    return CreateChartGroupNode(style, node, chartGroup, evaluator);
+                default:
+                    return null;
+            }
+        }
+
         private static bool TryFindTablixGroupNode
             (IStyleNode node, TablixStyleGroup group, IEnumerable<String> names, out IStyleNode node2, bool exact)
         {
@@ -469,6 +508,24 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 return EvaluateStyle(Value);
             }
 
+            /// <summary>Clears the styles of this node's items and of its children's.</summary>
+            public virtual void ResetStyle(IComponent rootComponent)
+            {
+                foreach (var item in GetComponents(rootComponent) ?? new ReportItem[0])
+                    item.Style = new Style();
+                foreach (var child in Children)
+                    child.ResetStyle(rootComponent);
+            }
+
+            /// <summary>Records the current styles of this node's items and of its children's.</summary>
+            public virtual void SaveOriginalStyles(IComponent rootComponent, Dictionary<ReportItem, Style> savedStyles)
+            {
+                foreach (var item in GetComponents(rootComponent) ?? new ReportItem[0])
+                    savedStyles[item] = item.Style;
+                foreach (var child in Children)
+                    child.SaveOriginalStyles(rootComponent, savedStyles);
+            }
+
             public virtual ReportItem[] GetComponents(IComponent value)
             {
                 return Array.Empty<ReportItem>();
@@ -591,7 +648,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             public override void ApplyStyle(IComponent value)
             {
-                if (!(value is Chart chart))
+                if (!(value is GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart chart))
                     return;
 
                 // Switching to a custom palette clears the entries once. After that, existing
@@ -638,7 +695,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             public override ReportItem[] GetComponents(IComponent value)
             {
-                return value is Chart chart ? new ReportItem[] { chart } : new ReportItem[0];
+                return value is GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart chart ? new ReportItem[] { chart } : new ReportItem[0];
             }
             #endregion
         }

@@ -151,7 +151,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 {
                     if (dataSet.SharedDataSet == null)
                     {
-                        foreach (DataSource ds in report.DataSources)
+                        foreach (GrapeCity.ActiveReports.PageReportModel.DataSource ds in report.DataSources)
                         {
                             string dataSourceName = dataSet.Query.DataSourceName;
                             if (dataSet.IsNested())
@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
         private static void PopulateDataSources(Report report, ToolStripItemCollection menuItems, Func<IDataSet, IEnumerable<ToolStripMenuItem>> createFieldsFn)
         {
-            foreach (DataSource dataSource in report.DataSources)
+            foreach (GrapeCity.ActiveReports.PageReportModel.DataSource dataSource in report.DataSources)
             {
                 var dataSourceMenuItem = new ToolStripMenuItem
                 {

@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             ComponentProperty(x => x.ExcludeNulls, new DefaultValueAttribute(false));
             ComponentProperty(x => x.Group, new DefaultValueAttribute(DetailEncoding.GroupType.None));
 
-            ComponentProperty(x => x.SortingField, new TypeConverterAttribute(typeof(FieldsListStringExpressionInfoConverter)), new ExpressionNodeFilterAttribute("Aggregate", "Document Map"));
+            ComponentProperty(x => x.SortingField, new TypeConverterAttribute(typeof(FieldsListStringExpressionInfoConverter)), new ExpressionNodeFilterAttribute(new[] { "Aggregate", "Document Map" }));
 
             ComponentProperty(x => x.Sort, new DefaultValueAttribute(SortType.None));
             ComponentProperty(x => x.SortingAggregate, new DefaultValueAttribute(AggregateType.None));
@@ -158,7 +158,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             Parent = parent;
             ComponentProperty(x => x.Aggregate);
             ComponentProperty(x => x.Target, new DescriptionAttribute(Resources.PropertyDvChartTextEncodingTargetDescription));
-            this.AddProperty(this, x => x.Value, new TypeConverterAttribute(typeof(FieldsListStringExpressionInfoConverter)), new ExpressionNodeFilterAttribute("Aggregate", "Document Map"));
+            this.AddProperty(this, x => x.Value, new TypeConverterAttribute(typeof(FieldsListStringExpressionInfoConverter)), new ExpressionNodeFilterAttribute(new[] { "Aggregate", "Document Map" }));
             this.AddProperty(this, x => x.Key, new DisplayNameAttribute(Resources.PropertyDvChartTemplateKeyName), new DescriptionAttribute(Resources.PropertyDvChartTemplateKeyDescription));
         }
 
@@ -355,7 +355,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             _expressions = expressions;
             Component = expression;
             ExpressionProperty = AddProperty(this, x => x.Expression,
-                new TypeConverterAttribute(typeof(FieldsListStringExpressionInfoConverter)), new ExpressionNodeFilterAttribute("Aggregate", "Document Map"));
+                new TypeConverterAttribute(typeof(FieldsListStringExpressionInfoConverter)), new ExpressionNodeFilterAttribute(new[] { "Aggregate", "Document Map" }));
             if (showItemName)
             {
                 AddProperty(this, x => x.Caption, new EditorAttribute(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ExpressionInfoUITypeEditor), typeof(UITypeEditor)), new DescriptionAttribute(Resources.DvDataFieldName));

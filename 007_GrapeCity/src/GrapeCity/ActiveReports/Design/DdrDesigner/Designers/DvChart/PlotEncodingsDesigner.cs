@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 			// The sorting field editor filters out the Aggregate and Document Map expression
 			// nodes.
 			ComponentProperty(x => x.SortingField, new TypeConverterAttribute(typeof(FieldsListStringExpressionInfoConverter)),
-				new ExpressionNodeFilterAttribute("Aggregate", "Document Map"));
+				new ExpressionNodeFilterAttribute(new[] { "Aggregate", "Document Map" }));
 			// The defaults of None keep sorting unset values from being shown as changed in the
 			// grid.
 			ComponentProperty(x => x.Sort, new DefaultValueAttribute(SortType.None));
