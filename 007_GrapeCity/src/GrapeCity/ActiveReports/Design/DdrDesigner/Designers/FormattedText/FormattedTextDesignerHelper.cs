@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 				var pageReport = services?.GetService(typeof(PageReport)) as PageReport;
 				var resourceLocator = services?.GetService(typeof(ResourceLocator)) as ResourceLocator ?? pageReport?.ResourceLocator;
 				var locator = resourceLocator;
-				var imageLocatorService = new ImageLocatorService(locator, ImageConverterService.Instance, pageReport?.Report);
+				var imageLocatorService = new GrapeCity.ActiveReports.Rendering.Image.ImageLocatorService(locator, ImageConverterService.InstanceExport, pageReport?.Report);
 				// The size is supplied through a callback that captures a local copy, so the
 				// layout always sees the size measured here.
 				var block = ContainingBlockFactory.Create(html, locator, metricsProvider, imageLocatorService, () => localSize);
@@ -171,7 +171,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 			/// <summary>
 			/// Every feature is reported as not supported for every request.
 			/// </summary>
-			public DeviceCapabilities this[Features feature] => new DeviceCapabilities(false);
+			public DeviceCapabilities this[Features feature] => new DeviceCapabilities(false, null);
 		}
 
 	}

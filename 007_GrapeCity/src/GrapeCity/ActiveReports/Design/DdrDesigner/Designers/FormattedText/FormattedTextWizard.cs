@@ -19,9 +19,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
           IServiceProvider serviceProvider,
           CustomReportItemDesigner designer)
         {
-            // The group is created with no smart panel and no report item; each page instead
+            // The group is created with no first step and no fixed page; each page instead
             // reaches the item through the designer it is given.
-            WizardGroup wizardGroup = new WizardGroup((ReportSmartPanel)null, (ReportItem)null, serviceProvider);
+            WizardGroup wizardGroup = new WizardGroup(null, null, serviceProvider);
             wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new FormattedTextWizard.GeneralPage((ReportItemDesigner)designer), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelGeneralPageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelGeneralTitle, Resources.FormattedTextSmartPanel.General_16));
             wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new FormattedTextWizard.VisibilityPage((ReportItemDesigner)designer), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelVisibilityPageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelVisibilityTitle, Resources.FormattedTextSmartPanel.Visibility_16));
             wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new FormattedTextWizard.NavigationPage((ReportItemDesigner)designer), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelNavigationPageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelNavigationTitle, Resources.FormattedTextSmartPanel.Navigation_16));
@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
         public static WizardGroup CreateMailMergePage(
             IServiceProvider serviceProvider, CustomReportItemDesigner designer)
         {
-            WizardGroup wizardGroup = new WizardGroup((ReportSmartPanel)null, (ReportItem)null, serviceProvider);
+            WizardGroup wizardGroup = new WizardGroup(null, null, serviceProvider);
             wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new MailMergeFieldsListPage((designer)), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergePageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergeTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall));
             return wizardGroup;
         }

@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
             IServiceProvider serviceProvider,
             MailMergeFieldsListPage owner)
         {
-            WizardGroup wizardGroup = new WizardGroup((ReportSmartPanel)null, (ReportItem)null, serviceProvider);
+            WizardGroup wizardGroup = new WizardGroup(null, null, serviceProvider);
 
             wizardGroup.Steps.Add(new WizardStep(wizardGroup, new MailMergeFieldPropertiesPage(serviceProvider, owner),
                 FormattedTextSmartPanel.MailMergeFieldSmartPanelTitle,

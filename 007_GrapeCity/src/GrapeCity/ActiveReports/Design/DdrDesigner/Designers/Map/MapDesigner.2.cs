@@ -1198,7 +1198,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				{
 					// Sites without a resource locator fall back to the default one.
 					var resourceLocator = Component.Site.GetService(typeof(ResourceLocator)) as ResourceLocator ?? new DefaultResourceLocator();
-					var imageLocator = new MapImageLocator(resourceLocator, ImageConverterService.Instance, ReportDesignHelpers.GetReportFromServiceProvider(Component.Site));
+					var imageLocator = new MapImageLocator(resourceLocator, ImageConverterService.InstanceExport, ReportDesignHelpers.GetReportFromServiceProvider(Component.Site));
 					_designTimeMap = new DesignTimeMap(ReportItem, FontsFactory, MetricsProvider, resourceLocator,
 						new MapServiceProvider(Component.Site,
 							new Dictionary<Type, object>
