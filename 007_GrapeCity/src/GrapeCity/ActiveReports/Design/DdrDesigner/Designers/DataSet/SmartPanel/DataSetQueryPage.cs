@@ -421,7 +421,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 var firstQuery = dialog.Queries.FirstOrDefault();
                 setCommandText(firstQuery);
 
-                var dcs = _serviceProvider.GetService(typeof(ITreeViewModel)) as ReportExplorerTree;
+                var dcs = _serviceProvider.GetService(typeof(ITreeView)) as ReportExplorer2;
                 if (dialog.Queries.Any() && dcs != null)
                 {
                     // Skip(1) leaves out the first query, which this data set already received.
@@ -941,7 +941,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             {
                 Invoke(new MethodInvoker(() => FieldsPage.LoadFields(dbFields)));
             }
-            var uiPushBinding = _serviceProvider.GetService(typeof(ITreeViewModel)) as ReportExplorerTree;
+            var uiPushBinding = _serviceProvider.GetService(typeof(ITreeView)) as ReportExplorer2;
             var reportDataSetsDescriptor = TypeDescriptor.GetProperties(_report)["DataSets"];
             using (new Tools.ComponentUpdate.ComponentUpdate(_report, reportDataSetsDescriptor))
             {

@@ -268,7 +268,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 return;
             }
 
-            var loadResult = ReportExplorerTree.LoadSharedDataSource(ServiceProvider, sharedSourceReference, out var errorMessage);
+            var loadResult = ReportExplorer2.LoadSharedDataSource(ServiceProvider, sharedSourceReference, out var errorMessage);
 
             if (loadResult != null)
             {
