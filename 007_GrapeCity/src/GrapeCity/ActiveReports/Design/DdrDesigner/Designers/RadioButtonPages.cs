@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 Control header;
                 // Only SchemaTypes pages get the help button next to the title. Every other key
                 // type gets a plain top-docked label.
-                if (typeof(T) == typeof(SchemaTypes))
+                if (typeof(T) == typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider.JsonConnectionBuilder.SchemaTypes))
                 {
                     _label = new LabelEx(ServiceProvider, null)
                     {
@@ -310,9 +310,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             protected override void InitalizeLocation()
             {
                 base.InitalizeLocation();
-                // The offsets move the tooltip so that point P3 of the tail lands on a corner of
+                // The offsets move the tooltip so that the tail's third point lands on a corner of
                 // the affected control.
-                Point tailPoint = Tail.P3;
+                Point tailPoint = Tail.ThirdPoint;
                 int offsetX = -tailPoint.X;
                 int offsetY = -tailPoint.Y;
                 Point screenLocation = _affectedControl.PointToScreen(new Point(0, 0));

@@ -1239,7 +1239,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 			{
 				foreach (Band band in
 					Enumerable.Where(
-						Enumerable.Select(_bandedListComponent.Groups, group => group.Header),
+						Enumerable.Select(_bandedListComponent.Groups.Cast<Group>(), group => group.Header),
 						header => header != null))
 				{
 					bandHeights[i++] = ConversionService.CalculateHeight(ReportItem.Height, height,

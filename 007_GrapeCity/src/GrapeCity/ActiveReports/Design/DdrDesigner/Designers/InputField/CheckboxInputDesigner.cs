@@ -550,7 +550,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 			Behavior = new TextBehavior(designer);
 			var configuration = GrapeCity.ActiveReports.Design.Tools.GlobalServicesExtensions.EnsureConfigurationManager(GlobalServices.Instance, null);
 			_drawingFactory = new DesignTextRenderer.GcDrawingFactory(designer.FontsFactory, 
-				designer.MetricsProvider, GrapeCity.ActiveReports.Configuration.SettingsExtensions.GetLineBreaking(configuration));
+				designer.MetricsProvider, GrapeCity.ActiveReports.Configuration.SettingsExtensions.GetLineBreaking(configuration),
+				GrapeCity.ActiveReports.Configuration.SettingsExtensions.IsTrueTypeFontHinting(configuration)
+					? GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting.TrueType
+					: GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting.Default);
 		}
 
 		private BaseInputFieldDesigner ComponentDesigner => base.ComponentDesigner as BaseInputFieldDesigner;

@@ -31,12 +31,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 		private static IDesignerHost GetHost(ITypeDescriptorContext context)
 		{
-			return typeof(IDesignerHost).GetServiceFromTypeDescriptorContext(context) as IDesignerHost;
+			return GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
 		}
 
 		private static IReportComponent GetComponent(ITypeDescriptorContext context)
 		{
-			if (typeof(ISelectionService).GetServiceFromTypeDescriptorContext(context) is ISelectionService selectionService)
+			if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(ISelectionService), context) is ISelectionService selectionService)
 				return selectionService.PrimarySelection as IReportComponent;
 			return null;
 		}
@@ -104,9 +104,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		private static IEnumerable<string> GetFieldsFromSpatialData(VectorLayerDesigner.SpatialDataDesigner designer, IDesignerHost host)
 		{
 			if (designer == null) return Enumerable.Empty<string>();
-			// With the default source, the names come straight from the spatial data's own field
+			// With embedded spatial data, the names come straight from the spatial data's own field
 			// definitions and need no evaluation.
-			if (designer.Type == VectorLayerDesigner.SpatialDataDesigner.SpatialDataSourceType.Default)
+			if (designer.Type == VectorLayerDesigner.SpatialDataDesigner.SpatialDataSourceType.Embedded)
 			{
 				return designer.FieldDefinitions.Select(by => by.Name).ToArray();
 			}
