@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			return GetMapLayerFields(context.Instance as ItemDesignerBase, component, host, fieldType, getFieldName, false);
 		}
 
-		public static StringCollection GetMapLayerFields(VectorLayerDesigner layerDesigner, LayerFieldType fieldType, Func<string, string> getFieldName)
+		public static StringCollection GetMapLayerFields(VectorLayerDesigner layerDesigner, LayerFieldType fieldType, Func<string, string> getFieldName = null)
 		{
 			var host = layerDesigner.Site.Container as IDesignerHost;
 			var component = layerDesigner.Map;

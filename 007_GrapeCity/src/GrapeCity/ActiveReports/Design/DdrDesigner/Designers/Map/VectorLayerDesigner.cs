@@ -1084,7 +1084,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			{
 				// The item's site resolves the collection's site lazily, so it follows later
 				// changes to Site.
-				return new MapBindingFieldPairDesigner(item, _layerDesigner) { Site = new ItemSite(() => Site) };
+				var designer = new MapBindingFieldPairDesigner(item, _layerDesigner);
+				designer.Site = new ItemSite(() => Site, designer, null);
+				return designer;
 			}
 
 			public void SetReadonly(bool state)

@@ -428,7 +428,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                     var autonames = dialog.Queries.Skip(1);
                     foreach (var autoname in autonames)
                     {
-                        dcs.AddDataSetWithNested(DataSource, autoname, credentials);
+                        dcs.AddDataSetWithNested(DataSource, autoname, new Credentials2(credentials.UserName, credentials.Password));
                     }
                 }
             }
