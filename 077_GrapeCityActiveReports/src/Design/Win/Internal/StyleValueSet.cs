@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{ "MaxLevel", Convert.ToInt32("0")},
 			{ "LeadingChar", string.Empty},
 			{ "TextIndent", "0.5in"},
-			{ "UnicodeBiDi", PageReportModel.UnicodeBiDi.Normal.ToString()},
+			{ "UnicodeBiDi", GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.UnicodeBiDi.Normal.ToString()},
 			{ "UprightInVerticalText", "None"},
 		};
 

@@ -2049,7 +2049,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					return Behavior.Cursor;
 				}
 				protected ConversionService ConversionService => _ruler._rootDesigner.ConversionService;
-				protected Rectangle? Margins => _ruler._rootDesigner.GetMargins();
+				protected Rectangle? Margins => GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetMargins(_ruler._rootDesigner);
 				protected IMarginsDesigner MarginsProvider => _ruler._rootDesigner.GetMarginsProvider();
 
 				/// <summary>

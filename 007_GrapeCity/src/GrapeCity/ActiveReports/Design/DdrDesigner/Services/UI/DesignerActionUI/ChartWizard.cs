@@ -425,7 +425,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
             var plot = chartDesigner.SelectedPlot?.Component;
             // Only Y axes that list the selected plot by name take part in resolving the template
             // type.
-            var yAxes = chartDesigner.PlotArea.Axes.Where(item => item.Component.Plots.Contains(plot.Name) && item.Component.Type == AxisType.Y).Select(cd => cd.Component);
+            var yAxes = chartDesigner.PlotArea.Axes.Where(item => item.Component.Plots.Contains(plot.Name) && item.Component.Type == GrapeCity.DataVisualization.Options.AxisType.Y).Select(cd => cd.Component);
             var plotType = TemplateManager.ResolveTemplateType(plot, yAxes);
             // Types not listed here fall back to the Column heading.
             switch (plotType)
