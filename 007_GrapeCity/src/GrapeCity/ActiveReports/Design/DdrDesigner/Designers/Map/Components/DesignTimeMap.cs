@@ -339,7 +339,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.Components
                 // Layers is a deferred Select, so layer objects and their data providers are
                 // created each time the sequence is enumerated.
                 Layers = map.MapLayers.Select(l => CreateLayer(l, evaluator, StyleFactory.Instance, imageService));
-                ColorScale = new DesignColorScale(map.MapColorScale, evaluator, StyleFactory.Instance, ActionFactory.Instance, this);
+                ColorScale = new DesignColorScale(map.MapColorScale, evaluator, StyleFactory.Instance, ActionFactory.Instance, this, new Lazy<double>(() => ShadowIntensity));
                 DistanceScale = new DistanceScale(map.MapDistanceScale, evaluator, Viewport);
                 Titles = map.MapTitles.Select(t => new Title(t, evaluator, ShadowIntensity));
                 Legends = map.MapLegends.Select(l => new Legend(l, evaluator, ShadowIntensity));
@@ -617,6 +617,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.Components
 
             private class DesignColorScale : MapColorScale
             {
+                public DesignColorScale(PageReportModel.MapColorScale mapColorScale, IExpressionEvaluatorService evaluator,
+                    IStyleFactory styleFactory, IActionFactory actionFactory, IMap map, Lazy<double> shadowIntensity)
+                    : base(mapColorScale, evaluator, styleFactory, actionFactory, map, shadowIntensity)
+                {
+                }
+
                 public override IEnumerable<IMapColorScaleElement> Elements
                 {
                     get
