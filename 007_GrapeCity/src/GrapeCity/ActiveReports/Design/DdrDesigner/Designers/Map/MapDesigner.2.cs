@@ -1510,7 +1510,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 			group.AddStep(new GeneralPage(site, this).Attach(_designer, true), chart, DesignResources.MapSmartPanel.StepGeneral, DesignResources.MapSmartPanel.General_16);
 			group.AddStep(new VisibilityPage(site, this).Attach(_designer, true), chart, DesignResources.MapSmartPanel.StepVisibility, DesignResources.MapSmartPanel.Visibility_16);
-			group.AddStep(new AppearancePage<DesignerImpl>(site).Attach(_designer, true), chart, DesignResources.MapSmartPanel.StepAppearance, DesignResources.MapSmartPanel.Appearance_16);
+			group.AddStep(new SmartPanel.MapPages.AppearancePage<DesignerImpl>(site).Attach(_designer, true), chart, DesignResources.MapSmartPanel.StepAppearance, DesignResources.MapSmartPanel.Appearance_16);
 			group.AddStep(new DataOutputPage(site, this).Attach(_designer, true), chart, DesignResources.MapSmartPanel.StepDataOutput, DesignResources.MapSmartPanel.DataOutput_16);
 
 			return group;
@@ -1675,9 +1675,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 		internal void ChangeViewportCenter(MoveDirection direction)
 		{
-			// Panning only applies to a coordinate-centred view; other view types have no CenterX
+			// Panning only applies to the custom (coordinate-centred) view; other view types have no CenterX
 			// or CenterY to shift.
-			if(_designer.Viewport.View.ViewType != MapViewport.MapViewType.MapCoordinate)
+			if(_designer.Viewport.View.ViewType != ViewType.Custom)
 			{
 				return;
 			}
