@@ -648,7 +648,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             public override void ApplyStyle(IComponent value)
             {
-                if (!(value is GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart chart))
+                if (!(value is GrapeCity.ActiveReports.PageReportModel.DV.Chart chart))
                     return;
 
                 // Switching to a custom palette clears the entries once. After that, existing
@@ -695,7 +695,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             public override ReportItem[] GetComponents(IComponent value)
             {
-                return value is GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart chart ? new ReportItem[] { chart } : new ReportItem[0];
+                return value is GrapeCity.ActiveReports.PageReportModel.DV.Chart chart ? new ReportItem[] { chart } : new ReportItem[0];
             }
             #endregion
         }

@@ -234,7 +234,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             }
         }
 
-        private static IEnumerable<ToolStripMenuItem> PopulateFields(DataSetCollection dataSets, DataSchemaResult schemaView, IDataSet dataSet,
+        private static IEnumerable<ToolStripMenuItem> PopulateFields(DataSetCollection dataSets, ISchemaModel schemaView, IDataSet dataSet,
             EventHandler itemClickCallback, IFieldSelectorDesigner fieldSelectorDesigner)
         {
             var service = fieldSelectorDesigner.DataObjectService;
