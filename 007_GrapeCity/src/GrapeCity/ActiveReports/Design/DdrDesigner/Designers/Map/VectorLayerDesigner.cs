@@ -304,15 +304,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				return null;
 			}
 
-			// The resource locator is optional; without a site the factory is asked for a provider
-			// without one.
-			ResourceLocator resourceLocator = null;
-			if (Site != null)
-			{
-				resourceLocator = Site.GetService<ResourceLocator>();
-			}
-
-			var factory = DataProviderFactories.GetFactory(dataSource.ConnectionProperties.DataProvider, GetAvailableProviders(), resourceLocator);
+			// The provider factory is found by the provider's name alone.
+			var factory = DataProviderFactories.GetFactory(dataSource.ConnectionProperties.DataProvider, GetAvailableProviders());
 			if (factory == null)
 			{
 				return null;

@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 return false;
             }
 
-            using (var connection = GrapeCity.ActiveReports.ReportsCore.Data.DataProviders.DataProviderFactories.GetFactory(connectionProperties.DataProvider, sch.AvailableDataProviders, locator).CreateConnection())
+            using (var connection = GrapeCity.ActiveReports.ReportsCore.Data.DataProviders.DataProviderFactories.GetFactory(connectionProperties.DataProvider, sch.AvailableDataProviders).CreateConnection())
             {
                 if (connection == null)
                 {
