@@ -44,7 +44,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			{
 				return null;
 			}
-			var resourceLocator = _serviceProvider.GetService(typeof(ResourceLocator)) as ResourceLocator;
 
 			if (smartPanelProviderType == SmartPanelProviderType.OleDb)
 			{
@@ -78,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 			if (smartPanelProviderType == SmartPanelProviderType.Csv)
 			{
-				return new CsvConnectionBuilder(expressionInfo, expressionEvaluatorService, resourceLocator);
+				return new CsvConnectionBuilder { ConnectionString = expressionInfo };
 			}
 
 			if (smartPanelProviderType == SmartPanelProviderType.Sqlite)
@@ -92,7 +91,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			}
 			if (smartPanelProviderType == SmartPanelProviderType.Excel)
 			{
-				return new ExcelConnectionBuilder(expressionInfo);
+				return new ExcelConnectionBuilder { ConnectionString = expressionInfo };
 			}
 			if (smartPanelProviderType == SmartPanelProviderType.Odbc)
 			{

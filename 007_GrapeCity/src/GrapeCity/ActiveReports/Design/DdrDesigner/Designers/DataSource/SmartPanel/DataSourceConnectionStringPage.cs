@@ -251,7 +251,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
       try
       {
         var expressionFromConnectionString = ExpressionInfo.FromString(_textBoxConnectionString.Text);
-        _connectionBuilder.SetConnectionString(expressionFromConnectionString);
+        _connectionBuilder.ConnectionString = expressionFromConnectionString;
         UpdateReportConnectionString(_connectionBuilder.ConnectionString);
         _connectionStringIsValid = true;
       }
@@ -283,7 +283,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     /// Raised from the asynchronous validation, possibly off the UI thread, so UI work goes through
     /// Invoke. The handler unsubscribes itself so each test gets one completion.
     /// </summary>
-    private void OnDataSourceValidationCompleted(object sender, DataSourceValidatedEventArgs e)
+    private void OnDataSourceValidationCompleted(object sender, ValidateDataSourceEventArgs e)
     {
       IDesignerActionStateControl stateControl = ServiceProvider.GetService(typeof(IDesignerActionStateControl)) as IDesignerActionStateControl;
       // Stays true on every early return. A retest in finally happens only when an Invalid result
@@ -585,7 +585,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
     private static Type GetConnectStringCustomEditor(IServiceProvider serviceProvider, GrapeCity.ActiveReports.PageReportModel.DataSource dataSource)
     {
-      IDataProviderManager dataProviderManager = SmartPanelDataProviderManager.Create(serviceProvider);
+      var dataProviderManager = SmartPanelDataProviderManager.Create(serviceProvider);
       foreach (DataProviderInfo dataProvider in dataProviderManager.AvailableDataProviders)
       {
         // The provider name match ignores case.
