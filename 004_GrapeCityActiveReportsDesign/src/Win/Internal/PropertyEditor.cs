@@ -24,6 +24,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 		}
 
+		/// <summary>
+		/// For a sub-property (a line's color or width, a fill's colors) bound on the report item.
+		/// </summary>
+		public PropertyEditor(IServiceProvider serviceProvider, string caption, BindingFactory binding)
+			: this(serviceProvider, caption, ComponentProperty.Create(binding.Property, binding.Component))
+		{
+		}
+
 		private PropertyEditor(IServiceProvider serviceProvider, string caption, ComponentProperty property)
 			: base(serviceProvider, LayoutStyle.LabelAbove, caption, property)
 		{
