@@ -271,7 +271,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders
             // Skipped wizard means the item is created now from the chosen type; otherwise the
             // wizard has already supplied the component.
             return args.SkippedAndCreated
-                ? Utils.CreateReportItem(designerHost, args.ReportItemType)
+                ? global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.CreateReportItem(designerHost, args.ReportItemType)
                 : args.Component;
         }
 
@@ -319,7 +319,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders
             // the settings so it can be handled afterwards.
             reportItemWizardSettings.CreateItemFunc = type =>
             {
-                reportItemWizardSettings.Item = Utils.CreateReportItem(_designer.DesignerHost, type);
+                reportItemWizardSettings.Item = global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.CreateReportItem(_designer.DesignerHost, type);
                 return reportItemWizardSettings.Item;
             };
             _designer.CreateReportItemUsingWizard(wizardType, reportItemWizardSettings);

@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders
             // sets updatedType.
             if (skippedAndCreated && (updatedType != null))
             {
-                reportComponent = Utils.CreateReportItem(host, updatedType);
+                reportComponent = global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.CreateReportItem(host, updatedType);
                 var reportItemDesigner =
                     designer!.DesignerHost.GetDesigner(reportComponent) as
                         Design.DdrDesigner.Designers.ReportItemDesigner;
