@@ -271,15 +271,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// <summary>
 	/// Datasets collection model
 	/// </summary>
-	internal sealed class DataSetCollectionModel : ActiveModel, WizardManager.IDataSetsProvider
+	internal sealed class DataSetCollectionModel : ActiveModel, DataSourceWizard.IDataSetsProvider
 	{
 		/// <summary>
 		/// The constructor adds one dataset straight away, so the wizard opens with DataSet1
 		/// already in the list.
 		/// </summary>
-		public DataSetCollectionModel(IValidator validator, Action<Action<ParameterInfo2>, string> selectParameterFn, string providerName, Func<Query, DataBindingWizard.ViewModels.WizardManager.QueryValidationSettings> getQueryValidationSettings)
+		public DataSetCollectionModel(ParentViewModel validator, Action<Action<ParameterInfo2>, string> selectParameterFn, string providerName, Func<Query, DataSourceWizard.QueryValidationSettings> getQueryValidationSettings)
 		{
-			DataSets = new NamedItemCollection<QueryDesignerViewModel>(() => new QueryDesignerViewModel(validator,
+			DataSets = new DataSetListViewModel<QueryModel>(() => new QueryModel(validator,
 				selectParameterFn, providerName, getQueryValidationSettings));
 			DataSets.AddCommand?.Execute(null);
 		}
@@ -288,9 +288,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Exposes the same items through the provider interface; yields null if DataSets were ever
 		/// null.
 		/// </summary>
-		IEnumerable<DataSetModel> WizardManager.IDataSetsProvider.DataSets => DataSets?.Items;
+		IEnumerable<IDataSetItem> DataSourceWizard.IDataSetsProvider.DataSets => DataSets?.Items;
 
-		public NamedItemCollection<QueryDesignerViewModel> DataSets { get; }
+		public DataSetListViewModel<QueryModel> DataSets { get; }
 	}
 
 	internal class DataSetDefinition

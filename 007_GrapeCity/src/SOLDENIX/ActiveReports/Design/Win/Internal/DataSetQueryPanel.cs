@@ -21,34 +21,34 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this.AutoScaleDimensions = new SizeF(96f, 96f);
 			base.Padding = Padding.Empty;
 			base.Margin = Padding.Empty;
-			this._nameTextBox = base.Ui.TextBox(false);
-			Label nameLabel = base.Ui.Label(DataBindingWizardResources.DataSetNameHeader);
-			TableLayoutPanel nameTable = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			this._nameTextBox = ControlFactory.TextBox(false);
+			Label nameLabel = ControlFactory.Label(DataBindingWizardResources.DataSetNameHeader);
+			TableLayoutPanel nameTable = ControlFactory.TableLayoutEditors(new ColumnStyle[]
 			{
-				base.Ui.ColumnAuto(),
-				base.Ui.ColumnPercent(100)
+				ControlFactory.ColumnAuto(),
+				ControlFactory.ColumnPercent(100)
 			}, new Control[][]
 			{
 				new Control[] { nameLabel, this._nameTextBox }
 			});
-			this._commandTypeTextButton = base.Ui.RadioButton(DataBindingWizardResources.CommandTypeTextCaption, delegate(RadioButton a)
+			this._commandTypeTextButton = ControlFactory.RadioButton(DataBindingWizardResources.CommandTypeTextCaption, delegate(RadioButton a)
 			{
 				a.TextAlign = ContentAlignment.MiddleLeft;
 			});
-			this._commandTypeStoredButton = base.Ui.RadioButton(DataBindingWizardResources.CommandTypeStoredCaption, delegate(RadioButton a)
+			this._commandTypeStoredButton = ControlFactory.RadioButton(DataBindingWizardResources.CommandTypeStoredCaption, delegate(RadioButton a)
 			{
 				a.TextAlign = ContentAlignment.MiddleLeft;
 			});
-			TableLayoutPanel commandTypeTable = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			TableLayoutPanel commandTypeTable = ControlFactory.TableLayoutEditors(new ColumnStyle[]
 			{
-				base.Ui.ColumnAuto(),
-				base.Ui.Column(12),
-				base.Ui.ColumnAuto()
+				ControlFactory.ColumnAuto(),
+				ControlFactory.Column(12),
+				ControlFactory.ColumnAuto()
 			}, new Control[][]
 			{
 				new Control[] { this._commandTypeTextButton, null, this._commandTypeStoredButton }
 			});
-			this._queryTextBox = base.Ui.FocusedTextBox(delegate(TextBox a)
+			this._queryTextBox = ControlFactory.FocusedTextBox(delegate(TextBox a)
 			{
 				a.AcceptsReturn = true;
 				a.Dock = DockStyle.Fill;
@@ -56,24 +56,24 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				a.WordWrap = true;
 				a.Margin = new Padding(0, 0, 1, 0);
 			}, true);
-			this._validate = base.Ui.Button(DataBindingWizardResources.ValidateCaption);
-			this._linkParameter = base.Ui.Link(DataBindingWizardResources.InsertParameter);
-			TableLayoutPanel actionsTable = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			this._validate = ControlFactory.Button(DataBindingWizardResources.ValidateCaption);
+			this._linkParameter = ControlFactory.Link(DataBindingWizardResources.InsertParameter);
+			TableLayoutPanel actionsTable = ControlFactory.TableLayoutEditors(new ColumnStyle[]
 			{
-				base.Ui.ColumnAuto(),
-				base.Ui.ColumnFill(),
-				base.Ui.ColumnAuto()
+				ControlFactory.ColumnAuto(),
+				ControlFactory.ColumnFill(),
+				ControlFactory.ColumnAuto()
 			}, new Control[][]
 			{
 				new Control[] { this._linkParameter, null, this._validate }
 			});
 			actionsTable.Margin = new Padding(0, 5, 0, 25);
-			base.Controls.Add(base.Ui.VStack(new Control[]
+			base.Controls.Add(ControlFactory.VStack(new Control[]
 			{
 				nameTable,
-				base.Ui.RowGap(),
+				ControlFactory.RowGap(),
 				commandTypeTable,
-				base.Ui.RowGap(),
+				ControlFactory.RowGap(),
 				this._queryTextBox,
 				actionsTable
 			}));
@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					}),
 					viewModel.Bind((QueryModel m) => m.IsDataSetNameValid, this._nameTextBox, delegate(TextBox textBox, bool valid)
 					{
-						textBox.BackColor = (valid ? base.Ui.ValidBackgroundColor : base.Ui.InvalidBackgroundColor);
+						textBox.BackColor = (valid ? ControlFactory.ValidBackgroundColor : ControlFactory.InvalidBackgroundColor);
 					}),
 					viewModel.TwoWayBind(this._queryTextBox, (QueryModel m) => m.Query, delegate(QueryModel m, string val)
 					{
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			}
 			this._nameTextBox.Text = string.Empty;
-			this._nameTextBox.BackColor = base.Ui.ValidBackgroundColor;
+			this._nameTextBox.BackColor = ControlFactory.ValidBackgroundColor;
 			this._queryTextBox.Text = string.Empty;
 			this._commandTypeTextButton.Checked = true;
 			this._commandTypeStoredButton.Checked = false;

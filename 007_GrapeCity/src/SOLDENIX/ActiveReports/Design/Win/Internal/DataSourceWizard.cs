@@ -1201,6 +1201,21 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				public readonly DataSources DataSource;
 
+				/// <summary>
+				/// Each query is validated against the connection string of the connection step, both
+				/// with the report parameters substituted at each validation.
+				/// </summary>
+				public SqlDataSetsStep(ParentViewModel validator, string connectionString, string providerName, DataSources dataSource, Action<Action<ParameterInfo2>, string> selectParameterFn, IEnumerable<ParameterViewModel2> parameters)
+					: base(new DataSetCollectionModel(validator, selectParameterFn, providerName, q =>
+					{
+						q.CommandText = ExpressionParameterBinder.EvaluateExpression(q.CommandText, parameters, true);
+						return new QueryValidationSettings((string)ExpressionParameterBinder.EvaluateExpression((ExpressionInfo)connectionString, parameters, true), providerName, q);
+					}))
+				{
+					DataSource = dataSource;
+					ViewModel.DataSets.Items.ListChanged += (sender, args) => RaiseCanGoNextChanged();
+				}
+
 				public override bool CanGoNext()
 				{
 					return ViewModel.DataSets.Items.Any(a => !String.IsNullOrEmpty(a.Query));
