@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                             var canvas = GraphicsCanvasFactory.Create(graphics, FontsFactoryProvider.Instance, new GraphicsCanvasFactory.CanvasSettings
                             {
                                 LineBreaking = settings.GetLineBreaking(),
-                                FontHinting = settings.IsTrueTypeFontHinting() ? FontHinting.ForceTrueTypeFontHinting : FontHinting.NoHinting
+                                FontHinting = settings.IsTrueTypeFontHinting() ? GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting.TrueType : GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting.Default
                             });
                             // Converts pixels to twips at 1440 per inch; at 96 DPI the factor is
                             // 15, so 300 pixels becomes 4500 twips.

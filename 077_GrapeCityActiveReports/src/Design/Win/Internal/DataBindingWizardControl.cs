@@ -412,7 +412,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			listView.MultiSelect = false;
 			listView.Margin = new Padding(1);
 			listView.Scrollable = true;
-			listView.View = View.LargeIcon;
+			listView.View = System.Windows.Forms.View.LargeIcon;
 			listView.TileSize = ScaleToCurrentDpi(DesignMetrics.ChartPlotTypeIconSize);
 
 			listView.ItemSelectionChanged += OnChartPlotTypeChanged;
