@@ -1,4 +1,5 @@
 using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
+using ChartRenderer = GrapeCity.ActiveReports.Rendering.Components.DV.ChartRenderer;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Core.Rendering;
