@@ -209,6 +209,14 @@ namespace GrapeCity.ActiveReports.Design
     internal ServiceContainer HostingServiceContainer => _hostingServiceContainer;
 
     /// <summary>
+    /// Whether dropping a data region opens its wizard: the AutoInvokeDataRegionWizard setting, read once.
+    /// </summary>
+    internal Tools.IAutoInvokeDataRegionWizardConfigurator AutoInvokeDataRegionWizardConfigurator =>
+      _dataRegionWizardSettings ??= new DataRegionWizardSettings();
+
+    private Tools.IAutoInvokeDataRegionWizardConfigurator _dataRegionWizardSettings;
+
+    /// <summary>
     /// This constructor sets only the field defaults and the license. InitializeComponent and the
     /// services are added by the chained private constructor.
     /// </summary>
@@ -791,12 +799,5 @@ namespace GrapeCity.ActiveReports.Design
       toolPanelChangedHandler?.Invoke(sender, EventArgs.Empty);
     }
 
-    private bool _enablePreview;
-    private bool _enableScripting;
-    private bool _areReportTabsVisible;
-    private bool _areReportTabsPanelVisible;
-    private readonly HashSet<string> _resolvedCredentials;
-    private readonly DisposableList _hostDisposables;
-    private bool _destroySection;
   } // class Designer
 } // namespace GrapeCity.ActiveReports.Design

@@ -36,9 +36,10 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 		public ConstantsCollection Constants { get; } = new ConstantsCollection();
 
 		/// <summary>
-		/// The constants by key with their values and descriptions (the designer's theme and expression editors).
+		/// The same constants with their values as expressions and their descriptions, keyed without case: the designer's
+		/// expression editors list them and its theme editor edits them.
 		/// </summary>
-		internal Dictionary<string, ThemeConstant> ConstantsDictionary => Constants.Items;
+		public Dictionary<string, ThemeConstant> ConstantsDictionary { get; } = new Dictionary<string, ThemeConstant>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// Loads the theme file that the URI names, through the report's resource locator; null when
@@ -87,8 +88,10 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 				{
 					string Child(string name) => constant.Elements().FirstOrDefault(e => e.Name.LocalName == name)?.Value;
 					var key = Child("Key");
-					if (!string.IsNullOrEmpty(key))
-						theme.Constants.Items[key] = new ThemeConstant(key, Child("Value"), Child("Description"));
+					if (string.IsNullOrEmpty(key))
+						continue;
+					theme.Constants[key] = Child("Value");
+					theme.ConstantsDictionary[key] = new ThemeConstant(key, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(Child("Value") ?? string.Empty), Child("Description"));
 				}
 			}
 			var images = root.Elements().FirstOrDefault(e => e.Name.LocalName == "Images");

@@ -25,9 +25,9 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 					new XElement("Name", i.Name),
 					new XElement("MIMEType", i.MIMEType),
 					new XElement("ImageData", i.ImageData == null ? string.Empty : Convert.ToBase64String(i.ImageData))))),
-				new XElement("Constants", theme.Constants.Keys.Select(k => new XElement("Constant",
-					new XElement("Key", k), new XElement("Value", theme.Constants[k]),
-					new XElement("Description", theme.Constants.Items[k]?.Description)))));
+				new XElement("Constants", theme.ConstantsDictionary.Values.Select(c => new XElement("Constant",
+					new XElement("Key", c.Key), new XElement("Value", c.Value?.ToString()),
+					new XElement("Description", c.Description)))));
 			new XDocument(root).Save(file.FullName);
 		}
 	}
