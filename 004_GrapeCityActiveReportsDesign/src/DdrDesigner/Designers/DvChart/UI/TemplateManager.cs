@@ -8,7 +8,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.Definition;
+using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 
 internal static class TemplateManager
 {
@@ -46,9 +47,12 @@ internal static class TemplateManager
         DvChartTemplateType type,
         DvChartDesigner designer = null)
     {
+        // A designer's chart is the page model's DV chart (the kept designers are the DV set): the designer applies the
+        // template to it through the kept TemplateManager. The context below shapes the definition model's objects.
+        designer?.SetTemplate(type);
         // Resetting and creating the plot and axes happens before any value shaping, so every
         // Prepare step sees a plot with default config values.
-        var context = CreateTemplateContext(chart, plot, axisX, axisY, designer);
+        var context = CreateTemplateContext(chart, plot, axisX, axisY);
         switch (type)
         {
             case DvChartTemplateType.Column:
@@ -201,7 +205,7 @@ internal static class TemplateManager
         PlotType type,
         DvChartDesigner designer = null)
     {
-        var context = CreateTemplateContext(chart, plot, axisX, axisY, designer);
+        var context = CreateTemplateContext(chart, plot, axisX, axisY);
         // The original plot argument is read here rather than context.Plot, so plot must not be
         // null on this path even though CreateTemplateContext accepts null.
         var swapAxes = plot.Config.SwapAxes;
@@ -353,6 +357,8 @@ internal static class TemplateManager
         SetAxisFormat(context.AxisY);
         context.ClearPointers();
         context.ClearCustomLabels();
+        // A designer's chart is the page model's DV chart: the designer applies the template this plot resolves to.
+        designer?.SetTemplate(ResolveTemplateType(context.Plot, new[] { context.AxisY }));
         return context;
     }
 
@@ -426,8 +432,17 @@ internal static class TemplateManager
         Axis axisY,
         DvChartDesigner designer = null)
     {
+        // A designer's chart is the page model's DV chart: the kept TemplateManager clears the designer's selected plot
+        // and its axes, through the designer.
+        if (designer != null)
+        {
+            var dvPlot = designer.SelectedPlot?.Component;
+            var dvAxes = designer.ReportItem.PlotArea.Axes.Where(axis => axis.Plots.Contains(dvPlot?.Name)).ToList();
+            UI.TemplateManager.ClearTemplate(designer.ReportItem, dvPlot, dvAxes.FirstOrDefault(axis => axis.Type == global::GrapeCity.DataVisualization.Options.AxisType.X),
+                dvAxes.FirstOrDefault(axis => axis.Type == global::GrapeCity.DataVisualization.Options.AxisType.Y), designer);
+        }
         // This clears groupings, legends and all data series, and leaves a plot with no series.
-        var context = CreateTemplateContext(chart, plot, axisX, axisY, designer);
+        var context = CreateTemplateContext(chart, plot, axisX, axisY);
         context.ClearCategory();
         context.ClearColor();
         context.ClearSeriesGroupings();
@@ -443,8 +458,7 @@ internal static class TemplateManager
         Chart chart,
         Plot plot,
         Axis axisX,
-        Axis axisY,
-        DvChartDesigner designer)
+        Axis axisY)
     {
         // Passed objects are reset and reused in place, and only missing ones are created. The
         // reset helpers return the same instance, so changes made through the context apply to the
@@ -465,7 +479,7 @@ internal static class TemplateManager
             plot.ColorSeries.Mode = LegendMode.None;
         }
 
-        return new ChartTemplateContext(plot, axisX, axisY, designer);
+        return new ChartTemplateContext(plot, axisX, axisY);
     }
 
     /// <summary>
@@ -1042,13 +1056,9 @@ internal static class TemplateManager
     /// <param name="chartDesigner">The DV chart designer object.</param>
     public static DvChartTemplateType ResolveCurrentTemplateType(DvChartDesigner chartDesigner)
     {
-        Plot plot = chartDesigner.SelectedPlot?.Component;
-        // Only value axes bound to the selected plot by name are considered when checking for a
-        // percent scale.
-        var yAxes = chartDesigner.PlotArea.Axes
-            .Where(axis => axis.Component.Plots.Contains(plot.Name) && axis.Component.Type == AxisType.Value)
-            .Select(x => x.Component);
-        return ResolveTemplateType(plot, yAxes);
+        // The designer's chart is the page model's DV chart (the kept designers are the DV set): the kept
+        // TemplateManager resolves its selected plot with the value axes bound to it.
+        return UI.TemplateManager.ResolveCurrentTemplateType(chartDesigner);
     }
 
     /// <summary>
@@ -1479,18 +1489,14 @@ internal static class TemplateManager
     internal class ChartTemplateContext
     {
         /// <summary>
-        /// This is null when no designer or no selected plot is given. Every Clear and Add method
-        /// then edits the Plot model directly instead of going through the notifying designer
-        /// collections.
+        /// The context edits the definition model's plot directly: a designer's chart is the page model's DV chart
+        /// (the kept designers are the DV set), whose template the kept TemplateManager applies (see ApplyTemplate).
         /// </summary>
-        public PlotDesigner _PlotDesigner;
-
-        public ChartTemplateContext(Plot plot, Axis axisX, Axis axisY, DvChartDesigner designer)
+        public ChartTemplateContext(Plot plot, Axis axisX, Axis axisY)
         {
             Plot = plot;
             AxisX = axisX;
             AxisY = axisY;
-            _PlotDesigner = designer?.SelectedPlot;
         }
 
         public Plot Plot { get; }
@@ -1501,214 +1507,91 @@ internal static class TemplateManager
 
         public void ClearShapes()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.ShapeLegendDesigner.Clear();
-            }
-            else
-            {
-                Plot.ShapeSeries.Action = new PageReportModel.Action();
-                Plot.ShapeSeries.Field = ExpressionInfo.EmptyString;
-                Plot.ShapeSeries.Mode = LegendMode.None;
-            }
+            Plot.ShapeSeries.Action = new PageReportModel.Action();
+            Plot.ShapeSeries.Field = ExpressionInfo.EmptyString;
+            Plot.ShapeSeries.Mode = LegendMode.None;
         }
 
         public void ClearSizes()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.SizeLegendDesigner.Clear();
-            }
-            else
-            {
-                Plot.SizeSeries.Action = new PageReportModel.Action();
-                Plot.SizeSeries.Field = ExpressionInfo.EmptyString;
-                Plot.SizeSeries.Mode = LegendMode.None;
-            }
+            Plot.SizeSeries.Action = new PageReportModel.Action();
+            Plot.SizeSeries.Field = ExpressionInfo.EmptyString;
+            Plot.SizeSeries.Mode = LegendMode.None;
         }
 
         public void ClearColor()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.ColorLegendDesigner.Clear();
-            }
-            else
-            {
-                Plot.ColorSeries.Action = new PageReportModel.Action();
-                Plot.ColorSeries.Field = ExpressionInfo.EmptyString;
-                Plot.ColorSeries.Mode = LegendMode.None;
-            }
+            Plot.ColorSeries.Action = new PageReportModel.Action();
+            Plot.ColorSeries.Field = ExpressionInfo.EmptyString;
+            Plot.ColorSeries.Mode = LegendMode.None;
         }
 
         public void ClearSeriesGroupings()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.SeriesGroupings.ClearWithNotify();
-            }
-            else
-            {
-                Plot.SeriesGroupings.Clear();
-            }
+            Plot.SeriesGroupings.Clear();
         }
 
         public void ClearCategory()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.CategoryGroupings.ClearWithNotify();
-            }
-            else
-            {
-                Plot.CategoryGroupings.Clear();
-            }
+            Plot.CategoryGroupings.Clear();
         }
 
         public void ApplyColorLegendMode(LegendMode mode)
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.ColorLegendDesigner.Mode = mode;
-            }
-            else
-            {
-                Plot.ColorSeries.Mode = mode;
-            }
+            Plot.ColorSeries.Mode = mode;
         }
 
         public void ClearDataSeries()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.DataSeries.ClearWithNotify();
-            }
-            else
-            {
-                Plot.DataSeries.Clear();
-            }
+            Plot.DataSeries.Clear();
         }
 
         public void ClearValues(int seriesIndex)
         {
-            if (_PlotDesigner != null)
-            {
-                // seriesIndex must be within range of the designer's series. The null-conditional
-                // only guards against a null entry, not an index past the end.
-                _PlotDesigner.DataSeries[seriesIndex]?.DataValues.ClearWithNotify();
-            }
-            else
-            {
-                Plot.DataSeries[seriesIndex]?.Values.Clear();
-            }
+            Plot.DataSeries[seriesIndex]?.Values.Clear();
         }
 
         public void RemoveValuesAt(int seriesIndex, int valueIndex)
         {
-            if (_PlotDesigner != null)
-            {
-                // On the designer path the value is removed by reference. On the model path below
-                // it is removed by position.
-                _PlotDesigner.DataSeries[seriesIndex]?.DataValues?.RemoveWithNotify(_PlotDesigner.DataSeries[seriesIndex]?.DataValues?[valueIndex]);
-            }
-            else
-            {
-                Plot.DataSeries[seriesIndex]?.Values?.RemoveAt(valueIndex);
-            }
+            Plot.DataSeries[seriesIndex]?.Values?.RemoveAt(valueIndex);
         }
 
         public void AddValues(IEnumerable<DataValue> values, int seriesIndex = 0)
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.DataSeries[seriesIndex]?.DataValues?.AddRangeWithNotify(values);
-            }
-            else
-            {
-                Plot.DataSeries[seriesIndex]?.Values?.AddRange(values);
-            }
+            Plot.DataSeries[seriesIndex]?.Values?.AddRange(values);
         }
 
         public void AddCategories(Collection<CategoryGrouping> groupings)
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.CategoryGroupings.AddRangeWithNotify(groupings);
-            }
-            else
-            {
-                Plot.CategoryGroupings.AddRange(groupings);
-            }
+            Plot.CategoryGroupings.AddRange(groupings);
         }
 
         public void AddPointers(Collection<Pointer> items)
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.Config.Pointers.AddRangeWithNotify(items);
-            }
-            else
-            {
-                Plot.Config.Pointers.AddRange(items);
-            }
+            Plot.Config.Pointers.AddRange(items);
         }
 
         public void AddCustomLabels(Collection<CustomLabel> items)
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.Config.CustomLabels.AddRangeWithNotify(items);
-            }
-            else
-            {
-                Plot.Config.CustomLabels.AddRange(items);
-            }
+            Plot.Config.CustomLabels.AddRange(items);
         }
 
         public void ClearPointers()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.Config.Pointers.ClearWithNotify();
-            }
-            else
-            {
-                Plot.Config.Pointers.Clear();
-            }
+            Plot.Config.Pointers.Clear();
         }
 
         public void ClearCustomLabels()
         {
-            if (_PlotDesigner != null)
-            {
-                _PlotDesigner.Config.CustomLabels.ClearWithNotify();
-            }
-            else
-            {
-                Plot.Config.CustomLabels.Clear();
-            }
+            Plot.Config.CustomLabels.Clear();
         }
 
         public void ClearReferenceBands()
         {
-            if (_PlotDesigner != null)
+            foreach (var referenceBand in Plot.Config.Overlays.Where(x => x.Type == OverlayType.ReferenceBand)
+                         .ToList())
             {
-                // The matches are copied to a list first because removing from Overlays while
-                // enumerating it would invalidate the enumeration.
-                var referenceBands = _PlotDesigner.Config.Overlays.Where(x => x.Type == OverlayType.ReferenceBand)
-                    .ToList();
-                foreach (var referenceBand in referenceBands)
-                {
-                    _PlotDesigner.Config.Overlays.RemoveWithNotify(referenceBand);
-                }
-            }
-            else
-            {
-                foreach (var referenceBand in Plot.Config.Overlays.Where(x => x.Type == OverlayType.ReferenceBand)
-                             .ToList())
-                {
-                    Plot.Config.Overlays.Remove(referenceBand);
-                }
+                Plot.Config.Overlays.Remove(referenceBand);
             }
         }
     }

@@ -1,10 +1,10 @@
 namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
 {
 	/// <summary>
-	/// The place of an axis (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls).
+	/// The place of an axis (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls, and the chart wizard's template manager's).
 	/// </summary>
 	public enum AxisPosition
 	{
-		Default, Auto, Left, Right, Far, None
+		Default, Auto, Left, Right, Far, None, Center
 	}
 }

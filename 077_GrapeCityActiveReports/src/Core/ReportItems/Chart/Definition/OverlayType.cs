@@ -1,10 +1,10 @@
 namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
 {
 	/// <summary>
-	/// The kind of a plot overlay (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls).
+	/// The kind of a plot overlay (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls, and the chart wizard's template manager's).
 	/// </summary>
 	public enum OverlayType
 	{
-		ReferenceLine, BackgroundReference
+		ReferenceLine, BackgroundReference, ReferenceBand
 	}
 }

@@ -113,12 +113,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             config.ClippingMode = As(from.Config.ClippingMode, config.ClippingMode);
             config.Offset = from.Config.Offset;
             config.InnerRadius = from.Config.InnerRadius;
-            config.AxisMode = As(from.Config.AxisMode, config.AxisMode);
+            config.AxisMode = from.Config.AxisMode == Def.AxisMode.Polygon ? global::GrapeCity.DataVisualization.Options.AxisMode.Polygonal : As(from.Config.AxisMode, config.AxisMode);
             config.ShowNulls = As(from.Config.ShowNulls, config.ShowNulls);
             config.StartAngle = from.Config.StartAngle;
             config.SwapAxes = from.Config.SwapAxes;
             config.Sweep = from.Config.Sweep;
-            config.LineAspect = As(from.Config.LineAspect, config.LineAspect);
+            config.LineAspect = from.Config.LineAspect == Def.LineAspect.Curve ? global::GrapeCity.DataVisualization.Options.LineAspect.Spline : As(from.Config.LineAspect, config.LineAspect);
             config.Bar = new BarOption
             {
                 BottomWidth = from.Config.Bar.BottomWidth, NeckHeight = from.Config.Bar.NeckHeight,
@@ -185,6 +185,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 case Def.PlotType.Funnel3D:
                     name = "Funnel";
                     break;
+                // The template manager's clustered bar is the DV column (a bar when its axes are swapped), its
+                // spiral and polar kinds the DV polar column and polar bar.
+                case Def.PlotType.ClusteredBar:
+                    name = "Column";
+                    break;
+                case Def.PlotType.Spiral:
+                    name = "PolarColumn";
+                    break;
+                case Def.PlotType.Polar:
+                    name = "PolarBar";
+                    break;
                 case Def.PlotType.XYBubble:
                     name = "Bubble";
                     break;
@@ -211,8 +222,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             }
         }
 
-        /// <summary>The definition model's enums carry the DV model's value names: a value is taken over by name.</summary>
-        private static T As<T>(object value, T fallback) where T : struct =>
-            Enum.TryParse(value.ToString(), out T result) && Enum.IsDefined(typeof(T), result) ? result : fallback;
+        /// <summary>
+        /// The definition model's enums carry the DV model's value names: a value is taken over by name (by any of its
+        /// names where the definition model gives it two, as AxisType Value and Y).
+        /// </summary>
+        private static T As<T>(object value, T fallback) where T : struct
+        {
+            var names = value is Enum ? Enum.GetNames(value.GetType()).Where(n => Equals(Enum.Parse(value.GetType(), n), value)) : new[] { value.ToString() };
+            foreach (var name in names)
+                if (Enum.TryParse(name, out T result) && Enum.IsDefined(typeof(T), result))
+                    return result;
+            return fallback;
+        }
     }
 }

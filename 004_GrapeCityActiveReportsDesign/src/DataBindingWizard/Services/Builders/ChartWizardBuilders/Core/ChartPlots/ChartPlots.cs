@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart.GaugeChart.SettingsModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders.Core.CustomChartSettingsBuilders.GaugeCustomSettingsBuilder;
-using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.Definition.TemplateManager;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders.Core.ChartPlots
