@@ -277,9 +277,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// The constructor adds one dataset straight away, so the wizard opens with DataSet1
 		/// already in the list.
 		/// </summary>
-		public DataSetCollectionModel(IValidator validator, Action<Action<ParameterInfo2>, string> selectParameterFn, string providerName, Func<Query, DataBindingWizard.ViewModels.WizardManager.QueryValidationSettings> getQueryValidationSettings)
+		public DataSetCollectionModel(ParentViewModel validator, Action<Action<ParameterInfo2>, string> selectParameterFn, string providerName, Func<Query, DataSourceWizard.QueryValidationSettings> getQueryValidationSettings)
 		{
-			DataSets = new NamedItemCollection<QueryDesignerViewModel>(() => new QueryDesignerViewModel(validator,
+			DataSets = new DataSetListViewModel<QueryModel>(() => new QueryModel(validator,
 				selectParameterFn, providerName, getQueryValidationSettings));
 			DataSets.AddCommand?.Execute(null);
 		}
@@ -290,7 +290,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		IEnumerable<IDataSetItem> DataSourceWizard.IDataSetsProvider.DataSets => DataSets?.Items;
 
-		public NamedItemCollection<QueryDesignerViewModel> DataSets { get; }
+		public DataSetListViewModel<QueryModel> DataSets { get; }
 	}
 
 	internal class DataSetDefinition

@@ -421,14 +421,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 var firstQuery = dialog.Queries.FirstOrDefault();
                 setCommandText(firstQuery);
 
-                var dcs = _serviceProvider.GetService(typeof(ITreeViewModel)) as ReportExplorerTree;
+                var dcs = _serviceProvider.GetService(typeof(ITreeView)) as ReportExplorer2;
                 if (dialog.Queries.Any() && dcs != null)
                 {
                     // Skip(1) leaves out the first query, which this data set already received.
                     var autonames = dialog.Queries.Skip(1);
                     foreach (var autoname in autonames)
                     {
-                        dcs.AddDataSetWithNested(DataSource, autoname, credentials);
+                        dcs.AddDataSetWithNested(DataSource, autoname, new Credentials2(credentials.UserName, credentials.Password));
                     }
                 }
             }
@@ -941,7 +941,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             {
                 Invoke(new MethodInvoker(() => FieldsPage.LoadFields(dbFields)));
             }
-            var uiPushBinding = _serviceProvider.GetService(typeof(ITreeViewModel)) as ReportExplorerTree;
+            var uiPushBinding = _serviceProvider.GetService(typeof(ITreeView)) as ReportExplorer2;
             var reportDataSetsDescriptor = TypeDescriptor.GetProperties(_report)["DataSets"];
             using (new Tools.ComponentUpdate.ComponentUpdate(_report, reportDataSetsDescriptor))
             {
