@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             new AssemblyDescriptor(typeof(SectionReport).Assembly),
             new AssemblyDescriptor(typeof(GrapeCity.ActiveReports.Core.Document.Page).Assembly),
             new AssemblyDescriptor(typeof(Chart.SharpGraphCore).Assembly),
-            new AssemblyDescriptor(typeof(Chart.Win.SharpGraph).Assembly),
+            new AssemblyDescriptor(typeof(Chart.Win.HitTest).Assembly),
         };
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			RegisterAssembly(typeof(SectionReport).Assembly);
 			RegisterAssembly(typeof(SectionReportComponentDesigner).Assembly);
 			RegisterAssembly(typeof(SharpGraphCore).Assembly);
-			RegisterAssembly(typeof(SharpGraph).Assembly);
+			RegisterAssembly(typeof(Chart.Win.HitTest).Assembly);
 			RegisterAssembly(typeof(GrapeCity.ActiveReports.Core.Document.Page).Assembly);
 			RegisterAssembly(typeof(Report).Assembly);
 			RegisterAssembly(typeof(Variant).Assembly);

@@ -1379,7 +1379,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			var designer = GetReportChartDesigner(param);
 			if (designer != null)
 			{
-				designer.OpenCustomize();
+				designer.Verbs.Cast<DesignerVerb>().FirstOrDefault(v => v.Text == CommonResources.CHARTVERBCUSTOMIZE)?.Invoke();
 			}
 		}
 
@@ -1388,11 +1388,11 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			var designer = GetReportChartDesigner(param);
 			if (designer != null)
 			{
-				designer.OpenWizard();
+				designer.Verbs.Cast<DesignerVerb>().FirstOrDefault(v => v.Text == CommonResources.CHARTVERBWIZARD)?.Invoke();
 			}
 		}
 
-		private ReportChartDesigner GetReportChartDesigner(object param)
+		private IDesigner GetReportChartDesigner(object param)
 		{
 			if (param == null)
 			{
@@ -1406,8 +1406,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 				{
 					throw new Exception("ChartConrol name does not exists.");
 				}
-				// A name is looked up among the host container's components. The cast fails if
-				// that control's designer is not a ReportChartDesigner.
+				// A name is looked up among the host container's components. The chart's designer
+				// (ReportChartDesigner, when the chart designer is there) runs the verb.
 				chart = _host.Container.Components[name] as ChartControl;
 			}
 			else if (param is ChartControl)
@@ -1418,7 +1418,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			{
 				throw new Exception("ChartControl does not exists.");
 			}
-			return (ReportChartDesigner)_host.GetDesigner(chart);
+			return _host.GetDesigner(chart);
 		}
 
 		internal UndoManager UndoManager { get { return _undoManager; } }
