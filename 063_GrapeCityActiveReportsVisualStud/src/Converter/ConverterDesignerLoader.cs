@@ -18,7 +18,7 @@ using Microsoft.CSharp;
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {
 	[ComVisible(false)]
-	public class ConverterDesignerLoader : DesignerLoader
+	public class ConverterDesignerLoader : DesignerLoader, IServiceProvider
 	{
 		bool _dirty;
 		readonly string _fileName;

@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
             // site.
             Host.Sites.Remove(site.Name);
             Host.Sites[newName] = site;
-            site.SetName(newName);
+            site.Name = newName;
         }
     }
 

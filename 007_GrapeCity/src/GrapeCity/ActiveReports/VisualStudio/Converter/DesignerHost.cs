@@ -1130,7 +1130,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
             {
                 if (_selectionService == null)
                 {
-                    _selectionService = new SelectionService(this);
+                    _selectionService = new global::GrapeCity.ActiveReports.Design.Win.Internal.DesignSelectionService(this);
                 }
                 return _selectionService;
             }
