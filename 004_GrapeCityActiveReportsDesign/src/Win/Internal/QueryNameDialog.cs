@@ -1,3 +1,5 @@
+// StyleSheetNameDialog, the name the style sheet editors (077's StyleSheetEditorForm, 007's StyleSheetEditor2) use, is this dialog.
+global using StyleSheetNameDialog = GrapeCity.ActiveReports.Design.Win.Internal.QueryNameDialog;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
