@@ -1,14 +1,14 @@
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
-	/// File dialogs that ask for more than the file: a control of further settings (the map's ESRI import quality) or
-	/// further ways to open it (the file panel's "open as library"). The common dialog is shown as it is; what it does
-	/// not hold is asked right after, in a small dialog of its own. Written from its callers (declared nowhere).
+	/// File dialogs that ask for more than the file: a control of further settings (the map's ESRI import quality). The
+	/// common dialog is shown as it is; what it does not hold is asked right after, in a small dialog of its own. Written
+	/// from its callers (declared nowhere). The open dialog's extra ways to open a file ("open as library") are
+	/// OpenFileDialogExtension's.
 	/// </summary>
 	internal static class FileDialogExtension
 	{
@@ -20,26 +20,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return result;
 			customControl.Dock = DockStyle.Fill;
 			return ShowExtra(owner, dialog.Title, customControl, customControl.PreferredSize);
-		}
-
-		/// <summary>
-		/// Shows the dialog, then offers a plain open and the given ways; <paramref name="selectedIndex"/> is the index of
-		/// the chosen way in <paramref name="options"/>, or -1 for a plain open.
-		/// </summary>
-		public static DialogResult ShowDialog(this FileDialog dialog, IWin32Window owner, string[] options, out int selectedIndex)
-		{
-			selectedIndex = -1;
-			var result = dialog.ShowDialog(owner);
-			if (result != DialogResult.OK || options == null || options.Length == 0)
-				return result;
-			var list = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false };
-			list.Items.Add(CommonResources.Open);
-			list.Items.AddRange(options.Cast<object>().ToArray());
-			list.SelectedIndex = 0;
-			result = ShowExtra(owner, dialog.Title, list, new Size(240, 20 * (options.Length + 2)));
-			if (result == DialogResult.OK)
-				selectedIndex = list.SelectedIndex - 1;
-			return result;
 		}
 
 		private static DialogResult ShowExtra(IWin32Window owner, string title, Control content, Size contentSize)
