@@ -71,10 +71,10 @@ internal class ReportItemWizardHelper2
             return Enumerable.Empty<string>();
         }
 
-        // The map is keyed by data set name; entries with null or empty field lists are dropped.
-        var validFieldsBaseSets = DataSetSchemaMapper.GetDataSetFieldsMap(selectedDataSets, serviceContainer, report)
+        // The map is keyed by data set; entries with null or empty field lists are dropped.
+        var validFieldsBaseSets = DataSetFieldMapper.GetDataSetFieldsMap(selectedDataSets, serviceContainer, report)
             .Where(e => e.Value != null && e.Value.Count() > 0)
-            .Select(e => e.Key);
+            .Select(e => e.Key.DataSetName);
 
         // The result is lazy, so the mapper's result is filtered again each time it is enumerated.
         return validFieldsBaseSets;
