@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     {
                         // The wizard action is looked up only after confirming that at least one
                         // usable dataset exists.
-                        return WizardManager.TryGetWizardAction(reportItemType, out action,
+                        return DataBindingWizard.ViewModels.WizardManager.TryGetWizardAction(reportItemType, out action,
                             designer.AutoInvokeDataRegionWizardConfigurator);
                     }
                 }
