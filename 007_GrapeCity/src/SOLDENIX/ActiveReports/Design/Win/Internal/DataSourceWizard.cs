@@ -492,9 +492,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(step.ViewModel.ConnectionString, EncodingParameters.Default);
 					break;
 				case WizardStepFactory.JsonApiDataSourceStep step:
-					// When the web API has HTTP headers the value is encoded with UseJValue, and
-					// otherwise with the default encoding.
-					Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(step.ViewModel.ConnectionString, step.HasHeaders ? EncodingParameters.UseJValue : EncodingParameters.Default);
+					// When the web API has HTTP headers the value is encoded with quotes (as the kept
+					// wizard does), and otherwise with the default encoding.
+					Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(step.ViewModel.ConnectionString, step.HasHeaders ? EncodingParameters.Quotes : EncodingParameters.Default);
 					break;
 				case WizardStepFactory.IDatabaseConnectionStep step:
 					// A connection taken from configuration is stored by name only. Otherwise the
@@ -1098,7 +1098,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							DataProvider = "XML",
 							ConnectString = ConnectionString,
 						},
-					});
+					}, default(Credentials));
 					return Schema;
 				}
 
@@ -1176,6 +1176,23 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			public sealed class XmlDataSetsStep : WizardStepBase<QueryDataSourceViewModel>, DataSourceWizard.IBeforeNextStep
 			{
+				/// <summary>
+				/// The query is validated against the connection string of the connection step; both have
+				/// the report parameters substituted at each validation. The schema is loaded before the
+				/// first data set is added.
+				/// </summary>
+				public XmlDataSetsStep(ParentViewModel validator, string providerName, DataSchema schema, Action<Action<ParameterInfo2>, string> selectParameterFn, IEnumerable<ParameterViewModel2> parameters, string connectionString)
+					: base(new QueryDataSourceViewModel(validator, selectParameterFn, q =>
+					{
+						q.CommandText = ExpressionParameterBinder.EvaluateExpression(q.CommandText, parameters, true);
+						return new QueryValidationSettings((string)ExpressionParameterBinder.EvaluateExpression((ExpressionInfo)connectionString, parameters, true), providerName, q);
+					}))
+				{
+					ViewModel.QueryEditor.LoadSchema(schema);
+					ViewModel.DataSets.AddCommand?.Execute(null);
+					ViewModel.DataSets.Items.ListChanged += (sender, args) => RaiseCanGoNextChanged();
+				}
+
 				public override bool CanGoNext()
 				{
 					return ViewModel.DataSets.Items.Any(a => !String.IsNullOrEmpty(a.Query));
@@ -1267,7 +1284,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							ConnectString = ExpressionParameterBinder.EvaluateExpression((ExpressionInfo)ViewModel.ConnectionString, _parameters, true),
 						},
 					};
-					Schema = await _service.GetSchemaAsync(dataSource);
+					Schema = await _service.GetSchemaAsync(dataSource, default(Credentials));
 					return Schema != null;
 				}
 
@@ -1382,7 +1399,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					};
 
 					// The root JSONPath "$" asks for the schema of the whole document.
-					Schema = await service.GetSchemaAsync(dataSource, new Query { CommandText = (ExpressionInfo)"$" });
+					Schema = await service.GetSchemaAsync(dataSource, new Query { CommandText = (ExpressionInfo)"$" }, default(Credentials));
 					return Schema != null;
 				}
 
@@ -1439,6 +1456,21 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			public sealed class ValidatedDataSetsStep : WizardStepBase<QueryDataSourceViewModel>, DataSourceWizard.IBeforeNextStep
 			{
+				/// <summary>
+				/// The JSON data sets: as the XML step, with the JSON schema of the connection step.
+				/// </summary>
+				public ValidatedDataSetsStep(ParentViewModel validator, string connectionString, string providerName, DataSchemaResult schema, Action<Action<ParameterInfo2>, string> selectParameterFn, IEnumerable<ParameterViewModel2> parameters)
+					: base(new QueryDataSourceViewModel(validator, selectParameterFn, q =>
+					{
+						q.CommandText = ExpressionParameterBinder.EvaluateExpression(q.CommandText, parameters, true);
+						return new QueryValidationSettings((string)ExpressionParameterBinder.EvaluateExpression((ExpressionInfo)connectionString, parameters, true), providerName, q);
+					}))
+				{
+					ViewModel.QueryEditor.LoadSchema(schema);
+					ViewModel.DataSets.AddCommand?.Execute(null);
+					ViewModel.DataSets.Items.ListChanged += (sender, args) => RaiseCanGoNextChanged();
+				}
+
 				public override bool CanGoNext()
 				{
 					return ViewModel.DataSets.Items.Any(a => !String.IsNullOrEmpty(a.Query));
@@ -1510,7 +1542,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						},
 					};
 
-					Schema = service.GetSchema(dataSource, new Query { CommandText = (ExpressionInfo)"$" });
+					Schema = service.GetSchema(dataSource, new Query { CommandText = (ExpressionInfo)"$" }, default(Credentials));
 					return Schema != null;
 				}
 
