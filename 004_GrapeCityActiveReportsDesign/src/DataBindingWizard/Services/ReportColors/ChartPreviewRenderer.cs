@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using System.ComponentModel;
 using System.ComponentModel.Design;
-using GrapeCity.ActiveReports.Core.Rdl.Serialization;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component;
 using System.Drawing;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
@@ -80,8 +77,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 			styleTree?.TryFindNode(BaseType, out chartNode);
 			var style = chartNode?.Value;
 			var palette = GetPalette(chartNode);
-			// The wizard builds the chart definition; it draws as the DV chart it is saved as.
-			var chart = new DesignTimeDvChart(ChartXmlWriter.ToDV(DataBindingProcessor.BuildPreviewChart(_chartModel, style, palette, DefaultSize)), new PreviewSite(_serviceProvider));
+			var chart = new ChartComponent(DataBindingProcessor.BuildPreviewChart(_chartModel, style, palette, DefaultSize), _serviceProvider);
 
 			var width = PreviewSize.Width;
 			var height = PreviewSize.Height;
@@ -137,24 +133,6 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 			container.AddService(typeof(GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext), context);
 			container.AddService(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), evaluatorService);
 			return container;
-		}
-
-		/// <summary>The preview chart's site: the preview's services, no container.</summary>
-		private sealed class PreviewSite : ISite
-		{
-			private readonly IServiceProvider _services;
-
-			public PreviewSite(IServiceProvider services) => _services = services;
-
-			public IComponent Component => null;
-
-			public IContainer Container => null;
-
-			public bool DesignMode => true;
-
-			public string Name { get; set; }
-
-			public object GetService(Type serviceType) => _services?.GetService(serviceType);
 		}
 	}
 }
