@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     #region Constructors (1)
 
-        internal DataSourceTile(DataSourceTileViewModel viewModel, BindingContext ui)
+        internal DataSourceTile(DataSourceButtonViewModel viewModel, ControlFactory ui)
         {
             FocusBorderColor = SystemColors.ControlDark;
             HoverColor = SystemColors.Control;

@@ -50,25 +50,25 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             tableLayoutPanel1.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 
             // Body contents: title and options input grid.
-            var groupCaption = _ui.Header(DataBindingWizardResources.AdvancedPropertyTitleCaption);
+            var groupCaption = ControlFactory.Header(DataBindingWizardResources.AdvancedPropertyTitleCaption);
 
             var mainWindow = new AdvancedOptionsPanel(_viewModel, _ui)
             {
                 Dock = DockStyle.Fill
             };
 
-            _mainPanel = _ui.VStack(groupCaption, mainWindow);
+            _mainPanel = ControlFactory.VStack(groupCaption, mainWindow);
             _mainPanel.Padding = LayoutConstants.MainPanelPadding;
 
             tableLayoutPanel1.Controls.Add(_mainPanel, 0, 0);
 
             // Buttons bar: cancel and OK buttons.
-            _cancelButton = _ui.Button(CommonSmartPanel.CancelButtonCaption);
+            _cancelButton = ControlFactory.Button(CommonSmartPanel.CancelButtonCaption);
             _cancelButton.Dock = DockStyle.Right;
             _cancelButton.DialogResult = DialogResult.Cancel;
             CancelButton = _cancelButton;
 
-            _okButton = _ui.Button(DataBindingWizardResources.OKCaption);
+            _okButton = ControlFactory.Button(DataBindingWizardResources.OKCaption);
             _okButton.Dock = DockStyle.Right;
             _okButton.DialogResult = DialogResult.OK;
             _okButton.Click += _okButton_Click;
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _buttonsPanel = new TableLayoutPanel
             {
                 Height = 60,
-                BackColor = _ui.ButtonsPanelBackColor,
+                BackColor = ControlFactory.ButtonsPanelBackColor,
                 Padding = LayoutConstants.ButtonPanelPadding,
                 Dock = DockStyle.Bottom,
                 Margin = Padding.Empty,
@@ -89,17 +89,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 },
                 ColumnStyles =
                 {
-                    _ui.ColumnFill(),
-                    _ui.ColumnAuto(),
-                    _ui.ColumnGap(),
-                    _ui.ColumnAuto()
+                    ControlFactory.ColumnFill(),
+                    ControlFactory.ColumnAuto(),
+                    ControlFactory.ColumnGap(),
+                    ControlFactory.ColumnAuto()
                 }
             };
 
             _buttonsPanel.Controls.Add(_okButton, 1, 0);
             _buttonsPanel.Controls.Add(_cancelButton, 3, 0);
 
-            tableLayoutPanel1.Controls.Add(_ui.HorizontalSplitter(), 0, 1);
+            tableLayoutPanel1.Controls.Add(ControlFactory.HorizontalSplitter(), 0, 1);
             tableLayoutPanel1.Controls.Add(_buttonsPanel, 0, 2);
 
             DockPadding.All = 1;

@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _variable.Text = DataBindingWizardResources.SelectParameterCaption;
             _variable.UseColumnTextForLinkValue = true;
 
-            _gridAdvancedOptions = _ui.DataGridView(new BindingSource(ParentVM.Keys, null), grid =>
+            _gridAdvancedOptions = ControlFactory.DataGridView(new BindingSource(ParentVM.Keys, null), grid =>
             {
                 grid.AutoGenerateColumns = false;
                 grid.Columns.AddRange(new DataGridViewColumn[]{ _name, _value, _variable});
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             });
 
             //Delete button.
-            var deleteButton = _ui.WideButton(DataBindingWizardResources.RemoveCaption);
+            var deleteButton = ControlFactory.WideButton(DataBindingWizardResources.RemoveCaption);
             deleteButton.Click += (sender, args) =>
             {
                 foreach (DataGridViewRow currentRow in _gridAdvancedOptions.SelectedRows)
@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     }
                 }
             };
-            var mainGroup = _ui.VStack(_gridAdvancedOptions, deleteButton);
+            var mainGroup = ControlFactory.VStack(_gridAdvancedOptions, deleteButton);
             Controls.Add(mainGroup);
 
             ResumeLayout(false);

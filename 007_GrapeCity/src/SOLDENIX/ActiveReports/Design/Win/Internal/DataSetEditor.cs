@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         TextBox _nameTextBox;
         TextBox _queryTextBox;
         LinkLabel _selectParameter;
-        TreeQueryEditorControl _queryEditor;
+        DdrDesigner.Designers.DataSource.SmartPanel.TreeQueryEditorControl _queryEditor;
 
         public DataSetEditor(ControlFactory loader) : base(loader)
         {
@@ -46,22 +46,22 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             table.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
             table.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
 
-            var nameLabel = Ui.Label(DataBindingWizardResources.DataSetNameHeader);
+            var nameLabel = ControlFactory.Label(DataBindingWizardResources.DataSetNameHeader);
             nameLabel.Padding = new Padding(4, 4, 4, 6);
             nameLabel.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             table.Controls.Add(nameLabel, 0, 0);
 
-            _nameTextBox = Ui.TextBox();
+            _nameTextBox = ControlFactory.TextBox();
             _nameTextBox.Dock = DockStyle.Fill;
             _nameTextBox.Margin = new Padding(1);
             table.Controls.Add(_nameTextBox, 1, 0);
 
-            var pathLabel = Ui.Label(DataBindingWizardResources.JsonPathLabel);
+            var pathLabel = ControlFactory.Label(DataBindingWizardResources.JsonPathLabel);
             pathLabel.Padding = new Padding(4, 4, 4, 6);
             pathLabel.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             table.Controls.Add(pathLabel, 0, 1);
 
-            _queryEditor = new TreeQueryEditorControl
+            _queryEditor = new DdrDesigner.Designers.DataSource.SmartPanel.TreeQueryEditorControl
             {
                 Name = "DefaultFocus",
                 Dock = DockStyle.Fill,
@@ -69,17 +69,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             };
             table.Controls.Add(_queryEditor, 1, 1);
 
-            var queryLabel = Ui.Label(DataBindingWizardResources.JsonQueryLabel);
+            var queryLabel = ControlFactory.Label(DataBindingWizardResources.JsonQueryLabel);
             queryLabel.Padding = new Padding(4, 4, 4, 6);
             queryLabel.TextAlign = System.Drawing.ContentAlignment.TopLeft;
             table.Controls.Add(queryLabel, 0, 2);
 
-            _queryTextBox = Ui.TextBox();
+            _queryTextBox = ControlFactory.TextBox();
             _queryTextBox.Dock = DockStyle.Fill;
             _queryTextBox.Margin = new Padding(1);
             table.Controls.Add(_queryTextBox, 1, 2);
 
-            _selectParameter = Ui.Link(DataBindingWizardResources.InsertParameter);
+            _selectParameter = ControlFactory.Link(DataBindingWizardResources.InsertParameter);
             _selectParameter.Dock = DockStyle.Right;
             table.Controls.Add(_selectParameter, 1, 3);
 
@@ -100,7 +100,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 (
                     value.TwoWayBind(_nameTextBox, m => m.DataSetName, (m, text) => m.DataSetName = text),
                     value.TwoWayBind(_queryTextBox, m => m.Query, (m, text) => m.Query = text),
-                    value.Bind(m => m.IsDataSetNameValid, _nameTextBox, (c, valid) => c.BackColor = valid ? Ui.ValidBackgroundColor : Ui.InvalidBackgroundColor),
+                    value.Bind(m => m.IsDataSetNameValid, _nameTextBox, (c, valid) => c.BackColor = valid ? ControlFactory.ValidBackgroundColor : ControlFactory.InvalidBackgroundColor),
                     _selectParameter.Bind(value.LinkParameterCommand, () =>
                         _queryTextBox.SelectionStart)
                 );
@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 // This only clears the visible text. Any earlier view model receives nothing here.
                 _nameTextBox.Text = string.Empty;
-                _nameTextBox.BackColor = Ui.ValidBackgroundColor;
+                _nameTextBox.BackColor = ControlFactory.ValidBackgroundColor;
                 _queryTextBox.Text = string.Empty;
             }
         }

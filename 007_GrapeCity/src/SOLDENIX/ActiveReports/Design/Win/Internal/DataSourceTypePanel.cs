@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       var row = 0;
       foreach (var buttonVM in buttons)
       {
-        var button = new DataSourceButton(buttonVM, _ui)
+        var button = new DataSourceTile(buttonVM, _ui)
         {
           Size = minSize,
           MinimumSize = minSize,

@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             BackColor = Color.White;
 
-            var header = l.Label(DataBindingWizardResources.ConfigureHttpHeaders);
+            var header = ControlFactory.Label(DataBindingWizardResources.ConfigureHttpHeaders);
             header.Dock = DockStyle.Fill;
             header.Padding = new Padding(15, 10, 10, 0);
             header.AutoSize = true;
@@ -72,19 +72,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _buttonsPanel = new Panel
             {
                 Height = buttonPanelHeight,
-                BackColor = l.ButtonsPanelBackColor,
+                BackColor = ControlFactory.ButtonsPanelBackColor,
                 Padding = new Padding(20, 17, 20, 17),
                 Dock = DockStyle.Fill,
                 Margin = new Padding(0)
             };
 
-            _okButton = l.Button(CommonSmartPanel.OKButtonCaption);
+            _okButton = ControlFactory.Button(CommonSmartPanel.OKButtonCaption);
             // Both buttons dock right, so the one added later sits further left: Cancel ends up
             // left of OK.
             _okButton.Dock = DockStyle.Right;
             _okButton.DialogResult = DialogResult.OK;
 
-            _cancelButton = l.Button(CommonSmartPanel.CancelButtonCaption);
+            _cancelButton = ControlFactory.Button(CommonSmartPanel.CancelButtonCaption);
             _cancelButton.Dock = DockStyle.Right;
             _cancelButton.DialogResult = DialogResult.Cancel;
             // Escape closes the dialog with Cancel. No AcceptButton is set, so Enter stays with

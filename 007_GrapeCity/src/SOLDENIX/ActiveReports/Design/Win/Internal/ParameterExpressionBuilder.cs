@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             var expressionValue = ExpressionPatternConverter.PrepareExpression(expression, _parameters);
             var result = BuildExpressionValue(expressionValue);
-            if (encodingParameters != EncodingParameters.None)
+            if (encodingParameters != EncodingParameters.Default)
             {
                 result = Encode(result, encodingParameters);
             }
