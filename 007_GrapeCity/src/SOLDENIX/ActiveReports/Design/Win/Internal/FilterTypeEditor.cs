@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         public FilterTypeEditor()
             : base()
         {
-            var prov = new DdrCommandBarHandler();
+            var prov = new DdrDesigner.CommandResolver();
             // The command ID is resolved once per editor instance from its symbolic name.
             _commandId = prov.GenerateCommandId("guidReportsCmdSet:icmdEditFilters");
         }

@@ -18,11 +18,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private IEnumerable<DesignerReportType> _cachedDesignerReportTypes;
 		private ReportTypesConfiguration? _configuration;
 
-		public ReportTypeProvider(IDesignConfiguration? configuration = null)
+		public ReportTypeProvider(GrapeCity.ActiveReports.Design.Configuration.IDesignConfiguration? configuration = null)
 		{
 			// With no configuration passed, the global one is used; a null result leaves
-			// _configuration null, so both getters fall back to the defaults.
-			_configuration = (configuration ?? GlobalServices.Instance.EnsureDesignConfiguration())?.ReportTypesConfiguration;
+			// _configuration null, so both getters fall back to the defaults. The design configuration's
+			// report types are the same values as the core ones; SampleReports has no core value.
+			var reportTypes = (configuration ?? GlobalServices.Instance.EnsureDesignConfiguration())?.ReportTypesConfiguration?.ReportTypes;
+			_configuration = reportTypes == null ? null : new ReportTypesConfiguration
+			{
+				ReportTypes = reportTypes.Where(t => t != GrapeCity.ActiveReports.Design.Configuration.ReportTypes.SampleReports)
+					.Select(t => (GrapeCity.ActiveReports.ReportsCore.Configuration.ReportTypes)(int)t).ToList()
+			};
 		}
 
 		/// <summary>

@@ -193,7 +193,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             var designer = (GrapeCity.ActiveReports.Design.Designer)a;
 
-            if (designer.ReportType == GrapeCity.ActiveReports.Common.DesignTime.Report.ReportType.Undefined)
+            if (designer.Report == null)
             {
                 this.Enabled = false;
                 return;
@@ -289,12 +289,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private void RefreshItems()
         {
             treeViewMain.BeginUpdate();
-            // The tree is cleared first so that an undefined report type leaves the library empty
+            // The tree is cleared first so that a designer with no report leaves the library empty
             // rather than showing stale entries.
             _rootNode.Nodes.Clear();
-            // A null designer is not treated as undefined, so items can still be listed when only
+            // A null designer is not treated as one with no report, so items can still be listed when only
             // ServiceProvider and the service are set.
-            if (_designer != null && _designer.ReportType == GrapeCity.ActiveReports.Common.DesignTime.Report.ReportType.Undefined)
+            if (_designer != null && _designer.Report == null)
             {
                 treeViewMain.EndUpdate();
                 return;
