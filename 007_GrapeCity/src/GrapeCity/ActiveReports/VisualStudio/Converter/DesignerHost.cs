@@ -10,6 +10,9 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+// The host's reference and filter services are the page designer host's (any IDesignerHost).
+using ReferenceService = GrapeCity.ActiveReports.Design.Win.Internal.ReferenceService2;
+using TypeDescriptorFilterService = GrapeCity.ActiveReports.Design.Win.Internal.TypeDescriptorFilterService2;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {

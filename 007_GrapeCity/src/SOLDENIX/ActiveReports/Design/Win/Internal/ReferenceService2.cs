@@ -7,19 +7,19 @@ using System.Linq;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
-	/// The <see cref="IReferenceService"/> of <see cref="DesignerHost2"/> (written from the host): the references
+	/// The <see cref="IReferenceService"/> of <see cref="DesignerHost2"/> and the converter's DesignerHost (written from the hosts): the references
 	/// are the components sited in the host, named by their site names (compared without case, as the host does).
 	/// </summary>
 	internal sealed class ReferenceService2 : IReferenceService
 	{
-		private readonly DesignerHost2 _host;
+		private readonly IDesignerHost _host;
 
-		public ReferenceService2(DesignerHost2 host)
+		public ReferenceService2(IDesignerHost host)
 		{
 			_host = host;
 		}
 
-		private IEnumerable<IComponent> Components => _host.Components.Cast<IComponent>();
+		private IEnumerable<IComponent> Components => _host.Container.Components.Cast<IComponent>();
 
 		public IComponent GetComponent(object reference) => reference is IComponent component && Components.Contains(component) ? component : null;
 

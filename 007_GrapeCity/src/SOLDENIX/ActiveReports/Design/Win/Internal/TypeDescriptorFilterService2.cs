@@ -5,15 +5,15 @@ using System.ComponentModel.Design;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
-	/// The <see cref="ITypeDescriptorFilterService"/> of <see cref="DesignerHost2"/> (written from the host): the
+	/// The <see cref="ITypeDescriptorFilterService"/> of <see cref="DesignerHost2"/> and the converter's DesignerHost (written from the hosts): the
 	/// attributes, events and properties of a component pass through the pre- and post-filters of its designer when
 	/// that designer is an <see cref="IDesignerFilter"/>. The result may be cached once the component has a designer.
 	/// </summary>
 	internal sealed class TypeDescriptorFilterService2 : ITypeDescriptorFilterService
 	{
-		private readonly DesignerHost2 _host;
+		private readonly IDesignerHost _host;
 
-		public TypeDescriptorFilterService2(DesignerHost2 host)
+		public TypeDescriptorFilterService2(IDesignerHost host)
 		{
 			_host = host;
 		}
