@@ -30,6 +30,11 @@ namespace GrapeCity.ActiveReports.PageReportModel
         public ExpressionInfo Value { get; set; }
 
         /// <summary>
+        /// Gets or sets the CSS class names that HTML output gives the item (kept in the model only).
+        /// </summary>
+        public ExpressionInfo CustomCSSClasses { get; set; }
+
+        /// <summary>
         /// Gets or sets the setting that defines whether the output renders as an element. 
         /// </summary>
         /// <remarks>

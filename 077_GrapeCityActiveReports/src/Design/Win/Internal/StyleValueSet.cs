@@ -89,6 +89,91 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		private Dictionary<string, object> _styleDefaultsDict;
 
+		private readonly Style _parent;
+
+		/// <summary>
+		/// Resolves every setting of <paramref name="style"/>: an inherited one is looked up in
+		/// <paramref name="parent"/> and its ancestors, each expression is evaluated with
+		/// <paramref name="evaluator"/>, and a value that cannot be evaluated or converted keeps its
+		/// default. A null style gives an empty set that callers fill through the indexer.
+		/// </summary>
+		public StyleValueSet(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService evaluator, Style style, Style parent)
+		{
+			_style = style;
+			_parent = parent;
+			_styleDict = new Dictionary<string, StyleBinding>();
+			_styleDefaultsDict = new Dictionary<string, object>();
+			if (style == null)
+				return;
+			T Eval<T>(Expression e, T d, Func<object, T> convert)
+			{
+				try
+				{
+					object v = evaluator?.Evaluate(e);
+					return v == null ? d : convert(v);
+				}
+				catch (Exception)
+				{
+					return d;
+				}
+			}
+			Func<Expression, string, string> text = (e, d) => Eval(e, d, Convert.ToString);
+			Func<Expression, int, int> number = (e, d) => Eval(e, d, Convert.ToInt32);
+			Add("DefaultBorderWidth", text, s => s.BorderWidth.Default);
+			Add("LeftBorderWidth", text, s => s.BorderWidth.Left);
+			Add("TopBorderWidth", text, s => s.BorderWidth.Top);
+			Add("RightBorderWidth", text, s => s.BorderWidth.Right);
+			Add("BottomBorderWidth", text, s => s.BorderWidth.Bottom);
+			Add("DefaultBorderStyle", text, s => s.BorderStyle.Default);
+			Add("LeftBorderStyle", text, s => s.BorderStyle.Left);
+			Add("TopBorderStyle", text, s => s.BorderStyle.Top);
+			Add("RightBorderStyle", text, s => s.BorderStyle.Right);
+			Add("BottomBorderStyle", text, s => s.BorderStyle.Bottom);
+			Add("DefaultBorderColor", text, s => s.BorderColor.Default);
+			Add("LeftBorderColor", text, s => s.BorderColor.Left);
+			Add("TopBorderColor", text, s => s.BorderColor.Top);
+			Add("RightBorderColor", text, s => s.BorderColor.Right);
+			Add("BottomBorderColor", text, s => s.BorderColor.Bottom);
+			Add("BackgroundColor", text, s => s.BackgroundColor);
+			Add("PaddingLeft", text, s => s.PaddingLeft);
+			Add("PaddingTop", text, s => s.PaddingTop);
+			Add("PaddingRight", text, s => s.PaddingRight);
+			Add("PaddingBottom", text, s => s.PaddingBottom);
+			Add("WritingMode", text, s => s.WritingMode);
+			Add("FontFamily", text, s => s.FontFamily);
+			Add("FontSize", text, s => s.FontSize);
+			Add("FontStyle", text, s => s.FontStyle);
+			Add("TextDecoration", text, s => s.TextDecoration);
+			Add("FontWeight", text, s => s.FontWeight);
+			Add("Direction", text, s => s.Direction);
+			Add("WrapMode", text, s => s.WrapMode);
+			Add("Color", text, s => s.Color);
+			Add("TextAlign", text, s => s.TextAlign);
+			Add("TextJustify", text, s => s.TextJustify);
+			Add("VerticalAlign", text, s => s.VerticalAlign);
+			Add("Format", text, s => s.Format);
+			Add("LineHeight", text, s => s.LineHeight);
+			Add("Language", text, s => s.Language);
+			Add("BackgroundGradientType", text, s => s.BackgroundGradientType);
+			Add("BackgroundGradientEndColor", text, s => s.BackgroundGradientEndColor);
+			Add("Calendar", text, s => s.Calendar);
+			Add("NumeralLanguage", text, s => s.NumeralLanguage);
+			Add("NumberingStyle", text, s => s.NumberingStyle);
+			Add("LineSpacing", text, s => s.LineSpacing);
+			Add("CharacterSpacing", text, s => s.CharacterSpacing);
+			Add("ShadowOffset", text, s => s.ShadowOffset);
+			Add("LeadingChar", text, s => s.LeadingChar);
+			Add("TextIndent", text, s => s.TextIndent);
+			Add("UnicodeBiDi", text, s => s.UnicodeBiDi);
+			Add("UprightInVerticalText", text, s => s.UprightInVerticalText);
+			Add("NumeralVariant", number, s => s.NumeralVariant);
+			Add("MinCondenseRate", number, s => s.MinCondenseRate);
+			Add("Angle", number, s => s.Angle);
+			Add("HeadingLevel", number, s => s.HeadingLevel);
+			Add("MaxLevel", number, s => s.MaxLevel);
+			Add<bool>("ShrinkToFit", (e, d) => Eval(e, d, Convert.ToBoolean), s => s.ShrinkToFit);
+		}
+
 		public Length DefaultBorderWidth
 		{
 			get { return new Length(GetValueOrDefault<string>()); }
@@ -440,7 +525,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			do
 			{
 				expression = selector(style);
-				style = style.ParentStyle;
+				style = style == _style ? _parent : style.ParentStyle;
 			}
 			while (expression.IsInheritedValue() && style != null);
 
