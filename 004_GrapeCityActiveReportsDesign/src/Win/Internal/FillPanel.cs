@@ -18,7 +18,7 @@ internal class FillPanel : PanelEx
         Dock = DockStyle.Top;
     }
 
-    override public LayoutEngine LayoutEngine => RowLayoutEngine.Instance;
+    override public LayoutEngine LayoutEngine => EqualWidthLayout.Instance;
 
     public override Size GetPreferredSize(Size proposedSize)
     {

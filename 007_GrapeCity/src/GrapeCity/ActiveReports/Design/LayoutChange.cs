@@ -61,6 +61,10 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>
 		/// report has been resized.
 		/// </summary>
-		ReportSize
+		ReportSize,
+		/// <summary>
+		/// another control than the toolbox's tool has been selected to place or apply.
+		/// </summary>
+		SelectedControl
 	}
 }

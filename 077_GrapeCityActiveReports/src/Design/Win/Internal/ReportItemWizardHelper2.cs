@@ -72,9 +72,9 @@ internal class ReportItemWizardHelper2
         }
 
         // The map is keyed by data set name; entries with null or empty field lists are dropped.
-        var validFieldsBaseSets = DataSetSchemaMapper.GetDataSetFieldsMap(selectedDataSets, serviceContainer, report)
+        var validFieldsBaseSets = DataSetFieldMapper.GetDataSetFieldsMap(selectedDataSets, serviceContainer, report)
             .Where(e => e.Value != null && e.Value.Count() > 0)
-            .Select(e => e.Key);
+            .Select(e => e.Key.DataSetName);
 
         // The result is lazy, so the mapper's result is filtered again each time it is enumerated.
         return validFieldsBaseSets;

@@ -300,9 +300,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Restrictions are computed on the filtered items only; with Shift, Left and Up get no
 			// restriction.
 			var restrictions = GetRestrictions(glyphContainer, reportItems, keys, shiftPressed, 0.001f);
-			IControlMover manipulator = new ControlMoveSnapper(glyphContainer);
+			var manipulator = new SnapController(glyphContainer);
 
-			manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<IMovingPointsProvider>().ToList(), hitTestPoint);
+			manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<ControlView>().ToList(), hitTestPoint);
 			var movementTotal = manipulator.MoveByStep(deltaF, MoveControlsOptions.None, restrictions);
 
 			int t = reportItems.Count();
@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					// Restart the move for the remaining controls
 					manipulator.EndMove();
-					manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<IMovingPointsProvider>().ToList(), hitTestPoint);
+					manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<ControlView>().ToList(), hitTestPoint);
 				}
 			}
 

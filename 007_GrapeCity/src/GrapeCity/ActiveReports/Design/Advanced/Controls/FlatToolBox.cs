@@ -452,7 +452,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
         {
             // Only a change of selected control releases the active tool. Other layout changes
             // keep the tool armed.
-            if (e.Type != LayoutChangedType.SelectedControl)
+            if (e.Type != LayoutChangeType.SelectedControl)
             {
                 return;
             }
