@@ -464,6 +464,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             Initialize(component);
         }
 
+        public ReportItem Parent => _parent;
+
         protected override Pointer CreateItem(Type type)
         {
             return new Pointer

@@ -155,6 +155,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
       ActionLists.Add(new TablixActionList(this));
     }
 
+    /// <summary>
+    /// Rebuilds the internal designer's rows, columns and hierarchies from the report item after
+    /// the tablix was rebuilt in place (by the data binding wizard).
+    /// </summary>
+    public void Reinitialize(IComponent component)
+    {
+      InternalDesigner.Reset(ReportItem);
+      SynchronizeWithComponent();
+    }
+
     internal TxDesigner InternalDesigner { get; private set; }
 
     internal override StyleDesigner StyleDesigner

@@ -177,10 +177,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         // The wizard may return null when it cannot run. In that case nothing is refreshed.
         if (_connectionBuilder is CsvConnectionBuilder csvConnectionBuilder)
         {
-          Action runWizard = csvConnectionBuilder.GetWizardAction();
-          if (runWizard != null)
+          // The built CSV builder holds the string only: the page runs its wizard, showing the
+          // evaluated text; cancelling keeps the connection string.
+          var eval = ServiceProvider.GetService(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService)) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
+          var csvForm = new GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.CsvConnectionStringEditorForm(eval?.Evaluate(csvConnectionBuilder.ConnectionString)?.ToString(), _resourceLocator);
+          if (csvForm.ShowDialog() == DialogResult.OK)
           {
-            runWizard();
+            csvConnectionBuilder.ConnectionString = ExpressionInfo.Parse(csvForm.ConnectionString);
             UpdateConnectionString();
           }
         }
