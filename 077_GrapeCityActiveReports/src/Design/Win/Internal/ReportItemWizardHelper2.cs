@@ -71,7 +71,7 @@ internal class ReportItemWizardHelper2
             return Enumerable.Empty<string>();
         }
 
-        // The map is keyed by data set name; entries with null or empty field lists are dropped.
+        // The map is keyed by data set; entries with null or empty field lists are dropped.
         var validFieldsBaseSets = DataSetFieldMapper.GetDataSetFieldsMap(selectedDataSets, serviceContainer, report)
             .Where(e => e.Value != null && e.Value.Count() > 0)
             .Select(e => e.Key.DataSetName);
