@@ -156,12 +156,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
     }
 
     /// <summary>
-    /// Rebuilds the internal designer's rows, columns and hierarchies from the report item after
-    /// the tablix was rebuilt in place (by the data binding wizard).
+    /// Builds the internal designer (rows, columns, hierarchies, shadowed properties) again from the
+    /// report item, as Initialize does, after the tablix was rebuilt in place (by the data binding
+    /// wizard); the view model then reads the new one.
     /// </summary>
     public void Reinitialize(IComponent component)
     {
-      InternalDesigner.Reset(ReportItem);
+      InitializeProperties();
+      ViewModel.Update(false);
       SynchronizeWithComponent();
     }
 
