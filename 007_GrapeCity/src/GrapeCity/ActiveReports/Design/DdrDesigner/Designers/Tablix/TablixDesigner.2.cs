@@ -155,6 +155,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
       ActionLists.Add(new TablixActionList(this));
     }
 
+    /// <summary>
+    /// Builds the internal designer (rows, columns, hierarchies, shadowed properties) again from the
+    /// report item, as Initialize does, after the tablix was rebuilt in place (by the data binding
+    /// wizard); the view model then reads the new one.
+    /// </summary>
+    public void Reinitialize(IComponent component)
+    {
+      InitializeProperties();
+      ViewModel.Update(false);
+      SynchronizeWithComponent();
+    }
+
     internal TxDesigner InternalDesigner { get; private set; }
 
     internal override StyleDesigner StyleDesigner
