@@ -21,6 +21,21 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		/// </summary>
 		public bool AllowDragNDropStart { get; set; }
 
+		private TabStyle _displayStyle = TabStyle.Default;
+
+		/// <summary>
+		/// The tabs' look: Buttons draws them as buttons; the other styles as the usual tabs of the control.
+		/// </summary>
+		public TabStyle DisplayStyle
+		{
+			get => _displayStyle;
+			set
+			{
+				_displayStyle = value;
+				Appearance = value == TabStyle.Buttons ? TabAppearance.Buttons : TabAppearance.Normal;
+			}
+		}
+
 		public Action<IColorableControl> ReApplyColors { get; set; }
 
 		public IEnumerable<ColorableElement> GetElements()

@@ -213,7 +213,7 @@ internal static class TemplateManager
         // Percent is true when any value axis bound to this plot by name uses a percent scale.
         // Other plots' axes do not count.
         var percent = chart.PlotArea.Axes
-            .Any(axis => axis.Type == AxisType.Value && axis.Plots.Contains(plot.Name) &&
+            .Any(axis => axis.Type == AxisType.Y && axis.Plots.Contains(plot.Name) &&
                          axis.Scale == ValueScaleType.Percent);
 
         // The plot type name serves as the prefix. For example, Area with stacked=true and
@@ -466,8 +466,8 @@ internal static class TemplateManager
         plot = plot?.ResetPlot() ?? CreatePlot();
         // New axes are bound to the plot by name, so the plot must exist before the axes are
         // created.
-        axisX = axisX?.ResetAxis() ?? CreateAxis(chart, AxisXTitle, AxisType.Category, plot.Name);
-        axisY = axisY?.ResetAxis() ?? CreateAxis(chart, AxisYTitle, AxisType.Value, plot.Name);
+        axisX = axisX?.ResetAxis() ?? CreateAxis(chart, AxisXTitle, AxisType.X, plot.Name);
+        axisY = axisY?.ResetAxis() ?? CreateAxis(chart, AxisYTitle, AxisType.Y, plot.Name);
 
         axisY.MajorGrid = true;
         axisY.MajorGridStyle.BorderStyle.Default = SolidBorderStyle;
@@ -493,8 +493,8 @@ internal static class TemplateManager
         // The plot and axes built here are discarded. Only the designer is passed to the wizard
         // context.
         var plot = CreatePlot();
-        CreateAxis(chart, AxisXTitle, AxisType.Category, plot.Name);
-        CreateAxis(chart, AxisYTitle, AxisType.Value, plot.Name);
+        CreateAxis(chart, AxisXTitle, AxisType.X, plot.Name);
+        CreateAxis(chart, AxisYTitle, AxisType.Y, plot.Name);
         return new ChartWizardContext(designer);
     }
 
@@ -665,7 +665,7 @@ internal static class TemplateManager
         context.Plot.Config.SwapAxes = false;
         context.Plot.Config.StartAngle = 0;
         context.Plot.Config.Sweep = 360;
-        context.Plot.Config.AxisMode = AxisMode.Standard;
+        context.Plot.Config.AxisMode = AxisMode.Cartesian;
         // An inner radius of 0.5 makes a doughnut. ResolveTemplateType treats any non-zero radius
         // as a doughnut.
         context.Plot.Config.InnerRadius = type == DvChartTemplateType.Doughnut ||
@@ -702,7 +702,7 @@ internal static class TemplateManager
     {
         context.Plot.Config.StartAngle = 0;
         context.Plot.Config.Sweep = 360;
-        context.Plot.Config.AxisMode = AxisMode.Standard;
+        context.Plot.Config.AxisMode = AxisMode.Cartesian;
         context.Plot.Type = PlotType.Spiral;
         context.Plot.Config.SeriesArrangement = type == DvChartTemplateType.Spiral
             ? Arrangement.Clustered
@@ -728,7 +728,7 @@ internal static class TemplateManager
     {
         context.Plot.Config.StartAngle = 0;
         context.Plot.Config.Sweep = 360;
-        context.Plot.Config.AxisMode = AxisMode.Standard;
+        context.Plot.Config.AxisMode = AxisMode.Cartesian;
         context.Plot.Type = PlotType.Polar;
         context.Plot.Config.SwapAxes = true;
         context.Plot.Config.SeriesArrangement = type == DvChartTemplateType.Polar
@@ -1019,7 +1019,7 @@ internal static class TemplateManager
         context.Plot.Type = PlotType.Gauge;
         context.Plot.Config.SeriesArrangement = Arrangement.Clustered;
         context.Plot.Config.SwapAxes = false;
-        context.Plot.Config.AxisMode = AxisMode.Standard;
+        context.Plot.Config.AxisMode = AxisMode.Cartesian;
         // Starting at -45 and sweeping 270 degrees leaves a 90-degree gap in the dial. An inner
         // radius of 0.8 draws a thin ring.
         context.Plot.Config.StartAngle = -45;

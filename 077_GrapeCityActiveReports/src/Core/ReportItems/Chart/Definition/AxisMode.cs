@@ -5,6 +5,6 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
 	/// </summary>
 	public enum AxisMode
 	{
-		Cartesian, Radial, None, RadarValueRange, Standard = Cartesian, Polygon
+		Cartesian, Radial, None, RadarValueRange, Polygon
 	}
 }

@@ -5,6 +5,6 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
 	/// </summary>
 	public enum AxisType
 	{
-		X, Y, Category = X, Value = Y
+		X, Y
 	}
 }

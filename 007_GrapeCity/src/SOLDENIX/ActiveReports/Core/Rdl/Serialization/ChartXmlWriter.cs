@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 
         /// <summary>
         /// The definition model's enums carry the DV model's value names: a value is taken over by name (by any of its
-        /// names where the definition model gives it two, as AxisType Value and Y).
+        /// names where an enum gives a value two).
         /// </summary>
         private static T As<T>(object value, T fallback) where T : struct
         {
