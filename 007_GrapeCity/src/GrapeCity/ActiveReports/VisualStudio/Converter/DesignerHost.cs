@@ -10,6 +10,9 @@ using System.Globalization;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+// The host's reference and filter services are the page designer host's (any IDesignerHost).
+using ReferenceService = GrapeCity.ActiveReports.Design.Win.Internal.ReferenceService2;
+using TypeDescriptorFilterService = GrapeCity.ActiveReports.Design.Win.Internal.TypeDescriptorFilterService2;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {
@@ -1130,7 +1133,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
             {
                 if (_selectionService == null)
                 {
-                    _selectionService = new SelectionService(this);
+                    _selectionService = new global::GrapeCity.ActiveReports.Design.Win.Internal.DesignSelectionService(this);
                 }
                 return _selectionService;
             }
