@@ -368,6 +368,9 @@ namespace GrapeCity.ActiveReports.Design
 		static Designer()
 		{
 			EmbeddedResourceManager.InjectTo(typeof(CommonResources));
+			// The assemblies that the [Designer], [Editor] and [TypeConverter] strings name (SOLDENIX.ActiveReports.Design.Win,
+			// Chart.Win, Serializer ...) are built into this one library, so their names resolve to it.
+			AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => e.Name.StartsWith("SOLDENIX.ActiveReports.", StringComparison.Ordinal) ? typeof(Designer).Assembly : null;
 		}
 	}
 }

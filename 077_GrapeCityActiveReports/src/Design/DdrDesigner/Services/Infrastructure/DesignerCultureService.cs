@@ -138,11 +138,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 
         private static bool IsMetricSystem()
         {
-            int lcid = NativeMethods.GetUserDefaultLCID();
             var sb = new StringBuilder(10);
-            // A zero return means the query failed, so the region's own IsMetric is used instead.
-            // Otherwise LOCALE_IMEASURE gives "0" for metric and "1" for US units.
-            return NativeMethods.GetLocaleInfo(lcid, LOCALE_IMEASURE, sb, sb.Capacity) == 0 ? RegionInfo.CurrentRegion.IsMetric : sb.ToString() == "0";
+            // A zero return means the query failed (off Windows there is no kernel32 to ask), so the region's own
+            // IsMetric is used instead. Otherwise LOCALE_IMEASURE gives "0" for metric and "1" for US units.
+            return GetLocaleInfo(LOCALE_IMEASURE, sb) == 0 ? RegionInfo.CurrentRegion.IsMetric : sb.ToString() == "0";
+        }
+
+        private static int GetLocaleInfo(int type, StringBuilder sb)
+        {
+            try { return NativeMethods.GetLocaleInfo(NativeMethods.GetUserDefaultLCID(), type, sb, sb.Capacity); }
+            catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException) { return 0; }
         }
 
         internal string DefaultReportWidth { get { return IsMetric ? "16cm" : "6.5in"; } }
@@ -439,9 +444,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
         {
             get
             {
-                int lcid = NativeMethods.GetUserDefaultLCID();
                 var sb = new StringBuilder(10);
-                int i = NativeMethods.GetLocaleInfo(lcid, LOCALE_IPAPERSIZE, sb, sb.Capacity);
+                int i = GetLocaleInfo(LOCALE_IPAPERSIZE, sb);
                 // The value 1 is PaperKind.Letter. It is used when the locale query fails, and it
                 // selects the default Letter case in PageDefaultHeight and PageDefaultWidth.
                 int paperSize = 1;
