@@ -25,7 +25,7 @@ using LayerDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Repor
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal sealed class ReportDesignerCommandHandler : ICommandTarget, IDisposable
+	internal sealed class ReportDesignerCommandHandler : DdrDesigner.ICommandTarget, IDisposable
 	{
 		/// <summary>
 		/// Order matters: lookup takes the first applicable entry. Entries with a null type match

@@ -749,9 +749,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				_coreUIService = coreUiService;
 			}
 
-			if (container.GetService(typeof(ICommandTarget)) == null)
+			if (container.GetService(typeof(DdrDesigner.ICommandTarget)) == null)
 			{
-				container.AddService(typeof(ICommandTarget),
+				container.AddService(typeof(DdrDesigner.ICommandTarget),
 					new ReportDesignerCommandHandler(container));
 			}
 
