@@ -360,6 +360,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                     cp.Style |= 0x10000;
                     cp.Style &= ~(WS_CLIPSIBLINGS | WS_CLIPCHILDREN);
                     cp.ExStyle |= WS_EX_TRANSPARENT;
+                    // Mono's Control constructor reads CreateParams before this constructor has set the owner.
+                    if (_owner == null)
+                        return cp;
                     cp.X = _owner.Left;
                     cp.Y = _owner.Top;
 
