@@ -100,7 +100,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		{
 			// The row height gets one extra pixel before scaling, so at 150% a 24 px row becomes
 			// ScaleToCurrentDpiY(25), not 36.
-			tableLayoutPanel1.RowStyles[0].Height = DpiScaler.ScaleToCurrentDpiY((int)tableLayoutPanel1.RowStyles[0].Height + 1);
+			// Under Mono the table takes no row and column styles from its resources (its LayoutSettings cannot be set).
+			if (tableLayoutPanel1.RowStyles.Count > 0)
+				tableLayoutPanel1.RowStyles[0].Height = DpiScaler.ScaleToCurrentDpiY((int)tableLayoutPanel1.RowStyles[0].Height + 1);
 
 			foreach (var style in tableLayoutPanel1.ColumnStyles.Cast<ColumnStyle>())
 			{

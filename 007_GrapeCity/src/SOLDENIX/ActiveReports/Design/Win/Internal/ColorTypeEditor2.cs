@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             // If no editor service is available, for example outside a property grid drop-down, no
             // picker can be shown.
-            _winFormsEditorService = provider.GetService<IWindowsFormsEditorService>();
+            _winFormsEditorService = provider.FindService<IWindowsFormsEditorService>();
             if (_winFormsEditorService == null)
             {
                 return base.EditValue(context, provider, value);

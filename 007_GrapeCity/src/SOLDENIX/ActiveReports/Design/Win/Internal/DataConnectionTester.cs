@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			// This call runs on serviceProvider without a null check. The null-conditional on the
 			// next line therefore never sees a null provider.
-			_resourceLocator = serviceProvider.GetService<ResourceLocator>();
+			_resourceLocator = serviceProvider.FindService<ResourceLocator>();
 			PackageService = serviceProvider?.GetService(typeof(IPackageService)) as IPackageService;
 			SchemaProvider = new DataSourceService2(serviceProvider);
 			ServiceProvider = serviceProvider;
@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (query == null)
 				return await Task.FromResult<DataSchemaResult>(null);
 
-			var service = ServiceProvider.GetService<ResourceLocator>();
+			var service = ServiceProvider.FindService<ResourceLocator>();
 			var eval = (IExpressionEvaluatorService)ServiceProvider.GetService(typeof(IExpressionEvaluatorService));
 			var dsh = new DataSourceService(_providersFactory, eval, service);
 			var connectionProperties = dsh.EvaluateConnectionProperties(dataSource.ConnectionProperties);

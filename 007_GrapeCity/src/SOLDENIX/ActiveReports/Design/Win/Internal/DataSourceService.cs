@@ -585,7 +585,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return string.Empty;
 			}
-			SchemaProvider schemaProvider = serviceProvider.GetService<SchemaProvider>();
+			SchemaProvider schemaProvider = serviceProvider.FindService<SchemaProvider>();
 			if (schemaProvider == null)
 			{
 				return string.Empty;

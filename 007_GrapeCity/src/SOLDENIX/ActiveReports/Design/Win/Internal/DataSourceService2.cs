@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						// Providers is resolved here, so the first use of the helper also creates
 						// the provider factory. The two locks are taken in a fixed order: helper
 						// lock, then provider lock.
-						_dataSourceHelper = new DataSourceService(Providers, expressionService, _serviceProvider.GetService<ResourceLocator>());
+						_dataSourceHelper = new DataSourceService(Providers, expressionService, _serviceProvider.FindService<ResourceLocator>());
 					}
 					return _dataSourceHelper;
 				}
@@ -453,7 +453,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// <param name="dataSource">The data source.</param>
 		private ConnectionProperties GetConnectionProperties(DataSource dataSource)
 		{
-			var connection = dataSource.GetConnectionProperties(_serviceProvider.GetService<ResourceLocator>());
+			var connection = dataSource.GetConnectionProperties(_serviceProvider.FindService<ResourceLocator>());
 			connection = DataSourceHelper.EvaluateConnectionProperties(connection);
 			// A null result from evaluation means no usable connection. Callers check for null and
 			// report no connection or not supported.
@@ -476,7 +476,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			try
 			{
 				var cnn = Providers.CreateConnection(connection, EvaluateExpressionAsString,
-					credentials.AreEmpty ? GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials.Empty : new GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials(credentials.UserName, credentials.Password), _serviceProvider.GetService<ResourceLocator>(), null);
+					credentials.AreEmpty ? GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials.Empty : new GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials(credentials.UserName, credentials.Password), _serviceProvider.FindService<ResourceLocator>(), null);
 				return cnn;
 			}
 			catch (ArgumentException)
@@ -511,7 +511,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				default:
 					return false;
 			}
-			var exprService = _serviceProvider.GetService<IExpressionEvaluatorService>();
+			var exprService = _serviceProvider.FindService<IExpressionEvaluatorService>();
 			// Without an evaluator service the expression cannot be checked, so the string is
 			// treated as invalid.
 			if (exprService == null)
@@ -704,7 +704,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				if (query.QueryParameters != null && query.QueryParameters.Count > 0)
 				{
 					var dbAdapter = Providers.GetAdapter(dataProvider) as IDbCommandParametersAdapter;
-					var exprService = _serviceProvider.GetService<IExpressionEvaluatorService>();
+					var exprService = _serviceProvider.FindService<IExpressionEvaluatorService>();
 					DataSourceService.SetCommandParameters(dbAdapter, query.QueryParameters, command, exprService);
 				}
 				return command;
@@ -770,7 +770,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (expression.IsConstant)
 				return expression.EvalConstString();
 
-			var expressionEvaluatorService = ServiceProvider.GetService<IExpressionEvaluatorService>();
+			var expressionEvaluatorService = ServiceProvider.FindService<IExpressionEvaluatorService>();
 			if (expressionEvaluatorService == null)
 				return "";
 			return Convert.ToString(expressionEvaluatorService.Evaluate(expression));

@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private static void AddReportParameter(this PageReport report, ReportDependency dependency, List<RenamedDependency> renamed)
 		{
-			var serializer = SerializerFactory.GetSerializer<ReportParameter>(report.Report.Site.GetService<IComponentSerializationProvider>());
+			var serializer = SerializerFactory.GetSerializer<ReportParameter>(report.Report.Site.FindService<IComponentSerializationProvider>());
 			if (serializer == null) return;
 			ReportParameter parameter;
 			using (var stream = ReportItemRenamer.ToStream(dependency.Data))
@@ -141,7 +141,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private static void AddEmbeddedStylesheet(this PageReport report, ReportDependency dependency, List<RenamedDependency> renamed)
 		{
-			var serializer = SerializerFactory.GetSerializer<EmbeddedStyleSheet>(report.Report.Site.GetService<IComponentSerializationProvider>());
+			var serializer = SerializerFactory.GetSerializer<EmbeddedStyleSheet>(report.Report.Site.FindService<IComponentSerializationProvider>());
 			if (serializer == null) return;
 			using (var stream = ReportItemRenamer.ToStream(dependency.Data))
 			{
@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private static void AddEmbeddedImage(this PageReport report, ReportDependency dependency, List<RenamedDependency> renamed)
 		{
-			var serializer = SerializerFactory.GetSerializer<EmbeddedImage>(report.Report.Site.GetService<IComponentSerializationProvider>());
+			var serializer = SerializerFactory.GetSerializer<EmbeddedImage>(report.Report.Site.FindService<IComponentSerializationProvider>());
 			if (serializer == null)
 			{
 				return;
@@ -180,7 +180,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private static void AddDataSet(this PageReport report, ReportDependency dependency, List<RenamedDependency> renamed)
 		{
-			var serializer = SerializerFactory.GetSerializer<DataSet>(report.Report.Site.GetService<IComponentSerializationProvider>());
+			var serializer = SerializerFactory.GetSerializer<DataSet>(report.Report.Site.FindService<IComponentSerializationProvider>());
 			if (serializer == null)
 			{
 				return;
@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		
 		private static void AddDataSource(this PageReport report, ReportDependency dependency, List<RenamedDependency> renamed)
 		{
-			var serializer = SerializerFactory.GetSerializer<DataSource>(report.Report.Site.GetService<IComponentSerializationProvider>());
+			var serializer = SerializerFactory.GetSerializer<DataSource>(report.Report.Site.FindService<IComponentSerializationProvider>());
 			if (serializer == null)
 			{
 				return;

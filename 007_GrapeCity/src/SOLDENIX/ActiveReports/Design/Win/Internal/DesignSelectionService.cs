@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 		private UndoService UndoService {
 			get {
 				if (_undoService == null) {
-					_undoService = _host.GetService<UndoService>();
+					_undoService = _host.FindService<UndoService>();
 				}
 				return _undoService;
 			}
@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 				UndoService.Undoing += UndoService_Undoing;
 				UndoService.Undone += UndoService_Undone;
 			}
-			IComponentChangeService componentChangeService = _host.GetService<IComponentChangeService>();
+			IComponentChangeService componentChangeService = _host.FindService<IComponentChangeService>();
 			if (componentChangeService != null) {
 				componentChangeService.ComponentAdded += DesignerHost_ComponentAdd;
 				componentChangeService.ComponentRemoved += DesignerHost_ComponentRemove;
@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 				OnSelectionChanged();
 			}
 			if (changed) {
-				IARDesignerService service = _host.GetService<IARDesignerService>();
+				IARDesignerService service = _host.FindService<IARDesignerService>();
 				if (service != null) {
 					service.OnSelectionChanged();
 				}
@@ -257,7 +257,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 		}
 		private void DesignerHost_ComponentChanged(object sender, ComponentChangedEventArgs e) {
 			object component = GetChangedComponent(e);
-			PropertyGrid service = _host.GetService<PropertyGrid>();
+			PropertyGrid service = _host.FindService<PropertyGrid>();
 			if (service == null) {
 				return;
 			}
@@ -315,7 +315,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 			_host.TransactionOpened -= DesignerHost_TransactionOpened;
 			_host.TransactionClosed -= DesignerHost_TransactionClosed;
 			_host.LoadComplete -= DesignerHost_LoadComplete;
-			IComponentChangeService componentChangeService = _host.GetService<IComponentChangeService>();
+			IComponentChangeService componentChangeService = _host.FindService<IComponentChangeService>();
 			if (componentChangeService != null) {
 				componentChangeService.ComponentAdded -= DesignerHost_ComponentAdd;
 				componentChangeService.ComponentRemoved -= DesignerHost_ComponentRemove;
@@ -370,7 +370,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 			}
 			_selectionContentsChanged = false;
 			_refreshAfterSmartPanel = false;
-			PropertyGrid service = _host.GetService<PropertyGrid>();
+			PropertyGrid service = _host.FindService<PropertyGrid>();
 			if (service == null) {
 				return;
 			}

@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private ListBoxEx ShowDropBox(IServiceProvider provider, object[] items)
 		{
-			var editorService = provider.GetService<IWindowsFormsEditorService>();
+			var editorService = provider.FindService<IWindowsFormsEditorService>();
 			var wrapperListBox = new ListBoxEx(provider, null)
 			{
 				BorderStyle = BorderStyle.None, DrawMode = DrawMode.Normal

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// Parts are inserted only while the Design tab is active; on other tabs the request is
 			// ignored.
-			var designerHostSvc = _designerHost.GetService<IReportDesignerHost>();
+			var designerHostSvc = _designerHost.FindService<IReportDesignerHost>();
 			var tab = designerHostSvc.ActiveTab;
 
 			if (tab != DesignerTab.Designer)

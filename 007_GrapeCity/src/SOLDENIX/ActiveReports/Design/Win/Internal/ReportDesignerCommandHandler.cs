@@ -1077,7 +1077,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 		private DesignerActionService DesignerActionService => this.designerActionService ?? (this.designerActionService = _serviceProvider.GetService(typeof(DesignerActionService)) as DesignerActionService);
 		private CoreUIService CoreUIService => this.coreUIService ?? (this.coreUIService = _serviceProvider.GetService(typeof(CoreUIService)) as CoreUIService);
-		private IARDesignerService EudService => this._eudService ?? (this._eudService = _serviceProvider.GetService<IARDesignerService>());
+		private IARDesignerService EudService => this._eudService ?? (this._eudService = _serviceProvider.FindService<IARDesignerService>());
 		private IDesignerHost DesignerHost => this.designerHost ?? (this.designerHost = _serviceProvider.GetService(typeof(IDesignerHost)) as IDesignerHost);
 		private UndoService UndoService => this.undoService ?? (this.undoService = _serviceProvider.GetService(typeof(UndoService)) as UndoService);
 

@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // dependent nodes be inserted.
             if (this.treeViewMain.SelectedNode.Tag is not DependentNode itemNode)
                 return;
-            GetAvailableServiceProvider().GetService<IReportPartHost>().AddReportPart(itemNode);
+            GetAvailableServiceProvider().FindService<IReportPartHost>().AddReportPart(itemNode);
         }
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemAddFromFile;
         private System.Windows.Forms.ContextMenuStrip contextMenuStripLibrary;
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     _designer.ReportTypeChanged += OnDesignerReportTypeChanged;
                     // The cast leaves the service null when the host supplies some other
                     // IReportsLibraryService implementation, which turns the context menu off.
-                    ReportsLibraryService = _designer.DesignerHost.GetService<IReportsLibraryService>() as ReportsLibraryService;
+                    ReportsLibraryService = _designer.DesignerHost.FindService<IReportsLibraryService>() as ReportsLibraryService;
                 }
             }
         }
@@ -323,7 +323,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             fileDialog.Filter = CommonResources.AddToLibraryDialogFilter;
             // The warning is shown before the dialog when the available provider has no
             // IUIService, which is read as no open report.
-            if (GetAvailableServiceProvider().GetService<IUIService>() == null)
+            if (GetAvailableServiceProvider().FindService<IUIService>() == null)
             {
                 ArMessageBox.Show(this, CommonResources.WarningReportIsNotOpen, CommonResources.WarningCaption,
                     CommonResources.WarningCaption, MessageBoxIcon.Exclamation);

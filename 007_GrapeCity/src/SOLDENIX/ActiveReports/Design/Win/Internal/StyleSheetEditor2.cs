@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			get
 			{
 				if (Value == null) return null;
-				var ees = _designerHost.GetService<IExpressionEvaluatorService>();
+				var ees = _designerHost.FindService<IExpressionEvaluatorService>();
 				var sssEvaluated = ees?.Evaluate(Value);
 				return sssEvaluated?.ToString() ?? Value;
 			}
@@ -97,8 +97,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// FormClosed can restore them.
 			_srcSource = _report.StyleSheetSource;
 			_srcValue = _report.StyleSheetValue;
-			_designerHost = report.Site.GetService<IDesignerHost>();
-			_resourceLocator = _designerHost.GetService<ResourceLocator>();
+			_designerHost = report.Site.FindService<IDesignerHost>();
+			_resourceLocator = _designerHost.FindService<ResourceLocator>();
 			RegisterEvents();
 
 			var itemPropertyProvider = PropertyItemProvider.Create(report);
@@ -230,7 +230,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// The design-time service is given the newly loaded sheet so that parent-style choices
 			// and previews in the property grid resolve against it rather than the report's own
 			// sheet.
-			if (_designerHost.GetService<IStyleSheetService>() is DesignStyleSheetService des)
+			if (_designerHost.FindService<IStyleSheetService>() is DesignStyleSheetService des)
 				des.SetStyleSheet(StyleSheet);
 			ReloadStyles();
 			Source = source;
@@ -313,7 +313,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private StyleSheetLocation ShowSaveDialog(SourceType sourceType)
 		{
-			var uis = _report.Site.GetService<IUIService>();
+			var uis = _report.Site.FindService<IUIService>();
 
 			switch (sourceType)
 			{
@@ -333,7 +333,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private string ShowOpenDialog(SourceType sourceType)
 		{
-			var uis = _report.Site.GetService<IUIService>();
+			var uis = _report.Site.FindService<IUIService>();
 
 			switch (sourceType)
 			{
@@ -521,13 +521,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		private void RegisterEvents()
 		{
-			_designerHost.GetService<IComponentChangeService>().ComponentChanged += ComponentChanged;
+			_designerHost.FindService<IComponentChangeService>().ComponentChanged += ComponentChanged;
 			_styleDesigners.ItemNameChanged += ItemNameChanged;
 		}
 
 		private void UnregisterEvents()
 		{
-			_designerHost.GetService<IComponentChangeService>().ComponentChanged -= ComponentChanged;
+			_designerHost.FindService<IComponentChangeService>().ComponentChanged -= ComponentChanged;
 			_styleDesigners.ItemNameChanged -= ItemNameChanged;
 		}
 		#endregion Event handler
