@@ -117,5 +117,29 @@ namespace GrapeCity.Tests
             Assert.Equal("No", Inheritance(Write("Notes.txt", "public class R : SectionReport { }")));
             Assert.Equal("No", Inheritance(Path.Combine(_dir, "Missing.cs")));
         }
+
+        // The converter's step that turns an RPX beside a code file into a code-based report
+        // (ICodeBehindSerializer, as 063's CSharpReport/VBReport call it): the layout file is loaded and
+        // written as the InitializeComponent body of the code file's language, its class named after the file.
+        [Fact]
+        public void RpxIsConvertedToTheInitializeComponentOfTheCodeFilesLanguage()
+        {
+            var report = new GrapeCity.ActiveReports.SectionReport();
+            var detail = report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtTotal", DataField = "Total" });
+            var rpx = Path.Combine(_dir, "Invoice.rpx");
+            using (var writer = System.Xml.XmlWriter.Create(rpx))
+                report.SaveLayout(writer);
+
+            var serializer = RoslynCodeBehindSerializer.Instance;
+            var cs = serializer.GetInitializeComponentText(Encoding.UTF8, rpx, Path.Combine(_dir, "Invoice.cs"), false, null, false, out _, out _);
+            Assert.StartsWith("{", cs);
+            Assert.Contains("this.txtTotal.DataField = \"Total\";", cs);
+            var vb = serializer.GetInitializeComponentText(Encoding.UTF8, rpx, Path.Combine(_dir, "Invoice.VB"), false, null, false, out _, out _);
+            Assert.StartsWith("Private Sub InitializeComponent()", vb);
+            Assert.Contains("Me.txtTotal.DataField = \"Total\"", vb);
+            Assert.Null(serializer.GetInitializeComponentText(Encoding.UTF8, Path.Combine(_dir, "Missing.rpx"), "Invoice.cs", false, null, false, out var resx, out _));
+            Assert.Null(resx);
+        }
     }
 }

@@ -193,7 +193,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
 			{
 				ThreadHelper.ThrowIfNotOnUIThread(nameof(GetContent));
 				// Base-class sources are resolved lazily, on the first request for them.
-				if (type == CodeType.ExternalProjectBase || type == CodeType.ExternalDesignerBase || type == CodeType.ExternalResxBase)
+				if (type == CodeType.MainBase || type == CodeType.DesignerBase || type == CodeType.ResxDefaultBase)
 				{
 					EnsureBaseProviders();
 				}
@@ -209,11 +209,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
 							: FindResxTextProvider(locale)?.GetText();
 					case CodeType.Main:
 						return _mainTextProvider.GetText();
-					case CodeType.ExternalProjectBase:
+					case CodeType.MainBase:
 						return _mainBaseTextProvider?.GetText();
-					case CodeType.ExternalDesignerBase:
+					case CodeType.DesignerBase:
 						return _designerBaseTextProvider?.GetText();
-					case CodeType.ExternalResxBase:
+					case CodeType.ResxDefaultBase:
 						return _resxBaseTextProvider?.GetText();
 					default:
 						return null;
@@ -481,7 +481,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
 						if (workspace == null) return;
 
 						var solution = workspace.CurrentSolution;
-						Document document = solution.GetDocumentIdsWithFilePath(filePath)
+						Microsoft.CodeAnalysis.Document document = solution.GetDocumentIdsWithFilePath(filePath)
 							.Select(id => solution.GetDocument(id))
 							.FirstOrDefault();
 
@@ -499,7 +499,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
 						// the class, the designer partial included. The 5000 ms token covers both
 						// the semantic model and the rename; a timeout throws and the catch below
 						// drops the whole rename.
-						var newSolution = await Renamer.RenameSymbolAsync(solution, classSymbol, new SymbolRenameOptions(), newClassName: newClassName, cancellationToken: cts.Token);
+						var newSolution = await Renamer.RenameSymbolAsync(solution, classSymbol, new SymbolRenameOptions(), newName: newClassName, cancellationToken: cts.Token);
 
 						// TryApplyChanges must run on the UI thread. The Roslyn work above may
 						// resume on a background thread, so the switch comes before the apply.

@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
     /// </summary>
     private Designer Designer => (Designer)_host.GetDesigner(_host.RootComponent)!;
 
-    private Design.UndoManager UndoManager => Designer.UndoManager;
+    private Design.Win.Internal.UndoManager UndoManager => Designer.UndoManager;
 
     private bool QueryActionEnabled(Design.DesignerAction action)
     {
@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
 
     private void ExecuteAction(Design.DesignerAction action)
     {
-      Designer.ExecuteAction(action); // Copy/Paste could have some args, but key-bindings don't have args
+      Designer.ExecuteAction(action, null); // Copy/Paste could have some args, but key-bindings don't have args
     }
 
     int IOleCommandTarget.QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText)
@@ -64,24 +64,24 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
           case VSConstants.VSStd97CmdID.ForeColor:
           case VSConstants.VSStd97CmdID.Italic:
 
-          case VSConstants.VSStd97CmdID.Justify:
+          case VSConstants.VSStd97CmdID.JustifyGeneral:
           case VSConstants.VSStd97CmdID.JustifyCenter:
           case VSConstants.VSStd97CmdID.JustifyLeft:
           case VSConstants.VSStd97CmdID.JustifyRight:
 
           case VSConstants.VSStd97CmdID.Underline:
-            return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+            return unchecked((int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED);
 
           case VSConstants.VSStd97CmdID.MultiLevelRedo:
           case VSConstants.VSStd97CmdID.MultiLevelRedoList:
             // Redo stays visible but is enabled only when the designer says an action can be
             // redone.
-            prgCmds[0].cmdf = (uint)(QueryActionEnabled(Design.DesignerAction.Redo) ? OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED : OLECMDF.OLECMDF_SUPPORTED);
+            prgCmds[0].cmdf = (uint)(QueryActionEnabled(Design.DesignerAction.EditRedo) ? OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED : OLECMDF.OLECMDF_SUPPORTED);
             return VSConstants.S_OK;
 
           case VSConstants.VSStd97CmdID.MultiLevelUndo:
           case VSConstants.VSStd97CmdID.MultiLevelUndoList:
-            prgCmds[0].cmdf = (uint)(QueryActionEnabled(Design.DesignerAction.Undo) ? OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED : OLECMDF.OLECMDF_SUPPORTED);
+            prgCmds[0].cmdf = (uint)(QueryActionEnabled(Design.DesignerAction.EditUndo) ? OLECMDF.OLECMDF_SUPPORTED | OLECMDF.OLECMDF_ENABLED : OLECMDF.OLECMDF_SUPPORTED);
             return VSConstants.S_OK;
         }
       }
@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
               var items = new string[UndoManager.UndoCount];
               for (int i = 0; i < UndoManager.UndoCount; i++)
               {
-                items[i] = UndoManager.UndoDescription(i);
+                items[i] = UndoManager.GetUndoName(i);
               }
               // The designer's order is reversed before the list is handed to the shell as a
               // variant array.
@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
               var items = new string[UndoManager.RedoCount];
               for (int i = 0; i < UndoManager.RedoCount; i++)
               {
-                items[i] = UndoManager.RedoDescription(i);
+                items[i] = UndoManager.GetRedoName(i);
               }
               Array.Reverse(items);
               Marshal.GetNativeVariantForObject(items, pvaOut);
@@ -137,7 +137,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
               }
               while (num-- > 0)
               {
-                ExecuteAction(VSConstants.VSStd97CmdID.MultiLevelUndo == (VSConstants.VSStd97CmdID)cmdId ? Design.DesignerAction.Undo : Design.DesignerAction.Redo);
+                ExecuteAction(VSConstants.VSStd97CmdID.MultiLevelUndo == (VSConstants.VSStd97CmdID)cmdId ? Design.DesignerAction.EditUndo : Design.DesignerAction.EditRedo);
               }
               break;
             }
@@ -151,16 +151,16 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
               }
               while (num-- > 0)
               {
-                ExecuteAction(VSConstants.VSStd97CmdID.MultiLevelUndo == (VSConstants.VSStd97CmdID)cmdId ? Design.DesignerAction.Undo : Design.DesignerAction.Redo);
+                ExecuteAction(VSConstants.VSStd97CmdID.MultiLevelUndo == (VSConstants.VSStd97CmdID)cmdId ? Design.DesignerAction.EditUndo : Design.DesignerAction.EditRedo);
               }
               break;
             }
 
           case VSConstants.VSStd97CmdID.Redo:
-            ExecuteAction(Design.DesignerAction.Redo);
+            ExecuteAction(Design.DesignerAction.EditRedo);
             break;
           case VSConstants.VSStd97CmdID.Undo:
-            ExecuteAction(Design.DesignerAction.Undo);
+            ExecuteAction(Design.DesignerAction.EditUndo);
             break;
         }
       }

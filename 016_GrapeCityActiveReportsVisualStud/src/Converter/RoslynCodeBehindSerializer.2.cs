@@ -53,8 +53,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                 // A .vb extension, in any case, selects Visual Basic; every other extension
                 // produces C#.
                 string code = Path.GetExtension(codeFileName).Equals(".vb", StringComparison.OrdinalIgnoreCase)
-                    ? RoslynRpxConverter.SerializeToVB(report, className, out resources, "ARTemp")
-                    : RoslynRpxConverter.SerializeToCSharp(report, className, out resources, "ARTemp");
+                    ? RoslynRpxConverter.SerializeToVB(report, className, out _, out resources, "ARTemp")
+                    : RoslynRpxConverter.SerializeToCSharp(report, className, out _, out resources, "ARTemp");
                 if (!string.IsNullOrEmpty(resources))
                 {
                     resxData = encodingToWrite.GetBytes(resources);

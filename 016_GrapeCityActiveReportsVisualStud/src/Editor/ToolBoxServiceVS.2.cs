@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
         /// </summary>
         private static readonly Dictionary<Type, Bitmap> _vsToolBoxIcons = new Dictionary<Type, Bitmap>
         {
-            [typeof(Core.ReportItems.Chart.Definition.Chart)] = VSToolbox.ReportItems_Chart_Definition_Chart,
+            [typeof(ActiveReports.Core.ReportItems.Chart.Definition.Chart)] = VSToolbox.ReportItems_Chart_Definition_Chart,
             [typeof(PageReportModel.Chart)] = VSToolbox.PageReportModel_Chart,
             [typeof(PageReportModel.CheckBox)] = VSToolbox.PageReportModel_CheckBox,
             [typeof(PageReportModel.Image)] = VSToolbox.PageReportModel_Image,
@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
                 items[0].clrTransparent = (uint)ColorTranslator.ToWin32(Color.Magenta);
                 itemHandle = toolboxItem.Bitmap != null ? ControlPaint.CreateHBitmap16Bit(toolboxItem.Bitmap, Color.Magenta) : IntPtr.Zero;
                 items[0].hBmp = itemHandle;
-                items[0].dwFlags = (uint)__TBXITEMINFOFLAGS.TBXIF_DELETEONCLEAR;
+                items[0].dwFlags = (uint)__TBXITEMINFOFLAGS.TBXIF_DONTPERSIST;
 
                 ThreadHelper.ThrowIfNotOnUIThread();
                 ErrorHandler.ThrowOnFailure(

@@ -587,7 +587,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Wizard
 			var projectNameEndWithNumberPattern = @"\d+$";
 			var projectNameEndWithNumber = Regex.Match(prefix, projectNameEndWithNumberPattern);
 			prefix = Regex.Replace(prefix, projectNameEndWithNumberPattern, "");
-			foreach (Project project in dte.ActiveSolutionProjects)
+			foreach (Project project in (Array)dte.ActiveSolutionProjects)
 			{
 				// Only the active project whose name equals that namespace value is searched for
 				// clashes.
