@@ -836,8 +836,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		#region Disposal
 		protected override void Dispose(bool disposing)
 		{
-			// Disposal runs once. The base dispose runs even if cleanup throws.
+			// Disposal runs once, re-entered from its view's Disposed event too (Mono's Control.Dispose does not return
+			// early while disposing). The base dispose runs even if cleanup throws.
 			if (_isDisposed) return;
+			_isDisposed = true;
 
 			try
 			{
@@ -892,7 +894,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					_undoService = null;
 					_imageLocator = null;
 				}
-				_isDisposed = true;
 			}
 			finally
 			{
