@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Design.AI.ReportFromImage.Exceptions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 using GrapeCity.ActiveReports.PageReportModel;
 using Xunit;
+using ISchemaField = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
 
 namespace GrapeCity.Tests
 {
@@ -68,6 +69,92 @@ namespace GrapeCity.Tests
         private static IEnumerable<string> Texts(TableRowCollection rows) =>
             rows?.Cast<TableRow>().SelectMany(row => row.TableCells.Cast<TableCell>()).SelectMany(cell => cell.ReportItems.Cast<ReportItem>())
                 .OfType<TextBox>().Select(box => box.Value.ToString()) ?? Enumerable.Empty<string>();
+
+        private const string Wizard = "GrapeCity.ActiveReports.Design.DataBindingWizard.";
+
+        private static object New(string type, params object[] args) => Activator.CreateInstance(typeof(Report).Assembly.GetType(Wizard + type, true),
+            BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+
+        private static object Get(object target, string name) => target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+
+        private static void Set(object target, string name, object value)
+        {
+            var property = target.GetType().GetProperty(name);
+            if (property != null) property.SetValue(target, value); else target.GetType().GetField(name).SetValue(target, value);
+        }
+
+        private static object Call(object target, string name, params object[] args) => (target as Type ?? target.GetType())
+            .GetMethods(BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).First(m => m.Name == name && m.GetParameters().Length == args.Length)
+            .Invoke(target is Type ? null : target, args);
+
+        private static async Task<object> Result(object task)
+        {
+            await (Task)task;
+            return task.GetType().GetProperty("Result").GetValue(task);
+        }
+
+        private sealed class SchemaColumn : ISchemaField
+        {
+            public SchemaColumn(SchemaField field) => (Name, DataType) = (field.FieldName, field.FieldType);
+            public string Name { get; }
+            public Type DataType { get; }
+        }
+
+        private sealed class Configuration : GrapeCity.ActiveReports.Configuration.IConfigurationProvider
+        {
+            public string Content { get; set; }
+        }
+
+        /// <summary>
+        /// The designer's data region wizard with its AI option, as the designer runs it: the option is on when the
+        /// designer's configuration names an AI provider (the ReportDesignerAiProviders section; the host hands its
+        /// configuration in), the AI wizard's settings page takes the data set's fields, and the designer's AI builder (the
+        /// selector page's) asks the stand-in and turns the checked answer into a grouped table. The selector page and the
+        /// clone into the designer's report draw in a page designer host of their own, not loaded yet under Mono.
+        /// </summary>
+        [Fact]
+        public async Task TheDesignersDataRegionWizardBuildsAnAiTable()
+        {
+            var library = typeof(Report).Assembly;
+            var global = GrapeCity.ActiveReports.Design.GlobalServices.Instance;
+            global.ReplaceOrAddService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider), new Configuration { Content =
+                "<ActiveReportsConfig><ActiveReportsConfig.Desktop><ReportDesignerAiProviders><add name='OpenAI' type='" + typeof(OpenAIDataRegionsBuilderFactory).AssemblyQualifiedName
+                + "'><Settings><add key='Model' value='model-1'/><add key='ApiKey' value='key-1'/><add key='Endpoint' value='" + _server.Url + "v1/'/></Settings></add>"
+                + "</ReportDesignerAiProviders></ActiveReportsConfig.Desktop></ActiveReportsConfig>" });
+            var factory = library.GetType(Wizard + "Ai.AiFactory");
+            factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            try
+            {
+                var service = New("ReportWizardService", new System.ComponentModel.Design.ServiceContainer(), new GrapeCity.ActiveReports.Configuration.DataProviderInfo[0], false);
+                var descriptor = New("CommonTools.DataSetFieldsMapProvider+DataSetDescriptor", "Sales", "Shop");
+                var map = (System.Collections.IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(descriptor.GetType(), typeof(ISchemaField[])));
+                map.Add(descriptor, Fields.Select(f => (ISchemaField)new SchemaColumn(f)).ToArray());
+                var aiOption = Array.CreateInstance(library.GetType(Wizard + "ViewModels.DataRegionType"), 1);
+                aiOption.SetValue(Enum.Parse(aiOption.GetType().GetElementType(), "AIBased"), 0);
+                Assert.True((bool)Get(((System.Collections.IEnumerable)Get(New("ViewModels.AddDataRegionViewModel", aiOption), "ButtonsVM")).Cast<object>().Single(), "Enabled"));
+
+                var wizard = Call(library.GetType(Wizard + "ViewModels.WizardViewModelFactory"), "CreateAIBasedWizardViewModel", service, map, false, false);
+                var manager = Get(service, "WizardManager");
+                Call(manager, "AddViewModel", wizard);
+                var page = Get(Get(manager, "CurrentStep"), "ViewModel");
+                Call(page, "UpdateFieldsByDataSet", descriptor);
+                Set(page, "SelectedFields", Get(page, "Fields"));
+                var fields = Get(Get(manager, "CurrentStep"), "FieldsSettingsModel");
+                var builder = Call(library.GetType(Wizard + "ViewModels.DataRegion.AIBased.Providers.AiDataRegionBuilderProvider"), "GetAiDataRegionsBuilder", false, null, fields, null, null);
+                var names = New("Services.Builders.Common.NameCreationServiceAdapter", Get(service, "NameCreationService"));
+                var items = (IEnumerable<ReportItemDescriptor>)await Result(Call(builder, "BuildDataRegionsAsync", DataRegionBuilderType.Table, fields, names, null));
+
+                var table = Assert.IsType<Table>(items.Single().ReportItem);
+                Assert.Single(_server.Requests);
+                Assert.Equal("Sales", table.DataSetName);
+                Assert.Equal("=Fields!Region.Value", Assert.Single(table.TableGroups.Cast<TableGroup>()).Grouping.GroupExpressions[0].ToString());
+            }
+            finally
+            {
+                global.RemoveService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider));
+                factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            }
+        }
 
         [Fact]
         public async Task CreatesATableFromAPromptOverADataSet()
@@ -127,10 +214,15 @@ namespace GrapeCity.Tests
             Assert.Empty(_server.Requests);
         }
 
+        /// <summary>
+        /// "Report from image" as the new report wizard runs it: its image page's recognizer sends the image to the
+        /// document-analysis connector (the stand-in), and the page report the wizard hands the designer holds the
+        /// ruled table found, laid out on the page.
+        /// </summary>
         [Fact]
-        public async Task AReportImageIsAnalyzedIntoItsTables()
+        public async Task AReportImageBecomesAReportWithItsTable()
         {
-            var image = new MemoryStream();
+            var path = Path.Combine(Path.GetTempPath(), "ai-report-image.png");
             using (var bitmap = new Bitmap(300, 200))
             using (var graphics = Graphics.FromImage(bitmap))
             {
@@ -139,17 +231,36 @@ namespace GrapeCity.Tests
                     graphics.DrawLine(Pens.Black, 20, y, 280, y);
                 foreach (var x in new[] { 20, 150, 280 })
                     graphics.DrawLine(Pens.Black, x, 20, x, 140);
-                bitmap.Save(image, ImageFormat.Png);
+                bitmap.Save(path, ImageFormat.Png);
             }
-            image.Position = 0;
+            var service = New("ReportWizardService", new System.ComponentModel.Design.ServiceContainer(), new GrapeCity.ActiveReports.Configuration.DataProviderInfo[0], false);
+            var page = New("ViewModels.ReportFromImageViewModel", New("Services.ReportFromImageServices.Analyzer.ReportFromImageRecognizer",
+                new ReportImageAnalyzerFactory().Create(Settings(_server.Url))));
+            Set(page, "ImagePath", path);
+            var step = New("ViewModels.WizardManager+Step+ReportFromImage", page, Get(service, "WizardManager"));
+            Assert.EndsWith("Can", (await Result(Call(step, "BeforeNext"))).GetType().Name);
 
-            var result = await new ReportImageAnalyzerFactory().Create(Settings(_server.Url)).AnalyzeReportImage(image);
+            // What the new report wizard keeps of its image page (ReportWizardViewModel) and builds the report from.
+            var model = New("ViewModels.WizardModel");
+            Set(model, "ReportType", Enum.Parse(typeof(Report).Assembly.GetType(Wizard + "ViewModels.ReportWizardReportType"), "ReportFromImage"));
+            var pageSettings = New("ViewModels.PageSettings");
+            foreach (var name in new[] { "MarginValue", "PaperSize", "Orientation" })
+                Set(pageSettings, name, Get(page, name));
+            Set(model, "PageSettings", pageSettings);
+            var image = New("ViewModels.ReportFromImageSettings");
+            Set(image, "TargetReportType", Get(page, "SelectedReportType"));
+            Set(image, "ImagePath", path);
+            Set(image, "ReportFromImageResult", Get(step, "ReportImageOcrResult"));
+            Set(model, "ReportFromImageSettings", image);
+            var report = new GrapeCity.ActiveReports.PageReport();
+            report.Load(new StreamReader(new MemoryStream((byte[])Call(New("ViewModels.DataBindingProcessor+WizardResult+NewPageReport", model, service), "GetData"))));
 
-            Assert.Equal(300, result.Pages.Single().Width);
-            var table = Assert.Single(result.Tables);
-            Assert.Equal(6, table.Cells.Count);
-            var cell = table.Cells.Single(c => c.RowIndex == 2 && c.ColumnIndex == 1).BoundingRegions.Single();
-            Assert.Equal((150f, 100f, 130f, 40f), (cell.X, cell.Y, cell.Width, cell.Height));
+            var table = report.Report.Body.ReportItems.OfType<FixedPage>().Single().Pages[0].ReportItems.OfType<Table>().Single();
+            Assert.Single(table.Header.TableRows);
+            Assert.Equal(2, table.Details.TableRows.Count);
+            Assert.Equal(2, table.TableColumns.Count);
+            Assert.Equal(table.TableColumns[0].Width, table.TableColumns[1].Width);
+            Assert.Equal(table.Left, table.Top);
         }
 
         [Fact]

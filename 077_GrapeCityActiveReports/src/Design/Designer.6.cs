@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design
                 var ws = new ReportItemWizardHelper2(_designer);
                 // Item creation is deferred to the root designer through the callback, so the
                 // helper decides whether and when an item is actually created.
-                var wizardEventArgs = new ItemCreationRequest(wizardArgs.Location, wizardArgs.Size, info => DesignerUtilities.CreateReportItem(_designer.DesignerHost, info), wizardArgs.IsDndApiCall, wizardArgs.SelectedDataSetName)
+                var wizardEventArgs = new ItemCreationRequest(wizardArgs.Location, wizardArgs.Size, info => DesignerUtilities.CreateReportItem(_designer.DesignerHost, info), wizardArgs.IsDndApiCall, wizardArgs.SelectedDataSetName, _designer.DesignerHost)
                 {
                     ItemName = wizardArgs.ItemName
                 };
