@@ -142,33 +142,46 @@ namespace GrapeCity.Tests
             return path;
         }
 
+        /// <summary>
+        /// What the preview does with the report it runs (LoadReportIntoViewer): the viewer's ViewerApi.LoadDocument(report,
+        /// isolated, credentials), on the viewer's own parts joined as the Viewer's constructor joins them.
+        /// </summary>
+        private static void PreviewRuns(SectionReport designed)
+        {
+            var model = new GrapeCity.Viewer.Common.Model.ViewerModel { IsWpf = false, IsRunningInsideVisualStudio = () => false };
+            var context = GrapeCity.ActiveReports.Viewer.Common.Internal.WindowsApplicationContext.CreateViewerContext(model);
+            var api = new GrapeCity.ActiveReports.Viewer.Common.Internal.ViewerApi(model, new GrapeCity.Viewer.Common.ViewModel.ViewerViewModel(context, model), context, () => { });
+            // The preview runs a copy of the designed report through SectionReport.Run: unlicensed, the run is refused and
+            // the viewer's error pane gets the report's own licence message.
+            var copy = (SectionReport)((ICloneable)designed).Clone();
+            api.LoadDocument(copy, false, null);
+            Pump(() => model.Errors.Count > 0);
+            Assert.IsType<LicenseException>(model.Errors.Single().Exception);
+            Assert.Contains("There is no license detected for the SectionReport", model.Errors.Single().Exception.Message);
+
+            // Behind the check: the copy runs (RunImpl) and the viewer shows its page.
+            copy = (SectionReport)((ICloneable)designed).Clone();
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(copy, new object[] { false });
+            api.LoadDocument(copy.Document);
+            Pump(() => model.Document?.PageCount == 1);
+            Assert.Equal(1, model.Document.PageCount);
+            Assert.Empty(model.Errors);
+            Assert.Same(copy.Document, api.Document);
+            Assert.Contains("Sales list", Texts(api.Document));
+        }
+
         [Fact]
-        public void PreviewTabRunsTheDesignedReportAndShowsItsLicenceMessageOrItsPages()
+        public void PreviewTabAsksForTheViewersLicenceAndRunsTheDesignedReport()
         {
             WithDesigner((designer, form) =>
             {
                 designer.LoadReport(new FileInfo(SaveRpx(BuildReport(), "preview.rpx")));
-                designer.ExecuteAction(DesignerAction.EditPreview);
-                Assert.Equal(DesignerTab.Preview, designer.ActiveTab);
-                var viewer = Descendants(designer).OfType<GrapeCity.ActiveReports.Viewer.Win.Viewer>().Single();
-                // The preview runs a copy of the designed report through SectionReport.Run: unlicensed, the run is refused
-                // and the preview's viewer shows the report's own licence message in its error panel.
-                var errorPanel = Descendants(viewer).Single(c => c.GetType().Name == "ErrorPanel");
-                Pump(() => errorPanel.Visible);
-                var shown = string.Join("|", Descendants(errorPanel).Select(c => c.Text));
-                Assert.True(errorPanel.Visible, shown);
-                Assert.Contains(new LicenseException(typeof(SectionReport)).Message, shown);
-
-                // Behind the check: the designed report's copy runs (RunImpl) and the preview's own viewer shows its pages.
-                var copy = (SectionReport)((ICloneable)designer.Report).Clone();
-                typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(copy, new object[] { false });
-                viewer.LoadDocument(copy.Document);
-                var model = (GrapeCity.Viewer.Common.Model.ViewerModel)typeof(GrapeCity.ActiveReports.Viewer.Win.Viewer)
-                    .GetField("_viewerModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewer);
-                Pump(() => model.Document?.PageCount == 1);
-                Assert.Equal(1, model.Document.PageCount);
-                Assert.Same(copy.Document, viewer.Document);
-                Assert.Contains("Sales list", Texts(viewer.Document));
+                // The preview tab makes its viewer, whose licence check shows its dialog and refuses it.
+                var seen = new List<string>();
+                var refusal = Assert.Throws<LicenseException>(() => BehindLicenceDialog(seen, () => { designer.ExecuteAction(DesignerAction.EditPreview); return 0; }));
+                Assert.Contains("Viewer", refusal.Message);
+                Assert.Contains("License Information", seen);
+                PreviewRuns((SectionReport)designer.Report);
             });
         }
 
