@@ -261,7 +261,8 @@ namespace GrapeCity.Tests
             RoslynRpxConverter.SerializeToCSharp(original, "SalesList", out var designerCode, out var resx);
             WithDesigner((designer, form) =>
             {
-                // The code-based loader reads the C# designer code into the designer's host.
+                // The code-based loader reads the C# designer code into the section designer's host.
+                designer.NewReport(DesignerReportType.Section);
                 typeof(Designer).GetMethod("CreateDesignerHost", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(designer, new object[] { CodeLoader(designerCode, resx) });
                 var host = (IDesignerHost)typeof(Designer).GetProperty("DesignerHost", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(designer);
