@@ -6,11 +6,12 @@ using System.Threading.Tasks;
 using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     // Provide data-related services for designer
-    internal abstract class DataSourceProvider : IDataSourceService
+    internal abstract class DataSourceServiceBase : IDataSourceService
     {
         protected abstract GrapeCity.ActiveReports.Extensibility.Data.DataTable Execute(GrapeCity.ActiveReports.PageReportModel.DataSource dataSource, Credentials2 credentials, GrapeCity.ActiveReports.PageReportModel.Query query, System.Data.CommandBehavior behavior, int timeout);
 

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     using IDataParameter = GrapeCity.ActiveReports.Extensibility.Data.IDataParameter;
     using IDataReader = System.Data.IDataReader;
 
-    internal sealed class ReportDataSourceService : DataSourceProvider
+    internal sealed class ReportDataSourceService : DataSourceServiceBase
     {
         private readonly IServiceProvider _serviceProvider;
         private readonly IPackageService _packageService;
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // The schema provider factory is built on first use from the provider configuration
             // and memoized, so each provider name is resolved once per service instance.
-            _schemaProvidersFactory = new Lazy<Func<string, Func<DbConnection, DataSchema>>>(() => SchemaProviderFactory.CreateSchemaProvidersFactory(ConfigurationManager.DataProviders).Memoize());
+            _schemaProvidersFactory = new Lazy<Func<string, Func<DbConnection, DataSchema>>>(() => SchemaProviderFactory.CreateSchemaProvidersFactory(GrapeCity.ActiveReports.Rdl.Tools.CollectionExtensions.AddRange(new GrapeCity.ActiveReports.Configuration.DataProviderInfoCollection(), ConfigurationManager.DataProviders)).Memoize());
         }
         protected override DataTable Execute(DataSource dataSource, Credentials2 credentials, Query query, CommandBehavior cmdBehavior, int maxRows)
         {
@@ -416,7 +416,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 return Providers.CreateConnection(connectionProperties,
                     EvaluateExpressionAsString,
-                    credentials.AreEmpty ? LoginPasswordCredentials.Empty : new LoginPasswordCredentials(credentials.UserName, credentials.Password), _serviceProvider.GetService<ResourceLocator>());
+                    credentials.AreEmpty ? LoginPasswordCredentials.Empty : new LoginPasswordCredentials(credentials.UserName, credentials.Password), _serviceProvider.GetService<ResourceLocator>(), null);
             }
             catch (ArgumentException)
             {

@@ -57,6 +57,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 			UnableToRetreiveSchema,
 
 			SchemaProviderUnavaliable,
+
+			DataProviderWasNotLoaded,
+
+			DataProviderWasNotSpecified,
+
+			UnknownDataProvider,
 		}
 	}
 }

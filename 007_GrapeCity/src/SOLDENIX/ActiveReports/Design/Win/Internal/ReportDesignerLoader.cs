@@ -770,6 +770,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					new DataSourceSchemaRouter(container));
 			}
 
+			// The page designer's report explorer and data source manager (077's Win.Internal) ask for the data
+			// services under their own names: the report data service, the data sets' schema store, the update notifier.
+			if (container.GetService(typeof(IDataSourceService)) == null)
+				container.AddService(typeof(IDataSourceService), new ReportDataSourceService(container));
+			if (container.GetService(typeof(ISchemaStore)) == null)
+				container.AddService(typeof(ISchemaStore), new DataSetSchemaCache(container));
+			if (container.GetService(typeof(IUpdateNotifier)) == null)
+				container.AddService(typeof(IUpdateNotifier), new SchemaUpdateTracker(container));
+
 			if (container.GetService(typeof(DataSourceSchemaCache)) == null)
 			{
 				container.AddService(typeof(DataSourceSchemaCache),
