@@ -97,6 +97,8 @@ internal sealed class SmartPanelDataProviderManager
 
   public static SmartPanelDataProviderManager Create(IServiceProvider serviceProvider)
   {
-    return new SmartPanelDataProviderManager(serviceProvider.GetService<IConfigurationManager>().DataProviders.ToArray());
+    // The designer's configuration manager is held in the global services (the designers' EnsureConfigurationManager),
+    // not in the designer's own service container.
+    return new SmartPanelDataProviderManager(GrapeCity.ActiveReports.Design.Tools.GlobalServicesExtensions.EnsureConfigurationManager(GrapeCity.ActiveReports.Design.GlobalServices.Instance, serviceProvider).DataProviders.ToArray());
   }
 }
