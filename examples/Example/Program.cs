@@ -14,9 +14,11 @@ namespace Example
         [STAThread]
         public static int Main(string[] args)
         {
+            if (args.Length >= 1 && args.Length <= 3 && args[0] == "designer")
+                return DesignerForm.Run(args);
             if (args.Length < 1 || args.Length > 2 || args[0] != "viewer")
             {
-                Console.Error.WriteLine("usage: Example.exe viewer [report file]");
+                Console.Error.WriteLine("usage: Example.exe viewer [report file] | designer [report file] [--page]");
                 return 1;
             }
             var file = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "pages.rdlx");

@@ -53,7 +53,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 {
                     var form = new Form();
                     form.CreateControl();
-                    _dpiX = GetDpiForWindow(form.Handle);
+                    // GetDpiX falls back to the form's Graphics where user32 has no GetDpiForWindow (Mono).
+                    _dpiX = (uint)GetDpiX(form);
                 }
 
                 return _dpiX;

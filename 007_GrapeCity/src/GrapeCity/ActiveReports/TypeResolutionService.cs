@@ -45,6 +45,9 @@ namespace GrapeCity.ActiveReports {
 				}
 				catch(Exception){}
 			}
+			// The report controls the designer's toolbox items name are built in this library itself (one assembly with
+			// the designer), which is not among its own references.
+			_assemblies[Assembly.GetExecutingAssembly().FullName] = Assembly.GetExecutingAssembly();
 		}
 
 		private static IEnumerable<AssemblyName> FilterAssemblies(IEnumerable<AssemblyName> assemblyNames)

@@ -460,6 +460,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 				}
 				catch (TypeLoadException)
 				{ }
+				// Mono's System.Design declares CodeDomLocalizationProvider without implementing it.
+				catch (NotImplementedException)
+				{ }
 			}
 
 			if (VSHosted)

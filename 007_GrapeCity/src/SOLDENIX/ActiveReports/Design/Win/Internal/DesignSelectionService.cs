@@ -255,6 +255,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 			}
 			return !oldValue.Equals(newValue);
 		}
+		/// <summary>Mono's PropertyGrid leaves IComPropertyBrowser.InPropertySet unimplemented: there the grid counts as not setting.</summary>
+		private static bool InPropertySet(PropertyGrid grid) {
+			try {
+				return ((IComPropertyBrowser)grid).InPropertySet;
+			} catch (NotImplementedException) {
+				return false;
+			}
+		}
 		private void DesignerHost_ComponentChanged(object sender, ComponentChangedEventArgs e) {
 			object component = GetChangedComponent(e);
 			PropertyGrid service = _host.FindService<PropertyGrid>();
@@ -263,7 +271,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 			}
 			// While the grid is applying its own property set, nothing is refreshed here. A flag
 			// records whether a refresh is owed, and the next flush picks it up.
-			if (((IComPropertyBrowser)service).InPropertySet) {
+			if (InPropertySet(service)) {
 				Control activeControl = ((IContainerControl)service).ActiveControl;
 				// The smart-tag button is recognised by its type name only.
 				bool isSmartTag = activeControl != null && activeControl.GetType().Name == "DropDownButton";

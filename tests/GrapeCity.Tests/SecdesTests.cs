@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Design;
+using GrapeCity.ActiveReports.SectionReportModel;
+using Xunit;
+using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The section report designer (issue 16 jobs 1, 2 and 6): the Designer control with its toolbox, report explorer and
+    /// property grid on a shown form under Xvfb. The designer checks its licence when it is made; the tests begin behind
+    /// the check the way the editor pane does (its private constructor, under a designer's licence context, the licence
+    /// dialog closed by a timer: the unlicensed designer carries the evaluation banner).
+    /// </summary>
+    public class SecdesTests
+    {
+        private static readonly string Rpx = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rpx");
+
+        /// <summary>Runs a test's windows on a thread of their own (STA), as ViewerControlTests does.</summary>
+        private static void OnUiThread(Action body)
+        {
+            Exception error = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try { body(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(3)));
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        /// <summary>Runs the form's messages until the condition holds (a minute at most).</summary>
+        private static void Pump(Func<bool> done)
+        {
+            var end = DateTime.UtcNow.AddMinutes(1);
+            while (!done() && DateTime.UtcNow < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            Application.DoEvents();
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+            => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static object Member(object o, string name)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var p = o.GetType().GetProperty(name, all);
+            return p != null ? p.GetValue(o) : o.GetType().GetMethod(name, all, null, Type.EmptyTypes, null).Invoke(o, null);
+        }
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+
+        /// <summary>The section's surface in the designer's view (the section designer's SectionSurface).</summary>
+        private static object Surface(Designer designer, Section section)
+            => ((System.Collections.IEnumerable)Member(Member(Member(designer, "GetReportDesignerView"), "DesignSurfaceView"), "Items")).Cast<object>()
+                .Single(i => i.GetType().Name == "SectionSurface" && Member(i, "Section") == section);
+
+        /// <summary>
+        /// The designer on a shown form with its toolbox, report explorer and property grid, as the example's designer
+        /// command lays them out; made behind the licence check.
+        /// </summary>
+        private sealed class DesignerForm : IDisposable
+        {
+            public readonly Form Form = new Form { Size = new Size(1200, 800) };
+            public readonly Designer Designer;
+            public readonly GrapeCity.ActiveReports.Design.Toolbox.Toolbox Toolbox = new GrapeCity.ActiveReports.Design.Toolbox.Toolbox { Dock = DockStyle.Left, Width = 180 };
+            public readonly GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer Explorer = new GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer { Dock = DockStyle.Top, Height = 350 };
+            public readonly PropertyGrid Grid = new PropertyGrid { Dock = DockStyle.Fill };
+
+            /// <summary>The designer behind its licence check with the report file loaded, then its tool windows joined.</summary>
+            public DesignerForm(string file)
+            {
+                var closer = new Timer { Interval = 100 };
+                closer.Tick += (s, e) =>
+                {
+                    foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "LicenseDialog").ToList())
+                        dialog.Close();
+                };
+                closer.Start();
+                var saved = LicenseManager.CurrentContext;
+                LicenseManager.CurrentContext = new DesigntimeLicenseContext();
+                try
+                {
+                    Designer = (Designer)typeof(Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
+                }
+                finally
+                {
+                    LicenseManager.CurrentContext = saved;
+                    closer.Stop();
+                }
+                Designer.Dock = DockStyle.Fill;
+                Designer.LoadReport(new FileInfo(file));
+                var right = new Panel { Dock = DockStyle.Right, Width = 300 };
+                right.Controls.Add(Grid);
+                right.Controls.Add(Explorer);
+                Designer.Toolbox = Toolbox;
+                Designer.PropertyGrid = Grid;
+                Explorer.ReportDesigner = Designer;
+                Form.Controls.Add(Designer);
+                Form.Controls.Add(right);
+                Form.Controls.Add(Toolbox);
+                Form.Show();
+                Application.DoEvents();
+            }
+
+            public SectionReport Report => (SectionReport)Designer.Report;
+
+            public void Dispose() => Form.Dispose();
+        }
+
+        [Fact]
+        public void RpxOpensWithItsSectionsAndControlsOnTheirSurfaces() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                Pump(() => true);
+                var sections = f.Report.Sections.Cast<Section>().ToList();
+                Assert.Equal(new[] { "PageHeader", "Detail", "PageFooter" }, sections.Select(s => s.Name));
+                Assert.Equal(new[] { "txtModel", "txtType" }, sections[1].Controls.Cast<ARControl>().Select(c => c.Name));
+                // Each section has its surface in the designer, one under the other.
+                var bounds = sections.Select(s => (Rectangle)typeof(Designer).GetMethod("GetSectionBounds", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(f.Designer, new object[] { s })).ToList();
+                Assert.All(bounds, b => Assert.True(b.Height > 0 && b.Width > 0));
+                Assert.True(bounds[0].Bottom <= bounds[1].Top && bounds[1].Bottom <= bounds[2].Top);
+                Assert.False(f.Designer.IsDirty);
+            }
+        });
+
+        /// <summary>
+        /// A text box drawn from the toolbox on the detail section, its Text and Alignment changed through the
+        /// property descriptors the grid sets, listed in the report explorer beside the data source's fields, then undone and redone.
+        /// </summary>
+        [Fact]
+        public void TextBoxFromTheToolboxIsEditedListedUndoneAndRedone() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                Pump(() => true);
+                var detail = f.Report.Sections["Detail"];
+                var item = ((System.Drawing.Design.IToolboxService)f.Toolbox).GetToolboxItems().Cast<System.Drawing.Design.ToolboxItem>().Single(i => i.TypeName == typeof(TextBox).FullName);
+                var surface = Surface(f.Designer, detail);
+                surface.GetType().GetMethod("InvokeToolboxItem", new[] { typeof(System.Drawing.Design.ToolboxItem), typeof(Point), typeof(Point) })
+                    .Invoke(surface, new object[] { item, new Point(380, 2), new Point(480, 22) });
+                Pump(() => true);
+                var box = (TextBox)detail.Controls.Cast<ARControl>().Single(c => c.Name != "txtModel" && c.Name != "txtType");
+                Assert.Same(box, f.Grid.SelectedObject);
+                var properties = TypeDescriptor.GetProperties(box);
+                properties["Text"].SetValue(box, "Hello");
+                properties["Alignment"].SetValue(box, GrapeCity.ActiveReports.Document.Section.TextAlignment.Right);
+                Assert.Equal("Hello", box.Text);
+                Assert.True(f.Designer.IsDirty);
+                var tree = Descendants(f.Explorer).OfType<TreeView>().First();
+                Pump(() => Nodes(tree.Nodes).Any(n => n.Text == "model"));
+                var texts = Nodes(tree.Nodes).Select(n => n.Text).ToList();
+                Assert.Contains(box.Name, texts);
+                Assert.Contains("model", texts);
+                Assert.Contains("type", texts);
+
+                // Undo takes the changes back, the alignment before the text; redo sets them again.
+                var undos = 0;
+                while (box.Text == "Hello" && undos < 5)
+                {
+                    f.Designer.ExecuteAction(DesignerAction.EditUndo);
+                    undos++;
+                    Assert.True(box.Text == "Hello" || box.Alignment == GrapeCity.ActiveReports.Document.Section.TextAlignment.Left);
+                }
+                Assert.NotEqual("Hello", box.Text);
+                for (var i = 0; i < undos; i++)
+                    f.Designer.ExecuteAction(DesignerAction.EditRedo);
+                Assert.Equal("Hello", box.Text);
+                Assert.Equal(GrapeCity.ActiveReports.Document.Section.TextAlignment.Right, box.Alignment);
+            }
+        });
+
+        /// <summary>A control's name taken by another control, or left empty, is refused with the designer's message.</summary>
+        [Fact]
+        public void NameInUseOrEmptyIsRefused() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                Pump(() => true);
+                var box = f.Report.Sections["Detail"].Controls["txtType"];
+                var name = TypeDescriptor.GetProperties(box)["Name"];
+                Exception Refusal(string value)
+                {
+                    var e = Record.Exception(() => name.SetValue(box, value));
+                    return e is TargetInvocationException ? e.InnerException : e;
+                }
+                Assert.Equal("Name in use: txtModel", Refusal("txtModel").Message);
+                Assert.Equal("Name cannot be null.", Refusal("").Message);
+                Assert.Equal("txtType", box.Name);
+                name.SetValue(box, "txtKind");
+                Assert.Equal("txtKind", box.Name);
+            }
+        });
+    }
+}
