@@ -230,7 +230,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 		/// </summary>
 		public object GetService(Type serviceType)
 		{
-			if (serviceType == typeof(IDocData))
+			if (serviceType == typeof(GrapeCity.ActiveReports.Design.Win.Internal.DocumentData))
 			{
 				return _docData;
 			}
@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 
 		#region class DocData
 
-		private sealed class DocData : IDocData, IDisposable
+		private sealed class DocData : GrapeCity.ActiveReports.Design.Win.Internal.DocumentData, IDisposable
 		{
 			private string reportName;
 			private DocumentWriter writer;
