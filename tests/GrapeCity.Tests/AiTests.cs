@@ -109,8 +109,8 @@ namespace GrapeCity.Tests
         /// The designer's data region wizard with its AI option, as the designer runs it: the option is on when the
         /// designer's configuration names an AI provider (the ReportDesignerAiProviders section; the host hands its
         /// configuration in), the AI wizard's settings page takes the data set's fields, and the designer's AI builder (the
-        /// selector page's) asks the stand-in and turns the checked answer into a grouped table. The selector page and the
-        /// clone into the designer's report draw in a page designer host of their own, not loaded yet under Mono.
+        /// selector page's) asks the stand-in and turns the checked answer into a grouped table. The selector page's items
+        /// draw colour previews that ask user32 for the screen's DPI (missing under Mono), so the test stops before them.
         /// </summary>
         [Fact]
         public async Task TheDesignersDataRegionWizardBuildsAnAiTable()
