@@ -176,6 +176,10 @@ namespace GrapeCity.Tests
 
         private static void ViewerWithoutLicenceShowsTheLicenceDialogAndIsRefusedOnItsThread()
         {
+            var provider = ((LicenseProviderAttribute)typeof(GrapeCity.ActiveReports.Viewer.Win.Viewer).GetCustomAttributes(typeof(LicenseProviderAttribute), true)[0]).LicenseProvider;
+            while (!provider.IsGenericType || provider.GetGenericTypeDefinition().Name != "LicenseProviderBase`1")
+                provider = provider.BaseType;
+            bool shownBefore = provider.GetField("_showDialogDummy", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) != null;
             var seen = new List<string>();
             var closer = new Timer { Interval = 100 };
             closer.Tick += (s, e) =>
@@ -202,8 +206,13 @@ namespace GrapeCity.Tests
                 LicenseManager.CurrentContext = saved;
                 closer.Stop();
             }
-            Assert.Contains("License Information", seen);
-            Assert.Contains(seen, t => t.Contains("license not found"));
+            // The provider shows its dialog once a process: the designer's tests, which validate the viewer too, may
+            // have shown it first.
+            if (!shownBefore)
+            {
+                Assert.Contains("License Information", seen);
+                Assert.Contains(seen, t => t.Contains("license not found"));
+            }
         }
 
         [Fact]
