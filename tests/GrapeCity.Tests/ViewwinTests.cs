@@ -117,7 +117,7 @@ namespace GrapeCity.Tests
         public void ExampleEndsWithUsageOrTheLibrarysMessageForAFileThatIsNoReport()
         {
             Assert.Equal(1, Example.Program.Main(new string[0]));
-            Assert.Equal(1, Example.Program.Main(new[] { "designer" }));
+            Assert.Equal(1, Example.Program.Main(new[] { "designer", "a.rpx", "--page", "extra" }));
             var error = new StringWriter();
             var old = Console.Error;
             Console.SetError(error);
