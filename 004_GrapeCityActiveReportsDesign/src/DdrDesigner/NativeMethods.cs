@@ -90,10 +90,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 			return unchecked((short)(long)value);
 		}
 
-		/// <summary>The points given, mapped from one window's coordinates to another's.</summary>
+		/// <summary>The points given, mapped from one window's coordinates to another's (through the two
+		/// controls' screen mapping where both windows are this process's controls, as on Mono, which has no
+		/// user32 MapWindowPoints).</summary>
 		public static Point[] MapWindowPoints(IntPtr from, IntPtr to, Point[] points)
 		{
 			var mapped = (Point[])points.Clone();
+			var source = System.Windows.Forms.Control.FromHandle(from);
+			var target = System.Windows.Forms.Control.FromHandle(to);
+			if (source != null && target != null)
+			{
+				for (var i = 0; i < mapped.Length; i++)
+					mapped[i] = target.PointToClient(source.PointToScreen(mapped[i]));
+				return mapped;
+			}
 			MapWindowPoints(from, to, mapped, mapped.Length);
 			return mapped;
 		}

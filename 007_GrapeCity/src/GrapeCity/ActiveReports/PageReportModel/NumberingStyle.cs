@@ -6,8 +6,6 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	public enum NumberingStyle
 	{
 		None,
-		Default,
-		Unspecified,
 		Decimal,
 	}
 }

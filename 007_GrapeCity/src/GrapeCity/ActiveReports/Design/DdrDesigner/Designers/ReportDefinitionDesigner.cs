@@ -836,8 +836,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		#region Disposal
 		protected override void Dispose(bool disposing)
 		{
-			// Disposal runs once. The base dispose runs even if cleanup throws.
+			// Disposal runs once, also when the main view's disposal comes back here through its child
+			// controls (Mono's Control.Dispose does not stop that). The base dispose runs even if cleanup throws.
 			if (_isDisposed) return;
+			_isDisposed = true;
 
 			try
 			{

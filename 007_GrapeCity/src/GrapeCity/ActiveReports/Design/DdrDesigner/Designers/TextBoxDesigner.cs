@@ -368,8 +368,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         public override RightToLeft RightToLeft
         {
             // Only the exact, case-sensitive string "RTL" gives right-to-left; direction is driven
-            // by the style, so the setter always throws.
-            get { return (GetExpressionAsString(StyleDesigner.ComputedStyle.Direction) == "RTL") ? RightToLeft.Yes : RightToLeft.No; }
+            // by the style, so the setter always throws. Before Initialize has made the style designer
+            // (Mono's control collection asks while the designer is added) the control's own value stands.
+            get { return StyleDesigner == null ? base.RightToLeft : (GetExpressionAsString(StyleDesigner.ComputedStyle.Direction) == "RTL") ? RightToLeft.Yes : RightToLeft.No; }
             set { throw new InvalidOperationException(); }
         }
 
