@@ -836,8 +836,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		#region Disposal
 		protected override void Dispose(bool disposing)
 		{
-			// Disposal runs once, also when the main view's disposal comes back here through its child
-			// controls (Mono's Control.Dispose does not stop that). The base dispose runs even if cleanup throws.
+			// Disposal runs once, re-entered from its view's Disposed event too (Mono's Control.Dispose does not return
+			// early while disposing). The base dispose runs even if cleanup throws.
 			if (_isDisposed) return;
 			_isDisposed = true;
 
@@ -894,7 +894,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					_undoService = null;
 					_imageLocator = null;
 				}
-				_isDisposed = true;
 			}
 			finally
 			{
