@@ -224,12 +224,38 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 			{
 				var propertyDescriptors = TypeDescriptor.GetProperties(this);
 
-				properties["Font"] = propertyDescriptors["Font"];
+				properties["Font"] = new DesignerFontDescriptor(this, propertyDescriptors["Font"]);
 				if (RequiredFontInternalStyle)
 				{
 					properties["FontInternalStyle"] = propertyDescriptors["FontInternalStyle"];
 				}
 			}
+		}
+
+		/// <summary>
+		/// The designer's Font in the control's place. It is set on the designer, whose setter announces the change
+		/// with the member the undo engine can put back (<see cref="FontMember"/>); the reflected descriptor announced
+		/// it as the FontWrapper itself, which the undo store writes back as a Font the property cannot take.
+		/// </summary>
+		private sealed class DesignerFontDescriptor : PropertyDescriptor
+		{
+			private readonly ReportControlDesignerWithFont _designer;
+			private readonly PropertyDescriptor _font;
+
+			public DesignerFontDescriptor(ReportControlDesignerWithFont designer, PropertyDescriptor font) : base(font)
+			{
+				_designer = designer;
+				_font = font;
+			}
+
+			public override Type ComponentType => _font.ComponentType;
+			public override bool IsReadOnly => _font.IsReadOnly;
+			public override Type PropertyType => _font.PropertyType;
+			public override bool CanResetValue(object component) => false;
+			public override object GetValue(object component) => _designer.Font;
+			public override void ResetValue(object component) { }
+			public override void SetValue(object component, object value) => _designer.Font = (FontWrapper)value;
+			public override bool ShouldSerializeValue(object component) => _font.ShouldSerializeValue(_designer);
 		}
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
@@ -316,7 +342,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				}
 				// The Changing notice comes before the wrapper is replaced so undo records the old
 				// font. value must not be null, because value.Font is read directly.
-				_changeService?.OnComponentChanging(Control, null);
+				_changeService?.OnComponentChanging(Control, FontMember);
 				// Wraps value.Font in a fresh wrapper rather than keeping the caller's instance,
 				// so events from the dialog's wrapper never reach this designer.
 				_fontWrapper = new FontWrapper(value.Font);
@@ -339,7 +365,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		{
 			if (notifyChanging)
 			{
-				_changeService?.OnComponentChanging(Control, null);
+				_changeService?.OnComponentChanging(Control, FontMember);
 			}
 			switch (Control)
 			{
@@ -369,9 +395,17 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				EnsureStyle();
 				_style.Font = font;
 			}
-			_changeService?.OnComponentChanged(Control, null, null, null);
+			_changeService?.OnComponentChanged(Control, FontMember, null, null);
 			TypeDescriptor.Refresh(Control);
 		}
+
+		/// <summary>
+		/// The member a font change is announced with, so that the undo engine records the font in the form the
+		/// designer persists it and can put back (the style text; the control's own Font under the CodeDOM host):
+		/// the FontWrapper shadow cannot take back a Font, and Mono's undo engine throws on a null member.
+		/// </summary>
+		private MemberDescriptor FontMember =>
+			TypeDescriptor.GetProperties(Control)[IsCodeDOM ? "Font" : RequiredFontInternalStyle ? "FontInternalStyle" : "Style"];
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[System.Security.Permissions.PermissionSet(System.Security.Permissions.SecurityAction.InheritanceDemand, Name = "FullTrust")]

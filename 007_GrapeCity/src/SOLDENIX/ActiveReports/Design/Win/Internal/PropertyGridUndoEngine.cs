@@ -173,6 +173,36 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         }
 
         private readonly List<UndoEngine.UndoUnit> _undoUnitList = new List<UndoEngine.UndoUnit>();
+
+        /// <summary>
+        /// Creates the units that record the changes.
+        /// </summary>
+        protected override UndoEngine.UndoUnit CreateUndoUnit(string name, bool primary)
+        {
+            return new MemberUndoUnit(this, name);
+        }
+
+        /// <summary>
+        /// A unit that records the changes of named members only. A change announced without a member (the host's
+        /// notice around a component it destroys) is left to the unit's record of the removal: Mono's undo unit
+        /// serializes the changed member and throws on a null one.
+        /// </summary>
+        private sealed class MemberUndoUnit : UndoEngine.UndoUnit
+        {
+            public MemberUndoUnit(UndoEngine engine, string name) : base(engine, name) { }
+
+            public override void ComponentChanging(ComponentChangingEventArgs e)
+            {
+                if (e.Member != null)
+                    base.ComponentChanging(e);
+            }
+
+            public override void ComponentChanged(ComponentChangedEventArgs e)
+            {
+                if (e.Member != null)
+                    base.ComponentChanged(e);
+            }
+        }
         
         #region Changed event
 
