@@ -82,7 +82,7 @@ namespace GrapeCity.Tests
             public readonly GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer Explorer = new GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer { Dock = DockStyle.Top, Height = 350 };
             public readonly PropertyGrid Grid = new PropertyGrid { Dock = DockStyle.Fill };
 
-            /// <summary>The designer behind its licence check with the report file loaded, then its tool windows joined.</summary>
+            /// <summary>The designer behind its licence check with the report file loaded (none: the designer's own start), then its tool windows joined.</summary>
             public DesignerForm(string file)
             {
                 var closer = new Timer { Interval = 100 };
@@ -105,7 +105,8 @@ namespace GrapeCity.Tests
                     closer.Stop();
                 }
                 Designer.Dock = DockStyle.Fill;
-                Designer.LoadReport(new FileInfo(file));
+                if (file != null)
+                    Designer.LoadReport(new FileInfo(file));
                 var right = new Panel { Dock = DockStyle.Right, Width = 300 };
                 right.Controls.Add(Grid);
                 right.Controls.Add(Explorer);
@@ -142,7 +143,7 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
-        /// A text box drawn from the toolbox on the detail section, its Text and Alignment changed through the
+        /// A text box drawn from the toolbox on the detail section, its Text, Alignment and Font changed through the
         /// property descriptors the grid sets, listed in the report explorer beside the data source's fields, then undone and redone.
         /// </summary>
         [Fact]
@@ -162,7 +163,12 @@ namespace GrapeCity.Tests
                 var properties = TypeDescriptor.GetProperties(box);
                 properties["Text"].SetValue(box, "Hello");
                 properties["Alignment"].SetValue(box, GrapeCity.ActiveReports.Document.Section.TextAlignment.Right);
+                var font = box.Font;
+                // The grid shows the section designer's Font (its FontWrapper) and converts the text typed into it.
+                var fontProperty = TypeDescriptor.GetProperties(box)["Font"];
+                fontProperty.SetValue(box, fontProperty.Converter.ConvertFrom(null, System.Globalization.CultureInfo.InvariantCulture, "Courier New, 14pt, style=Bold"));
                 Assert.Equal("Hello", box.Text);
+                Assert.Equal(("Courier New", 14f, true), (box.Font.Name, box.Font.Size, box.Font.Bold));
                 Assert.True(f.Designer.IsDirty);
                 var tree = Descendants(f.Explorer).OfType<TreeView>().First();
                 Pump(() => Nodes(tree.Nodes).Any(n => n.Text == "model"));
@@ -171,19 +177,46 @@ namespace GrapeCity.Tests
                 Assert.Contains("model", texts);
                 Assert.Contains("type", texts);
 
-                // Undo takes the changes back, the alignment before the text; redo sets them again.
+                // Undo takes the changes back, the font before the alignment before the text; redo sets them again.
                 var undos = 0;
-                while (box.Text == "Hello" && undos < 5)
+                while (box.Text == "Hello" && undos < 6)
                 {
                     f.Designer.ExecuteAction(DesignerAction.EditUndo);
                     undos++;
                     Assert.True(box.Text == "Hello" || box.Alignment == GrapeCity.ActiveReports.Document.Section.TextAlignment.Left);
+                    Assert.True(box.Alignment == GrapeCity.ActiveReports.Document.Section.TextAlignment.Right || box.Font.Equals(font));
                 }
                 Assert.NotEqual("Hello", box.Text);
                 for (var i = 0; i < undos; i++)
                     f.Designer.ExecuteAction(DesignerAction.EditRedo);
                 Assert.Equal("Hello", box.Text);
                 Assert.Equal(GrapeCity.ActiveReports.Document.Section.TextAlignment.Right, box.Alignment);
+                Assert.Equal(("Courier New", 14f, true), (box.Font.Name, box.Font.Size, box.Font.Bold));
+            }
+        });
+
+        /// <summary>
+        /// A new section report, on the designer's own start (a page report) and on an open section report: its
+        /// default sections, empty, each on its surface, the report not dirty.
+        /// </summary>
+        [Fact]
+        public void NewSectionReportHasItsBlankSectionsOnTheirSurfaces() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(null))
+            {
+                Assert.IsNotType<SectionReport>(f.Designer.Report);
+                foreach (var open in new[] { false, true })
+                {
+                    if (open)
+                        f.Designer.LoadReport(new FileInfo(Rpx));
+                    f.Designer.NewReport(DesignerReportType.Section);
+                    Pump(() => true);
+                    var sections = f.Report.Sections.Cast<Section>().ToList();
+                    Assert.Equal(new[] { "PageHeader", "Detail", "PageFooter" }, sections.Select(s => s.Name));
+                    Assert.All(sections, s => Assert.Empty(s.Controls));
+                    Assert.All(sections, s => Assert.NotNull(Surface(f.Designer, s)));
+                    Assert.False(f.Designer.IsDirty);
+                }
             }
         });
 
