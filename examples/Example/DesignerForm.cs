@@ -67,6 +67,7 @@ namespace Example
             Controls.Add(designer);
             Controls.Add(right);
             Controls.Add(toolbox);
+            right.SplitterDistance = right.Height / 2;
         }
     }
 }
