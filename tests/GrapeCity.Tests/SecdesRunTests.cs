@@ -142,59 +142,69 @@ namespace GrapeCity.Tests
             return path;
         }
 
-        /// <summary>
-        /// What the preview does with the report it runs (LoadReportIntoViewer): the viewer's ViewerApi.LoadDocument(report,
-        /// isolated, credentials), on the viewer's own parts joined as the Viewer's constructor joins them.
-        /// </summary>
-        private static void PreviewRuns(SectionReport designed)
+        private static readonly string CarsRpx = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rpx");
+
+        private static void RunBehindItsCheck(SectionReport report) =>
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+
+        /// <summary>The viewer's own parts (its model, context, view model and ViewerApi), joined as the Viewer's constructor joins them.</summary>
+        private static GrapeCity.ActiveReports.Viewer.Common.Internal.ViewerApi ViewerParts(out GrapeCity.Viewer.Common.Model.ViewerModel model)
         {
             SynchronizationContext.SetSynchronizationContext(new UiQueue());
-            var model = new GrapeCity.Viewer.Common.Model.ViewerModel { IsWpf = false, IsRunningInsideVisualStudio = () => false };
+            model = new GrapeCity.Viewer.Common.Model.ViewerModel { IsWpf = false, IsRunningInsideVisualStudio = () => false };
             var context = GrapeCity.ActiveReports.Viewer.Common.Internal.WindowsApplicationContext.CreateViewerContext(model);
-            var api = new GrapeCity.ActiveReports.Viewer.Common.Internal.ViewerApi(model, new GrapeCity.Viewer.Common.ViewModel.ViewerViewModel(context, model), context, () => { });
-            // The preview runs a copy of the designed report through SectionReport.Run: unlicensed, the run is refused and
-            // the viewer's error pane gets the report's own licence message.
-            var copy = (SectionReport)((ICloneable)designed).Clone();
-            api.LoadDocument(copy, false, null);
-            Pump(() => model.Errors.Count > 0);
-            Assert.IsType<LicenseException>(model.Errors.Single().Exception);
-            Assert.Contains("There is no license detected for the SectionReport", model.Errors.Single().Exception.Message);
-
-            // Behind the check: the copy runs (RunImpl) and the viewer shows its page.
-            copy = (SectionReport)((ICloneable)designed).Clone();
-            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(copy, new object[] { false });
-            api.LoadDocument(copy.Document);
-            Pump(() => model.Document?.PageCount == 1);
-            Assert.Equal(1, model.Document.PageCount);
-            Assert.Empty(model.Errors);
-            Assert.Same(copy.Document, api.Document);
-            Assert.Contains("Sales list", Texts(api.Document));
+            return new GrapeCity.ActiveReports.Viewer.Common.Internal.ViewerApi(model, new GrapeCity.Viewer.Common.ViewModel.ViewerViewModel(context, model), context, () => { });
         }
 
+        /// <summary>
+        /// Job 3 on the designer's cars.rpx: the preview tab makes its Viewer, whose own licence check refuses it with the
+        /// code's message (at run time the program ends there). What the preview runs past its viewer (LoadReportIntoViewer):
+        /// a clone of the designed report, at most the designer's preview pages, here behind the report's check, shows its
+        /// page with the CSV's rows in the viewer's parts. Back on the designer tab the report is kept as it was.
+        /// </summary>
         [Fact]
-        public void PreviewTabAsksForTheViewersLicence()
+        public void PreviewTabRunsTheLoadedReportBehindTheViewersCheckAndTheDesignerTabKeepsIt()
         {
             WithDesigner((designer, form) =>
             {
-                var rpx = SaveRpx(BuildReport(), "preview.rpx");
-                designer.LoadReport(new FileInfo(rpx));
-                // The preview tab makes its viewer, whose licence check shows its dialog and refuses it.
+                designer.LoadReport(new FileInfo(CarsRpx));
+                var report = (SectionReport)designer.Report;
+                var layout = Layout(report);
                 var seen = new List<string>();
                 var refusal = Assert.Throws<LicenseException>(() => BehindLicenceDialog(seen, () => { designer.ExecuteAction(DesignerAction.EditPreview); return 0; }));
-                Assert.Contains("Viewer", refusal.Message);
+                Assert.Equal("There is no license detected for the Viewer component.", refusal.Message);
+                Assert.True(designer.QueryActionChecked(DesignerAction.EditPreview));
+
+                var copy = (SectionReport)((ICloneable)report).Clone();
+                copy.MaxPages = (int)typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2", true)
+                    .GetProperty("PreviewPages", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                RunBehindItsCheck(copy);
+                var api = ViewerParts(out var model);
+                api.LoadDocument(copy.Document);
+                Pump(() => model.Document?.PageCount == 1);
+                Assert.Equal(1, model.Document.PageCount);
+                Assert.Empty(model.Errors);
+                Assert.Equal(new[] { "A001", "Cars", "Page 1 of 1", "Pickup truck", "Sedan", "A002" }.OrderBy(t => t, StringComparer.Ordinal), Texts(api.Document).OrderBy(t => t, StringComparer.Ordinal));
+
+                designer.ExecuteAction(DesignerAction.EditDesigner);
+                Assert.True(designer.QueryActionChecked(DesignerAction.EditDesigner));
+                Assert.Same(report, designer.Report);
+                Assert.Equal(layout, Layout(report));
+                Assert.False(designer.IsDirty);
             });
         }
 
-        /// <summary>
-        /// The preview's run of the layout the designer saved (run inside the designer's test, the viewer's errors and pages
-        /// did not come within two minutes: left open).
-        /// </summary>
+        /// <summary>The preview's run of the layout unlicensed: SectionReport.Run refuses and the viewer's errors hold the report's own message.</summary>
         [Fact]
-        public void PreviewRunShowsTheReportsLicenceMessageAndBehindItsCheckItsPage() => OnUiThread(() =>
+        public void PreviewRunIsRefusedWithTheReportsLicenceMessage() => OnUiThread(() =>
         {
             var layout = new SectionReport();
             layout.LoadLayout(SaveRpx(BuildReport(), "preview.rpx"));
-            PreviewRuns(layout);
+            var api = ViewerParts(out var model);
+            api.LoadDocument((SectionReport)((ICloneable)layout).Clone(), false, null);
+            Pump(() => model.Errors.Count > 0);
+            Assert.IsType<LicenseException>(model.Errors.Single().Exception);
+            Assert.Contains("There is no license detected for the SectionReport", model.Errors.Single().Exception.Message);
         });
 
         [Fact]
@@ -306,7 +316,7 @@ namespace GrapeCity.Tests
             {
                 report.DataSource = table;
                 Assert.Throws<LicenseException>(() => report.Run(false));
-                typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+                RunBehindItsCheck(report);
                 return Texts(report.Document).OrderBy(t => t, StringComparer.Ordinal).ToList();
             }
             var references = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location))
