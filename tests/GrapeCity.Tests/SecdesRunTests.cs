@@ -81,17 +81,21 @@ namespace GrapeCity.Tests
             public void RunPosted() { while (_queue.TryTake(out var work)) work(); }
         }
 
+        /// <summary>Runs the form's messages and what was posted to the thread's UiQueue (Mono's DoEvents puts its own context in its place).</summary>
         private static void Pump(Func<bool> done)
         {
+            var queue = SynchronizationContext.Current as UiQueue;
             var end = DateTime.UtcNow.AddMinutes(2);
             while (!done() && DateTime.UtcNow < end)
             {
-                (SynchronizationContext.Current as UiQueue)?.RunPosted();
+                queue?.RunPosted();
                 Application.DoEvents();
                 Thread.Sleep(20);
             }
-            (SynchronizationContext.Current as UiQueue)?.RunPosted();
+            queue?.RunPosted();
             Application.DoEvents();
+            if (queue != null)
+                SynchronizationContext.SetSynchronizationContext(queue);
         }
 
         private static IEnumerable<Control> Descendants(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
@@ -194,18 +198,23 @@ namespace GrapeCity.Tests
             });
         }
 
-        /// <summary>The preview's run of the layout unlicensed: SectionReport.Run refuses and the viewer's errors hold the report's own message.</summary>
+        /// <summary>
+        /// The preview's call with the designed report (LoadReportIntoViewer: a clone into ViewerApi.LoadDocument(report, isolated,
+        /// credentials)) unlicensed: SectionReport.Run refuses and the viewer's errors hold the report's own message.
+        /// </summary>
         [Fact]
-        public void PreviewRunIsRefusedWithTheReportsLicenceMessage() => OnUiThread(() =>
+        public void PreviewRunIsRefusedWithTheReportsLicenceMessage()
         {
-            var layout = new SectionReport();
-            layout.LoadLayout(SaveRpx(BuildReport(), "preview.rpx"));
-            var api = ViewerParts(out var model);
-            api.LoadDocument((SectionReport)((ICloneable)layout).Clone(), false, null);
-            Pump(() => model.Errors.Count > 0);
-            Assert.IsType<LicenseException>(model.Errors.Single().Exception);
-            Assert.Contains("There is no license detected for the SectionReport", model.Errors.Single().Exception.Message);
-        });
+            WithDesigner((designer, form) =>
+            {
+                designer.LoadReport(new FileInfo(CarsRpx));
+                var api = ViewerParts(out var model);
+                api.LoadDocument((SectionReport)((ICloneable)designer.Report).Clone(), false, null);
+                Pump(() => model.Errors.Count > 0);
+                Assert.IsType<LicenseException>(model.Errors.Single().Exception);
+                Assert.Equal("There is no license detected for the SectionReport component.", model.Errors.Single().Exception.Message);
+            });
+        }
 
         [Fact]
         public void SaveWritesTheRpxAndLoadingItAgainGivesTheSameSectionsAndControls()
