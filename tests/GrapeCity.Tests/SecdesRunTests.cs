@@ -188,7 +188,7 @@ namespace GrapeCity.Tests
                 Pump(() => model.Document?.PageCount == 1);
                 Assert.Equal(1, model.Document.PageCount);
                 Assert.Empty(model.Errors);
-                Assert.Equal(new[] { "A001", "Cars", "Page 1 of 1", "Pickup truck", "Sedan", "A002" }.OrderBy(t => t, StringComparer.Ordinal), Texts(api.Document).OrderBy(t => t, StringComparer.Ordinal));
+                Assert.Equal(new[] { "A001", "A002", "Cars", "Page 1 of 1", "Pickup truck", "Sedan" }, Texts(api.Document).OrderBy(t => t, StringComparer.Ordinal));
 
                 designer.ExecuteAction(DesignerAction.EditDesigner);
                 Assert.True(designer.QueryActionChecked(DesignerAction.EditDesigner));
