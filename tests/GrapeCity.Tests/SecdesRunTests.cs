@@ -294,9 +294,8 @@ namespace GrapeCity.Tests
             WithDesigner((designer, form) =>
             {
                 // The code-based loader reads the C# designer code into the section designer's host (the designer starts
-                // on a page report: the section engine first, as opening a section report switches to it).
-                var engine = typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DesignerEngine");
-                typeof(Designer).GetMethod("SwitchImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(designer, new[] { Enum.Parse(engine, "Ar") });
+                // on a page report: a new section report first, as opening a section report switches to its engine).
+                designer.NewReport(DesignerReportType.Section);
                 typeof(Designer).GetMethod("CreateDesignerHost", BindingFlags.Instance | BindingFlags.NonPublic)
                     .Invoke(designer, new object[] { CodeLoader(designerCode, resx) });
                 var host = (IDesignerHost)typeof(Designer).GetProperty("DesignerHost", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(designer);
