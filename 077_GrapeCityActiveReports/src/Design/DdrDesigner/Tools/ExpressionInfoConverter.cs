@@ -258,12 +258,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
         private readonly CultureInfo[] NeutralCultures = CultureInfo.GetCultures(CultureTypes.NeutralCultures);
         /// <summary>
         /// Keyed by display name and compared ignoring case, so a name picked from the drop-down or
-        /// typed in another case is found directly. ToDictionary throws if two specific cultures
-        /// share a display name under that comparison.
+        /// typed in another case is found directly. Where two specific cultures share a display
+        /// name under that comparison (Mono lists ca-ES and ca-ES-valencia as "Catalan (Spain)"),
+        /// the first one listed keeps it.
         /// </summary>
-        private readonly IDictionary<string, CultureInfo> SpecificCultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures).ToDictionary(
-            a => a.DisplayName,
-            a => a,
+        private readonly IDictionary<string, CultureInfo> SpecificCultures = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
+            .GroupBy(a => a.DisplayName, System.StringComparer.InvariantCultureIgnoreCase).ToDictionary(
+            a => a.Key,
+            a => a.First(),
             System.StringComparer.InvariantCultureIgnoreCase);
 
         /// <summary>

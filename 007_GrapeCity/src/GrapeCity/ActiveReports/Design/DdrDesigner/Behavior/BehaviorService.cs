@@ -402,7 +402,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             public Rectangle ControlRect(Control control)
             {
                 if (control == null || control.Parent == null) { return Rectangle.Empty; }
-                if (VsHosted)
+                // A parent with no window yet is placed by its locations: asking for its Handle makes
+                // the window, which Mono makes at least 1x1, and a table's grid takes that size
+                // change for a resize (its columns and rows shrank to their minimum).
+                if (VsHosted || !control.Parent.IsHandleCreated)
                 {
                     return new Rectangle(FindLocation(control), control.Size);
                 }

@@ -764,7 +764,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
             if (string.IsNullOrEmpty(text))
             {
                 _exprHelperTable.Rows[rowIndex]["Value"] = _resources["DefaultHelperValue"];
-                exprHelp.Rows[rowIndex].Visible = false;
+                // Mono's grid refuses to hide the row at the currency manager's position, suspended
+                // or not: there that row stays shown with the default text.
+                try { exprHelp.Rows[rowIndex].Visible = false; }
+                catch (InvalidOperationException) { }
             }
             else { exprHelp.Rows[rowIndex].Visible = true; }
             cm.ResumeBinding();
