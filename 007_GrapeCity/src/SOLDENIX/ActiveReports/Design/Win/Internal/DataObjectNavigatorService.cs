@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// <summary>
 	/// Service used to generate instances of the <see cref="DataObjectNavigator"/> class.
 	/// </summary>
-	internal sealed class DataObjectNavigatorService : DataObjectNavigatorService2
+	internal sealed class DataObjectNavigatorService : DataObjectNavigatorService2, IDataObjectNavigatorFactory
     {
         /// <summary>
         /// Clipboard format name whose data is a stream holding the GUID of a report library item;

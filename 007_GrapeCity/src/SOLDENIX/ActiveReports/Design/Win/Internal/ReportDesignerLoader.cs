@@ -735,6 +735,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				container.AddService(typeof(DataObjectNavigatorService2),
 					new DataObjectNavigatorService());
 			}
+			// The same service under the other version's name, which the report explorer's drag,
+			// the text and image items' field selector and the tablix behaviour ask for.
+			if (container.GetService(typeof(IDataObjectNavigatorFactory)) == null)
+			{
+				container.AddService(typeof(IDataObjectNavigatorFactory), container.GetService(typeof(DataObjectNavigatorService2)));
+			}
 			
 			// An existing CoreUIService is reused, and the field always refers to the registered
 			// instance that FlushDesignerToDocData uses.
