@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
@@ -71,8 +72,11 @@ namespace GrapeCity.Tests
             return timer;
         }
 
-        /// <summary>The designer on a shown form, made as the editor pane makes it (the licence check runs, unlicensed).</summary>
-        private static Designer Open(Form form, string file)
+        /// <summary>
+        /// The designer on a shown form, made as the editor pane makes it (the licence check runs, unlicensed), with a
+        /// property grid or report explorer joined beside it where one is given.
+        /// </summary>
+        private static Designer Open(Form form, string file, Control tool = null)
         {
             var closer = Watch(null);
             var saved = LicenseManager.CurrentContext;
@@ -90,6 +94,16 @@ namespace GrapeCity.Tests
             }
             designer.Dock = DockStyle.Fill;
             form.Controls.Add(designer);
+            if (tool != null)
+            {
+                tool.Dock = DockStyle.Right;
+                tool.Width = 300;
+                form.Controls.Add(tool);
+                if (tool is PropertyGrid grid)
+                    designer.PropertyGrid = grid;
+                else
+                    ((GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer)tool).ReportDesigner = designer;
+            }
             form.Show();
             Pump();
             if (file != null)
@@ -142,6 +156,50 @@ namespace GrapeCity.Tests
             throw new MissingMemberException(target.GetType().Name, member);
         }
 
+        /// <summary>The property grid's entry of a property under its category, with the component selected in the designer.</summary>
+        private static GridItem Entry(Designer designer, PropertyGrid grid, object component, string label, string category = null)
+        {
+            ((ISelectionService)Host(designer).GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { component });
+            Pump();
+            var root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            return Entries(root).Single(g => g.Label == label && (category == null || g.Parent.Label == category));
+        }
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes) => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+
+        private static IEnumerable<GridItem> Entries(GridItem item) => item.GridItems.Cast<GridItem>().SelectMany(g => new[] { g }.Concat(Entries(g)));
+
+        private static IEnumerable<T> All<T>(Control control) => control.Controls.Cast<Control>().SelectMany(c => (c is T t ? new[] { t } : new T[0]).Concat(All<T>(c)));
+
+        /// <summary>
+        /// Runs an expression property's "Value Expression" entry, as the grid's drop-down runs it when picked: the
+        /// designer's expression dialog opens (handled by <paramref name="onDialog"/>) and the edited value comes back.
+        /// </summary>
+        private static object EditExpression(GridItem entry, Action<Form> onDialog)
+        {
+            var editor = entry.PropertyDescriptor.GetEditor(typeof(UITypeEditor));
+            var action = ((IEnumerable)Call(editor, "GetActions", entry, entry)).Cast<object>().First();
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ExpressionForm" && f.Visible);
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    onDialog(dialog);
+                };
+                timer.Start();
+                return Call(action, "EditValue", entry, entry, entry.Value);
+            }
+        }
+
+        private static void Press(Form dialog, DialogResult result) => All<Button>(dialog).Single(b => b.DialogResult == result).PerformClick();
+
+        private static string Expression(Form dialog) => (string)dialog.GetType().GetProperty("Expression").GetValue(dialog);
+
         [Fact]
         public void OpensRdlxAndShowsBodyHeaderAndItems() => OnUiThread(() =>
         {
@@ -178,6 +236,144 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// The field Make dragged from the report explorer onto a new table's detail cell (the drag's enter, move and drop
+        /// at the cell's place on the adorner window): the cell's text box takes the field's value, the table the data
+        /// set, and the header cell above it the field's name.
+        /// </summary>
+        [Fact]
+        public void FieldDraggedFromTheExplorerBindsATableCell() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var explorer = new GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), explorer);
+                var host = Host(designer);
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(typeof(Table)));
+                Pump();
+                var table = Body(designer).ReportItems.OfType<Table>().Single(t => t.Name != "CarTable");
+                var cell = (TextBox)table.Details.TableRows[0].TableCells[0].ReportItems[0];
+
+                var tree = All<Control>(explorer).First(c => c.GetType().Name == "ExplorerTreeControl");
+                var nodes = ((TreeView)Get(tree, "treeView")).Nodes;
+                for (var i = 0; i < 25 && !Nodes(nodes).Any(n => n.Text == "Make"); i++)
+                    Pump(200);
+                var data = (IDataObject)Call(Get(tree, "_model"), "GetItemDragnDropValue", Nodes(nodes).First(n => n.Text == "Make").Tag);
+                var behavior = Get(host.GetDesigner(table), "BehaviorService");
+                var adorner = (Control)Get(behavior, "_adornerWindow");
+                var place = (System.Drawing.Rectangle)Call(behavior, "ControlRectInAdornerWindow", host.GetDesigner(cell));
+                var at = adorner.PointToScreen(new System.Drawing.Point(place.X + place.Width / 2, place.Y + place.Height / 2));
+                foreach (var (step, offset) in new[] { ("OnDragEnter", 3), ("OnDragOver", 0), ("OnDragDrop", 0) })
+                    Call(adorner, step, new DragEventArgs(data, 1, at.X - offset, at.Y - offset, DragDropEffects.Copy, DragDropEffects.Copy));
+                Pump();
+                Assert.Equal("=Fields!Make.Value", cell.Value.ToString());
+                Assert.Equal("CarList", table.DataSetName);
+                Assert.Equal("Make", ((TextBox)table.Header.TableRows[0].TableCells[0].ReportItems[0]).Value.ToString());
+            }
+        });
+
+        /// <summary>
+        /// The property grid's Value editor on a text box opens the designer's expression dialog with the box's
+        /// expression; the field Make picked in its tree (its helper grid shows what it holds for the field), Replace, OK:
+        /// the box's value is the field.
+        /// </summary>
+        [Fact]
+        public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), grid);
+                var box = (TextBox)Item(designer, "PriceBox");
+                var value = Entry(designer, grid, box, "Value", "Data");
+                string opened = null;
+                var result = EditExpression(value, dialog =>
+                {
+                    opened = Expression(dialog);
+                    var tree = All<TreeView>(dialog).Single();
+                    tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Text == "Make" && n.Parent.Text.StartsWith("Report Fields"));
+                    All<Button>(dialog).Single(b => b.Name == "btnReplace").PerformClick();
+                    Press(dialog, DialogResult.OK);
+                });
+                value.PropertyDescriptor.SetValue(box, result);
+                Assert.Equal("=Fields!Price.Value * 2", opened);
+                Assert.Equal("=Fields!Make.Value", box.Value.ToString());
+                Assert.True(designer.IsDirty);
+            }
+        });
+
+        /// <summary>
+        /// An expression with a syntax error OK'd in the expression dialog: the designer's own message box says so, the
+        /// dialog stays open with the text, and Cancel leaves the value as it was.
+        /// </summary>
+        [Fact]
+        public void ExpressionWithASyntaxErrorShowsTheDesignersMessage() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), grid);
+                var box = (TextBox)Item(designer, "MakeBox");
+                var value = Entry(designer, grid, box, "Value", "Data");
+                var before = value.Value;
+                string title = null, message = null, left = null;
+                var result = EditExpression(value, dialog =>
+                {
+                    dialog.GetType().GetProperty("Expression").SetValue(dialog, "=Fields!Make.Value +");
+                    var watch = new Timer { Interval = 100 };
+                    watch.Tick += (s, e) =>
+                    {
+                        var shown = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                        if (shown == null)
+                            return;
+                        watch.Stop();
+                        title = shown.Text;
+                        message = (string)Get(shown, "msgbox_text");
+                        shown.Close();
+                        // Back in the dialog once the message box has closed: its text is kept; Cancel.
+                        var back = new Timer { Interval = 200 };
+                        back.Tick += (s2, e2) =>
+                        {
+                            back.Stop();
+                            left = dialog.Visible ? Expression(dialog) : null;
+                            Press(dialog, DialogResult.Cancel);
+                        };
+                        back.Start();
+                    };
+                    watch.Start();
+                    Press(dialog, DialogResult.OK);
+                });
+                var resources = Library.GetType("GrapeCity.ActiveReports.Design.Resources.CommonResources", true);
+                Assert.Equal(resources.GetProperty("ErrorString", Any).GetValue(null), title);
+                Assert.Equal(resources.GetProperty("InvalidExpressionFormat", Any).GetValue(null), message);
+                Assert.Equal("=Fields!Make.Value +", left);
+                Assert.Same(before, result);
+                Assert.Equal("=Fields!Make.Value", box.Value.ToString());
+            }
+        });
+
+        /// <summary>A text box's Color typed in the property grid's entry: the saved report holds the style.</summary>
+        [Fact]
+        public void PropertyGridSetsAStyleThatIsSaved() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var file = Copy("cars.rdlx");
+                var grid = new PropertyGrid();
+                var designer = Open(form, file, grid);
+                var box = Item(designer, "MakeBox");
+                var color = Entry(designer, grid, box, "Color");
+                color.PropertyDescriptor.SetValue(box, color.PropertyDescriptor.Converter.ConvertFromString((ITypeDescriptorContext)color, "Red"));
+                Assert.True(designer.IsDirty);
+
+                var saved = Path.Combine(Path.GetDirectoryName(file), "styled.rdlx");
+                designer.SaveReport(new FileInfo(saved));
+                designer.LoadReport(new FileInfo(saved));
+                Pump();
+                Assert.Equal("Red", Item(designer, "MakeBox").Style.Color.ToString());
+            }
+        });
+
         [Fact]
         public void SavesRdlxAndLoadsTheSameItems() => OnUiThread(() =>
         {
@@ -197,7 +393,10 @@ namespace GrapeCity.Tests
                 Pump();
                 Assert.Equal(names, Body(designer).ReportItems.Cast<ReportItem>().Select(i => i.Name));
                 Assert.Equal("Title", Header(designer).ReportItems.Cast<ReportItem>().Single().Name);
-                Assert.Equal(2, ((Table)Item(designer, "CarTable")).TableColumns.Count);
+                // The table keeps the file's column widths and row heights (they had shrunk to the grid's least cell).
+                var table = (Table)Item(designer, "CarTable");
+                Assert.Equal(new[] { "2in", "1in" }, table.TableColumns.Cast<TableColumn>().Select(c => c.Width.ToString()));
+                Assert.Equal(new[] { "0.25in", "0.25in" }, table.Header.TableRows.Cast<TableRow>().Concat(table.Details.TableRows.Cast<TableRow>()).Select(r => r.Height.ToString()));
             }
         });
 
