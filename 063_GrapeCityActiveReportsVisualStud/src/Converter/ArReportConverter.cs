@@ -195,7 +195,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			// result is used, so Success then depends on Converted alone.
 			if (converted)
 			{
-				packageUpdate = await _packageUpdater.UpdateAsync(_solution, projectFilter: null, ui);
+				packageUpdate = await _packageUpdater.UpdateAsync(_solution, filter: null, ui);
 			}
 			else
 			{
@@ -501,8 +501,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 				InstallationPack.PackageSuffix,
 				InstallationPack.JsViewerVersion ?? string.Empty,
 				InstallationPack.WebDesignerVersion ?? string.Empty,
-				Assembly.GetExecutingAssembly().FullName.Split('.')[0].ToLower(),
-				"20.2.2");
+				Assembly.GetExecutingAssembly().FullName.Split('.')[0].ToLower());
 		}
 
 		/// <summary>

@@ -378,5 +378,25 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
       }
       return newRefs.ToArray();
     }
+
+    /// <summary>
+    /// The solution's projects, each followed by the projects nested in it (a solution folder's
+    /// items carry them as sub-projects, at any depth).
+    /// </summary>
+    public static System.Collections.Generic.IEnumerable<Core.Abstractions.Adapters.IProjectAdapter> GetProjectsRecursive(this Core.Abstractions.Adapters.ISolutionAdapter solution)
+    {
+      return solution.GetProjects().SelectMany(WithNestedProjects);
+    }
+
+    private static System.Collections.Generic.IEnumerable<Core.Abstractions.Adapters.IProjectAdapter> WithNestedProjects(Core.Abstractions.Adapters.IProjectAdapter project)
+    {
+      return new[] { project }.Concat(NestedProjects(project.GetItems()));
+    }
+
+    private static System.Collections.Generic.IEnumerable<Core.Abstractions.Adapters.IProjectAdapter> NestedProjects(System.Collections.Generic.IEnumerable<Core.Abstractions.Adapters.IProjectItemAdapter> items)
+    {
+      return (items ?? Enumerable.Empty<Core.Abstractions.Adapters.IProjectItemAdapter>())
+        .SelectMany(item => item.SubProject != null ? WithNestedProjects(item.SubProject) : NestedProjects(item.GetChildren()));
+    }
 	}
 }

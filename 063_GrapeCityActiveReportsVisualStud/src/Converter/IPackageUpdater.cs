@@ -10,6 +10,6 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
         /// Updates packages in the solution, limited to the projects in the filter and reported
         /// through the UI.
         /// </summary>
-        Task UpdateAsync(ISolutionAdapter solution, IEnumerable<string> filter, IConversionUI ui);
+        Task<PackageUpdateResult> UpdateAsync(ISolutionAdapter solution, IEnumerable<string> filter, IConversionUI ui);
     }
 }

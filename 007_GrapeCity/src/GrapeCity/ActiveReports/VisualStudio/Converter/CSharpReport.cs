@@ -45,6 +45,12 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			resxData = null;
 			memberVariables = string.Empty;
 
+			// The integration's serializer writes the layout's InitializeComponent; the designer
+			// loader below is the fallback where it gives no text.
+			string serialized = CodeBehindSerializer?.GetInitializeComponentText(encodingToWrite, rpxFileName, codeFileName, hasDataSource, dsTypeName, getMemberVariables, out resxData, out memberVariables);
+			if (serialized != null)
+				return serialized;
+
 			ConverterDesignerLoader loader = new ConverterDesignerLoader(rpxFileName);
 			DesignerHost host = new DesignerHost(ServiceContainer);
 			host.LoadDocument(loader);
@@ -97,14 +103,6 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			{
 				host.Dispose();
 				return null;
-			}
-
-			// Terminates the serialization session before resources are generated and the loader
-			// is disposed.
-			DesignerSerializationManager sm = loader.GetService(typeof(IDesignerSerializationManager)) as DesignerSerializationManager;
-			if (sm != null)
-			{
-				sm.Terminate(null);
 			}
 
 			resxData = loader.GenerateResources();

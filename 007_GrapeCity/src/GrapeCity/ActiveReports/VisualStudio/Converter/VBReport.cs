@@ -49,6 +49,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			// thrown below.
 			resxData = null;
 			memberVariables = string.Empty;
+			// The integration's serializer writes the layout's InitializeComponent; the designer
+			// loader below is the fallback where it gives no text.
+			string serialized = CodeBehindSerializer?.GetInitializeComponentText(encodingToWrite, rpxFileName, codeFileName, hasDataSource, dsTypeName, getMemberVariables, out resxData, out memberVariables);
+			if (serialized != null)
+				return serialized;
 			ConverterDesignerLoader loader = new ConverterDesignerLoader(rpxFileName);
 			DesignerHost designerHost = new DesignerHost(ServiceContainer);
 			designerHost.LoadDocument(loader);
@@ -100,12 +105,6 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 				throw new ApplicationException("Text returned null for intialize component 1");
 			}
 
-			// The serialization manager is terminated before the resources are generated.
-			var manager = loader.GetService(typeof(IDesignerSerializationManager)) as DesignerSerializationManager;
-			if (manager != null)
-			{
-				manager.Terminate(null);
-			}
 			resxData = loader.GenerateResources();
 			if (getMemberVariables)
 			{
