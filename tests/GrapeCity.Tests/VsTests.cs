@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text;
+using System.Threading.Tasks;
 using GrapeCity.ActiveReports.VisualStudio.Converter;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
+using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.Adapters;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -21,7 +26,26 @@ namespace GrapeCity.Tests
             public void ShowError(Exception ex) => Errors.Add(ex.Message);
             public void ShowError(Exception ex, string message) => Errors.Add(message);
             public void ShowMessage(string message, string caption) { }
-            public bool ShowConfirmation(string message, string caption) => false;
+            public bool ShowConfirmation(string message, string caption) => Confirm;
+            public bool Confirm;
+        }
+
+        // What Visual Studio hands the converter (its solution, project, items and project edits): an interface whose
+        // members answer from a table by name (a property by its name, without "get_").
+        private sealed class Vs<T> : RealProxy
+        {
+            private readonly Dictionary<string, Func<object[], object>> _members;
+            private Vs(Dictionary<string, Func<object[], object>> members) : base(typeof(T)) => _members = members;
+            public static T Of(Dictionary<string, Func<object[], object>> members) => (T)new Vs<T>(members).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var name = call.MethodName.StartsWith("get_") ? call.MethodName.Substring(4) : call.MethodName;
+                return _members.TryGetValue(name, out var member)
+                    ? new ReturnMessage(member(call.Args), null, 0, call.LogicalCallContext, call)
+                    : new ReturnMessage(new NotSupportedException(call.MethodName), call);
+            }
         }
 
         private const string Kind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
@@ -36,6 +60,17 @@ namespace GrapeCity.Tests
             var path = Path.Combine(_dir, name);
             File.WriteAllText(path, text, new UTF8Encoding(false));
             return path;
+        }
+
+        private string InvoiceRpx()
+        {
+            var report = new GrapeCity.ActiveReports.SectionReport();
+            var detail = report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtTotal", DataField = "Total" });
+            var rpx = Path.Combine(_dir, "Invoice.rpx");
+            using (var writer = System.Xml.XmlWriter.Create(rpx))
+                report.SaveLayout(writer);
+            return rpx;
         }
 
         private static ConversionContext Context(string project)
@@ -124,13 +159,7 @@ namespace GrapeCity.Tests
         [Fact]
         public void RpxIsConvertedToTheInitializeComponentOfTheCodeFilesLanguage()
         {
-            var report = new GrapeCity.ActiveReports.SectionReport();
-            var detail = report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
-            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtTotal", DataField = "Total" });
-            var rpx = Path.Combine(_dir, "Invoice.rpx");
-            using (var writer = System.Xml.XmlWriter.Create(rpx))
-                report.SaveLayout(writer);
-
+            var rpx = InvoiceRpx();
             var serializer = RoslynCodeBehindSerializer.Instance;
             var cs = serializer.GetInitializeComponentText(Encoding.UTF8, rpx, Path.Combine(_dir, "Invoice.cs"), false, null, false, out _, out _);
             Assert.StartsWith("{", cs);
@@ -140,6 +169,114 @@ namespace GrapeCity.Tests
             Assert.Contains("Me.txtTotal.DataField = \"Total\"", vb);
             Assert.Null(serializer.GetInitializeComponentText(Encoding.UTF8, Path.Combine(_dir, "Missing.rpx"), "Invoice.cs", false, null, false, out var resx, out _));
             Assert.Null(resx);
+        }
+
+        private const string OldCodeBehind =
+            "using CalroRenamics.ActiveReports;\r\n\r\nnamespace Shop\r\n{\r\n\tpublic class Invoice : ActiveReport\r\n\t{\r\n" +
+            "\t\tpublic Invoice()\r\n\t\t{\r\n\t\t\tInitializeReport();\r\n\t\t}\r\n\r\n" +
+            "\t\tprivate CalroRenamics.ActiveReports.TextBox txtTotal = null;\r\n\r\n" +
+            "\t\tprivate void InitializeReport()\r\n\t\t{\r\n\t\t\tthis.LoadLayout(this.GetType(), \"Shop.Invoice.rpx\");\r\n\t\t}\r\n\t}\r\n}\r\n";
+
+        // The package's upgrade command as its converter service runs it on one project (ArReportConverter.ConvertProjectAsync,
+        // with the integration's serializer): Visual Studio's project and item adapters, project edits, project task and package
+        // updater are what Visual Studio hands in.
+        private (ArReportConverter, IProjectAdapter) Converter(Ui ui, List<string> edits, params string[] files)
+        {
+            IProjectAdapter project = null;
+            var children = files.Skip(1).Select(child => Vs<IProjectItemAdapter>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["GetFilePath"] = _ => child, ["SubProject"] = _ => null, ["GetChildren"] = _ => new IProjectItemAdapter[0],
+            })).ToArray();
+            var items = new[] { Vs<IProjectItemAdapter>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["Kind"] = _ => "{6BB5F8EE-4483-11D3-8BCF-00C04F8EC28C}", ["GetFilePath"] = _ => files[0], ["IsSaved"] = _ => true,
+                ["SubProject"] = _ => null, ["ContainingProject"] = _ => project, ["GetProjectItemFiles"] = _ => new[] { files[0] },
+                ["GetChildren"] = _ => children,
+            }) };
+            project = Vs<IProjectAdapter>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["Name"] = _ => "Shop", ["FullName"] = _ => Path.Combine(_dir, "Shop.csproj"), ["FileName"] = _ => Path.Combine(_dir, "Shop.csproj"),
+                ["Kind"] = _ => Kind, ["GetItems"] = _ => items, ["GetLanguage"] = _ => "{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}",
+                ["DefaultNamespace"] = _ => "Shop", ["HasCodeModel"] = _ => true,
+            });
+            var solution = Vs<ISolutionAdapter>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["FullName"] = _ => Path.Combine(_dir, "Shop.sln"), ["GetProjects"] = _ => new[] { project },
+            });
+            var projectEdits = Vs<IReportProjectManagement>.Of(new[] { "CloseDocument", "DeleteItem", "AddCodeBasedReportToProject", "AddFileAsChildOfItem" }
+                .ToDictionary(name => name, name => (Func<object[], object>)(a => { edits.Add(name + " " + string.Join(" ", a.Select(f => Path.GetFileName((string)f)))); return null; })));
+            var itemFactory = Vs<IConvertableItemFactory>.Of(new Dictionary<string, Func<object[], object>> { ["CreateProjectManagement"] = _ => projectEdits });
+            var projectTask = Vs<IProjectConversionTask>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["ProjectName"] = _ => "Shop", ["ProjectFilePath"] = _ => Path.Combine(_dir, "Shop.csproj"), ["MainFile"] = _ => Path.Combine(_dir, "Shop.csproj"),
+                ["ChildFiles"] = _ => new List<string>(), ["CanBeSkipped"] = _ => false, ["GetDisplayName"] = _ => "Shop",
+                ["Modify"] = a => { ((IConversionContext)a[0]).RegisterProcessedProject("Shop", new HashSet<Assembly>()); return true; },
+            });
+            var taskFactory = Vs<IConvertProjectTaskFactory>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["IsProjectShouldBeConvertedAsync"] = _ => Task.FromResult(true), ["CreateAsync"] = _ => Task.FromResult<IConvertableProjectItem>(projectTask),
+            });
+            var packages = Vs<IPackageUpdater>.Of(new Dictionary<string, Func<object[], object>> { ["UpdateAsync"] = _ => Task.FromResult(PackageUpdateResult.Ok()) });
+            return (new ArReportConverter(solution, ui, taskFactory, itemFactory, Vs<IConversionUIFactory>.Of(new Dictionary<string, Func<object[], object>>()), packages,
+                Vs<IBackupFileSystem>.Of(new Dictionary<string, Func<object[], object>>()), ProcessingMode.FullUpdate, RoslynCodeBehindSerializer.Instance), project);
+        }
+
+        [Fact]
+        public async Task RpxWithItsCodeBehindIsConvertedToACodeBasedReport()
+        {
+            var rpx = InvoiceRpx();
+            var code = Write("Invoice.cs", OldCodeBehind);
+            var edits = new List<string>();
+            var ui = new Ui { Confirm = true };
+            var (converter, project) = Converter(ui, edits, rpx, code);
+
+            var result = await converter.ConvertProjectAsync(project, null);
+            Assert.Empty(ui.Errors);
+            Assert.True(result.Success);
+            var converted = File.ReadAllText(code);
+            Assert.Contains("this.txtTotal.DataField = \"Total\";", converted);
+            Assert.Contains("InitializeComponent();", converted);
+            Assert.DoesNotContain("LoadLayout", converted);
+            Assert.DoesNotContain("CalroRenamics", converted);
+            Assert.Equal(new[] { "CloseDocument Invoice.rpx", "CloseDocument Invoice.cs", "DeleteItem Invoice.cs", "DeleteItem Invoice.rpx", "AddCodeBasedReportToProject Invoice.cs" }, edits);
+        }
+
+        // A layout that the integration's serializer cannot write falls back to the converter's designer host, whose section
+        // root designer stands behind the designer's licence (the test begins behind it, as SecdesTests): the item fails, the
+        // converter shows it, raises OnFail and goes on, the code file left as it was and the project untouched.
+        [Fact]
+        public void RpxThatDoesNotLoadIsReportedAndItsCodeBehindLeftAsItWas()
+        {
+            var rpx = Write("Invoice.rpx", "<ActiveReportsLayout Version=\"3.2\"><Sections><Section Type=\"Detail\"");
+            var code = Write("Invoice.cs", OldCodeBehind);
+            var ui = new Ui { Confirm = true };
+            var edits = new List<string>();
+            var (converter, project) = Converter(ui, edits, rpx, code);
+            var failed = new List<string>();
+            converter.OnFail += (sender, e) => failed.Add(e.ItemName);
+
+            var closer = new System.Windows.Forms.Timer { Interval = 100 };
+            closer.Tick += (sender, e) =>
+            {
+                foreach (var dialog in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().Name == "LicenseDialog").ToList())
+                    dialog.Close();
+            };
+            closer.Start();
+            var saved = System.ComponentModel.LicenseManager.CurrentContext;
+            System.ComponentModel.LicenseManager.CurrentContext = new System.ComponentModel.Design.DesigntimeLicenseContext();
+            try
+            {
+                converter.ConvertProjectAsync(project, null).GetAwaiter().GetResult();
+            }
+            finally
+            {
+                System.ComponentModel.LicenseManager.CurrentContext = saved;
+                closer.Stop();
+            }
+            Assert.Equal(new[] { rpx }, failed);
+            Assert.Contains(ui.Errors, message => message.StartsWith("Exception thrown while upgrading"));
+            Assert.Equal(OldCodeBehind, File.ReadAllText(code));
+            Assert.Equal(new[] { "CloseDocument Invoice.rpx", "CloseDocument Invoice.cs" }, edits);
         }
     }
 }

@@ -28,6 +28,13 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 		{
 			get { return _errors; }
 		}
+		// The root designer and serializers that SectionReport's attributes name (SOLDENIX.ActiveReports.Design.Win,
+		// .Serializer) are built into this one library: their names resolve to it, as in the designer's static constructor.
+		static ConverterDesignerLoader()
+		{
+			AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => e.Name.StartsWith("SOLDENIX.ActiveReports.", StringComparison.Ordinal) ? typeof(ConverterDesignerLoader).Assembly : null;
+		}
+
 		public ConverterDesignerLoader(string fileName)
 		{
 			if (fileName == null)
