@@ -177,9 +177,9 @@ namespace GrapeCity.Tests
             "\t\tprivate CalroRenamics.ActiveReports.TextBox txtTotal = null;\r\n\r\n" +
             "\t\tprivate void InitializeReport()\r\n\t\t{\r\n\t\t\tthis.LoadLayout(this.GetType(), \"Shop.Invoice.rpx\");\r\n\t\t}\r\n\t}\r\n}\r\n";
 
-        // The package's upgrade command as its converter service runs it on one project (ArReportConverter.ConvertProjectAsync,
-        // with the integration's serializer): Visual Studio's project and item adapters, project edits, project task and package
-        // updater are what Visual Studio hands in.
+        // The upgrade converter as the package's converter service runs it on one project (ArReportConverter.ConvertProjectAsync,
+        // with the integration's serializer): the project and item adapters, project edits, project task and package updater
+        // stand for what Visual Studio hands in.
         private (ArReportConverter, IProjectAdapter) Converter(Ui ui, List<string> edits, params string[] files)
         {
             IProjectAdapter project = null;

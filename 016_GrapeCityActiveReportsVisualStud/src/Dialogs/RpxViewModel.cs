@@ -343,7 +343,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Dialogs
                 // Only project tasks give their main file to the package update; report items add
                 // nothing to the filter.
                 var filter = checkedItems
-                    .OfType<ConvertProjectTask>()
+                    .OfType<IProjectConversionTask>()
                     .Select(x => x.MainFile)
                     .ToList();
 
