@@ -278,5 +278,33 @@ namespace GrapeCity.Tests
             Assert.Equal(OldCodeBehind, File.ReadAllText(code));
             Assert.Equal(new[] { "CloseDocument Invoice.rpx", "CloseDocument Invoice.cs" }, edits);
         }
+
+        // The converter's web.config item (WebConfigFile, which VsWebConfigFile makes from what the project's references
+        // tell): a web application's config loses the old report handlers, settings section and product assembly
+        // references and keeps the rest; where the project has no reference to the web assembly the file stays as it was.
+        [Fact]
+        public void WebConfigOfAWebApplicationLosesTheOldReportEntries()
+        {
+            const string text = "<?xml version=\"1.0\"?>\r\n<configuration>\r\n<configSections>" +
+                "<section name=\"ActiveReports13\" type=\"GrapeCity.ActiveReports.Web.ActiveReportsSettingsSection\" /></configSections>\r\n" +
+                "<ActiveReports13><WebService reportsFolder=\"~/\" /></ActiveReports13>\r\n<system.web>\r\n<compilation><assemblies>" +
+                "<add assembly=\"GrapeCity.ActiveReports.Web.v13, Version=13.0.0.0\" /><add assembly=\"System.Data\" /></assemblies></compilation>\r\n" +
+                "<httpHandlers><add verb=\"*\" path=\"*.ar13\" type=\"GrapeCity.ActiveReports.Web.Handlers.ReportBinariesStreamer\" />" +
+                "<add verb=\"*\" path=\"*.aspx\" type=\"Shop.Page\" /></httpHandlers>\r\n</system.web>\r\n</configuration>\r\n";
+            var config = Write("web.config", text);
+            WebConfigFile Item(bool hasReferenceToWeb) =>
+                new WebConfigFile(ProcessingMode.FullUpdate, config, "Shop", "Shop.csproj", Kind, false, true, hasReferenceToWeb, new UTF8Encoding(false));
+
+            Assert.True(Item(false).Modify(Context("Shop")));
+            Assert.Equal(text, File.ReadAllText(config));
+
+            Assert.True(Item(true).Modify(Context("Shop")));
+            var converted = File.ReadAllText(config);
+            Assert.DoesNotContain("ActiveReports13", converted);
+            Assert.DoesNotContain("GrapeCity.ActiveReports.Web.v13", converted);
+            Assert.DoesNotContain("*.ar13", converted);
+            Assert.Contains("<add assembly=\"System.Data\" />", converted);
+            Assert.Contains("path=\"*.aspx\"", converted);
+        }
     }
 }
