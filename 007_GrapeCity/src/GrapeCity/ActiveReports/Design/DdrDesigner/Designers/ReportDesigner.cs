@@ -2523,9 +2523,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 						if (dataSet.Site != null)
 						{
 							IComponent component = GetDesignerHost().Container.Components[dataSet.Site.Name];
-							if (component is not null && GetDesignerHost().GetDesigner(component) is System.Windows.Forms.Control designer)
+							if (component is not null)
 							{
-								ISite currentSite = component.Site = designer.Site;
+								// A data set with a plain component designer (no control) keeps its own site.
+								ISite currentSite = component.Site = (GetDesignerHost().GetDesigner(component) as System.Windows.Forms.Control)?.Site ?? component.Site;
 								GetDesignerHost().Container.Remove(component);
 								component.Site = currentSite;
 							}
@@ -2541,18 +2542,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 						}
 					}
 
-					// Data sets with no control designer are re-added under a name the container
-					// generates. Those that have one take back the designer's site.
+					// Data sets with no designer are added under a name the container generates.
+					// Those with a control designer take back the designer's site.
 					foreach (global::GrapeCity.ActiveReports.PageReportModel.IDataSet dataSet in newList)
 					{
-						if (GetDesignerHost().GetDesigner(dataSet) is not System.Windows.Forms.Control designer)
+						// One re-added above with a plain component designer stays as it is.
+						var designer = GetDesignerHost().GetDesigner(dataSet);
+						if (designer is null)
 						{
 							dataSet.Site = null;
 							GetDesignerHost().Container.Add(dataSet);
 						}
-						else
+						else if (designer is System.Windows.Forms.Control control)
 						{
-							dataSet.Site = designer.Site;
+							dataSet.Site = control.Site;
 						}
 					}
 				}

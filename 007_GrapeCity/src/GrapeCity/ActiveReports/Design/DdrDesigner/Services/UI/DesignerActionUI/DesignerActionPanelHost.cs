@@ -117,8 +117,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 		{
 			base.OnFormClosed(e);
 			// Only a close started by the user (title bar or Escape) reports Canceled from here.
-			// The OK and Cancel buttons report through their own click handlers.
-			if(e.CloseReason == CloseReason.UserClosing)
+			// The OK and Cancel buttons report through their own click handlers (Mono raises the close
+			// events as UserClosing when Dismiss sets the DialogResult: an accepted close is no cancel).
+			if(e.CloseReason == CloseReason.UserClosing && DialogResult != DialogResult.OK)
 			{
 				_smartPanelControl.OnCompleted(SmartPanelResult.Canceled);
 			}
