@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -12,7 +13,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page report designer's data jobs (issue 17 job 2) on a shown form under Xvfb. The designer control checks its
+    /// The page report designer's data jobs (issue 17 jobs 2 and 4) on a shown form under Xvfb. The designer control checks its
     /// licence when it is made: the test begins behind the check as the editor-pane variant does (its private constructor,
     /// under a design-time licence context, the licence dialog closed by a timer), with the report explorer beside it.
     /// </summary>
@@ -33,8 +34,24 @@ namespace GrapeCity.Tests
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
 
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+
         private static IEnumerable<Control> Descendants(Control parent)
             => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+            => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+
+        /// <summary>Runs the form's messages until the condition holds (a minute at most).</summary>
+        private static void Pump(Func<bool> done)
+        {
+            var end = DateTime.UtcNow.AddMinutes(1);
+            while (!done() && DateTime.UtcNow < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+        }
 
         /// <summary>The designer and its report explorer on a shown form, the designer made behind its licence check.</summary>
         private static Form DesignerForm(out Designer designer)
@@ -85,6 +102,10 @@ namespace GrapeCity.Tests
             return timer;
         }
 
+        /// <summary>The dialog's OK (the accept button beside Cancel in its buttons panel).</summary>
+        private static void Accept(Form dialog)
+            => Descendants(dialog).Single(c => c.AccessibleName == "buttonsPanel").Controls.OfType<Button>().Single(b => b.DialogResult != DialogResult.Cancel).PerformClick();
+
         [Fact]
         public void AddDataSourceDialogOffersTheProvidersAndCancelAddsNothing() => OnUiThread(AddDataSourceDialogOffersTheProvidersAndCancelAddsNothingOnItsThread);
 
@@ -123,6 +144,124 @@ namespace GrapeCity.Tests
                 // Cancelled, the new data source and no data set stay in the report.
                 Assert.Empty(report.DataSources);
                 Assert.Empty(report.DataSets);
+            }
+        }
+
+
+        [Fact]
+        public void CsvDataSourceAndItsDataSetAddedThroughTheirDialogsListTheirFieldsInTheExplorer() => OnUiThread(CsvDataSourceAndItsDataSetAddedThroughTheirDialogsListTheirFieldsInTheExplorerOnItsThread);
+
+        private static void CsvDataSourceAndItsDataSetAddedThroughTheirDialogsListTheirFieldsInTheExplorerOnItsThread()
+        {
+            var form = DesignerForm(out var designer);
+            using (form)
+            {
+                var report = ((PageReport)designer.Report).Report;
+                // The data source dialog: CSV chosen, its connection string typed into the page (validated as the box
+                // is left), OK.
+                using (OnDialog(dialog =>
+                {
+                    var list = Descendants(Descendants(dialog).First(c => c.GetType().Name == "DataSourceProviderTypeEditor")).OfType<ComboBox>().First();
+                    list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString() == "CSV");
+                    Application.DoEvents();
+                    Descendants(dialog).OfType<TextBox>().Single(t => t.AccessibleName == "ConnectionStringTextBox").Text =
+                        "path=" + Path.Combine(DataFolder, "cars.csv") + ";hasheaders=True;columnsseparator=,";
+                    dialog.ValidateChildren();
+                    Accept(dialog);
+                }))
+                    designer.RunDataWizard();
+
+                var source = Assert.Single(report.DataSources);
+                Assert.Equal("CSV", source.ConnectionProperties.DataProvider);
+                Assert.Contains("cars.csv", source.ConnectionProperties.ConnectString.ToString());
+                // Accepted, the CSV source gets its data set from the file's header.
+                Assert.Equal(new[] { "model", "type", "seats" }, Assert.Single(report.DataSets).Fields.Select(f => f.Name));
+
+                // The explorer's Add Data Set on the source opens the data set dialog (no query page for CSV: the fields
+                // come from the header); OK adds a second data set.
+                var explorer = form.Controls.OfType<GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer>().Single();
+                var tree = Descendants(explorer).OfType<TreeView>().First();
+                tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Text == source.Name);
+                Application.DoEvents();
+                string dialogType = null;
+                using (OnDialog(dialog =>
+                {
+                    dialogType = dialog.GetType().Name;
+                    Accept(dialog);
+                }))
+                    Descendants(explorer).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripDropDownItem>())
+                        .SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == "addDataSetToolStripMenuItem").PerformClick();
+
+                Assert.Equal("DesignerActionPanelHost", dialogType);
+                Assert.Equal(2, report.DataSets.Count);
+                var added = report.DataSets[1];
+                Assert.Equal(source.Name, added.Query.DataSourceName);
+                Assert.Equal(new[] { "model", "type", "seats" }, added.Fields.Select(f => f.Name));
+                // The report explorer lists both data sets under the source with their fields (read from the schema in
+                // the background).
+                Func<string[]> listed = () => Nodes(tree.Nodes).Where(n => n.Text == added.Name).SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Text).ToArray();
+                Pump(() => { tree.ExpandAll(); return listed().Length == 3; });
+                Assert.Equal(new[] { "model", "type", "seats" }, listed());
+                var sourceNode = Nodes(tree.Nodes).First(n => n.Text == source.Name);
+                Assert.Equal(report.DataSets.Select(d => d.Name), sourceNode.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            }
+        }
+
+        /// <summary>
+        /// Job 4: the preview tab makes the viewer, whose own licence check refuses it (in the program the process ends
+        /// there); the report's run is refused by the page report's check too. Behind both, what the preview does with
+        /// the designed report (CorePreview.LoadReport: a PageReport read from the designer's RDL in the report's folder,
+        /// a PageDocument over it) runs as the viewer runs it: the processed report through the viewer's rendering
+        /// extension into its page document model.
+        /// </summary>
+        [Fact]
+        public void PreviewRunsTheDesignedReportWithItsCsvData() => OnUiThread(PreviewRunsTheDesignedReportWithItsCsvDataOnItsThread);
+
+        private static void PreviewRunsTheDesignedReportWithItsCsvDataOnItsThread()
+        {
+            var form = DesignerForm(out var designer);
+            using (form)
+            {
+                var file = new FileInfo(Path.Combine(DataFolder, "webclassic-csv.rdlx"));
+                designer.LoadReport(file);
+                Application.DoEvents();
+                var closer = new Timer { Interval = 100 };
+                closer.Tick += (s, e) =>
+                {
+                    foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "LicenseDialog").ToList())
+                        dialog.Close();
+                };
+                closer.Start();
+                var saved = LicenseManager.CurrentContext;
+                LicenseManager.CurrentContext = new DesigntimeLicenseContext();
+                try
+                {
+                    var refusal = Assert.Throws<LicenseException>(() => designer.ExecuteAction(DesignerAction.EditPreview));
+                    Assert.Contains("Viewer", refusal.Message);
+                }
+                finally
+                {
+                    LicenseManager.CurrentContext = saved;
+                    closer.Stop();
+                }
+
+                var pageReport = new PageReport();
+                pageReport.SetReportFolder(file.DirectoryName);
+                pageReport.ResourceLocator.BaseUri = new Uri(file.DirectoryName + Path.DirectorySeparatorChar);
+                pageReport.Load(new StringReader(((PageReport)designer.Report).ToRdlString()));
+                var document = new GrapeCity.ActiveReports.Document.PageDocument(pageReport);
+                var library = typeof(PageReport).Assembly;
+                var renderer = (GrapeCity.ActiveReports.Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.GraphicsRenderingExtension", true), null, 0);
+                Assert.Throws<LicenseException>(() => document.Render(renderer, null));
+                var processed = typeof(GrapeCity.ActiveReports.Document.PageDocument).GetMethod("GetRenderableReport", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
+                renderer.Render((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport)processed, null, new System.Collections.Specialized.NameValueCollection { { "Pagination", "true" } });
+                var pages = (GrapeCity.Viewer.Common.Model.DocumentModel)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.InteractiveDocumentModel", true), document, renderer, null);
+                pages.PageCount = (int)renderer.GetType().GetProperty("RenderedPagesCount").GetValue(renderer);
+
+                // One page with the table's rows from cars.csv (model, type).
+                Assert.Equal(1, pages.PageCount);
+                var texts = ((GrapeCity.Viewer.Common.Model.IPageDocument)pages).GetPage(0).GetItems().OfType<GrapeCity.Viewer.Common.Model.DocumentModel.TextItem>().Select(i => i.Text).ToList();
+                Assert.Equal(new[] { "A001", "Sedan", "A002", "Pickup truck" }, texts);
             }
         }
     }
