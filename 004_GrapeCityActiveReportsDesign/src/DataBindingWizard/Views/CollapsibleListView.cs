@@ -18,8 +18,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 		public void SetGroupState(int groupIndex, GroupState state)
 		{
 			// Negative indexes are ignored. An index past Groups.Count throws from the Groups
-			// indexer.
-			if (groupIndex < 0)
+			// indexer. Off Windows (no user32 list view groups) the groups keep their state.
+			if (groupIndex < 0 || Environment.OSVersion.Platform != PlatformID.Win32NT)
 			{
 				return;
 			}

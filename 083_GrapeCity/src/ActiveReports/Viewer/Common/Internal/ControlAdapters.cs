@@ -641,7 +641,11 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
         private void ValueChanged(object a, EventArgs __)
         {
-            // The selected item is cast directly to T, so the list items must be of type T.
+            // The selected item is cast directly to T, so the list items must be of type T. Mono's combo box clears
+            // its selection (raising this event) when it is set to an item it does not hold, where .NET keeps it:
+            // no value of a value type T is taken from that.
+            if (_cb.SelectedItem == null && default(T) != null)
+                return;
             OnContentChanged((T)_cb.SelectedItem);
         }
 

@@ -779,6 +779,21 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (container.GetService(typeof(IUpdateNotifier)) == null)
 				container.AddService(typeof(IUpdateNotifier), new SchemaUpdateTracker(container));
 
+			// The data binding wizard and its data set field map (004's DataBindingWizard, DataSetFieldMapper) read the
+			// schemas through 004's data layer, asked for under its own names.
+			if (container.GetService(typeof(GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory)) == null)
+				container.AddService(typeof(GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory),
+					new GrapeCity.ActiveReports.ReportsCore.Data.CustomDataProvidersFactory(GrapeCity.ActiveReports.Design.Tools.GlobalServicesExtensions.EnsureConfigurationManager(GlobalServices.Instance).DataProviders));
+			if (container.GetService(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.IConnectionProvider)) == null)
+				container.AddService(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.IConnectionProvider),
+					new GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider.ConnectionProvider(container));
+			if (container.GetService(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.IDataSourceSchemaProvider)) == null)
+				container.AddService(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.IDataSourceSchemaProvider),
+					new GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider.DataSourceSchemaProvider(container));
+			if (container.GetService(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.IDataSourceManager)) == null)
+				container.AddService(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.IDataSourceManager),
+					GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider.DataSourceManager.Create(container));
+
 			if (container.GetService(typeof(DataSourceSchemaCache)) == null)
 			{
 				container.AddService(typeof(DataSourceSchemaCache),
