@@ -36,6 +36,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ComponentWiz
         private static ReportItem CreateReportItem(ServiceContainer hostingServiceContainer, Report report, Action clearCredential,
             WizardType itemType, ReportItemWizardSettings settings, ReportWizardReportType reportType)
         {
+            // The wizards' own services (report colors, sample reports, the AI data regions cache), as the report
+            // wizard adds them to its container.
+            ReportWizard.AddServices(hostingServiceContainer);
             // settings is dereferenced here before the null checks below, so callers must pass
             // non-null settings.
             var reportWizardService = new ReportWizardService(hostingServiceContainer, Array.Empty<DataProviderInfo>(), settings.IsDndApiCall);
