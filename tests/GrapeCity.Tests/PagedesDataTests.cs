@@ -13,7 +13,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page report designer's data jobs (issue 17 jobs 2 and 4) on a shown form under Xvfb. The designer control checks its
+    /// The page report designer's data jobs (issue 17 jobs 2, 4 and 6) on a shown form under Xvfb. The designer control checks its
     /// licence when it is made: the test begins behind the check as the editor-pane variant does (its private constructor,
     /// under a design-time licence context, the licence dialog closed by a timer), with the report explorer beside it.
     /// </summary>
@@ -262,6 +262,66 @@ namespace GrapeCity.Tests
                 Assert.Equal(1, pages.PageCount);
                 var texts = ((GrapeCity.Viewer.Common.Model.IPageDocument)pages).GetPage(0).GetItems().OfType<GrapeCity.Viewer.Common.Model.DocumentModel.TextItem>().Select(i => i.Text).ToList();
                 Assert.Equal(new[] { "A001", "Sedan", "A002", "Pickup truck" }, texts);
+            }
+        }
+
+        /// <summary>
+        /// Job 6, as far as it runs: the designer's chart wizard (OpenChartWizard, what a chart dropped from the toolbox
+        /// starts) on seats.rdlx's CSV data set walks its pages as a user does: the data set and a column plot, the
+        /// value (seats, summed), the category grouping (model), the colours; Cancel there adds nothing. (Finish
+        /// builds the wizard's chart model, Core.ReportItems.Chart.Definition.Chart, which the DV chart designer, on
+        /// PageReportModel.DV.Chart, does not take.)
+        /// </summary>
+        [Fact]
+        public void ChartWizardWalksItsPagesOverTheDataSetAndCancelAddsNothing() => OnUiThread(ChartWizardWalksItsPagesOverTheDataSetAndCancelAddsNothingOnItsThread);
+
+        private static void ChartWizardWalksItsPagesOverTheDataSetAndCancelAddsNothingOnItsThread()
+        {
+            var form = DesignerForm(out var designer);
+            using (form)
+            {
+                designer.LoadReport(new FileInfo(Path.Combine(DataFolder, "seats.rdlx")));
+                Application.DoEvents();
+                var seen = new List<string>();
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                    var page = wizard == null ? null : Descendants(wizard).FirstOrDefault(c => c.Visible && c.AccessibleName == c.GetType().Name + "_Panel" && c.GetType().Name.Contains("Page"));
+                    if (page == null || seen.Contains(page.GetType().Name))
+                        return;
+                    seen.Add(page.GetType().Name);
+                    Func<string, Button> button = text => Descendants(wizard).OfType<Button>().First(b => b.Visible && b.Text.StartsWith(text));
+                    var combos = Descendants(page).OfType<ComboBox>().Where(c => c.Visible).ToList();
+                    switch (seen.Count)
+                    {
+                        case 1:
+                            seen.Add(combos[0].Text);
+                            Descendants(page).OfType<ListView>().Single().Items.Cast<ListViewItem>().First(i => i.Tag.ToString() == "Column").Selected = true;
+                            button("Next").PerformClick();
+                            break;
+                        case 3:
+                            button("Add").PerformClick();
+                            combos[0].SelectedItem = combos[0].Items.Cast<object>().First(i => combos[0].GetItemText(i) == "seats");
+                            seen.Add(combos[1].Text);
+                            button("Next").PerformClick();
+                            break;
+                        case 5:
+                            seen.Add(combos.Single(c => c.AccessibleName == "Categories_GroupBy").Text);
+                            button("Next").PerformClick();
+                            break;
+                        default:
+                            timer.Stop();
+                            wizard.CancelButton.PerformClick();
+                            break;
+                    }
+                };
+                timer.Start();
+                designer.ExecuteAction(DesignerAction.OpenChartWizard);
+                timer.Stop();
+
+                Assert.Equal(new[] { "ChartQueryPage", "Cars", "ChartValuesPage`1", "Sum", "ChartDataGroupingsPage", "model", "ReportColorsPage" }, seen);
+                Assert.Empty(((PageReport)designer.Report).Report.ReportSections[0].Body.ReportItems);
             }
         }
     }
