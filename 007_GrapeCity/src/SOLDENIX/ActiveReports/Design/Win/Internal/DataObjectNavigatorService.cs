@@ -189,9 +189,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <returns><b>true</b> if equals; otherwise, <b>false</b>.</returns>
         public bool CheckDataObjectCategory(IDataObject dataObject, DataObjectNavigator.Category category)
         {
-            // GetDataObjectNavigatorCategory is called without a null check, so a null dataObject
-            // throws NullReferenceException here.
-            return category == GetDataObjectNavigatorCategory(dataObject);
+            // A null dataObject (Mono's Clipboard.GetDataObject with an empty clipboard) is of no
+            // category.
+            return dataObject != null && category == GetDataObjectNavigatorCategory(dataObject);
         }
 	}
 }

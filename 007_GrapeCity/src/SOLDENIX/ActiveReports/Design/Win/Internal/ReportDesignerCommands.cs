@@ -108,6 +108,24 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
              ReportsUICommandsGroup, 0x124);
         internal static readonly CommandID InsertRowAbove = new CommandID(
              ReportsUICommandsGroup, 0x116);
+        /// <summary>
+        /// The table designer's row, section and distribute commands (its UICommand handlers 279 to 289, 4160
+        /// and 4161), named for the command table's context menus.
+        /// </summary>
+        internal static readonly CommandID InsertRowBelow = new CommandID(
+             ReportsUICommandsGroup, 0x117);
+        internal static readonly CommandID DeleteRows = new CommandID(
+             ReportsUICommandsGroup, 0x118);
+        internal static readonly CommandID TableHeader = new CommandID(
+             ReportsUICommandsGroup, 0x119);
+        internal static readonly CommandID TableDetails = new CommandID(
+             ReportsUICommandsGroup, 0x120);
+        internal static readonly CommandID TableFooter = new CommandID(
+             ReportsUICommandsGroup, 0x121);
+        internal static readonly CommandID DistributeColumns = new CommandID(
+             ReportsUICommandsGroup, 0x1040);
+        internal static readonly CommandID DistributeRows = new CommandID(
+             ReportsUICommandsGroup, 0x1041);
         internal static readonly CommandID UpdateTable = new CommandID(
            ReportsUICommandsGroup, 0xF016);
         internal static readonly CommandID Edit = new CommandID(
