@@ -24,6 +24,7 @@ using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 using CommandIcons = GrapeCity.ActiveReports.Design.Win.Internal.CommandIcons;
 using DdrCommands = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands;
 using CommandConstants = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
+using IDialogHost = GrapeCity.ActiveReports.Design.Win.Internal.IDialogHost;
 
 namespace GrapeCity.ActiveReports.Design.DesignerHost
 {
@@ -46,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DesignerHost
 		private readonly IDictionary<CommandID, Action<ToolStripItemCollection>> _menus = new Dictionary<CommandID, Action<ToolStripItemCollection>>();
 
 		private readonly IDesignerHost _host;
-		private IUIServiceEx _uiServiceEx;
+		private IDialogHost _uiServiceEx;
 		private IImageResolver _imageResolver;
 		private int ImageSize = 16;
 		private ICommandBarManager _commandBarManager;
@@ -377,7 +378,7 @@ namespace GrapeCity.ActiveReports.Design.DesignerHost
 			// The UI service is resolved once and cached. If it is missing, the menu is built but
 			// never shown.
 			if(_uiServiceEx == null)
-				_uiServiceEx = _host.GetService(typeof(IUIServiceEx)) as IUIServiceEx;
+				_uiServiceEx = _host.GetService(typeof(IDialogHost)) as IDialogHost;
 
 			_uiServiceEx?.ShowContextMenu(menu, new Point(x, y));
 		}

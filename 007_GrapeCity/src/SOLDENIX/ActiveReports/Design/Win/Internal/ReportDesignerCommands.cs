@@ -84,6 +84,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 ReportsUICommandsGroup, 0x1202);
         internal static readonly CommandID ReportSectionPageFooter = new CommandID(
                 ReportsUICommandsGroup, 0x1203);
+        /// <summary>
+        /// The report section designer's insert and duplicate commands, named for the command table's section menu.
+        /// </summary>
+        internal static readonly CommandID InsertReportSection = new CommandID(
+                ReportsUICommandsGroup, 0x1204);
+        internal static readonly CommandID DuplicateReportSection = new CommandID(
+                ReportsUICommandsGroup, 0x1205);
         internal static readonly CommandID DragDropFixedPage = new CommandID(
                 ReportsUICommandsGroup, 0x174);
         internal static readonly CommandID AddColumnGroup = new CommandID(
