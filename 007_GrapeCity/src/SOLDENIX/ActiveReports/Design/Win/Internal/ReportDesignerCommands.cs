@@ -84,6 +84,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 ReportsUICommandsGroup, 0x1202);
         internal static readonly CommandID ReportSectionPageFooter = new CommandID(
                 ReportsUICommandsGroup, 0x1203);
+        /// <summary>
+        /// The report section designer's insert and duplicate commands, named for the command table's section menu.
+        /// </summary>
+        internal static readonly CommandID InsertReportSection = new CommandID(
+                ReportsUICommandsGroup, 0x1204);
+        internal static readonly CommandID DuplicateReportSection = new CommandID(
+                ReportsUICommandsGroup, 0x1205);
         internal static readonly CommandID DragDropFixedPage = new CommandID(
                 ReportsUICommandsGroup, 0x174);
         internal static readonly CommandID AddColumnGroup = new CommandID(
@@ -108,6 +115,24 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
              ReportsUICommandsGroup, 0x124);
         internal static readonly CommandID InsertRowAbove = new CommandID(
              ReportsUICommandsGroup, 0x116);
+        /// <summary>
+        /// The table designer's row, section and distribute commands (its UICommand handlers 279 to 289, 4160
+        /// and 4161), named for the command table's context menus.
+        /// </summary>
+        internal static readonly CommandID InsertRowBelow = new CommandID(
+             ReportsUICommandsGroup, 0x117);
+        internal static readonly CommandID DeleteRows = new CommandID(
+             ReportsUICommandsGroup, 0x118);
+        internal static readonly CommandID TableHeader = new CommandID(
+             ReportsUICommandsGroup, 0x119);
+        internal static readonly CommandID TableDetails = new CommandID(
+             ReportsUICommandsGroup, 0x120);
+        internal static readonly CommandID TableFooter = new CommandID(
+             ReportsUICommandsGroup, 0x121);
+        internal static readonly CommandID DistributeColumns = new CommandID(
+             ReportsUICommandsGroup, 0x1040);
+        internal static readonly CommandID DistributeRows = new CommandID(
+             ReportsUICommandsGroup, 0x1041);
         internal static readonly CommandID UpdateTable = new CommandID(
            ReportsUICommandsGroup, 0xF016);
         internal static readonly CommandID Edit = new CommandID(
