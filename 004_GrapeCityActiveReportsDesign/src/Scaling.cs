@@ -58,7 +58,8 @@ namespace GrapeCity.ActiveReports.Design
                 {
                     var frm = new System.Windows.Forms.Form();
                     frm.CreateControl();
-                    _dpiX = GetDpiForWindow(frm.Handle);
+                    // GetDpiX falls back to the form's Graphics where user32 has no GetDpiForWindow (Mono).
+                    _dpiX = (uint)GetDpiX(frm);
                 }
                 return _dpiX;
             }

@@ -36,6 +36,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ComponentWiz
         private static ReportItem CreateReportItem(ServiceContainer hostingServiceContainer, Report report, Action clearCredential,
             WizardType itemType, ReportItemWizardSettings settings, ReportWizardReportType reportType)
         {
+            // The wizard services the new report wizard adds (report colours, the AI cache), which the item wizards read too.
+            ReportWizard.AddServices(hostingServiceContainer);
             // settings is dereferenced here before the null checks below, so callers must pass
             // non-null settings.
             var reportWizardService = new ReportWizardService(hostingServiceContainer, Array.Empty<DataProviderInfo>(), settings.IsDndApiCall);

@@ -778,6 +778,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				container.AddService(typeof(ISchemaStore), new DataSetSchemaCache(container));
 			if (container.GetService(typeof(IUpdateNotifier)) == null)
 				container.AddService(typeof(IUpdateNotifier), new SchemaUpdateTracker(container));
+			// The data binding wizards (004's DataSetFieldMapper, DataSetFieldsMapProvider) read the data sets' fields
+			// through the data services that the designer's other loaders ensure.
+			GrapeCity.ActiveReports.Design.Services.DesignerServices.EnsureDataServices(container);
 
 			if (container.GetService(typeof(DataSourceSchemaCache)) == null)
 			{

@@ -24,8 +24,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.AIBa
             _viewModel = viewModel ?? throw new ArgumentNullException(nameof(viewModel));
             _items = new List<DataRegionItem>();
             // Ratio of current DPI to 96, e.g. 144 DPI gives 1.5; used to scale the fixed card
-            // height.
-            _scaleFactor = DeviceDpi / 96f;
+            // height. The screen's DPI as the designer reads it (Control.DeviceDpi is missing under Mono).
+            _scaleFactor = Scaling.DpiForm / 96f;
             InitializeComponent();
             SubscribeToEvents();
             // Items already present at construction are built here; later ones arrive through
