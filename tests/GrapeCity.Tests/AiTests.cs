@@ -24,7 +24,7 @@ using GrapeCity.ActiveReports.Design.AI.ReportFromImage.Exceptions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 using GrapeCity.ActiveReports.PageReportModel;
 using Xunit;
-using ISchemaField = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
+using WinForms = System.Windows.Forms;
 
 namespace GrapeCity.Tests
 {
@@ -75,7 +75,11 @@ namespace GrapeCity.Tests
         private static object New(string type, params object[] args) => Activator.CreateInstance(typeof(Report).Assembly.GetType(Wizard + type, true),
             BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
 
-        private static object Get(object target, string name) => target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        private static object Get(object target, string name)
+        {
+            var property = target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return property != null ? property.GetValue(target) : target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
 
         private static void Set(object target, string name, object value)
         {
@@ -93,27 +97,47 @@ namespace GrapeCity.Tests
             return task.GetType().GetProperty("Result").GetValue(task);
         }
 
-        private sealed class SchemaColumn : ISchemaField
-        {
-            public SchemaColumn(SchemaField field) => (Name, DataType) = (field.FieldName, field.FieldType);
-            public string Name { get; }
-            public Type DataType { get; }
-        }
-
         private sealed class Configuration : GrapeCity.ActiveReports.Configuration.IConfigurationProvider
         {
             public string Content { get; set; }
         }
 
+        private static IEnumerable<WinForms.Control> Controls(WinForms.Control control) =>
+            new[] { control }.Concat(control.Controls.Cast<WinForms.Control>().SelectMany(Controls));
+
+        /// <summary>One step of the data region wizard as a user takes it, once the wizard is not busy.</summary>
+        private static void TakeStep(WinForms.Form wizard)
+        {
+            var step = Get(Get(wizard, "_manager"), "CurrentStep");
+            var page = Get(step, "ViewModel");
+            switch (step.GetType().Name)
+            {
+                case "AddDataRegion":
+                    Set(((System.Collections.IEnumerable)Get(page, "ButtonsVM")).Cast<object>()
+                        .Single(b => Get(b, "DataRegionType").ToString() == "AIBased" && (bool)Get(b, "Enabled")), "Selected", true);
+                    ((WinForms.Button)Get(wizard, "_nextButton")).PerformClick();
+                    break;
+                case "AISettings":
+                    Set(page, "SelectedFields", Get(page, "Fields"));
+                    ((WinForms.Button)Get(wizard, "_nextButton")).PerformClick();
+                    break;
+                case "AIDataRegionsSelector" when Get(page, "_currentProcessingStatus").ToString() == "Finished":
+                    var card = Controls(wizard).First(c => c.GetType().Name == "DataRegionItem" && Get(Get(Get(c, "_viewModel"), "WizardModel"), "ReportItem") is Table);
+                    ((WinForms.Button)Get(card, "_regionButtonSelector")).PerformClick();
+                    break;
+            }
+        }
+
         /// <summary>
-        /// The designer's data region wizard with its AI option, as the designer runs it: the option is on when the
-        /// designer's configuration names an AI provider (the ReportDesignerAiProviders section; the host hands its
-        /// configuration in), the AI wizard's settings page takes the data set's fields, and the designer's AI builder (the
-        /// selector page's) asks the stand-in and turns the checked answer into a grouped table. The selector page's items
-        /// draw colour previews that ask user32 for the screen's DPI (missing under Mono), so the test stops before them.
+        /// The designer's "create a data region" command as a user runs it: the designer (made behind its licence check
+        /// as PagedesTests makes it, on a shown form) opens a report whose data set reads a CSV file, and its
+        /// OpenDataRegionWizard action opens the data region wizard. The AI option is on (the designer's configuration
+        /// names an AI provider; the host hands its configuration in), the AI page takes the data set's fields, the
+        /// selector page asks the stand-in and previews the tables it answers, and the table clicked is cloned into the
+        /// designer's report. (The chart suggestion's clone is refused, see the README: its error dialog is closed.)
         /// </summary>
         [Fact]
-        public async Task TheDesignersDataRegionWizardBuildsAnAiTable()
+        public void TheDesignersDataRegionWizardAddsAnAiTable()
         {
             var library = typeof(Report).Assembly;
             var global = GrapeCity.ActiveReports.Design.GlobalServices.Instance;
@@ -123,37 +147,69 @@ namespace GrapeCity.Tests
                 + "</ReportDesignerAiProviders></ActiveReportsConfig.Desktop></ActiveReportsConfig>" });
             var factory = library.GetType(Wizard + "Ai.AiFactory");
             factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Exception error = null;
+            Table table = null;
+            string site = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                var started = DateTime.UtcNow;
+                var timer = new WinForms.Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var form in WinForms.Application.OpenForms.Cast<WinForms.Form>().ToList())
+                        try
+                        {
+                            if (form.GetType().Name == "LicenseDialog" || form.GetType().Name == "ErrorForm" || form.GetType().Name == "DataBindingWizard" && DateTime.UtcNow - started > TimeSpan.FromMinutes(2))
+                                form.Close();
+                            else if (form.GetType().Name == "DataBindingWizard" && !(bool)Get(Get(form, "_manager"), "IsBusy"))
+                                TakeStep(form);
+                        }
+                        catch (Exception e2) { error = e2; form.Close(); }
+                };
+                try
+                {
+                    timer.Start();
+                    using (var form = new WinForms.Form { Width = 1200, Height = 800 })
+                    {
+                        var saved = System.ComponentModel.LicenseManager.CurrentContext;
+                        System.ComponentModel.LicenseManager.CurrentContext = new System.ComponentModel.Design.DesigntimeLicenseContext();
+                        var designer = (GrapeCity.ActiveReports.Design.Designer)typeof(GrapeCity.ActiveReports.Design.Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
+                        System.ComponentModel.LicenseManager.CurrentContext = saved;
+                        designer.Dock = WinForms.DockStyle.Fill;
+                        form.Controls.Add(designer);
+                        form.Show();
+                        designer.LoadReport(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx")));
+                        WinForms.Application.DoEvents();
+                        designer.ExecuteAction(GrapeCity.ActiveReports.Design.DesignerAction.OpenDataRegionWizard, null);
+                        var report = ((GrapeCity.ActiveReports.PageReport)designer.Report).Report;
+                        var body = report.ReportSections.Count > 0 ? report.ReportSections[0].Body : report.Body;
+                        table = body.ReportItems.OfType<Table>().Single(t => t.Name != "CarTable");
+                        site = table.Site?.Name;
+                    }
+                }
+                catch (Exception e) { error = error ?? e; }
+                finally { timer.Stop(); }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
             try
             {
-                var service = New("ReportWizardService", new System.ComponentModel.Design.ServiceContainer(), new GrapeCity.ActiveReports.Configuration.DataProviderInfo[0], false);
-                var descriptor = New("CommonTools.DataSetFieldsMapProvider+DataSetDescriptor", "Sales", "Shop");
-                var map = (System.Collections.IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(descriptor.GetType(), typeof(ISchemaField[])));
-                map.Add(descriptor, Fields.Select(f => (ISchemaField)new SchemaColumn(f)).ToArray());
-                var aiOption = Array.CreateInstance(library.GetType(Wizard + "ViewModels.DataRegionType"), 1);
-                aiOption.SetValue(Enum.Parse(aiOption.GetType().GetElementType(), "AIBased"), 0);
-                Assert.True((bool)Get(((System.Collections.IEnumerable)Get(New("ViewModels.AddDataRegionViewModel", aiOption), "ButtonsVM")).Cast<object>().Single(), "Enabled"));
-
-                var wizard = Call(library.GetType(Wizard + "ViewModels.WizardViewModelFactory"), "CreateAIBasedWizardViewModel", service, map, false, false);
-                var manager = Get(service, "WizardManager");
-                Call(manager, "AddViewModel", wizard);
-                var page = Get(Get(manager, "CurrentStep"), "ViewModel");
-                Call(page, "UpdateFieldsByDataSet", descriptor);
-                Set(page, "SelectedFields", Get(page, "Fields"));
-                var fields = Get(Get(manager, "CurrentStep"), "FieldsSettingsModel");
-                var builder = Call(library.GetType(Wizard + "ViewModels.DataRegion.AIBased.Providers.AiDataRegionBuilderProvider"), "GetAiDataRegionsBuilder", false, null, fields, null, null);
-                var names = New("Services.Builders.Common.NameCreationServiceAdapter", Get(service, "NameCreationService"));
-                var items = (IEnumerable<ReportItemDescriptor>)await Result(Call(builder, "BuildDataRegionsAsync", DataRegionBuilderType.Table, fields, names, null));
-
-                var table = Assert.IsType<Table>(items.Single().ReportItem);
-                Assert.Single(_server.Requests);
-                Assert.Equal("Sales", table.DataSetName);
-                Assert.Equal("=Fields!Region.Value", Assert.Single(table.TableGroups.Cast<TableGroup>()).Grouping.GroupExpressions[0].ToString());
+                thread.Start();
+                Assert.True(thread.Join(TimeSpan.FromMinutes(3)));
             }
             finally
             {
                 global.RemoveService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider));
                 factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             }
+            Assert.Null(error);
+
+            var prompt = (string)System.Text.Json.Nodes.JsonNode.Parse(_server.Requests[0])["messages"][0]["content"];
+            Assert.Contains("\"Make\" with data type \"Object\", \n - \"Price\"", prompt);
+            Assert.Equal("Table1", table.Name);
+            Assert.Equal("Table1", site);
+            Assert.Equal("CarList", table.DataSetName);
+            Assert.Equal("=Fields!Price.Value", Assert.Single(table.TableGroups.Cast<TableGroup>()).Grouping.GroupExpressions[0].ToString());
         }
 
         [Fact]
