@@ -159,15 +159,24 @@ namespace GrapeCity.Tests
                     foreach (var form in WinForms.Application.OpenForms.Cast<WinForms.Form>().ToList())
                         try
                         {
-                            if (form.GetType().Name == "LicenseDialog" || form.GetType().Name == "ErrorForm" || form.GetType().Name == "DataBindingWizard" && DateTime.UtcNow - started > TimeSpan.FromMinutes(2))
+                            if (form.GetType().Name == "LicenseDialog" || form.GetType().Name == "ErrorForm")
                                 form.Close();
+                            else if (DateTime.UtcNow - started > TimeSpan.FromMinutes(1))
+                                throw new TimeoutException(form.GetType().Name + " " + form.Text + " " + (form.GetType().Name == "DataBindingWizard" ? Get(Get(form, "_manager"), "CurrentStep") : null));
                             else if (form.GetType().Name == "DataBindingWizard" && !(bool)Get(Get(form, "_manager"), "IsBusy"))
                                 TakeStep(form);
                         }
                         catch (Exception e2) { error = e2; form.Close(); }
                 };
+                // Mono's WinForms posts the awaits' continuations of every thread to one control, made on the process's
+                // first UI thread (another test's, ended): this thread's control takes its place while the wizard runs.
+                var marshal = typeof(WinForms.WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+                var previous = marshal?.GetValue(null);
                 try
                 {
+                    var control = new WinForms.Control();
+                    if (control.Handle != IntPtr.Zero)
+                        marshal?.SetValue(null, control);
                     timer.Start();
                     using (var form = new WinForms.Form { Width = 1200, Height = 800 })
                     {
@@ -189,7 +198,11 @@ namespace GrapeCity.Tests
                     }
                 }
                 catch (Exception e) { error = error ?? e; }
-                finally { timer.Stop(); }
+                finally
+                {
+                    timer.Stop();
+                    marshal?.SetValue(null, previous);
+                }
             });
             thread.SetApartmentState(System.Threading.ApartmentState.STA);
             try
