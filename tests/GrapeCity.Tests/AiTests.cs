@@ -129,27 +129,22 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
-        /// The designer's "create a data region" command as a user runs it: the designer (made behind its licence check
-        /// as PagedesTests makes it, on a shown form) opens a report whose data set reads a CSV file, and its
-        /// OpenDataRegionWizard action opens the data region wizard. The AI option is on (the designer's configuration
-        /// names an AI provider; the host hands its configuration in), the AI page takes the data set's fields, the
-        /// selector page asks the stand-in and previews the tables it answers, and the table clicked is cloned into the
-        /// designer's report. (The chart suggestion's clone is refused, see the README: its error dialog is closed.)
+        /// The designer (made behind its licence check as PagedesTests makes it, on a shown form) opens the report and
+        /// runs its OpenDataRegionWizard action, as a user starts "create a data region", while a timer takes the
+        /// wizard's steps. The designer's configuration names the AI provider (the host hands it in). Gives the report
+        /// body's items with their names in the designer host, and whether the wizard showed.
         /// </summary>
-        [Fact]
-        public void TheDesignersDataRegionWizardAddsAnAiTable()
+        private (ReportItem[] Items, string[] Sites, bool Shown) RunDataRegionWizard(string file)
         {
-            var library = typeof(Report).Assembly;
             var global = GrapeCity.ActiveReports.Design.GlobalServices.Instance;
             global.ReplaceOrAddService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider), new Configuration { Content =
                 "<ActiveReportsConfig><ActiveReportsConfig.Desktop><ReportDesignerAiProviders><add name='OpenAI' type='" + typeof(OpenAIDataRegionsBuilderFactory).AssemblyQualifiedName
                 + "'><Settings><add key='Model' value='model-1'/><add key='ApiKey' value='key-1'/><add key='Endpoint' value='" + _server.Url + "v1/'/></Settings></add>"
                 + "</ReportDesignerAiProviders></ActiveReportsConfig.Desktop></ActiveReportsConfig>" });
-            var factory = library.GetType(Wizard + "Ai.AiFactory");
-            factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            var factory = typeof(Report).Assembly.GetType(Wizard + "Ai.AiFactory").GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic);
+            factory.SetValue(null, null);
             Exception error = null;
-            Table table = null;
-            string site = null;
+            var result = (Items: new ReportItem[0], Sites: new string[0], Shown: false);
             var thread = new System.Threading.Thread(() =>
             {
                 var started = DateTime.UtcNow;
@@ -159,6 +154,7 @@ namespace GrapeCity.Tests
                     foreach (var form in WinForms.Application.OpenForms.Cast<WinForms.Form>().ToList())
                         try
                         {
+                            result.Shown |= form.GetType().Name == "DataBindingWizard";
                             if (form.GetType().Name == "LicenseDialog" || form.GetType().Name == "ErrorForm")
                                 form.Close();
                             else if (DateTime.UtcNow - started > TimeSpan.FromMinutes(1))
@@ -188,13 +184,12 @@ namespace GrapeCity.Tests
                         designer.Dock = WinForms.DockStyle.Fill;
                         form.Controls.Add(designer);
                         form.Show();
-                        designer.LoadReport(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx")));
+                        designer.LoadReport(new FileInfo(file));
                         WinForms.Application.DoEvents();
                         designer.ExecuteAction(GrapeCity.ActiveReports.Design.DesignerAction.OpenDataRegionWizard, null);
                         var report = ((GrapeCity.ActiveReports.PageReport)designer.Report).Report;
-                        var body = report.ReportSections.Count > 0 ? report.ReportSections[0].Body : report.Body;
-                        table = body.ReportItems.OfType<Table>().Single(t => t.Name != "CarTable");
-                        site = table.Site?.Name;
+                        result.Items = (report.ReportSections.Count > 0 ? report.ReportSections[0].Body : report.Body).ReportItems.Cast<ReportItem>().ToArray();
+                        result.Sites = result.Items.Select(item => item.Site?.Name).ToArray();
                     }
                 }
                 catch (Exception e) { error = error ?? e; }
@@ -213,16 +208,49 @@ namespace GrapeCity.Tests
             finally
             {
                 global.RemoveService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider));
-                factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                factory.SetValue(null, null);
             }
             Assert.Null(error);
+            return result;
+        }
 
+        /// <summary>
+        /// The designer's "create a data region" command on a report whose data set reads a CSV file: the wizard's AI
+        /// option, the AI page with the data set's fields, the selector page asking the stand-in and previewing the
+        /// tables it answers; the table clicked is cloned into the designer's report. (The chart suggestion's clone is
+        /// refused, see the README: its error dialog is closed.)
+        /// </summary>
+        [Fact]
+        public void TheDesignersDataRegionWizardAddsAnAiTable()
+        {
+            var (items, sites, shown) = RunDataRegionWizard(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"));
+
+            Assert.True(shown);
             var prompt = (string)System.Text.Json.Nodes.JsonNode.Parse(_server.Requests[0])["messages"][0]["content"];
             Assert.Contains("\"Make\" with data type \"Object\", \n - \"Price\"", prompt);
+            var table = items.OfType<Table>().Single(t => t.Name != "CarTable");
             Assert.Equal("Table1", table.Name);
-            Assert.Equal("Table1", site);
+            Assert.Contains("Table1", sites);
             Assert.Equal("CarList", table.DataSetName);
             Assert.Equal("=Fields!Price.Value", Assert.Single(table.TableGroups.Cast<TableGroup>()).Grouping.GroupExpressions[0].ToString());
+        }
+
+        /// <summary>
+        /// The same command where the data set's fields cannot be read (its CSV file is missing): the designer opens no
+        /// wizard, asks no AI service and adds nothing.
+        /// </summary>
+        [Fact]
+        public void TheDataRegionWizardNeedsADataSetWithFields()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "AiTests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"), Path.Combine(folder, "cars.rdlx"));
+
+            var (items, _, shown) = RunDataRegionWizard(Path.Combine(folder, "cars.rdlx"));
+
+            Assert.False(shown);
+            Assert.Empty(_server.Requests);
+            Assert.Equal(new[] { "MakeBox", "PriceBox", "CarTable" }, items.Select(item => item.Name));
         }
 
         [Fact]
