@@ -24,7 +24,7 @@ using GrapeCity.ActiveReports.Design.AI.ReportFromImage.Exceptions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 using GrapeCity.ActiveReports.PageReportModel;
 using Xunit;
-using ISchemaField = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
+using WinForms = System.Windows.Forms;
 
 namespace GrapeCity.Tests
 {
@@ -75,7 +75,11 @@ namespace GrapeCity.Tests
         private static object New(string type, params object[] args) => Activator.CreateInstance(typeof(Report).Assembly.GetType(Wizard + type, true),
             BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
 
-        private static object Get(object target, string name) => target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        private static object Get(object target, string name)
+        {
+            var property = target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return property != null ? property.GetValue(target) : target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
 
         private static void Set(object target, string name, object value)
         {
@@ -93,67 +97,160 @@ namespace GrapeCity.Tests
             return task.GetType().GetProperty("Result").GetValue(task);
         }
 
-        private sealed class SchemaColumn : ISchemaField
-        {
-            public SchemaColumn(SchemaField field) => (Name, DataType) = (field.FieldName, field.FieldType);
-            public string Name { get; }
-            public Type DataType { get; }
-        }
-
         private sealed class Configuration : GrapeCity.ActiveReports.Configuration.IConfigurationProvider
         {
             public string Content { get; set; }
         }
 
-        /// <summary>
-        /// The designer's data region wizard with its AI option, as the designer runs it: the option is on when the
-        /// designer's configuration names an AI provider (the ReportDesignerAiProviders section; the host hands its
-        /// configuration in), the AI wizard's settings page takes the data set's fields, and the designer's AI builder (the
-        /// selector page's) asks the stand-in and turns the checked answer into a grouped table. The selector page's items
-        /// draw colour previews that ask user32 for the screen's DPI (missing under Mono), so the test stops before them.
-        /// </summary>
-        [Fact]
-        public async Task TheDesignersDataRegionWizardBuildsAnAiTable()
+        private static IEnumerable<WinForms.Control> Controls(WinForms.Control control) =>
+            new[] { control }.Concat(control.Controls.Cast<WinForms.Control>().SelectMany(Controls));
+
+        /// <summary>One step of the data region wizard as a user takes it, once the wizard is not busy.</summary>
+        private static void TakeStep(WinForms.Form wizard)
         {
-            var library = typeof(Report).Assembly;
+            var step = Get(Get(wizard, "_manager"), "CurrentStep");
+            var page = Get(step, "ViewModel");
+            switch (step.GetType().Name)
+            {
+                case "AddDataRegion":
+                    Set(((System.Collections.IEnumerable)Get(page, "ButtonsVM")).Cast<object>()
+                        .Single(b => Get(b, "DataRegionType").ToString() == "AIBased" && (bool)Get(b, "Enabled")), "Selected", true);
+                    ((WinForms.Button)Get(wizard, "_nextButton")).PerformClick();
+                    break;
+                case "AISettings":
+                    Set(page, "SelectedFields", Get(page, "Fields"));
+                    ((WinForms.Button)Get(wizard, "_nextButton")).PerformClick();
+                    break;
+                case "AIDataRegionsSelector" when Get(page, "_currentProcessingStatus").ToString() == "Finished":
+                    var card = Controls(wizard).First(c => c.GetType().Name == "DataRegionItem" && Get(Get(Get(c, "_viewModel"), "WizardModel"), "ReportItem") is Table);
+                    ((WinForms.Button)Get(card, "_regionButtonSelector")).PerformClick();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The designer (made behind its licence check as PagedesTests makes it, on a shown form) opens the report and
+        /// runs its OpenDataRegionWizard action, as a user starts "create a data region", while a timer takes the
+        /// wizard's steps. The designer's configuration names the AI provider (the host hands it in). Gives the report
+        /// body's items with their names in the designer host, and whether the wizard showed.
+        /// </summary>
+        private (ReportItem[] Items, string[] Sites, bool Shown) RunDataRegionWizard(string file)
+        {
             var global = GrapeCity.ActiveReports.Design.GlobalServices.Instance;
             global.ReplaceOrAddService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider), new Configuration { Content =
                 "<ActiveReportsConfig><ActiveReportsConfig.Desktop><ReportDesignerAiProviders><add name='OpenAI' type='" + typeof(OpenAIDataRegionsBuilderFactory).AssemblyQualifiedName
                 + "'><Settings><add key='Model' value='model-1'/><add key='ApiKey' value='key-1'/><add key='Endpoint' value='" + _server.Url + "v1/'/></Settings></add>"
                 + "</ReportDesignerAiProviders></ActiveReportsConfig.Desktop></ActiveReportsConfig>" });
-            var factory = library.GetType(Wizard + "Ai.AiFactory");
-            factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            var factory = typeof(Report).Assembly.GetType(Wizard + "Ai.AiFactory").GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic);
+            factory.SetValue(null, null);
+            Exception error = null;
+            var result = (Items: new ReportItem[0], Sites: new string[0], Shown: false);
+            var thread = new System.Threading.Thread(() =>
+            {
+                var started = DateTime.UtcNow;
+                var timer = new WinForms.Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var form in WinForms.Application.OpenForms.Cast<WinForms.Form>().ToList())
+                        try
+                        {
+                            result.Shown |= form.GetType().Name == "DataBindingWizard";
+                            if (form.GetType().Name == "LicenseDialog" || form.GetType().Name == "ErrorForm")
+                                form.Close();
+                            else if (DateTime.UtcNow - started > TimeSpan.FromMinutes(1))
+                                throw new TimeoutException(form.GetType().Name + " " + form.Text + " " + (form.GetType().Name == "DataBindingWizard" ? Get(Get(form, "_manager"), "CurrentStep") : null));
+                            else if (form.GetType().Name == "DataBindingWizard" && !(bool)Get(Get(form, "_manager"), "IsBusy"))
+                                TakeStep(form);
+                        }
+                        catch (Exception e2) { error = e2; form.Close(); }
+                };
+                // Mono's WinForms posts the awaits' continuations of every thread to one control, made on the process's
+                // first UI thread (another test's, ended): this thread's control takes its place while the wizard runs.
+                var marshal = typeof(WinForms.WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+                var previous = marshal?.GetValue(null);
+                try
+                {
+                    var control = new WinForms.Control();
+                    if (control.Handle != IntPtr.Zero)
+                        marshal?.SetValue(null, control);
+                    timer.Start();
+                    using (var form = new WinForms.Form { Width = 1200, Height = 800 })
+                    {
+                        var saved = System.ComponentModel.LicenseManager.CurrentContext;
+                        System.ComponentModel.LicenseManager.CurrentContext = new System.ComponentModel.Design.DesigntimeLicenseContext();
+                        var designer = (GrapeCity.ActiveReports.Design.Designer)typeof(GrapeCity.ActiveReports.Design.Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
+                        System.ComponentModel.LicenseManager.CurrentContext = saved;
+                        designer.Dock = WinForms.DockStyle.Fill;
+                        form.Controls.Add(designer);
+                        form.Show();
+                        designer.LoadReport(new FileInfo(file));
+                        WinForms.Application.DoEvents();
+                        designer.ExecuteAction(GrapeCity.ActiveReports.Design.DesignerAction.OpenDataRegionWizard, null);
+                        var report = ((GrapeCity.ActiveReports.PageReport)designer.Report).Report;
+                        result.Items = (report.ReportSections.Count > 0 ? report.ReportSections[0].Body : report.Body).ReportItems.Cast<ReportItem>().ToArray();
+                        result.Sites = result.Items.Select(item => item.Site?.Name).ToArray();
+                    }
+                }
+                catch (Exception e) { error = error ?? e; }
+                finally
+                {
+                    timer.Stop();
+                    marshal?.SetValue(null, previous);
+                }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
             try
             {
-                var service = New("ReportWizardService", new System.ComponentModel.Design.ServiceContainer(), new GrapeCity.ActiveReports.Configuration.DataProviderInfo[0], false);
-                var descriptor = New("CommonTools.DataSetFieldsMapProvider+DataSetDescriptor", "Sales", "Shop");
-                var map = (System.Collections.IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(descriptor.GetType(), typeof(ISchemaField[])));
-                map.Add(descriptor, Fields.Select(f => (ISchemaField)new SchemaColumn(f)).ToArray());
-                var aiOption = Array.CreateInstance(library.GetType(Wizard + "ViewModels.DataRegionType"), 1);
-                aiOption.SetValue(Enum.Parse(aiOption.GetType().GetElementType(), "AIBased"), 0);
-                Assert.True((bool)Get(((System.Collections.IEnumerable)Get(New("ViewModels.AddDataRegionViewModel", aiOption), "ButtonsVM")).Cast<object>().Single(), "Enabled"));
-
-                var wizard = Call(library.GetType(Wizard + "ViewModels.WizardViewModelFactory"), "CreateAIBasedWizardViewModel", service, map, false, false);
-                var manager = Get(service, "WizardManager");
-                Call(manager, "AddViewModel", wizard);
-                var page = Get(Get(manager, "CurrentStep"), "ViewModel");
-                Call(page, "UpdateFieldsByDataSet", descriptor);
-                Set(page, "SelectedFields", Get(page, "Fields"));
-                var fields = Get(Get(manager, "CurrentStep"), "FieldsSettingsModel");
-                var builder = Call(library.GetType(Wizard + "ViewModels.DataRegion.AIBased.Providers.AiDataRegionBuilderProvider"), "GetAiDataRegionsBuilder", false, null, fields, null, null);
-                var names = New("Services.Builders.Common.NameCreationServiceAdapter", Get(service, "NameCreationService"));
-                var items = (IEnumerable<ReportItemDescriptor>)await Result(Call(builder, "BuildDataRegionsAsync", DataRegionBuilderType.Table, fields, names, null));
-
-                var table = Assert.IsType<Table>(items.Single().ReportItem);
-                Assert.Single(_server.Requests);
-                Assert.Equal("Sales", table.DataSetName);
-                Assert.Equal("=Fields!Region.Value", Assert.Single(table.TableGroups.Cast<TableGroup>()).Grouping.GroupExpressions[0].ToString());
+                thread.Start();
+                Assert.True(thread.Join(TimeSpan.FromMinutes(3)));
             }
             finally
             {
                 global.RemoveService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider));
-                factory.GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+                factory.SetValue(null, null);
             }
+            Assert.Null(error);
+            return result;
+        }
+
+        /// <summary>
+        /// The designer's "create a data region" command on a report whose data set reads a CSV file: the wizard's AI
+        /// option, the AI page with the data set's fields, the selector page asking the stand-in and previewing the
+        /// tables it answers; the table clicked is cloned into the designer's report. (The chart suggestion's clone is
+        /// refused, see the README: its error dialog is closed.)
+        /// </summary>
+        [Fact]
+        public void TheDesignersDataRegionWizardAddsAnAiTable()
+        {
+            var (items, sites, shown) = RunDataRegionWizard(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"));
+
+            Assert.True(shown);
+            var prompt = (string)System.Text.Json.Nodes.JsonNode.Parse(_server.Requests[0])["messages"][0]["content"];
+            Assert.Contains("\"Make\" with data type \"Object\", \n - \"Price\"", prompt);
+            var table = items.OfType<Table>().Single(t => t.Name != "CarTable");
+            Assert.Equal("Table1", table.Name);
+            Assert.Contains("Table1", sites);
+            Assert.Equal("CarList", table.DataSetName);
+            Assert.Equal("=Fields!Price.Value", Assert.Single(table.TableGroups.Cast<TableGroup>()).Grouping.GroupExpressions[0].ToString());
+        }
+
+        /// <summary>
+        /// The same command where the data set's fields cannot be read (its CSV file is missing): the designer opens no
+        /// wizard, asks no AI service and adds nothing.
+        /// </summary>
+        [Fact]
+        public void TheDataRegionWizardNeedsADataSetWithFields()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "AiTests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"), Path.Combine(folder, "cars.rdlx"));
+
+            var (items, _, shown) = RunDataRegionWizard(Path.Combine(folder, "cars.rdlx"));
+
+            Assert.False(shown);
+            Assert.Empty(_server.Requests);
+            Assert.Equal(new[] { "MakeBox", "PriceBox", "CarTable" }, items.Select(item => item.Name));
         }
 
         [Fact]
