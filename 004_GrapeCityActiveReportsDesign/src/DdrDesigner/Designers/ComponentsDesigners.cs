@@ -56,10 +56,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				new ToolboxItemAttribute(true),
 				new GuidAttribute("9E0C6736-C8F1-405d-8B75-8379FA1E4616")
 			} },
-			{ typeof(GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart), new Attribute[]{
+			{ typeof(GrapeCity.ActiveReports.PageReportModel.DV.Chart), new Attribute[]{
 				new DesignerAttribute(typeof(DvChartDesigner).AssemblyQualifiedName, typeof(IDesigner)),
 				new ToolboxItemAttribute(true),
 				new GuidAttribute("453F5A5C-7A2E-4155-BB94-E424A13C31CA")
+			} },
+			{ typeof(GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart), new Attribute[]{
+				new DesignerAttribute(typeof(DvChartDesigner).AssemblyQualifiedName, typeof(IDesigner)),
+				new ToolboxItemAttribute(false)
 			} },
 			{ typeof(GrapeCity.ActiveReports.PageReportModel.Container), new Attribute[]{
 				new DesignerAttribute(typeof(RectangleDesigner), typeof(IDesigner)),

@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 
         /// <summary>
         /// Wraps the chart model for the designer's preview; the option wrappers are built once here
-        /// (the header and footer only when the model has them).
+        /// (the chart's style, the header and footer only when the model has them).
         /// </summary>
         public DesignTimeDvChart(GrapeCity.ActiveReports.PageReportModel.DV.Chart chart, ISite site)
         {
@@ -45,6 +45,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
             _site = site;
             _expressionEvaluatorService = site?.GetService(typeof(IExpressionEvaluatorService)) as IExpressionEvaluatorService;
             DataSetName = chart.DataSetName;
+            Style = new DesignStyle(chart.Style, _expressionEvaluatorService);
             Bar = new BarOption(chart.Bar);
             Header = chart.Header != null ? new HeaderFooterOption(chart.Header, _expressionEvaluatorService) : null;
             Footer = chart.Footer != null ? new HeaderFooterOption(chart.Footer, _expressionEvaluatorService) : null;
