@@ -76,6 +76,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         private SmartPanelControl _smartPanelControl;
         private ChartWizardContext _context;
         private ControlRendering _controlRendering;
+        private bool _dismissed;
 
         #endregion
 
@@ -327,7 +328,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         {
             base.OnFormClosed(e);
             _backButton.Enabled = false;
-            if (e.CloseReason == CloseReason.UserClosing)
+            // Mono reports UserClosing also when Dismiss closes the dialog through its DialogResult.
+            if (e.CloseReason == CloseReason.UserClosing && !_dismissed)
             {
                 // If the X close button has been pressed, we have to clean the chart 
                 // and migrate it to a default state, because user can choose another designer
@@ -376,6 +378,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         /// </summary>
         private void Dismiss(DialogResult result)
         {
+            _dismissed = true;
             DialogResult = result;
             if (_smartPanelControl.WizardGroup != null)
             {
