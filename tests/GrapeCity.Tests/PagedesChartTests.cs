@@ -237,5 +237,29 @@ namespace GrapeCity.Tests
                 Assert.Equal(new[] { "Make", "Price" }, texts.Skip(title + 1).Take(2).OrderBy(t => t));
             }
         });
+
+        [Fact]
+        public void WizardRefusesAValueWithASyntaxErrorAndCancelLeavesTheTypeSelector() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var chart = DropChart(form, CopyData(),
+                    (wizard, page) => Click(wizard, "_nextButton"),
+                    (wizard, page) =>
+                    {
+                        var values = Editor(page, "ChartWizardDataFieldGeneralEditor");
+                        values.GetType().GetMethod("AddItem").Invoke(values, null);
+                        var before = NewValue(values).GetFieldItems().Single().Value.ToString();
+                        Assert.True(Type(Get(values, "_fieldName"), "=Fields!Price.Value +"));
+                        Assert.Equal(before, NewValue(values).GetFieldItems().Single().Value.ToString());
+                        Click(wizard, "_cancelButton");
+                    });
+                Assert.Empty(chart.Plots);
+                Assert.True(chart.DisplayTypeSelector);
+            }
+        });
+
+        private static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding NewValue(Control values) =>
+            ((DvChart)Get(values, "Chart")).Plots.Single().Encodings.Values.Single();
     }
 }

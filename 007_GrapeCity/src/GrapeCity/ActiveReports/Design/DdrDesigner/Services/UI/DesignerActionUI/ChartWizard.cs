@@ -265,6 +265,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
         private void CancelButtonClick(object sender, EventArgs e)
         {
+            // Mono's button sets the dialog's DialogResult before this handler runs, which closes
+            // the dialog at once: its close-box path has already reset the chart and dismissed it.
+            if (_dismissed)
+                return;
             // The chart is reset to its default before completion is reported, which discards
             // everything chosen in the wizard.
             _context.ClearDesignerAndSetDefault();
