@@ -191,6 +191,7 @@ namespace GrapeCity.Tests
             {
                 var folder = CopyData();
                 string dataSetShown = null;
+                var previewColumns = 0;
                 var chart = DropChart(form, folder,
                     (wizard, page) =>
                     {
@@ -210,11 +211,15 @@ namespace GrapeCity.Tests
                     },
                     (wizard, page) =>
                     {
-                        Assert.Equal("ChartWizardPreviewPage", page.GetType().Name);
+                        // The wizard's preview page draws the chart (on the designer's sample data): its blue columns.
+                        var preview = (Bitmap)((PictureBox)Get(page, "_previewBox")).Image;
+                        var blue = Enumerable.Range(0, preview.Width).Select(x => Enumerable.Range(0, preview.Height).Any(y => { var c = preview.GetPixel(x, y); return c.B > 150 && c.B - c.R > 60; })).ToList();
+                        previewColumns = blue.Where((b, x) => b && (x == 0 || !blue[x - 1])).Count();
                         Click(wizard, "_finishButton");
                     });
 
                 Assert.Equal("CarList", dataSetShown);
+                Assert.True(previewColumns > 1);
                 Assert.Equal("CarList", chart.DataSetName);
                 Assert.False(chart.DisplayTypeSelector);
                 var plot = chart.Plots.Single();
