@@ -27,8 +27,8 @@ namespace GrapeCity.Tests
 {
     /// <summary>
     /// The page report designer's chart (issue 17 job 6), on a shown form under Xvfb: the designer made behind its
-    /// licence check as the editor pane makes it, cars.rdlx opened, the toolbox's chart dropped on the body (the body
-    /// designer's Add, as the drop behaviour calls it), the chart wizard the new chart opens driven page by page as a
+    /// licence check as the editor pane makes it, cars.rdlx opened, the page toolbox's Chart item dropped on the body (the
+    /// body designer's Add with the item's type, as the drop behaviour calls it), the chart wizard the new chart opens driven page by page as a
     /// user does (its buttons; the field editors take typed text as their edit controls hand it on), then the designed
     /// report run as the designer's preview loads it (its RDLX into a PageDocument), behind the viewer's and the
     /// report's licence checks, drawn into a recording canvas.
@@ -122,8 +122,11 @@ namespace GrapeCity.Tests
                         .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
                 }
                 finally { LicenseManager.CurrentContext = saved; }
+                var toolbox = new GrapeCity.ActiveReports.Design.Toolbox.Toolbox { Dock = DockStyle.Left, Width = 180 };
                 designer.Dock = DockStyle.Fill;
                 form.Controls.Add(designer);
+                form.Controls.Add(toolbox);
+                designer.Toolbox = toolbox;
                 form.Show();
                 Pump();
                 designer.LoadReport(new FileInfo(Path.Combine(folder, "cars.rdlx")));
@@ -132,7 +135,9 @@ namespace GrapeCity.Tests
                 var body = ((PageReport)designer.Report).Report.ReportSections[0].Body;
                 var drop = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemCompositeDesigner", true)
                     .GetMethods().Single(m => m.Name == "Add" && m.GetParameters().Length == 3);
-                var chart = (DvChart)drop.Invoke(host.GetDesigner(body), new object[] { typeof(DvChart), new DesignPoint(Length.Zero, new Length("1.75in")), new DesignSize() });
+                // The page toolbox's Chart item, dropped with its type.
+                var item = ((System.Drawing.Design.IToolboxService)toolbox).GetToolboxItems().Cast<System.Drawing.Design.ToolboxItem>().Single(i => i.DisplayName == "Chart");
+                var chart = (DvChart)drop.Invoke(host.GetDesigner(body), new object[] { Library.GetType(item.TypeName, true), new DesignPoint(Length.Zero, new Length("1.75in")), new DesignSize() });
                 Pump();
                 if (failed != null)
                     System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();

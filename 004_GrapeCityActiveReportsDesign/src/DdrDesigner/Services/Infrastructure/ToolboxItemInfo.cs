@@ -97,6 +97,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
         {
             [typeof(Core.ReportItems.Chart.Definition.Chart)] = new IconSet(ToolboxResources.ReportItems_Chart_Definition_Chart_16px,
                 ToolboxResources.ReportItems_Chart_Definition_Chart_24px, ToolboxResources.ReportItems_Chart_Definition_Chart_32px, ToolboxResources.ReportItems_Chart_Definition_Chart_48px),
+            [typeof(PageReportModel.DV.Chart)] = new IconSet(ToolboxResources.ReportItems_Chart_Definition_Chart_16px,
+                ToolboxResources.ReportItems_Chart_Definition_Chart_24px, ToolboxResources.ReportItems_Chart_Definition_Chart_32px, ToolboxResources.ReportItems_Chart_Definition_Chart_48px),
             [typeof(PageReportModel.Chart)] = new IconSet(ToolboxResources.PageReportModel_Chart_16px,
                 ToolboxResources.PageReportModel_Chart_24px, ToolboxResources.PageReportModel_Chart_32px),
             [typeof(PageReportModel.CheckBox)] = new IconSet(ToolboxResources.PageReportModel_CheckBox_16px,

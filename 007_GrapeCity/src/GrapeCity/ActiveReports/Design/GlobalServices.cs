@@ -31,6 +31,8 @@ namespace GrapeCity.ActiveReports.Design
             // Keyed by the concrete toolbox provider type, so lookups must ask for that exact
             // type.
             AddService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ReportItemToolboxProvider2), new GrapeCity.ActiveReports.Design.Win.Internal.ReportItemToolboxProvider2());
+            // The built CoreToolboxService, the rubber band and the explorer ask for this provider.
+            AddService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ToolboxItemProvider), new GrapeCity.ActiveReports.Design.Win.Internal.ToolboxItemProvider());
             AddService(typeof(DesignerCultureService), new DesignerCultureService());
             // Registered under the interface type, so callers ask for
             // IComponentSerializationProvider rather than the concrete class.
