@@ -76,6 +76,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         private SmartPanelControl _smartPanelControl;
         private ChartWizardContext _context;
         private ControlRendering _controlRendering;
+        private bool _dismissed;
 
         #endregion
 
@@ -264,6 +265,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
         private void CancelButtonClick(object sender, EventArgs e)
         {
+            // Mono's button sets the dialog's DialogResult before this handler runs, which closes
+            // the dialog at once: its close-box path has already reset the chart and dismissed it.
+            if (_dismissed)
+                return;
             // The chart is reset to its default before completion is reported, which discards
             // everything chosen in the wizard.
             _context.ClearDesignerAndSetDefault();
@@ -327,7 +332,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         {
             base.OnFormClosed(e);
             _backButton.Enabled = false;
-            if (e.CloseReason == CloseReason.UserClosing)
+            // Mono reports UserClosing also when Dismiss closes the dialog through its DialogResult.
+            if (e.CloseReason == CloseReason.UserClosing && !_dismissed)
             {
                 // If the X close button has been pressed, we have to clean the chart 
                 // and migrate it to a default state, because user can choose another designer
@@ -376,6 +382,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         /// </summary>
         private void Dismiss(DialogResult result)
         {
+            _dismissed = true;
             DialogResult = result;
             if (_smartPanelControl.WizardGroup != null)
             {
