@@ -58,6 +58,9 @@ using GrapeCity.ActiveReports.VisualStudio.Theming;
 using IServiceProvider = System.IServiceProvider;
 using ReferenceInfo = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ReferenceInfo;
 using ReportDesigner = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
+using Action = System.Action;
+using Report = GrapeCity.ActiveReports.PageReportModel.Report;
+using SelectionContainer = Microsoft.VisualStudio.Shell.SelectionContainer;
 
 namespace GrapeCity.ActiveReports.VisualStudio
 {
@@ -78,19 +81,19 @@ namespace GrapeCity.ActiveReports.VisualStudio
 	[ProvideToolWindow(typeof(LayerListWindowPane))]
 	[ProvideToolWindow(typeof(GroupEditorWindowPane))]
 	[ProvideToolWindow(typeof(ReportsLibraryWindowPane))]
-	[ProvideEditorLogicalView(typeof(Editor.EditorFactory), VSConstants.LOGVIEWID_Code_string)]
-	[ProvideEditorLogicalView(typeof(Editor.EditorFactory), VSConstants.LOGVIEWID_Designer_string)]
+	[ProvideEditorLogicalView(typeof(Editor.EditorFactory), VSConstants.LOGVIEWID.Code_string)]
+	[ProvideEditorLogicalView(typeof(Editor.EditorFactory), VSConstants.LOGVIEWID.Designer_string)]
 	[ProvideEditorFactory(typeof(Editor.EditorFactory), 108, TrustLevel = __VSEDITORTRUSTLEVEL.ETL_AlwaysTrusted)]
 	[ProvideEditorExtension(typeof(Editor.EditorFactory), ".rpx", EditorPriority)]
 	[ProvideEditorExtension(typeof(Editor.EditorFactory), ".rdlx", EditorPriority)]
 	[ProvideEditorExtension(typeof(Editor.EditorFactory), ".rdlx-master", EditorPriority)]
 	[ProvideEditorFactory(typeof(CodeBasedEditorFactory), 108, TrustLevel = __VSEDITORTRUSTLEVEL.ETL_AlwaysTrusted)]
-	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID_Designer_string)]
-	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID_Code_string)]
-	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID_TextView_string)]
-	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID_Debugging_string)]
+	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID.Designer_string)]
+	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID.Code_string)]
+	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID.TextView_string)]
+	[ProvideEditorLogicalView(typeof(CodeBasedEditorFactory), VSConstants.LOGVIEWID.Debugging_string)]
 	[ProvideServiceOverride(typeof(IWinFormsEditorFactory))]
-	[InstalledProductRegistration("ActiveReports", "", AssemblyInfo.Version, IconResourceID = 400)]
+	[InstalledProductRegistration("ActiveReports", "", VersionInfo.Version, IconResourceID = 400)]
 	[Guid("24BD2A7E-2F2D-428A-B515-57488CC2AB23")]
 	public class ArVsPackage20 : AsyncPackage, IPackageService, ICodeDomPackageService, IVsInstalledProduct,
                                IVsDebuggerEvents, IVsUpdateSolutionEvents
@@ -166,8 +169,6 @@ namespace GrapeCity.ActiveReports.VisualStudio
 		private Microsoft.VisualStudio.ComponentModelHost.IComponentModel? _componentModel;
 		private RebuildInterceptor? _interceptor;
 		private uint _cookie;
-
-		IThemeManager? ICodeDomPackageService.ThemeManager => null;
 
 		private void RegisterCodeBased(IServiceContainer serviceContainer)
 		{
@@ -1196,6 +1197,18 @@ namespace GrapeCity.ActiveReports.VisualStudio
 			return WebProjectHelper.IsWebSiteProject(host);
 		}
 
+		// The designer builds the project before it loads the report's type and reads the
+		// project's output folder (the older package class did the same through DTE).
+		void ICodeDomPackageService.BuildProject()
+		{
+			ThreadHelper.ThrowIfNotOnUIThread();
+			if (_dte != null)
+				GrapeCity.ActiveReports.Serializer.Internal.DteProjectHelpers.BuildProject(_dte);
+		}
+
+		string? ICodeDomPackageService.GetBinPath(IDesignerHost host) =>
+			host.GetService(typeof(ProjectItem)) is ProjectItem projectItem ? GrapeCity.ActiveReports.Serializer.Internal.DteProjectHelpers.GetBinPath(projectItem) : null;
+
 		void ICodeDomPackageService.RunInSystemAwareDpiScope(Action action)
 		{
 			try
@@ -1456,7 +1469,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 
 		public int ProductID(out string pbstrPID)
 		{
-			pbstrPID = AssemblyInfo.Version;
+			pbstrPID = VersionInfo.Version;
 			return VSConstants.S_OK;
 		}
 
@@ -2674,7 +2687,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 			/// </summary>
 			public static readonly ActiveDocumentDescription Empty = new ActiveDocumentDescription(null!, null);
 
-			public readonly Document? Document;
+			public readonly EnvDTE.Document? Document;
 
 			public readonly IComponent? Component;
 
@@ -2699,7 +2712,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 
 			private readonly ArVsPackage20? _package;
 
-			public ActiveDocumentDescription(ArVsPackage20 package, Document? document)
+			public ActiveDocumentDescription(ArVsPackage20 package, EnvDTE.Document? document)
 			{
 				Kind = ActiveDocumentKind.NotOurs;
 				Document = document;
@@ -2790,7 +2803,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				return designHost.GetService(typeof(T)) as T;
 			}
 
-			private object? GetDesignerDocumentView(Document? document)
+			private object? GetDesignerDocumentView(EnvDTE.Document? document)
 			{
 				ThreadHelper.ThrowIfNotOnUIThread();
 				if (document == null || string.IsNullOrEmpty(document.FullName))

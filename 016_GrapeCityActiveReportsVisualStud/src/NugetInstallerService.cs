@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.VisualStudio.Converter.PackageManager;
 using GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies;
 using GrapeCity.ActiveReports.VisualStudio.Converter;
-using GrapeCity.ActiveReports.VisualStudio.Converter.InstallationPack;
+using static GrapeCity.ActiveReports.VisualStudio.Converter.InstallationPack;
 using GrapeCity.ActiveReports.VisualStudio.Core.DI;
 using GrapeCity.ActiveReports.VisualStudio.Converter.Infrastructure;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;

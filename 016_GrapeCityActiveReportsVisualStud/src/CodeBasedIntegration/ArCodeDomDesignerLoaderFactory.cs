@@ -149,6 +149,16 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
         throw new InvalidOperationException();
       }
 
+      public void BuildProject()
+      {
+        throw new InvalidOperationException();
+      }
+
+      public string GetBinPath(IDesignerHost host)
+      {
+        throw new InvalidOperationException();
+      }
+
       public IThemeManager? ThemeManager => null;
     }
 

@@ -1,9 +1,6 @@
 using EnvDTE;
 using GrapeCity.ActiveReports.VisualStudio.Converter.Adapters;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.Adapters;
-using GrapeCity.ActiveReports.VisualStudio.Data;
-using GrapeCity.ActiveReports.VisualStudio.Extensibility;
-using GrapeCity.ActiveReports.VisualStudio.ProjectSystem;
 using GrapeCity.ActiveReports.Web.Design.Tools;
 using Microsoft.VisualStudio.Shell;
 using System;

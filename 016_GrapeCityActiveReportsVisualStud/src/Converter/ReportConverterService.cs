@@ -139,35 +139,4 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			_errors += e.GetErrorStackTrace() + Environment.NewLine;
 		}
 	}
-
-	/// <summary>
-	/// A no-op implementation of IConversionUI that provides empty logging methods.
-	/// </summary>
-	internal sealed class NullConversionUI : IConversionUI
-	{
-		/// <summary>
-		/// Shared do-nothing handlers, so callers can invoke any Log property without a null check.
-		/// </summary>
-		private static readonly EventHandler<PackageManagerEventArgs> NoOpPkg = (_, __) => { };
-		private static readonly EventHandler<ReportConverterEventArgs> NoOpRpt = (_, __) => { };
-		private static readonly EventHandler<TargetFrameworkUpdatedEventArgs> NoOpTfw = (_, __) => { };
-
-		/// <summary>
-		/// Unlike the handlers, Logger is null, so code using it must check for null.
-		/// </summary>
-		public GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.IReferencesLogger Logger => null;
-
-		public EventHandler<PackageManagerEventArgs> LogNugetUninstalling => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetUninstalled => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetInstalling => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetInstalled => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetFailure => NoOpPkg;
-		public EventHandler<ReportConverterEventArgs> LogItemConverted => NoOpRpt;
-		public EventHandler<ReportConverterEventArgs> LogItemFail => NoOpRpt;
-		public EventHandler<ReportConverterEventArgs> LogItemConverting => NoOpRpt;
-		public EventHandler<ReportConverterEventArgs> LogProjectSkipped => NoOpRpt;
-		public EventHandler<TargetFrameworkUpdatedEventArgs> LogTargetFrameworkUpdated => NoOpTfw;
-
-		public void Show() { }
-	}
 }

@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.ExceptionServices;
+using System.Threading.Tasks;
+using Microsoft.VisualStudio.Shell;
 using GrapeCity.ActiveReports.VisualStudio.Converter.PackageManager;
 using GrapeCity.ActiveReports.VisualStudio.Converter.Infrastructure;
 using GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies;
@@ -9,6 +14,7 @@ using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.Adapters;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.References;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.PackageManager;
 using GrapeCity.ActiveReports.VisualStudio.Converter.Adapters;
+using INuGetPackageMsBuildService = GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.PackageManager.INuGetPackageMsBuildService;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {

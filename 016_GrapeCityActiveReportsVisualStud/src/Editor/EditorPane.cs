@@ -29,6 +29,8 @@ using Microsoft.VisualStudio.Shell.Interop;
 using OLECMDF = Microsoft.VisualStudio.OLE.Interop.OLECMDF;
 using OLECMD = Microsoft.VisualStudio.OLE.Interop.OLECMD;
 using System.Xml.Linq;
+using Action = System.Action;
+using SelectionContainer = Microsoft.VisualStudio.Shell.SelectionContainer;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Editor
 {

@@ -41,7 +41,7 @@ public static class ArDomainHelper
 		new AssemblyDesc(typeof(SectionReport).Assembly),
 		new AssemblyDesc(typeof(Page).Assembly),
 		new AssemblyDesc(typeof(SharpGraphCore).Assembly),
-		new AssemblyDesc(typeof(SharpGraph).Assembly)
+		new AssemblyDesc(typeof(GrapeCity.ActiveReports.Chart.Win.HitTest).Assembly) // the chart control SharpGraph is out with the older chart designer
 	};
 
 

@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.PackageManager
 	/// Edits project files through MSBuild evaluation. Each public call loads the project into a
 	/// new ProjectCollection, so changes saved by earlier calls are read back from disk.
 	/// </summary>
-	internal class NuGetPackageMsBuildService : INuGetPackageMsBuildService
+	internal class NuGetPackageMsBuildService : Core.Abstractions.PackageManager.INuGetPackageMsBuildService
 	{
 		public async Task AddPackageReferencesAsync(
 			string projectPath,

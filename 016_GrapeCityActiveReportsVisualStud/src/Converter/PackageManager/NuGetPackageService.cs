@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.PackageManager
   /// Wraps the NuGet installer and uninstaller so that failures come back as false plus an error
   /// rather than as exceptions.
   /// </summary>
-  internal class NuGetPackageService : INugetPackageService
+  internal class NuGetPackageService : Core.Abstractions.PackageManager.INugetPackageService
   {
     private readonly IVsPackageInstaller2 _packageInstaller;
     private readonly IVsPackageUninstaller _packageUninstaller;

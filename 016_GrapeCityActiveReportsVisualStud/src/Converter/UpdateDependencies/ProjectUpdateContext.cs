@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.VisualStudio.Core;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.PackageManager;
 using GrapeCity.ActiveReports.VisualStudio.Core.DI;
+using INuGetPackageMsBuildService = GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.PackageManager.INuGetPackageMsBuildService;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies
 {

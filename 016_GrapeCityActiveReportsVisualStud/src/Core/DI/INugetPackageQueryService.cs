@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.DI
         /// <param name="projectGuild">The unique identifier of the project.</param>
         /// <param name="cancellationToken"> The cancellation token.</param>
         /// <returns>A collection of installed NuGet packages.</returns>
-        Task<IReadOnlyCollection<NuGetInstalledPackage>> GetInstalledPackagesAsync(Guid projectGuild, CancellationToken cancellationToken);
+        Task<IReadOnlyCollection<NuGetInstalledPackage>> GetInstalledPackagesAsync(Guid projectGuild, CancellationToken cancellationToken = default);
 
         /// <summary>
         ///  Retrieves the names of the installed packages for the specified project.
@@ -23,6 +23,6 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.DI
         /// <param name="projectGuild">The unique identifier of the project.</param>
         /// <param name="cancellationToken"> The cancellation token.</param>
         /// <returns>An enumerable of NET package names.</returns>
-        Task<IEnumerable<string>> GetInstalledPackageNamesAsync(Guid projectGuild, CancellationToken cancellationToken);
+        Task<IEnumerable<string>> GetInstalledPackageNamesAsync(Guid projectGuild, CancellationToken cancellationToken = default);
     }
 }

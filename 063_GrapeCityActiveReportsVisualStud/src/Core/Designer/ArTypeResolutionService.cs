@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Designer
 			// Each typeof binds to a referenced assembly, so these always load. Any overlap with
 			// the optional list is dropped by the constructor.
 			yield return typeof(SharpGraphCore).Assembly; // GrapeCity.ActiveReports.Chart
-			yield return typeof(SharpGraph).Assembly; // GrapeCity.ActiveReports.Chart.Win
+			yield return typeof(GrapeCity.ActiveReports.Chart.Win.HitTest).Assembly; // GrapeCity.ActiveReports.Chart.Win (its control SharpGraph is out with the older chart designer)
 			yield return typeof(SectionReport).Assembly; // GrapeCity.ActiveReports
 			yield return typeof(GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.ReportDesigner).Assembly; // GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			yield return typeof(ExpressionInfo).Assembly; // GrapeCity.Enterprise.Data.Expressions
