@@ -359,7 +359,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				var designerPane = new CodeBasedEditorPane(ds);
 
 				ppunkDocView = Marshal.GetIUnknownForObject(designerPane);
-				string languageCaption = componentProvider.Language.GetCultureDisplayName();
+				string languageCaption = ReportLocalizationHelper.GetCultureDisplayName(componentProvider.Language);
 				// The language suffix is added only when the culture name has text, for example "
 				// - English"; otherwise it is empty.
 				pbstrEditorCaption = string.Format(Resources.EditorCaptionWithLanguage, (string.IsNullOrWhiteSpace(languageCaption) ? "" : (" - " + languageCaption)));
@@ -427,7 +427,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 
 			private void InitializeToolbox(IServiceProvider serviceProvider)
 			{
-				var toolboxService = new ToolBoxServiceVS(serviceProvider);
+				var toolboxService = new ToolBoxServiceVS(serviceProvider, null);
 				if (serviceProvider.GetService(typeof(IServiceContainer)) is IServiceContainer container)
 				{
 					container.RemoveService(typeof(IToolboxService));
@@ -522,42 +522,42 @@ namespace GrapeCity.ActiveReports.VisualStudio
 
 		private void AddSimpleCommands(OleMenuCommandService mcs)
 		{
-			AddCommandWithoutCheckedState(mcs, 44, DesignerAction.MergeFontsDesigner);
-			AddCommandWithoutCheckedState(mcs, 1792, DesignerAction.TogglePageReportEditText);
-			AddCommandWithoutCheckedState(mcs, 1793, DesignerAction.NoSplitFontsDesigner);
-			AddCommandWithCheckedState(mcs, 52, DesignerAction.SectionDetailDesigner);
-			AddCommandWithCheckedState(mcs, 25, DesignerAction.SectionHeaderFooterDesigner);
-			AddCommandWithCheckedState(mcs, 26, DesignerAction.SectionPageHeaderFooterDesigner);
-			AddCommandWithoutCheckedState(mcs, 1809, DesignerAction.AlignLeftFontsDesigner);
-			AddCommandWithoutCheckedState(mcs, 1810, DesignerAction.AlignRightFontsDesigner);
-			AddCommandWithCheckedState(mcs, 27, DesignerAction.SetAlignmentLeft);
-			AddCommandWithCheckedState(mcs, 28, DesignerAction.SetAlignmentCenter);
-			AddCommandWithCheckedState(mcs, 29, DesignerAction.SetAlignmentRight);
-			AddCommandWithCheckedState(mcs, 30, DesignerAction.SetAlignmentJustify);
-			AddCommandWithCheckedState(mcs, 31, DesignerAction.ToggleFontUnderlineDesigner);
-			AddCommandWithoutCheckedState(mcs, 113, DesignerAction.SizeIncreaseFontsDesigner);
-			AddCommandWithoutCheckedState(mcs, 32, DesignerAction.SizeDecreaseFontsDesigner);
-			AddCommandWithoutCheckedState(mcs, 5, DesignerAction.ToolBoxToggleTableWizardDesigner);
-			AddCommandWithoutCheckedState(mcs, 3, DesignerAction.ToolBoxResizeToFitDesigner);
-			AddCommandWithoutCheckedState(mcs, 4, DesignerAction.PasteDesigner);
-			AddCommandWithoutCheckedState(mcs, 6, DesignerAction.CopyDesigner);
-			AddCommandWithoutCheckedState(mcs, 2, DesignerAction.CutDesigner);
-			AddCommandWithoutCheckedState(mcs, 1811, DesignerAction.ToolBoxCancelDesigner);
-			AddVsCommand(mcs, 1, DesignerAction.ToolBoxShowSmartPanelDesigner);
-			AddCommandWithoutCheckedState(mcs, 37, DesignerAction.AlignCenterDesigner);
-			AddCommandWithoutCheckedState(mcs, 36, DesignerAction.AlignMiddleDesigner);
-			AddCommandWithoutCheckedState(mcs, 35, DesignerAction.AlignTopDesigner);
-			AddCommandWithoutCheckedState(mcs, 39, DesignerAction.AlignBottomDesigner);
-			AddCommandWithoutCheckedState(mcs, 24, DesignerAction.SizeExpandHorizontal);
-			AddCommandWithoutCheckedState(mcs, 23, DesignerAction.SizeShrinkHorizontal);
-			AddCommandWithoutCheckedState(mcs, 22, DesignerAction.SizeExpandVertical);
-			AddCommandWithoutCheckedState(mcs, 21, DesignerAction.SizeShrinkVertical);
-			AddVsCommand(mcs, 49, DesignerAction.SizeExpandVerticalAndHorizontal);
-			AddVsCommand(mcs, 48, DesignerAction.SizeShrinkVerticalAndHorizontal);
-			AddVsCommand(mcs, 47, DesignerAction.SizeEqualDesigner);
-			AddVsCommand(mcs, 46, DesignerAction.SizeToGridDesigner);
-			AddCommandWithoutCheckedState(mcs, 11, DesignerAction.CenterVerticallyDesigner);
-			AddCommandWithoutCheckedState(mcs, 33, DesignerAction.CenterHorizontallyDesigner);
+			AddCommandWithoutCheckedState(mcs, 44, DesignerAction.ReorderGroups);
+			AddCommandWithoutCheckedState(mcs, 1792, DesignerAction.ZoomOut);
+			AddCommandWithoutCheckedState(mcs, 1793, DesignerAction.ZoomIn);
+			AddCommandWithCheckedState(mcs, 52, DesignerAction.FormatFontBold);
+			AddCommandWithCheckedState(mcs, 25, DesignerAction.FormatFontItalic);
+			AddCommandWithCheckedState(mcs, 26, DesignerAction.FormatFontUnderline);
+			AddCommandWithoutCheckedState(mcs, 1809, DesignerAction.ForeColorDlg);
+			AddCommandWithoutCheckedState(mcs, 1810, DesignerAction.BackColorDlg);
+			AddCommandWithCheckedState(mcs, 27, DesignerAction.FormatTextAlignLeft);
+			AddCommandWithCheckedState(mcs, 28, DesignerAction.FormatTextAlignCenter);
+			AddCommandWithCheckedState(mcs, 29, DesignerAction.FormatTextAlignRight);
+			AddCommandWithCheckedState(mcs, 30, DesignerAction.FormatTextAlignJustify);
+			AddCommandWithCheckedState(mcs, 31, DesignerAction.FormatRTFBullets);
+			AddCommandWithoutCheckedState(mcs, 113, DesignerAction.FormatRTFIndent);
+			AddCommandWithoutCheckedState(mcs, 32, DesignerAction.FormatRTFOutdent);
+			AddCommandWithoutCheckedState(mcs, 5, DesignerAction.FormatAlignToGrid);
+			AddCommandWithoutCheckedState(mcs, 3, DesignerAction.FormatAlignLeft);
+			AddCommandWithoutCheckedState(mcs, 4, DesignerAction.FormatAlignRight);
+			AddCommandWithoutCheckedState(mcs, 6, DesignerAction.FormatAlignTop);
+			AddCommandWithoutCheckedState(mcs, 2, DesignerAction.FormatAlignMiddle);
+			AddCommandWithoutCheckedState(mcs, 1811, DesignerAction.FormatAlignCenter);
+			AddVsCommand(mcs, 1, DesignerAction.FormatAlignBottom);
+			AddCommandWithoutCheckedState(mcs, 37, DesignerAction.FormatSizeSameWidth);
+			AddCommandWithoutCheckedState(mcs, 36, DesignerAction.FormatSizeSameHeight);
+			AddCommandWithoutCheckedState(mcs, 35, DesignerAction.FormatSizeBoth);
+			AddCommandWithoutCheckedState(mcs, 39, DesignerAction.FormatSizeToGrid);
+			AddCommandWithoutCheckedState(mcs, 24, DesignerAction.FormatSpaceEquallyHorizontal);
+			AddCommandWithoutCheckedState(mcs, 23, DesignerAction.FormatSpaceIncreaseHorizontal);
+			AddCommandWithoutCheckedState(mcs, 22, DesignerAction.FormatSpaceDecreaseHorizontal);
+			AddCommandWithoutCheckedState(mcs, 21, DesignerAction.FormatSpaceRemoveHorizontal);
+			AddVsCommand(mcs, 49, DesignerAction.FormatSpaceEquallyVertical);
+			AddVsCommand(mcs, 48, DesignerAction.FormatSpaceIncreaseVertical);
+			AddVsCommand(mcs, 47, DesignerAction.FormatSpaceDecreaseVertical);
+			AddVsCommand(mcs, 46, DesignerAction.FormatSpaceRemoveVertical);
+			AddCommandWithoutCheckedState(mcs, 11, DesignerAction.FormatBringToFront);
+			AddCommandWithoutCheckedState(mcs, 33, DesignerAction.FormatSendToBack);
 		}
 
 		private void AddVsCommand(OleMenuCommandService mcs, uint commandID, DesignerAction action)
@@ -725,7 +725,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				return;
 			// Conversion runs fire-and-forget. Failures are written to the activity log so they do
 			// not crash the IDE.
-			_ = ThreadHelper.JoinableTaskFactory.RunAsync(async () =>
+			ThreadHelper.JoinableTaskFactory.RunAsync(async () =>
 			{
 				try
 				{
@@ -755,7 +755,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 			var convertableItemFactory = new VsConvertableItemFactory(dte, null);
 			var conversionUIFactory = new VsConversionUIFactory(dte);
 			var packageUpdater = new VsPackageUpdater(packageManager);
-			using var converter = new ArReportConverter(solutionAdapter, uiService2, taskFactory, convertableItemFactory, conversionUIFactory, packageUpdater, new Converter.Infrastructure.WindowsBackupFileSystem(), ProcessingMode.All, Converter.RoslynCodeBehindSerializer.Instance, null, new Converter.Infrastructure.VsFileSystemService());
+			using var converter = new ArReportConverter(solutionAdapter, uiService2, taskFactory, convertableItemFactory, conversionUIFactory, packageUpdater, new Converter.Infrastructure.WindowsBackupFileSystem(), ProcessingMode.FullUpdate, Converter.RoslynCodeBehindSerializer.Instance, null, new Converter.Infrastructure.VsFileSystemService());
 			await converter.RunConverterAsync();
 			// Conversion can finish on a background thread, so execution returns to the main
 			// thread before the active document is refreshed.
@@ -778,7 +778,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				if (eventArgs.InValue is string newValue && newValue != _selectedFontName)
 				{
 					_selectedFontName = newValue;
-					ExecuteAction(DesignerAction.SetFontDesigner, _selectedFontName);
+					ExecuteAction(DesignerAction.FormatFontName, _selectedFontName);
 				}
 			}
 
@@ -786,7 +786,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 			// designer so the next comparison uses the real current value.
 			if (eventArgs.OutValue != IntPtr.Zero)
 			{
-				_selectedFontName = (string?)QueryActionValue(DesignerAction.SetFontDesigner);
+				_selectedFontName = (string?)QueryActionValue(DesignerAction.FormatFontName);
 				Marshal.GetNativeVariantForObject(_selectedFontName, eventArgs.OutValue);
 			}
 		}
@@ -794,7 +794,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 		// Enabled state follows the font action of the active designer.
 		private void OnFontComboQueryStatus(object sender, EventArgs e)
 		{
-			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.SetFontDesigner);
+			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.FormatFontName);
 		}
 
 		private static void OnFontComboFill(object sender, EventArgs e)
@@ -819,13 +819,13 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				if (eventArgs.InValue is string newValue && newValue != _selectedFontSize)
 				{
 					_selectedFontSize = newValue;
-					ExecuteAction(DesignerAction.SetFontSizeDesigner, _selectedFontSize);
+					ExecuteAction(DesignerAction.FormatFontSize, _selectedFontSize);
 				}
 			}
 
 			if (eventArgs.OutValue != IntPtr.Zero)
 			{
-				_selectedFontSize = (string?)QueryActionValue(DesignerAction.SetFontSizeDesigner);
+				_selectedFontSize = (string?)QueryActionValue(DesignerAction.FormatFontSize);
 				Marshal.GetNativeVariantForObject(_selectedFontSize, eventArgs.OutValue);
 			}
 		}
@@ -833,7 +833,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 		// The size combo is enabled or disabled by the font action, not by the font-size action.
 		private void OnSizeComboQueryStatus(object sender, EventArgs e)
 		{
-			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.SetFontDesigner);
+			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.FormatFontName);
 		}
 
 		private static void OnSizeComboFill(object sender, EventArgs e)
@@ -858,20 +858,20 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				if (eventArgs.InValue is string newValue && newValue != _selectedStyle)
 				{
 					_selectedStyle = newValue;
-					ExecuteAction(DesignerAction.SetStyleSheetDesigner, _selectedStyle);
+					ExecuteAction(DesignerAction.FormatStyle, _selectedStyle);
 				}
 			}
 
 			if (eventArgs.OutValue != IntPtr.Zero)
 			{
-				_selectedStyle = (string?)QueryActionValue(DesignerAction.SetStyleSheetDesigner);
+				_selectedStyle = (string?)QueryActionValue(DesignerAction.FormatStyle);
 				Marshal.GetNativeVariantForObject(_selectedStyle, eventArgs.OutValue);
 			}
 		}
 
 		private void OnStyleComboQueryStatus(object sender, EventArgs e)
 		{
-			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.SetStyleSheetDesigner);
+			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.FormatStyle);
 		}
 
 		private void OnStyleComboFill(object sender, EventArgs e)
@@ -915,21 +915,21 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				if (eventArgs.InValue is string newValue && newValue != _selectedZoomLevel)
 				{
 					_selectedZoomLevel = newValue;
-					ExecuteAction(DesignerAction.ZoomLevelSetDesigner, _selectedZoomLevel);
+					ExecuteAction(DesignerAction.ZoomValue, _selectedZoomLevel);
 				}
 			}
 
 			// the editor wants to get the value to display
 			if (eventArgs.OutValue != IntPtr.Zero)
 			{
-				_selectedZoomLevel = (string?)QueryActionValue(DesignerAction.ZoomLevelSetDesigner);
+				_selectedZoomLevel = (string?)QueryActionValue(DesignerAction.ZoomValue);
 				Marshal.GetNativeVariantForObject(_selectedZoomLevel, eventArgs.OutValue);
 			}
 		}
 
 		private void OnZoomComboBeforeQueryStatus(object sender, EventArgs e)
 		{
-			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.ZoomLevelSetDesigner);
+			((OleMenuCommand)sender).Enabled = QueryActionEnabled(DesignerAction.ZoomValue);
 		}
 
 		// Actions go to the designer service of XML-based editors. Code-based documents go through
@@ -1440,7 +1440,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 	        // thrown. Without the service nothing happens.
 	        if (GetGlobalService(typeof(ReportDesigner.SRegisterDataProviderService)) is ReportDesigner.IRegisterDataProviderService service)
 	        {
-	            _ = ThreadHelper.JoinableTaskFactory.RunAsync(async () =>
+	            ThreadHelper.JoinableTaskFactory.RunAsync(async () =>
 	            {
 		            await service.AddExtensionAsync(project, name, displayName, type);
 	            }).FileAndForget("activereports/packageservice/registerdataprovider");
@@ -1785,7 +1785,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				}
 			}
 
-			Document? activeDocument;
+			EnvDTE.Document? activeDocument;
 			try
 			{
 				// ActiveDocument can throw ArgumentException when the current editor window failed
@@ -1835,7 +1835,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 			}
 
 			_activeDocumentDesc.ARDesignerService?.InitToolbox();
-			_activeDocumentDesc.ArReportDesigner?.InitializeToolbox();
+			_activeDocumentDesc.ArReportDesigner?.InitializeToolbox(true);
 		}
 
 		private void UpdateReportExplorer(ActiveDocumentDescription? activeDocumentDescription)
@@ -2165,7 +2165,8 @@ namespace GrapeCity.ActiveReports.VisualStudio
 						{
 							mainServiceContainer.AddService(typeof(IDIContainer), new DIContainer());
 						}
-						_reportExplorer.ServiceContainer = mainServiceContainer;
+						// The explorer takes the host's container (and the DI container in it) from the
+						// report's site when the report is set.
 						_reportExplorer.Report = activeDocumentDescription.Component;
 						break;
 
@@ -2312,7 +2313,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 					TabIndex = 0,
 				};
 				// Sizes are scaled for the current DPI before the control is hosted.
-				_layerList.UpdateDpiSizes();
+				_layerList.UpdateSizeOfDataGrid();
 				_layerList.SelectionChanged += OnLayerListSelectionChanged;
 				_layerList.ClientSizeChanged += OnLayerListClientSizeChanged;
 				ThemeManager.Instance.AddControl(_layerList);
@@ -2452,7 +2453,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
 				};
 				// The splitter position is scaled for the current DPI before the control is
 				// hosted.
-				_groupEditor.SetScaledSplitterPosition();
+				_groupEditor.ScaleToCurrentDpi();
 				_groupEditor.SelectionChanged += OnSelectionChanged;
 				ThemeManager.Instance.AddControl(_groupEditor);
 				_groupEditor.Dock = DockStyle.Fill;

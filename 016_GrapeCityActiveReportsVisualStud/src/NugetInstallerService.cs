@@ -101,11 +101,12 @@ namespace GrapeCity.ActiveReports.VisualStudio
                     context = await ProjectContextAdapter.CreateAsync(proj, _nugetPackageQueryService);
                 }
 
-                var refManager = new ReferencesManager(
+                var refManager = new Core.ReferencesManager(
                     new XmlProjectFileService(new VsFileSystemService()),
                     new ConfigService(new VsFileSystemService()),
                     new PackagesConfigService(),
-                    new FileSystemService());
+                    new FileSystemService(),
+                    null);
 
                 var buildPackageService = new NuGetPackageMsBuildService();
                 var resolver = new DependencyResolver(queryService);

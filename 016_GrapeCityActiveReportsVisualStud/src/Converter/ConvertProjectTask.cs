@@ -179,13 +179,13 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 					try
 					{
 						UpdateLicenseFile(project);
-						UpdateTargetFramework(project, context.EncodingToWrite, _projectInfo!.RequiredFrameworkVersion, context as ConversionContext);
+						UpdateTargetFramework(project, context.EncodingToWrite, _projectInfo!.Value.RequiredFrameworkVersion, context as ConversionContext);
 					}
 					catch (Exception ex)
 					{
 						context.ShowMessage(String.Format(Resources.FailedToUpdateLicensesLicxFile, ex.Message), String.Format(Resources.ARCONVERTER, AssemblyInfo.MajorVersion));
 					}
-					if (_projectInfo!.HaveWebFormsViewer)
+					if (_projectInfo!.Value.HaveWebFormsViewer)
 					{
 						_licxEditor?.EditLicx(project);
 					}
@@ -460,7 +460,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 					@"GrapeCity.ActiveReports.Viewer.Win.Viewer", "SOLDENIX.ActiveReports.Viewer.Win");
 				// The WinForms viewer entry is added only when the project has that viewer. The
 				// PDF export entry is added whenever it is absent.
-				if (!newEntries.Contains(viewerLicEntry) && _projectInfo!.HaveWinFormsViewer)
+				if (!newEntries.Contains(viewerLicEntry) && _projectInfo!.Value.HaveWinFormsViewer)
 				{
 					_licxEditor?.AddLicxEntry(project, licFile, "SOLDENIX.ActiveReports.Viewer.Win", viewerLicEntry);
 				}

@@ -64,7 +64,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                     new Infrastructure.ConfigService(
                         new Infrastructure.VsFileSystemService()),
                     new Infrastructure.PackagesConfigService(),
-                    new Infrastructure.FileSystemService()),
+                    new Infrastructure.FileSystemService(),
+                    null),
                 queryService,
                 new PackageManager.NuGetPackageMsBuildService(),
                 new UpdateDependencies.DependencyResolver(queryService)

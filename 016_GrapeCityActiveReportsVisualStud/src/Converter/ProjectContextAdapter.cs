@@ -257,6 +257,19 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 		/// Returns an empty sequence for non-VSProject projects; COM failures are logged and
 		/// skipped, so the result may be partial.
 		/// </summary>
+		public void RemoveReferencesFromModel(Func<string, bool> filter)
+		{
+			ThreadHelper.ThrowIfNotOnUIThread();
+			if (_vsproject == null)
+			{
+				return;
+			}
+			foreach (var reference in _vsproject.References.Cast<Reference>().Where(r => filter(r.Name)).ToList())
+			{
+				reference.Remove();
+			}
+		}
+
 		public IEnumerable<ReferenceInfo> GetReferences()
 		{
 			if (_vsproject == null)

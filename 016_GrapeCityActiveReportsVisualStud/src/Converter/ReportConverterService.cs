@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			var packageUpdater = new VsPackageUpdater(nugetPackageManager);
 			var serializer = RoslynCodeBehindSerializer.Instance;
 			var backupFileSys = new WindowsBackupFileSystem();
-			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystem: new VsFileSystemService());
+			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystemService: new VsFileSystemService());
 			// DTE collections are 1-based, so this is the first project of the solution, and only
 			// that project is converted.
 			var project = _dte.Solution.Projects.Item(1);
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			var packageUpdater = new VsPackageUpdater(nugetPackageManager);
 			var serializer = RoslynCodeBehindSerializer.Instance;
 			var backupFileSys = new WindowsBackupFileSystem();
-			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystem: new VsFileSystemService());
+			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystemService: new VsFileSystemService());
 			var project = _dte.Solution.Projects.Item(1);
 			var projAdapter = new DteProjectAdapter(project);
 			// Builds the same pipeline as RunConverterAsync but only asks for the list of

@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 				var projectFileService = new XmlProjectFileService(fs);
 				var configService = new ConfigService(fs);
 				var packagesConfigService = new PackagesConfigService();
-				var refManager = new ReferencesManager(projectFileService, configService, packagesConfigService, _fileSystemService ?? new FileSystemService(), ui.Logger);
+				var refManager = new Core.ReferencesManager(projectFileService, configService, packagesConfigService, _fileSystemService ?? new FileSystemService(), ui.Logger);
 				foreach (var proj in projects)
 				{
 					// A null filter selects every project. Otherwise the full path must match

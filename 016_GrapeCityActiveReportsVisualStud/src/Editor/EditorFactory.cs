@@ -78,13 +78,13 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
                 return null;
             }
             editor.Initialize(reportProvider);
-            _vsPackage?.ThemeManager?.AddControl(editor);
+            (_vsPackage as GrapeCity.ActiveReports.Design.ArDesigner.IPackageService)?.ThemeManager?.AddControl(editor);
             // Provider disposal and theme deregistration are tied to the pane's lifetime, not the
             // factory's.
             editor.Disposed += (a, b) =>
             {
                 reportProvider.Dispose();
-                _vsPackage?.ThemeManager?.RemoveControl(editor);
+                (_vsPackage as GrapeCity.ActiveReports.Design.ArDesigner.IPackageService)?.ThemeManager?.RemoveControl(editor);
                 editor = null;
             };
             return editor;

@@ -31,6 +31,7 @@ using OLECMD = Microsoft.VisualStudio.OLE.Interop.OLECMD;
 using System.Xml.Linq;
 using Action = System.Action;
 using SelectionContainer = Microsoft.VisualStudio.Shell.SelectionContainer;
+using ReportDesigner = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Editor
 {
@@ -115,13 +116,13 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 			{
 				new ColorableElement
 				{
-					ControlType = ControlType.RichTextBox,
+					ControlType = ControlType.DesignerPanel,
 					ElementType = ElementType.Background,
 					ApplyColor = color => BackColor = color
 				},
 				new ColorableElement
 				{
-					ControlType = ControlType.RichTextBox,
+					ControlType = ControlType.DesignerPanel,
 					ElementType = ElementType.Foreground,
 					ApplyColor = color => ForeColor = color
 				}
@@ -189,7 +190,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 
 		public void SetScriptTabActive(bool set)
 		{
-			var action = set ? DesignerAction.ShowCodeTab : DesignerAction.ShowDesignTab;
+			var action = set ? DesignerAction.EditScript : DesignerAction.EditDesigner;
 			ExecuteAction(action);
 		}
 
@@ -536,7 +537,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 		private void OnDesignerLayoutChanged(object sender, LayoutChangedArgs e)
 		{
 			ThreadHelper.ThrowIfNotOnUIThread();
-			if (e.Type != LayoutChangeType.FilePathChanged)
+			if (e.Type != LayoutChangeType.ReportLoad)
 				return;
 			// Rename master report document
 			// Master report file changed
@@ -855,13 +856,13 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 				// FontName action.
 				case (int) ArReportCommands.CmdIdFontName:
 				case (int) ArReportCommands.CmdIdFontSize:
-					action = DesignerAction.FontName;
+					action = DesignerAction.FormatFontName;
 					break;
 				case (int) ArReportCommands.CmdIdStyle:
-					action = DesignerAction.Style;
+					action = DesignerAction.FormatStyle;
 					break;
 				case (int) ArReportCommands.CmdIdZoom:
-					action = DesignerAction.Zoom;
+					action = DesignerAction.ZoomValue;
 					break;
 				case (int) ArReportCommands.CmdIdSaveLayout:
 				case (int) ArReportCommands.CmdIdLoadLayout:
@@ -885,16 +886,16 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 			{
 				case (int) ArReportCommands.CmdIdFontName:
 					ProcessInOutCommand(vaIn, vaOut,
-						() => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.FontName),
-						s => ExecuteAction(DesignerAction.FontName, s));
+						() => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatFontName),
+						s => ExecuteAction(DesignerAction.FormatFontName, s));
 					break;
 				case (int) ArReportCommands.CmdIdFontNameGet:
 					ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.FontNames, vaOut);
 					break;
 				case (int) ArReportCommands.CmdIdFontSize:
 					ProcessInOutCommand(vaIn, vaOut, () =>
-						(string)((IARDesignerService)this).QueryActionValue(DesignerAction.FontSize),
-						s => ExecuteAction(DesignerAction.FontSize, s));
+						(string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatFontSize),
+						s => ExecuteAction(DesignerAction.FormatFontSize, s));
 					break;
 				case (int) ArReportCommands.CmdIdFontSizeGet:
 					ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.FontSizeArray, vaOut);
@@ -904,8 +905,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 						vaIn,
 						vaOut,
 						() =>
-							(string)((IARDesignerService)this).QueryActionValue(DesignerAction.Style),
-						s => ExecuteAction(DesignerAction.Style, s));
+							(string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatStyle),
+						s => ExecuteAction(DesignerAction.FormatStyle, s));
 					break;
 				case (int) ArReportCommands.CmdIdStyleGet:
 					if (DesignerHost.GetService(typeof(IVsPackageIntegration)) is IVsPackageIntegration vsPackageIntegration)
@@ -913,8 +914,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 					break;
 				case (int) ArReportCommands.CmdIdZoom:
 					ProcessInOutCommand(vaIn, vaOut, () =>
-						(string)((IARDesignerService)this).QueryActionValue(DesignerAction.Zoom),
-						s => ExecuteAction(DesignerAction.Zoom, s));
+						(string)((IARDesignerService)this).QueryActionValue(DesignerAction.ZoomValue),
+						s => ExecuteAction(DesignerAction.ZoomValue, s));
 					break;
 				case (int) ArReportCommands.CmdIdZoomGet:
 					ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.ZoomLevels, vaOut);
@@ -961,12 +962,12 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 			{
 				case VSConstants.VSStd97CmdID.Redo:
 				case VSConstants.VSStd97CmdID.MultiLevelRedo:
-					if (QueryActionEnabled(DesignerAction.Redo))
+					if (QueryActionEnabled(DesignerAction.EditRedo))
 						cmdF |= (OLECMDF) OLECMDF.OLECMDF_ENABLED;
 					break;
 				case VSConstants.VSStd97CmdID.Undo:
 				case VSConstants.VSStd97CmdID.MultiLevelUndo:
-					if (QueryActionEnabled(DesignerAction.Undo))
+					if (QueryActionEnabled(DesignerAction.EditUndo))
 						cmdF |= (OLECMDF) OLECMDF.OLECMDF_ENABLED;
 					break;
 				default:
@@ -987,7 +988,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 					var undos = new string[UndoManager.UndoCount];
 					for (int i = 0; i < UndoManager.UndoCount; ++i)
 					{
-						undos[i] = UndoManager.UndoDescription(i);
+						undos[i] = UndoManager.GetUndoName(i);
 					}
 
 					Array.Reverse(undos);
@@ -998,7 +999,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 					var redos = new string[UndoManager.RedoCount];
 					for (int i = 0; i < UndoManager.RedoCount; ++i)
 					{
-						redos[i] = UndoManager.RedoDescription(i);
+						redos[i] = UndoManager.GetRedoName(i);
 					}
 
 					Array.Reverse(redos);
@@ -1006,11 +1007,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 					break;
 
 				case VSConstants.VSStd97CmdID.Redo:
-					ExecuteAction(DesignerAction.Redo);
+					ExecuteAction(DesignerAction.EditRedo);
 					break;
 
 				case VSConstants.VSStd97CmdID.Undo:
-					ExecuteAction(DesignerAction.Undo);
+					ExecuteAction(DesignerAction.EditUndo);
 					break;
 
 				case VSConstants.VSStd97CmdID.MultiLevelRedo:
@@ -1024,8 +1025,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 						while (nTimes-- > 0)
 						{
 							ExecuteAction((cmdId == VSConstants.VSStd97CmdID.MultiLevelUndo)
-								? DesignerAction.Undo
-								: DesignerAction.Redo);
+								? DesignerAction.EditUndo
+								: DesignerAction.EditRedo);
 						}
 
 						// success

@@ -502,6 +502,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
 		HierarchyViewDynamicItemPressedButton,
 		HierarchyViewDynamicSelectedItemButton,
 		HierarchyViewDynamicSelectedItemPressedButton,
+		// The Visual Studio theme's colour mapper (016 Theming/ColorHelper) paints these as panels.
+		Form,
+		PropertyTable,
 
 		// 007's ComboBoxEx names its enabled and disabled box so; 004's version of it names ComboBox and ComboBoxDisabled.
 		BaseEnabled = ComboBox,

@@ -32,6 +32,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
 		/// The color of a control's highlighted part (the filled part of a track bar).
 		/// </summary>
 		Highlight,
+		// The ruler's arrow border (016 Theming/ColorHelper paints it as the ruler's border).
+		ArrowBorder,
 
 		// The designer's controls name the same elements under these names.
 		BackColor = Background,

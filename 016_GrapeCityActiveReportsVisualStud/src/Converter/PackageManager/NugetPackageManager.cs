@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.PackageManager
 		/// <param name="referencesManager">Current Project References Manager.</param>
 		/// <param name="ignoreDependencies">Ignore dependencies when install.</param>
 		/// <returns>Succesfully installed packages.</returns>
-		public async Task<Dictionary<string, string>> InstallPackagesAsync(GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.IProjectContext projectContext, IDictionary<string, string> packages, ReferencesManager referencesManager, bool ignoreDependencies = true)
+		public async Task<Dictionary<string, string>> InstallPackagesAsync(GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.IProjectContext projectContext, IDictionary<string, string> packages, Core.ReferencesManager referencesManager, bool ignoreDependencies = true)
 		{
 			await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
 			var installedPackages = new Dictionary<string, string>();
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.PackageManager
 					// A local repository of any other type skips the registry attempt.
 					if (localNuGetRepository is GrapeCity.ActiveReports.VisualStudio.Converter.NuGetRegistryRepository repo)
 					{
-						packageInstalled = _packageService.InstallFromRegistry(repo.RepositoryKey, includePrerelease: false, ignoreDependencies, projectContext.ProjectGuid, new Dictionary<string, string> { { packageName, packageVersion } }, out error);
+						packageInstalled = _packageService.InstallFromRegistry(repo.RepositoryKey, isPreRelease: false, ignoreDependencies, projectContext.ProjectGuid, new Dictionary<string, string> { { packageName, packageVersion } }, out error);
 					}
 				}
 				// fallback to the repository folder if installation from registry keys have failed 

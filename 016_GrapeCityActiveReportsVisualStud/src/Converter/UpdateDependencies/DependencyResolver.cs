@@ -24,7 +24,7 @@ internal class DependencyResolver : IDependencyResolver
   {
     _packageQueryService = packageQueryService;
     // The catalog is read from the assembly once, on first use.
-    _dependencyCatalog = new Lazy<Dependencies>(() => UpdatableDependencies.GetDependeciesForUpdate(Assembly.GetExecutingAssembly()));
+    _dependencyCatalog = new Lazy<Dependencies>(() => UpdatableDependencies.GetDependeciesForUpdate(InstallationPack.LocalNuGetRepository.NuGetFolder));
   }
 
   internal DependencyResolver(INugetPackageQueryService packageQueryService, Dependencies? catalog)

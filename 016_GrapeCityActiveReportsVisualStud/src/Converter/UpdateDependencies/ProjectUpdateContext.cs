@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies
     {
         public IProjectContext ProjectContext { get; }
         public NugetPackageManager PackageManager { get; }
-        public ReferencesManager ReferencesManager { get; }
+        public Core.ReferencesManager ReferencesManager { get; }
         public INugetPackageQueryService QueryService { get; }
         public INuGetPackageMsBuildService MsBuildService { get; }
         public IDependencyResolver DependencyResolver { get; }
@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies
         public ProjectUpdateContext(
             IProjectContext context,
             NugetPackageManager packageManager,
-            ReferencesManager referencesManager,
+            Core.ReferencesManager referencesManager,
             INugetPackageQueryService queryService,
             INuGetPackageMsBuildService msBuildService,
             IDependencyResolver dependencyResolver,

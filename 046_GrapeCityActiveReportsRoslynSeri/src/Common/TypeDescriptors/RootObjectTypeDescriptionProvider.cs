@@ -10,10 +10,16 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.TypeDescriptors
 	{
 		private Type _serializationManagerType;
 
+		// The package registers it over the root type's present provider, with the serialization
+		// manager type the descriptor names.
+		public RootObjectTypeDescriptionProvider(Type rootType, Type serializationManagerType)
+			: base(TypeDescriptor.GetProvider(rootType))
+		{
+			_serializationManagerType = serializationManagerType;
+		}
+
 		public override ICustomTypeDescriptor GetTypeDescriptor(Type objectType, object instance)
 		{
-			// _serializationManagerType is never assigned here, so the descriptor receives null
-			// and keeps the base attributes.
 			var returnValue = new RootObjectTypeDescriptor(base.GetTypeDescriptor(objectType, instance), _serializationManagerType);
 			return returnValue;
 		}

@@ -20,6 +20,12 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Abstractions
         void Refresh();
 
         /// <summary>
+        /// Drops the references the filter selects from the open project's model, after the
+        /// project file has lost them.
+        /// </summary>
+        void RemoveReferencesFromModel(Func<string, bool> filter);
+
+        /// <summary>
         /// Project traits that decide how references and packages are updated.
         /// </summary>
         bool IsAr13OrLower { get; }

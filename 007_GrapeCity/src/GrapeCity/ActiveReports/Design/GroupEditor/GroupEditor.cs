@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 					: GroupEditorResources.SwitchToVerticalMode);
 		}
 
-		private void ScaleToCurrentDpi()
+		internal void ScaleToCurrentDpi()
 		{
 			// The header height is the icon size plus its vertical margins. With the 20 px icon
 			// and a 5 px margin this gives 20 + 10 = 30, the same as the default Panel1MinSize.

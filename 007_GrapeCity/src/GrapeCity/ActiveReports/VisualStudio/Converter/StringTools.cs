@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
         /// and ties return version1, e.g. "2.0" against "2.0.5" gives "2.0". A null argument
         /// throws.
         /// </summary>
-        public static string TakeHighest(string version1, string version2)
+        public static string TakeHighest(this string version1, string version2)
         {
             var packageVersionV1 = version1.Split('.').Take(3).Select(number => 
                 { 
@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
         /// Same rules applied to each Specification.Version; the whole winning Specification is
         /// returned.
         /// </summary>
-        public static Specification TakeHighest(Specification version1, Specification version2)
+        public static Specification TakeHighest(this Specification version1, Specification version2)
         {
             var packageVersionV1 = version1.Version.Split('.').Take(3).Select(number =>
             {
