@@ -433,8 +433,10 @@ namespace GrapeCity.ActiveReports.Design
       }
       base.Dispose(disposing);
       // Pending window messages are pumped after disposal so that queued messages for the
-      // destroyed child controls are handled now.
-      Application.DoEvents();
+      // destroyed child controls are handled now; not from the finalizer, whose thread owns no
+      // message queue (a designer left unreferenced, as an editor pane refused in its constructor).
+      if (disposing)
+        Application.DoEvents();
     }
 
     #endregion Protected Methods
