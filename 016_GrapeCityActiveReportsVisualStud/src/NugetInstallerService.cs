@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.VisualStudio.Converter.PackageManager;
 using GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies;
 using GrapeCity.ActiveReports.VisualStudio.Converter;
-using GrapeCity.ActiveReports.VisualStudio.Converter.InstallationPack;
+using static GrapeCity.ActiveReports.VisualStudio.Converter.InstallationPack;
 using GrapeCity.ActiveReports.VisualStudio.Core.DI;
 using GrapeCity.ActiveReports.VisualStudio.Converter.Infrastructure;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
@@ -101,11 +101,12 @@ namespace GrapeCity.ActiveReports.VisualStudio
                     context = await ProjectContextAdapter.CreateAsync(proj, _nugetPackageQueryService);
                 }
 
-                var refManager = new ReferencesManager(
+                var refManager = new Core.ReferencesManager(
                     new XmlProjectFileService(new VsFileSystemService()),
                     new ConfigService(new VsFileSystemService()),
                     new PackagesConfigService(),
-                    new FileSystemService());
+                    new FileSystemService(),
+                    null);
 
                 var buildPackageService = new NuGetPackageMsBuildService();
                 var resolver = new DependencyResolver(queryService);

@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			var packageUpdater = new VsPackageUpdater(nugetPackageManager);
 			var serializer = RoslynCodeBehindSerializer.Instance;
 			var backupFileSys = new WindowsBackupFileSystem();
-			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystem: new VsFileSystemService());
+			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystemService: new VsFileSystemService());
 			// DTE collections are 1-based, so this is the first project of the solution, and only
 			// that project is converted.
 			var project = _dte.Solution.Projects.Item(1);
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			var packageUpdater = new VsPackageUpdater(nugetPackageManager);
 			var serializer = RoslynCodeBehindSerializer.Instance;
 			var backupFileSys = new WindowsBackupFileSystem();
-			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystem: new VsFileSystemService());
+			var converter = new ArReportConverter(solution, converterUIService, taskFactory, itemFactory, uiFactory, packageUpdater, backupFileSys, processingMode, serializer, fileSystemService: new VsFileSystemService());
 			var project = _dte.Solution.Projects.Item(1);
 			var projAdapter = new DteProjectAdapter(project);
 			// Builds the same pipeline as RunConverterAsync but only asks for the list of
@@ -138,36 +138,5 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			_errors += e.GetErrorMessage() + Environment.NewLine;
 			_errors += e.GetErrorStackTrace() + Environment.NewLine;
 		}
-	}
-
-	/// <summary>
-	/// A no-op implementation of IConversionUI that provides empty logging methods.
-	/// </summary>
-	internal sealed class NullConversionUI : IConversionUI
-	{
-		/// <summary>
-		/// Shared do-nothing handlers, so callers can invoke any Log property without a null check.
-		/// </summary>
-		private static readonly EventHandler<PackageManagerEventArgs> NoOpPkg = (_, __) => { };
-		private static readonly EventHandler<ReportConverterEventArgs> NoOpRpt = (_, __) => { };
-		private static readonly EventHandler<TargetFrameworkUpdatedEventArgs> NoOpTfw = (_, __) => { };
-
-		/// <summary>
-		/// Unlike the handlers, Logger is null, so code using it must check for null.
-		/// </summary>
-		public GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.IReferencesLogger Logger => null;
-
-		public EventHandler<PackageManagerEventArgs> LogNugetUninstalling => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetUninstalled => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetInstalling => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetInstalled => NoOpPkg;
-		public EventHandler<PackageManagerEventArgs> LogNugetFailure => NoOpPkg;
-		public EventHandler<ReportConverterEventArgs> LogItemConverted => NoOpRpt;
-		public EventHandler<ReportConverterEventArgs> LogItemFail => NoOpRpt;
-		public EventHandler<ReportConverterEventArgs> LogItemConverting => NoOpRpt;
-		public EventHandler<ReportConverterEventArgs> LogProjectSkipped => NoOpRpt;
-		public EventHandler<TargetFrameworkUpdatedEventArgs> LogTargetFrameworkUpdated => NoOpTfw;
-
-		public void Show() { }
 	}
 }

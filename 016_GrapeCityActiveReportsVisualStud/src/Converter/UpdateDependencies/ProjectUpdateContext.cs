@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.VisualStudio.Core;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.PackageManager;
 using GrapeCity.ActiveReports.VisualStudio.Core.DI;
+using INuGetPackageMsBuildService = GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.PackageManager.INuGetPackageMsBuildService;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies
 {
@@ -19,7 +20,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies
     {
         public IProjectContext ProjectContext { get; }
         public NugetPackageManager PackageManager { get; }
-        public ReferencesManager ReferencesManager { get; }
+        public Core.ReferencesManager ReferencesManager { get; }
         public INugetPackageQueryService QueryService { get; }
         public INuGetPackageMsBuildService MsBuildService { get; }
         public IDependencyResolver DependencyResolver { get; }
@@ -28,7 +29,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.UpdateDependencies
         public ProjectUpdateContext(
             IProjectContext context,
             NugetPackageManager packageManager,
-            ReferencesManager referencesManager,
+            Core.ReferencesManager referencesManager,
             INugetPackageQueryService queryService,
             INuGetPackageMsBuildService msBuildService,
             IDependencyResolver dependencyResolver,
