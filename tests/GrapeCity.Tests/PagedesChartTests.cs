@@ -19,6 +19,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Export;
+using GrapeCity.Documents.Imaging;
 using Xunit;
 using Action = System.Action;
 using DvChart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
@@ -27,7 +28,7 @@ namespace GrapeCity.Tests
 {
     /// <summary>
     /// The page report designer's chart (issue 17 job 6), on a shown form under Xvfb: the designer made behind its
-    /// licence check as the editor pane makes it, cars.rdlx opened, the page toolbox's Chart item dropped on the body (the
+    /// licence check as the editor pane makes it, a report of tests/Data opened, the page toolbox's Chart item dropped on the body (the
     /// body designer's Add with the item's type, as the drop behaviour calls it), the chart wizard the new chart opens driven page by page as a
     /// user does (its buttons; the field editors take typed text as their edit controls hand it on), then the designed
     /// report run as the designer's preview loads it (its RDLX into a PageDocument), behind the viewer's and the
@@ -90,10 +91,10 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
-        /// The designer opened on a copy of cars.rdlx; the chart dropped on the body below the table while the timer
+        /// The designer opened on a copy of the report; the chart dropped on the body at 1.75in (below cars.rdlx's table) while the timer
         /// plays the wizard's pages, one step a tick (the licence dialog of the designer's check is closed first).
         /// </summary>
-        private static DvChart DropChart(Form form, string folder, params Action<Form, Control>[] steps)
+        private static DvChart DropChart(Form form, string folder, string report, params Action<Form, Control>[] steps)
         {
             var step = 0;
             Exception failed = null;
@@ -129,7 +130,7 @@ namespace GrapeCity.Tests
                 designer.Toolbox = toolbox;
                 form.Show();
                 Pump();
-                designer.LoadReport(new FileInfo(Path.Combine(folder, "cars.rdlx")));
+                designer.LoadReport(new FileInfo(Path.Combine(folder, report)));
                 Pump();
                 var host = (IDesignerHost)Get(designer, "DesignerHost");
                 var body = ((PageReport)designer.Report).Report.ReportSections[0].Body;
@@ -178,26 +179,28 @@ namespace GrapeCity.Tests
         private sealed class Generator : IGenerator
         {
             public readonly List<Recorder> Pages = new List<Recorder>();
+            public SizeF PageSize;
             public ITextMetricsProvider MetricsProvider => TextMetricsProvider.Default;
             public IRenderersFactory RenderersFactory => GrapeCity.ActiveReports.Rendering.Tools.RenderersFactory.Instance;
             public IInteractivityRenderer InteractivityRenderer => null;
             public void Init(IReport report) { }
             public IDrawingCanvas NewPage(int pageNumber, SizeF pageSize)
             {
+                PageSize = pageSize;
                 Pages.Add(new Recorder());
                 return Pages.Last();
             }
         }
 
         [Fact]
-        public void ChartFromTheWizardIsBoundToCarListAndDrawsInThePreview() => OnUiThread(() =>
+        public void ChartFromTheWizardIsBoundToCarsAndDrawsItsColumnsInThePreview() => OnUiThread(() =>
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
                 var folder = CopyData();
                 string dataSetShown = null;
                 var previewColumns = 0;
-                var chart = DropChart(form, folder,
+                var chart = DropChart(form, folder, "seats.rdlx",
                     (wizard, page) =>
                     {
                         // Chart type and data set: the report's first data set is chosen, the type stays Column.
@@ -209,51 +212,67 @@ namespace GrapeCity.Tests
                         // Data values and categories: a value added on the toolbar, its field and aggregate typed, the category field typed.
                         var values = Editor(page, "ChartWizardDataFieldGeneralEditor");
                         values.GetType().GetMethod("AddItem").Invoke(values, null);
-                        Assert.False(Type(Get(values, "_fieldName"), "=Fields!Price.Value"));
+                        Assert.False(Type(Get(values, "_fieldName"), "=Fields!Seats.Value"));
                         Assert.False(Type(Get(values, "_fieldAggregate"), "Sum"));
-                        Assert.False(Type(Get(Editor(page, "ChartWizardCategoryEditor"), "_fieldValue"), "=Fields!Make.Value"));
+                        Assert.False(Type(Get(Editor(page, "ChartWizardCategoryEditor"), "_fieldValue"), "=Fields!Model.Value"));
                         Click(wizard, "_nextButton");
                     },
                     (wizard, page) =>
                     {
                         // The wizard's preview page draws the chart (on the designer's sample data): its blue columns.
                         var preview = (Bitmap)((PictureBox)Get(page, "_previewBox")).Image;
-                        var blue = Enumerable.Range(0, preview.Width).Select(x => Enumerable.Range(0, preview.Height).Any(y => { var c = preview.GetPixel(x, y); return c.B > 150 && c.B - c.R > 60; })).ToList();
-                        previewColumns = blue.Where((b, x) => b && (x == 0 || !blue[x - 1])).Count();
+                        previewColumns = BlueColumns(preview.Width, preview.Height, preview.GetPixel).Count;
                         Click(wizard, "_finishButton");
                     });
 
-                Assert.Equal("CarList", dataSetShown);
+                Assert.Equal("Cars", dataSetShown);
                 Assert.True(previewColumns > 1);
-                Assert.Equal("CarList", chart.DataSetName);
+                Assert.Equal("Cars", chart.DataSetName);
                 Assert.False(chart.DisplayTypeSelector);
                 var plot = chart.Plots.Single();
                 Assert.Equal(GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.Column, plot.PlotChartType);
                 var value = plot.Encodings.Values.Single();
-                Assert.Equal("=Fields!Price.Value", value.GetFieldItems().Single().Value.ToString());
+                Assert.Equal("=Fields!Seats.Value", value.GetFieldItems().Single().Value.ToString());
                 Assert.Equal("Sum", value.Aggregate.ToString());
-                Assert.Equal("=Fields!Make.Value", plot.Encodings.Category.GetFieldItems().Single().Value.ToString());
+                Assert.Equal("=Fields!Model.Value", plot.Encodings.Category.GetFieldItems().Single().Value.ToString());
                 // Finish names the axes after the fields.
-                Assert.Equal(new[] { "Make", "Price" }, chart.PlotArea.Axes.Select(a => a.Title.ToString()));
+                Assert.Equal(new[] { "Model", "Seats" }, chart.PlotArea.Axes.Select(a => a.Title.ToString()));
 
                 // The preview's run: the designer's RDLX into a PageDocument, its renderable report drawn page by page.
                 var document = new PageDocument(new PageReport(new FileInfo(Path.Combine(folder, "designed.rdlx"))));
                 var processed = (IReport)typeof(PageDocument).GetMethod("GetRenderableReport", Any, null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
                 var generator = new Generator();
                 new DocumentRenderer(processed, generator).Render(new PageGeneratorSettings());
-                var texts = Assert.Single(generator.Pages).Items.OfType<MetaCanvas.DrawStringCanvasItem>().Select(i => i.Value).ToList();
-                var title = texts.IndexOf("Chart title");
-                Assert.True(title >= 0);
-                Assert.Equal(new[] { "Make", "Price" }, texts.Skip(title + 1).Take(2).OrderBy(t => t));
+                var page = Assert.Single(generator.Pages);
+                var texts = page.Items.OfType<MetaCanvas.DrawStringCanvasItem>().Select(i => i.Value).ToList();
+                foreach (var text in new[] { "Chart title", "A001", "A002", "Model", "Seats", "5" })
+                    Assert.Contains(text, texts);
+                // Twips to pixels at 96 dpi: 15 to a pixel.
+                using (var bitmap = new GcBitmap((int)(generator.PageSize.Width / 15), (int)(generator.PageSize.Height / 15), true, 96, 96))
+                {
+                    using (var graphics = bitmap.CreateGraphics(Color.White))
+                        MetaCanvas.Draw(new GraphicsCanvas(graphics, FontsFactory.Instance), page.Items, null);
+                    // cars.csv: A001 has 5 seats, A002 has 2; the plot's columns take the palette's first colour, a blue.
+                    var columns = BlueColumns(bitmap.PixelWidth, bitmap.PixelHeight, bitmap.GetPixel);
+                    Assert.Equal(2, columns.Count);
+                    Assert.InRange(columns[0] / (double)columns[1], 2.3, 2.7);
+                }
             }
         });
+
+        /// <summary>The blue columns of a drawn chart, left to right: their heights in pixels.</summary>
+        private static List<int> BlueColumns(int width, int height, Func<int, int, Color> pixel)
+        {
+            var heights = Enumerable.Range(0, width).Select(x => Enumerable.Range(0, height).Count(y => { var c = pixel(x, y); return c.B > 150 && c.B - c.R > 60; })).ToList();
+            return heights.Select((h, x) => h > 0 && (x == 0 || heights[x - 1] == 0) ? heights.Skip(x).TakeWhile(n => n > 0).Max() : 0).Where(h => h > 0).ToList();
+        }
 
         [Fact]
         public void WizardRefusesAValueWithASyntaxErrorAndCancelLeavesTheTypeSelector() => OnUiThread(() =>
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
-                var chart = DropChart(form, CopyData(),
+                var chart = DropChart(form, CopyData(), "cars.rdlx",
                     (wizard, page) => Click(wizard, "_nextButton"),
                     (wizard, page) =>
                     {
