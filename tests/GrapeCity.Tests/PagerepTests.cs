@@ -8,7 +8,8 @@ namespace GrapeCity.Tests
 {
     /// <summary>
     /// The page report class (issue 12 job 1 and job 4): PageReport loads an RDLX file through its
-    /// own constructor, and a file that is no report ends in the library's ReportException.
+    /// own constructor, and a file that is no report ends in the library's ReportException; the
+    /// validation a run begins with notes overlapping items (issue 17: an item dropped over another).
     /// </summary>
     public class PagerepTests
     {
@@ -22,6 +23,21 @@ namespace GrapeCity.Tests
 
             Assert.Equal("Cars", report.Report.DataSources.Cast<GrapeCity.ActiveReports.PageReportModel.DataSource>().Single().Name);
             Assert.Equal("CarList", report.Report.DataSets.Cast<GrapeCity.ActiveReports.PageReportModel.IDataSet>().Single().Name);
+        }
+
+        [Fact]
+        public void OverlappingItemsAreReportedAsInformation()
+        {
+            // The report's run and the designer's task list validate it: an item placed over another is noted, not refused.
+            var report = new PageReport(new FileInfo(DataFile("cars.rdlx"))).Report;
+            var boxes = report.Body.ReportItems.Cast<GrapeCity.ActiveReports.PageReportModel.ReportItem>().ToDictionary(i => i.Name);
+            boxes["PriceBox"].Top = boxes["MakeBox"].Top;
+            boxes["PriceBox"].Left = boxes["MakeBox"].Left;
+            var validator = GrapeCity.ActiveReports.PageReportModel.Validator.Create(GrapeCity.ActiveReports.PageReportModel.ValidationMode.BeforeProcessing);
+            validator.Validate(report);
+
+            var entry = Assert.Single(validator.ValidationEntries, e => e.Owner == boxes["PriceBox"] || e.Owner == boxes["MakeBox"]);
+            Assert.Equal(GrapeCity.ActiveReports.PageReportModel.Severity.Information, entry.Severity);
         }
 
         [Fact]
