@@ -141,6 +141,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </remarks>
         protected override void AddUndoUnit(UndoEngine.UndoUnit unit)
         {
+            // A unit that recorded nothing is not kept, as .NET's engine discards it: Mono's engine closes and adds
+            // one for a change notice that comes after its unit closed (the design surface's Style notice after a
+            // style member's own), which took a first undo that did nothing.
+            if (unit.IsEmpty)
+                return;
             // A new unit drops every redoable unit above the split point, so redo history does not
             // survive a new edit.
             _undoUnitList.RemoveRange(_currentPos, _undoUnitList.Count - _currentPos);
