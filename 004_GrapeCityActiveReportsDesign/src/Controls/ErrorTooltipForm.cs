@@ -561,7 +561,15 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		{
 			// SW_SHOWNOACTIVATE shows the balloon without taking focus from the field being
 			// edited.
-			NativeMethods.ShowWindow(Handle, NativeMethods.SW_SHOWNOACTIVATE);
+			try
+			{
+				NativeMethods.ShowWindow(Handle, NativeMethods.SW_SHOWNOACTIVATE);
+			}
+			catch (EntryPointNotFoundException)
+			{
+				// No user32 ShowWindow (Mono off Windows): shown through WinForms.
+				Show();
+			}
 		}
 
 		#endregion

@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Design;
+using GrapeCity.ActiveReports.PageReportModel;
+using Xunit;
+using Action = System.Action;
+using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
+using SectionTextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
+using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// Edits in the designers (issues 16 and 17) as a user makes them, on a shown form under Xvfb: a data set renamed in
+    /// its dialog, a nested font entry of the property grid, a style change undone. The designer checks its licence when
+    /// it is made; the tests begin behind the check as the editor pane does (its private constructor, under a
+    /// design-time licence context, the licence dialog closed by a timer).
+    /// </summary>
+    public class PagedesEditTests
+    {
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+
+        private static void OnUiThread(Action body)
+        {
+            Exception error = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try { body(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(3)));
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        private static void Pump(Func<bool> done = null)
+        {
+            var end = DateTime.UtcNow.AddSeconds(done == null ? 0.5 : 60);
+            while ((done == null || !done()) && DateTime.UtcNow < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+            => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+            => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+
+        private static IEnumerable<GridItem> Entries(GridItem item)
+            => item.GridItems.Cast<GridItem>().SelectMany(g => new[] { g }.Concat(Entries(g)));
+
+        /// <summary>The designer on a shown form with the report loaded and a tool window beside it, made behind its licence check.</summary>
+        private static Designer Open(Form form, string file, Control tool)
+        {
+            var closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "LicenseDialog").ToList())
+                    dialog.Close();
+            };
+            closer.Start();
+            var saved = LicenseManager.CurrentContext;
+            LicenseManager.CurrentContext = new DesigntimeLicenseContext();
+            Designer designer;
+            try
+            {
+                designer = (Designer)typeof(Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
+            }
+            finally
+            {
+                LicenseManager.CurrentContext = saved;
+                closer.Stop();
+            }
+            designer.Dock = DockStyle.Fill;
+            designer.LoadReport(new FileInfo(file));
+            tool.Dock = DockStyle.Right;
+            tool.Width = 300;
+            form.Controls.Add(designer);
+            form.Controls.Add(tool);
+            if (tool is PropertyGrid grid)
+                designer.PropertyGrid = grid;
+            else
+                ((GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer)tool).ReportDesigner = designer;
+            form.Show();
+            Pump();
+            return designer;
+        }
+
+        /// <summary>Types the text into the box as the keyboard does (its WM_CHAR messages), over its selected text.</summary>
+        private static void Type(System.Windows.Forms.TextBox box, string text)
+        {
+            box.Focus();
+            box.SelectAll();
+            var wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var ch in text)
+                wndProc.Invoke(box, new object[] { Message.Create(box.Handle, 0x0102, (IntPtr)ch, IntPtr.Zero) });
+        }
+
+        /// <summary>
+        /// The report explorer's Add Data Set on seats.rdlx's CSV source opens the data set dialog; a name in use typed into
+        /// its General page's Name box is refused with the designer's message (the name kept), and once the message is closed a
+        /// free one renames the new data set, which the report holds and the explorer lists with its fields after OK.
+        /// </summary>
+        [Fact]
+        public void DataSetNameTypedIntoItsDialogRenamesTheDataSet() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1100, Height = 750 })
+            {
+                var explorer = new GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer();
+                var designer = Open(form, Path.Combine(DataFolder, "seats.rdlx"), explorer);
+                var report = ((PageReport)designer.Report).Report;
+                var tree = Descendants(explorer).OfType<TreeView>().First();
+                tree.SelectedNode = Nodes(tree.Nodes).First(n => n.Text == "CsvCars");
+                Pump();
+                string refused = null, kept = null;
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                    if (dialog == null)
+                        return;
+                    timer.Stop();
+                    var box = Descendants(dialog).OfType<System.Windows.Forms.TextBox>().Single(t => t.Visible && t.AccessibleName == "Name");
+                    Type(box, "Cars");
+                    dialog.ValidateChildren();
+                    var tip = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "ErrorTooltipForm" && f.Visible);
+                    refused = Descendants(tip).Select(c => c.Text).First(t => !string.IsNullOrEmpty(t));
+                    kept = report.DataSets.Last().Name;
+                    // The message holds the dialog's OK until the user closes it (its Close button's click).
+                    typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(Descendants(tip).Single(c => c.GetType().Name == "TooltipCloseButton"), new object[] { EventArgs.Empty });
+                    Type(box, "Models");
+                    dialog.ValidateChildren();
+                    Descendants(dialog).Single(c => c.AccessibleName == "buttonsPanel").Controls.OfType<Button>().Single(b => b.DialogResult != DialogResult.Cancel).PerformClick();
+                };
+                timer.Start();
+                Descendants(explorer).OfType<ToolStrip>().SelectMany(t => t.Items.OfType<ToolStripDropDownItem>())
+                    .SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()).Single(i => i.Name == "addDataSetToolStripMenuItem").PerformClick();
+                timer.Stop();
+
+                var message = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Resources.CommonResources", true)
+                    .GetProperty("ErrorDuplicateDataSetName", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
+                Assert.Equal(message, refused);
+                Assert.NotEqual("Cars", kept);
+                Assert.Equal(new[] { "Cars", "Models" }, report.DataSets.Select(d => d.Name));
+                Func<string[]> listed = () => Nodes(tree.Nodes).Where(n => n.Text == "Models").SelectMany(n => n.Nodes.Cast<TreeNode>()).Select(n => n.Text).ToArray();
+                Pump(() => { tree.ExpandAll(); return listed().Length == 3; });
+                Assert.Equal(new[] { "model", "type", "seats" }, listed());
+            }
+        });
+
+        /// <summary>
+        /// MakeBox's Font > FontWeight entry of the property grid set to Bold as the grid sets a typed value (the entry's
+        /// own SetValue: the text converted by the child's converter, the Font value made again by its converter's
+        /// CreateInstance and set on the text box): the style takes it, and the saved RDLX holds it.
+        /// </summary>
+        [Fact]
+        public void FontWeightSetOnTheGridsNestedFontEntryReachesTheStyleAndTheSavedRdlx() => OnUiThread(() =>
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "PagedesEditTests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            foreach (var file in Directory.GetFiles(DataFolder))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Path.Combine(folder, "cars.rdlx"), grid);
+                var report = ((PageReport)designer.Report).Report;
+                var box = (TextBox)report.ReportSections[0].Body.ReportItems.Cast<ReportItem>().Single(i => i.Name == "MakeBox");
+                var host = (IDesignerHost)typeof(Designer).GetProperty("DesignerHost", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(designer);
+                ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new[] { box });
+                Pump();
+                var root = grid.SelectedGridItem;
+                while (root.Parent != null)
+                    root = root.Parent;
+                var font = Entries(root).Single(g => g.Label == "Font");
+                font.Expanded = true;
+                var weight = font.GridItems.Cast<GridItem>().Single(g => g.Label == "FontWeight");
+                var args = new object[] { "Bold", null };
+                weight.GetType().GetMethod("SetValue", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(object), typeof(string).MakeByRefType() }, null).Invoke(weight, args);
+                Assert.True(string.IsNullOrEmpty((string)args[1]));
+                Assert.Equal("Bold", box.Style.FontWeight.ToString());
+                Assert.True(designer.IsDirty);
+
+                var saved = Path.Combine(folder, "bold.rdlx");
+                designer.SaveReport(new FileInfo(saved));
+                designer.LoadReport(new FileInfo(saved));
+                Pump();
+                report = ((PageReport)designer.Report).Report;
+                Assert.Equal("Bold", report.ReportSections[0].Body.ReportItems.Cast<ReportItem>().OfType<TextBox>().Single(i => i.Name == "MakeBox").Style.FontWeight.ToString());
+            }
+        });
+
+        /// <summary>
+        /// The section designer (issue 16 job 2): txtModel's Alignment set through its descriptor, as the grid sets it (the
+        /// design surface adds its own Style notice): one EditUndo takes the alignment back, one EditRedo sets it again.
+        /// </summary>
+        [Fact]
+        public void OneUndoTakesASectionControlsAlignmentBack() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rpx"), new PropertyGrid());
+                var box = ((SectionReport)designer.Report).Sections["Detail"].Controls["txtModel"];
+                Assert.Equal(TextAlignment.Left, ((SectionTextBox)box).Alignment);
+                TypeDescriptor.GetProperties(box)["Alignment"].SetValue(box, TextAlignment.Right);
+                Assert.True(designer.IsDirty);
+
+                designer.ExecuteAction(DesignerAction.EditUndo);
+                Assert.Equal(TextAlignment.Left, ((SectionTextBox)box).Alignment);
+                designer.ExecuteAction(DesignerAction.EditRedo);
+                Assert.Equal(TextAlignment.Right, ((SectionTextBox)box).Alignment);
+            }
+        });
+    }
+}
