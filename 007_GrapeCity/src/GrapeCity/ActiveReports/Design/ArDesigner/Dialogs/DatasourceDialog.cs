@@ -570,6 +570,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// customTable
 			// 
 			resources.ApplyResources(this.customTable, "customTable");
+			// The five columns its spans take (the dialog's designer table holds no layout settings).
+			this.customTable.ColumnCount = 5;
 			this.customTable.Controls.Add(this.customProvidersLabel, 0, 0);
 			this.customTable.Controls.Add(this.customProvidersDropdownList, 1, 0);
 			this.customTable.Controls.Add(this.customConnectionLabel, 0, 1);
