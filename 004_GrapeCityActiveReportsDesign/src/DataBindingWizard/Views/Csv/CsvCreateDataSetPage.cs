@@ -391,11 +391,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv
 		}
 
 		/// <summary>
-		/// Scales a 96-DPI pixel value to the control's current DeviceDpi.
+		/// Scales a 96-DPI pixel value to the control's current DeviceDpi (96 where the framework has no DeviceDpi, as
+		/// CustomControlRenderer reads it).
 		/// </summary>
 		private int CalculateHeightDpi(int height)
 		{
-			return (int)(height * DeviceDpi / 96.0);
+			return (int)(height * (GetType().GetProperty("DeviceDpi")?.GetValue(this) is int dpi ? dpi : 96) / 96.0);
 		}
 	}
 }

@@ -1,0 +1,307 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Data;
+using GrapeCity.ActiveReports.Design;
+using GrapeCity.ActiveReports.Design.ArDesigner;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The new report wizard (issue 25 job 3): the item template wizard's step that runs here,
+    /// <c>WizardHelper.CreateReportUsingWizard</c> -> <c>ReportWizard.CreateReport</c> -> the <c>DataBindingWizard</c> form,
+    /// driven on a shown form under Xvfb as a user clicks through its pages; and the designer's New Report action, which
+    /// opens the same wizard.
+    /// </summary>
+    public class WizardTests
+    {
+        private static readonly string Csv = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.csv");
+
+        /// <summary>What Visual Studio hands the wizard as the loaded package (a project with no connection strings).</summary>
+        private sealed class Package : IPackageService
+        {
+            public void AddReference(IDesignerHost host, Type type) { }
+            public bool IsWebProject(IDesignerHost host) => false;
+            public void BuildProject() { }
+            public string GetBinPath(IDesignerHost host) => null;
+            public void RunInSystemAwareDpiScope(Action action) => action();
+            public void AddHost(IDesignerHost host) { }
+            public void RemoveHost(IDesignerHost host) { }
+            public void UpdateCommandUI(bool immediateUpdate) { }
+            public string Version => "1";
+            public void OutputWindow(ArrayList errors) { }
+            public GrapeCity.ActiveReports.Viewer.Win.Theming.IThemeManager ThemeManager => null;
+            public IComponent[] FilterSelectableComponents(IEnumerable<IComponent> allComponents, bool isFPL) => allComponents.ToArray();
+            public void ReloadActiveDocument() { }
+            public List<ReferenceInfo> FindReferencedAssemblies() => new List<ReferenceInfo>();
+            public IList<string> GetClasses(string assemblyPath) => new List<string>();
+            public IList<string> GetClassProperties(string assemblyPath, string fullClassName) => new List<string>();
+            public IList<ConnectionStringSettings> GetConnectionStringSettings() => new List<ConnectionStringSettings>();
+            public void RegisterDataProvider(object project, string name, string displayName, string type) { }
+        }
+
+        /// <summary>Runs a test's windows on a thread of their own (STA), as ViewerControlTests does.</summary>
+        private static void OnUiThread(Action body)
+        {
+            Exception error = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try { body(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(3)));
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        private static IEnumerable<Control> Descendants(Control parent)
+            => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        private static Form Open(string type) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == type && f.Visible);
+
+        private static Button Button(Form form, string caption) => Descendants(form).OfType<Button>().First(b => b.Text.StartsWith(caption));
+
+        /// <summary>A click on a card's label (the card's children hand their clicks to it).</summary>
+        private static void Click(Control control)
+            => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { EventArgs.Empty });
+
+        /// <summary>A button pressed after the step returns, as a user's click comes from the message loop.</summary>
+        private static void Press(Form form, string caption) => form.BeginInvoke((Action)(() => Button(form, caption).PerformClick()));
+
+        /// <summary>The new report wizard's card of a report type (its caption label).</summary>
+        private static Control Card(Form wizard, string reportType)
+            => Descendants(wizard).First(c => c.AccessibleName == reportType).Controls[0].Controls.OfType<Label>().First();
+
+        /// <summary>
+        /// Runs <paramref name="run"/> (which shows the wizard modally) while a timer plays the user's steps in order; a step
+        /// returns false while what it waits for is not there yet. Fails if a step is left when the wizard returns.
+        /// </summary>
+        private static T Drive<T>(Func<T> run, params Func<bool>[] steps)
+        {
+            int next = 0;
+            Exception error = null;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                if (next >= steps.Length || error != null)
+                    return;
+                try
+                {
+                    if (steps[next]())
+                        next++;
+                }
+                catch (Exception x)
+                {
+                    error = x;
+                    foreach (var f in Application.OpenForms.Cast<Form>().ToList())
+                        f.Close();
+                }
+            };
+            timer.Start();
+            try
+            {
+                var result = run();
+                if (error != null)
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+                Assert.Equal(steps.Length, next);
+                return result;
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+        }
+
+        /// <summary>The template wizard's call, with the settings Visual Studio passes a C# project's item template.</summary>
+        private static object CreateReportUsingWizard()
+        {
+            var helper = typeof(IPackageService).Assembly.GetType("GrapeCity.ActiveReports.VisualStudio.Wizard.WizardHelper");
+            var create = helper.GetMethods().Single(m => m.Name == "CreateReportUsingWizard" && m.GetParameters().Length == 2);
+            var settings = new NameValueCollection { { "$projecttype$", "CSharp" }, { "$solutiondirectory$", AppDomain.CurrentDomain.BaseDirectory } };
+            try
+            {
+                return create.Invoke(null, new object[] { new Package(), settings });
+            }
+            catch (TargetInvocationException e)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                throw;
+            }
+        }
+
+        [Fact]
+        public void SectionReportFromTheItemWizardTakesTheDataSourceChosenInItsDialog() => OnUiThread(() =>
+        {
+            var connection = "path=" + Csv + ";hasheaders=True;columnsseparator=,";
+            var report = Drive(CreateReportUsingWizard,
+                () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Section")); return true; },
+                () => { Press(Open("DataBindingWizard"), "Finish"); return true; },
+                () =>
+                {
+                    var d = Open("DatasourceDialog");
+                    if (d == null) return false;
+                    var tabs = Descendants(d).OfType<TabControl>().Single();
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Name == "csvPage");
+                    Descendants(d).OfType<TextBox>().Single(t => t.Name == "_tbConnectionString").Text = connection;
+                    Press(d, "OK");
+                    return true;
+                });
+            var section = Assert.IsType<SectionReport>(report);
+            Assert.Equal(new[] { "PageHeader", "Detail", "PageFooter" }, section.Sections.Cast<GrapeCity.ActiveReports.SectionReportModel.Section>().Select(s => s.Type.ToString()));
+            Assert.Equal(connection, Assert.IsType<CsvDataSource>(section.DataSource).ConnectionString);
+        });
+
+        /// <summary>The wizard's page of the given view type, once it is shown.</summary>
+        private static Control Page(Form wizard, string type) => wizard == null ? null : Descendants(wizard).FirstOrDefault(c => c.GetType().Name == type);
+
+        [Fact]
+        public void PageReportFromTheItemWizardTakesThePageSettingsAndTheCsvDataSet() => OnUiThread(() =>
+        {
+            var report = Drive(CreateReportUsingWizard,
+                () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "CommonPageSettingsPage");
+                    if (page == null) return false;
+                    Descendants(page).OfType<RadioButton>().Single(r => r.Text.StartsWith("Landscape")).Checked = true;
+                    Press(w, "Next");
+                    return true;
+                },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "DataSourcePage");
+                    if (page == null) return false;
+                    Click(Descendants(page).Single(c => c.Name == "_titleLabel" && c.Text.StartsWith("CSV")));
+                    Press(w, "Next");
+                    return true;
+                },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "CsvCreateConnectionPage");
+                    if (page == null) return false;
+                    Descendants(page).OfType<TextBox>().Single(t => t.Name == "DefaultFocus").Text = Csv;
+                    Descendants(page).OfType<CheckBox>().Single(c => c.Text.Contains("first row")).Checked = true;
+                    var rows = Descendants(page).OfType<ComboBox>().Single(c => c.Text == "CRLF (Windows)");
+                    rows.SelectedItem = rows.Items.Cast<object>().Single(i => rows.GetItemText(i).StartsWith("LF"));
+                    Press(w, "Next");
+                    return true;
+                },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    if (Page(w, "CsvCreateDataSetPage") == null) return false;
+                    Press(w, "Finish");
+                    return true;
+                });
+            var rdl = System.Xml.Linq.XDocument.Parse(Assert.IsType<PageReport>(report).ToRdlString()).Descendants().ToList();
+            string Value(string name) => rdl.Single(e => e.Name.LocalName == name).Value;
+            // A fixed page report: its page turned to landscape, over the CSV file with its header row as the fields.
+            Assert.Equal("Landscape", Value("PaperOrientation"));
+            Assert.Equal("27.9cm", rdl.Single(e => e.Name.LocalName == "Page").Elements().Single(e => e.Name.LocalName == "Width").Value);
+            Assert.Equal("CSV", Value("DataProvider"));
+            Assert.StartsWith("path=" + Csv + ";", Value("ConnectString"));
+            Assert.Equal("Cars", rdl.Single(e => e.Name.LocalName == "DataSet").Attribute("Name").Value);
+            Assert.Equal(new[] { "model", "type", "seats" }, rdl.Where(e => e.Name.LocalName == "Field").Select(e => e.Attribute("Name").Value));
+        });
+
+        [Fact]
+        public void CsvStepRefusesAMissingFileAndCancelGivesNoReport() => OnUiThread(() =>
+        {
+            bool nextWithoutPath = true;
+            string error = null;
+            var report = Drive(CreateReportUsingWizard,
+                () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
+                () => { var w = Open("DataBindingWizard"); if (Page(w, "CommonPageSettingsPage") == null) return false; Press(w, "Next"); return true; },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "DataSourcePage");
+                    if (page == null) return false;
+                    Click(Descendants(page).Single(c => c.Name == "_titleLabel" && c.Text.StartsWith("CSV")));
+                    Press(w, "Next");
+                    return true;
+                },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "CsvCreateConnectionPage");
+                    if (page == null) return false;
+                    nextWithoutPath = Button(w, "Next").Enabled;
+                    Descendants(page).OfType<TextBox>().Single(t => t.Name == "DefaultFocus").Text = Path.Combine(Path.GetDirectoryName(Csv), "missing.csv");
+                    Press(w, "Next");
+                    return true;
+                },
+                () =>
+                {
+                    var e = Open("ErrorForm");
+                    if (e == null) return false;
+                    error = string.Join("|", Descendants(e).Where(c => c is Label || c is TextBox).Select(c => c.Text));
+                    e.Close();
+                    return true;
+                },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    if (Open("ErrorForm") != null || Page(w, "CsvCreateConnectionPage") == null) return false;
+                    Press(w, "Cancel");
+                    return true;
+                });
+            Assert.False(nextWithoutPath);
+            Assert.Equal("Connection error|CSV file not found.", error);
+            Assert.Null(report);
+        });
+
+        [Fact]
+        public void DesignersNewReportRunsTheWizardAndOpensItsReport() => OnUiThread(() =>
+        {
+            var closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "LicenseDialog").ToList())
+                    dialog.Close();
+            };
+            closer.Start();
+            var saved = LicenseManager.CurrentContext;
+            LicenseManager.CurrentContext = new DesigntimeLicenseContext();
+            Designer designer;
+            try
+            {
+                designer = (Designer)typeof(Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
+            }
+            finally
+            {
+                LicenseManager.CurrentContext = saved;
+                closer.Stop();
+            }
+            using (var form = new Form { Size = new System.Drawing.Size(1000, 700) })
+            {
+                designer.Dock = DockStyle.Fill;
+                form.Controls.Add(designer);
+                form.Show();
+                Application.DoEvents();
+                Assert.Equal(DesignerReportType.RdlMultiSection, designer.ReportType);
+                Drive(() => { designer.ExecuteAction(DesignerAction.NewReport, null); return true; },
+                    () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Finish"); return true; });
+                Assert.Equal(DesignerReportType.Page, designer.ReportType);
+                Assert.IsType<PageReport>(designer.Report);
+            }
+        });
+    }
+}
