@@ -70,7 +70,8 @@ namespace GrapeCity.Tests
         private static IEnumerable<Control> Descendants(Control parent)
             => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c)));
 
-        private static Form Open(string type) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == type && f.Visible);
+        /// <summary>The shown form of the given type on this test's thread.</summary>
+        private static Form Open(string type) => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == type && f.Visible && !f.InvokeRequired);
 
         private static Button Button(Form form, string caption) => Descendants(form).OfType<Button>().First(b => b.Text.StartsWith(caption));
 
@@ -94,6 +95,7 @@ namespace GrapeCity.Tests
             int next = 0;
             Exception error = null;
             var timer = new Timer { Interval = 200 };
+            var due = DateTime.UtcNow.AddMinutes(1);
             timer.Tick += (s, e) =>
             {
                 if (next >= steps.Length || error != null)
@@ -101,12 +103,18 @@ namespace GrapeCity.Tests
                 try
                 {
                     if (steps[next]())
+                    {
                         next++;
+                        due = DateTime.UtcNow.AddMinutes(1);
+                    }
+                    else if (DateTime.UtcNow > due)
+                        throw new TimeoutException("step " + next + " waited a minute; open: " + string.Join(", ", Application.OpenForms.Cast<Form>()
+                            .Where(f => !f.InvokeRequired).Select(f => f.GetType().Name + " '" + f.Text + "' " + string.Join("/", Descendants(f).Select(c => c.GetType().Name).Where(n => n.EndsWith("Page"))))));
                 }
                 catch (Exception x)
                 {
                     error = x;
-                    foreach (var f in Application.OpenForms.Cast<Form>().ToList())
+                    foreach (var f in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
                         f.Close();
                 }
             };

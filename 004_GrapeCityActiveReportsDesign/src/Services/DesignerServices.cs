@@ -8,8 +8,7 @@ using GrapeCity.ActiveReports.Design.Tools;
 using LazyDataProvidersFactory = GrapeCity.ActiveReports.Design.Win.Internal.LazyDataProvidersFactory;
 using SchemaProvider = GrapeCity.ActiveReports.Design.Win.Internal.SchemaProvider;
 using DataSourceSchemaRouter = GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaRouter;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using DataSourceManagers = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider;
+using ReportData = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 
 namespace GrapeCity.ActiveReports.Design.Services
 {
@@ -25,11 +24,10 @@ namespace GrapeCity.ActiveReports.Design.Services
             serviceContainer.EnsureService<IDataProvidersFactory>(() => LazyDataProvidersFactory.Create(serviceContainer));
             // The schema provider is the data source schema router, as the designer loaders register it.
             serviceContainer.EnsureService<SchemaProvider>(() => new DataSourceSchemaRouter(serviceContainer));
-            // The connection, data source and schema services of the kept family, which the data binding wizard reads
-            // (the older ConnectionFactory/SchemaProvider/DataSourceSchemaProvider services under their names).
-            serviceContainer.EnsureService<IConnectionProvider>(() => new DataSourceManagers.ConnectionProvider(serviceContainer));
-            serviceContainer.EnsureService<IDataSourceManager>(() => DataSourceManagers.DataSourceManager.Create(serviceContainer));
-            serviceContainer.EnsureService<IDataSourceSchemaProvider>(() => new DataSourceManagers.DataSourceSchemaProvider(serviceContainer));
+            // The connection, schema and validation services, under the names the data binding wizards read them.
+            serviceContainer.EnsureService<ReportData.IConnectionProvider>(() => new ReportData.DataSourceSchemaProvider.ConnectionProvider(serviceContainer));
+            serviceContainer.EnsureService<ReportData.IDataSourceSchemaProvider>(() => new ReportData.DataSourceSchemaProvider.DataSourceSchemaProvider(serviceContainer));
+            serviceContainer.EnsureService<ReportData.IDataSourceManager>(() => ReportData.DataSourceSchemaProvider.DataSourceManager.Create(serviceContainer));
         }
 
         public static void EnsureConfigServices(this IServiceContainer serviceContainer)
