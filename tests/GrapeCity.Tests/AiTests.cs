@@ -253,6 +253,42 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "MakeBox", "PriceBox", "CarTable" }, items.Select(item => item.Name));
         }
 
+        /// <summary>
+        /// The AI provider written only in ActiveReports.config (beside the library, as the designer's users set it; no
+        /// host hands a configuration in): the data region wizard's first page offers the AI option.
+        /// </summary>
+        [Fact]
+        public void AnAiProviderInTheConfigFileTurnsTheAiOptionOn()
+        {
+            var global = GrapeCity.ActiveReports.Design.GlobalServices.Instance;
+            var services = new[] { typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider), typeof(Report).Assembly.GetType("GrapeCity.ActiveReports.Design.Configuration.DesignReportingConfiguration", true),
+                typeof(GrapeCity.ActiveReports.Configuration.IConfigurationManager) };
+            var saved = services.Select(global.GetService).ToArray();
+            var factory = typeof(Report).Assembly.GetType(Wizard + "Ai.AiFactory").GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic);
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ActiveReports.config");
+            var original = File.ReadAllText(file);
+            try
+            {
+                File.WriteAllText(file, original.Replace("</ActiveReportsConfig>", "<ActiveReportsConfig.Desktop><ReportDesignerAiProviders><add name='OpenAI' type='"
+                    + typeof(OpenAIDataRegionsBuilderFactory).AssemblyQualifiedName + "'><Settings><add key='Model' value='model-1'/><add key='ApiKey' value='key-1'/><add key='Endpoint' value='"
+                    + _server.Url + "v1/'/></Settings></add></ReportDesignerAiProviders></ActiveReportsConfig.Desktop></ActiveReportsConfig>"));
+                foreach (var service in services)
+                    global.RemoveService(service);
+                factory.SetValue(null, null);
+
+                var page = New("ViewModels.AddDataRegionViewModel", Enum.GetValues(typeof(Report).Assembly.GetType(Wizard + "ViewModels.DataRegionType")));
+
+                Assert.True((bool)Get(((System.Collections.IEnumerable)Get(page, "ButtonsVM")).Cast<object>().Single(b => Get(b, "DataRegionType").ToString() == "AIBased"), "Enabled"));
+            }
+            finally
+            {
+                File.WriteAllText(file, original);
+                factory.SetValue(null, null);
+                for (var i = 0; i < services.Length; i++)
+                    if (saved[i] != null) global.ReplaceOrAddService(services[i], saved[i]); else global.RemoveService(services[i]);
+            }
+        }
+
         [Fact]
         public async Task CreatesATableFromAPromptOverADataSet()
         {

@@ -10,7 +10,9 @@ namespace GrapeCity.ActiveReports.Design.Tools
 	/// The designer's shared configuration services (written from their callers, about 20 designers, the
 	/// report service providers and the Designer control; declared in no file of the tree): each call returns
 	/// the instance already registered in the global services, or creates it from the configuration
-	/// provider (the one the given service provider offers, else the default) and registers it.
+	/// provider (the one the given service provider offers, else the global one, else the default, which
+	/// reads ActiveReports.config and is registered as the global one, as the designer's preview registers
+	/// it: the AI providers' lookup, AiFactory.FromGlobalConfiguration, reads the global one) and registers it.
 	/// </summary>
 	internal static class GlobalServicesExtensions
 	{
@@ -40,9 +42,14 @@ namespace GrapeCity.ActiveReports.Design.Tools
 
 		private static IConfigurationProvider GetConfigurationProvider(GlobalServices services, IServiceProvider serviceProvider)
 		{
-			return serviceProvider?.GetService(typeof(IConfigurationProvider)) as IConfigurationProvider
-				?? services.GetService(typeof(IConfigurationProvider)) as IConfigurationProvider
-				?? new DefaultConfigurationProvider();
+			var provider = serviceProvider?.GetService(typeof(IConfigurationProvider)) as IConfigurationProvider
+				?? services.GetService(typeof(IConfigurationProvider)) as IConfigurationProvider;
+			if (provider == null)
+			{
+				provider = new DefaultConfigurationProvider();
+				services.AddService(typeof(IConfigurationProvider), provider);
+			}
+			return provider;
 		}
 	}
 }
