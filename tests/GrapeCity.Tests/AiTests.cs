@@ -105,8 +105,12 @@ namespace GrapeCity.Tests
         private static IEnumerable<WinForms.Control> Controls(WinForms.Control control) =>
             new[] { control }.Concat(control.Controls.Cast<WinForms.Control>().SelectMany(Controls));
 
-        /// <summary>One step of the data region wizard as a user takes it, once the wizard is not busy.</summary>
-        private static void TakeStep(WinForms.Form wizard)
+        /// <summary>
+        /// One step of the data region wizard as a user takes it, once the wizard is not busy: on the selector page the
+        /// card whose suggestion <paramref name="pick"/> takes is clicked, and the selector's height is noted (a user sees
+        /// the cards only when it has one).
+        /// </summary>
+        private static void TakeStep(WinForms.Form wizard, Func<ReportItem, bool> pick, ref int selectorHeight)
         {
             var step = Get(Get(wizard, "_manager"), "CurrentStep");
             var page = Get(step, "ViewModel");
@@ -122,7 +126,8 @@ namespace GrapeCity.Tests
                     ((WinForms.Button)Get(wizard, "_nextButton")).PerformClick();
                     break;
                 case "AIDataRegionsSelector" when Get(page, "_currentProcessingStatus").ToString() == "Finished":
-                    var card = Controls(wizard).First(c => c.GetType().Name == "DataRegionItem" && Get(Get(Get(c, "_viewModel"), "WizardModel"), "ReportItem") is Table);
+                    selectorHeight = Controls(wizard).Single(c => c.GetType().Name == "DataRegionsSelector").Height;
+                    var card = Controls(wizard).First(c => c.GetType().Name == "DataRegionItem" && pick((ReportItem)Get(Get(Get(c, "_viewModel"), "WizardModel"), "ReportItem")));
                     ((WinForms.Button)Get(card, "_regionButtonSelector")).PerformClick();
                     break;
             }
@@ -131,11 +136,13 @@ namespace GrapeCity.Tests
         /// <summary>
         /// The designer (made behind its licence check as PagedesTests makes it, on a shown form) opens the report and
         /// runs its OpenDataRegionWizard action, as a user starts "create a data region", while a timer takes the
-        /// wizard's steps. The designer's configuration names the AI provider (the host hands it in). Gives the report
-        /// body's items with their names in the designer host, and whether the wizard showed.
+        /// wizard's steps, clicking the suggestion that <paramref name="pick"/> takes. The designer's configuration names
+        /// the AI provider (the host hands it in). Gives the report body's items with their names in the designer host,
+        /// whether the wizard showed, the selector page's height and the error dialogs shown.
         /// </summary>
-        private (ReportItem[] Items, string[] Sites, bool Shown) RunDataRegionWizard(string file)
+        private (ReportItem[] Items, string[] Sites, bool Shown, int SelectorHeight, List<string> Errors) RunDataRegionWizard(string file, Func<ReportItem, bool> pick = null)
         {
+            pick = pick ?? (item => item is Table);
             var global = GrapeCity.ActiveReports.Design.GlobalServices.Instance;
             global.ReplaceOrAddService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider), new Configuration { Content =
                 "<ActiveReportsConfig><ActiveReportsConfig.Desktop><ReportDesignerAiProviders><add name='OpenAI' type='" + typeof(OpenAIDataRegionsBuilderFactory).AssemblyQualifiedName
@@ -144,7 +151,7 @@ namespace GrapeCity.Tests
             var factory = typeof(Report).Assembly.GetType(Wizard + "Ai.AiFactory").GetField("_globalInstance", BindingFlags.Static | BindingFlags.NonPublic);
             factory.SetValue(null, null);
             Exception error = null;
-            var result = (Items: new ReportItem[0], Sites: new string[0], Shown: false);
+            var result = (Items: new ReportItem[0], Sites: new string[0], Shown: false, SelectorHeight: -1, Errors: new List<string>());
             var thread = new System.Threading.Thread(() =>
             {
                 var started = DateTime.UtcNow;
@@ -155,12 +162,14 @@ namespace GrapeCity.Tests
                         try
                         {
                             result.Shown |= form.GetType().Name == "DataBindingWizard";
+                            if (form.GetType().Name == "ErrorForm")
+                                result.Errors.Add(string.Join(" | ", Controls(form).Select(c => c.Text).Where(t => !string.IsNullOrEmpty(t))));
                             if (form.GetType().Name == "LicenseDialog" || form.GetType().Name == "ErrorForm")
                                 form.Close();
                             else if (DateTime.UtcNow - started > TimeSpan.FromMinutes(1))
                                 throw new TimeoutException(form.GetType().Name + " " + form.Text + " " + (form.GetType().Name == "DataBindingWizard" ? Get(Get(form, "_manager"), "CurrentStep") : null));
                             else if (form.GetType().Name == "DataBindingWizard" && !(bool)Get(Get(form, "_manager"), "IsBusy"))
-                                TakeStep(form);
+                                TakeStep(form, pick, ref result.SelectorHeight);
                         }
                         catch (Exception e2) { error = e2; form.Close(); }
                 };
@@ -210,22 +219,23 @@ namespace GrapeCity.Tests
                 global.RemoveService(typeof(GrapeCity.ActiveReports.Configuration.IConfigurationProvider));
                 factory.SetValue(null, null);
             }
-            Assert.Null(error);
+            Assert.True(error == null, error + " (error dialogs: " + string.Join("; ", result.Errors) + ")");
             return result;
         }
 
         /// <summary>
         /// The designer's "create a data region" command on a report whose data set reads a CSV file: the wizard's AI
         /// option, the AI page with the data set's fields, the selector page asking the stand-in and previewing the
-        /// tables it answers; the table clicked is cloned into the designer's report. (The chart suggestion's clone is
-        /// refused, see the README: its error dialog is closed.)
+        /// suggestions it answers (the selector shown, not in a row of no height); the table clicked is cloned into the
+        /// designer's report.
         /// </summary>
         [Fact]
         public void TheDesignersDataRegionWizardAddsAnAiTable()
         {
-            var (items, sites, shown) = RunDataRegionWizard(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"));
+            var (items, sites, shown, selectorHeight, _) = RunDataRegionWizard(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"));
 
             Assert.True(shown);
+            Assert.True(selectorHeight > 100, "selector height " + selectorHeight);
             var prompt = (string)System.Text.Json.Nodes.JsonNode.Parse(_server.Requests[0])["messages"][0]["content"];
             Assert.Contains("\"Make\" with data type \"Object\", \n - \"Price\"", prompt);
             var table = items.OfType<Table>().Single(t => t.Name != "CarTable");
@@ -246,7 +256,7 @@ namespace GrapeCity.Tests
             Directory.CreateDirectory(folder);
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"), Path.Combine(folder, "cars.rdlx"));
 
-            var (items, _, shown) = RunDataRegionWizard(Path.Combine(folder, "cars.rdlx"));
+            var (items, _, shown, _, _) = RunDataRegionWizard(Path.Combine(folder, "cars.rdlx"));
 
             Assert.False(shown);
             Assert.Empty(_server.Requests);

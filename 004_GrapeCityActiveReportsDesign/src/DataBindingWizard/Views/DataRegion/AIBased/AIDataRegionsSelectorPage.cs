@@ -102,7 +102,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.AIBa
 
 		/// <summary>
 		/// The three panels share cell 0,0. All of them are hidden, then the chosen one is re-added
-		/// last, so it ends up in the cell and only that one is shown by the caller.
+		/// last and put in the cell, and only that one is shown by the caller. The other two go to the
+		/// two zero-height rows: Mono's table layout places hidden controls as well and gives a cell
+		/// claimed twice to the control added first, which left the shown panel in a zero-height row.
 		/// </summary>
 		private void MoveToTop(Control control)
 		{
@@ -111,6 +113,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.AIBa
 			LoaderLayout.Visible = false;
 			_layout.Controls.Remove(control);
 			_layout.Controls.Add(control, 0, 0);
+			var row = 1;
+			foreach (var other in new Control[] { _selectorLayout, _emptyResultlayout, LoaderLayout })
+			{
+				if (other != control)
+					_layout.SetRow(other, row++);
+			}
 		}
 
 		private void SetLoaderToVisibleState()
