@@ -1,3 +1,4 @@
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
@@ -10,7 +11,9 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
     {
         /// <summary>
         /// Builds one descriptor per chart definition, in order, and skips any builder that returns
-        /// null. No charts gives an empty list.
+        /// null. No charts gives an empty list. The builders' chart (the chart definition model) is
+        /// handed on as the report's chart item, the DV chart, as the report writer saves it: the
+        /// designer, the designer's serialization and the JSON writer take that one.
         /// </summary>
         public static IEnumerable<ReportItemDescriptor> ConvertToReportItem(ChartResultDescriptor chartResultDescriptor, ConverterSettings chartConverterSettings)
         {
@@ -23,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 
                 if (chart != null)
                 {
-                    items.Add(CreateReportItemDescriptor(chart, def.Description));
+                    items.Add(CreateReportItemDescriptor(ChartXmlWriter.ToDV((ActiveReports.Core.ReportItems.Chart.Definition.Chart)chart), def.Description));
                 }
             }
 

@@ -107,8 +107,8 @@ namespace GrapeCity.Tests
 
         /// <summary>
         /// One step of the data region wizard as a user takes it, once the wizard is not busy: on the selector page the
-        /// card whose suggestion <paramref name="pick"/> takes is clicked, and the selector's height is noted (a user sees
-        /// the cards only when it has one).
+        /// card whose suggestion <paramref name="pick"/> takes is clicked once its preview is drawn, and the selector's
+        /// height is noted (a user sees the cards only when it has one).
         /// </summary>
         private static void TakeStep(WinForms.Form wizard, Func<ReportItem, bool> pick, ref int selectorHeight)
         {
@@ -128,6 +128,9 @@ namespace GrapeCity.Tests
                 case "AIDataRegionsSelector" when Get(page, "_currentProcessingStatus").ToString() == "Finished":
                     selectorHeight = Controls(wizard).Single(c => c.GetType().Name == "DataRegionsSelector").Height;
                     var card = Controls(wizard).First(c => c.GetType().Name == "DataRegionItem" && pick((ReportItem)Get(Get(Get(c, "_viewModel"), "WizardModel"), "ReportItem")));
+                    // The user clicks the card once its preview is drawn.
+                    if (((WinForms.PictureBox)Get(card, "_preview")).Image == null)
+                        break;
                     ((WinForms.Button)Get(card, "_regionButtonSelector")).PerformClick();
                     break;
             }
@@ -243,6 +246,25 @@ namespace GrapeCity.Tests
             Assert.Contains("Table1", sites);
             Assert.Equal("CarList", table.DataSetName);
             Assert.Equal("=Fields!Price.Value", Assert.Single(table.TableGroups.Cast<TableGroup>()).Grouping.GroupExpressions[0].ToString());
+        }
+
+        /// <summary>
+        /// The same command with the chart suggestion clicked: the selector asks for tables, charts and tablixes and shows
+        /// no error; the chart the AI builders made reaches the designer's report as the DV chart a saved report holds.
+        /// </summary>
+        [Fact]
+        public void TheDesignersDataRegionWizardAddsAnAiChart()
+        {
+            var (items, sites, _, _, errors) = RunDataRegionWizard(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "cars.rdlx"),
+                item => item is GrapeCity.ActiveReports.PageReportModel.DV.Chart);
+
+            Assert.Empty(errors);
+            Assert.Equal(3, _server.Requests.Count);
+            var chart = Assert.Single(items.OfType<GrapeCity.ActiveReports.PageReportModel.DV.Chart>());
+            Assert.Contains(chart.Name, sites);
+            Assert.Equal("CarList", chart.DataSetName);
+            var plot = Assert.Single(chart.Plots);
+            Assert.Matches("^=Fields!(Make|Price).Value$", Assert.Single(Assert.Single(plot.Encodings.Values).GetFieldItems()).Value.ToString());
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Threading.Tasks;
 using AiServer;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
+using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.OpenAI;
@@ -15,7 +15,8 @@ namespace GrapeCity.Tests
     /// <summary>
     /// The chart definition model (Core.ReportItems.Chart.Definition) as the designer's "create a data region" command
     /// fills it: the data regions orchestrator asks the AI service (the stand-in in stubs/AiServer) for a chart over a
-    /// data set's fields, sanitizes the answer and turns it into a chart through 020's chart builders.
+    /// data set's fields, sanitizes the answer and turns it into a chart through 020's chart builders, handed on as the
+    /// report's chart item (the DV chart) as the report writer saves a definition chart.
     /// </summary>
     public class ChartdefTests : System.IDisposable
     {
@@ -40,18 +41,19 @@ namespace GrapeCity.Tests
             Assert.True(result.ResultType == ResultType.Success, result.Message);
             var prompt = (string)System.Text.Json.Nodes.JsonNode.Parse(_server.Requests[0])["messages"][0]["content"];
             Assert.Contains("\"Region\" with data type \"String\"", prompt);
-            // The stand-in answers the schema's first kind (Column) with Amount as the value and Region as the category.
+            // The stand-in answers the schema's first kind (Column) with Amount as the value and Region as the category:
+            // the definition model's clustered bar plot, the DV chart's bar plot, not stacked, axes not swapped.
             var chart = Assert.IsType<Chart>(Assert.Single(result.ReportItems).ReportItem);
             Assert.Equal("Sales", chart.DataSetName);
             Assert.Equal("Sales", chart.Header.Title.ToString());
             var plot = Assert.Single(chart.Plots);
-            Assert.Equal(PlotType.Bar, plot.Type);
-            Assert.Equal(Arrangement.Cluster, plot.Config.SeriesArrangement);
+            Assert.Equal(PlotChartType.Bar, plot.PlotChartType);
+            Assert.NotEqual(PlotChartSubtype.Stacked, plot.PlotChartSubtype);
             Assert.False(plot.Config.SwapAxes);
-            var series = Assert.Single(plot.DataSeries);
-            Assert.Equal("Caption 1", series.Name);
-            Assert.Equal(new[] { "=Fields!Amount.Value" }, series.Values.Select(v => v.Value.ToString()));
-            Assert.Equal("=Fields!Region.Value", Assert.Single(plot.CategoryGroupings).Grouping.GroupExpressions[0].ToString());
+            var value = Assert.Single(Assert.Single(plot.Encodings.Values).GetFieldItems());
+            Assert.Equal("=Fields!Amount.Value", value.Value.ToString());
+            Assert.Equal("Caption 1", value.Caption);
+            Assert.Equal("=Fields!Region.Value", Assert.Single(plot.Encodings.Category.GetFieldItems()).Value.ToString());
             Assert.Equal(new[] { "X:Region", "Y:Caption 1" }, chart.PlotArea.Axes.Select(axis => axis.Type + ":" + axis.Title));
             Assert.All(chart.PlotArea.Axes, axis => Assert.Equal(new[] { plot.Name }, axis.Plots));
         }

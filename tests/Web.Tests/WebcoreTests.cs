@@ -74,7 +74,7 @@ namespace Web.Tests
             host.Client.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
 
         [Fact]
-        public void AiEndpoint_BuildsATableThroughTheAiService_AndRefusesBadRequests()
+        public void AiEndpoint_BuildsATableAndAChartThroughTheAiService_AndRefusesBadRequests()
         {
             using (var ai = new AiStandIn())
             using (var host = new Host("WebcoreHost.dll", $"--AI:Endpoint={ai.Url}v1/"))
@@ -97,6 +97,17 @@ namespace Web.Tests
                 Assert.Contains("Invalid value was specified for data region type.", answer.Content.ReadAsStringAsync().Result);
                 Assert.Equal(HttpStatusCode.MethodNotAllowed, host.Client.GetAsync("/api/reporting/ai?type=table").Result.StatusCode);
                 Assert.Single(ai.Requests);
+
+                // A chart answers as the table does: the AI builders' chart as the report's chart item.
+                answer = Post(host, "/api/reporting/ai?type=chart",
+                    "{\"dataSet\":\"Sales\",\"fields\":[{\"name\":\"Amount\",\"type\":\"decimal\"},{\"name\":\"Region\",\"type\":\"string\"}]}");
+                json = answer.Content.ReadAsStringAsync().Result;
+                Assert.True(answer.StatusCode == HttpStatusCode.OK, json);
+                Assert.StartsWith("{\"controls\":[{\"type\":\"Chart\"", json);
+                Assert.Contains("\"Type\":\"dvchart\"", json);
+                Assert.Contains("\"DataSetName\":\"Sales\"", json);
+                Assert.Contains("=Fields!Amount.Value", json);
+                Assert.Contains("=Fields!Region.Value", json);
             }
         }
     }

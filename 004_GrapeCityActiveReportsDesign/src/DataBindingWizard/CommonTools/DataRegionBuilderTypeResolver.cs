@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools
             // instead of being matched.
             if(type == typeof(Tablix))
                 return DataRegionBuilderType.Tablix;
-            if(type == typeof(global::GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart))
+            if(type == typeof(global::GrapeCity.ActiveReports.PageReportModel.DV.Chart))
                 return DataRegionBuilderType.Chart;
             if(type == typeof(Table))
                 return DataRegionBuilderType.Table;

@@ -809,9 +809,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                     .Where(x => x.IsSelected && x.WizardModel.ReportItem.GetReportItemType() == DataRegionBuilderType.Tablix)
                     .Select(x => (Tablix)x.WizardModel.ReportItem) ?? Enumerable.Empty<Tablix>();
 
-                public IEnumerable<GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart> GetSelectedCharts() => ViewModel.DataRegionsSelectorViewModel.Items?
+                public IEnumerable<PageReportModel.DV.Chart> GetSelectedCharts() => ViewModel.DataRegionsSelectorViewModel.Items?
                     .Where(x => x.IsSelected && x.WizardModel.ReportItem.GetReportItemType() == DataRegionBuilderType.Chart)
-                    .Select(x => (GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart)x.WizardModel.ReportItem) ?? Enumerable.Empty<GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart>();
+                    .Select(x => (PageReportModel.DV.Chart)x.WizardModel.ReportItem) ?? Enumerable.Empty<PageReportModel.DV.Chart>();
 
                 public override bool CanGoNext() => false;
 

@@ -150,7 +150,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					bool flag3 = dvChartDesigner != null;
 					if (flag3)
 					{
-						DesignerUtilities.ReinitializeChartDesigner(component as GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart, dvChartDesigner);
+						DesignerUtilities.ReinitializeChartDesigner(component, dvChartDesigner);
 					}
 				}
 				result = true;
@@ -158,12 +158,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return result;
 		}
 
-		private static void ReinitializeChartDesigner(GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart chart, DvChartDesigner dvChartDesigner)
+		private static void ReinitializeChartDesigner(ReportItem chart, DvChartDesigner dvChartDesigner)
 		{
-			// The header and footer components are destroyed before Initialize, so the chart's
-			// rebuild does not leave the old ones sited next to the new ones.
-			dvChartDesigner.DesignerHost.DestroyComponent(dvChartDesigner.Header);
-			dvChartDesigner.DesignerHost.DestroyComponent(dvChartDesigner.Footer);
+			// Initialize releases the parts (header, footer, legends, axes, plots) made before, so
+			// the chart's rebuild does not leave the old ones sited next to the new ones.
 			dvChartDesigner.Initialize(chart);
 			dvChartDesigner.SynchronizeWithComponent();
 		}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.PageReportModel;
-using ChartDefinition=GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased
@@ -19,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
         /// The selected collections must not be null; AIDataRegionItemsBuilder calls Any on each of
         /// them.
         /// </summary>
-        public IEnumerable<ChartDefinition> SelectedCharts { get; set; }
+        public IEnumerable<PageReportModel.DV.Chart> SelectedCharts { get; set; }
 
         public IEnumerable<Tablix> SelectedTablixes { get; set; }
 

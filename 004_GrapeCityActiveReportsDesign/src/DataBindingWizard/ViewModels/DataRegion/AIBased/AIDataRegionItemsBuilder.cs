@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
 using GrapeCity.ActiveReports.PageReportModel;
-using ChartDefinition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased
 {

@@ -3,7 +3,6 @@ using GrapeCity.Viewer.Common.Model;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors;
-using ChartDefinition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters;
 using System.Drawing;
 using System.Threading;
@@ -42,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
             {
                 return ReportItemType.Tablix;
             }
-            else if (reportItemType == typeof(ChartDefinition))
+            else if (reportItemType == typeof(PageReportModel.DV.Chart))
             {
                 return ReportItemType.Chart;
             }

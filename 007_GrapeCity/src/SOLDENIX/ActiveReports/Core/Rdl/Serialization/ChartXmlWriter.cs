@@ -19,7 +19,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
     /// new-chart option and the AI chart builders make; its writer ChartXmlWriter is declared nowhere in the tree,
     /// written here from the report writer's surrogate lookup). The chart is written in the current format, the
     /// DVChart element: its plots, axes, header, footer and legend are handed to the page model's DV chart and written
-    /// by DVChartSerializer, which also reads the element back. It only writes.
+    /// by DVChartSerializer, which also reads the element back (as the DV chart). It only writes; the AI chart
+    /// builders' charts are handed on as the DV chart through ToDV (020's ChartConverter), which the designer, its
+    /// serialization and the JSON writer take.
     /// </summary>
     internal sealed class ChartXmlWriter : DataRegionSerializer<Def.Chart>
     {

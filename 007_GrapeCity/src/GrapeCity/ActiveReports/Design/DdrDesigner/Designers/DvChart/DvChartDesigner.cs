@@ -478,10 +478,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		#region Public Methods
 		/// <summary>
 		/// The item designer must exist before DataAdorner and the selection logic run, because
-		/// SelectedPlot and the chart parts read through it.
+		/// SelectedPlot and the chart parts read through it. Initialized again (the wizard's
+		/// reinitialization of the item it built, the AI selector's preview), it first releases the
+		/// parts it made before, as Dispose does: they are named components of the host, and making
+		/// them again under the same names threw.
 		/// </summary>
 		public override void Initialize(IComponent component)
 		{
+			if (_designer != null)
+			{
+				ReleaseParts();
+				_chartVerbs.Clear();
+			}
 			base.Initialize(component);
 			AccessibleName = component.Site.Name;
 			_designer = new DvChartItemDesigner(ReportItem, this); GrabProperties(_designer);
@@ -1878,6 +1886,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
+			ReleaseParts();
+			base.Dispose(disposing);
+		}
+
+		private void ReleaseParts()
+		{
 			IDesignerHost host = GetService(typeof(IDesignerHost)) as IDesignerHost;
 			_designer.Dispose();
 			if (host != null)
@@ -1902,7 +1916,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 			PlotCollectionEditor.AddedPlot -= OnAddedPlot;
 			PlotCollectionEditor.RemovedPlot -= OnRemovedPlot;
 			PlotCollectionEditor.SelectedPlotChanged -= OnSelectedPlotChanged;
-			base.Dispose(disposing);
 		}
 
 		/// <summary>

@@ -1,5 +1,3 @@
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.Base;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
@@ -13,7 +11,7 @@ using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.ControlRenderers
 {
-    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal sealed class ChartDesignRenderer : BaseDesignRenderer
     {
         private Chart? _reportItem;
@@ -48,11 +46,17 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
                 StyleTree.RestoreStyles(_savedStyles);
             }
 
-            if (chartNode != null)
+            // The chart takes the node's style and its palette as a custom palette, as the chart
+            // wizard's builder gives its chart (ChartBuilder.ApplyCustomPalette).
+            if (chartNode?.Value != null)
             {
-                // ApplyCustomPalette receives GetPalette's result, which is null when the node has
-                // no colour children.
-                ChartBuilder.ApplyCustomPalette(chartNode.Value, GetPalette(chartNode), _reportItem!);
+                _reportItem!.Style = chartNode.Value;
+                _reportItem.Palette = ChartPalette.Custom;
+                _reportItem.CustomPalette.Clear();
+                foreach (var color in GetPalette(chartNode))
+                {
+                    _reportItem.CustomPalette.Add(color);
+                }
             }
 
             return Render();
