@@ -56,5 +56,45 @@ namespace Sample {
             Assert.Contains("Report Sample.NoSuchReport not found", error.ToString());
             Assert.Equal(1, Run("\"" + dll + "\"", new MemoryStream(), new StringWriter()));
         }
+
+        [Fact]
+        public void ASectionReportRunsBehindTheLicenceCheckOverItsDataTable()
+        {
+            // A report class whose RunAndSaveDocument does what the library's does after its check: its run goes through
+            // the data cursor, which on .NET needs the SqlClient assembly the net48 library names beside the generator.
+            var dll = Path.Combine(Dir, "PreviewCoreRows.dll");
+            var parameters = new CompilerParameters { OutputAssembly = dll };
+            parameters.ReferencedAssemblies.AddRange(new[] { Path.Combine(Dir, "GrapeCity.dll"), "System.dll", "System.Data.dll", "System.Drawing.dll", "System.Xml.dll" });
+            var compiled = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, @"
+namespace Sample {
+    public class RowsReport : GrapeCity.ActiveReports.SectionReport {
+        public RowsReport() {
+            var detail = Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, ""Detail"");
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { DataField = ""Name"", Width = 2f });
+            var table = new System.Data.DataTable();
+            table.Columns.Add(""Name"");
+            table.Rows.Add(""Alpha""); table.Rows.Add(""Beta"");
+            DataSource = table;
+        }
+        public new void RunAndSaveDocument(System.IO.Stream stream) {
+            typeof(GrapeCity.ActiveReports.SectionReport).GetMethod(""RunImpl"", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(this, new object[] { true });
+            Document.Save(stream, GrapeCity.ActiveReports.Document.Section.RdfFormat.ARNet, GrapeCity.ActiveReports.Document.Section.SaveOptions.Compressed);
+        }
+    }
+}");
+            Assert.False(compiled.Errors.HasErrors, string.Join("\n", compiled.Errors.Cast<CompilerError>()));
+
+            var output = new MemoryStream();
+            var error = new StringWriter();
+            Assert.True(Run("\"" + dll + "\" Sample.RowsReport", output, error) == 0, error.ToString());
+            output.Position = 0;
+            var length = new BinaryReader(output).ReadInt32();
+            var document = new GrapeCity.ActiveReports.Document.SectionDocument();
+            document.Load(new MemoryStream(output.ToArray(), 4, length));
+            var text = new MemoryStream();
+            new GrapeCity.ActiveReports.Export.Xml.Section.TextExport().Export(document, text);
+            Assert.Contains("Alpha", System.Text.Encoding.UTF8.GetString(text.ToArray()));
+            Assert.Contains("Beta", System.Text.Encoding.UTF8.GetString(text.ToArray()));
+        }
     }
 }
