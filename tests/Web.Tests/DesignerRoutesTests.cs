@@ -208,19 +208,35 @@ http {{
             Assert.Contains("\"Pdf\"", info);
             Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/api/reporting/reports/missing.rdlx/info").Result.StatusCode);
 
-            // A PDF export runs as a task whose result is the licence refusal; rendering is refused unlicensed (after the
-            // export: a render's document task and an export of the same report at once sometimes fail to open its data).
-            var task = Text(client.PostAsync("/api/reporting/reports/cars.rdlx/export/pdf", Settings()).Result, HttpStatusCode.OK);
-            var taskId = task.Substring(task.IndexOf("\"taskId\":\"") + 10).Split('"')[0];
-            for (var i = 0; i < 100; i++)
+            // A render and two exports of one report at once (a CSV-backed report put beside the site's reports): each runs
+            // its own document task over the report's data; the exports run as tasks whose results are the licence
+            // refusal, not a data error, and rendering is refused unlicensed.
+            var site = Path.GetDirectoryName(File.ReadAllLines(Path.Combine(Dir, "WebHosts.path")).First(l => Path.GetFileName(l) == "ClassicSite.dll"));
+            var added = new[] { "webclassic-csv.rdlx", "cars.csv" }.Select(f => Path.Combine(site, "Reports", f)).ToArray();
+            foreach (var file in added) File.Copy(Path.Combine(Dir, "Data", Path.GetFileName(file)), file, true);
+            try
             {
-                // 202 while the task runs, 200 once it has ended.
-                var progress = client.GetAsync($"/api/reporting/reports/{taskId}/progress").Result;
-                if (progress.StatusCode != HttpStatusCode.Accepted && Text(progress, HttpStatusCode.OK).Contains("Complete")) break;
-                Thread.Sleep(200);
+                var render = client.PostAsync("/api/reporting/reports/webclassic-csv.rdlx/render", Settings());
+                var exports = new[] { "pdf", "csvdata" }.Select(type => client.PostAsync($"/api/reporting/reports/webclassic-csv.rdlx/export/{type}", Settings())).ToArray();
+                Assert.Contains("\"errorCode\":\"NoLicense\"", Text(render.Result, HttpStatusCode.InternalServerError));
+                foreach (var export in exports)
+                {
+                    var task = Text(export.Result, HttpStatusCode.OK);
+                    var taskId = task.Substring(task.IndexOf("\"taskId\":\"") + 10).Split('"')[0];
+                    for (var i = 0; i < 100; i++)
+                    {
+                        // 202 while the task runs, 200 once it has ended.
+                        var progress = client.GetAsync($"/api/reporting/reports/{taskId}/progress").Result;
+                        if (progress.StatusCode != HttpStatusCode.Accepted && Text(progress, HttpStatusCode.OK).Contains("Complete")) break;
+                        Thread.Sleep(200);
+                    }
+                    Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.GetAsync($"/api/reporting/export/{taskId}/webclassic-csv.rdlx").Result, HttpStatusCode.InternalServerError));
+                }
             }
-            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.GetAsync($"/api/reporting/export/{taskId}/cars.rdlx").Result, HttpStatusCode.InternalServerError));
-            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/api/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
+            finally
+            {
+                foreach (var file in added) File.Delete(file);
+            }
         }
 
         [Fact]

@@ -25,9 +25,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data
         {
             _providers = providers;
             // Results are memoized per name, including null results, so each provider is looked up
-            // and created at most once.
-            _getCachedFactory = new Func<string, DbProviderFactory>(ConfigureFactory).Memoize();
-            _getCachedParamAdapter = new Func<string, IDbConnectionAdapter>(ConfigureParamAdapter).Memoize();
+            // and created at most once. The viewer shares one factory among the renders it runs at once.
+            _getCachedFactory = new Func<string, DbProviderFactory>(ConfigureFactory).Memoize(true);
+            _getCachedParamAdapter = new Func<string, IDbConnectionAdapter>(ConfigureParamAdapter).Memoize(true);
             _getConnectionStringMethod = getConnectionStringMethod;
         }
 
