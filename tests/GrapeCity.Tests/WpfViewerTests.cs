@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -252,6 +253,34 @@ namespace GrapeCity.Tests
             // A plan that failed is not applied.
             wizard.Burn.OnPlanComplete(unchecked((int)0x80004005));
             Assert.Equal(0, wizard.Engine.Applied);
+        }
+
+        /// <summary>
+        /// The WPF viewer's default styles are compiled into the library (themes/generic.baml in GrapeCity.g.resources),
+        /// and their templates name every part that the controls' OnApplyTemplate looks up (BAML holds each name as a
+        /// length-prefixed UTF-8 string).
+        /// </summary>
+        [Fact]
+        public void WpfViewerStylesAreCompiledWithTheTemplatePartsTheControlsLookUp()
+        {
+            byte[] baml;
+            using (var reader = new System.Resources.ResourceReader(typeof(SectionReport).Assembly.GetManifestResourceStream("GrapeCity.g.resources")))
+            {
+                reader.GetResourceData("themes/generic.baml", out _, out var data);
+                baml = new byte[BitConverter.ToInt32(data, 0)];
+                Array.Copy(data, 4, baml, 0, baml.Length);
+            }
+            var parts = new[]
+            {
+                "ViewerBorder", "Toolbar", "Sidebar", "TocPanel", "ThumbnailPanel", "ReportGrid", "PrimaryView", "ViewSplitter", "SecondaryViewRow", "SecondaryView", // Viewer
+                "CurPageTextArea", "ZoomComboBox", "SinglePageViewer", // MainToolbar, ReportViewer
+                "ZoomView", "PageBorder", "HighlightPage", "Content", "ScrollView", "Grid", "Presenter", "TreeView", "Views", // SinglePageViewer, ZoomView, TocPanel, ThumbnailPanel
+            };
+            foreach (var part in parts)
+            {
+                var name = new[] { (byte)part.Length }.Concat(Encoding.UTF8.GetBytes(part)).ToArray();
+                Assert.True(Enumerable.Range(0, baml.Length - name.Length).Any(i => Enumerable.Range(0, name.Length).All(j => baml[i + j] == name[j])), part);
+            }
         }
 
         [Fact]
