@@ -5023,7 +5023,7 @@ namespace Teltavik.Slp.AppLogic
                 if (!IsOperationSupported(SlpOperationId.EUAllergenSettings))
                     return nErrCode;
 
-                SlpDbTable sdt = GetTable(SlpDataTableId.AllergenItems);
+                SlpDbTable sdt = GetTable(SlpDataTableId.Allergen);
 
                 if (!IsDataViewSupported(nMyTableId))
                     return nErrCode;
@@ -5041,7 +5041,7 @@ namespace Teltavik.Slp.AppLogic
                 if (nErrCode == SlpErrCode.OK)
                 {
                     DataTable dt;
-                    nErrCode = GetTable(SlpDataTableId.Allergen).Get(out dt);
+                    nErrCode = GetTable(SlpDataTableId.AllergenItems).Get(out dt);
                     if (nErrCode == SlpErrCode.OK)
                     {
                         ArrayList rows = new ArrayList();

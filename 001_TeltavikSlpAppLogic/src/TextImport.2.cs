@@ -60,15 +60,15 @@ namespace Teltavik.Slp.AppLogic
                     {
                         bMatchAnyField = true;
                     }
-                    // Any description-style title needs the table to have at least one string
-                    // field. Seeing one also sets bMatchStringField, which stays set for every
-                    // later column in the header.
+                    // Any description-style title needs the table to have a description (long
+                    // text) field, and takes the first. Seeing one also sets bMatchStringField,
+                    // which stays set for every later column in the header.
                     if (fieldName == "Font1" || fieldName == "Line1" || fieldName == "FontType1" || fieldName == "Desc")
                     {
                         for (m = 0; !bMatchAnyField && m < slpTable.m_aFields.Count; m++)
                         {
                             field = (SlpDbField)slpTable.m_aFields[m];
-                            if (field.m_nType == dbType.dbText)
+                            if (field.m_nType == dbType.dbLongBinary)
                             {
                                 bMatchAnyField = true;
                             }
@@ -78,21 +78,21 @@ namespace Teltavik.Slp.AppLogic
                         // always wins. Font1 gives way to FontType1 once that has been seen. Line1
                         // only applies if neither of the other two formats is already set. Desc
                         // always overrides.
-                        if (fieldName == "Font1" && m_ImportSettings.m_DescTextFormat != DescTextFormat.FontDesc1and2)
+                        if (fieldName == "Font1" && m_ImportSettings.m_DescTextFormat != DescTextFormat.LineByLineWithFontAndType)
                         {
-                            m_ImportSettings.m_DescTextFormat = DescTextFormat.Desc1and2and3;
+                            m_ImportSettings.m_DescTextFormat = DescTextFormat.LineByLineWithFont;
                         }
                         if (fieldName == "FontType1")
                         {
-                            m_ImportSettings.m_DescTextFormat = DescTextFormat.FontDesc1and2;
+                            m_ImportSettings.m_DescTextFormat = DescTextFormat.LineByLineWithFontAndType;
                         }
                         if (fieldName == "Desc")
                         {
                             m_ImportSettings.m_DescTextFormat = DescTextFormat.Text;
                         }
-                        if (fieldName == "Line1" && m_ImportSettings.m_DescTextFormat != DescTextFormat.Desc1and2and3 && m_ImportSettings.m_DescTextFormat != DescTextFormat.FontDesc1and2)
+                        if (fieldName == "Line1" && m_ImportSettings.m_DescTextFormat != DescTextFormat.LineByLineWithFont && m_ImportSettings.m_DescTextFormat != DescTextFormat.LineByLineWithFontAndType)
                         {
-                            m_ImportSettings.m_DescTextFormat = DescTextFormat.Desc3;
+                            m_ImportSettings.m_DescTextFormat = DescTextFormat.LineByLine;
                         }
                     }
                     // The numeric id is compared directly, so TraceText changes the format only
@@ -139,7 +139,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     // Once any description title has been seen, a later title that resolves to a
                     // non-string field ends the whole header parse with an error.
-                    if (bMatchAnyField && bMatchStringField && field.m_nType != dbType.dbText)
+                    if (bMatchAnyField && bMatchStringField && field.m_nType != dbType.dbText && field.m_nType != dbType.dbLongBinary)
                     {
                         return SlpErrCode.TextFormatError;
                     }

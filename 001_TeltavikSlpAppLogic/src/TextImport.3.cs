@@ -583,6 +583,7 @@ namespace Teltavik.Slp.AppLogic
 			switch (impField.m_DbField.m_nType)
 			{
 				case dbType.dbText:
+				case dbType.dbLongBinary:
 					// CAS-39965.3.2.1
 					// do NOT use EmzLib.Mulilang.StrSpecialConvert to convert escaped characters
 					aRecordValues.Add(sValue);

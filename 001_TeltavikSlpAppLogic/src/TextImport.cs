@@ -773,7 +773,7 @@ namespace Teltavik.Slp.AppLogic
 			// conversion. Non-empty results are then passed through the allergen decoration, and
 			// its output is returned instead.
 			if (field.m_DbField != null
-				 && field.m_DbField.m_nType == dbType.dbText
+				 && field.m_DbField.m_nType == dbType.dbLongBinary
 				 && m_ImportSettings.m_nImportData != (int)SlpDataTableId.StoreSettings)
 			{
 				string result = string.Empty;

@@ -78,6 +78,17 @@ namespace SlpService.Tests
 		}
 
 		[Fact]
+		public void ScaleDriverImportsPluDescriptions()
+		{
+			string sFile = WriteFile("PluDesc.csv", "Plu_No,DescText,UnitPrice,CostPrice", "2001,Carrots,199,90");
+			Tuple<string, string> run = RunDriver("importtextfile", "-u", "-c", "-fPLU", sFile);
+			Assert.Equal("", run.Item1);
+			DataTable plus;
+			Assert.Equal(SlpErrCode.OK, m_server.Client.GetTable(SlpDataTableId.PLU).Get(out plus));
+			Assert.Equal("Carrots", SlpDescTextUtils.GetAsText(plus.Rows.Find(2001)["DescText"] as string));
+		}
+
+		[Fact]
 		public void ScaleDriverLogsAMissingFileOrFieldAsItsOwnErrorAndImportsNothing()
 		{
 			string[] aBefore = ReadPlus();
