@@ -8,7 +8,7 @@ namespace SlpServerHost
 {
 	/// <summary>
 	/// Window showing whether the SLP server service runs. ServerHost creates it once and shows or
-	/// hides it from the tray menu, so closing it only hides it.
+	/// hides it from the tray menu, so the user's close only hides it.
 	/// </summary>
 	public class ServerStatus : FormEx
 	{
@@ -34,7 +34,7 @@ namespace SlpServerHost
 			MinimizeBox = false;
 			StartPosition = FormStartPosition.CenterScreen;
 			Text = "Server Status";
-			Closing += new System.ComponentModel.CancelEventHandler(ServerStatus_Closing);
+			FormClosing += new FormClosingEventHandler(ServerStatus_Closing);
 			ResourceManage.ChangeControlText(this.Controls);
 			Text = ResourceManage.GetString(Text);
 		}
@@ -53,8 +53,12 @@ namespace SlpServerHost
 			Close();
 		}
 
-		private void ServerStatus_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void ServerStatus_Closing(object sender, FormClosingEventArgs e)
 		{
+			// Only a close by the user (its close box or Close button) hides the window; Application.Exit from the
+			// tray menu's Exit closes it.
+			if (e.CloseReason != CloseReason.UserClosing)
+				return;
 			e.Cancel = true;
 			Hide();
 			ServerHost.menuItemServerStatus.Enabled = true;
