@@ -464,12 +464,12 @@ namespace Teltavik.Slp.SlpClientTools
 				}
 				else
 				{
-					g.DrawString( td.InnerText, font, brushFore, sRectangle, sFormat );
+					DrawString( g, td.InnerText, font, brushFore, sRectangle, sFormat );
 				}
 			}
 			else
 			{
-				g.DrawString( td.InnerText, font, brushFore, sRectangle, sFormat );
+				DrawString( g, td.InnerText, font, brushFore, sRectangle, sFormat );
 			}
 			
 			brushFore.Dispose();
@@ -512,18 +512,18 @@ namespace Teltavik.Slp.SlpClientTools
                     {
                         string chStr = "#";
                         string[] strings = node.InnerText.Split(chStr.ToCharArray());
-                        g.DrawString(strings[0], printFont, brush, x, y);
-                        g.DrawString("               ", printFont, brush, x + 50, y);
-                        g.DrawString(strings[1], Teltavik.Slp.Utils.SlpUtils.GetReportFont(24f), brush, x + 80, y - 4);
+                        DrawString(g, strings[0], printFont, brush, x, y);
+                        DrawString(g, "               ", printFont, brush, x + 50, y);
+                        DrawString(g, strings[1], Teltavik.Slp.Utils.SlpUtils.GetReportFont(24f), brush, x + 80, y - 4);
                     }
                     else
                     {
-                        g.DrawString(node.InnerText, printFont, brush, x, y);
+                        DrawString(g, node.InnerText, printFont, brush, x, y);
                     }
                 }
                 else
                 {
-                    g.DrawString(node.InnerText, printFont, brush, x, y);
+                    DrawString(g, node.InnerText, printFont, brush, x, y);
                 }
 			}
 			brush.Dispose();

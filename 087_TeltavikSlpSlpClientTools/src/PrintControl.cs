@@ -157,7 +157,15 @@ namespace Teltavik.Slp.SlpClientTools
                         this.printDocument.PrintController = new System.Windows.Forms.PrintControllerWithStatusDialog(mpController);
                     }
 
+                    // Mono's PrintPreviewControl prints into a PrintControllerWithStatusDialog it finds on the document,
+                    // but takes the pages from its own controller, which it puts there (and leaves) only in place of
+                    // another kind: under Mono the document goes to it, and comes back, with a plain printer controller.
+                    bool bMono = Type.GetType("Mono.Runtime") != null;
+                    if (bMono)
+                        this.printDocument.PrintController = new System.Drawing.Printing.StandardPrintController();
                     this.printPreviewDialog.ShowDialog();
+                    if (bMono)
+                        this.printDocument.PrintController = new System.Drawing.Printing.StandardPrintController();
                 }
                 catch
                 {
@@ -294,6 +302,13 @@ namespace Teltavik.Slp.SlpClientTools
             {
                 Graphics g = ev.Graphics;
                 g.PageUnit = System.Drawing.GraphicsUnit.Millimeter;
+                // Under Mono the strings are drawn in the surface's own unit: see PrintElement.monoUnitsPerMm.
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    bool bPreview = this.printDocument.PrintController.IsPreview;
+                    PrintElement.monoUnit = bPreview ? GraphicsUnit.Pixel : GraphicsUnit.Point;
+                    PrintElement.monoUnitsPerMm = (bPreview ? g.DpiX : 72f) / (float)PrintElement.INCH_MM;
+                }
                 bool hasMorePages = false;
                 PrintElement xmlRoot = null;
                 int paperSizeHeight;
@@ -328,13 +343,13 @@ namespace Teltavik.Slp.SlpClientTools
                 // Paper sizes are in hundredths of an inch, and integer division runs before the
                 // mm factor. For example, a height of 1100 gives 11 * 25.4 = 279.4, rounded to
                 // 279, so the footer sits at y = 274 mm.
-                g.DrawString(ResourceManage.GetString("Page:") + " " + PrintControl.pageCounter + ResourceManage.GetString("/Total:") + " " + xmlRoot.totalPage,
+                PrintElement.DrawString(g, ResourceManage.GetString("Page:") + " " + PrintControl.pageCounter + ResourceManage.GetString("/Total:") + " " + xmlRoot.totalPage,
                     printFont,
                     brush,
                     (float)(10),
                     (float)(Convert.ToInt32(paperSizeHeight / 100 * 25.4) - 5));
 
-                g.DrawString(ResourceManage.GetString("Printed:") + " " + DateTime.Now.ToShortDateString(),
+                PrintElement.DrawString(g, ResourceManage.GetString("Printed:") + " " + DateTime.Now.ToShortDateString(),
                     printFont,
                     brush,
                     (float)(Convert.ToInt32(paperSizeWidth / 100 * 25.4) - 50),
@@ -351,6 +366,10 @@ namespace Teltavik.Slp.SlpClientTools
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                PrintElement.monoUnitsPerMm = 0;
             }
         }
 

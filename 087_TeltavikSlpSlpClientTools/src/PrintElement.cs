@@ -137,6 +137,41 @@ namespace Teltavik.Slp.SlpClientTools
 		public int totalPage = 1;
 
 		/// <summary>
+		/// Under Mono, libgdiplus places a string at its origin in the surface's own unit (points on paper, pixels
+		/// on a preview page) whatever PageUnit says, and clips it to its rectangle taken in PageUnit, so text
+		/// given in millimetres lands elsewhere or not at all. While PrintControl draws a page under Mono these
+		/// hold that unit and how many of it make a millimetre, and DrawString draws in it; else (0) as given.
+		/// </summary>
+		public static float monoUnitsPerMm = 0;
+		public static GraphicsUnit monoUnit = GraphicsUnit.Pixel;
+
+		public static void DrawString(Graphics g, string s, Font font, Brush brush, RectangleF rect, StringFormat format)
+		{
+			if (monoUnitsPerMm == 0)
+			{
+				g.DrawString(s, font, brush, rect, format);
+				return;
+			}
+			GraphicsUnit unit = g.PageUnit;
+			g.PageUnit = monoUnit;
+			g.DrawString(s, font, brush, new RectangleF(rect.X * monoUnitsPerMm, rect.Y * monoUnitsPerMm, rect.Width * monoUnitsPerMm, rect.Height * monoUnitsPerMm), format);
+			g.PageUnit = unit;
+		}
+
+		public static void DrawString(Graphics g, string s, Font font, Brush brush, float x, float y)
+		{
+			if (monoUnitsPerMm == 0)
+			{
+				g.DrawString(s, font, brush, x, y);
+				return;
+			}
+			GraphicsUnit unit = g.PageUnit;
+			g.PageUnit = monoUnit;
+			g.DrawString(s, font, brush, x * monoUnitsPerMm, y * monoUnitsPerMm);
+			g.PageUnit = unit;
+		}
+
+		/// <summary>
 		/// 생성자
 		/// </summary>
 		/// <param name="xml_node">해당 Element의 Xml 정보</param>

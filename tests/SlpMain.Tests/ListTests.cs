@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -114,6 +115,106 @@ namespace SlpMain.Tests
 				Assert.Equal(new[] { "1234", "250", "100", "150" }, Body(data).Single());
 				Assert.Single(aPages);
 				Assert.True(Drawn(aPages[0]));
+			}
+		}
+
+		/// <summary>Whether the band of the page between two heights (in millimetres from the top) holds anything drawn.</summary>
+		private static bool Ink(Image page, double dTopMm, double dBottomMm)
+		{
+			Bitmap bitmap = new Bitmap(page);
+			// the preview's pages are drawn at the screen's 96 dpi
+			double dPxPerMm = 96 / 25.4;
+			for (int y = (int)(dTopMm * dPxPerMm); y < (int)(dBottomMm * dPxPerMm); y++)
+				for (int x = 0; x < bitmap.Width; x += 2)
+					if (bitmap.GetPixel(x, y).GetBrightness() < 0.5)
+						return true;
+			return false;
+		}
+
+		/// <summary>The words of a PDF's first page with their heights on it (in millimetres), as pdftotext finds them.</summary>
+		private static Tuple<string, double>[] Words(string sPdf)
+		{
+			System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("pdftotext", "-bbox -f 1 -l 1 \"" + sPdf + "\" -");
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(info))
+			{
+				XmlDocument html = new XmlDocument();
+				html.LoadXml(process.StandardOutput.ReadToEnd().Replace("<!DOCTYPE", "<!--").Replace("dtd\">", "dtd\" -->"));
+				process.WaitForExit();
+				return html.GetElementsByTagName("word").Cast<XmlElement>()
+					.Select(w => Tuple.Create(w.InnerText, double.Parse(w.GetAttribute("yMax"), System.Globalization.CultureInfo.InvariantCulture) * 25.4 / 72)).ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The list's preview window shows its page, and the printout on the PDF printer holds the page: the title at
+		/// the top, the column heads and a row per PLU below it, the footer at the bottom (sizes in millimetres).
+		/// </summary>
+		[Fact]
+		public void PluListPreviewAndPrintoutHoldTheRows()
+		{
+			using (MainWindow main = new MainWindow())
+			{
+				OfferLists(main);
+				Form plus = main.Open("Add/Modify/Delete PLUs");
+				foreach (string[] aPlu in new[] { new[] { "1234", "250", "100" }, new[] { "1235", "300", "120" } })
+				{
+					main.Click(plus, "Add");
+					main.Edit(main.Active(), "Plu_No", aPlu[0]);
+					main.Edit(main.Active(), "UnitPrice", aPlu[1]);
+					main.Edit(main.Active(), "CostPrice", aPlu[2]);
+					main.Click(main.Active(), "Save");
+				}
+				Form list = main.Open("PLU Profit List");
+
+				// the preview window's pages, once it has made them (copied: closing it disposes them)
+				Bitmap[] aPages = null;
+				int nTicks = 0;
+				main.m_dialog = f =>
+				{
+					if (!(f is PrintPreviewDialog preview))
+						return false;
+					PreviewPageInfo[] aMade = (PreviewPageInfo[])typeof(PrintPreviewControl).GetField("page_infos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(preview.PrintPreviewControl);
+					aPages = aMade?.Select(i => new Bitmap(i.Image)).ToArray();
+					if (aPages != null || ++nTicks > 100)
+						preview.Close();
+					return true;
+				};
+				main.Click(list, "Preview");
+				main.m_dialog = null;
+				Assert.NotNull(aPages);
+				Bitmap page = Assert.Single(aPages);
+				// title (8), heads (20 to 32), two rows of 6, footer (274); nothing between
+				Assert.True(Ink(page, 6, 14), "title");
+				Assert.True(Ink(page, 21, 31), "heads");
+				Assert.True(Ink(page, 33, 37), "row 1");
+				Assert.True(Ink(page, 39, 43), "row 2");
+				Assert.False(Ink(page, 46, 272), "between");
+				Assert.True(Ink(page, 273, 281), "footer");
+
+				// printed: the PDF printer's new file
+				string sPdfDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+				string[] aBefore = Directory.Exists(sPdfDir) ? Directory.GetFiles(sPdfDir, "*.pdf") : new string[0];
+				main.Click(list, "Print");
+				Tuple<string, double>[] aWords = null;
+				for (int i = 0; i < 120 && aWords == null; i++)
+				{
+					System.Threading.Thread.Sleep(500);
+					foreach (string sPdf in Directory.Exists(sPdfDir) ? Directory.GetFiles(sPdfDir, "*.pdf").Except(aBefore) : new string[0])
+					{
+						Tuple<string, double>[] aFound = Words(sPdf);
+						if (aFound.Any(w => w.Item1 == "Printed:") && aFound.Any(w => w.Item1 == "1235"))
+							aWords = aFound;
+					}
+				}
+				Assert.True(aWords != null, "no printout in " + sPdfDir);
+				Func<string, double> at = sWord => aWords.First(w => w.Item1 == sWord).Item2;
+				Assert.InRange(at("PLU"), 8, 14);
+				Assert.InRange(at("CostPrice"), 20, 32);
+				Assert.InRange(at("1234"), 32, 38);
+				Assert.InRange(at("1235"), 38, 44);
+				Assert.InRange(at("Printed:"), 274, 281);
 			}
 		}
 
