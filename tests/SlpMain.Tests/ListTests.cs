@@ -119,9 +119,8 @@ namespace SlpMain.Tests
 		}
 
 		/// <summary>Whether the band of the page between two heights (in millimetres from the top) holds anything drawn.</summary>
-		private static bool Ink(Image page, double dTopMm, double dBottomMm)
+		private static bool Ink(Bitmap bitmap, double dTopMm, double dBottomMm)
 		{
-			Bitmap bitmap = new Bitmap(page);
 			// the preview's pages are drawn at the screen's 96 dpi
 			double dPxPerMm = 96 / 25.4;
 			for (int y = (int)(dTopMm * dPxPerMm); y < (int)(dBottomMm * dPxPerMm); y++)
@@ -168,7 +167,8 @@ namespace SlpMain.Tests
 				}
 				Form list = main.Open("PLU Profit List");
 
-				// the preview window's pages, once it has made them (copied: closing it disposes them)
+				// the preview window's pages (Mono's PrintPreviewControl keeps them in page_infos), once it has made them
+				// (copied: closing it disposes them)
 				Bitmap[] aPages = null;
 				int nTicks = 0;
 				main.m_dialog = f =>

@@ -33,7 +33,7 @@ namespace SlpService.Tests
 							SlpServerHost.ServerHost.menuItemServerStatus.PerformClick();
 						else if (nTick == 2)
 						{
-							Form status = (Form)Application.OpenForms["ServerStatus"] ?? FindStatus();
+							Form status = FindStatus();
 							status.Close();
 							bHiddenByClose = !status.IsDisposed && !status.Visible && SlpServerHost.ServerHost.menuItemServerStatus.Enabled;
 							SlpServerHost.ServerHost.menuItemServerStatus.PerformClick();
