@@ -98,12 +98,22 @@ namespace GrapeCity.Tests
         public void ImageExport_TiffHoldsOneFrameAPage()
         {
             var pngPages = RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Png }).Count;
-            var tiff = RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Tiff });
-
-            using (var image = System.Drawing.Image.FromStream(new MemoryStream(tiff.Single().ToArray())))
+            // Into a file, as a caller saves it (the writer's stream is the generator's to flush and close).
+            var file = Path.Combine(Path.GetTempPath(), "ExppdfTests-" + Guid.NewGuid().ToString("N") + ".tiff");
+            try
             {
-                Assert.Equal(ImageFormat.Tiff.Guid, image.RawFormat.Guid);
-                Assert.Equal(pngPages, image.GetFrameCount(FrameDimension.Page));
+                new ImageRendering(FontsFactory.Instance, null, new ImageRendering.ExportSettings())
+                    .Render(Processed(12), i => File.Create(file), new ImageRenderingSettings { OutputFormat = ImageFormats.Tiff });
+
+                using (var image = System.Drawing.Image.FromStream(new MemoryStream(File.ReadAllBytes(file))))
+                {
+                    Assert.Equal(ImageFormat.Tiff.Guid, image.RawFormat.Guid);
+                    Assert.Equal(pngPages, image.GetFrameCount(FrameDimension.Page));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
 

@@ -39,13 +39,11 @@ namespace GrapeCity.Documents.Imaging
     public class GcTiffWriter : IDisposable
     {
         private readonly Stream _stream;
-        private readonly bool _leaveOpen;
         private readonly List<Bitmap> _frames = new List<Bitmap>();
 
         public GcTiffWriter(Stream stream, bool leaveOpen, bool bigTiff)
         {
             _stream = stream;
-            _leaveOpen = leaveOpen;
         }
 
         public TiffFrameSettings DefaultFrameSettings { get; set; } = new TiffFrameSettings();
@@ -55,8 +53,9 @@ namespace GrapeCity.Documents.Imaging
         public void AppendFrame(BilevelBitmap bitmap) => _frames.Add(new Bitmap(bitmap.Bitmap));
 
         /// <summary>Encodes the frames, one page directory each (LibTiff.NET: libgdiplus cannot add frames to a TIFF),
-        /// as 8-bit RGBA at the bitmaps' resolution, and closes the stream unless left open. CCITT compression is
-        /// for bilevel pages only: these RGBA pages take LZW instead.</summary>
+        /// as 8-bit RGBA at the bitmaps' resolution. The stream stays open: both callers flush and close it themselves
+        /// (the page TIFF generator after this). CCITT compression is for bilevel pages only: these RGBA pages take LZW
+        /// instead.</summary>
         public void Dispose()
         {
             if (_frames.Count > 0)
@@ -77,8 +76,6 @@ namespace GrapeCity.Documents.Imaging
                     f.Dispose();
                 _frames.Clear();
             }
-            if (!_leaveOpen)
-                _stream.Dispose();
         }
 
         private static void WriteFrame(BitMiracle.LibTiff.Classic.Tiff tiff, Bitmap frame, int page, int pages, int compression)
