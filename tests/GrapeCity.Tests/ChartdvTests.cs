@@ -108,6 +108,14 @@ namespace GrapeCity.Tests
                 var columns = BlueColumns(bitmap);
                 Assert.Equal(2, columns.Count);
                 Assert.InRange(columns[0] / (double)columns[1], 2.3, 2.7);
+
+                // The category labels and under them the axis title stand below the plot: two bands of dark text under
+                // the columns (the labels were laid out above the plot and drawn over the columns, the title off the chart).
+                int plotBottom = Enumerable.Range(0, bitmap.PixelHeight).Last(y => Enumerable.Range(0, bitmap.PixelWidth)
+                    .Any(x => { var c = bitmap.GetPixel(x, y); return c.B > 200 && c.R < 60 && c.G < 60; }));
+                var textRows = Enumerable.Range(plotBottom + 1, bitmap.PixelHeight - plotBottom - 1).Select(y => Enumerable.Range(0, bitmap.PixelWidth)
+                    .Any(x => { var c = bitmap.GetPixel(x, y); return c.R < 80 && c.G < 80 && c.B < 80; })).ToList();
+                Assert.Equal(2, textRows.Where((dark, i) => dark && (i == 0 || !textRows[i - 1])).Count());
             }
         }
 

@@ -1048,7 +1048,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			context.SetPlane(Vector3d.Zero, AxisWorldVector, AxisExtentVector);
 			// Unit vectors are projected to screen. An axis running more vertically than
 			// horizontally gets its labels on the left or right; otherwise they go top or bottom.
-			// Opposite flips the side for vertical axes.
+			// Opposite flips the side for vertical axes. The extent points to the labels' side, and screen Y
+			// runs down: an extent with a positive Y puts them below.
 			PointF[] points = context.TransformPoints(new PointF[3]
 			{
 				new PointF(0f, 0f),
@@ -1064,7 +1065,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 			else
 			{
-				labelsPosition = ((extentVector.Y > 0f) ? ElementsPosition.Top : ElementsPosition.Bottom);
+				labelsPosition = ((extentVector.Y > 0f) ? ElementsPosition.Bottom : ElementsPosition.Top);
 			}
 			if (Visible && !Host.HideWallsAndAxes)
 			{
