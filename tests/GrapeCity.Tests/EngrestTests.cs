@@ -1,9 +1,16 @@
 using System;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Document;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
+using UglyToad.PdfPig;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -40,6 +47,49 @@ namespace GrapeCity.Tests
             {
                 File.Delete(copy);
             }
+        }
+
+        /// <summary>
+        /// A CSV data set's empty CommandText goes through the RDLX-JSON copy: loaded again, the copy renders what the
+        /// RDLX renders (its query text read back null, and the report-wide count over the data set ended the render in
+        /// a NullReferenceException). The render begins behind the licence check, in PageDocument.GetRenderableReport, as
+        /// ViewwinTests does.
+        /// </summary>
+        [Fact]
+        public void PageReport_RdlxJsonCopyOfACsvDataSetRendersAsTheRdlx()
+        {
+            var report = new PageReport(new StringReader(File.ReadAllText(DataFile("webclassic-csv.rdlx")).Replace("<Table Name=",
+                "<Textbox Name=\"CountBox\"><Value>=\"Cars: \" &amp; Count(Fields!Model.Value, \"FromCsv\")</Value><Top>0.5in</Top><Width>2in</Width><Height>0.25in</Height></Textbox><Table Name=")));
+            // Both copies beside cars.csv, which the data source names by a relative path.
+            var name = DataFile("EngrestTests-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                report.Save(new FileInfo(name + ".rdlx"));
+                report.Save(new FileInfo(name + ".rdlx-json"));
+
+                var text = PdfText(name + ".rdlx");
+                Assert.Contains("Cars: 2", text);
+                Assert.Equal(text, PdfText(name + ".rdlx-json"));
+            }
+            finally
+            {
+                File.Delete(name + ".rdlx");
+                File.Delete(name + ".rdlx-json");
+            }
+        }
+
+        private static string PdfText(string file)
+        {
+            var document = new PageDocument(new PageReport(new FileInfo(file)));
+            var report = (IReport)typeof(PageDocument).GetMethod("GetRenderableReport", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool), typeof(bool) }, null)
+                .Invoke(document, new object[] { false, false });
+            var streams = new MemoryStreamProvider();
+            ((IRenderingExtension)Activator.CreateInstance(typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Export.Pdf.Page.PdfRenderingExtension", true)))
+                .Render(report, streams, new NameValueCollection());
+            var bytes = new MemoryStream();
+            using (var stream = streams.GetPrimaryStream().OpenStream()) { stream.Position = 0; stream.CopyTo(bytes); }
+            using (var pdf = PdfDocument.Open(bytes.ToArray()))
+                return string.Concat(pdf.GetPages().Select(p => p.Text));
         }
 
         [Fact]

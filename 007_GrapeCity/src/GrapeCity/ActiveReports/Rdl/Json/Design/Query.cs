@@ -5,7 +5,9 @@ namespace GrapeCity.ActiveReports.Rdl.Json.Design
 	/// </summary>
 	public class Query
 	{
-		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo CommandText { get; set; }
+		/// <summary>Empty unless read: the writer leaves an empty command text out, and the report model's Query holds an
+		/// empty one, never null (the data engine reads it).</summary>
+		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo CommandText { get; set; } = global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.EmptyString;
 		public global::GrapeCity.ActiveReports.PageReportModel.QueryCommandType CommandType { get; set; }
 		public string DataSourceName { get; set; }
 		public global::GrapeCity.ActiveReports.PageReportModel.QueryParameter[] QueryParameters { get; set; }
