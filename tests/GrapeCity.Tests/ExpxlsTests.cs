@@ -27,11 +27,14 @@ namespace GrapeCity.Tests
     {
         private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
 
-        private static IReport Process(int rows)
+        /// <param name="title">The page header's value in place of pages.rdlx's "Car list".</param>
+        private static IReport Process(int rows, string title = null)
         {
             var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
-            var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator)
-                .DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "pages.rdlx")));
+            var report = title == null
+                ? new PersistenceFilter(ReportComponentFactory.Instance, null, locator).DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "pages.rdlx")))
+                : PersistenceFilter.DeserializeRoot(new StringReader(File.ReadAllText(Path.Combine(DataFolder, "pages.rdlx"))
+                    .Replace("<Value>Car list</Value>", "<Value>" + System.Security.SecurityElement.Escape(title) + "</Value>")), locator);
             var cars = new DataTable();
             cars.Columns.Add("Make");
             cars.Columns.Add("Price", typeof(int));
@@ -93,6 +96,22 @@ namespace GrapeCity.Tests
             Assert.Contains("Car1", first);
             Assert.DoesNotContain("Car12", first);
             Assert.Contains("Car12", Rows(book.GetSheetAt(book.NumberOfSheets - 1)).SelectMany(r => r));
+        }
+
+        /// <summary>
+        /// A page header with the total page count, a page a sheet: each sheet reads its page number of the total (the
+        /// first sheet, written before the layout had counted the pages, read "Sheet 1 / ?").
+        /// </summary>
+        [Theory]
+        [InlineData("Xls")]
+        [InlineData("Xlsx")]
+        public void ExcelRenderingExtension_WritesTheTotalPageCountOnEverySheet(string format)
+        {
+            var book = Export(Process(12, "=\"Sheet \" & Globals!PageNumber & \" / \" & Globals!TotalPages"),
+                new NameValueCollection { ["FileFormat"] = format, ["SheetMode"] = "PagePerSheet" }, out _);
+
+            Assert.Equal(3, book.NumberOfSheets);
+            Assert.Equal(new object[] { "Sheet 1 / 3", "Sheet 2 / 3", "Sheet 3 / 3" }, Enumerable.Range(0, 3).Select(i => Rows(book.GetSheetAt(i))[0][0]));
         }
 
         [Fact]

@@ -106,10 +106,10 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
       var layoutInfo = new LayoutInfo(report, targetDevice, _metricsProvider);
       var layout = LayoutEngineFactory.GetLayoutEngine().BuildReportLayout(layoutInfo);
       var evalSettings = new EvaluationSettings { EvaluationMessage = layout.EvaluationMessage, EvaluationPosition = report.EvaluationPosition };
-      // Pages are buffered into a list only when the report has delayed visibility, style or page
-      // name, so that later pages can settle earlier ones before sheets are built; otherwise the
-      // layout pages stay lazy and are pulled as sheets are written.
-      var canUseStreaming = report.HasDelayedVisibility() || report.HasDelayedStyle() || report.HasDelayedPageName();
+      // Pages are buffered into a list only when the report has delayed visibility, style, value
+      // (the total page count ...) or page name, so that later pages can settle earlier ones before
+      // sheets are built; otherwise the layout pages stay lazy and are pulled as sheets are written.
+      var canUseStreaming = report.HasDelayedVisibility() || report.HasDelayedStyle() || report.HasDelayedContent() || report.HasDelayedPageName();
       IEnumerable<ILayoutPage> pages = layout.Pages.WithCancellation(cancel);
       if (canUseStreaming)
       {
