@@ -40,8 +40,9 @@ namespace Example
             {
                 page = Reports.PageReport(file, cars);
             }
-            catch (ReportException e)
+            catch (Exception e) when (e is ReportException || e is System.Xml.XmlException)
             {
+                // A file that is no XML at all ends in the reader's XmlException, any other that is no report in the library's.
                 Console.Error.WriteLine(file + ": " + e.Message);
                 return 2;
             }

@@ -125,6 +125,15 @@ namespace GrapeCity.Tests
             finally { Console.SetError(old); }
             Assert.Contains("notareport.rdlx: Unrecognized file format.", error.ToString());
             Assert.Contains("There is no license detected for the SectionReport component.", error.ToString());
+
+            // A plain text file is no XML: the reader's message, the same exit.
+            var notes = Path.Combine(Path.GetTempPath(), "ViewwinTests-" + Guid.NewGuid().ToString("N") + ".txt");
+            File.WriteAllText(notes, "Notes, not a report.");
+            error = new StringWriter();
+            Console.SetError(error);
+            try { Assert.Equal(2, Example.Program.Main(new[] { "viewer", notes })); }
+            finally { Console.SetError(old); File.Delete(notes); }
+            Assert.Contains(Path.GetFileName(notes) + ": Data at the root level is invalid", error.ToString());
         }
     }
 }
