@@ -77,6 +77,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
             // Guards against a second Dispose, which would dispose the bindings and tooltip again.
             if (_disposed)
                 return;
+            // At the end of the process the finalizer of the ToolStripControlHost that hosts this box disposes it
+            // (as disposing): the window work (the toolbar's relayout, measuring fonts finalized already) is left out.
+            disposing &= !Environment.HasShutdownStarted;
 
             if (disposing)
             {
