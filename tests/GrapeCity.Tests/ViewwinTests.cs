@@ -113,6 +113,59 @@ namespace GrapeCity.Tests
             }
         }
 
+        /// <summary>
+        /// Example.exe viewer from its start, in a process of its own, its licence dialog answered OK as a user does (a
+        /// small host compiled here runs the program's Main and presses the dialog's OK): the licence provider ends the
+        /// program, exit 0. At that end Mono finalizes the toolbar's zoom box host, which disposed the box: the relayout
+        /// crashed the process (FATAL UNHANDLED EXCEPTION, exit 255) in about every other run, hence several runs.
+        /// </summary>
+        [Fact]
+        public void ExampleViewerEndsAsItsLicenceProviderEndsIt()
+        {
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            var host = Path.Combine(folder, "ViewwinTests-" + Guid.NewGuid().ToString("N") + ".exe");
+            var parameters = new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Windows.Forms.dll", Path.Combine(folder, "Example.exe") }, host) { GenerateExecutable = true };
+            var compiled = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, @"
+using System.Linq;
+using System.Windows.Forms;
+static class Host
+{
+    [System.STAThread]
+    static int Main(string[] args)
+    {
+        var ok = new Timer { Interval = 200 };
+        ok.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == ""LicenseDialog"")
+            .SelectMany(f => f.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>().Concat(new[] { c })))
+            .OfType<Button>().Where(b => b.Text == ""OK"").ToList().ForEach(b => b.PerformClick());
+        ok.Start();
+        return Example.Program.Main(args);
+    }
+}");
+            Assert.False(compiled.Errors.HasErrors, string.Join("\n", compiled.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
+            try
+            {
+                for (int run = 0; run < 4; run++)
+                {
+                    var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + host + "\" viewer")
+                        { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+                    start.EnvironmentVariables["MONO_IOMAP"] = "all";
+                    using (var process = System.Diagnostics.Process.Start(start))
+                    {
+                        var output = process.StandardOutput.ReadToEndAsync();
+                        var error = process.StandardError.ReadToEnd();
+                        Assert.True(process.WaitForExit(120000));
+                        Assert.Contains("Page report: pages", output.Result);
+                        Assert.DoesNotContain("FATAL", error);
+                        Assert.Equal(0, process.ExitCode);
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(host);
+            }
+        }
+
         [Fact]
         public void ExampleEndsWithUsageOrTheLibrarysMessageForAFileThatIsNoReport()
         {
