@@ -10,6 +10,9 @@ using System.Threading.Tasks;
 using GrapeCity.ActiveReports.VisualStudio.Converter;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.Adapters;
+using Microsoft.CodeAnalysis;
+using Microsoft.CodeAnalysis.CSharp;
+using Microsoft.CodeAnalysis.VisualBasic;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -180,7 +183,9 @@ namespace GrapeCity.Tests
         // The upgrade converter as the package's converter service runs it on one project (ArReportConverter.ConvertProjectAsync,
         // with the integration's serializer): the project and item adapters, project edits, project task and package updater
         // stand for what Visual Studio hands in.
-        private (ArReportConverter, IProjectAdapter) Converter(Ui ui, List<string> edits, params string[] files)
+        private const string CSharp = "{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}", VisualBasic = "{B5E9BD33-6D3E-4B5D-925E-8A43B79820B4}";
+
+        private (ArReportConverter, IProjectAdapter) Converter(Ui ui, List<string> edits, string language, params string[] files)
         {
             IProjectAdapter project = null;
             var children = files.Skip(1).Select(child => Vs<IProjectItemAdapter>.Of(new Dictionary<string, Func<object[], object>>
@@ -196,7 +201,7 @@ namespace GrapeCity.Tests
             project = Vs<IProjectAdapter>.Of(new Dictionary<string, Func<object[], object>>
             {
                 ["Name"] = _ => "Shop", ["FullName"] = _ => Path.Combine(_dir, "Shop.csproj"), ["FileName"] = _ => Path.Combine(_dir, "Shop.csproj"),
-                ["Kind"] = _ => Kind, ["GetItems"] = _ => items, ["GetLanguage"] = _ => "{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}",
+                ["Kind"] = _ => Kind, ["GetItems"] = _ => items, ["GetLanguage"] = _ => language,
                 ["DefaultNamespace"] = _ => "Shop", ["HasCodeModel"] = _ => true,
             });
             var solution = Vs<ISolutionAdapter>.Of(new Dictionary<string, Func<object[], object>>
@@ -228,7 +233,7 @@ namespace GrapeCity.Tests
             var code = Write("Invoice.cs", OldCodeBehind);
             var edits = new List<string>();
             var ui = new Ui { Confirm = true };
-            var (converter, project) = Converter(ui, edits, rpx, code);
+            var (converter, project) = Converter(ui, edits, CSharp, rpx, code);
 
             var result = await converter.ConvertProjectAsync(project, null);
             Assert.Empty(ui.Errors);
@@ -241,6 +246,41 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "CloseDocument Invoice.rpx", "CloseDocument Invoice.cs", "DeleteItem Invoice.cs", "DeleteItem Invoice.rpx", "AddCodeBasedReportToProject Invoice.cs" }, edits);
         }
 
+        // An old code-behind that declares none of its layout's controls and reaches them by name: the converter asks the
+        // serializer for the layout's member declarations and writes them into the class, so the converted file compiles
+        // (C# and VB, each through its own report kind).
+        [Theory]
+        [InlineData(CSharp, "Invoice.cs",
+            "using CalroRenamics.ActiveReports;\r\n\r\nnamespace Shop\r\n{\r\n\tpublic class Invoice : ActiveReport\r\n\t{\r\n" +
+            "\t\tpublic Invoice()\r\n\t\t{\r\n\t\t\tInitializeReport();\r\n\t\t\tthis.txtTotal.OutputFormat = \"#,##0\";\r\n\t\t}\r\n\r\n" +
+            "\t\tprivate void InitializeReport()\r\n\t\t{\r\n\t\t\tthis.LoadLayout(this.GetType(), \"Shop.Invoice.rpx\");\r\n\t\t}\r\n\t}\r\n}\r\n")]
+        [InlineData(VisualBasic, "Invoice.vb",
+            "Imports CalroRenamics.ActiveReports\r\n\r\nPublic Class Invoice\r\n\tInherits ActiveReport\r\n\r\n" +
+            "\tPublic Sub New()\r\n\t\tMyBase.New()\r\n\t\tInitializeReport()\r\n\t\tMe.txtTotal.OutputFormat = \"#,##0\"\r\n\tEnd Sub\r\n\r\n" +
+            "#Region \"ActiveReports Designer generated code\"\r\n\tPublic Sub InitializeReport()\r\n\t\tMe.LoadLayout(Me.GetType, \"Shop.Invoice.rpx\")\r\n\tEnd Sub\r\n#End Region\r\n\r\nEnd Class\r\n")]
+        public async Task CodeBehindThatDeclaresNoControlsIsConvertedToCodeThatCompiles(string language, string name, string oldCode)
+        {
+            var rpx = InvoiceRpx();
+            var code = Write(name, oldCode);
+            var ui = new Ui { Confirm = true };
+            var (converter, project) = Converter(ui, new List<string>(), language, rpx, code);
+
+            Assert.True((await converter.ConvertProjectAsync(project, null)).Success);
+            Assert.Empty(ui.Errors);
+            var converted = File.ReadAllText(code);
+            var references = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location))
+                .GroupBy(a => a.GetName().Name).Select(g => MetadataReference.CreateFromFile(g.First().Location))
+                .Append(MetadataReference.CreateFromFile(Assembly.Load("Microsoft.VisualBasic, Version=10.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a").Location));
+            Compilation compilation = language == CSharp
+                ? CSharpCompilation.Create("Shop", new[] { CSharpSyntaxTree.ParseText(converted) }, references, new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary))
+                : (Compilation)VisualBasicCompilation.Create("Shop", new[] { VisualBasicSyntaxTree.ParseText(converted) }, references, new VisualBasicCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+            using (var ms = new MemoryStream())
+            {
+                var result = compilation.Emit(ms);
+                Assert.True(result.Success, converted + "\n" + string.Join("\n", result.Diagnostics.Where(d => d.Severity == DiagnosticSeverity.Error)));
+            }
+        }
+
         // A layout that the integration's serializer cannot write falls back to the converter's designer host, whose section
         // root designer stands behind the designer's licence (the test begins behind it, as SecdesTests): the item fails, the
         // converter shows it, raises OnFail and goes on, the code file left as it was and the project untouched.
@@ -251,7 +291,7 @@ namespace GrapeCity.Tests
             var code = Write("Invoice.cs", OldCodeBehind);
             var ui = new Ui { Confirm = true };
             var edits = new List<string>();
-            var (converter, project) = Converter(ui, edits, rpx, code);
+            var (converter, project) = Converter(ui, edits, CSharp, rpx, code);
             var failed = new List<string>();
             converter.OnFail += (sender, e) => failed.Add(e.ItemName);
 

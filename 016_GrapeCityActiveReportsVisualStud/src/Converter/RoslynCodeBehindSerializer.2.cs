@@ -1,6 +1,7 @@
 using GrapeCity.ActiveReports.RoslynSerializer;
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
@@ -36,7 +37,6 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
             }
 
             resxData = null;
-            // memberVariables is never filled in here, whatever the value of getMemberVariables.
             memberVariables = string.Empty;
 
             try
@@ -50,11 +50,22 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                 
                 string className = Path.GetFileNameWithoutExtension(codeFileName);
                 string? resources;
+                string designerCode;
                 // A .vb extension, in any case, selects Visual Basic; every other extension
                 // produces C#.
-                string code = Path.GetExtension(codeFileName).Equals(".vb", StringComparison.OrdinalIgnoreCase)
-                    ? RoslynRpxConverter.SerializeToVB(report, className, out _, out resources, "ARTemp")
-                    : RoslynRpxConverter.SerializeToCSharp(report, className, out _, out resources, "ARTemp");
+                bool isVB = Path.GetExtension(codeFileName).Equals(".vb", StringComparison.OrdinalIgnoreCase);
+                string code = isVB
+                    ? RoslynRpxConverter.SerializeToVB(report, className, out designerCode, out resources, "ARTemp")
+                    : RoslynRpxConverter.SerializeToCSharp(report, className, out designerCode, out resources, "ARTemp");
+                // Where the old code declares none of the layout's controls, the converter writes the
+                // designer class's field declarations into it.
+                if (getMemberVariables)
+                {
+                    var fields = isVB
+                        ? Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(designerCode).GetRoot().DescendantNodes().OfType<Microsoft.CodeAnalysis.VisualBasic.Syntax.FieldDeclarationSyntax>().Select(f => f.ToString())
+                        : Microsoft.CodeAnalysis.CSharp.CSharpSyntaxTree.ParseText(designerCode).GetRoot().DescendantNodes().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.FieldDeclarationSyntax>().Select(f => f.ToString());
+                    memberVariables = string.Join("\r\n\t\t", fields);
+                }
                 if (!string.IsNullOrEmpty(resources))
                 {
                     resxData = encodingToWrite.GetBytes(resources);
