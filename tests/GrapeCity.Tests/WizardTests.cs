@@ -60,8 +60,19 @@ namespace GrapeCity.Tests
             Exception error = null;
             var thread = new System.Threading.Thread(() =>
             {
-                try { body(); }
+                // Mono's WinForms posts the awaits' continuations of every thread to one control, made on the process's
+                // first UI thread (another test's, ended): this thread's control takes its place while the test runs.
+                var marshal = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.Static | BindingFlags.NonPublic);
+                var previous = marshal?.GetValue(null);
+                try
+                {
+                    var control = new Control();
+                    if (control.Handle != IntPtr.Zero)
+                        marshal?.SetValue(null, control);
+                    body();
+                }
                 catch (Exception e) { error = e; }
+                finally { marshal?.SetValue(null, previous); }
             });
             thread.SetApartmentState(System.Threading.ApartmentState.STA);
             thread.Start();
@@ -245,6 +256,78 @@ namespace GrapeCity.Tests
             Assert.False(nextWithoutPath);
             Assert.Equal("Connection error|CSV file not found.", error);
             Assert.Null(report);
+        });
+
+        // A delimited CSV through the page report's CSV steps: the data set page shows the file's columns whole, and Finish
+        // gives a page report whose data set reads them.
+        [Fact]
+        public void PageReportOverADelimitedCsvTakesItsColumnsWhole() => OnUiThread(() =>
+        {
+            // The file as Windows writes it (the connection page's default row separator).
+            var csv = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(csv, File.ReadAllText(Csv).Replace("\n", "\r\n"));
+            string preview = null, error = null;
+            // A refused Finish shows an error box over the wizard: it is noted, closed, and the wizard cancelled.
+            var closer = new Timer { Interval = 200 };
+            closer.Tick += (s, e) =>
+            {
+                var box = Open("ErrorForm");
+                if (box == null) return;
+                error = string.Join("|", Descendants(box).Where(c => c is Label || c is TextBox).Select(c => c.Text));
+                box.Close();
+                Press(Open("DataBindingWizard"), "Cancel");
+            };
+            closer.Start();
+            var report = Drive(CreateReportUsingWizard,
+                () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
+                () => { var w = Open("DataBindingWizard"); if (Page(w, "CommonPageSettingsPage") == null) return false; Press(w, "Next"); return true; },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "DataSourcePage");
+                    if (page == null) return false;
+                    Click(Descendants(page).Single(c => c.Name == "_titleLabel" && c.Text.StartsWith("CSV")));
+                    Press(w, "Next");
+                    return true;
+                },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "CsvCreateConnectionPage");
+                    if (page == null) return false;
+                    Descendants(page).OfType<TextBox>().Single(t => t.Name == "DefaultFocus").Text = csv;
+                    Press(w, "Next");
+                    return true;
+                },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "CsvCreateDataSetPage");
+                    if (page == null || !Button(w, "Finish").Enabled) return false;
+                    var grid = Descendants(page).OfType<DataGridView>().Single(g => g.Name == "dataGridViewPreview");
+                    preview = string.Join("|", grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText + "=" + grid.Rows[0].Cells[c.Index].FormattedValue));
+                    Press(w, "Finish");
+                    return true;
+                });
+            closer.Dispose();
+            try
+            {
+                Assert.Null(error);
+                Assert.Equal("model=A001|type=Sedan|seats=5", preview);
+                var rdl = System.Xml.Linq.XDocument.Parse(Assert.IsType<PageReport>(report).ToRdlString()).Descendants().ToList();
+                Assert.Equal(new[] { "model", "type", "seats" }, rdl.Where(e => e.Name.LocalName == "DataField").Select(e => e.Value));
+                var connection = rdl.Single(e => e.Name.LocalName == "ConnectString").Value;
+                Assert.DoesNotContain("[", connection);
+                using (var reader = new GrapeCity.BI.Data.DataProviders.Csv.CsvDataReader(connection, File.OpenRead))
+                {
+                    Assert.True(reader.Read());
+                    Assert.Equal(new object[] { "A001", "Sedan", 5 }, new[] { reader.GetValue(0), reader.GetValue(1), reader.GetValue(2) });
+                }
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
         });
 
         [Fact]

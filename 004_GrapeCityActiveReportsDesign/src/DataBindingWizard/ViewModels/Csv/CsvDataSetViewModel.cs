@@ -98,9 +98,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Csv
             _columns.AddRange(csvColumns
                 .Select(x => new CsvColumnViewModel(x.Name.ConvertToCsvColumn(x.Type, _csvCoreImplementation)) ));
 
-            // Delimited columns need a positive width, so missing or zero widths become the minimum
+            // Fixed-width columns need a positive width, so missing or zero widths become the minimum
             // of 1.
-            if (_dataType == CsvDataType.Delimited)
+            if (_dataType == CsvDataType.Fixed)
             {
                 _columns.Where(c => c.Width == null || c.Width == 0)
                     .ForEach(c => c.Width = MinColumnWidth);
@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Csv
             // highest.
             newColumn.Name = GenerateColumnName(_columns.Select(x => x?.Name));
 
-            if (_dataType == CsvDataType.Delimited)
+            if (_dataType == CsvDataType.Fixed)
             {
                 newColumn.Width = MinColumnWidth;
             }
@@ -165,9 +165,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Csv
                 case ListChangedType.ItemChanged:
                     if(String.IsNullOrWhiteSpace(_columns[e.NewIndex].Column.Name))
                     {
-                        // A delimited column with a blank name is dropped; for other data a blank
+                        // A fixed-width column with a blank name is dropped; for other data a blank
                         // name is replaced with a generated one.
-                        if(_dataType == CsvDataType.Delimited)
+                        if(_dataType == CsvDataType.Fixed)
                         { 
                              _columns.RemoveAt(e.NewIndex); 
                         }
