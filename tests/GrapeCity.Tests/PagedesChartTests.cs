@@ -272,8 +272,13 @@ namespace GrapeCity.Tests
         {
             using (var form = new Form { Width = 1200, Height = 800 })
             {
+                string[] captions = null;
                 var chart = DropChart(form, CopyData(), "cars.rdlx",
-                    (wizard, page) => Click(wizard, "_nextButton"),
+                    (wizard, page) =>
+                    {
+                        captions = new[] { "_backButton", "_nextButton", "_finishButton", "_cancelButton" }.Select(b => ((Control)Get(wizard, b)).Text).ToArray();
+                        Click(wizard, "_nextButton");
+                    },
                     (wizard, page) =>
                     {
                         var values = Editor(page, "ChartWizardDataFieldGeneralEditor");
@@ -285,6 +290,8 @@ namespace GrapeCity.Tests
                     });
                 Assert.Empty(chart.Plots);
                 Assert.True(chart.DisplayTypeSelector);
+                // The wizard's buttons read their captions.
+                Assert.Equal(new[] { "Back", "Next", "Finish", "Cancel" }, captions);
             }
         });
 

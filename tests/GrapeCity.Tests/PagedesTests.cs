@@ -277,6 +277,28 @@ namespace GrapeCity.Tests
         /// expression; the field Make picked in its tree (its helper grid shows what it holds for the field), Replace, OK:
         /// the box's value is the field.
         /// </summary>
+        /// <summary>The page grid lists a text box's properties under readable categories and names.</summary>
+        [Fact]
+        public void PropertyGridShowsATextBoxsCategoriesAndPropertiesByName() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), grid);
+                var box = (TextBox)Item(designer, "PriceBox");
+                var root = Entry(designer, grid, box, "Location", "Layout");
+                while (root.Parent != null)
+                    root = root.Parent;
+                var entries = Entries(root).ToList();
+                var categories = entries.Where(g => g.GridItemType == GridItemType.Category).Select(g => g.Label).ToList();
+                Assert.Contains("Data", categories);
+                Assert.DoesNotContain(categories, c => c.StartsWith("Category"));
+                var labels = entries.Where(g => g.GridItemType == GridItemType.Property).Select(g => g.Label).ToList();
+                Assert.Contains("UserSort", labels);
+                Assert.DoesNotContain(labels, l => l.StartsWith("Property"));
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {

@@ -182,6 +182,7 @@ namespace GrapeCity.Tests
         [Fact]
         public void PageReportFromTheItemWizardTakesItsPageSettings() => OnUiThread(() =>
         {
+            string[] captions = null;
             var report = Drive(CreateReportUsingWizard,
                 () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
                 () =>
@@ -189,6 +190,7 @@ namespace GrapeCity.Tests
                     var w = Open("DataBindingWizard");
                     var page = Page(w, "CommonPageSettingsPage");
                     if (page == null) return false;
+                    captions = Descendants(w).OfType<Button>().Where(b => b.Visible).Select(b => b.Text).ToArray();
                     Descendants(page).OfType<RadioButton>().Single(r => r.Text.StartsWith("Landscape")).Checked = true;
                     Press(w, "Finish");
                     return true;
@@ -198,6 +200,8 @@ namespace GrapeCity.Tests
             Assert.Equal("Landscape", rdl.Single(e => e.Name.LocalName == "PaperOrientation").Value);
             Assert.Equal("27.9cm", rdl.Single(e => e.Name.LocalName == "Page").Elements().Single(e => e.Name.LocalName == "Width").Value);
             Assert.DoesNotContain(rdl, e => e.Name.LocalName == "DataSource");
+            // The wizard's buttons read their captions.
+            Assert.Equal(new[] { "Back", "Next", "Finish", "Cancel" }, captions);
         });
 
         [Fact]
