@@ -142,6 +142,20 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The report explorer's tree fills the explorer below its toolbar.</summary>
+        [Fact]
+        public void ReportExplorerTreeFillsTheExplorerBelowItsToolbar() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                Pump(() => true);
+                var tree = Descendants(f.Explorer).Single(c => c.GetType().Name == "ExplorerTreeControl");
+                var toolbar = f.Explorer.Controls.OfType<ToolStrip>().Single();
+                var top = toolbar.Visible ? toolbar.Bottom : 0;
+                Assert.Equal(new Rectangle(0, top, f.Explorer.ClientSize.Width, f.Explorer.ClientSize.Height - top), tree.Bounds);
+            }
+        });
+
         /// <summary>
         /// A text box drawn from the toolbox on the detail section, its Text, Alignment and Font changed through the
         /// property descriptors the grid sets, listed in the report explorer beside the data source's fields, then undone and redone.

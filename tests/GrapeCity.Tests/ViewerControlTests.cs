@@ -508,6 +508,74 @@ namespace GrapeCity.Tests
             }
         }
 
+        /// <summary>
+        /// The export dialog as it opens: the banner on top, the format box, the options grid and OK and Cancel each in a
+        /// place of its own inside the dialog, captioned; each section format under its own name, and the section PDF
+        /// options grouped under readable categories.
+        /// </summary>
+        [Fact]
+        public void ExportDialogLaysOutItsFormatsAndOptionsApart() => OnUiThread(() =>
+        {
+            using (var dialog = new GrapeCity.ActiveReports.Viewer.Win.Internal.Export.ExportForm())
+            {
+                dialog.Show();
+                Application.DoEvents();
+                var parts = dialog.Controls.Cast<Control>().ToList();
+                Assert.Equal(7, parts.Count);
+                Assert.All(parts, c => Assert.True(dialog.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + dialog.ClientSize));
+                foreach (var a in parts)
+                    foreach (var b in parts.Where(b => b != a))
+                        Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+                Assert.All(new[] { "btnOK", "btnCancel", "lblExportFormat", "lblExportOptions" }, n => Assert.NotEmpty(parts.Single(c => c.Name == n).Text));
+                Assert.NotEmpty(dialog.Text);
+
+                var sectionFormats = ((object[])typeof(GrapeCity.ActiveReports.Viewer.Win.Internal.Export.ExportForm).GetField("_sectionExports", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog))
+                    .Select(e => e.ToString()).ToList();
+                Assert.NotEmpty(sectionFormats);
+                Assert.Equal(sectionFormats.Count, sectionFormats.Distinct().Count());
+                Assert.DoesNotContain("Section", sectionFormats);
+
+                var categories = TypeDescriptor.GetProperties(new GrapeCity.ActiveReports.Export.Pdf.Section.PdfExport()).Cast<PropertyDescriptor>()
+                    .Where(p => p.IsBrowsable).Select(p => p.Category).Distinct().ToList();
+                Assert.Contains("Security", categories);
+                Assert.DoesNotContain(categories, c => c.StartsWith("Cat_"));
+            }
+        });
+
+        /// <summary>Each child of the container has a place of its own (inside it, for a shown container).</summary>
+        private static void AssertLaidApart(Control parent, params string[] names)
+        {
+            var parts = names.Select(n => parent.Controls.Cast<Control>().Single(c => c.Name == n)).ToList();
+            Assert.All(parts, c => Assert.True((!parent.Visible || parent.ClientRectangle.Contains(c.Bounds)) && c.Width > 0 && c.Height > 0, parent.Name + ": " + c.Name + " " + c.Bounds + " in " + parent.ClientSize));
+            foreach (var a in parts)
+                foreach (var b in parts.Where(b => b != a))
+                    Assert.False(a.Bounds.IntersectsWith(b.Bounds), parent.Name + ": " + a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+        }
+
+        /// <summary>
+        /// The viewer's error panel (its details text beside its copy and clear buttons, the details hidden while no error is shown) and the print page setup (its margins, page
+        /// handling and preview on the layout tab, each margin's row) lay their controls apart.
+        /// </summary>
+        [Fact]
+        public void ErrorPanelAndPageSetupLayTheirControlsApart() => OnUiThread(() =>
+        {
+            using (var viewer = new ViewerParts())
+            using (var form = new Form { Size = new Size(700, 500) })
+            {
+                var details = Descendants(viewer.ErrorPanel).Single(c => c.Name == "_detailsPanel");
+                AssertLaidApart(details, "_detailsTextBox", "_copyButton", "_clearAllButton");
+
+                var setup = (Control)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Viewer.Common.Views.PageSetupViews.PageSetupControl", true), true);
+                form.Controls.Add(setup);
+                form.Show();
+                Application.DoEvents();
+                var layout = Descendants(setup).Single(c => c.Name == "tpLayout");
+                AssertLaidApart(layout, "marginsControl1", "pageHandlingControl1", "previewControl2");
+                var margins = Descendants(setup).Single(c => c.Name == "gbMargins");
+                AssertLaidApart(margins, "lblTop", "nudTop", "lblBottom", "nudBottom", "lblLeft", "nudLeft", "lblRight", "nudRight");
+            }
+        });
+
         [Fact]
         public void SectionReportPromptsItsParameterThroughTheWinFormsUiService() => OnUiThread(SectionReportPromptsItsParameterThroughTheWinFormsUiServiceOnItsThread);
 

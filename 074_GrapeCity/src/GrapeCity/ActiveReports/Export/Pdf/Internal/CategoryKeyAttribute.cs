@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Internal
 
 		protected override string GetLocalizedString(string value)
 		{
-			return Resources.ResourceManager.GetString(value);
+			return Localization.Resources.ResourceManager.GetString(value);
 		}
 	}
 }
