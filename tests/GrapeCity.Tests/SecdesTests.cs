@@ -156,6 +156,28 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The report settings' page sheet lays its margins' labels and values beside the preview, apart.</summary>
+        [Fact]
+        public void PageSettingsSheetLaysItsMarginsApart() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(600, 400) })
+            {
+                var sheet = (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.PageSettingsSheet", true),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { new SectionReport() }, null);
+                var table = (Control)sheet.GetType().GetField("tableLayoutPanel1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sheet);
+                // Laid out where the report settings dialog holds it (a form shown with the sheet alone disposes it).
+                form.Controls.Add(sheet);
+                sheet.PerformLayout();
+                table.PerformLayout();
+                var parts = table.Controls.Cast<Control>().ToList();
+                Assert.Equal(12, parts.Count);
+                Assert.All(parts, c => Assert.True(table.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + table.ClientSize));
+                foreach (var a in parts)
+                    foreach (var b in parts.Where(b => b != a))
+                        Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+            }
+        });
+
         /// <summary>
         /// A text box drawn from the toolbox on the detail section, its Text, Alignment and Font changed through the
         /// property descriptors the grid sets, listed in the report explorer beside the data source's fields, then undone and redone.

@@ -158,6 +158,7 @@ namespace GrapeCity.Tests
         public void SectionReportFromTheItemWizardTakesTheDataSourceChosenInItsDialog() => OnUiThread(() =>
         {
             var connection = "path=" + Csv + ";hasheaders=True;columnsseparator=,";
+            (System.Drawing.Rectangle Client, System.Drawing.Rectangle Tabs, System.Drawing.Rectangle Buttons) dialogLayout = default;
             var report = Drive(CreateReportUsingWizard,
                 () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Section")); return true; },
                 () => { Press(Open("DataBindingWizard"), "Finish"); return true; },
@@ -166,6 +167,8 @@ namespace GrapeCity.Tests
                     var d = Open("DatasourceDialog");
                     if (d == null) return false;
                     var tabs = Descendants(d).OfType<TabControl>().Single();
+                    var buttons = Descendants(d).Single(c => c.Name == "buttonsPanel");
+                    dialogLayout = (d.ClientRectangle, tabs.Bounds, buttons.Bounds);
                     tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Name == "csvPage");
                     Descendants(d).OfType<TextBox>().Single(t => t.Name == "_tbConnectionString").Text = connection;
                     Press(d, "OK");
@@ -174,6 +177,9 @@ namespace GrapeCity.Tests
             var section = Assert.IsType<SectionReport>(report);
             Assert.Equal(new[] { "PageHeader", "Detail", "PageFooter" }, section.Sections.Cast<GrapeCity.ActiveReports.SectionReportModel.Section>().Select(s => s.Type.ToString()));
             Assert.Equal(connection, Assert.IsType<CsvDataSource>(section.DataSource).ConnectionString);
+            // The data source dialog's tabs fill it above its OK and Cancel row.
+            Assert.Equal(dialogLayout.Client.Width, dialogLayout.Tabs.Width + dialogLayout.Tabs.Left * 2);
+            Assert.True(dialogLayout.Tabs.Bottom <= dialogLayout.Buttons.Top && dialogLayout.Buttons.Bottom <= dialogLayout.Client.Bottom && dialogLayout.Tabs.Height > dialogLayout.Client.Height / 2, dialogLayout.ToString());
         });
 
         /// <summary>The wizard's page of the given view type, once it is shown.</summary>
