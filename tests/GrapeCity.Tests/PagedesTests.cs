@@ -299,6 +299,25 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The page designer's credentials dialog lays its prompt, user and password rows and buttons apart, the password hidden.</summary>
+        [Fact]
+        public void CredentialsDialogLaysItsRowsApart() => OnUiThread(() =>
+        {
+            var type = typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.CredentialsDialog", true);
+            using (var dialog = (Form)Activator.CreateInstance(type, "server1", "Enter the data source's credentials"))
+            {
+                dialog.Show();
+                Pump();
+                var parts = dialog.Controls.Cast<Control>().ToList();
+                Assert.Equal(7, parts.Count);
+                Assert.All(parts, c => Assert.True(dialog.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + dialog.ClientSize));
+                foreach (var a in parts)
+                    foreach (var b in parts.Where(b => b != a))
+                        Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+                Assert.True(parts.OfType<System.Windows.Forms.TextBox>().Single(t => t.Name == "txtPassword").UseSystemPasswordChar);
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {
