@@ -178,6 +178,25 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The script tab's editor fills it below the object and event choices.</summary>
+        [Fact]
+        public void ScriptEditorFillsItsTabBelowTheObjectAndEventChoices() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(700, 500) })
+            {
+                var editor = (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Editor.ScriptEditor", true), true);
+                editor.Dock = DockStyle.Fill;
+                form.Controls.Add(editor);
+                form.Show();
+                Pump(() => true);
+                var script = Descendants(editor).Single(c => c.Name == "seScript");
+                var choices = Descendants(editor).Where(c => c.Name == "cmbObject" || c.Name == "cmbEvent").ToList();
+                Assert.Equal(2, choices.Count);
+                Assert.All(choices, c => Assert.True(c.Bottom <= script.Top && c.Width > 100, c.Name + " " + c.Bounds + " over " + script.Bounds));
+                Assert.True(script.Width > editor.ClientSize.Width * 3 / 4 && script.Height > editor.ClientSize.Height / 2, script.Bounds + " in " + editor.ClientSize);
+            }
+        });
+
         /// <summary>
         /// A text box drawn from the toolbox on the detail section, its Text, Alignment and Font changed through the
         /// property descriptors the grid sets, listed in the report explorer beside the data source's fields, then undone and redone.

@@ -159,6 +159,7 @@ namespace GrapeCity.Tests
         {
             var connection = "path=" + Csv + ";hasheaders=True;columnsseparator=,";
             (System.Drawing.Rectangle Client, System.Drawing.Rectangle Tabs, System.Drawing.Rectangle Buttons) dialogLayout = default;
+            (System.Drawing.Rectangle Client, System.Drawing.Rectangle Label, System.Drawing.Rectangle Box) csvLayout = default;
             var report = Drive(CreateReportUsingWizard,
                 () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Section")); return true; },
                 () => { Press(Open("DataBindingWizard"), "Finish"); return true; },
@@ -170,7 +171,9 @@ namespace GrapeCity.Tests
                     var buttons = Descendants(d).Single(c => c.Name == "buttonsPanel");
                     dialogLayout = (d.ClientRectangle, tabs.Bounds, buttons.Bounds);
                     tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Name == "csvPage");
-                    Descendants(d).OfType<TextBox>().Single(t => t.Name == "_tbConnectionString").Text = connection;
+                    var box = Descendants(d).OfType<TextBox>().Single(t => t.Name == "_tbConnectionString");
+                    csvLayout = (box.Parent.ClientRectangle, Descendants(d).Single(c => c.Name == "_lblConnectionString").Bounds, box.Bounds);
+                    box.Text = connection;
                     Press(d, "OK");
                     return true;
                 });
@@ -180,6 +183,8 @@ namespace GrapeCity.Tests
             // The data source dialog's tabs fill it above its OK and Cancel row.
             Assert.Equal(dialogLayout.Client.Width, dialogLayout.Tabs.Width + dialogLayout.Tabs.Left * 2);
             Assert.True(dialogLayout.Tabs.Bottom <= dialogLayout.Buttons.Top && dialogLayout.Buttons.Bottom <= dialogLayout.Client.Bottom && dialogLayout.Tabs.Height > dialogLayout.Client.Height / 2, dialogLayout.ToString());
+            // Its CSV tab's connection string box fills the tab below its label.
+            Assert.True(csvLayout.Box.Top >= csvLayout.Label.Bottom && csvLayout.Box.Height > csvLayout.Client.Height / 2 && csvLayout.Box.Width > csvLayout.Client.Width * 3 / 4, csvLayout.ToString());
         });
 
         /// <summary>The wizard's page of the given view type, once it is shown.</summary>
