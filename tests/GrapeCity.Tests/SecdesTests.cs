@@ -156,25 +156,41 @@ namespace GrapeCity.Tests
             }
         });
 
-        /// <summary>The report settings' page sheet lays its margins' labels and values beside the preview, apart.</summary>
+        /// <summary>Each child of the container has a place of its own inside it.</summary>
+        private static void AssertLaidApart(Control parent, int count)
+        {
+            var parts = parent.Controls.Cast<Control>().ToList();
+            Assert.Equal(count, parts.Count);
+            Assert.All(parts, c => Assert.True(parent.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + parent.ClientSize));
+            foreach (var a in parts)
+                foreach (var b in parts.Where(b => b != a))
+                    Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+        }
+
+        /// <summary>
+        /// The report settings' page sheet lays its margins' labels and values beside the preview, and its grid sheet its
+        /// layout mode box over the prompt, units and preview pages rows, each control apart.
+        /// </summary>
         [Fact]
-        public void PageSettingsSheetLaysItsMarginsApart() => OnUiThread(() =>
+        public void ReportSettingsSheetsLayTheirControlsApart() => OnUiThread(() =>
         {
             using (var form = new Form { Size = new Size(600, 400) })
             {
-                var sheet = (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.PageSettingsSheet", true),
-                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { new SectionReport() }, null);
-                var table = (Control)sheet.GetType().GetField("tableLayoutPanel1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sheet);
-                // Laid out where the report settings dialog holds it (a form shown with the sheet alone disposes it).
-                form.Controls.Add(sheet);
-                sheet.PerformLayout();
-                table.PerformLayout();
-                var parts = table.Controls.Cast<Control>().ToList();
-                Assert.Equal(12, parts.Count);
-                Assert.All(parts, c => Assert.True(table.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + table.ClientSize));
-                foreach (var a in parts)
-                    foreach (var b in parts.Where(b => b != a))
-                        Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+                Control Sheet(string name, params object[] args) => (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs." + name, true),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+                Control Field(Control sheet, string name) => (Control)sheet.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sheet);
+                var page = Sheet("PageSettingsSheet", new SectionReport());
+                var grid = Sheet("GridSettingsSheet");
+                // Laid out where the report settings dialog holds them (a form shown with a sheet alone disposes it).
+                form.Controls.Add(page);
+                form.Controls.Add(grid);
+                foreach (var table in new[] { Field(page, "tableLayoutPanel1"), Field(grid, "tableLayoutPanel1"), Field(grid, "tableLayoutPanel2") })
+                    table.PerformLayout();
+                AssertLaidApart(Field(page, "tableLayoutPanel1"), 12);
+                AssertLaidApart(grid, 2);
+                AssertLaidApart(Field(grid, "tableLayoutPanel1"), 9);
+                AssertLaidApart(Field(grid, "tableLayoutPanel2"), 5);
+                Assert.Equal(new[] { "Inches", "Centimeters" }, ((ComboBox)Field(grid, "cbUnits")).Items.Cast<string>());
             }
         });
 
