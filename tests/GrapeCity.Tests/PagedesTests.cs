@@ -277,6 +277,47 @@ namespace GrapeCity.Tests
         /// expression; the field Make picked in its tree (its helper grid shows what it holds for the field), Replace, OK:
         /// the box's value is the field.
         /// </summary>
+        /// <summary>The page grid lists a text box's properties under readable categories and names.</summary>
+        [Fact]
+        public void PropertyGridShowsATextBoxsCategoriesAndPropertiesByName() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), grid);
+                var box = (TextBox)Item(designer, "PriceBox");
+                var root = Entry(designer, grid, box, "Location", "Layout");
+                while (root.Parent != null)
+                    root = root.Parent;
+                var entries = Entries(root).ToList();
+                var categories = entries.Where(g => g.GridItemType == GridItemType.Category).Select(g => g.Label).ToList();
+                Assert.Contains("Data", categories);
+                Assert.DoesNotContain(categories, c => c.StartsWith("Category"));
+                var labels = entries.Where(g => g.GridItemType == GridItemType.Property).Select(g => g.Label).ToList();
+                Assert.Contains("UserSort", labels);
+                Assert.DoesNotContain(labels, l => l.StartsWith("Property"));
+            }
+        });
+
+        /// <summary>The page designer's credentials dialog lays its prompt, user and password rows and buttons apart, the password hidden.</summary>
+        [Fact]
+        public void CredentialsDialogLaysItsRowsApart() => OnUiThread(() =>
+        {
+            var type = typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.CredentialsDialog", true);
+            using (var dialog = (Form)Activator.CreateInstance(type, "server1", "Enter the data source's credentials"))
+            {
+                dialog.Show();
+                Pump();
+                var parts = dialog.Controls.Cast<Control>().ToList();
+                Assert.Equal(7, parts.Count);
+                Assert.All(parts, c => Assert.True(dialog.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + dialog.ClientSize));
+                foreach (var a in parts)
+                    foreach (var b in parts.Where(b => b != a))
+                        Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+                Assert.True(parts.OfType<System.Windows.Forms.TextBox>().Single(t => t.Name == "txtPassword").UseSystemPasswordChar);
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {

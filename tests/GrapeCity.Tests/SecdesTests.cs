@@ -142,6 +142,77 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The report explorer's tree fills the explorer below its toolbar.</summary>
+        [Fact]
+        public void ReportExplorerTreeFillsTheExplorerBelowItsToolbar() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                Pump(() => true);
+                var tree = Descendants(f.Explorer).Single(c => c.GetType().Name == "ExplorerTreeControl");
+                var toolbar = f.Explorer.Controls.OfType<ToolStrip>().Single();
+                var top = toolbar.Visible ? toolbar.Bottom : 0;
+                Assert.Equal(new Rectangle(0, top, f.Explorer.ClientSize.Width, f.Explorer.ClientSize.Height - top), tree.Bounds);
+            }
+        });
+
+        /// <summary>Each child of the container has a place of its own inside it.</summary>
+        private static void AssertLaidApart(Control parent, int count)
+        {
+            var parts = parent.Controls.Cast<Control>().ToList();
+            Assert.Equal(count, parts.Count);
+            Assert.All(parts, c => Assert.True(parent.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + parent.ClientSize));
+            foreach (var a in parts)
+                foreach (var b in parts.Where(b => b != a))
+                    Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+        }
+
+        /// <summary>
+        /// The report settings' page sheet lays its margins' labels and values beside the preview, and its grid sheet its
+        /// layout mode box over the prompt, units and preview pages rows, each control apart.
+        /// </summary>
+        [Fact]
+        public void ReportSettingsSheetsLayTheirControlsApart() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(600, 400) })
+            {
+                Control Sheet(string name, params object[] args) => (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs." + name, true),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+                Control Field(Control sheet, string name) => (Control)sheet.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sheet);
+                var page = Sheet("PageSettingsSheet", new SectionReport());
+                var grid = Sheet("GridSettingsSheet");
+                // Laid out where the report settings dialog holds them (a form shown with a sheet alone disposes it).
+                form.Controls.Add(page);
+                form.Controls.Add(grid);
+                foreach (var table in new[] { Field(page, "tableLayoutPanel1"), Field(grid, "tableLayoutPanel1"), Field(grid, "tableLayoutPanel2") })
+                    table.PerformLayout();
+                AssertLaidApart(Field(page, "tableLayoutPanel1"), 12);
+                AssertLaidApart(grid, 2);
+                AssertLaidApart(Field(grid, "tableLayoutPanel1"), 9);
+                AssertLaidApart(Field(grid, "tableLayoutPanel2"), 5);
+                Assert.Equal(new[] { "Inches", "Centimeters" }, ((ComboBox)Field(grid, "cbUnits")).Items.Cast<string>());
+            }
+        });
+
+        /// <summary>The script tab's editor fills it below the object and event choices.</summary>
+        [Fact]
+        public void ScriptEditorFillsItsTabBelowTheObjectAndEventChoices() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(700, 500) })
+            {
+                var editor = (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Editor.ScriptEditor", true), true);
+                editor.Dock = DockStyle.Fill;
+                form.Controls.Add(editor);
+                form.Show();
+                Pump(() => true);
+                var script = Descendants(editor).Single(c => c.Name == "seScript");
+                var choices = Descendants(editor).Where(c => c.Name == "cmbObject" || c.Name == "cmbEvent").ToList();
+                Assert.Equal(2, choices.Count);
+                Assert.All(choices, c => Assert.True(c.Bottom <= script.Top && c.Width > 100, c.Name + " " + c.Bounds + " over " + script.Bounds));
+                Assert.True(script.Width > editor.ClientSize.Width * 3 / 4 && script.Height > editor.ClientSize.Height / 2, script.Bounds + " in " + editor.ClientSize);
+            }
+        });
+
         /// <summary>
         /// A text box drawn from the toolbox on the detail section, its Text, Alignment and Font changed through the
         /// property descriptors the grid sets, listed in the report explorer beside the data source's fields, then undone and redone.

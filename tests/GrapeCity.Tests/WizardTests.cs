@@ -169,6 +169,8 @@ namespace GrapeCity.Tests
         public void SectionReportFromTheItemWizardTakesTheDataSourceChosenInItsDialog() => OnUiThread(() =>
         {
             var connection = "path=" + Csv + ";hasheaders=True;columnsseparator=,";
+            (System.Drawing.Rectangle Client, System.Drawing.Rectangle Tabs, System.Drawing.Rectangle Buttons) dialogLayout = default;
+            (System.Drawing.Rectangle Client, System.Drawing.Rectangle Label, System.Drawing.Rectangle Box) csvLayout = default;
             var report = Drive(CreateReportUsingWizard,
                 () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Section")); return true; },
                 () => { Press(Open("DataBindingWizard"), "Finish"); return true; },
@@ -177,14 +179,23 @@ namespace GrapeCity.Tests
                     var d = Open("DatasourceDialog");
                     if (d == null) return false;
                     var tabs = Descendants(d).OfType<TabControl>().Single();
+                    var buttons = Descendants(d).Single(c => c.Name == "buttonsPanel");
+                    dialogLayout = (d.ClientRectangle, tabs.Bounds, buttons.Bounds);
                     tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Name == "csvPage");
-                    Descendants(d).OfType<TextBox>().Single(t => t.Name == "_tbConnectionString").Text = connection;
+                    var box = Descendants(d).OfType<TextBox>().Single(t => t.Name == "_tbConnectionString");
+                    csvLayout = (box.Parent.ClientRectangle, Descendants(d).Single(c => c.Name == "_lblConnectionString").Bounds, box.Bounds);
+                    box.Text = connection;
                     Press(d, "OK");
                     return true;
                 });
             var section = Assert.IsType<SectionReport>(report);
             Assert.Equal(new[] { "PageHeader", "Detail", "PageFooter" }, section.Sections.Cast<GrapeCity.ActiveReports.SectionReportModel.Section>().Select(s => s.Type.ToString()));
             Assert.Equal(connection, Assert.IsType<CsvDataSource>(section.DataSource).ConnectionString);
+            // The data source dialog's tabs fill it above its OK and Cancel row.
+            Assert.Equal(dialogLayout.Client.Width, dialogLayout.Tabs.Width + dialogLayout.Tabs.Left * 2);
+            Assert.True(dialogLayout.Tabs.Bottom <= dialogLayout.Buttons.Top && dialogLayout.Buttons.Bottom <= dialogLayout.Client.Bottom && dialogLayout.Tabs.Height > dialogLayout.Client.Height / 2, dialogLayout.ToString());
+            // Its CSV tab's connection string box fills the tab below its label.
+            Assert.True(csvLayout.Box.Top >= csvLayout.Label.Bottom && csvLayout.Box.Height > csvLayout.Client.Height / 2 && csvLayout.Box.Width > csvLayout.Client.Width * 3 / 4, csvLayout.ToString());
         });
 
         /// <summary>The wizard's page of the given view type, once it is shown.</summary>
@@ -193,6 +204,7 @@ namespace GrapeCity.Tests
         [Fact]
         public void PageReportFromTheItemWizardTakesItsPageSettings() => OnUiThread(() =>
         {
+            string[] captions = null;
             var report = Drive(CreateReportUsingWizard,
                 () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
                 () =>
@@ -200,6 +212,7 @@ namespace GrapeCity.Tests
                     var w = Open("DataBindingWizard");
                     var page = Page(w, "CommonPageSettingsPage");
                     if (page == null) return false;
+                    captions = Descendants(w).OfType<Button>().Where(b => b.Visible).Select(b => b.Text).ToArray();
                     Descendants(page).OfType<RadioButton>().Single(r => r.Text.StartsWith("Landscape")).Checked = true;
                     Press(w, "Finish");
                     return true;
@@ -209,6 +222,8 @@ namespace GrapeCity.Tests
             Assert.Equal("Landscape", rdl.Single(e => e.Name.LocalName == "PaperOrientation").Value);
             Assert.Equal("27.9cm", rdl.Single(e => e.Name.LocalName == "Page").Elements().Single(e => e.Name.LocalName == "Width").Value);
             Assert.DoesNotContain(rdl, e => e.Name.LocalName == "DataSource");
+            // The wizard's buttons read their captions.
+            Assert.Equal(new[] { "Back", "Next", "Finish", "Cancel" }, captions);
         });
 
         [Fact]
