@@ -264,6 +264,50 @@ namespace GrapeCity.Tests
             }
         }
 
+        /// <summary>
+        /// A page report (pages.rdlx: a 4x3 inch page, its title half an inch down and its table's rows down to about
+        /// 2.5 inches) in the pane, its run begun behind the licence check as ViewerTests begins it: the page's ink spans
+        /// inches at the zoom shown, as a section page does (it was drawn a twentieth of its size in the top left corner).
+        /// </summary>
+        [Fact]
+        public void PageReportIsDrawnAtTheZoomShown() => OnUiThread(PageReportIsDrawnAtTheZoomShownOnItsThread);
+
+        private static void PageReportIsDrawnAtTheZoomShownOnItsThread()
+        {
+            using (var viewer = new ViewerParts())
+            {
+                var cars = new DataTable();
+                cars.Columns.Add("Make");
+                cars.Columns.Add("Price", typeof(int));
+                for (int i = 1; i <= 40; i++)
+                    cars.Rows.Add("Car" + i, i * 10);
+                var document = new GrapeCity.ActiveReports.Document.PageDocument(new PageReport(new FileInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "pages.rdlx"))));
+                document.LocateDataSource += (s, args) => args.Data = cars;
+                var renderer = (GrapeCity.ActiveReports.Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.GraphicsRenderingExtension", true), null, 0);
+                var processed = document.GetType().GetMethod("GetRenderableReport", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
+                renderer.Render((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport)processed, null, new System.Collections.Specialized.NameValueCollection { { "Pagination", "true" } });
+                var model = (DocumentModel)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.InteractiveDocumentModel", true), document, renderer, null);
+                model.PageCount = (int)renderer.GetType().GetProperty("RenderedPagesCount").GetValue(renderer);
+                viewer.Model.Document = model;
+                viewer.Model.CurrentPane.CurrentPageIndex = 0;
+                Pump(() => viewer.Page == 0);
+
+                var pageView = Descendants(viewer.Pane).Single(c => c.GetType().Name == "SinglePageView");
+                pageView.Refresh();
+                using (var shot = new Bitmap(pageView.Width, pageView.Height))
+                {
+                    pageView.DrawToBitmap(shot, new Rectangle(Point.Empty, shot.Size));
+                    // The paper (white) and the dark pixels inside it, its border left out.
+                    var white = Enumerable.Range(0, shot.Height).Where(y => Enumerable.Range(0, shot.Width).Any(x => shot.GetPixel(x, y).ToArgb() == System.Drawing.Color.White.ToArgb())).ToList();
+                    var columns = Enumerable.Range(0, shot.Width).Where(x => white.Any(y => shot.GetPixel(x, y).ToArgb() == System.Drawing.Color.White.ToArgb())).ToList();
+                    var ink = white.Skip(2).Take(white.Count - 4).Where(y => columns.Skip(2).Take(columns.Count - 4).Any(x => { var p = shot.GetPixel(x, y); return p.R < 80 && p.G < 80 && p.B < 80; })).ToList();
+                    Assert.NotEmpty(ink);
+                    double inch = 96 * viewer.Model.CurrentPane.ZoomValue;
+                    Assert.True(ink.Last() - ink.First() > 1.5 * inch, $"ink from {ink.First()} to {ink.Last()} px at {inch} px an inch");
+                }
+            }
+        }
+
         [Fact]
         public void ViewersExportWritesTheDocumentsPagesInItsRange() => OnUiThread(ViewersExportWritesTheDocumentsPagesInItsRangeOnItsThread);
 

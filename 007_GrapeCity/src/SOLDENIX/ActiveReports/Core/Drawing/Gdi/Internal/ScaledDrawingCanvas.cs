@@ -155,7 +155,8 @@ internal class ScaledDrawingCanvas : GrapeCity.ActiveReports.Drawing.IDrawingCan
 
 	public void DrawString(string value, GrapeCity.ActiveReports.Drawing.FontInfo font, GrapeCity.ActiveReports.Drawing.BrushEx brush, RectangleF rectangle, GrapeCity.ActiveReports.Drawing.StringFormatEx format)
 	{
-		_canvas.DrawString(value, font, brush, ScaleRectangle(rectangle), format);
+		// The GDI canvas's text renderer takes its rectangle in twips and converts it to page units itself.
+		_canvas.DrawString(value, font, brush, rectangle, format);
 	}
 
 	public GrapeCity.ActiveReports.Drawing.TextRenderingHintEx TextRenderingHint
