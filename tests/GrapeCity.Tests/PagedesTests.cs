@@ -219,6 +219,38 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// The design surface as its adorner window paints it: the page header's text box and the table's cells show
+        /// their text inside their places (the sections took their window for none, so nothing but a selection was drawn).
+        /// </summary>
+        [Fact]
+        public void DesignSurfacePaintsTheReportItems() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = Host(designer);
+                var table = (Table)Item(designer, "CarTable");
+                var behavior = Get(host.GetDesigner(table), "BehaviorService");
+                var adorner = (Control)Get(behavior, "_adornerWindow");
+                using (var shot = new System.Drawing.Bitmap(adorner.Width, adorner.Height))
+                {
+                    using (var g = System.Drawing.Graphics.FromImage(shot))
+                        Call(adorner, "OnPaint", new PaintEventArgs(g, new System.Drawing.Rectangle(System.Drawing.Point.Empty, shot.Size)));
+                    // The columns of dark (text) pixels inside an item's place.
+                    int InkWidth(ReportItem item)
+                    {
+                        var place = (System.Drawing.Rectangle)Call(behavior, "ControlRectInAdornerWindow", host.GetDesigner(item));
+                        return Enumerable.Range(place.Left + 2, place.Width - 4).Count(x => Enumerable.Range(place.Top + 2, place.Height - 4)
+                            .Any(y => { var p = shot.GetPixel(x, y); return p.R < 80 && p.G < 80 && p.B < 80; }));
+                    }
+                    Assert.True(InkWidth(Header(designer).ReportItems[0]) > 20);
+                    Assert.True(InkWidth(table.Header.TableRows[0].TableCells[0].ReportItems[0]) > 20);
+                    Assert.True(InkWidth(table.Details.TableRows[0].TableCells[1].ReportItems[0]) > 20);
+                }
+            }
+        });
+
         [Fact]
         public void AddsTableFromToolbox() => OnUiThread(() =>
         {

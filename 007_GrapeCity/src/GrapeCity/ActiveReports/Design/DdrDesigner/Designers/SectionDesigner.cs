@@ -225,7 +225,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		protected Control Parent
 		{
-			get { return base.Parent; }
+			// The window the section sits in (base.Parent is the report item designer above it, which a section has not).
+			get { return ((Control)this).Parent; }
 		}
 
 		PageReportModel.Report Report => ReportSection?.Parent as PageReportModel.Report;
