@@ -157,9 +157,9 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>Each child of the container has a place of its own inside it.</summary>
-        private static void AssertLaidApart(Control parent, int count)
+        private static void AssertLaidApart(Control parent, int count, bool shownOnly = false)
         {
-            var parts = parent.Controls.Cast<Control>().ToList();
+            var parts = parent.Controls.Cast<Control>().Where(c => !shownOnly || c.Visible).ToList();
             Assert.Equal(count, parts.Count);
             Assert.All(parts, c => Assert.True(parent.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + parent.ClientSize));
             foreach (var a in parts)
@@ -191,6 +191,38 @@ namespace GrapeCity.Tests
                 AssertLaidApart(Field(grid, "tableLayoutPanel1"), 9);
                 AssertLaidApart(Field(grid, "tableLayoutPanel2"), 5);
                 Assert.Equal(new[] { "Inches", "Centimeters" }, ((ComboBox)Field(grid, "cbUnits")).Items.Cast<string>());
+            }
+        });
+
+        /// <summary>
+        /// The output format dialog (the text box's OutputFormat editor) shows the category it lists beside the sample and
+        /// that category's panel, and the group order dialog its label, groups panel, buttons and hint, each apart.
+        /// </summary>
+        [Fact]
+        public void OutputFormatAndGroupOrderDialogsLayTheirControlsApart() => OnUiThread(() =>
+        {
+            Form Dialog(string name, params object[] args) => (Form)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs." + name, true),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, args, null);
+            T Field<T>(Form form, string name) => (T)form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+            using (var format = Dialog("OutputFormatDialog"))
+            using (var order = Dialog("ReOrderDialog", (object)new[] { "GroupHeader1", "GroupHeader2" }))
+            {
+                format.Show();
+                order.Show();
+                Pump(() => format.Visible && order.Visible);
+                var categories = Field<ListBox>(format, "lstCategory");
+                Assert.Equal(new[] { "General", "Number", "Currency", "Date", "Time", "Percentage", "Custom" }, categories.Items.Cast<string>());
+                categories.SelectedIndex = 1;
+                Application.DoEvents();
+                AssertLaidApart(format, 7, true);
+                AssertLaidApart(Field<Panel>(format, "pnlFormatNumber"), 3, true);
+                var places = Field<DomainUpDown>(format, "udDecimalPlaces");
+                Assert.Equal((30 - places.SelectedIndex).ToString(), places.Text);
+                categories.SelectedIndex = 6;
+                Application.DoEvents();
+                AssertLaidApart(format, 7, true);
+                AssertLaidApart(Field<Panel>(format, "pnlFormatSpecial"), 2, true);
+                AssertLaidApart(order, 5, true);
             }
         });
 
