@@ -620,6 +620,63 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// The touch mode toolbar (the viewer shows it in place of the main one in touch mode) holds its buttons at their finger
+        /// size, each in a place of its own and named by its tooltip; the main toolbar's annotation tools are named by theirs.
+        /// </summary>
+        [Fact]
+        public void TouchToolbarAndAnnotationToolsShowTheirButtonsSizedAndNamed() => OnUiThread(() =>
+        {
+            using (var viewer = new ViewerParts())
+            {
+                // Joined as the viewer's constructor joins it, shown in the main toolbar's place.
+                var touch = (ToolStrip)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Viewer.Win.Views.TouchModeToolstrip", true), true);
+                touch.GetType().GetMethod("BindToModel").Invoke(touch, new object[] { viewer.ViewModel.Toolbar, false });
+                viewer.Toolbar.Visible = false;
+                viewer.Form.Controls.Add(touch);
+                Application.DoEvents();
+                var buttons = touch.Items.Cast<ToolStripItem>().Where(i => i.Available && i.Placement == ToolStripItemPlacement.Main && (i is ToolStripButton || i is ToolStripDropDownButton)).ToList();
+                Assert.True(buttons.Count > 10, buttons.Count + " buttons");
+                Assert.All(buttons, b => Assert.True(b.Width >= 48 && !string.IsNullOrEmpty(b.ToolTipText), b.Name + " " + b.Bounds + " '" + b.ToolTipText + "'"));
+                foreach (var a in buttons)
+                    foreach (var b in buttons.Where(b => b != a))
+                        Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+
+                var tools = ((ToolStripDropDownItem)viewer.Item("tsbAnnotations")).DropDown.Items.Cast<ToolStripItem>().ToList();
+                Assert.Equal(7, tools.Count);
+                Assert.All(tools, t => Assert.False(string.IsNullOrEmpty(t.ToolTipText), t.Name));
+            }
+        });
+
+        /// <summary>
+        /// The flat viewer (the flat designer's preview) lays out its toolbar: the back button, the command buttons side by side
+        /// over their scroll bar and the zoom buttons at the right, each in a place of its own, every button named by its tooltip
+        /// and the mode buttons captioned.
+        /// </summary>
+        [Fact]
+        public void FlatViewersToolbarLaysItsButtonsApart() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(1100, 400) })
+            {
+                var flat = new GrapeCity.ActiveReports.Viewer.Win.FlatViewer { Dock = DockStyle.Fill };
+                form.Controls.Add(flat);
+                form.Show();
+                Application.DoEvents();
+                var bar = Descendants(flat).Single(c => c.GetType().Name == "FlatToolStripContainer");
+                Control Part(string name) => Descendants(bar).Single(c => c.Name == name);
+                AssertLaidApart(Part("mainPanel"), "groupPanel1", "groupPanel2", "groupPanel3");
+                AssertLaidApart(Part("groupPanel1"), "backBtn", "separator1");
+                AssertLaidApart(Part("groupPanel2"), "scrolledPanel", "scrollbar");
+                var commands = Part("scrolledPanel");
+                AssertLaidApart(commands, commands.Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Name).ToArray());
+                Assert.Contains(Part("pagesTextBox"), Part("pagesPanel").Controls.Cast<Control>());
+                AssertLaidApart(Part("groupPanel3"), "zoomOutBtn", "zoomBtn", "zoomInBtn");
+                var toolTip = (ToolTip)bar.GetType().GetField("toolTip", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
+                Assert.All(Descendants(bar).OfType<Button>().Where(b => b.Visible), b => Assert.False(string.IsNullOrEmpty(toolTip.GetToolTip(b)), b.Name));
+                Assert.All(new[] { "viewModeDDBtn", "mouseModeBtn" }, n => Assert.NotEmpty(Part(n).Text));
+            }
+        });
+
         [Fact]
         public void SectionReportPromptsItsParameterThroughTheWinFormsUiService() => OnUiThread(SectionReportPromptsItsParameterThroughTheWinFormsUiServiceOnItsThread);
 
