@@ -156,6 +156,19 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The zoom slider in the designer's bottom bar lays its zoom out button, track bar, zoom in button and value apart.</summary>
+        [Fact]
+        public void ZoomSliderLaysItsButtonsTrackAndValueApart() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                Pump(() => true);
+                var slider = Descendants(f.Designer).Single(c => c.GetType().Name == "ZoomSlider");
+                Assert.True(slider.Visible, "zoom slider hidden");
+                AssertLaidApart(slider, 4);
+            }
+        });
+
         /// <summary>Each child of the container has a place of its own inside it.</summary>
         private static void AssertLaidApart(Control parent, int count, bool shownOnly = false)
         {
