@@ -350,6 +350,87 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>Each named child of the container has a place of its own inside it.</summary>
+        private static void AssertLaidApart(Control parent, params string[] names)
+        {
+            var parts = names.Select(n => parent.Controls.Cast<Control>().Single(c => c.Name == n)).ToList();
+            Assert.All(parts, c => Assert.True(parent.ClientRectangle.Contains(c.Bounds) && c.Width > 0 && c.Height > 0, c.Name + " " + c.Bounds + " in " + parent.ClientSize));
+            foreach (var a in parts)
+                foreach (var b in parts.Where(b => b != a))
+                    Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
+        }
+
+        /// <summary>
+        /// The style sheet editor, as the designer's style sheet command opens it (StyleSheetEditor2) and as the report
+        /// explorer's embedded style sheets open it (StyleSheetEditorForm), on the opened report: the tool strip over the
+        /// styles list with its add and remove buttons, the property grid beside it and OK and Cancel below, each apart.
+        /// </summary>
+        [Fact]
+        public void StyleSheetEditorsLayTheirListGridAndButtonsApart() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1000, Height = 700 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var report = Definition(designer);
+                foreach (var name in new[] { "StyleSheetEditor2", "StyleSheetEditorForm" })
+                {
+                    var type = Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal." + name, true);
+                    using (var editor = (Form)Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { report, report.StyleSheetSource, report.StyleSheetValue }, null))
+                    {
+                        editor.Show();
+                        Pump();
+                        var main = editor.Controls.Cast<Control>().Single(c => c.Name == "panelMain");
+                        AssertLaidApart(editor, "toolStrip", "panelMain");
+                        AssertLaidApart(main, "panelStyles", "panelMiddle", "propertyGrid", "panelBottom");
+                        AssertLaidApart(main.Controls["panelStyles"], "lbStyles", "panelStylesButtons");
+                        AssertLaidApart(main.Controls["panelStyles"].Controls["panelStylesButtons"], "bAdd", "bDelete");
+                        AssertLaidApart(main.Controls["panelBottom"], "bOk", "bCancel");
+                        Assert.True(main.Controls["propertyGrid"].Width > 300, name + " grid " + main.Controls["propertyGrid"].Bounds);
+                        editor.Close();
+                    }
+                }
+            }
+        });
+
+        /// <summary>
+        /// The flat designer's side panels: the group editor's tool panel beside its row and column groups, each a title
+        /// bar over its view; the report explorer's add pop-up's buttons one under another; the reports library's tree
+        /// filling it under its root node.
+        /// </summary>
+        [Fact]
+        public void FlatDesignerGroupEditorAddPopupAndLibraryLayTheirPartsApart() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 900, Height = 500 })
+            {
+                Control Make(string name) => (Control)Library.GetType(name, true).GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Single()
+                    .Invoke(name.EndsWith("AddPanel") ? new object[] { null } : new object[0]);
+                var groups = Make("GrapeCity.ActiveReports.Design.GroupEditor.FlatGroupEditor");
+                var add = Make("GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerAddPanel");
+                var library = Make("GrapeCity.ActiveReports.Design.Win.Internal.ReportsLibraryControl");
+                groups.Dock = DockStyle.Left;
+                library.Dock = DockStyle.Right;
+                add.Location = new System.Drawing.Point(groups.Width + 10, 10);
+                form.Controls.AddRange(new[] { groups, add, library });
+                // Laid out unshown: under Mono the group editor's tool panel paints through User32's GetDCEx, which is not there.
+                foreach (var control in new[] { form, groups, add, library })
+                    control.PerformLayout();
+                AssertLaidApart(groups, "toolPanel", "MainSplitContainer");
+                var main = (SplitContainer)groups.Controls["MainSplitContainer"];
+                foreach (var split in new[] { (SplitContainer)main.Panel1.Controls[0], (SplitContainer)main.Panel2.Controls[0] })
+                {
+                    // (bounds: an unshown splitter panel's Height reads 0 under Mono)
+                    Assert.True(split.Panel1.Bounds.Height >= 20 && split.Panel2.Bounds.Height > split.Panel1.Bounds.Height, split.Name + " " + split.Panel1.Bounds + " / " + split.Panel2.Bounds);
+                    AssertLaidApart(split.Panel1, split.Panel1.Controls.Cast<Control>().Select(c => c.Name).ToArray());
+                }
+                Assert.True(main.Panel1.Bounds.Width == main.Panel2.Bounds.Width && main.Panel1.Bounds.Height > 100 && main.Panel2.Bounds.Height > 100, main.Panel1.Bounds + " / " + main.Panel2.Bounds);
+                AssertLaidApart(add, add.Controls.Cast<Control>().Select(c => c.Name).ToArray());
+                Assert.Equal(7, add.Controls.Count);
+                var tree = (TreeView)library.Controls["treeViewMain"];
+                Assert.Equal(library.ClientRectangle, tree.Bounds);
+                Assert.Equal("LibraryNode", tree.Nodes.Cast<TreeNode>().Single().Name);
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {
