@@ -195,6 +195,45 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// The report settings dialog on the opened report, its printer and styles buttons pressed: the printer sheet lays
+        /// its paper, orientation, collate, duplex and source rows beside the preview, the styles sheet its styles list and
+        /// buttons beside the style's rows, each apart, its bold and alignment lists holding the values they set.
+        /// </summary>
+        [Fact]
+        public void ReportSettingsPrinterAndStylesSheetsLayTheirControlsApart() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            using (var dialog = (Form)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.ReportSettingsDlg", true), f.Report))
+            {
+                const BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+                object Field(object o, string name) => o.GetType().GetField(name, any).GetValue(o);
+                dialog.Show();
+                Pump(() => dialog.Visible);
+                foreach (var sheet in new[] { 1, 2 })
+                {
+                    dialog.GetType().GetMethod("ActivateSheet", any).Invoke(dialog, new object[] { sheet });
+                    Application.DoEvents();
+                }
+                var printer = (Control)Field(dialog, "m_printerSettingsSheet");
+                var styles = (Control)Field(dialog, "m_styleSettingsSheet");
+                Assert.NotNull(printer);
+                Assert.True(styles.Visible && !printer.Visible);
+                printer.Visible = true;
+                styles.Visible = false;
+                Application.DoEvents();
+                AssertLaidApart((Control)Field(printer, "mainLayout"), 14);
+                AssertLaidApart((Control)Field(printer, "tableLayoutPanel2"), 4);
+                printer.Visible = false;
+                styles.Visible = true;
+                Application.DoEvents();
+                AssertLaidApart((Control)Field(styles, "mainLayout"), 6);
+                AssertLaidApart((Control)Field(styles, "tableLayoutPanel1"), 22, true);
+                Assert.Equal(new[] { "True", "False" }, ((ComboBox)Field(styles, "cbBold")).Items.Cast<string>());
+                Assert.Equal(new[] { "Left", "Center", "Right", "Justify" }, ((ComboBox)Field(styles, "cbHAlign")).Items.Cast<string>());
+            }
+        });
+
+        /// <summary>
         /// The output format dialog (the text box's OutputFormat editor) shows the category it lists beside the sample and
         /// that category's panel, and the group order dialog its label, groups panel, buttons and hint, each apart.
         /// </summary>

@@ -216,9 +216,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
                 }
                 jEnum++;
             }
-            // Throws if the font reported no character sets, since the combo is then empty and
-            // index 0 is out of range.
-            comboBoxScript.SelectedIndex = jCombo;
+            // A font that reported no character sets (off Windows, where they cannot be
+            // enumerated) leaves the combo empty and unselected.
+            if (comboBoxScript.Items.Count > 0)
+                comboBoxScript.SelectedIndex = jCombo;
         }
 
 		protected override void Dispose( bool a )
@@ -1267,7 +1268,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
                 using (Graphics gr = Graphics.FromImage(bmp))
                 {
                     // The device context comes from an in-memory bitmap and is released before the
-                    // Graphics object is disposed.
+                    // Graphics object is disposed, also when the enumeration fails.
                     IntPtr hdc = gr.GetHdc();
                     _characterSets = new Hashtable();
                     LogFont lf = new LogFont();
@@ -1279,9 +1280,19 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
                     // EnumFontFamiliesEx calls CallbackFunc once per face/charset pair; with
                     // lfCharSet 1 it enumerates every character set the named face supports, so
                     // the hashtable ends up keyed by charset byte with the script name as value.
-                    // Returning 1 from the callback keeps enumeration going.
-                    EnumFontFamiliesEx(hdc, lf, new FONTENUMPROC(CallbackFunc), 0, 0);
-                    gr.ReleaseHdc(hdc);
+                    // Returning 1 from the callback keeps enumeration going. Off Windows gdi32 (Mono's
+                    // libgdiplus) has no font enumeration: the table stays empty, as for an unknown face.
+                    try
+                    {
+                        EnumFontFamiliesEx(hdc, lf, new FONTENUMPROC(CallbackFunc), 0, 0);
+                    }
+                    catch (EntryPointNotFoundException)
+                    {
+                    }
+                    finally
+                    {
+                        gr.ReleaseHdc(hdc);
+                    }
                 }
 
                 chSets = _characterSets;
