@@ -394,19 +394,18 @@ namespace GrapeCity.Tests
 
         /// <summary>
         /// The flat designer's side panels: the group editor's tool panel beside its row and column groups, each a title
-        /// bar over its view; the report explorer's add pop-up's buttons one under another; the reports library's tree
-        /// filling it under its root node.
+        /// bar over its view; the report explorer's add pop-up's buttons one under another; and the reports library tool
+        /// window (the public ReportsLibrary a host places beside the designer), its tree filling it under its root node.
         /// </summary>
         [Fact]
         public void FlatDesignerGroupEditorAddPopupAndLibraryLayTheirPartsApart() => OnUiThread(() =>
         {
             using (var form = new Form { Width = 900, Height = 500 })
             {
-                Control Make(string name) => (Control)Library.GetType(name, true).GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Single()
-                    .Invoke(name.EndsWith("AddPanel") ? new object[] { null } : new object[0]);
-                var groups = Make("GrapeCity.ActiveReports.Design.GroupEditor.FlatGroupEditor");
-                var add = Make("GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerAddPanel");
-                var library = Make("GrapeCity.ActiveReports.Design.Win.Internal.ReportsLibraryControl");
+                var groups = new GrapeCity.ActiveReports.Design.GroupEditor.FlatGroupEditor();
+                var add = (Control)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerAddPanel", true),
+                    BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { null }, null);
+                var library = new GrapeCity.ActiveReports.Design.ReportsLibrary.ReportsLibrary();
                 groups.Dock = DockStyle.Left;
                 library.Dock = DockStyle.Right;
                 add.Location = new System.Drawing.Point(groups.Width + 10, 10);
@@ -425,7 +424,7 @@ namespace GrapeCity.Tests
                 Assert.True(main.Panel1.Bounds.Width == main.Panel2.Bounds.Width && main.Panel1.Bounds.Height > 100 && main.Panel2.Bounds.Height > 100, main.Panel1.Bounds + " / " + main.Panel2.Bounds);
                 AssertLaidApart(add, add.Controls.Cast<Control>().Select(c => c.Name).ToArray());
                 Assert.Equal(7, add.Controls.Count);
-                var tree = (TreeView)library.Controls["treeViewMain"];
+                var tree = (TreeView)library.Controls[0].Controls["treeViewMain"];
                 Assert.Equal(library.ClientRectangle, tree.Bounds);
                 Assert.Equal("LibraryNode", tree.Nodes.Cast<TreeNode>().Single().Name);
             }
