@@ -598,7 +598,7 @@ namespace GrapeCity.Tests
 
         /// <summary>
         /// The viewer's error panel (its details text beside its copy and clear buttons, the details hidden while no error is shown) and the print page setup (its margins, page
-        /// handling and preview on the layout tab, each margin's row) lay their controls apart.
+        /// handling and preview on the layout tab, each margin's row, the preview's page strip) lay their controls apart.
         /// </summary>
         [Fact]
         public void ErrorPanelAndPageSetupLayTheirControlsApart() => OnUiThread(() =>
@@ -617,6 +617,55 @@ namespace GrapeCity.Tests
                 AssertLaidApart(layout, "marginsControl1", "pageHandlingControl1", "previewControl2");
                 var margins = Descendants(setup).Single(c => c.Name == "gbMargins");
                 AssertLaidApart(margins, "lblTop", "nudTop", "lblBottom", "nudBottom", "lblLeft", "nudLeft", "lblRight", "nudRight");
+                // The preview's page strip: each item on the strip, with its tool tip.
+                var strip = (ToolStrip)Descendants(setup).First(c => c.Name == "navigationToolStrip");
+                Assert.Equal(new[] { "First Page", "Previous Page", "Current Page", "Next Page", "Last Page" }, strip.Items.Cast<ToolStripItem>().Select(i => i.ToolTipText));
+                Assert.All(strip.Items.Cast<ToolStripItem>(), i => Assert.Equal(ToolStripItemPlacement.Main, i.Placement));
+            }
+        });
+
+        /// <summary>
+        /// The sidebar's search pane (its search tab) and the find dialog (the toolbar's find button, a dialog made and bound
+        /// as the viewer makes it): the question, search box, options and results over the list and the buttons, the find
+        /// box and its buttons, the options and Cancel, each in a place of its own.
+        /// </summary>
+        [Fact]
+        public void SearchPaneAndFindDialogLayTheirControlsApart() => OnUiThread(() =>
+        {
+            using (var viewer = new ViewerParts())
+            {
+                viewer.Api.LoadDocument(CarsDocument(40));
+                Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
+                var findType = Library.GetType("GrapeCity.ActiveReports.Viewer.Win.Views.FindDialogForm", true);
+                using (var find = (Form)Activator.CreateInstance(findType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { viewer.Model.UITheme }, null))
+                {
+                    findType.GetProperty("OwnerControl").SetValue(find, viewer.Form);
+                    findType.GetMethod("BindToModel").Invoke(find, new object[] { viewer.ViewModel.FindDialog });
+                    viewer.Item("tsbFind").PerformClick();
+                    Pump(() => find.Visible);
+                    Assert.True(find.Visible);
+                    // Its code docks each control into its rows: what is shown (the box and its label, Previous and
+                    // Next, the options, Cancel) lies apart inside the dialog.
+                    var shown = new[] { "lblFind", "tbSearch", "btnPrev", "btnNext", "cbMatchCase", "cbMatchWholeWord", "btnCancel" }
+                        .Select(n => Descendants(find).Single(c => c.Name == n)).ToDictionary(c => c.Name, c => find.RectangleToClient(c.Parent.RectangleToScreen(c.Bounds)));
+                    Assert.All(shown, c => Assert.True(find.ClientRectangle.Contains(c.Value) && c.Value.Width > 20 && c.Value.Height > 10, c.Key + " " + c.Value + " in " + find.ClientSize));
+                    foreach (var x in shown)
+                        foreach (var y in shown.Where(y => y.Key != x.Key))
+                            Assert.False(x.Value.IntersectsWith(y.Value), x.Key + " " + x.Value + " over " + y.Key + " " + y.Value);
+                }
+
+                viewer.Item("tsbToogleSidebar").PerformClick();
+                Pump(() => viewer.Sidebar.Visible);
+                var tabs = (ToolStrip)Descendants(viewer.Sidebar).Single(c => c.Name == "menuButtons");
+                tabs.Items["btnSearch"].PerformClick();
+                var search = Descendants(viewer.Sidebar).Single(c => c.Name == "SearchPaneView");
+                Pump(() => search.Visible);
+                AssertLaidApart(search, "tableLayoutPanel1", "tableLayoutPanel2", "panel1");
+                var question = Descendants(search).Single(c => c.Name == "tableLayoutPanel1");
+                AssertLaidApart(question, "lblQuestion", "tbSearch", "gbAdditional", "lblResults");
+                AssertLaidApart(Descendants(search).Single(c => c.Name == "gbAdditional"), "cbMatchCase", "cbMatchWholeWord");
+                AssertLaidApart(Descendants(search).Single(c => c.Name == "panel2"), "btnFind", "btnClear");
+                Assert.True(Descendants(search).Single(c => c.Name == "listResults").Height > 40);
             }
         });
 
