@@ -208,6 +208,84 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// The data source dialog's connection editors, opened as its connection toolbar's Edit opens them (CSV, then
+        /// JSON chosen as the provider): the CSV editor lays its source rows, the columns' heading and buttons and the
+        /// columns grid over the preview apart, the JSON editor its path, headers, method and body rows, each with its
+        /// buttons below.
+        /// </summary>
+        [Fact]
+        public void ConnectionEditorsOpenedFromTheDataSourceDialogLayTheirControlsApart() => OnUiThread(ConnectionEditorsOpenedFromTheDataSourceDialogLayTheirControlsApartOnItsThread);
+
+        private static void ConnectionEditorsOpenedFromTheDataSourceDialogLayTheirControlsApartOnItsThread()
+        {
+            var form = DesignerForm(out var designer);
+            using (form)
+            {
+                var opened = new List<string>();
+                var used = new List<Control>();
+                Exception failure = null;
+                using (OnDialog(dialog =>
+                {
+                    var list = Descendants(Descendants(dialog).First(c => c.GetType().Name == "DataSourceProviderTypeEditor")).OfType<ComboBox>().First();
+                    foreach (var provider in new[] { "CSV", "Json" })
+                    {
+                        list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString() == provider);
+                        Application.DoEvents();
+                        // The connection string page's toolbar (JSON's page is the group's last step, not shown yet).
+                        var toolbar = Descendants(dialog).LastOrDefault(c => c.GetType().Name == "ConnectionStringToolbar" && !c.IsDisposed && !used.Contains(c));
+                        Assert.True(toolbar != null, provider + ": " + string.Join(",", Descendants(dialog).Select(c => c.GetType().Name).Distinct()));
+                        used.Add(toolbar);
+                        using (var editorTimer = new Timer { Interval = 200 })
+                        {
+                            editorTimer.Tick += (s, e) =>
+                            {
+                                var editor = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.EndsWith("ConnectionStringEditorForm") && f.Visible);
+                                if (editor == null)
+                                    return;
+                                editorTimer.Stop();
+                                try
+                                {
+                                    opened.Add(editor.GetType().Name);
+                                    Control Field(string name) => (Control)editor.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                                    SecdesTests.AssertLaidApart(Field("tableLayoutPanelMain"), provider == "CSV" ? 3 : 4);
+                                    if (provider == "CSV")
+                                    {
+                                        SecdesTests.AssertLaidApart(Field("tableLayoutPanelTop"), 23, true);
+                                        var split = (SplitContainer)Field("splitContainer1");
+                                        SecdesTests.AssertLaidApart(split.Panel2, 2);
+                                        Assert.True(split.Panel1.Height > 50 && split.Panel2.Height > 50 && split.Width > editor.ClientSize.Width * 3 / 4, split.Bounds + " in " + editor.ClientSize);
+                                    }
+                                    else
+                                    {
+                                        // (Mono's error marks are windows in the same table: cleared, they are hidden.)
+                                        ((ErrorProvider)editor.GetType().GetField("errorProvider", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor)).Clear();
+                                        Application.DoEvents();
+                                        SecdesTests.AssertLaidApart(Field("tableLayoutPanel1"), 11, true);
+                                        Assert.True(Field("textBoxRequestBody").Height > 50, Field("textBoxRequestBody").Bounds.ToString());
+                                    }
+                                }
+                                catch (Exception error)
+                                {
+                                    failure = failure ?? error;
+                                }
+                                editor.CancelButton.PerformClick();
+                            };
+                            editorTimer.Start();
+                            toolbar.GetType().GetMethod("OnItemCommand", BindingFlags.Instance | BindingFlags.NonPublic)
+                                .Invoke(toolbar, new[] { toolbar.GetType().GetField("_editButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(toolbar) });
+                        }
+                    }
+                    Descendants(dialog).OfType<Button>().Single(b => b.DialogResult == DialogResult.Cancel).PerformClick();
+                }))
+                    designer.RunDataWizard();
+
+                if (failure != null)
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+                Assert.Equal(new[] { "CsvConnectionStringEditorForm", "JsonConnectionStringEditorForm" }, opened);
+            }
+        }
+
+        /// <summary>
         /// Job 4: the preview tab makes the viewer, whose own licence check refuses it (in the program the process ends
         /// there); the report's run is refused by the page report's check too. Behind both, what the preview does with
         /// the designed report (CorePreview.LoadReport: a PageReport read from the designer's RDL in the report's folder,

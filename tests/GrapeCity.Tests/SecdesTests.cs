@@ -157,7 +157,7 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>Each child of the container has a place of its own inside it.</summary>
-        private static void AssertLaidApart(Control parent, int count, bool shownOnly = false)
+        internal static void AssertLaidApart(Control parent, int count, bool shownOnly = false)
         {
             var parts = parent.Controls.Cast<Control>().Where(c => !shownOnly || c.Visible).ToList();
             Assert.Equal(count, parts.Count);

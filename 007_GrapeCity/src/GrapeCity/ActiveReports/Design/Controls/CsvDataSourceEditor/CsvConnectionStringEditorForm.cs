@@ -321,8 +321,10 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor
 			dataGridViewColumns.DataSource = _viewModel.Columns;
 			dataGridViewColumns.CellValidating += DataGridViewColumns_CellValidating;
 
+			// No preview yet (no file found) shows an empty table: Mono's binding passes a null value to an object
+			// property as DBNull, which DataGridView.DataSource refuses.
 			dataGridViewPreview.DataBindings.Add(nameof(DataGridView.DataSource), _viewModel,
-				nameof(CsvSettingsViewModel.PreviewTable), false, DataSourceUpdateMode.OnPropertyChanged);
+				nameof(CsvSettingsViewModel.PreviewTable), true, DataSourceUpdateMode.OnPropertyChanged, new DataTable());
 
 			buttonGetFromPreview.DataBindings.Add(nameof(Button.Enabled), _viewModel,
 				nameof(CsvSettingsViewModel.GetFromPreviewEnabled), false,
