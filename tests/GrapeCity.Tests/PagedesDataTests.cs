@@ -286,6 +286,29 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// The XML data set's query designer (what the data set dialog's query page opens for an XML source) lays its
+        /// document tree's box over the selected path's box and its OK and Cancel row, each apart.
+        /// </summary>
+        [Fact]
+        public void XmlQueryDesignerLaysItsTreeOverThePathAndButtons() => OnUiThread(() =>
+        {
+            var library = typeof(PageReport).Assembly;
+            var schemaModel = "GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.";
+            var schema = Activator.CreateInstance(library.GetType(schemaModel + "DataSchema", true),
+                Array.CreateInstance(library.GetType(schemaModel + "Table", true), 0), Array.CreateInstance(library.GetType(schemaModel + "ForeignKey", true), 0));
+            using (var designer = (Form)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlQueryDesignerForm", true), schema))
+            {
+                designer.Show();
+                Pump(() => designer.Visible);
+                Application.DoEvents();
+                var table = Descendants(designer).OfType<TableLayoutPanel>().Single();
+                SecdesTests.AssertLaidApart(table, 3);
+                Assert.True(table.Width > designer.ClientSize.Width * 3 / 4 && table.Controls.Cast<Control>().Single(c => c.Name == "groupBox2").Height > designer.ClientSize.Height / 2, table.Bounds + " in " + designer.ClientSize);
+                SecdesTests.AssertLaidApart(Descendants(designer).Single(c => c.Name == "panel1"), 2);
+            }
+        });
+
+        /// <summary>
         /// Job 4: the preview tab makes the viewer, whose own licence check refuses it (in the program the process ends
         /// there); the report's run is refused by the page report's check too. Behind both, what the preview does with
         /// the designed report (CorePreview.LoadReport: a PageReport read from the designer's RDL in the report's folder,
