@@ -350,6 +350,28 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// The theme editor (what the report's Themes page opens for a new or an edited theme) lays out its pages: each
+        /// colour's label beside its picker and the four previews, the major and minor fonts' name, style and size
+        /// columns over their lists with the preview, the images' list beside its buttons, each apart.
+        /// </summary>
+        [Fact]
+        public void ThemeEditorPagesLayTheirControlsApart() => OnUiThread(() =>
+        {
+            var type = Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ThemeEditorDialog", true);
+            using (var dialog = (Form)Activator.CreateInstance(type, Any, null, new object[] { null }, null))
+            {
+                dialog.Show();
+                Pump();
+                var pages = All<TabControl>(dialog).Single().TabPages.Cast<TabPage>().SelectMany(p => p.Controls.Cast<Control>()).ToList();
+                Control Page(string name) => pages.Single(c => c.Name == name);
+                SecdesTests.AssertLaidApart(Page("_colorsEditor"), 28);
+                SecdesTests.AssertLaidApart(Page("_majorFontEditor"), 11);
+                SecdesTests.AssertLaidApart(Page("_minorFontEditor"), 11);
+                SecdesTests.AssertLaidApart(Page("_imagesEditor"), 5);
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {

@@ -122,7 +122,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 			dataGridView.DataSource = null;
 			// The list handed to the BindingSource is the one StoreDataGridValues reads back, so
 			// grid edits land directly in these Constant objects.
+			// Sized once all the generated columns are bound: Mono's grid sizes every column as each one is added, over
+			// rows that do not hold its cell yet (ArgumentOutOfRangeException).
+			dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 			dataGridView.DataSource = new BindingSource(constants.Select(by => new Constant(by.Value)).ToList(), string.Empty);
+			dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
 			// The last generated column is Description, following Constant's property order, and
 			// it stretches to fill the remaining width.
 			dataGridView.Columns.Cast<DataGridViewColumn>().Last().AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;

@@ -65,7 +65,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 	        var validSize = (int) image.Size.Width > 0 && (int) image.Size.Height > 0;
 	        boxWidth = Math.Min(boxWidth, validSize ? (int) image.Size.Width : int.MaxValue);
 	        boxHeight = Math.Min(boxHeight, validSize ? (int) image.Size.Height : int.MaxValue);
-            Bitmap largeImage = new Bitmap(boxWidth, boxHeight, System.Drawing.Imaging.PixelFormat.Format64bppPArgb);
+            // 32 bits a pixel, as the list's image list holds them (libgdiplus makes no 64-bit bitmap).
+            Bitmap largeImage = new Bitmap(boxWidth, boxHeight, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
             Graphics graphicsLarge = Graphics.FromImage(largeImage);
 
             int thumbnailWidth = boxWidth;
