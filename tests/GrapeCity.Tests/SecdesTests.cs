@@ -226,6 +226,26 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// The flat designer's script tool strip (what its script tab shows above the editor) lays its Back, Preview, undo,
+        /// clipboard buttons and the object and event choices side by side along the strip.
+        /// </summary>
+        [Fact]
+        public void FlatScriptToolStripLaysItsButtonsAndChoicesSideBySide() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(900, 200) })
+            {
+                var strip = (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.Controls.FlatScriptToolStrip", true), true);
+                strip.Dock = DockStyle.Top;
+                form.Controls.Add(strip);
+                form.Show();
+                Pump(() => true);
+                var panel = Descendants(strip).Single(c => c.Name == "mainPanel");
+                AssertLaidApart(panel, 15);
+                Assert.All(panel.Controls.Cast<Control>(), c => Assert.Equal(0, c.Top));
+            }
+        });
+
         /// <summary>The script tab's editor fills it below the object and event choices.</summary>
         [Fact]
         public void ScriptEditorFillsItsTabBelowTheObjectAndEventChoices() => OnUiThread(() =>

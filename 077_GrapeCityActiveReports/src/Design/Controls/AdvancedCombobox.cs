@@ -215,7 +215,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		}
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-		public override Font Font
+		public new Font Font
 		{
 			get
 			{
@@ -228,7 +228,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		}
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-		public override Color ForeColor
+		public new Color ForeColor
 		{
 			get
 			{
@@ -242,7 +242,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 
 		private Color _backColor = Color.FromKnownColor(KnownColor.Control);
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-		public override Color BackColor
+		public new Color BackColor
 		{
 			get
 			{
