@@ -170,7 +170,7 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>Each child of the container has a place of its own inside it.</summary>
-        private static void AssertLaidApart(Control parent, int count, bool shownOnly = false)
+        internal static void AssertLaidApart(Control parent, int count, bool shownOnly = false)
         {
             var parts = parent.Controls.Cast<Control>().Where(c => !shownOnly || c.Visible).ToList();
             Assert.Equal(count, parts.Count);
@@ -275,6 +275,26 @@ namespace GrapeCity.Tests
                 AssertLaidApart(format, 7, true);
                 AssertLaidApart(Field<Panel>(format, "pnlFormatSpecial"), 2, true);
                 AssertLaidApart(order, 5, true);
+            }
+        });
+
+        /// <summary>
+        /// The flat designer's script tool strip (what its script tab shows above the editor) lays its Back, Preview, undo,
+        /// clipboard buttons and the object and event choices side by side along the strip.
+        /// </summary>
+        [Fact]
+        public void FlatScriptToolStripLaysItsButtonsAndChoicesSideBySide() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(900, 200) })
+            {
+                var strip = (Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.Controls.FlatScriptToolStrip", true), true);
+                strip.Dock = DockStyle.Top;
+                form.Controls.Add(strip);
+                form.Show();
+                Pump(() => true);
+                var panel = Descendants(strip).Single(c => c.Name == "mainPanel");
+                AssertLaidApart(panel, 15);
+                Assert.All(panel.Controls.Cast<Control>(), c => Assert.Equal(0, c.Top));
             }
         });
 
