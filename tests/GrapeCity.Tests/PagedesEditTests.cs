@@ -129,13 +129,15 @@ namespace GrapeCity.Tests
                 var timer = new Timer { Interval = 200 };
                 timer.Tick += (s, e) =>
                 {
+                    // The dialog and its Name box once shown (a busy machine shows the dialog before its page).
                     var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
-                    if (dialog == null)
+                    var box = dialog == null ? null : Descendants(dialog).OfType<System.Windows.Forms.TextBox>().SingleOrDefault(t => t.Visible && t.AccessibleName == "Name");
+                    if (box == null)
                         return;
                     timer.Stop();
-                    var box = Descendants(dialog).OfType<System.Windows.Forms.TextBox>().Single(t => t.Visible && t.AccessibleName == "Name");
                     Type(box, "Cars");
                     dialog.ValidateChildren();
+                    Pump(() => Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "ErrorTooltipForm" && f.Visible));
                     var tip = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "ErrorTooltipForm" && f.Visible);
                     refused = Descendants(tip).Select(c => c.Text).First(t => !string.IsNullOrEmpty(t));
                     kept = report.DataSets.Last().Name;
