@@ -273,7 +273,7 @@ namespace GrapeCity.Tests
             var parts = new[]
             {
                 "ViewerBorder", "Toolbar", "Sidebar", "TocPanel", "ThumbnailPanel", "ReportGrid", "PrimaryView", "ViewSplitter", "SecondaryViewRow", "SecondaryView", // Viewer
-                "CurPageTextArea", "ZoomComboBox", "SinglePageViewer", // MainToolbar, ReportViewer
+                "CurPageTextArea", "ZoomComboBox", "ZoomBox", "SinglePageViewer", // MainToolbar, ZoomComboBox, ReportViewer
                 "ZoomView", "PageBorder", "HighlightPage", "Content", "ScrollView", "Grid", "Presenter", "TreeView", "Views", // SinglePageViewer, ZoomView, TocPanel, ThumbnailPanel
             };
             foreach (var part in parts)
