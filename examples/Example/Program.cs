@@ -40,9 +40,9 @@ namespace Example
             {
                 page = Reports.PageReport(file, cars);
             }
-            catch (Exception e) when (e is ReportException || e is System.Xml.XmlException)
+            catch (Exception e) when (e is ReportException || e is System.Xml.XmlException || e is IOException)
             {
-                // A file that is no XML at all ends in the reader's XmlException, any other that is no report in the library's.
+                // A missing file ends in an IOException, a file that is no XML at all in the reader's XmlException, any other in the library's.
                 Console.Error.WriteLine(file + ": " + e.Message);
                 return 2;
             }

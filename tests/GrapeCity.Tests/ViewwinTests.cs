@@ -187,6 +187,13 @@ static class Host
             try { Assert.Equal(2, Example.Program.Main(new[] { "viewer", notes })); }
             finally { Console.SetError(old); File.Delete(notes); }
             Assert.Contains(Path.GetFileName(notes) + ": Data at the root level is invalid", error.ToString());
+
+            // A file that is not there: one line naming it, the same exit.
+            error = new StringWriter();
+            Console.SetError(error);
+            try { Assert.Equal(2, Example.Program.Main(new[] { "viewer", notes })); }
+            finally { Console.SetError(old); }
+            Assert.Contains(notes + ": Could not find file", error.ToString());
         }
     }
 }
