@@ -97,6 +97,32 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void Docx_WritesAGroupedTablesDetailsOnceUnderTheirGroups()
+        {
+            // The cars table grouped on Price >= 30, with a group footer summing the prices.
+            XNamespace rdl = "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition";
+            var definition = XDocument.Load(Path.Combine(DataFolder, "pages.rdlx"));
+            XElement Cell(string value) => new XElement(rdl + "TableCell", new XElement(rdl + "ReportItems", new XElement(rdl + "Textbox",
+                new XAttribute("Name", "Footer" + value.Length), new XElement(rdl + "Value", value))));
+            definition.Root.Descendants(rdl + "Details").Single().AddBeforeSelf(new XElement(rdl + "TableGroups", new XElement(rdl + "TableGroup",
+                new XElement(rdl + "Grouping", new XAttribute("Name", "Dear"), new XElement(rdl + "GroupExpressions", new XElement(rdl + "GroupExpression", "=Fields!Price.Value >= 30"))),
+                new XElement(rdl + "Footer", new XElement(rdl + "TableRows", new XElement(rdl + "TableRow", new XElement(rdl + "Height", "0.25in"),
+                    new XElement(rdl + "TableCells", Cell("Sum"), Cell("=Sum(Fields!Price.Value)"))))))));
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pageword-" + Guid.NewGuid().ToString("N"))).FullName;
+            var path = Path.Combine(folder, "grouped.rdlx");
+            definition.Save(path);
+
+            using (var stream = Export(Process(path, 5), new NameValueCollection { ["FileFormat"] = "OOXML" }, out _))
+            using (var document = WordprocessingDocument.Open(stream, false))
+            {
+                var rows = document.MainDocumentPart.Document.Body.Elements<Table>().Single().Elements<TableRow>()
+                    .Select(r => string.Join(" ", r.Elements<TableCell>().Select(c => c.InnerText))).ToArray();
+                Assert.Equal(new[] { "Car1 10", "Car2 20", "Sum 30", "Car3 30", "Car4 40", "Car5 50", "Sum 120" }, rows);
+            }
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void Docx_PutsAPictureOfThePageHeaderIntoTheHeaderPart()
         {
             // pages.rdlx with a red 4x4 PNG embedded and shown in the page header below the title.

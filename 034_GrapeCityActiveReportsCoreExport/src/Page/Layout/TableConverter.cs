@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
 
 	/// <summary>
-	/// A table as a grid: its header rows, its groups (header, details, subgroups, footer), its details and its footer
+	/// A table as a grid: its header rows, its groups (header, details, subgroups, footer) or else its details, and its footer
 	/// rows, each row's cells in their columns.
 	/// </summary>
 	internal static class TableConverter
@@ -24,9 +24,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 				IgnoreHeight = true,
 			};
 			AddRows(grid, table.Header, cancel);
-			foreach (var group in table.TableGroups ?? Enumerable.Empty<ITableGroup>())
+			var groups = table.TableGroups ?? Enumerable.Empty<ITableGroup>();
+			foreach (var group in groups)
 				AddGroup(grid, group, cancel);
-			foreach (var detail in table.Details ?? Enumerable.Empty<ITableDetail>())
+			// A grouped table's details are its groups' details, already added under each group.
+			foreach (var detail in groups.Any() ? Enumerable.Empty<ITableDetail>() : table.Details ?? Enumerable.Empty<ITableDetail>())
 				AddRows(grid, detail.Hidden ? null : detail.Rows, cancel);
 			AddRows(grid, table.Footer, cancel);
 			if (table is IPageRegion region)
