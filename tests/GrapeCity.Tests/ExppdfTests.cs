@@ -37,10 +37,15 @@ namespace GrapeCity.Tests
     {
         private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
 
-        private static IReport Processed(int rows)
+        private static IReport Processed(int rows, bool letter = false)
         {
             var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
             var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator).DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "pages.rdlx")));
+            if (letter)
+            {
+                report.PageWidth = "8.5in";
+                report.PageHeight = "11in";
+            }
             var cars = new DataTable();
             cars.Columns.Add("Make");
             cars.Columns.Add("Price", typeof(int));
@@ -50,11 +55,11 @@ namespace GrapeCity.Tests
             return new ReportProcessor(report, locator, config).Process(false);
         }
 
-        private static List<MemoryStream> RenderImages(ImageRenderingSettings settings)
+        private static List<MemoryStream> RenderImages(ImageRenderingSettings settings, int rows = 12, bool letter = false)
         {
             var streams = new List<MemoryStream>();
             new ImageRendering(FontsFactory.Instance, null, new ImageRendering.ExportSettings())
-                .Render(Processed(12), i => { var s = new MemoryStream(); streams.Add(s); return s; }, settings);
+                .Render(Processed(rows, letter), i => { var s = new MemoryStream(); streams.Add(s); return s; }, settings);
             return streams;
         }
 
@@ -115,6 +120,25 @@ namespace GrapeCity.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        /// <summary>
+        /// Letter pages with a page header at 150 dpi and more: the header's clip (a rectangle path) is more than libgdiplus
+        /// turns into a mask, so the stand-in sets it as a rectangle region (issue 51).
+        /// </summary>
+        [Fact]
+        public void ImageExport_LetterPagesWithAPageHeader_TiffHoldsAFrameAPageAt150To300Dpi()
+        {
+            foreach (short dpi in new short[] { 150, 200, 300 })
+                using (var image = System.Drawing.Image.FromStream(new MemoryStream(Assert.Single(RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Tiff, DpiX = dpi, DpiY = dpi }, 80, true)).ToArray())))
+                {
+                    Assert.Equal(3, image.GetFrameCount(FrameDimension.Page));
+                    for (int frame = 0; frame < 3; frame++)
+                    {
+                        image.SelectActiveFrame(FrameDimension.Page, frame);
+                        Assert.Equal(new System.Drawing.Size(dpi * 17 / 2, dpi * 11), image.Size);
+                    }
+                }
         }
 
         [Fact]

@@ -115,7 +115,38 @@ namespace GrapeCity.Documents.Imaging
 
         protected override IPath InternalCreatePath() => new Path();
         protected override IClipRegion InternalCreateClipRegion(RectangleF rect) => new Clip { Region = new Region(rect) };
-        protected override IClipRegion InternalCreateClipRegion(IPath path) => new Clip { Region = new Region(((Path)path).Gdi) };
+        protected override IClipRegion InternalCreateClipRegion(IPath path) => new Clip { Region = RectanglesRegion(((Path)path).Gdi) ?? new Region(((Path)path).Gdi) };
+
+        // libgdiplus turns a path region that meets another region into a mask of at most 262144 bytes (less than a
+        // Letter page at 150 dpi), so a path made only of axis-aligned rectangles (each figure winding once round its
+        // bounds) is given as those rectangles, which it keeps exactly; null for any other path.
+        private static Region RectanglesRegion(GraphicsPath path)
+        {
+            var region = new Region(RectangleF.Empty);
+            double lastArea = 0;
+            using (var figures = new GraphicsPathIterator(path))
+            using (var figure = new GraphicsPath())
+                while (figures.NextSubpath(figure, out _) > 0)
+                {
+                    PointF[] p = figure.PathPoints;
+                    byte[] types = figure.PathTypes;
+                    var b = figure.GetBounds();
+                    double area = 0;
+                    for (int i = 0; i < p.Length; i++)
+                    {
+                        var q = p[(i + 1) % p.Length];
+                        if ((types[i] & 7) == 3 || p[i].X != b.Left && p[i].X != b.Right || p[i].Y != b.Top && p[i].Y != b.Bottom || p[i].X != q.X && p[i].Y != q.Y)
+                        { region.Dispose(); return null; }
+                        area += (double)p[i].X * q.Y - (double)q.X * p[i].Y;
+                    }
+                    if (Math.Abs(Math.Abs(area) - 2.0 * b.Width * b.Height) > b.Width * b.Height || path.FillMode == System.Drawing.Drawing2D.FillMode.Winding && area * lastArea < 0)
+                    { region.Dispose(); return null; }
+                    lastArea = area;
+                    if (path.FillMode == System.Drawing.Drawing2D.FillMode.Alternate) region.Xor(b); else region.Union(b);
+                }
+            return region;
+        }
+
         protected override void InternalSetClip(IClipRegion clipRegion) { _savedClips.Add(_g.Clip); _g.SetClip(((Clip)clipRegion).Region, CombineMode.Intersect); }
         protected override void InternalRemoveClip(IClipRegion clipRegion)
         {
