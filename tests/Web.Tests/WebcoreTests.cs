@@ -110,5 +110,48 @@ namespace Web.Tests
                 Assert.Contains("=Fields!Region.Value", json);
             }
         }
+
+        [Fact]
+        public void SectionReport_InfoAnswers_AndItsExportEndsAtTheLicenceRefusal()
+        {
+            // A section report without a data source (issue 52): its data cursor names the OleDb and Odbc readers, which
+            // the hosts must carry. DesignerHost serves the folder of its Reports setting; WebcoreHost, which has no such setting,
+            // the Reports folder beside it.
+            const string layout = "<ActiveReportsLayout Version=\"3.5\" PrintWidth=\"9360\"><Sections>"
+                + "<Section Type=\"PageHeader\" Name=\"PageHeader\" Height=\"576\" /><Section Type=\"Detail\" Name=\"Detail\" Height=\"432\">"
+                + "<Control Type=\"AR.Field\" Name=\"txtFrom\" Left=\"0\" Top=\"0\" Width=\"2160\" Height=\"360\" Text=\"Oslo\" />"
+                + "<Control Type=\"AR.Field\" Name=\"txtTo\" Left=\"2304\" Top=\"0\" Width=\"2880\" Height=\"360\" Text=\"Bergen\" /></Section>"
+                + "<Section Type=\"PageFooter\" Name=\"PageFooter\" Height=\"0\" /></Sections></ActiveReportsLayout>";
+            var webcore = Path.Combine(Path.GetDirectoryName(File.ReadAllLines(Path.Combine(Dir, "WebHosts.path")).First(l => Path.GetFileName(l) == "WebcoreHost.dll")), "Reports");
+            var designer = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "section-" + Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                foreach (var (assembly, folder) in new[] { ("WebcoreHost.dll", webcore), ("DesignerHost.dll", designer) })
+                {
+                    File.WriteAllText(Path.Combine(folder, "routes.rpx"), layout);
+                    using (var host = new Host(assembly, $"--Reports=\"{folder}\""))
+                    {
+                        var answer = host.Client.GetAsync("/api/reporting/reports/routes.rpx/info").Result;
+                        var json = answer.Content.ReadAsStringAsync().Result;
+                        Assert.True(answer.StatusCode == HttpStatusCode.OK, assembly + ": " + json);
+                        Assert.Contains("\"Type\":0", json);
+                        answer = Post(host, "/api/reporting/reports/routes.rpx/export/pdf", "{\"settings\":{}}");
+                        json = answer.Content.ReadAsStringAsync().Result;
+                        Assert.True(answer.StatusCode == HttpStatusCode.OK, assembly + ": " + json);
+                        var taskId = json.Substring(json.IndexOf("\"taskId\":\"") + 10).Split('"')[0];
+                        for (var i = 0; i < 100 && !host.Client.GetAsync($"/api/reporting/reports/{taskId}/progress").Result.Content.ReadAsStringAsync().Result.Contains("Complete"); i++)
+                            Thread.Sleep(200);
+                        answer = host.Client.GetAsync($"/api/reporting/export/{taskId}/routes.rpx").Result;
+                        Assert.Equal(HttpStatusCode.InternalServerError, answer.StatusCode);
+                        Assert.Contains("There is no license detected for the SectionReport component.", answer.Content.ReadAsStringAsync().Result);
+                    }
+                }
+            }
+            finally
+            {
+                File.Delete(Path.Combine(webcore, "routes.rpx"));
+                Directory.Delete(designer, true);
+            }
+        }
     }
 }
