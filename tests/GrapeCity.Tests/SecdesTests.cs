@@ -180,6 +180,14 @@ namespace GrapeCity.Tests
                     Assert.False(a.Bounds.IntersectsWith(b.Bounds), a.Name + " " + a.Bounds + " over " + b.Name + " " + b.Bounds);
         }
 
+        /// <summary>Each label of the table stands beside the shown boxes of its row: its middle within each box's height.</summary>
+        private static void AssertLabelsBesideTheirBoxes(TableLayoutPanel table)
+        {
+            foreach (var label in table.Controls.OfType<System.Windows.Forms.Label>())
+                foreach (var box in table.Controls.Cast<Control>().Where(c => c != label && c.Visible && table.GetRow(c) == table.GetRow(label)))
+                    Assert.True(label.Top + label.Height / 2 >= box.Top && label.Top + label.Height / 2 <= box.Bottom, label.Name + " " + label.Bounds + " beside " + box.Name + " " + box.Bounds);
+        }
+
         /// <summary>
         /// The report settings' page sheet lays its margins' labels and values beside the preview, and its grid sheet its
         /// layout mode box over the prompt, units and preview pages rows, each control apart.
@@ -210,7 +218,8 @@ namespace GrapeCity.Tests
         /// <summary>
         /// The report settings dialog on the opened report, its printer and styles buttons pressed: the printer sheet lays
         /// its paper, orientation, collate, duplex and source rows beside the preview, the styles sheet its styles list and
-        /// buttons beside the style's rows, each apart, its bold and alignment lists holding the values they set.
+        /// buttons beside the style's rows, each apart and each label beside its box, its bold and alignment lists holding
+        /// the values they set.
         /// </summary>
         [Fact]
         public void ReportSettingsPrinterAndStylesSheetsLayTheirControlsApart() => OnUiThread(() =>
@@ -235,12 +244,14 @@ namespace GrapeCity.Tests
                 styles.Visible = false;
                 Application.DoEvents();
                 AssertLaidApart((Control)Field(printer, "mainLayout"), 14);
+                AssertLabelsBesideTheirBoxes((TableLayoutPanel)Field(printer, "mainLayout"));
                 AssertLaidApart((Control)Field(printer, "tableLayoutPanel2"), 4);
                 printer.Visible = false;
                 styles.Visible = true;
                 Application.DoEvents();
                 AssertLaidApart((Control)Field(styles, "mainLayout"), 6);
                 AssertLaidApart((Control)Field(styles, "tableLayoutPanel1"), 22, true);
+                AssertLabelsBesideTheirBoxes((TableLayoutPanel)Field(styles, "tableLayoutPanel1"));
                 Assert.Equal(new[] { "True", "False" }, ((ComboBox)Field(styles, "cbBold")).Items.Cast<string>());
                 Assert.Equal(new[] { "Left", "Center", "Right", "Justify" }, ((ComboBox)Field(styles, "cbHAlign")).Items.Cast<string>());
             }
