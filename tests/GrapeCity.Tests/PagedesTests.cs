@@ -433,23 +433,57 @@ namespace GrapeCity.Tests
         /// <summary>
         /// The theme editor (what the report's Themes page opens for a new or an edited theme) lays out its pages: each
         /// colour's label beside its picker and the four previews, the major and minor fonts' name, style and size
-        /// columns over their lists with the preview, the images' list beside its buttons, each apart.
+        /// columns over their lists with the preview (titled as the editor names them), the images' list beside its
+        /// buttons, each apart; its constants page, shown, lists the theme's constant in a grid inside the page with no
+        /// error, and a value changed and a constant added in the grid are the theme's.
         /// </summary>
         [Fact]
         public void ThemeEditorPagesLayTheirControlsApart() => OnUiThread(() =>
         {
             var type = Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ThemeEditorDialog", true);
+            var errors = new List<Exception>();
+            System.Threading.ThreadExceptionEventHandler onError = (s, e) => errors.Add(e.Exception);
+            Application.ThreadException += onError;
             using (var dialog = (Form)Activator.CreateInstance(type, Any, null, new object[] { null }, null))
             {
+                var theme = (GrapeCity.ActiveReports.Rdl.Themes.Theme)Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor.Utils", true).GetMethod("GetDefaultTheme").Invoke(null, new object[] { true });
+                theme.ConstantsDictionary["Gap"] = new GrapeCity.ActiveReports.Rdl.Themes.ThemeConstant("Gap", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("1in"), "Between items");
+                type.GetProperty("Theme").SetValue(dialog, theme);
                 dialog.Show();
                 Pump();
-                var pages = All<TabControl>(dialog).Single().TabPages.Cast<TabPage>().SelectMany(p => p.Controls.Cast<Control>()).ToList();
+                var tabs = All<TabControl>(dialog).Single();
+                var pages = tabs.TabPages.Cast<TabPage>().SelectMany(p => p.Controls.Cast<Control>()).ToList();
                 Control Page(string name) => pages.Single(c => c.Name == name);
                 SecdesTests.AssertLaidApart(Page("_colorsEditor"), 28);
                 SecdesTests.AssertLaidApart(Page("_majorFontEditor"), 11);
                 SecdesTests.AssertLaidApart(Page("_minorFontEditor"), 11);
                 SecdesTests.AssertLaidApart(Page("_imagesEditor"), 5);
+                Assert.Equal(new[] { "Major Font:", "Minor Font:" }, new[] { "_majorFontEditor", "_minorFontEditor" }.Select(n => Page(n).Controls["lblFontTitle"].Text));
+                tabs.SelectedTab = tabs.TabPages["tabPageConstants"];
+                Pump();
+                Assert.Empty(errors.Select(e => e.ToString()));
+                var grid = All<DataGridView>(dialog).Single();
+                Assert.True(grid.Parent.ClientRectangle.Contains(grid.Bounds), grid.Bounds + " in " + grid.Parent.ClientSize);
+                Assert.Equal("Gap 1in", grid.Rows[0].Cells["Name"].Value + " " + grid.Rows[0].Cells["Value"].Value);
+                void Type(int row, string column, string text)
+                {
+                    grid.CurrentCell = grid.Rows[row].Cells[column];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = text;
+                    grid.EndEdit();
+                }
+                Type(0, "Value", "2in");
+                // Entering the grid's new row makes the row for a constant (Mono's grid adds it then; typing into the new
+                // row itself throws in Mono's grid, see README).
+                grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells["Name"];
+                Type(1, "Name", "Pad");
+                Type(1, "Value", "3pt");
+                Pump();
+                var constants = ((GrapeCity.ActiveReports.Rdl.Themes.Theme)type.GetProperty("Theme").GetValue(dialog)).ConstantsDictionary;
+                Assert.Equal("Gap=2in Pad=3pt", string.Join(" ", constants.Values.Select(c => c.Key + "=" + (string)c.Value)));
             }
+            Application.ThreadException -= onError;
+            Assert.Empty(errors.Select(e => e.ToString()));
         });
 
         [Fact]

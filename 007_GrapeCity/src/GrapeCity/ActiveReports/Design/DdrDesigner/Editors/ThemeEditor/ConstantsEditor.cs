@@ -122,14 +122,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 			dataGridView.DataSource = null;
 			// The list handed to the BindingSource is the one StoreDataGridValues reads back, so
 			// grid edits land directly in these Constant objects.
-			// Sized once all the generated columns are bound: Mono's grid sizes every column as each one is added, over
-			// rows that do not hold its cell yet (ArgumentOutOfRangeException).
+			// The columns are sized once all the generated columns are bound (DataGridViewOnDataBindingComplete): Mono's grid
+			// sizes every column as each one is added, over rows that do not hold its cell yet (ArgumentOutOfRangeException).
 			dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 			dataGridView.DataSource = new BindingSource(constants.Select(by => new Constant(by.Value)).ToList(), string.Empty);
-			dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
-			// The last generated column is Description, following Constant's property order, and
-			// it stretches to fill the remaining width.
-			dataGridView.Columns.Cast<DataGridViewColumn>().Last().AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 		}
 
 		public void StoreDataGridValues(Dictionary<string, ThemeConstant> dict)
@@ -167,6 +163,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 			// and this clears it again so freshly loaded data does not count as a change.
 			if (e.ListChangedType == ListChangedType.Reset)
 			{
+				// After each binding (Mono's grid binds again when its handle is made) the columns fit their cells, and
+				// the last one, Description in Constant's property order, stretches to fill the remaining width.
+				foreach (DataGridViewColumn column in dataGridView.Columns)
+					column.AutoSizeMode = column.Index < dataGridView.Columns.Count - 1 ? DataGridViewAutoSizeColumnMode.AllCells : DataGridViewAutoSizeColumnMode.Fill;
 				ResetIsDirtyState();
 			}
 		}
@@ -307,6 +307,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 			((ISupportInitialize)dataGridView).BeginInit();
 			SuspendLayout();
 			dataGridView.AllowUserToResizeRows = false;
+			dataGridView.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			dataGridView.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells;
 			dataGridView.BackgroundColor = SystemColors.Window;
 			dataGridView.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
