@@ -597,6 +597,24 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A shown button's pixels (4 px in from its edges, read from the screen) in its back colour and in its text colour,
+        /// and all of them.
+        /// </summary>
+        internal static (int Back, int Text, int All) ButtonPixels(Button button)
+        {
+            var r = button.RectangleToScreen(button.ClientRectangle);
+            r.Inflate(-4, -4);
+            using (var shot = new Bitmap(r.Width, r.Height))
+            {
+                using (var g = Graphics.FromImage(shot))
+                    g.CopyFromScreen(r.Location, Point.Empty, shot.Size);
+                bool Near(System.Drawing.Color a, System.Drawing.Color b) => Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 60;
+                var pixels = Enumerable.Range(0, r.Width * r.Height).Select(i => shot.GetPixel(i % r.Width, i / r.Width)).ToList();
+                return (pixels.Count(p => Near(p, button.BackColor)), pixels.Count(p => Near(p, button.ForeColor)), pixels.Count);
+            }
+        }
+
+        /// <summary>
         /// The viewer's error panel (its details text beside its copy and clear buttons, the details hidden while no error is shown) and the print page setup (its margins, page
         /// handling and preview on the layout tab, each margin's row, the preview's page strip) lay their controls apart.
         /// </summary>
@@ -627,7 +645,7 @@ namespace GrapeCity.Tests
         /// <summary>
         /// The sidebar's search pane (its search tab) and the find dialog (the toolbar's find button, a dialog made and bound
         /// as the viewer makes it): the question, search box, options and results over the list and the buttons, the find
-        /// box and its buttons, the options and Cancel, each in a place of its own.
+        /// box and its buttons, the options and Cancel, each in a place of its own; the pane's Find and Clear show their captions.
         /// </summary>
         [Fact]
         public void SearchPaneAndFindDialogLayTheirControlsApart() => OnUiThread(() =>
@@ -665,6 +683,14 @@ namespace GrapeCity.Tests
                 AssertLaidApart(question, "lblQuestion", "tbSearch", "gbAdditional", "lblResults");
                 AssertLaidApart(Descendants(search).Single(c => c.Name == "gbAdditional"), "cbMatchCase", "cbMatchWholeWord");
                 AssertLaidApart(Descendants(search).Single(c => c.Name == "panel2"), "btnFind", "btnClear");
+                // Both buttons are drawn in their colours, their captions (white) on them.
+                Descendants(search).Single(c => c.Name == "tbSearch").Text = "Car";
+                Application.DoEvents();
+                foreach (var button in new[] { "btnFind", "btnClear" }.Select(n => (Button)Descendants(search).Single(c => c.Name == n)))
+                {
+                    var (back, text, all) = ButtonPixels(button);
+                    Assert.True(back > all / 2 && text > 10, button.Name + " '" + button.Text + "': " + back + " back, " + text + " text of " + all);
+                }
                 Assert.True(Descendants(search).Single(c => c.Name == "listResults").Height > 40);
             }
         });

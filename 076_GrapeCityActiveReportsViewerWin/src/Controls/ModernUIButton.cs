@@ -71,6 +71,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 						BackColor = ModernColors.Secondary;
 					}	
 				}
+				// Mono's button paints no background in OnPaint: the rounded shape gets its colour here.
+				pevent.Graphics.FillRectangle(new SolidBrush(BackColor), pevent.ClipRectangle);
 
 				base.OnPaint(pevent);
 			}
