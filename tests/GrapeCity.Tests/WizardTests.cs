@@ -205,6 +205,7 @@ namespace GrapeCity.Tests
         public void PageReportFromTheItemWizardTakesItsPageSettings() => OnUiThread(() =>
         {
             string[] captions = null;
+            int[] captionPixels = null;
             var report = Drive(CreateReportUsingWizard,
                 () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
                 () =>
@@ -213,6 +214,8 @@ namespace GrapeCity.Tests
                     var page = Page(w, "CommonPageSettingsPage");
                     if (page == null) return false;
                     captions = Descendants(w).OfType<Button>().Where(b => b.Visible).Select(b => b.Text).ToArray();
+                    w.Refresh();
+                    captionPixels = Descendants(w).OfType<Button>().Where(b => b.Visible).Select(b => ViewerControlTests.ButtonPixels(b).Text).ToArray();
                     Descendants(page).OfType<RadioButton>().Single(r => r.Text.StartsWith("Landscape")).Checked = true;
                     Press(w, "Finish");
                     return true;
@@ -222,8 +225,9 @@ namespace GrapeCity.Tests
             Assert.Equal("Landscape", rdl.Single(e => e.Name.LocalName == "PaperOrientation").Value);
             Assert.Equal("27.9cm", rdl.Single(e => e.Name.LocalName == "Page").Elements().Single(e => e.Name.LocalName == "Width").Value);
             Assert.DoesNotContain(rdl, e => e.Name.LocalName == "DataSource");
-            // The wizard's buttons read their captions.
+            // The wizard's buttons read their captions and show them (in their text colour, on the screen).
             Assert.Equal(new[] { "Back", "Next", "Finish", "Cancel" }, captions);
+            Assert.All(captionPixels, n => Assert.True(n > 10, string.Join(", ", captionPixels) + " caption pixels"));
         });
 
         [Fact]

@@ -282,6 +282,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 				Text = text,
 				Font = _buttonFont,
 				TextAlign = ContentAlignment.MiddleCenter,
+				// No image: the caption alone. Mono lays an overlaid caption 4 px in from each edge and drops a line that
+				// does not fit whole, so the wizard's 22 px high buttons would show none; beside an image it takes its own height.
+				TextImageRelation = TextImageRelation.ImageBeforeText,
 				UseVisualStyleBackColor = true,
 				Margin = Padding.Empty,
 				Padding = ViewSettings.ButtonPadding
