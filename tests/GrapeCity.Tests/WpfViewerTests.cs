@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Document.Section;
@@ -258,7 +259,7 @@ namespace GrapeCity.Tests
         /// <summary>
         /// The WPF viewer's default styles are compiled into the library (themes/generic.baml in GrapeCity.g.resources),
         /// and their templates name every part that the controls' OnApplyTemplate looks up (BAML holds each name as a
-        /// length-prefixed UTF-8 string).
+        /// length-prefixed UTF-8 string) and bind what the controls set themselves both ways.
         /// </summary>
         [Fact]
         public void WpfViewerStylesAreCompiledWithTheTemplatePartsTheControlsLookUp()
@@ -280,6 +281,17 @@ namespace GrapeCity.Tests
             {
                 var name = new[] { (byte)part.Length }.Concat(Encoding.UTF8.GetBytes(part)).ToArray();
                 Assert.True(Enumerable.Range(0, baml.Length - name.Length).Any(i => Enumerable.Range(0, name.Length).All(j => baml[i + j] == name[j])), part);
+            }
+
+            // The toolbar's ZoomComboBox sets its Value and ZoomMode itself, so they are bound both ways to the view
+            // model's: a property element (0x07, attribute id) holding a Binding (0x03, known type -20) on the path, then
+            // Mode TwoWay (0x24); the attribute id's name is in its AttributeInfo record (0x1F).
+            var text = Encoding.GetEncoding(28591).GetString(baml);
+            foreach (var (property, path) in new[] { ("Value", "ZoomDoubleValue"), ("ZoomMode", "ZoomMode") })
+            {
+                var binding = Regex.Match(text, @"\x07(..)(?:\x35.{8}|\x36.{4})?\x03\xEC\xFF\x00\x2A\x10." + (char)path.Length + path + @"\x2B\x24...\x06TwoWay", RegexOptions.Singleline);
+                Assert.True(binding.Success, path);
+                Assert.Matches(new Regex(@"\x1F." + Regex.Escape(binding.Groups[1].Value) + @"..\x00" + (char)property.Length + property, RegexOptions.Singleline), text);
             }
         }
 
