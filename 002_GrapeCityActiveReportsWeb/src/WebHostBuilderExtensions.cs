@@ -2,6 +2,7 @@ using System;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer.Services;
 using GrapeCity.ActiveReports.Web.Internal;
+using GrapeCity.ActiveReports.Web.Viewer.Internal;
 using System.Web;
 
 namespace GrapeCity.ActiveReports.Web
@@ -19,15 +20,16 @@ namespace GrapeCity.ActiveReports.Web
         {
             ReportingSettings settings = ReportingSettings.CreateDefault();
             configure?.Invoke(settings);
-            UseProxyReportStore(settings);
+            var storeLocator = UseProxyReportStore(settings);
             var config = ReportingServices.CreateConfiguration(settings, true, null);
+            config = new ReportingServices(new ProxyReportSource(config.ReportsService, storeLocator), config.StreamBufferFactory, config.Renderings, config.IsWebForms);
             // Routes are registered without a leading slash, so a prefix of "/reporting" becomes
             // "reporting".
             ViewerRoutes.Configure(builder, config, settings.Prefix.TrimStart('/'));
             return builder;
         }
 
-        private static void UseProxyReportStore(this ReportingSettings settings)
+        private static Func<string, ResourceLocator> UseProxyReportStore(this ReportingSettings settings)
         {
             // This configuration is built before UseCustomStore replaces the store, so it still
             // resolves reports from the user's own settings.
@@ -58,6 +60,28 @@ namespace GrapeCity.ActiveReports.Web
                 // when that returns null.
                 return codeBasedService.GetReport(x) ?? (object)userConfig.GetReport(x);
             });
+            // A report that the configured store gives reads its resources through that store's own locator (the file
+            // store's is based on its folder, so a relative data file is read beside the report, not the working folder).
+            return x => WebViewer.TryGetViewerId(x, out _) || codeBasedService.GetReport(x) != null ? null : userConfig.ReportsService.GetResourceLocator(x);
+        }
+
+        /// <summary>
+        /// The route's reports as the proxy store gives them, with the configured store's locator for its own reports.
+        /// </summary>
+        private sealed class ProxyReportSource : IReportSource
+        {
+            private readonly IReportSource _proxy;
+            private readonly Func<string, ResourceLocator> _storeLocator;
+
+            public ProxyReportSource(IReportSource proxy, Func<string, ResourceLocator> storeLocator)
+            {
+                _proxy = proxy;
+                _storeLocator = storeLocator;
+            }
+
+            public object GetReport(string reportId) => _proxy.GetReport(reportId);
+
+            public ResourceLocator GetResourceLocator(string reportId) => _storeLocator(reportId) ?? _proxy.GetResourceLocator(reportId);
         }
     }
 }

@@ -388,6 +388,29 @@ namespace Web.Tests
             Assert.Contains("Pickup truck", page);
         }
 
+        /// <summary>
+        /// The same through the routes that UseReporting (Global.asax) registers over a file store: a body text box counts
+        /// the CSV rows, so the data is read before the licence check ends the export; its result is the licence refusal,
+        /// not a data access error.
+        /// </summary>
+        [Fact]
+        public void CsvPageReport_ThroughUseReporting_ReadsTheDataBesideTheReport()
+        {
+            var store = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "webclassic-" + Guid.NewGuid().ToString("N")));
+            File.Copy(Path.Combine(DataFolder, "cars.csv"), Path.Combine(store.FullName, "cars.csv"));
+            var rdl = File.ReadAllText(Path.Combine(DataFolder, "webclassic-csv.rdlx"));
+            File.WriteAllText(Path.Combine(store.FullName, "count.rdlx"), rdl.Insert(rdl.IndexOf("<ReportItems>") + 13,
+                "<Textbox Name=\"Rows\"><Value>=\"Rows: \" &amp; CountRows(\"FromCsv\")</Value></Textbox>"));
+            HttpContext.Current = new HttpContext(new WorkerRequest("GET", "/", null));
+            try { GrapeCity.ActiveReports.Web.WebHostBuilderExtensions.UseReporting(null, s => { s.UseFileStore(store); s.Prefix = "api/site"; }); }
+            finally { HttpContext.Current = null; }
+
+            var taskId = Json(Send("POST", "api/site/reports/count.rdlx/export/pdf", new { settings = new Dictionary<string, string>() })).GetProperty("taskId").GetString();
+            for (var i = 0; i < 60 && !Encoding.UTF8.GetString(Send("GET", $"api/site/reports/{taskId}/progress").Output.ToArray()).Contains("Complete"); i++) { }
+            Assert.Contains("\"errorCode\":\"NoLicense\"", Encoding.UTF8.GetString(Send("GET", $"api/site/export/{taskId}/count.rdlx").Output.ToArray()));
+            store.Delete(true);
+        }
+
         /// <summary>A page holding the WebForms viewer in its head and body, as an .aspx page with runat="server" has them.</summary>
         private sealed class ViewerPage : Page
         {
