@@ -331,6 +331,20 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>A text box's descriptions in the page grid speak of the text box, not of a chart axis, an image or another item.</summary>
+        [Fact]
+        public void PropertyGridDescribesATextBoxsOwnProperties() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), grid);
+                var box = Item(designer, "MakeBox");
+                foreach (var label in new[] { "Unicode Bidi", "Calendar", "Direction", "Size", "CanGrow", "CanShrink", "Writing Mode" })
+                    Assert.DoesNotMatch("x-axis|Image element|Data Visualization|histrop|Char ", Entry(designer, grid, box, label).PropertyDescriptor.Description);
+            }
+        });
+
         /// <summary>The page designer's credentials dialog lays its prompt, user and password rows and buttons apart, the password hidden.</summary>
         [Fact]
         public void CredentialsDialogLaysItsRowsApart() => OnUiThread(() =>
