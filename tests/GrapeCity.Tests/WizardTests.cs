@@ -235,6 +235,7 @@ namespace GrapeCity.Tests
         {
             bool nextWithoutPath = true;
             string error = null;
+            (string Text, System.Drawing.Size Needs, System.Drawing.Size Room) detailsButton = default;
             var report = Drive(CreateReportUsingWizard,
                 () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
                 () => { var w = Open("DataBindingWizard"); if (Page(w, "CommonPageSettingsPage") == null) return false; Press(w, "Next"); return true; },
@@ -262,6 +263,8 @@ namespace GrapeCity.Tests
                     var e = Open("ErrorForm");
                     if (e == null) return false;
                     error = string.Join("|", Descendants(e).Where(c => c is Label || c is TextBox).Select(c => c.Text));
+                    var details = Descendants(e).OfType<Button>().Single(b => b.Text.EndsWith(">>"));
+                    detailsButton = (details.Text, TextRenderer.MeasureText(details.Text, details.Font), details.ClientSize - details.Padding.Size);
                     e.Close();
                     return true;
                 },
@@ -274,6 +277,8 @@ namespace GrapeCity.Tests
                 });
             Assert.False(nextWithoutPath);
             Assert.Equal("Connection error|CSV file not found.", error);
+            // The popup's details button shows its caption on one line inside it.
+            Assert.True(detailsButton.Needs.Width <= detailsButton.Room.Width && detailsButton.Needs.Height <= detailsButton.Room.Height, detailsButton.ToString());
             Assert.Null(report);
         });
 
