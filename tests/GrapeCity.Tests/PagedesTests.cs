@@ -434,8 +434,9 @@ namespace GrapeCity.Tests
         /// The theme editor (what the report's Themes page opens for a new or an edited theme) lays out its pages: each
         /// colour's label beside its picker and the four previews, the major and minor fonts' name, style and size
         /// columns over their lists with the preview (titled as the editor names them), the images' list beside its
-        /// buttons, each apart; its constants page, shown, lists the theme's constant in a grid inside the page with no
-        /// error, and a value changed and a constant added in the grid are the theme's.
+        /// buttons, each apart; its constants page, shown, lists the theme's constants in a grid inside the page with no
+        /// error, and a value changed and a constant added in the grid (its new row entered from the first row) are the
+        /// theme's.
         /// </summary>
         [Fact]
         public void ThemeEditorPagesLayTheirControlsApart() => OnUiThread(() =>
@@ -448,6 +449,7 @@ namespace GrapeCity.Tests
             {
                 var theme = (GrapeCity.ActiveReports.Rdl.Themes.Theme)Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor.Utils", true).GetMethod("GetDefaultTheme").Invoke(null, new object[] { true });
                 theme.ConstantsDictionary["Gap"] = new GrapeCity.ActiveReports.Rdl.Themes.ThemeConstant("Gap", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("1in"), "Between items");
+                theme.ConstantsDictionary["Pen"] = new GrapeCity.ActiveReports.Rdl.Themes.ThemeConstant("Pen", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("1pt"), "Line width");
                 type.GetProperty("Theme").SetValue(dialog, theme);
                 dialog.Show();
                 Pump();
@@ -473,14 +475,15 @@ namespace GrapeCity.Tests
                     grid.EndEdit();
                 }
                 Type(0, "Value", "2in");
-                // Entering the grid's new row makes the row for a constant (Mono's grid adds it then; typing into the new
-                // row itself throws in Mono's grid, see README).
+                // Entering the grid's new row, here from the first row, makes the row for a constant above it (Mono's grid
+                // adds it then; typing into the new row itself throws in Mono's grid, see README).
                 grid.CurrentCell = grid.Rows[grid.NewRowIndex].Cells["Name"];
-                Type(1, "Name", "Pad");
-                Type(1, "Value", "3pt");
+                Assert.Equal(3, grid.NewRowIndex);
+                Type(2, "Name", "Pad");
+                Type(2, "Value", "3pt");
                 Pump();
                 var constants = ((GrapeCity.ActiveReports.Rdl.Themes.Theme)type.GetProperty("Theme").GetValue(dialog)).ConstantsDictionary;
-                Assert.Equal("Gap=2in Pad=3pt", string.Join(" ", constants.Values.Select(c => c.Key + "=" + (string)c.Value)));
+                Assert.Equal("Gap=2in Pen=1pt Pad=3pt", string.Join(" ", constants.Values.Select(c => c.Key + "=" + (string)c.Value)));
             }
             Application.ThreadException -= onError;
             Assert.Empty(errors.Select(e => e.ToString()));

@@ -303,7 +303,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 
 		private void InitializeComponent()
 		{
-			dataGridView = new DataGridView();
+			dataGridView = new ConstantsGrid();
 			((ISupportInitialize)dataGridView).BeginInit();
 			SuspendLayout();
 			dataGridView.AllowUserToResizeRows = false;
@@ -329,6 +329,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 			Size = new Size(622, 495);
 			((ISupportInitialize)dataGridView).EndInit();
 			ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// Mono's grid, entering its new row, sets the list's position to the new row's index: the list holds it at its last
+		/// item and the grid moves there first, and then adds no row for the constant. From the last row the grid adds the
+		/// constant's row above the new row, so the new row is entered from there, whatever row one comes from.
+		/// </summary>
+		private sealed class ConstantsGrid : DataGridView
+		{
+			protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+			{
+				if (rowIndex == NewRowIndex && CurrentCellAddress.Y < rowIndex - 1 && !base.SetCurrentCellAddressCore(columnIndex, rowIndex - 1, setAnchorCellAddress, validateCurrentCell, false))
+					return false;
+				return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+			}
 		}
 
 		internal sealed class Constant
