@@ -645,14 +645,15 @@ namespace GrapeCity.Tests
         /// <summary>
         /// The sidebar's search pane (its search tab) and the find dialog (the toolbar's find button, a dialog made and bound
         /// as the viewer makes it): the question, search box, options and results over the list and the buttons, the find
-        /// box and its buttons, the options and Cancel, each in a place of its own; the pane's Find and Clear show their captions.
+        /// box and its buttons, the options and Cancel, each in a place of its own; the pane's Find and Clear show their captions,
+        /// and a search that finds nothing shows the nothing-found text in the results list.
         /// </summary>
         [Fact]
         public void SearchPaneAndFindDialogLayTheirControlsApart() => OnUiThread(() =>
         {
             using (var viewer = new ViewerParts())
             {
-                viewer.Api.LoadDocument(CarsDocument(40));
+                viewer.Api.LoadDocument(CarsDocument(90));
                 Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
                 var findType = Library.GetType("GrapeCity.ActiveReports.Viewer.Win.Views.FindDialogForm", true);
                 using (var find = (Form)Activator.CreateInstance(findType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { viewer.Model.UITheme }, null))
@@ -691,7 +692,23 @@ namespace GrapeCity.Tests
                     var (back, text, all) = ButtonPixels(button);
                     Assert.True(back > all / 2 && text > 10, button.Name + " '" + button.Text + "': " + back + " back, " + text + " text of " + all);
                 }
-                Assert.True(Descendants(search).Single(c => c.Name == "listResults").Height > 40);
+                var list = (ListBox)Descendants(search).Single(c => c.Name == "listResults");
+                Assert.True(list.Height > 40);
+                // A search that finds nothing: the list shows the nothing-found text (its dark pixels) over its client area. The
+                // results come through the viewer's UI context, which a form made since has put out of place as the thread's.
+                System.Threading.SynchronizationContext.SetSynchronizationContext(viewer.Context.Context);
+                Descendants(search).Single(c => c.Name == "tbSearch").Text = "Gannet stack";
+                ((Button)Descendants(search).Single(c => c.Name == "btnFind")).PerformClick();
+                Pump(() => viewer.ViewModel.Sidebar.SearchPane.Status == FindStatus.NotFound);
+                list.Refresh();
+                // The band the text is centred in, clear of the scroll bar's arrows.
+                var r = list.RectangleToScreen(new Rectangle(list.ClientSize.Width / 4, 0, list.ClientSize.Width / 2, 40));
+                using (var shot = new Bitmap(r.Width, r.Height))
+                {
+                    using (var g = Graphics.FromImage(shot))
+                        g.CopyFromScreen(r.Location, Point.Empty, shot.Size);
+                    Assert.Contains(Enumerable.Range(0, r.Width * r.Height).Select(i => shot.GetPixel(i % r.Width, i / r.Width)), p => p.R < 80 && p.G < 80 && p.B < 80);
+                }
             }
         });
 

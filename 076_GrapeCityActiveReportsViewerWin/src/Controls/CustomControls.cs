@@ -51,9 +51,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
                 {
                     // A window DC is used here; its origin is the window corner rather than the
                     // client corner, and the rectangle is shrunk by 5 pixels on each side to keep
-                    // clear of the border.
-                    IntPtr hDC = GetWindowDC(Handle);
-                    using (var graphics = Graphics.FromHdc(hDC))
+                    // clear of the border. Mono has no user32 DCs: there it draws on the client area.
+                    bool bMono = Type.GetType("Mono.Runtime") != null;
+                    IntPtr hDC = bMono ? IntPtr.Zero : GetWindowDC(Handle);
+                    using (var graphics = bMono ? CreateGraphics() : Graphics.FromHdc(hDC))
                     {
                         var rect = ClientRectangle;
                         rect.Inflate(-5, -5);
@@ -67,7 +68,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
                             graphics.DrawString(ViewerStrings.SearchPane_NothingFound, Font, brush, rect, sf);
                         }
                     }
-                    ReleaseDC(m.HWnd, hDC);
+                    if (!bMono)
+                        ReleaseDC(m.HWnd, hDC);
                 }
             }
             else
