@@ -126,8 +126,10 @@ namespace Torlara.Tests
 					catch (Exception e) { error = e; }
 					done.Set();
 				});
-				if (!done.WaitOne(TimeSpan.FromSeconds(90)))
-					throw new TimeoutException("the program's thread did not answer");
+				// a thread that has ended (its start failed, say) answers no more: its error is told at once
+				for (int i = 0; !done.WaitOne(100); i++)
+					if (i == 900 || !m_thread.IsAlive)
+						throw new TimeoutException("the program's thread did not answer", m_error);
 			}
 			if (error != null)
 				throw new Exception("on the program's thread", error);
