@@ -46,7 +46,8 @@ namespace SlpMain.Tests
 			}
 			catch
 			{
-				m_server.Dispose();
+				// the window and the server go, so that the next test does not find them
+				try { Dispose(); } catch (Exception) { }
 				throw;
 			}
 		}

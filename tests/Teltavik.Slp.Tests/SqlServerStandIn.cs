@@ -1,4 +1,5 @@
 using System;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -50,6 +51,8 @@ namespace Teltavik.Slp.Tests
 				m_process.WaitForExit();
 			}
 			m_process.Dispose();
+			// a later stand-in may get this port: the pooled connections to this one are dead
+			SqlConnection.ClearAllPools();
 			try
 			{
 				Directory.Delete(m_sWorkDirectory, true);
