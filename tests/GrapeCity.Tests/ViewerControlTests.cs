@@ -489,8 +489,10 @@ namespace GrapeCity.Tests
 
         private static void ExportDialogWritesTheViewersDocumentAsPdfOnItsThread()
         {
-            var target = Path.Combine(Path.GetTempPath(), "viewercontrol-export.pdf");
-            File.Delete(target);
+            // A folder of its own: listing a full /tmp, Mono's save dialog now and then failed to paint its file list (GDI+
+            // GenericError), and with no handler for that Mono's Application.Exit closed every form.
+            var target = Path.Combine(Path.GetTempPath(), "viewercontrol-export" + Guid.NewGuid().ToString("N"), "viewercontrol-export.pdf");
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
             using (var viewer = new ViewerParts())
             using (var dialog = new GrapeCity.ActiveReports.Viewer.Win.Internal.Export.ExportForm())
             {
@@ -550,6 +552,7 @@ namespace GrapeCity.Tests
                     Assert.Contains("Car1", pdf.GetPage(1).Text);
                 }
             }
+            Directory.Delete(Path.GetDirectoryName(target), true);
         }
 
         /// <summary>
