@@ -201,6 +201,31 @@ namespace GrapeCity.Tests
         /// <summary>The wizard's page of the given view type, once it is shown.</summary>
         private static Control Page(Form wizard, string type) => wizard == null ? null : Descendants(wizard).FirstOrDefault(c => c.GetType().Name == type);
 
+        /// <summary>A page report's steps from the wizard's first page to the CSV data set page over <paramref name="csv"/>.</summary>
+        private static IEnumerable<Func<bool>> ToCsvDataSetPage(string csv) => new Func<bool>[]
+        {
+            () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
+            () => { var w = Open("DataBindingWizard"); if (Page(w, "CommonPageSettingsPage") == null) return false; Press(w, "Next"); return true; },
+            () =>
+            {
+                var w = Open("DataBindingWizard");
+                var page = Page(w, "DataSourcePage");
+                if (page == null) return false;
+                Click(Descendants(page).Single(c => c.Name == "_titleLabel" && c.Text.StartsWith("CSV")));
+                Press(w, "Next");
+                return true;
+            },
+            () =>
+            {
+                var w = Open("DataBindingWizard");
+                var page = Page(w, "CsvCreateConnectionPage");
+                if (page == null) return false;
+                Descendants(page).OfType<TextBox>().Single(t => t.Name == "DefaultFocus").Text = csv;
+                Press(w, "Next");
+                return true;
+            }
+        };
+
         [Fact]
         public void PageReportFromTheItemWizardTakesItsPageSettings() => OnUiThread(() =>
         {
@@ -302,27 +327,8 @@ namespace GrapeCity.Tests
                 Press(Open("DataBindingWizard"), "Cancel");
             };
             closer.Start();
-            var report = Drive(CreateReportUsingWizard,
-                () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
-                () => { var w = Open("DataBindingWizard"); if (Page(w, "CommonPageSettingsPage") == null) return false; Press(w, "Next"); return true; },
-                () =>
-                {
-                    var w = Open("DataBindingWizard");
-                    var page = Page(w, "DataSourcePage");
-                    if (page == null) return false;
-                    Click(Descendants(page).Single(c => c.Name == "_titleLabel" && c.Text.StartsWith("CSV")));
-                    Press(w, "Next");
-                    return true;
-                },
-                () =>
-                {
-                    var w = Open("DataBindingWizard");
-                    var page = Page(w, "CsvCreateConnectionPage");
-                    if (page == null) return false;
-                    Descendants(page).OfType<TextBox>().Single(t => t.Name == "DefaultFocus").Text = csv;
-                    Press(w, "Next");
-                    return true;
-                },
+            var report = Drive(CreateReportUsingWizard, ToCsvDataSetPage(csv).Concat(new Func<bool>[]
+            {
                 () =>
                 {
                     var w = Open("DataBindingWizard");
@@ -332,7 +338,8 @@ namespace GrapeCity.Tests
                     preview = string.Join("|", grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText + "=" + grid.Rows[0].Cells[c.Index].FormattedValue));
                     Press(w, "Finish");
                     return true;
-                });
+                }
+            }).ToArray());
             closer.Dispose();
             try
             {
@@ -347,6 +354,57 @@ namespace GrapeCity.Tests
                     Assert.True(reader.Read());
                     Assert.Equal(new object[] { "A001", "Sedan", 5 }, new[] { reader.GetValue(0), reader.GetValue(1), reader.GetValue(2) });
                 }
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+        });
+
+        // The Table route past its columns step: the colours step renders its preview in the machine's fonts (no "Arial"
+        // here), and Finish gives a table whose header and detail cells are the chosen fields over the CSV's data set.
+        [Fact]
+        public void PageReportThroughTheTableRouteHoldsATableOfTheChosenFields() => OnUiThread(() =>
+        {
+            var csv = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(csv, File.ReadAllText(Csv).Replace("\n", "\r\n"));
+            Func<string, Func<bool>> next = type => () =>
+            {
+                var w = Open("DataBindingWizard");
+                if (Page(w, type) == null || !Button(w, "Next").Enabled) return false;
+                Press(w, "Next");
+                return true;
+            };
+            try
+            {
+                var report = Drive(CreateReportUsingWizard, ToCsvDataSetPage(csv).Concat(new[]
+                {
+                    next("CsvCreateDataSetPage"),
+                    next("AddDataRegionPage"),
+                    () =>
+                    {
+                        var page = Page(Open("DataBindingWizard"), "FieldsPage");
+                        if (page == null) return false;
+                        Descendants(page).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+                        return true;
+                    },
+                    next("FieldsPage"),
+                    next("TableGroupingControl"),
+                    next("TableColumnsControl"),
+                    () =>
+                    {
+                        var w = Open("DataBindingWizard");
+                        if (Page(w, "ReportColorsPage") == null || !Button(w, "Finish").Enabled) return false;
+                        Press(w, "Finish");
+                        return true;
+                    }
+                }).ToArray());
+                var rdl = System.Xml.Linq.XDocument.Parse(Assert.IsType<PageReport>(report).ToRdlString()).Descendants().ToList();
+                var table = rdl.Single(e => e.Name.LocalName == "Table");
+                // The data set's name over the column captions, then a detail row of the fields.
+                Assert.Equal(new[] { "Cars", "Model", "Type", "Seats", "=Fields!model.Value", "=Fields!type.Value", "=Fields!seats.Value" },
+                    table.Descendants().Where(e => e.Name.LocalName == "Value").Select(e => e.Value));
+                Assert.Equal(rdl.Single(e => e.Name.LocalName == "DataSet").Attribute("Name").Value, table.Elements().Single(e => e.Name.LocalName == "DataSetName").Value);
             }
             finally
             {

@@ -133,8 +133,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 			var fontStyle = Enum.TryParse<FontStyle>(style?.FontStyle, true, out var value) ? value : FontStyle.Regular;
 
 			var family = style == null ? _defaultStyle.FontFamily : style.FontFamily;
-			// An unknown family falls back to the default style's family.
-			var font = FontFamily.Families.FirstOrDefault(f => f.Name == family) ?? FontFamily.Families.FirstOrDefault(f => f.Name == _defaultStyle.FontFamily);
+			// An unknown family falls back to the default style's family, and that, when the machine lacks it too, to the
+			// machine's sans serif family.
+			var font = FontFamily.Families.FirstOrDefault(f => f.Name == family) ?? FontFamily.Families.FirstOrDefault(f => f.Name == _defaultStyle.FontFamily) ?? FontFamily.GenericSansSerif;
 			return new Font(font, fontSize, fontStyle, GraphicsUnit.Pixel);
 		}
 
