@@ -366,7 +366,9 @@ namespace GrapeCity.Tests
         [Fact]
         public void PageReportThroughTheTableRouteHoldsATableOfTheChosenFields() => OnUiThread(() =>
         {
-            var csv = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid().ToString("N") + ".csv");
+            // The copy keeps the file's name, which names the data set.
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"))).FullName;
+            var csv = Path.Combine(folder, "cars.csv");
             File.WriteAllText(csv, File.ReadAllText(Csv).Replace("\n", "\r\n"));
             Func<string, Func<bool>> next = type => () =>
             {
@@ -401,14 +403,14 @@ namespace GrapeCity.Tests
                 }).ToArray());
                 var rdl = System.Xml.Linq.XDocument.Parse(Assert.IsType<PageReport>(report).ToRdlString()).Descendants().ToList();
                 var table = rdl.Single(e => e.Name.LocalName == "Table");
-                // The data set's name over the column captions, then a detail row of the fields.
-                Assert.Equal(new[] { "Cars", "Model", "Type", "Seats", "=Fields!model.Value", "=Fields!type.Value", "=Fields!seats.Value" },
+                // The data set's name over the column captions, a detail row of the fields, and an empty footer row.
+                Assert.Equal(new[] { "Cars", "Model", "Type", "Seats", "=Fields!model.Value", "=Fields!type.Value", "=Fields!seats.Value", "", "", "" },
                     table.Descendants().Where(e => e.Name.LocalName == "Value").Select(e => e.Value));
                 Assert.Equal(rdl.Single(e => e.Name.LocalName == "DataSet").Attribute("Name").Value, table.Elements().Single(e => e.Name.LocalName == "DataSetName").Value);
             }
             finally
             {
-                File.Delete(csv);
+                Directory.Delete(folder, true);
             }
         });
 
