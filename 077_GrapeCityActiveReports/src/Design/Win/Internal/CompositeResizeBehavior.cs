@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // The union of all non-empty container minimal bounds is the smallest area the
             // contents need.
-            foreach (ReportItemContainerGlyph containerGlyph in compositeDesigner.ContainerGlyphs)
+            foreach (ContainerGlyph containerGlyph in compositeDesigner.ContainerGlyphs)
             {
                 Rectangle containerMinimalBounds = containerGlyph.Container.GetMinimailBounds();
                 if (containerMinimalBounds.IsEmpty)

@@ -541,7 +541,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// container glyphs in this outline.
 				if (DesignerHost.GetDesigner(reportItem) is CompositeReportItemDesignerBase designer && !(designer is FixedPageDesigner))
 				{
-					return designer.ContainerGlyphs.OfType<ReportItemContainerGlyph>()
+					return designer.ContainerGlyphs.OfType<DdrDesigner.Behavior.ContainerGlyph>()
 						.SelectMany(d => ProcessGlyph(d)).ToList();
 				}
 			}
@@ -555,7 +555,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// <summary>
 		/// The nodes of the report items a container glyph holds.
 		/// </summary>
-		private IEnumerable<ITreeNode> ProcessGlyph(ReportItemContainerGlyph glyph)
+		private IEnumerable<ITreeNode> ProcessGlyph(DdrDesigner.Behavior.ContainerGlyph glyph)
 		{
 			return glyph.Container.ReportItems.Cast<IReportComponent>().Select(item => WrapComponent(item));
 		}

@@ -184,7 +184,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
         /// Glyph for the page being edited. Its bounds are the page minus its margins, in adorner
         /// window coordinates.
         /// </summary>
-        internal sealed class PageGlyph : ReportItemContainerGlyph
+        internal sealed class PageGlyph : ContainerGlyph
         {
             private readonly FixedPageDesigner _designer;
 
