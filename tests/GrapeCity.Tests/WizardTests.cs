@@ -414,6 +414,104 @@ namespace GrapeCity.Tests
             }
         });
 
+        // The Tablix route's values step: a value added on a text field offers Count alone; its field turned to the number
+        // field offers that field's aggregates with Sum chosen, back to the text field Count again, and Finish gives a
+        // value cell summing the number field.
+        [Fact]
+        public void TablixValueTurnedToANumberFieldOffersItsAggregatesAndSumsIt() => OnUiThread(() =>
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "wizard-" + Guid.NewGuid().ToString("N"))).FullName;
+            var csv = Path.Combine(folder, "cars.csv");
+            File.WriteAllText(csv, File.ReadAllText(Csv).Replace("\n", "\r\n"));
+            Func<string, Func<bool>> next = type => () =>
+            {
+                var w = Open("DataBindingWizard");
+                if (Page(w, type) == null || !Button(w, "Next").Enabled) return false;
+                Press(w, "Next");
+                return true;
+            };
+            var aggregates = new List<string>();
+            try
+            {
+                var report = Drive(CreateReportUsingWizard, ToCsvDataSetPage(csv).Concat(new[]
+                {
+                    next("CsvCreateDataSetPage"),
+                    () =>
+                    {
+                        var w = Open("DataBindingWizard");
+                        if (Page(w, "AddDataRegionPage") == null) return false;
+                        Click(Card(w, "Tablix"));
+                        Press(w, "Next");
+                        return true;
+                    },
+                    () =>
+                    {
+                        var page = Page(Open("DataBindingWizard"), "FieldsPage");
+                        if (page == null) return false;
+                        var fields = Descendants(page).OfType<CheckedListBox>().Single();
+                        for (int i = 0; i < fields.Items.Count; i++)
+                            fields.SetItemChecked(i, true);
+                        return true;
+                    },
+                    next("FieldsPage"),
+                    () =>
+                    {
+                        var w = Open("DataBindingWizard");
+                        if (Page(w, "TablixRowGroupingControl") == null) return false;
+                        Button(w, "Add").PerformClick();
+                        return true;
+                    },
+                    next("TablixRowGroupingControl"),
+                    next("TablixColumnGroupingControl"),
+                    () =>
+                    {
+                        var w = Open("DataBindingWizard");
+                        if (Page(w, "TablixValuesControl") == null) return false;
+                        Button(w, "Add").PerformClick();
+                        return true;
+                    },
+                    () =>
+                    {
+                        // The value's boxes: its field, aggregate, format and display.
+                        var combos = Descendants(Page(Open("DataBindingWizard"), "TablixValuesControl")).OfType<ComboBox>().ToArray();
+                        if (combos[0].SelectedItem == null) return false;
+                        Func<string> offered = () => combos[0].SelectedItem + ": " + string.Join(",", combos[1].Items.Cast<object>()) + " / " + combos[1].SelectedItem;
+                        aggregates.Add(offered());
+                        combos[0].SelectedItem = "seats";
+                        aggregates.Add(offered());
+                        combos[0].SelectedItem = "model";
+                        aggregates.Add(offered());
+                        combos[0].SelectedItem = "seats";
+                        return true;
+                    },
+                    next("TablixValuesControl"),
+                    () =>
+                    {
+                        var w = Open("DataBindingWizard");
+                        if (Page(w, "ReportColorsPage") == null || !Button(w, "Finish").Enabled) return false;
+                        Press(w, "Finish");
+                        return true;
+                    }
+                }).ToArray());
+                // The aggregates by the names the wizard shows.
+                Assert.Equal(new[]
+                {
+                    "model: Aggregate type count / Aggregate type count",
+                    "seats: Aggregate type count,Aggregate type sum,Aggregate type average,Aggregate type min,Aggregate type max / Aggregate type sum",
+                    "model: Aggregate type count / Aggregate type count"
+                }, aggregates);
+                var rdl = System.Xml.Linq.XDocument.Parse(Assert.IsType<PageReport>(report).ToRdlString()).Descendants().ToList();
+                var tablix = rdl.Single(e => e.Name.LocalName == "Tablix");
+                // The value cells, of the group's row and of its total row, sum the number field.
+                Assert.Equal(new[] { "=Sum(Fields!seats.Value)", "=Sum(Fields!seats.Value)" },
+                    tablix.Descendants().Where(e => e.Name.LocalName == "TablixCell").Select(c => c.Descendants().Single(e => e.Name.LocalName == "Value").Value));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        });
+
         [Fact]
         public void DesignersNewReportRunsTheWizardAndOpensItsReport() => OnUiThread(() =>
         {

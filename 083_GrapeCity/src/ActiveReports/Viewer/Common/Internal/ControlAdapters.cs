@@ -655,7 +655,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         /// </summary>
         protected override void SetValueImpl(T val)
         {
-            if (!Equals(val, _cb.SelectedItem))
+            // An item the list does not hold is not set: .NET's combo box ignores it, Mono's clears its selection and
+            // the cleared selection would come back to the model (null for a string).
+            if (!Equals(val, _cb.SelectedItem) && (val == null || _cb.Items.Contains(val)))
             {
                 _cb.SelectedItem = val;
             }
