@@ -305,6 +305,36 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// A banded list picked from the toolbox, then a text box picked with the list selected (it lands in a band): the report
+        /// explorer lists the text box under the list (the explorer reads a banded list's items from its designer's band glyphs).
+        /// </summary>
+        [Fact]
+        public void ExplorerListsTheItemsOfABandedList() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var explorer = new GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorer();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), explorer);
+                var host = Host(designer);
+                var toolbox = (IToolboxUser)host.GetDesigner(host.RootComponent);
+                var selection = (ISelectionService)host.GetService(typeof(ISelectionService));
+                selection.SetSelectedComponents(new object[0]);
+                toolbox.ToolPicked(new ToolboxItem(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true)));
+                Pump();
+                var list = Body(designer).ReportItems.OfType<CustomReportItem>().Single();
+                selection.SetSelectedComponents(new[] { list });
+                toolbox.ToolPicked(new ToolboxItem(typeof(TextBox)));
+                Pump();
+                var box = (TextBox)list.ReportItems.Cast<ReportItem>().Single();
+
+                var nodes = ((TreeView)Get(All<Control>(explorer).First(c => c.GetType().Name == "ExplorerTreeControl"), "treeView")).Nodes;
+                for (var i = 0; i < 25 && !Nodes(nodes).Any(n => n.Text == box.Name); i++)
+                    Pump(200);
+                Assert.Equal(new[] { box.Name }, Nodes(nodes).Single(n => n.Text == list.Name).Nodes.Cast<TreeNode>().Select(n => n.Text));
+            }
+        });
+
+        /// <summary>
         /// The property grid's Value editor on a text box opens the designer's expression dialog with the box's
         /// expression; the field Make picked in its tree (its helper grid shows what it holds for the field), Replace, OK:
         /// the box's value is the field.
