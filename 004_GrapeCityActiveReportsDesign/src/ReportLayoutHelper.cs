@@ -28,14 +28,14 @@ Length CalculateReportWorkspaceHeight(Report report){var fixedPage=GetFixedPage(
 // minus margins. That keeps it consistent with the width and margin getters above, which also read
 // only ReportSections[0]. A FixedPage with no pages yields zero; otherwise only the first page
 // counts. For example, a page height of 11 with top and bottom margins of 1 each gives 9. The
-// FixedPage is the first item of that type in Report.Body, and a null body or item list counts as
-// a multi-section report.
+// FixedPage is the first item of that type in Report.Body, or in the first section's body when
+// Report.Body is null (the designer's report, upgraded to sections); none counts as a multi-section report.
 if(fixedPage==null){return report.ReportSections[0].Body.Height;}if(fixedPage.Pages.Count<=0)
 {return new Length(0d,default(Length.Unit));}var page=fixedPage.Pages[0];return page.Height-(page.TopMargin+page.
 BottomMargin);}internal static Length CalculateReportWorkspaceHeight(PageLayoutSettings pageSettings
 ){if(pageSettings?.PaperSize==null){return new Length(0d,default(Length.Unit));}Length paperHeight=pageSettings
 .PaperSize.Height;Length margins=new Length((double)(pageSettings.MarginValue.Top+pageSettings
-.MarginValue.Bottom),default(Length.Unit));return paperHeight-margins;}internal static FixedPage GetFixedPage(Report report){var fixedPage=report.Body?.
+.MarginValue.Bottom),default(Length.Unit));return paperHeight-margins;}internal static FixedPage GetFixedPage(Report report){var fixedPage=(report.Body??report.ReportSections.FirstOrDefault()?.Body)?.
 ReportItems?.FirstOrDefault(x=>x is FixedPage);return fixedPage as FixedPage;}internal
 static void AddReportItemToReportBody(Report report,ReportItem reportItem){var fixedPage=
 GetFixedPage(report);if(fixedPage==null){AddComponentToMultiSectionReport(reportItem,report

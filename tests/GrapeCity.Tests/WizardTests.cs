@@ -414,8 +414,8 @@ namespace GrapeCity.Tests
             }
         });
 
-        [Fact]
-        public void DesignersNewReportRunsTheWizardAndOpensItsReport() => OnUiThread(() =>
+        /// <summary>The designer, made behind its licence check.</summary>
+        private static Designer NewDesigner()
         {
             var closer = new Timer { Interval = 100 };
             closer.Tick += (s, e) =>
@@ -426,10 +426,9 @@ namespace GrapeCity.Tests
             closer.Start();
             var saved = LicenseManager.CurrentContext;
             LicenseManager.CurrentContext = new DesigntimeLicenseContext();
-            Designer designer;
             try
             {
-                designer = (Designer)typeof(Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
+                return (Designer)typeof(Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
                     .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
             }
             finally
@@ -437,6 +436,12 @@ namespace GrapeCity.Tests
                 LicenseManager.CurrentContext = saved;
                 closer.Stop();
             }
+        }
+
+        [Fact]
+        public void DesignersNewReportRunsTheWizardAndOpensItsReport() => OnUiThread(() =>
+        {
+            var designer = NewDesigner();
             using (var form = new Form { Size = new System.Drawing.Size(1000, 700) })
             {
                 designer.Dock = DockStyle.Fill;
@@ -449,6 +454,44 @@ namespace GrapeCity.Tests
                 Assert.Equal(DesignerReportType.Page, designer.ReportType);
                 Assert.IsType<PageReport>(designer.Report);
             }
+        });
+
+        // The designer's table wizard from its menu (OpenTableWizard) on the fixed page report its New Report makes over a CSV:
+        // Finish puts the table on the page, not in the body beside the fixed page.
+        [Fact]
+        public void TableWizardOnAFixedPageReportPutsItsTableOnThePage() => OnUiThread(() =>
+        {
+            var csv = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(csv, File.ReadAllText(Csv).Replace("\n", "\r\n"));
+            Func<string, string, Func<bool>> press = (type, caption) => () =>
+            {
+                var w = Open("DataBindingWizard");
+                if (Page(w, type) == null || !Button(w, caption).Enabled) return false;
+                Press(w, caption);
+                return true;
+            };
+            var designer = NewDesigner();
+            using (var form = new Form { Size = new System.Drawing.Size(1000, 700) })
+            {
+                designer.Dock = DockStyle.Fill;
+                form.Controls.Add(designer);
+                form.Show();
+                Drive(() => { designer.ExecuteAction(DesignerAction.NewReport, null); return true; },
+                    ToCsvDataSetPage(csv).Concat(new[] { press("CsvCreateDataSetPage", "Finish") }).ToArray());
+                Drive(() => { designer.ExecuteAction(DesignerAction.OpenTableWizard, null); return true; },
+                    () =>
+                    {
+                        var page = Page(Open("DataBindingWizard"), "FieldsPage");
+                        if (page == null) return false;
+                        Descendants(page).OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+                        return true;
+                    },
+                    press("FieldsPage", "Next"), press("TableGroupingControl", "Next"), press("TableColumnsControl", "Next"), press("ReportColorsPage", "Finish"));
+                var body = ((PageReport)designer.Report).Report.ReportSections.Single().Body;
+                Assert.Equal(new[] { "FixedPage1" }, body.ReportItems.Select(i => i.Name));
+                Assert.Equal(new[] { "Table1" }, body.ReportItems.OfType<GrapeCity.ActiveReports.PageReportModel.FixedPage>().Single().Pages[0].ReportItems.Select(i => i.Name));
+            }
+            File.Delete(csv);
         });
     }
 }
