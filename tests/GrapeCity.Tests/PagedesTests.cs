@@ -76,7 +76,7 @@ namespace GrapeCity.Tests
         /// The designer on a shown form, made as the editor pane makes it (the licence check runs, unlicensed), with a
         /// property grid or report explorer joined beside it where one is given.
         /// </summary>
-        private static Designer Open(Form form, string file, Control tool = null)
+        internal static Designer Open(Form form, string file, Control tool = null)
         {
             var closer = Watch(null);
             var saved = LicenseManager.CurrentContext;
@@ -121,7 +121,7 @@ namespace GrapeCity.Tests
             return Path.Combine(folder, name);
         }
 
-        private static IDesignerHost Host(Designer designer) => (IDesignerHost)Get(designer, "DesignerHost");
+        internal static IDesignerHost Host(Designer designer) => (IDesignerHost)Get(designer, "DesignerHost");
 
         private static Report Definition(Designer designer) => ((PageReport)designer.Report).Report;
 

@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Configuration;
+using System.Drawing.Design;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,6 +15,8 @@ using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -448,6 +451,26 @@ namespace GrapeCity.Tests
                     () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Finish"); return true; });
                 Assert.Equal(DesignerReportType.Page, designer.ReportType);
                 Assert.IsType<PageReport>(designer.Report);
+            }
+        });
+
+        /// <summary>
+        /// A text box from the toolbox on the fixed page of the page report the designer's New Report makes: picked, it
+        /// lands on the page at the corner inside its margins; dropped (the page designer's add at a place, what a drop ends in), at the place.
+        /// </summary>
+        [Fact]
+        public void TextBoxFromTheToolboxLandsOnTheNewPageReportsFixedPage() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new System.Drawing.Size(1000, 700) })
+            {
+                var designer = PagedesTests.Open(form, null);
+                Drive(() => { designer.ExecuteAction(DesignerAction.NewReport, null); return true; },
+                    () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Finish"); return true; });
+                var host = PagedesTests.Host(designer);
+                var fixedPage = ((PageReport)designer.Report).Report.ReportSections[0].Body.ReportItems.OfType<ActiveReports.PageReportModel.FixedPage>().Single();
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(typeof(ActiveReports.PageReportModel.TextBox)));
+                ((CompositeReportItemDesignerBase)host.GetDesigner(fixedPage)).Add(typeof(ActiveReports.PageReportModel.TextBox), new DesignPoint("2in", "3in"), DesignSize.Empty);
+                Assert.Equal(new[] { (0f, 0f), (2880f, 4320f) }, fixedPage.Pages[0].ReportItems.OfType<ActiveReports.PageReportModel.TextBox>().Select(t => (t.Left.ToTwips(), t.Top.ToTwips())));
             }
         });
     }
