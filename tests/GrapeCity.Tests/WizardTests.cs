@@ -515,8 +515,8 @@ namespace GrapeCity.Tests
             }
         });
 
-        /// <summary>The designer, made behind its licence check.</summary>
-        private static Designer NewDesigner()
+        [Fact]
+        public void DesignersNewReportRunsTheWizardAndOpensItsReport() => OnUiThread(() =>
         {
             var closer = new Timer { Interval = 100 };
             closer.Tick += (s, e) =>
@@ -527,9 +527,10 @@ namespace GrapeCity.Tests
             closer.Start();
             var saved = LicenseManager.CurrentContext;
             LicenseManager.CurrentContext = new DesigntimeLicenseContext();
+            Designer designer;
             try
             {
-                return (Designer)typeof(Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
+                designer = (Designer)typeof(Designer).GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic)
                     .Single(c => c.GetParameters().Length == 3).Invoke(new object[] { null, false, null });
             }
             finally
@@ -537,12 +538,6 @@ namespace GrapeCity.Tests
                 LicenseManager.CurrentContext = saved;
                 closer.Stop();
             }
-        }
-
-        [Fact]
-        public void DesignersNewReportRunsTheWizardAndOpensItsReport() => OnUiThread(() =>
-        {
-            var designer = NewDesigner();
             using (var form = new Form { Size = new System.Drawing.Size(1000, 700) })
             {
                 designer.Dock = DockStyle.Fill;
@@ -571,12 +566,9 @@ namespace GrapeCity.Tests
                 Press(w, caption);
                 return true;
             };
-            var designer = NewDesigner();
             using (var form = new Form { Size = new System.Drawing.Size(1000, 700) })
             {
-                designer.Dock = DockStyle.Fill;
-                form.Controls.Add(designer);
-                form.Show();
+                var designer = PagedesTests.Open(form, null);
                 Drive(() => { designer.ExecuteAction(DesignerAction.NewReport, null); return true; },
                     ToCsvDataSetPage(csv).Concat(new[] { press("CsvCreateDataSetPage", "Finish") }).ToArray());
                 Drive(() => { designer.ExecuteAction(DesignerAction.OpenTableWizard, null); return true; },
