@@ -94,21 +94,40 @@ namespace Torlara.Tests
 
 		public bool Ended(int seconds = 30) => m_thread.Join(TimeSpan.FromSeconds(seconds)) && m_error == null;
 
+		/// <summary>
+		/// The open forms of every thread (Mono keeps one list for all): taken again when another
+		/// thread opened or closed a form meanwhile.
+		/// </summary>
+		private static List<Form> OpenForms()
+		{
+			while (true)
+				try { return Application.OpenForms.OfType<Form>().ToList(); }
+				catch (InvalidOperationException) { }
+		}
+
 		private void Tick()
 		{
-			foreach (TORLARA.frmMenu menu in Application.OpenForms.OfType<TORLARA.frmMenu>())
+			List<Form> forms = OpenForms();
+			foreach (TORLARA.frmMenu menu in forms.OfType<TORLARA.frmMenu>())
 				if (!menu.InvokeRequired && !m_menus.Contains(menu))
 					m_menus.Add(menu);
-			foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+			bool boxOpen = false;
+			foreach (Form f in forms)
 			{
 				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 				if (text != null && f.Visible && !f.InvokeRequired)
 				{
+					boxOpen = true;
+					if (f.DialogResult != DialogResult.None)
+						continue;
 					lock (Shown)
 						Shown.Add((string)text.GetValue(f));
 					f.DialogResult = DialogResult.OK;
 				}
 			}
+			// the calls wait until the box's modal loop has returned and the step that showed it has gone on
+			if (boxOpen)
+				return;
 			while (m_actions.TryDequeue(out Action a))
 				a();
 		}
@@ -144,7 +163,7 @@ namespace Torlara.Tests
 		{
 			for (int i = 0; i < 300; i++)
 			{
-				T form = Call(() => Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && !f.InvokeRequired));
+				T form = Call(() => OpenForms().OfType<T>().FirstOrDefault(f => f.Visible && !f.InvokeRequired));
 				if (form != null)
 					return form;
 				Thread.Sleep(100);
@@ -193,7 +212,7 @@ namespace Torlara.Tests
 				{
 					Call(() =>
 					{
-						Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && !f.InvokeRequired);
+						Form top = OpenForms().LastOrDefault(f => f.Visible && !f.InvokeRequired);
 						top?.Close();
 						return 0;
 					});
