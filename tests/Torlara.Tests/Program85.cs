@@ -77,7 +77,10 @@ namespace Torlara.Tests
 					m_invoker.CreateControl();
 					using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 })
 					{
-						timer.Tick += (s, e) => Tick();
+						// Tick runs from the message loop, not inside the timer's tick: Mono fires no tick of a
+						// timer while its last one runs, so a call whose step shows a message box (a grid's data
+						// error, an error box of the program) would wait for ever for the answer of a next tick
+						timer.Tick += (s, e) => m_invoker.BeginInvoke((Action)Tick);
 						timer.Start();
 						run();
 					}
