@@ -27,6 +27,8 @@ namespace Torlara.Tests
 		private Control m_invoker;
 		private bool m_second;
 		private List<TORLARA.frmMenu> m_menus = new List<TORLARA.frmMenu>();
+		/// <summary>The message boxes answered whose ShowDialog has not returned yet.</summary>
+		private List<Form> m_boxes = new List<Form>();
 
 		public Program85(bool medicalInfo = true)
 		{
@@ -63,6 +65,7 @@ namespace Torlara.Tests
 			second.Shown = new List<string>();
 			second.m_actions = new ConcurrentQueue<Action>();
 			second.m_menus = new List<TORLARA.frmMenu>();
+			second.m_boxes = new List<Form>();
 			second.StartThread(() => Application.Run(new TORLARA.frmMenu()));
 			return second;
 		}
@@ -114,22 +117,22 @@ namespace Torlara.Tests
 			foreach (TORLARA.frmMenu menu in forms.OfType<TORLARA.frmMenu>())
 				if (!menu.InvokeRequired && !m_menus.Contains(menu))
 					m_menus.Add(menu);
-			bool boxOpen = false;
 			foreach (Form f in forms)
 			{
 				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				if (text != null && f.Visible && !f.InvokeRequired)
+				if (text != null && f.Visible && !f.InvokeRequired && !m_boxes.Contains(f))
 				{
-					boxOpen = true;
-					if (f.DialogResult != DialogResult.None)
-						continue;
 					lock (Shown)
 						Shown.Add((string)text.GetValue(f));
 					f.DialogResult = DialogResult.OK;
+					m_boxes.Add(f);
 				}
 			}
-			// the calls wait until the box's modal loop has returned and the step that showed it has gone on
-			if (boxOpen)
+			// The calls wait until the step that showed a box has gone on: the answer takes the box off
+			// Application.OpenForms at once, but its modal loop returns a message or more later, and
+			// ShowDialog destroys its handle last.
+			m_boxes.RemoveAll(b => !b.IsHandleCreated);
+			if (m_boxes.Count > 0)
 				return;
 			while (m_actions.TryDequeue(out Action a))
 				a();
