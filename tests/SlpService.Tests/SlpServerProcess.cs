@@ -61,8 +61,9 @@ namespace SlpService.Tests
 					using (TcpClient probeClient = new TcpClient())
 					{
 						probeClient.Connect(IPAddress.Loopback, m_nPort);
-						return;
 					}
+					WaitForTheStopWatch();
+					return;
 				}
 				catch (SocketException)
 				{
@@ -71,6 +72,25 @@ namespace SlpService.Tests
 			}
 			Dispose();
 			throw new InvalidOperationException("the server did not open its port");
+		}
+
+		/// <summary>
+		/// mono-service watches for the service's stop (SIGTERM) only once its OnStart has returned: a
+		/// stop sent sooner ends the process without OnStop, or is lost. Waits until its main thread
+		/// has its SIGTERM watch (SigCgt) and waits for it (in poll), as a started service does.
+		/// </summary>
+		private void WaitForTheStopWatch()
+		{
+			string sProcess = "/proc/" + m_process.Id + "/";
+			for (int i = 0; i < 1500; i++)
+			{
+				string sCaught = Array.Find(File.ReadAllLines(sProcess + "status"), s => s.StartsWith("SigCgt:"));
+				if ((Convert.ToUInt64(sCaught.Substring(7).Trim(), 16) & (1UL << (SIGTERM - 1))) != 0 && File.ReadAllText(sProcess + "wchan").Contains("poll"))
+					return;
+				Thread.Sleep(20);
+			}
+			Dispose();
+			throw new InvalidOperationException("the server did not wait for its stop");
 		}
 
 		/// <summary>
