@@ -1370,7 +1370,10 @@ namespace Teltavik.Slp.AppLogic
         }
         else
         {
-          row = this.m_DataTable.NewRow();
+          DataTable dtSchema = this.m_DataTable;
+          if (dtSchema == null)
+            tb.Get(out dtSchema);
+          row = dtSchema.NewRow();
           tb.SetDefaults(row, (Int64)plu_No);
         }
         foreach (SlpField field in m_aDbFieldListPriceMaster)

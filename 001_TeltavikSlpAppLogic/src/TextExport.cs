@@ -1618,6 +1618,8 @@ namespace Teltavik.Slp.AppLogic
 				else
 				{
 					// Write(InsertRow) PriceMaster
+					if (dataTable == null)
+						slpTable.Get(out dataTable);
 					row = dataTable.NewRow();
 					slpTable.SetDefaults(row, plu_No);
 				}
