@@ -547,7 +547,9 @@ namespace Teltavik.Slp.AppLogic
                         //取込コマンド分割しない場合
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            err = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleList, out nReqId);
+                            SlpErrCode err2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleList, out nReqId);
+                            if (err == SlpErrCode.OK)
+                                err = err2;
                         }
                     }
                     else

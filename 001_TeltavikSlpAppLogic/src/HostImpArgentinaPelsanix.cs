@@ -241,7 +241,7 @@ namespace Teltavik.Slp.AppLogic
 
                 // Scales outside the net list get per-record commands. Net models get the bulk
                 // commands. When both kinds exist, the net request runs second and its request id
-                // and error replace the first.
+                // replaces the first; its error replaces only a success.
                 if (m_SlpClient.IsBatchMode == false && aUpLoadDelatailList.Count > 0)
                 {
                     if (m_aOtherScaleList.Count > 0)
@@ -257,7 +257,9 @@ namespace Teltavik.Slp.AppLogic
                     {
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            err = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aPluScaleCmds, out nReqId);
+                            SlpErrCode err2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aPluScaleCmds, out nReqId);
+                            if (err == SlpErrCode.OK)
+                                err = err2;
                         }
                     }
                     else

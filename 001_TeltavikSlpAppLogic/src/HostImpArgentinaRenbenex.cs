@@ -324,9 +324,11 @@ namespace Teltavik.Slp.AppLogic
                     {
                         if ((m_aNet4ScaleList.Count > 0) && (m_aOtherScaleList.Count > 0))
                         {
-                            // This overwrites nReqId and nError from the request for the other
-                            // scales, so only the later request is reported.
-                            nError = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, tmpCmdList, out nReqId);
+                            // This overwrites nReqId from the request for the other scales, and
+                            // nError only when that request succeeded.
+                            SlpErrCode nError2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, tmpCmdList, out nReqId);
+                            if (nError == SlpErrCode.OK)
+                                nError = nError2;
                         }
                     }
                     else

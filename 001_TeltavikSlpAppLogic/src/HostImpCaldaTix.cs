@@ -256,7 +256,9 @@ namespace Teltavik.Slp.AppLogic
                         // ES-A scales, and nReqId then holds that second request's id.
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            errCode = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, pSCmds, out nReqId);
+                            SlpErrCode errCode2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, pSCmds, out nReqId);
+                            if (errCode == SlpErrCode.ERR_NONE)
+                                errCode = errCode2;
                         }
                     }
                     else if (m_aOtherScaleList.Count > 0)
@@ -386,6 +388,7 @@ namespace Teltavik.Slp.AppLogic
 			SlpClient.m_EventLog.LogMessage(sMsg);
 
 			m_nRecNoIdx = -1;
+			m_nDeptIdx = -1;
 			aRecordFieldIds = new ArrayList();
 			foreach (ImportField oImpField in m_aImpFields)
 			{
@@ -397,6 +400,10 @@ namespace Teltavik.Slp.AppLogic
 						// m_nRecNoIdx counts only data columns, because the per-line record values
 						// hold only those. GetLabelWidth indexes the values with it.
 						m_nRecNoIdx = aRecordFieldIds.Count - 1;
+					}
+					if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.DEPT)
+					{
+						m_nDeptIdx = aRecordFieldIds.Count - 1;
 					}
 				}
 			}
@@ -670,6 +677,7 @@ namespace Teltavik.Slp.AppLogic
 
 			string sLine = GetFirstLine(streamReader);
 			nLineNo += 1;
+			int nLabelFileIdx = m_nLabelWidthIdx;
 			while (sLine != null)
 			{
 				string sValue;
@@ -686,6 +694,7 @@ namespace Teltavik.Slp.AppLogic
 
 					iRecordOp = m_ImportSettings.m_TextImportOpType;
 					aRecordValues = new ArrayList();
+					m_nLabelWidthIdx = nLabelFileIdx;
 					// The loop stops at whichever is shorter, the parsed fields or the defined
 					// columns. Columns missing at the end of a line add no values, and extra
 					// fields are ignored.
@@ -700,7 +709,7 @@ namespace Teltavik.Slp.AppLogic
 							iRecordOp = GetOperation(sValue, iRecordOp);
 							// m_nLabelWidthIdx indexes record values. Command columns before it
 							// are not stored, so the index is shifted down.
-							if (m_nLabelWidthIdx >= 0 && m_nLabelWidthIdx > i)
+							if (nLabelFileIdx >= 0 && nLabelFileIdx > i)
 							{
 								m_nLabelWidthIdx--;
 							}
@@ -745,10 +754,10 @@ namespace Teltavik.Slp.AppLogic
 									case (int)SlpApp.PLU_FIELDS.UNITPRICE:
 										int nTestValue;
                                         // A unit price that parses as exactly the integer 4 is
-                                        // stored as 0.
+                                        // stored as 4.
                                         if (int.TryParse(sValue, out nTestValue) && nTestValue == 4)
                                         {
-                                            sValue = "0";
+                                            sValue = nTestValue.ToString();
                                         }
                                         break;
 
@@ -793,6 +802,11 @@ namespace Teltavik.Slp.AppLogic
 									}
 								}
 							}
+						}
+						else if (nLabelFileIdx > i)
+						{
+							// An unknown column adds no record value either.
+							m_nLabelWidthIdx--;
 						}
 					}
 					aRecords.Add(aRecordValues);

@@ -458,7 +458,9 @@ namespace Teltavik.Slp.AppLogic
                     {
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            nErrorCode = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds, out nReqId);
+                            SlpErrCode nErrorCode2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds, out nReqId);
+                            if (nErrorCode == SlpErrCode.OK)
+                                nErrorCode = nErrorCode2;
                         }
                     }
                     else if (m_aOtherScaleList.Count > 0)

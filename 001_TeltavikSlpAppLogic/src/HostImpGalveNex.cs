@@ -198,7 +198,9 @@ namespace Teltavik.Slp.AppLogic
                     {
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            nReturn = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aNet4Cmds, out nReqId);
+                            SlpErrCode nReturn2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aNet4Cmds, out nReqId);
+                            if (nReturn == SlpErrCode.OK)
+                                nReturn = nReturn2;
                         }
                     }
                     else if (m_aOtherScaleList.Count > 0)

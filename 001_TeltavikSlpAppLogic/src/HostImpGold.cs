@@ -336,12 +336,14 @@ namespace Teltavik.Slp.AppLogic {
                     }
 
                     // With no split and both scale kinds present, the second request overwrites
-                    // nReqId and nErr. The caller then sees only the NET4 request's id and result.
+                    // nReqId, and nErr only when the first request succeeded.
                     if (bSplitCmd == false)
                     {
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            nErr = this.m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds2, out nReqId);
+                            SlpErrCode nErr2 = this.m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds2, out nReqId);
+                            if (nErr == SlpErrCode.OK)
+                                nErr = nErr2;
                         }
                     }
                     else
@@ -987,7 +989,9 @@ namespace Teltavik.Slp.AppLogic {
 					{
 						if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
 						{
-							nErr = this.m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds2, out nReqId);
+							SlpErrCode nErr2 = this.m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds2, out nReqId);
+							if (nErr == SlpErrCode.OK)
+								nErr = nErr2;
 						}
 					}
 					else

@@ -194,7 +194,11 @@ namespace Teltavik.Slp.AppLogic
                     if (!bSplitCmd)
                     {
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
-                            nErr = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, tempcmdarray, out nReqId);
+                        {
+                            SlpErrCode nErr2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, tempcmdarray, out nReqId);
+                            if (nErr == SlpErrCode.OK)
+                                nErr = nErr2;
+                        }
                     }
                     else
                     {

@@ -361,7 +361,9 @@ namespace Teltavik.Slp.AppLogic
                             //There is a 4.0 version Divide the
                             if (m_aNet4ScaleList.Count > 0 && this.m_aOtherScaleList.Count > 0)
                             {
-                                nErrCode = this.m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds1, out nReqId);// 4.0 version scale
+                                SlpErrCode nErrCode2 = this.m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aScaleCmds1, out nReqId);// 4.0 version scale
+                                if (nErrCode == SlpErrCode.OK)
+                                    nErrCode = nErrCode2;
                             }
                         }
                         else

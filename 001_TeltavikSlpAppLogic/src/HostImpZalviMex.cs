@@ -1446,7 +1446,9 @@ namespace Teltavik.Slp.AppLogic
                         // families exist, and nReqId becomes that request's id.
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            nErrCode = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aNet25ScaleCmds, out nReqId);
+                            SlpErrCode nErrCode2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aNet25ScaleCmds, out nReqId);
+                            if (nErrCode == SlpErrCode.OK)
+                                nErrCode = nErrCode2;
                         }
                     }
                     else

@@ -249,8 +249,8 @@ namespace Teltavik.Slp.AppLogic
 
                 // Scales outside the net list get per-record commands. Net models get the bulk
                 // commands. When both kinds exist, the net request runs second and its request id
-                // and error replace the first. In split mode the net part is returned to the
-                // caller instead.
+                // replaces the first; its error replaces only a success. In split mode the net
+                // part is returned to the caller instead.
                 if (m_SlpClient.IsBatchMode == false && aUpLoadDelatailList.Count > 0)
                 {
                     if (m_aOtherScaleList.Count > 0)
@@ -266,7 +266,9 @@ namespace Teltavik.Slp.AppLogic
                     {
                         if (m_aNet4ScaleList.Count > 0 && m_aOtherScaleList.Count > 0)
                         {
-                            err = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aPluScaleCmds, out nReqId);
+                            SlpErrCode err2 = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, aPluScaleCmds, out nReqId);
+                            if (err == SlpErrCode.OK)
+                                err = err2;
                         }
                     }
                     else

@@ -69,5 +69,34 @@ namespace Teltavik.Slp.Tests
 			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
 			Assert.Equal(File.ReadAllLines(import.m_sFilePath), File.ReadAllLines(export.m_sFilePath));
 		}
+
+		[Fact]
+		public void CaldaTixHostImportKeepsAUnitPriceOf4()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// as Scheduler.RunHostImport runs the CALDATIX host import
+			HostImpCaldaTix hostImp = new HostImpCaldaTix();
+			hostImp.m_SlpClient = client;
+			hostImp.m_ImportSettings = new SlpSetupImport();
+			hostImp.m_ImportSettings.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "HostIn.csv");
+			File.WriteAllLines(hostImp.m_ImportSettings.m_sFilePath, new[] { "Plu_No,UnitPrice", "11,4", "12,5" });
+			int nReqId;
+			ArrayList aScaleIds, aCmds;
+			// the records are stored before the scale commands are built; the result is not checked
+			// here: building them casts the changed keys to long, and the keys come back as strings
+			hostImp.DoImport(out nReqId, null, false, out aScaleIds, out aCmds);
+
+			SlpSetupExport export = new SlpSetupExport();
+			export.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "HostOut.csv");
+			export.m_nExportData = (int)SlpDataTableId.PLU;
+			export.m_aFieldIds = new SlpArrayList { (int)PLU_FIELDS.PLUNO, (int)PLU_FIELDS.UNITPRICE };
+			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
+			string[] aLines = File.ReadAllLines(export.m_sFilePath);
+			Assert.Contains("11,4", aLines);
+			Assert.Contains("12,5", aLines);
+		}
 	}
 }
