@@ -388,6 +388,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     //EXTRA_MESSAGE1 取込
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg1, m_aExtraMsg1FieldIds, m_aExtraMsg1Records, null, null, progress, out aChangedExtraMsg1s, out aDeletedExtraMsg1s);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
 
                     //並べなおし
                     aChangedExtraMsg1s.Sort();
@@ -408,6 +409,7 @@ namespace Teltavik.Slp.AppLogic
 
                     //EXTRA_MESSAGE3 取込
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg3, m_aExtraMsg1FieldIds, m_aExtraMsg1Records, null, null, progress, out aChangedExtraMsg3s, out aDeletedExtraMsg3s);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
 
                     //並べなおし
                     aChangedExtraMsg3s.Sort();
@@ -428,6 +430,7 @@ namespace Teltavik.Slp.AppLogic
 
                     //EXTRA_MESSAGE4 取込
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.EXTRA_MESSAGE4, m_aExtraMsg1FieldIds, m_aExtraMsg1Records, null, null, progress, out aChangedExtraMsg4s, out aDeletedExtraMsg4s);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
 
                     //並べなおし
                     aChangedExtraMsg4s.Sort();
@@ -453,6 +456,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     //原料取込
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg2, m_aExtraMsg2FieldIds, m_aExtraMsg2Records, null, aOpTypes, progress, out aChangedExtraMsg2s, out aDeletedExtraMsg2s);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
 
                     //並べなおし
                     aChangedExtraMsg2s.Sort();
@@ -486,6 +490,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     //フリーメッセージ取込
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.COOL, m_aFreeMsg1FieldIds, m_aFreeMsg1Records, null, null, progress, out aChangedFreeMsg1s, out aDeletedFreeMsg1s);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
 
                     //並べなおし
                     aChangedFreeMsg1s.Sort();
@@ -509,6 +514,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     //PLU取込
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, null, progress, out aChangedPlus, out aDeletedPlus);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
 
                     //並べなおし
                     aChangedPlus.Sort();

@@ -186,11 +186,11 @@ namespace Teltavik.Slp.AppLogic
                 }
 
                 // Messages are submitted before PLUs, so the message ids the PLUs point to already
-                // exist. The result of this submit is overwritten by the PLU submit below if both
-                // run.
+                // exist. A failed submit ends the import with its error.
                 if (m_aMsgRecords.Count > 0)
                 {
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg1, m_aMsgFieldIds, m_aMsgRecords, null, null, progress, out aMsgModified, out aMsgDeleted);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
                     AddScaleCmds(SlpDataTableId.ExtraMsg1, aMsgModified, aMsgDeleted, ref aUpLoadDelatailList);
                     if (aMsgModified.Count > 0)
                     {
@@ -218,6 +218,7 @@ namespace Teltavik.Slp.AppLogic
                 if (m_aPluRecords.Count > 0)
                 {
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOpTypes, progress, out aPluModified, out aPluDeleted);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
                     AddScaleCmds(SlpDataTableId.PLU, aPluModified, aPluDeleted, ref aUpLoadDelatailList);
                     nCount += aPluModified.Count;
 

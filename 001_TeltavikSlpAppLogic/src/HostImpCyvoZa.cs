@@ -85,6 +85,8 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private void GetScaleList()
         {
+            m_aNet4ScaleList.Clear();
+            m_aOtherScaleList.Clear();
             for (int i = 0; i < SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Count; i++)
             {
                 SlpScaleDef scale = (SlpScaleDef)SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs[i];
@@ -292,6 +294,7 @@ namespace Teltavik.Slp.AppLogic
                                                      progress,
                                                      out aExtraMsg1ChangedRecords,
                                                      out aExtraMsg1DeletedRecords);
+                    if (nErrorCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrorCode)); }
                     // Changed ids are sorted before they become per-record commands and the bulk
                     // tag, so uploads go in ascending record order.
                     aExtraMsg1ChangedRecords.Sort();
@@ -321,6 +324,7 @@ namespace Teltavik.Slp.AppLogic
                                                      progress,
                                                      out aDescTextChangedRecords,
                                                      out aDescTextDeletedRecords);
+                    if (nErrorCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrorCode)); }
                     aDescTextChangedRecords.Sort();
 
                     AddScaleCmds(SlpDataTableId.DESCTEXT, aDescTextChangedRecords, aDescTextDeletedRecords, ref aScaleCmds2Send);
@@ -343,6 +347,7 @@ namespace Teltavik.Slp.AppLogic
                                                      progress,
                                                      out aMessage2ChangedRecords,
                                                      out aMessage2DeletedRecords);
+                    if (nErrorCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrorCode)); }
                     aMessage2ChangedRecords.Sort();
 
                     AddScaleCmds(SlpDataTableId.ExtraMsg2, aMessage2ChangedRecords, aMessage2DeletedRecords, ref aScaleCmds2Send);
@@ -369,6 +374,7 @@ namespace Teltavik.Slp.AppLogic
                                                      progress,
                                                      out aExtraMsg2ChangedRecords,
                                                      out aExtraMsg2DeletedRecords);
+                    if (nErrorCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrorCode)); }
                     aExtraMsg2ChangedRecords.Sort();
 
                     AddScaleCmds(SlpDataTableId.ExtraMsg2, aExtraMsg2ChangedRecords, aExtraMsg2DeletedRecords, ref aScaleCmds2Send);
@@ -395,6 +401,7 @@ namespace Teltavik.Slp.AppLogic
                                                      progress,
                                                      out aFreeMsg1ChangedRecords,
                                                      out aFreeMsg1DeletedRecords);
+                    if (nErrorCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrorCode)); }
                     aFreeMsg1ChangedRecords.Sort();
 
                     AddScaleCmds(SlpDataTableId.FreeMsg1, aFreeMsg1ChangedRecords, aFreeMsg1DeletedRecords, ref aScaleCmds2Send);
@@ -422,6 +429,7 @@ namespace Teltavik.Slp.AppLogic
                                                      progress,
                                                      out aPluChangedRecords,
                                                      out aPluDeletedRecords);
+                    if (nErrorCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrorCode)); }
                     aPluChangedRecords.Sort();
 
                     AddScaleCmds(SlpDataTableId.PLU, aPluChangedRecords, aPluDeletedRecords, ref aScaleCmds2Send);

@@ -143,6 +143,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nReturn = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DTI_MESSAGE, m_aMsgFieldIds, m_aMsgRecords,
                                 null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nReturn != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nReturn)); }
                     AddScaleCmds(SlpDataTableId.DTI_MESSAGE, aModifiedRecords, aDeletedRecords, ref cmdlist2);
                     nNumRecs += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
@@ -166,6 +167,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nReturn = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null,
                         nPluOps, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nReturn != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nReturn)); }
                     AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref cmdlist2);
                     nNumRecs += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)

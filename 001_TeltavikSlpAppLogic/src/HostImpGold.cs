@@ -237,6 +237,7 @@ namespace Teltavik.Slp.AppLogic {
                     aModifiedRecordIdValues.Clear();
                     nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.PLU, this.m_aPluFieldIds, this.m_aPluRecords, null,
                        this.m_aPluOps, progress, out aAddedRecordIdValues, out aModifiedRecordIdValues );
+                    if ( nErr != SlpErrCode.OK ) { throw new Exception( SlpUtils.GetErrorMessage( nErr ) ); }
                     // AddScaleCmds turns its second list into DELETE commands and its first into
                     // CHANGE commands. Added ids are passed first and modified ids second, so
                     // modified records are deleted on the scale before anything is changed.
@@ -877,6 +878,7 @@ namespace Teltavik.Slp.AppLogic {
 					aModifiedRecordIdValues.Clear();
 					nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.SLP_DBT_MSG_TEXT, this.m_aMsgFieldIds, this.m_aMsgRecords, null,
 					   this.m_aMsgOps, progress, out aAddedRecordIdValues, out aModifiedRecordIdValues );
+					if ( nErr != SlpErrCode.OK ) { throw new Exception( SlpUtils.GetErrorMessage( nErr ) ); }
 					AddScaleCmds( SlpDataTableId.SLP_DBT_MSG_TEXT,
 					   aAddedRecordIdValues, aModifiedRecordIdValues, ref aScaleCmds );
 
@@ -942,6 +944,7 @@ namespace Teltavik.Slp.AppLogic {
 					// matches the PLU record count.
 					nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.PLU, this.m_aPluFieldIds, this.m_aPluRecords, null,
 					   this.m_aMsgOps, progress, out aAddedRecordIdValues, out aModifiedRecordIdValues );
+					if ( nErr != SlpErrCode.OK ) { throw new Exception( SlpUtils.GetErrorMessage( nErr ) ); }
 					AddScaleCmds( SlpDataTableId.PLU,
 					   aAddedRecordIdValues, aModifiedRecordIdValues, ref aScaleCmds );
 

@@ -121,6 +121,7 @@ namespace Teltavik.Slp.AppLogic
                 if (m_aMsgRecords.Count > 0)
                 {
                     nErr = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.MESSAGE_RECORDS, m_aMsgFieldIds, m_aMsgRecords, null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErr != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErr)); }
 
                     AddScaleCmds(SlpDataTableId.MESSAGE_RECORDS, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
 
@@ -155,6 +156,7 @@ namespace Teltavik.Slp.AppLogic
                 if (m_aPluRecords.Count > 0)
                 {
                     nErr = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErr != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErr)); }
 
                     AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nSuccessNum += aModifiedRecords.Count;

@@ -1312,10 +1312,10 @@ namespace Teltavik.Slp.AppLogic
                     // Set before the first submit. The finally block always erases it, even when
                     // it was never set.
                     m_SlpClient.SetUserProperty("DisablePosFileOutput", "true");
-                    // Each table's submit overwrites nErrCode. Only the last table's result
-                    // decides the outcome that is logged.
+                    // A failed submit of any table ends the import with its error.
                     nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, aPluFieldIds, aPluRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErrCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrCode)); }
                     AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
@@ -1338,6 +1338,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg1, aMsgFieldIds, aMsgRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErrCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrCode)); }
 
                     AddScaleCmds(SlpDataTableId.ExtraMsg1, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
@@ -1357,6 +1358,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Ingredients, aIngredFieldIds, aIngredRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErrCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrCode)); }
 
                     AddScaleNutrIngredCmds(SlpDataTableId.Ingredients, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
@@ -1376,6 +1378,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Nutrition, aNutrFieldIds, aNutrRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErrCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrCode)); }
 
                     AddScaleNutrIngredCmds(SlpDataTableId.Nutrition, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
@@ -1394,6 +1397,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DeptName, aDeptFieldIds, aDeptRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErrCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrCode)); }
 
                     AddScaleCmds(SlpDataTableId.DeptName, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
@@ -1412,6 +1416,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.GroupName, aSubDeptFieldIds, aSubDeptRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nErrCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nErrCode)); }
 
                     AddScaleCmds(SlpDataTableId.GroupName, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
