@@ -279,6 +279,7 @@ namespace Teltavik.Slp.AppLogic
                     aModifiedRecords = new ArrayList();
                     aDeletedRecords = new ArrayList();
                     nError = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOps, progress, out aModifiedRecords, out aDeletedRecords);
+                    if (nError != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(nError)); }
 
                     // The per-record commands in aPluDefaults are for the other scales. The range
                     // commands in tmpCmdList carry sorted record lists for the network scales.

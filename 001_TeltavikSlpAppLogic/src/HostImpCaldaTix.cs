@@ -199,6 +199,7 @@ namespace Teltavik.Slp.AppLogic
                         progress,
                         out aModifiedRecords,
                         out aDeletedRecords);
+                    if (errCode != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(errCode)); }
 
 					// This builds one command per key for non-ES-A scales. In batch mode it adds
 					// nothing, so the dispatch block below is skipped.

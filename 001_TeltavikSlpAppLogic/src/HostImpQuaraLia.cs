@@ -337,6 +337,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                     }
 
+                    SlpErrCode nSubmitErrCode = nErrCode;
                     // Nothing is sent in batch mode. AddScaleCmds adds nothing in that mode
                     // either.
                     if (!m_SlpClient.IsBatchMode && ScaleCmdList.Count > 0)
@@ -378,6 +379,10 @@ namespace Teltavik.Slp.AppLogic
                         }
                     }
                     
+                    if (nSubmitErrCode != SlpErrCode.OK)
+                    {
+                        nErrCode = nSubmitErrCode;
+                    }
                     SlpArrayList sysDt = null;
                     string sDbName = "";
                     
@@ -435,9 +440,10 @@ namespace Teltavik.Slp.AppLogic
                     //Back up the import file to specified foulder
                     try
                     {
-                        // The file is backed up and deleted only when every line parsed. Otherwise
+                        // The file is backed up and deleted only when every line parsed and was
+                        // submitted. Otherwise
                         // it stays in the folder and matches the pattern again on the next import.
-                        if (aErrorRecords.Count == 0)
+                        if (aErrorRecords.Count == 0 && nSubmitErrCode == SlpErrCode.OK)
                         {
                             string sImportedBakDir = String.Empty;
                             if (SlpApp.theApp.m_bIsLiteVersion == true)

@@ -226,6 +226,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     // The op types line up one-to-one with m_aPluRecords.
                     err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOpTypes, progress, out aPluModified, out aPluDeleted);
+                    if (err != SlpErrCode.OK) { throw new Exception(SlpUtils.GetErrorMessage(err)); }
                     AddScaleCmds(SlpDataTableId.PLU, aPluModified, aPluDeleted, ref aUpLoadDelatailList);
                     nCount += aPluModified.Count;
 
