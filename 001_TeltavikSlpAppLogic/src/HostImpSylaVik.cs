@@ -302,6 +302,11 @@ public class HostImpSylaVik
 
 			int nIdx = 0;
 			bool bIsQuoteField = false;
+			if ( m_ImportSettings.m_TextFormat == TextFormat.comma && aChars[nStartIdx] == '"' )
+			{
+				bIsQuoteField = true;
+				nStartIdx++;
+			}
 			aFieldIdxs.Add( (int)nStartIdx );		// Position of the first field
 			for ( nIdx=nStartIdx; nIdx < aChars.Length && aChars[nIdx] != '\r' && aChars[nIdx] !='\n'; nIdx++ )
 			{
