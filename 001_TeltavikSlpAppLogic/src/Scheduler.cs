@@ -313,7 +313,14 @@ namespace Teltavik.Slp.AppLogic
 			{
 				Thread.Sleep(3000);
 			}
-			this.DoLoadSalesTransData();
+			try
+			{
+				this.DoLoadSalesTransData();
+			}
+			catch (Exception e)
+			{
+				theApp.m_EventLog.LogException(e);
+			}
 
 			//	Loop until told to shutdown
 			while(!bShutdown)
@@ -325,10 +332,17 @@ namespace Teltavik.Slp.AppLogic
 				// command does not trigger it.
 				if ((nWaitRet == WaitHandle.WaitTimeout) && (DateTime.Now > dtNextQueueTime))
 				{
-					this.DoHouseKeeping();
-					this.DoZipKeeping();
-					this.DoKeepSalesTransData();
-					this.DoRetryComms();
+					try
+					{
+						this.DoHouseKeeping();
+						this.DoZipKeeping();
+						this.DoKeepSalesTransData();
+						this.DoRetryComms();
+					}
+					catch (Exception e)
+					{
+						theApp.m_EventLog.LogException(e);
+					}
 					dtNextQueueTime = DateTime.Now + new TimeSpan(0,2,0);
 				}
 
@@ -2233,11 +2247,10 @@ namespace Teltavik.Slp.AppLogic
 										slpClient.CloseDb();
 									}
 								}
-								else
+								else if (m_aPromotion != null)
 								{
 									// m_aPromotion can be null here after a failed login or a
-									// SingleFile pass. Iterating it would then throw, and the
-									// refresh is abandoned in the catch.
+									// SingleFile pass, in which case there is nothing to copy.
 									foreach (ScheduleItem schedItem in m_aPromotion)
 									{
 										if (schedItem.m_nDbId == dbDef.m_nId)
