@@ -148,10 +148,9 @@ namespace Teltavik.Slp.AppLogic
                     }
                     else
                     {
-                        DateTime stamp = DateTime.Now;
+                        TimeSpan stamp = DateTime.Now - aState.TimeStamp;
 
-                        stamp = stamp.AddTicks(-(aState.TimeStamp.Ticks));
-                        if (stamp.Minute > timeoutMinutes)
+                        if (stamp.TotalMinutes > timeoutMinutes)
                         {
                             // no traffic for a while so close socket
                             RemoveSocket(aState);
@@ -384,6 +383,7 @@ namespace Teltavik.Slp.AppLogic
                         {
                             nRet = workSocket.EndReceive(result);
                             nReceived += nRet;
+                            state.TimeStamp = DateTime.Now;
 
                             // A completed receive of 0 bytes means the peer closed the connection.
                             // This is treated as a failure, and the bytes gathered so far are
@@ -1058,8 +1058,9 @@ namespace Teltavik.Slp.AppLogic
         }  
 
         /// <summary>
-        /// Keeps the first line as it is and then only the lines whose first tab-separated column
-        /// is a date newer than today minus nKeepDays. Example: with 7 days on the 10th, lines
+        /// Keeps the first line as it is and then only the lines whose first tab-separated column,
+        /// or for a line without tabs the timestamp before the first double space, is a date newer
+        /// than today minus nKeepDays. Example: with 7 days on the 10th, lines
         /// dated the 4th through the 10th survive. Lines whose date cannot be parsed are dropped.
         /// </summary>
         private void CompactLogFile(string sFileName, int nKeepDays)
@@ -1071,6 +1072,8 @@ namespace Teltavik.Slp.AppLogic
             FileStream destFile = null;
 
             String SrcLine = "";
+            bool bCompleted = false;
+            bool bKept = false;
             StreamReader reader = null;
             StreamWriter writer = null;
 
@@ -1087,11 +1090,23 @@ namespace Teltavik.Slp.AppLogic
 
                 while ((SrcLine = reader.ReadLine()) != null)
                 {
+                    // LogErrEvent writes a blank line before each entry; the one after a kept entry stays.
+                    if (SrcLine.Length == 0 && bKept)
+                    {
+                        writer.WriteLine(SrcLine);
+                        continue;
+                    }
+                    bKept = false;
                     string[] sCols = SrcLine.Split("\t".ToCharArray());
 
                     try
                     {
-                        DateTime dtCreated = Convert.ToDateTime(sCols[0].ToString());
+                        string sDate = sCols[0].ToString();
+                        if (sCols.Length == 1 && SrcLine.IndexOf("  ") > 0)
+                        {
+                            sDate = SrcLine.Substring(0, SrcLine.IndexOf("  "));
+                        }
+                        DateTime dtCreated = Convert.ToDateTime(sDate);
                         dtCreated = dtCreated.Date;
 
                         DateTime dtNow = DateTime.Now;
@@ -1100,6 +1115,7 @@ namespace Teltavik.Slp.AppLogic
                         if (dtCreated.CompareTo(dtNow.AddDays((0 - nKeepDays))) > 0)
                         {
                             writer.WriteLine(SrcLine);
+                            bKept = true;
                         }
                     }
                     catch
@@ -1108,6 +1124,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                 }
 
+                bCompleted = true;
             }
             catch (Exception e)
             {
@@ -1120,10 +1137,13 @@ namespace Teltavik.Slp.AppLogic
                 if (writer != null) writer.Close();
                 if (destFile != null) destFile.Close();
 
-                // Runs even after an error, so the .tmp file, holding whatever was copied so far,
-                // replaces the original.
-                File.Copy(sFileName + ".tmp", sFileName, true);
-                File.Delete(sFileName + ".tmp");
+                // Runs only after a complete pass, so the .tmp file replaces the original only
+                // when every line was read.
+                if (bCompleted)
+                {
+                    File.Copy(sFileName + ".tmp", sFileName, true);
+                    File.Delete(sFileName + ".tmp");
+                }
             }
         }
 

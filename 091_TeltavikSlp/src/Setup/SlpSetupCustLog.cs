@@ -1093,6 +1093,7 @@ namespace Teltavik.Slp.Setup
 			StreamWriter sw = null;
 
 			string sLine = "";
+			bool bCompleted = false;
 			try
 			{
 				fsSrc = new FileStream(sFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -1126,6 +1127,7 @@ namespace Teltavik.Slp.Setup
 					{
 					}
 				}
+				bCompleted = true;
 			}
 			catch
 			{}
@@ -1137,11 +1139,13 @@ namespace Teltavik.Slp.Setup
 				if (sw != null) sw.Close();
 				if (fsDst != null) fsDst.Close();
 
-				// Runs even when the trim failed part way, replacing the log with whatever was
-				// written to the temporary file; if the temporary file could not be created, the
-				// copy throws out of this method.
-				System.IO.File.Copy(sFileName + ".tmp", sFileName, true);
-				System.IO.File.Delete(sFileName + ".tmp");
+				// Runs only after a complete pass, so the log is replaced only when every line
+				// was read.
+				if (bCompleted)
+				{
+					System.IO.File.Copy(sFileName + ".tmp", sFileName, true);
+					System.IO.File.Delete(sFileName + ".tmp");
+				}
 			}
 		}
 
