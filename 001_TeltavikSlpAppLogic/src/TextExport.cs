@@ -1103,9 +1103,9 @@ namespace Teltavik.Slp.AppLogic
 										}
 										else
 										{
-											// These header lists are always comma-joined, whatever
-											// delimiter the export uses.
-											sLeftHeaders = sLeftHeaders + "," + dbField.m_sDbName + "_" + 2;
+											// These header lists are joined with the delimiter
+											// the export uses.
+											sLeftHeaders = sLeftHeaders + sDelim + dbField.m_sDbName + "_" + 2;
 										}
 										if (sRightHeaders == "")
 										{
@@ -1113,7 +1113,7 @@ namespace Teltavik.Slp.AppLogic
 										}
 										else
 										{
-											sRightHeaders = sRightHeaders + "," + dbField.m_sDbName + "_" + 3;
+											sRightHeaders = sRightHeaders + sDelim + dbField.m_sDbName + "_" + 3;
 										}
 										if (sPropHeader == "")
 										{
@@ -1121,7 +1121,7 @@ namespace Teltavik.Slp.AppLogic
 										}
 										else
 										{
-											sPropHeader = sPropHeader + "," + dbField.m_sDbName + "_" + 4;
+											sPropHeader = sPropHeader + sDelim + dbField.m_sDbName + "_" + 4;
 										}
 										if (sPriceMasterPropertyName == "")
 										{
@@ -1129,7 +1129,7 @@ namespace Teltavik.Slp.AppLogic
 										}
 										else
 										{
-											sPriceMasterPropertyName = sPriceMasterPropertyName + "," + dbField.m_sDbName + "_" + 5;
+											sPriceMasterPropertyName = sPriceMasterPropertyName + sDelim + dbField.m_sDbName + "_" + 5;
 										}
  
 										aDbFieldListPriceMaster.Add(dbField);
@@ -1138,7 +1138,7 @@ namespace Teltavik.Slp.AppLogic
 								}
 							}
 
-							tmpstring = sLeftHeaders + "," + sRightHeaders + "," + sPropHeader + "," + sPriceMasterPropertyName;
+							tmpstring = sLeftHeaders + sDelim + sRightHeaders + sDelim + sPropHeader + sDelim + sPriceMasterPropertyName;
 						}
 
 					}
@@ -1147,7 +1147,7 @@ namespace Teltavik.Slp.AppLogic
 						// For this table the key number field is left out of a default export.
 						if (slpTable.m_nTableIdx != ((int)SlpDataTableId.DEALAUPROPERTIESTABLE))
 						{
-							fieldList = slpTable.m_aFields;
+							fieldList = new ArrayList(slpTable.m_aFields);
 						}
 						else
 						{
@@ -1242,7 +1242,7 @@ namespace Teltavik.Slp.AppLogic
 								&& slpTable.m_nTableIdx != (int)SlpDataTableId.SENDADPROPERTIESTABLE) // DescTextLBLS
 							{
 								// V5.2R4 No SeAsia lbl description text (DescTextLBLS)
-								if (SlpUtils.EnabledPriceMaster())
+								if (SlpUtils.EnabledPriceMaster() && aDbFieldListPriceMaster != null)
 								{
 									streamWriter.Write(sDelim + tmpstring); 
 								}
@@ -1264,7 +1264,8 @@ namespace Teltavik.Slp.AppLogic
 					}	// foreach
 					// Without line-by-line, price-master headers go at the end; with it, they were
 					// written just before the description columns.
-					if (m_ExportSettings.m_nExportData == 1 && SlpUtils.EnabledPriceMaster() && !m_ExportSettings.IsLineByLine)
+					if (m_ExportSettings.m_nExportData == 1 && SlpUtils.EnabledPriceMaster() && !m_ExportSettings.IsLineByLine
+						&& aDbFieldListPriceMaster != null)
 					{ 
 						streamWriter.Write(sDelim + tmpstring);
 						streamWriter.WriteLine("");
@@ -1314,7 +1315,10 @@ namespace Teltavik.Slp.AppLogic
 					// Without zone data each row is written once with zone 0.
 					if (m_ExportSettings.m_bPriceZone && m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
 					{
-						GetZoneData(out htZoneData, out htZoneIDs);
+						if (GetZoneData(out htZoneData, out htZoneIDs) != SlpErrCode.OK)
+						{
+							throw new Exception("Zone data could not be read");
+						}
 					}
 					else
 					{
@@ -1370,9 +1374,10 @@ namespace Teltavik.Slp.AppLogic
 										streamWriter.Write(sLeftEscape + nZoneNo.ToString() + sRightEscape); 
 									}
 									else if (entry.m_nType == dbType.dbText 
-										&& m_ExportSettings.IsLineByLine)
+										&& m_ExportSettings.IsLineByLine
+										&& slpTable.m_nTableIdx != (int)SlpDataTableId.SENDADPROPERTIESTABLE)
 									{
-										if (m_ExportSettings.m_nExportData == 1 && SlpUtils.EnabledPriceMaster())
+										if (m_ExportSettings.m_nExportData == 1 && SlpUtils.EnabledPriceMaster() && aDbFieldListPriceMaster != null)
 										{ // open it to get the back ground value "LeftDESC"
 											// row[0] is cast to Int32 and used as the PLU number
 											// for the price-master tables.
@@ -1442,7 +1447,8 @@ namespace Teltavik.Slp.AppLogic
 									bFirst = false;
 								}
 							}	// foreach
-							if (m_ExportSettings.m_nExportData == 1 && SlpUtils.EnabledPriceMaster() && !m_ExportSettings.IsLineByLine)
+							if (m_ExportSettings.m_nExportData == 1 && SlpUtils.EnabledPriceMaster() && !m_ExportSettings.IsLineByLine
+								&& aDbFieldListPriceMaster != null)
 							{ 
 								PriceMasterDataTableSet((Int32)row[0], aDbFieldListPriceMaster, sDelim, streamWriter);
 							}

@@ -98,5 +98,22 @@ namespace Teltavik.Slp.Tests
 			Assert.Contains("11,4", aLines);
 			Assert.Contains("12,5", aLines);
 		}
+
+		[Fact]
+		public void ExportOfAllFieldsAndZonesKeepsItsColumnsWhenRepeated()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			SlpSetupExport export = new SlpSetupExport();
+			export.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "PluAll.csv");
+			export.m_nExportData = (int)SlpDataTableId.PLU;
+			export.m_bPriceZone = true;
+			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
+			string sTitles = File.ReadAllLines(export.m_sFilePath)[0];
+			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
+			Assert.Equal(sTitles, File.ReadAllLines(export.m_sFilePath)[0]);
+		}
 	}
 }
