@@ -100,6 +100,9 @@ namespace Teltavik.Slp.AppLogic
 						//１行目にフィールド名を書き込む
 						foreach (SlpDbField pField in theFieldList)
 						{
+							// Fieldアサインされてないものはスルー
+							if (pField.m_nColumnIdx < 0)
+								continue;
 							if ((pField.m_nType == dbType.dbText) && (this.m_ExportSettings.IsLineByLine))
 							{
 								// Line-by-line text fields write their own titles instead of the
