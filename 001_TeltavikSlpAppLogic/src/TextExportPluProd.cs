@@ -130,8 +130,8 @@ namespace Teltavik.Slp.AppLogic
         /// <summary>
         /// Runs one export. The top/lowest mode builds its own rows and header. The other modes
         /// build aTotalRecords and m_aFieldNameList and write them with the description column
-        /// quoted. Write errors inside the try block are caught silently and the streams are closed
-        /// in finally. When there is no data the method logs "No Report Data!" and creates no file.
+        /// quoted. Write errors inside the try block are logged and returned as an error, and the
+        /// streams are closed in finally. When there is no data the method logs "No Report Data!" and creates no file.
         /// </summary>
         public SlpErrCode DoExportPluProd(ExportProgressShow progress)
         {
@@ -287,7 +287,7 @@ namespace Teltavik.Slp.AppLogic
                     // The match uses the text returned by ResourceManage.
                     for (i = 0; i < m_aFieldNameList.Count; i++)
                     {
-                        if (m_aFieldNameList[i].ToString().Trim() == "Description")
+                        if (m_aFieldNameList[i].ToString().Trim() == ResourceManage.GetString("Description").Trim())
                         {
                             nDescColumn = i;
                         }
@@ -323,8 +323,10 @@ namespace Teltavik.Slp.AppLogic
 
                     SlpApp.theApp.m_EventLog.LogMessage(m_sConditionForLog);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    SlpClient.m_EventLog.LogException(ex, SlpUtils.GetErrorMessage(SlpErrCode.InternalSoftError));
+                    e = SlpErrCode.InternalSoftError;
                 }
                 finally
                 {
