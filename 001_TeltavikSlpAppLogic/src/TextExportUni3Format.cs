@@ -104,7 +104,12 @@ namespace Teltavik.Slp.AppLogic
                         {
                             sexportdata = this.CreateHeaderPlu();
                             sexportdata += NEWLINE;
-                            sexportdata += this.CreateDataPlu();
+                            string sdata = this.CreateDataPlu();
+                            if (sdata == null)
+                            {
+                                err = SlpErrCode.InternalSoftError;
+                            }
+                            sexportdata += sdata;
                             sfilename = CSV_PLU;
                         }
                         break;
