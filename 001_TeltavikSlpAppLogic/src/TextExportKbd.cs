@@ -244,7 +244,7 @@ namespace Teltavik.Slp.AppLogic
 								// SPC-3493.
 								if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine == true )
 								{
-									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, (string)val); 
+									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, val.ToString()); 
 								}
 								else
 								{
@@ -312,7 +312,7 @@ namespace Teltavik.Slp.AppLogic
 								// SPC-3493.
 								if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine == true )
 								{
-									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, (string)val); 
+									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, val.ToString()); 
 								}
 								else
 								{

@@ -313,7 +313,7 @@ namespace Teltavik.Slp.AppLogic
 
 				if ( dbField.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine )
 				{
-					OutputLineByLineValue( bFirst, m_sDelim, streamWriter, (string)oField );
+					OutputLineByLineValue( bFirst, m_sDelim, streamWriter, oField.ToString() );
 				}
 				else if( oField.ToString() == "" )
 				{
