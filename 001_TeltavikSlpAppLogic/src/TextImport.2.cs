@@ -105,11 +105,11 @@ namespace Teltavik.Slp.AppLogic
                     {
                         m_ImportSettings.m_DescTextFormat = DescTextFormat.DescTraceText;
                     }
-                    // For table index 147 this column is skipped entirely and adds no entry to
-                    // m_aImpFields. That shifts the positions of every later column relative to
-                    // the header.
+                    // For table index 147 this column is skipped and gets a null entry in
+                    // m_aImpFields, which keeps later columns aligned with the header.
                     if (slpTable.m_nTableIdx == 147 && fieldName == "RepeatFlag")
                     {
+                        m_aImpFields.Add(null);
                         continue;
                     }
 

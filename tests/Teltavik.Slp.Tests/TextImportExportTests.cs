@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Data;
 using System.IO;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
@@ -114,6 +115,27 @@ namespace Teltavik.Slp.Tests
 			string sTitles = File.ReadAllLines(export.m_sFilePath)[0];
 			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
 			Assert.Equal(sTitles, File.ReadAllLines(export.m_sFilePath)[0]);
+		}
+
+		[Fact]
+		public void SchedulerImportSkipsRepeatFlagInPlace()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// the titles include RepeatFlag, a column the import skips
+			SlpSetupImport import = new SlpSetupImport();
+			import.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "SchedulerIn.csv");
+			import.m_nImportData = (int)SlpDataTableId.Scheduler;
+			import.m_bSendToScales = false;
+			File.WriteAllLines(import.m_sFilePath, new[] { "SchedulerNo,Description,RepeatFlag,RepeatType", "1,Daily,1,2" });
+			int nReqId;
+			ArrayList aScaleIds, aCmds;
+			Assert.Equal(SlpErrCode.OK, new TextImport(client, import).DoImport(out nReqId, null, false, out aScaleIds, out aCmds));
+			DataTable dt;
+			client.GetTable(SlpDataTableId.Scheduler).Get(out dt);
+			Assert.Equal(2, Convert.ToInt32(dt.Rows[0]["RepeatType"]));
 		}
 	}
 }
