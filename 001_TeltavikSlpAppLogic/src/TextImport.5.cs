@@ -475,7 +475,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         else if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                         {
-                            SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
+                            nErrCode = SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
                         }
                     }
                     else
@@ -545,7 +545,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         else if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                         {
-                            SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
+                            nErrCode = SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
                         }
                     }
                 }
@@ -555,12 +555,12 @@ namespace Teltavik.Slp.AppLogic
                         (SlpUtils.IsNzAust && m_nImportData == SlpDataTableId.ItemMaster))  /*NZ_AUST Specific*/
                     {
                         // Send to scales the Plu Nutrition/Ingredients or Item Nutrition/Ingredients table changes
-                        m_SlpClient.SendNutrIngredToScales(aModifiedRecords, aDeletedRecords, m_nImportData, out nReqId, bSplitCmd, out scaleList, out cmdList);
+                        nErrCode = m_SlpClient.SendNutrIngredToScales(aModifiedRecords, aDeletedRecords, m_nImportData, out nReqId, bSplitCmd, out scaleList, out cmdList);
                     }
                     else if ((SlpUtils.IsEUComms() || SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.CountryLIT)
                         && (m_nImportData == SlpDataTableId.Nutr_Ingred || (SlpApp.theApp.theSetup.m_GeneralSettings.m_bEnableVitaminsMinerals && m_nImportData == SlpApp.theApp.theSetup.m_GeneralSettings.m_nVitaminsMineralsLink)))
                     {
-                        m_SlpClient.SendNutrIngredToScales(aModifiedRecords, aDeletedRecords, m_nImportData, out nReqId, bSplitCmd, out scaleList, out cmdList);
+                        nErrCode = m_SlpClient.SendNutrIngredToScales(aModifiedRecords, aDeletedRecords, m_nImportData, out nReqId, bSplitCmd, out scaleList, out cmdList);
                     }
                     else
                     {
@@ -579,7 +579,7 @@ namespace Teltavik.Slp.AppLogic
                             if (aDeletedRecords.IndexOf(id) < 0)
                                 aDeletedRecords.Add(id);
                         }
-                        SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
+                        nErrCode = SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
                     }
                 }
 

@@ -348,9 +348,12 @@ namespace Teltavik.Slp.AppLogic
 							{
 								// aModifiedForScale stays null if the import table is not among
 								// the dictionary keys.
-								SendToScales(aModifiedForScale, aDeletedForScale, out nReqId);
+								nErrCode = SendToScales(aModifiedForScale, aDeletedForScale, out nReqId);
 							}
+						}
 
+						if (nErrCode == SlpErrCode.OK)
+						{
 							sLogEntry = ResourceManage.GetString("LogTextImportDone");
 							sLogEntry = String.Format(sLogEntry, aModifiedRecords.Count, aDeletedRecords.Count);
 							SlpClient.m_EventLog.LogMessage(sLogEntry);

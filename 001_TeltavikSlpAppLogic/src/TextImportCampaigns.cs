@@ -206,7 +206,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                     }
 
-                    SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
+                    ret = SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
                 }
 
 

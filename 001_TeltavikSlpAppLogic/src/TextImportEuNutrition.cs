@@ -204,7 +204,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 if (nErr == SlpErrCode.OK && this.m_ImportSettings.m_bSendToScales == true)
                 {
-                    this.m_SlpClient.SendNutrIngredToScales(aModifiedRecords, aDeletedRecords, this.m_nImportData, out nReqId, bSplitCmd, out scalelist,out cmdlist);
+                    nErr = this.m_SlpClient.SendNutrIngredToScales(aModifiedRecords, aDeletedRecords, this.m_nImportData, out nReqId, bSplitCmd, out scalelist,out cmdlist);
                 }
                 if (nErr == SlpErrCode.OK)
                 {
