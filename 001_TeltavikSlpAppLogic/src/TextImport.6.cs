@@ -722,14 +722,14 @@ namespace Teltavik.Slp.AppLogic
             }
             // A count of zero means the importer did not report one. The add count then falls back
             // to the number of modified records and the modify count to the number of deleted
-            // records. This requires aDeletedRecords to be non-null here.
+            // records. A null deleted list counts as empty.
             if (nAdd == 0)
             {
                 nAdd = aModifiedRecords.Count;
             }
             if (nMod == 0)
             {
-                nMod = aDeletedRecords.Count;
+                nMod = aDeletedRecords != null ? aDeletedRecords.Count : 0;
             }
 
             // The summary is written only when at least one record was added or modified.
