@@ -68,7 +68,7 @@ namespace Teltavik.Slp.AppLogic
 			{
 				if (dImportField != null)
 				{
-					if (dImportField.m_bIsCommand)
+					if (dImportField.m_bIsCommand || dImportField.m_bIsPriceZone || dImportField.m_bIsPriceZoneFlag || dImportField.m_bIsPriceMaster)
 					{
 						continue;
 					}
