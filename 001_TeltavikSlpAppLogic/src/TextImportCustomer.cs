@@ -416,7 +416,11 @@ namespace Teltavik.Slp.AppLogic
                 // BATCH_QTY.
                 for (i = (int)SlpApp.CUSTOMER_FIELDS.CUSTOMER_NO; i <= (int)SlpApp.CUSTOMER_FIELDS.DEPOSIT; i++)
                 {
-                    m_aImpFields.Add(slpTable.m_aFields[i]);
+                    dbField = (SlpDbField)slpTable.m_aFields[i];
+                    ImportField impField = new ImportField();
+                    impField.m_DbField = dbField;
+                    impField.m_SlpField = GetSlpFieldDef(dbField.m_nFieldId);
+                    m_aImpFields.Add(impField);
                 }
             }
             return SlpErrCode.OK;

@@ -137,5 +137,27 @@ namespace Teltavik.Slp.Tests
 			client.GetTable(SlpDataTableId.Scheduler).Get(out dt);
 			Assert.Equal(2, Convert.ToInt32(dt.Rows[0]["RepeatType"]));
 		}
+
+		[Fact]
+		public void CustomersImportWithoutTitles()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// the columns follow the table's own field order, with no title line
+			SlpSetupImport import = new SlpSetupImport();
+			import.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "CustomerIn.csv");
+			import.m_nImportData = (int)SlpDataTableId.Customer;
+			import.m_bSendToScales = false;
+			import.m_bColumnTitles = false;
+			File.WriteAllLines(import.m_sFilePath, new[] { "7,Alice,100,20,5" });
+			int nReqId;
+			ArrayList aScaleIds, aCmds;
+			Assert.Equal(SlpErrCode.OK, new TextImport(client, import).DoImport(out nReqId, null, false, out aScaleIds, out aCmds));
+			DataTable dt;
+			client.GetTable(SlpDataTableId.Customer).Get(out dt);
+			Assert.Equal("Alice", dt.Rows[0]["CustomerName"]);
+		}
 	}
 }
