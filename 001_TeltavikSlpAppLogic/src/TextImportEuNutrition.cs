@@ -516,8 +516,8 @@ namespace Teltavik.Slp.AppLogic
                                 }
                             }
 
-                            // the first field in each line is the Key (text number)
-                            if (fieldnum == 0)
+                            // the TextNo column in each line is the Key (text number)
+                            if (nFieldId == (int)EuNutritionFields.TextNo)
                             {
                                 nVal = SlpConvert.String2Int(itemval, 0, out rc);
                                 if (rc)
@@ -892,7 +892,7 @@ namespace Teltavik.Slp.AppLogic
 
                 // Example: rows 2 and 3 are empty and row 4 is filled. empty_idx becomes 2 and row
                 // 4 is moved into row 2. The next filled row goes into row 3.
-                if (!is_empty && empty_idx > 0 && empty_idx < i)
+                if (!is_empty && empty_idx >= 0 && empty_idx < i)
                 {
                     title = (EuNutritionFields)Enum.Parse(typeof(EuNutritionFields), "Title_" + i.ToString());
                     title_prev = (EuNutritionFields)Enum.Parse(typeof(EuNutritionFields), "Title_" + empty_idx.ToString());
