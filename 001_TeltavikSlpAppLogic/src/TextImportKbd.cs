@@ -268,8 +268,15 @@ namespace Teltavik.Slp.AppLogic
                         name = (string)aRecordValues[nScaleNameIdx];
                     }
 
-                    scaleDef.m_nKeyboardId = nKbdNo;
-                    scaleDef.m_sName = name;
+                    if (nKbdNo >= 0)
+                    {
+                        scaleDef.m_nKeyboardId = nKbdNo;
+                    }
+
+                    if (nKbdNo >= 0 || name.Length > 0)
+                    {
+                        scaleDef.m_sName = name;
+                    }
                 }
             }
 
