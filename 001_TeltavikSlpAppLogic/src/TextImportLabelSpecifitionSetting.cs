@@ -569,6 +569,10 @@ namespace Teltavik.Slp.AppLogic
                             bHasData = true;
                         }
                     }
+                    if (bHasData)
+                    {
+                        break;
+                    }
                 }
             }
             else
