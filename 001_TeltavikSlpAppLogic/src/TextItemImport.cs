@@ -234,15 +234,16 @@ namespace Teltavik.Slp.AppLogic
                         }
                     }
                     if ( deleteItemDatas.Count > 0 ) {
+                       ArrayList aMsgModifiedRecords, aMsgDeletedRecords;
                        nErrCode = m_SlpClient.SubmitRecordUpdates(
                            SlpDataTableId.DATAID_AUX_MESSAGE,
                            cmds,
                            deleteItemDatas,
                            null,           // ar records cannot delete extra desc
-                           aTransactionOps,
+                           aDeletedItemOps,
                            progress,
-                           out aModifiedRecords,
-                           out aDeletedRecords );
+                           out aMsgModifiedRecords,
+                           out aMsgDeletedRecords );
                     }
                 }
 
@@ -515,7 +516,7 @@ namespace Teltavik.Slp.AppLogic
                     // Unicode, so column positions always follow its byte layout.
                     System.Text.Encoding encoding = SlpDescTextUtils.GetEncoding(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
                     byte[] aByteLineBuff = encoding.GetBytes(sCurLineData);
-                    int from = Convert.ToInt32(aFrom[nIndex])-1;
+                    int from = Math.Min(Convert.ToInt32(aFrom[nIndex])-1, aByteLineBuff.Length);
                     int to = Convert.ToInt32(aTo[nIndex])-Convert.ToInt32(aFrom[nIndex])+1;
                     // In delimited-free column mode the from/to positions are byte offsets in the
                     // country encoding, not character offsets: from 3 and to 7 read 5 bytes
