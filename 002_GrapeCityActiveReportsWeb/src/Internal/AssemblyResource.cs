@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Web.Internal
 		public override Stream GetStream()
 		{
 			// Returns null when no assembly holds the resource.
-			return AssemblyWithResource?.GetManifestResourceStream(CleanPath);
+			return AssemblyWithResource?.GetManifestResourceStream(AssemblyWithResource.GetManifestResourceNames().FirstOrDefault(IsResourceFound) ?? CleanPath);
 		}
 
 		private bool ContainsReportResource(Assembly a)
