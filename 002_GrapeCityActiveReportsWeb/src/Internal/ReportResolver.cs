@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Web.Internal
 				// A type found here is used only if it derives from SectionReport. Any other type
 				// falls through to the not-found error.
 				var type = GetAssemblyType(_streamResolver.FileName);
-				if (type != null && Activator.CreateInstance(type) is SectionReport reportInstance)
+				if (type != null && typeof(SectionReport).IsAssignableFrom(type) && Activator.CreateInstance(type) is SectionReport reportInstance)
 					return reportInstance;
 
 				throw new ReportNotFoundException(resourceName);
