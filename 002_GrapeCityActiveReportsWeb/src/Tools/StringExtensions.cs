@@ -22,5 +22,5 @@ public static class StringExtensions
     /// </summary>
     /// <param name="value">The value to examine.</param>
     /// <returns><value>true</value> if the specified value is the path to the file; otherwise, <value>false</value>.</returns>
-    public static bool IsFilePath(this string value) => new Uri(value).IsFile;
+    public static bool IsFilePath(this string value) => Uri.TryCreate(value, UriKind.Absolute, out var uri) && uri.IsFile;
 }
