@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
                         {
                             var verticalShift = ((ICompositeLayoutRange)layoutArea.ContentRange).VerticalShift;
                             if (verticalShift != 0)
-                                top = layoutArea.Height - verticalShift;
+                                top = -verticalShift;
                         }
                         else if (layoutArea.ContentRange is IStaticContentRange)
                         {
