@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                 dpiY = defaultDpi;
             }
 
-            return new Point(Convert.ToInt32(25 * dpiX), Convert.ToInt32(8 * dpiY));
+            return new Point(Convert.ToInt32(25 * dpiX / defaultDpi), Convert.ToInt32(8 * dpiY / defaultDpi));
         }
 
         public void EnablePanel(bool enable)
@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                     MainForm.DesignerTitle ?? string.Format(GrapeCity.ActiveReports.Design.Resources.AdvancedResources.DesignerFormTitle, ver.Major, ver.Minor),
                      MessageBoxButtons.OK, MessageBoxIcon.Error);
 
-                if (string.IsNullOrEmpty(_reportName) || !new FileInfo(_reportName).Exists)
+                if (string.IsNullOrEmpty(_reportName) || !new FileInfo(_reportName).Exists || path == _reportName)
                 {
                     ReportDesigner.NewReport(ReportType);
                     _isDirty = true;

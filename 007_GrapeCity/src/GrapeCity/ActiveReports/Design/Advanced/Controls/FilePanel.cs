@@ -130,9 +130,9 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 				dpiY = defaultDpi;
 			}
 
-			// The offsets scale with screen DPI. At 96 DPI this gives (2400, 768), and at 144 DPI
-			// it gives (3600, 1152).
-			return new Point(Convert.ToInt32(25f*dpiX), Convert.ToInt32(8f*dpiY));
+			// The offsets scale with screen DPI. At 96 DPI this gives (25, 8), and at 144 DPI
+			// it gives (38, 12).
+			return new Point(Convert.ToInt32(25f*dpiX/defaultDpi), Convert.ToInt32(8f*dpiY/defaultDpi));
 		}
 
 		/// <summary>
@@ -219,7 +219,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
                 // If loading fails, the previous state is restored: a new report of the current
                 // type when no file was loaded before, otherwise a reload of the last file.
-                if (string.IsNullOrEmpty(_reportName))
+                if (string.IsNullOrEmpty(_reportName) || path == _reportName)
                     ReportDesigner.NewReport(ReportType);
                 else
                     TryLoadReport(_reportName, true);
