@@ -29,7 +29,10 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                 {
                     // Any font that cannot be built falls back to the control's own family and
                     // style at the same 11-point size.
-                    e.Graphics.DrawString(name, GetFont(name, defaultFont.Size) ?? defaultFont, foreBrush, e.Bounds, strFormat);
+                    using (Font itemFont = GetFont(name, defaultFont.Size))
+                    {
+                        e.Graphics.DrawString(name, itemFont ?? defaultFont, foreBrush, e.Bounds, strFormat);
+                    }
                 }
             }
         }

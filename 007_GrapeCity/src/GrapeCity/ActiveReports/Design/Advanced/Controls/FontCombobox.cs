@@ -43,10 +43,11 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                 // The fallback is the control's own family at a fixed 11 points. It is used for
                 // names for which no installed font can be created.
                 using (var defaultFont = new Font(Font.FontFamily, 11f, Font.Style))
+                using (var itemFont = GetFont(item, defaultFont.Size))
                 {
                     // GetFont returns null when a family is missing or has none of the four basic
                     // styles. In that case the item is still drawn, using the fallback font.
-                    e.Graphics.DrawString(item, GetFont(item, defaultFont.Size) ?? defaultFont, brush,
+                    e.Graphics.DrawString(item, itemFont ?? defaultFont, brush,
                         e.Bounds,
                         stringFormat);
                 }
