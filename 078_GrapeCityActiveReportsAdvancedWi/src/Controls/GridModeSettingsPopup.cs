@@ -23,6 +23,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		[DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+		[DllImport("User32.dll")]
+		internal static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -31,7 +34,8 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			DeviceContextValues flags = DeviceContextValues.Cache | DeviceContextValues.ClipSiblings | DeviceContextValues.Window;
 			// The border is drawn through a window-wide device context, after the base paint, so
 			// it lands on the panel's outer edge and nothing painted earlier covers it.
-			using (Graphics graphics = Graphics.FromHdc(GetDCEx(handle, hRgn, (int)flags)))
+			IntPtr hdc = GetDCEx(handle, hRgn, (int)flags);
+			using (Graphics graphics = Graphics.FromHdc(hdc))
 			{
 				// DrawRectangle includes the right and bottom pixel, hence the minus one; a 92x74
 				// panel gives a rectangle ending at (91, 73).
@@ -39,6 +43,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 				using Pen pen = new Pen(Color.FromArgb(224, 224, 224));
 				graphics.DrawRectangle(pen, rect);
 			}
+			ReleaseDC(handle, hdc);
 		}
 
 		public GridModeSettingsPopup(FlatDesigner reportDesigner)
