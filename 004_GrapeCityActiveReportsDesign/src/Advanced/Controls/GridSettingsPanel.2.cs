@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
@@ -13,17 +14,28 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 	internal partial class GridSettingsPanel : PopUpPanel, IPopUp
 	{
 		#region Overrides
+		[DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
+
 		// overridden because original control does not draw the border
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			var panelBorderColor = System.Drawing.Color.FromArgb(224, 224, 224);
 			base.OnPaint(e);
 
-			using (var graph = System.Drawing.Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)(DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.UseStyle))))
+			var hdc = GetDCEx(Handle, IntPtr.Zero, (int)(DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.UseStyle));
+			try
 			{
-				var rect = new System.Drawing.Rectangle(0, 0, Width - 1, Height - 1);
-				using (var pen = new System.Drawing.Pen(panelBorderColor, 1))
-					graph.DrawRectangle(pen, rect);
+				using (var graph = System.Drawing.Graphics.FromHdc(hdc))
+				{
+					var rect = new System.Drawing.Rectangle(0, 0, Width - 1, Height - 1);
+					using (var pen = new System.Drawing.Pen(panelBorderColor, 1))
+						graph.DrawRectangle(pen, rect);
+				}
+			}
+			finally
+			{
+				ReleaseWindowDC(Handle, hdc);
 			}
 		}
 		#endregion
