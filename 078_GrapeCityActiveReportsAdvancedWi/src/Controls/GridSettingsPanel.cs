@@ -33,6 +33,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		[DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+		[DllImport("User32.dll")]
+		internal static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -42,12 +45,14 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			DeviceContextValues flags = DeviceContextValues.Cache | DeviceContextValues.ClipSiblings | DeviceContextValues.Window;
 			// The border is drawn on the window-wide device context after the base paint, so child
 			// panels cannot cover it.
-			using (Graphics graphics = Graphics.FromHdc(GetDCEx(handle, hRgn, (int)flags)))
+			IntPtr hdc = GetDCEx(handle, hRgn, (int)flags);
+			using (Graphics graphics = Graphics.FromHdc(hdc))
 			{
 				Rectangle rect = new Rectangle(0, 0, ((Control)this).Width - 1, ((Control)this).Height - 1);
 				using Pen pen = new Pen(color);
 				graphics.DrawRectangle(pen, rect);
 			}
+			ReleaseDC(handle, hdc);
 		}
 
 		public GridSettingsPanel(Designer reportDesigner)

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Integration;
@@ -10,6 +11,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
     internal partial class GridSettingsPanel : PopUpPanel, IPopUp
     {
+        [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+        private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
@@ -19,11 +22,19 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             // The border is drawn through a window DC from GetDCEx rather than e.Graphics, so it
             // is not clipped to the client update region.
             const DeviceContextValues flags = DeviceContextValues.Cache | DeviceContextValues.Window | DeviceContextValues.ClipSiblings;
-            using (var graphics = Graphics.FromHdc(GetDCEx(windowHandle, regionOfUpdate, (int)flags)))
+            var hdc = GetDCEx(windowHandle, regionOfUpdate, (int)flags);
+            try
             {
-                var size = new Rectangle(0, 0, (base.Width - 1), (base.Height - 1));
-                using var pen = new Pen(paintRectangle, 1);
-                graphics.DrawRectangle(pen, size);
+                using (var graphics = Graphics.FromHdc(hdc))
+                {
+                    var size = new Rectangle(0, 0, (base.Width - 1), (base.Height - 1));
+                    using var pen = new Pen(paintRectangle, 1);
+                    graphics.DrawRectangle(pen, size);
+                }
+            }
+            finally
+            {
+                ReleaseWindowDC(windowHandle, hdc);
             }
         }
 
