@@ -193,13 +193,24 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 			IntPtr handle = base.Handle;
 			IntPtr intPtr = IntPtr.Zero;
 			DeviceContextValues deviceContextValues = DeviceContextValues.DCX_WINDOW | DeviceContextValues.DCX_CACHE | DeviceContextValues.DCX_LOCKWINDOWUPDATE;
-			using Graphics graphics = Graphics.FromHdc(GetDCEx(handle, intPtr, (int)deviceContextValues));
-			Rectangle rect = new Rectangle(separatorPanel.Left + panel1.Left, separatorPanel.Top + separatorPanel.Height / 2 + panel1.Top, separatorPanel.Width, 0);
-			using Pen pen = new Pen(SeparatorColor, 1f);
-			// Stops 5 pixels short of the separator panel's right edge; the zero-height rect only
-			// supplies the vertical middle of the separator panel.
-			graphics.DrawLine(pen, rect.Left, rect.Top, rect.Right - 5, rect.Top);
+			IntPtr hdc = GetDCEx(handle, intPtr, (int)deviceContextValues);
+			try
+			{
+				using Graphics graphics = Graphics.FromHdc(hdc);
+				Rectangle rect = new Rectangle(separatorPanel.Left + panel1.Left, separatorPanel.Top + separatorPanel.Height / 2 + panel1.Top, separatorPanel.Width, 0);
+				using Pen pen = new Pen(SeparatorColor, 1f);
+				// Stops 5 pixels short of the separator panel's right edge; the zero-height rect only
+				// supplies the vertical middle of the separator panel.
+				graphics.DrawLine(pen, rect.Left, rect.Top, rect.Right - 5, rect.Top);
+			}
+			finally
+			{
+				ReleaseWindowDC(handle, hdc);
+			}
 		}
+
+		[System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public string Label

@@ -33,6 +33,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 
         [DllImport("User32.dll", EntryPoint = "GetDCEx")]
         public static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hrgnClip, int flags);
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         
         private readonly Color SeparatorColor = Color.FromArgb(224, 224, 224);
 
@@ -121,7 +123,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             // panel's own Graphics, so coordinates are offsets of the separator inside panel1
             // inside this control. Example: separator at x 53 in panel1 at x 5 gives a line from x
             // 58.
-            using (var graph = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, DcxWindow | DcxCache | DcxLockWindowUpdate)))
+            var hdc = GetDCEx(Handle, IntPtr.Zero, DcxWindow | DcxCache | DcxLockWindowUpdate);
+            using (var graph = Graphics.FromHdc(hdc))
             {
                 // The rectangle has zero height; only its left, right and the vertical middle of
                 // the separator are used.
@@ -132,6 +135,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                     graph.DrawLine(SeparatorPen, rect.Left, rect.Top, rect.Right - 5, rect.Top);
                 }
             }
+            ReleaseDC(Handle, hdc);
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
