@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
@@ -22,7 +23,10 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             var flags = DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate |
                         DeviceContextValues.Window;
             var borderColor = Color.FromArgb(0xe0, 0xe0, 0xe0);
-            using (var g = Graphics.FromHdc(GetDCEx(hwnd, parentHwnd, (int)flags)))
+            var hdc = GetDCEx(hwnd, parentHwnd, (int)flags);
+            try
+            {
+            using (var g = Graphics.FromHdc(hdc))
             {
                 // The size is reduced by one because DrawRectangle includes the right and bottom
                 // edges.
@@ -33,7 +37,15 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                     return;
                 }
             }
+            }
+            finally
+            {
+                ReleaseWindowDC(hwnd, hdc);
+            }
         }
+
+        [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+        private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
 
         public ZoomPopupPanel(FlatDesigner reportDesigner)
         {

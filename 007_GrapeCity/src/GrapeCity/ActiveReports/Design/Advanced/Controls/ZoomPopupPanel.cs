@@ -18,6 +18,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
     {
         [DllImport( "User32.dll" )]
         internal static extern IntPtr GetDCEx( IntPtr hwnd, IntPtr hrgnclip, int flags );
+        [DllImport( "User32.dll" )]
+        internal static extern int ReleaseDC( IntPtr hwnd, IntPtr hdc );
 
         private readonly FlatDesigner _reportDesigner;
         public Action<string> ClickAction;
@@ -32,7 +34,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             // own frame.
             var dcx = DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate;
             var borderColor = Color.FromArgb( 224, 224, 224 );
-            using( var gx = Graphics.FromHdc( GetDCEx( hWnd, hwndClip, (int)dcx ) ) )
+            var hdc = GetDCEx( hWnd, hwndClip, (int)dcx );
+            using( var gx = Graphics.FromHdc( hdc ) )
             {
                 // DrawRectangle covers Width+1 by Height+1 pixels, so 1 is taken off each side to
                 // stay inside.
@@ -42,6 +45,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                     gx.DrawRectangle( pen, rect );
                 }
             }
+            ReleaseDC( hWnd, hdc );
         }
 
         public ZoomPopupPanel( FlatDesigner reportDesigner )
