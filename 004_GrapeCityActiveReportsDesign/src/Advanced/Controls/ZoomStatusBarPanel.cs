@@ -153,7 +153,6 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 
 		private void percentTB_Click(object sender, EventArgs e)
 		{
-			this.plusBtn_Click(this, EventArgs.Empty);
 		}
 
 		/// <summary>
