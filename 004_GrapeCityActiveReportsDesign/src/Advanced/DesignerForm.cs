@@ -5,6 +5,7 @@ using System.Configuration;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Advanced.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
@@ -103,7 +104,11 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 					g.DrawLine(pen, ribbonRect.Left + 4, ribbonRect.Bottom, ribbonRect.Right, ribbonRect.Bottom);
 
 			}
+			ReleaseDC(Handle, dc);
 		}
+
+		[DllImport("user32.dll")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 		#endregion
 
 		#region Event and Constructor`s block
@@ -256,10 +261,12 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 				// file throws here.
 				var groupUserSettings = currentUserConfig.GetSectionGroup("userSettings");
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
 				// Deleting the unreadable file lets the settings start again from defaults. If the
 				// path was never obtained, nothing is deleted.
+				if (string.IsNullOrEmpty(path))
+					path = (ex as ConfigurationErrorsException)?.Filename;
 				if (!string.IsNullOrEmpty(path))
 					File.Delete(path);
 			}

@@ -110,6 +110,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 
 		[DllImport("User32.dll")]
 		public static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, [MarshalAs(UnmanagedType.U4)] int flags);
+		[DllImport("User32.dll")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
 		#endregion
 
@@ -127,7 +129,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 			var hdcFlags = DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate;
 			// A window DC is used, so the line under the ribbon is drawn in form coordinates and
 			// can land outside ribbonPanel's own client area.
-			using (Graphics g = Graphics.FromHdc(GetDCEx(hdcScr, hRgn, (int) hdcFlags)))
+			IntPtr hdc = GetDCEx(hdcScr, hRgn, (int) hdcFlags);
+			using (Graphics g = Graphics.FromHdc(hdc))
 			{
 				// The ribbon position is converted to form client coordinates to match the window
 				// DC.
@@ -140,6 +143,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 					g.DrawLine(pen, rect.Left + 4, rect.Bottom, rect.Right, rect.Bottom);
 				}
 			}
+			ReleaseDC(hdcScr, hdc);
 		}
 
 		private Padding maximizedPadding;
@@ -375,8 +379,10 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 				settingsPath = userCongif.FilePath;
 				userCongif.GetSectionGroup("userSettings");//Trigger reading of SectionGroups and collections
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				if (string.IsNullOrEmpty(settingsPath))
+					settingsPath = (ex as System.Configuration.ConfigurationErrorsException)?.Filename;
 				if (!string.IsNullOrEmpty(settingsPath))
 				{
 					File.Delete(settingsPath);
