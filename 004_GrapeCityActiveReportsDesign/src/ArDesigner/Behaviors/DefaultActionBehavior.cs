@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 /// <summary>
 /// Default behavior for Section Surface. Perform default action as double click on the surface
 /// </summary>
-internal class DefaultActionBehavior : SectionBehaviorBase
+internal partial class DefaultActionBehavior : SectionBehaviorBase
 {
 	HitTestInfo _hitTest;
 
