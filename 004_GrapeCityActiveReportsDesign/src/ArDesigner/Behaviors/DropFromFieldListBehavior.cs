@@ -202,9 +202,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
                     }
                     catch (Exception ex)
                     {
-                        // A failure is reported but the loop continues, so newControl still holds
-                        // the previous field's control, or null on the first field.
+                        // A failure is reported and this field is skipped; the loop goes on with
+                        // the next field.
                         System.Windows.Forms.MessageBox.Show(view, ex.Message, CommonResources.ErrorCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        continue;
                     }
 
                     //Set properties

@@ -199,9 +199,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 					}
 					catch (Exception ex)
 					{
-						// If creation fails, tb still holds the previous iteration's text box, or
-						// null on the first item, and the property setters below run on it.
+						// If creation fails, the error is shown and this field is skipped.
 						MessageBox.Show(control, ex.Message);
+						continue;
 					}
 
 					BehaviorsImpl.SetProperty(tb, "Text", isExpr ? itemData : name);
