@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
                 return;
             }
 
-            if (!e.Data.GetDataPresent("SectionReportItem"))
+            if (!e.Data.GetDataPresent(typeof(SectionReportItem)))
                 return;
 
             var surface = (SectionSurface)SurfaceItem;

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 		public override void OnDragEnter(BehaviorDragEventArgs e)
 		{
 			if (e.Handled) return;
-			bool dataPresent = e.Data.GetDataPresent("SectionReportItem");
+			bool dataPresent = e.Data.GetDataPresent(typeof(GrapeCity.ActiveReports.Design.Win.Internal.SerializedDataEntry));
 			if (!dataPresent) return;
 
 			var sectionSurface = (SectionSurface)SurfaceItem;
