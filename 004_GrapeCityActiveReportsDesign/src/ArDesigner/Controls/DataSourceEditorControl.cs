@@ -466,13 +466,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 			}
 		}
 
-		[StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
+		[StructLayout(LayoutKind.Sequential, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
 		[ComVisible(false)]
 		public class TV_HITTESTINFO
 		{
 			public int pt_x;
 			public int pt_y;
 			public int flags;
+			public IntPtr hItem;
 
 			public TV_HITTESTINFO()
 			{

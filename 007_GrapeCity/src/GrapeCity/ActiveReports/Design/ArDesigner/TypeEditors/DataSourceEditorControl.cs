@@ -33,12 +33,13 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 		/// The field order and sequential layout are what the native hit-test call reads and writes
 		/// back, so fields must not be reordered.
 		/// </summary>
-		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto, Pack = 1), ComVisible(false)]
+		[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto), ComVisible(false)]
 		public class TV_HITTESTINFO
 		{
 			public int pt_x;
 			public int pt_y;
 			public int flags;
+			public IntPtr hItem;
 			public TV_HITTESTINFO()
 			{
 				// The native call fills in the flags; GetNodeAtXAndY reads them after the call
