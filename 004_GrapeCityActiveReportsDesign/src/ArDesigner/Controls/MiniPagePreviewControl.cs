@@ -94,9 +94,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 				{
 					if (value < 0)
 						throw new ApplicationException(Resources.MiniPagePreviewGutterError);
-					// The gutter may not exceed the printable width left between the side margins,
-					// so that margins and gutter together stay within the page width.
-					if (value > MaxGutter)
+					// Once the page width is set, the gutter may not exceed the printable width left
+					// between the side margins, so that margins and gutter together stay within the page width.
+					if (m_pageWidth > 0 && value > MaxGutter)
 						throw new ApplicationException(Resources.MiniPagePreviewGutterError2);
 					m_gutter = value;
 					Invalidate();
