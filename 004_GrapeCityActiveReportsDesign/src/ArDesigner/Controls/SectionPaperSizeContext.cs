@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
             }
 
             // fallback if there are differences in references
-            PaperKind kind = design.PaperKind;
+            PaperKind kind = (PaperKind)design.PaperKind;
             // Same kind but a different instance. A Custom entry takes the report's dimensions,
             // rounded to the nearest hundredth of an inch, so 5.829 in becomes 583.
             for (int i = 0; i < _cachedGdiSizes.Length; i++)
