@@ -64,6 +64,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 		private int BorderVSize = 4;
 		private int ButtonVSpacing = 4;
 		private int buttonHeight = 60;
+		private bool buttonHeightSet = false;
 
 		public event EventHandler SelectionChanged = null;
 
@@ -95,9 +96,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 				BorderHSize = DpiScaling.Scale(this, BORDER_HSIZE);
 				BorderVSize = DpiScaling.Scale(this, BORDER_VSIZE);
 				ButtonVSpacing = DpiScaling.Scale(this, BUTTON_VSPACING);
-				// Scaling runs only at handle creation and outside the designer, so a ButtonHeight
-				// set before the handle exists is overwritten by the scaled default.
-				buttonHeight = DpiScaling.Scale(this, buttonDefaultHeight);
+				// Scaling runs only at handle creation and outside the designer; a ButtonHeight
+				// set by the caller is kept as given.
+				if (!buttonHeightSet)
+					buttonHeight = DpiScaling.Scale(this, buttonDefaultHeight);
 			}
 		}
 
@@ -145,6 +147,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 			}
 			set
 			{
+				buttonHeightSet = true;
 				if(buttonHeight != value)
 				{
 					buttonHeight = value;
