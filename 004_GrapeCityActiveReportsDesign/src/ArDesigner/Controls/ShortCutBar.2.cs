@@ -283,11 +283,11 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 		}
 		#region IDisposable Members
 		/// <summary>
-		/// The explicit interface member hides the Control.Dispose path, so a call through
-		/// IDisposable does not run Dispose(bool).
+		/// The explicit interface member runs the Control.Dispose path, as Dispose() does.
 		/// </summary>
 		void IDisposable.Dispose()
 		{
+			Dispose();
 		}
 		#endregion
 	}

@@ -70,6 +70,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 		private int BorderVSize = BORDER_VSIZE;
 		private int ButtonVSpacing = BUTTON_VSPACING;
 		private int buttonHeight = buttonDefaultHeight;
+		private bool buttonHeightSet = false;
 		private int selectedIndex;
 		private System.Collections.ArrayList buttons;
 		private bool disposed = false;
@@ -96,7 +97,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 				BorderHSize = DpiScaler.Scale(this, BORDER_HSIZE);
 				BorderVSize = DpiScaler.Scale(this, BORDER_VSIZE);
 				ButtonVSpacing = DpiScaler.Scale(this, BUTTON_VSPACING);
-				buttonHeight = DpiScaler.Scale(this, buttonDefaultHeight);
+				if (!buttonHeightSet)
+					buttonHeight = DpiScaler.Scale(this, buttonDefaultHeight);
 			}
 		}
 
@@ -143,6 +145,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 			}
 			set
 			{
+				buttonHeightSet = true;
 				if (buttonHeight != value)
 				{
 					buttonHeight = value;
@@ -269,6 +272,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 
 		void IDisposable.Dispose()
 		{
+			Dispose();
 		}
 	}
 }
