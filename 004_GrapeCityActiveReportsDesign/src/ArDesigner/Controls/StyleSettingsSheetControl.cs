@@ -656,7 +656,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 			}
 
 			cbFontName.Text = font;
-			ovFontName.Checked = (cbFontName.Text != parentFont);
+			ovFontName.Checked = (s.FontName as string != null && s.FontName as string != parentFont);
 
 			// An override box is ticked exactly when the style itself holds a value for that
 			// attribute. A null value means the attribute is inherited.
@@ -734,7 +734,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 			}
 			else if (s.Parent != null)
 			{
-				italic = (bool)s.Parent.FontItalic;
+				italic = (s.Parent.FontItalic != null) && (bool)s.Parent.FontItalic;
 			}
 			cbItalic.SelectedIndex = italic ? 0 : 1;
 
@@ -801,6 +801,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 					if (s.Parent.Alignment != null)
 					{
 						cbHAlign.SelectedIndex = (byte)s.Parent.Alignment;
+					}
+					else
+					{
+						cbHAlign.SelectedIndex = (byte)TextAlignment.General;
 					}
 				}
 				else

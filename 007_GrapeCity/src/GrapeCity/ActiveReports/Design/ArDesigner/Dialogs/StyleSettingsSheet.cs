@@ -637,9 +637,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 				if (fontN.EndsWith("\"")) fontN = fontN.Substring(0, fontN.Length - 1);
 			}
 			cbFontName.Text = fontN;
-			// Compares the unquoted display text with the parent's quoted name, so the box is
-			// ticked even when the value matches the parent.
-			ovFontName.Checked = cbFontName.Text != parentFontName;
+			// Ticked when the style holds a font name of its own that differs from the parent's.
+			ovFontName.Checked = fontName != parentFontName;
 			
 			ovFontSize.Checked = s.FontSize!=null;
 			if (s.FontSize!=null)
@@ -739,10 +738,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			}
 			else if (s.Parent!=null)
 			{
-				// When neither the child nor the parent sets an alignment, the combo keeps
-				// whatever the previous style left in it.
+				// When neither the child nor the parent sets an alignment, the first item is shown.
 				if (s.Parent.Alignment!=null)
 					cbHAlign.SelectedIndex = (byte) s.Parent.Alignment;
+				else cbHAlign.SelectedIndex = 0;
 			}
 			else
 			{
@@ -758,6 +757,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			{
 				if (s.Parent.VerticalAlignment!=null)
 					cbVAlign.SelectedIndex = (byte) s.Parent.VerticalAlignment;
+				else cbVAlign.SelectedIndex = 0;
 			}
 			else
 			{
