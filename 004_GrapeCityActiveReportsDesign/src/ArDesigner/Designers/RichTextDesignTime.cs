@@ -86,7 +86,11 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 			// its control.
 			if (_isActive)
 			{
+				var arControl = _arControl;
+				var surface = _surface;
 				Deactivate();
+				_arControl = arControl;
+				_surface = surface;
 			}
 
 			if (type == SectionReportModel.RichTextType.Html)

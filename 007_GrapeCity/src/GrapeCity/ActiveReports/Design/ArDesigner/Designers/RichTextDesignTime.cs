@@ -78,7 +78,13 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		public void Activate(RichTextType type)
 		{
 			if (_isActive)
+			{
+				var arControl = _arControl;
+				var surface = _surface;
 				Deactivate();
+				_arControl = arControl;
+				_surface = surface;
+			}
 
 			if (type == RichTextType.Html)
 			{
