@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 						_componentChangeService = component.Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 					}
 				}
-				return null;
+				return _componentChangeService;
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				    seriesObjects != null)
 				{
 					// Grab the legend of the original series
-					if (legendObjects != null && seriesI < seriesObjects.Length &&
+					if (seriesObjects != null && seriesI < seriesObjects.Length &&
 					    ((Series)seriesObjects[seriesI]).Legend != null)
 					{
 						Legend foundLegend =

@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 						_componentChangeService = component.Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 					}
 				}
-				return null;
+				return _componentChangeService;
 			}
 		}
 		/// <summary>
@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				if ((series.Legend != null && !chart.Legends.Contains(series.Legend))
 					|| seriesObjects != null)
 				{
-					if (legendObjects != null && index < seriesObjects.Length && ((Series)seriesObjects[index]).Legend != null)
+					if (seriesObjects != null && index < seriesObjects.Length && ((Series)seriesObjects[index]).Legend != null)
 					{
 						series.Legend = chart.Legends[((Series)seriesObjects[index]).Legend.Name];
 					}
