@@ -1008,6 +1008,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 
 		private void lstSpecial_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			if (lstSpecial.SelectedIndex < 0)
+				return;
+
 			// Setting the text would raise TextChanged. The flag stops that, so
 			// FormatChangedFromUI runs once below.
 			isUpdatingUI = true;

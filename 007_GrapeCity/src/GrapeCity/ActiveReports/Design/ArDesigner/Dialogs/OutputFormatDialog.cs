@@ -1210,6 +1210,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 
         private void lstSpecial_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (lstSpecial.SelectedIndex < 0)
+                return;
             // The flag stops the text box change from regenerating the format mid-update; the
             // single call below then picks up the new text.
             isUpdatingUI = true;
