@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {
-	internal class ShortCutBar : System.Windows.Forms.UserControl, IDisposable
+	internal partial class ShortCutBar : System.Windows.Forms.UserControl, IDisposable
 	{
 		private int buttonHeight = buttonDefaultHeight;
 		private ArrayList buttons;
