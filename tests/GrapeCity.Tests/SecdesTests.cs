@@ -257,6 +257,34 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>Unticking a style's underline override when its parent sets no underline shows the style as not underlined.</summary>
+        [Fact]
+        public void StyleOverrideUntickedUnderAParentWithoutTheValue() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                f.Report.StyleSheet.Add("Sub", "Heading1");
+                using (var dialog = (Form)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.ReportSettingsDlg", true), f.Report))
+                {
+                    const BindingFlags any = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+                    object Field(object o, string name) => o.GetType().GetField(name, any).GetValue(o);
+                    dialog.Show();
+                    Pump(() => dialog.Visible);
+                    dialog.GetType().GetMethod("ActivateSheet", any).Invoke(dialog, new object[] { 2 });
+                    Application.DoEvents();
+                    var styles = Field(dialog, "m_styleSettingsSheet");
+                    var list = (ListBox)Field(styles, "styleListBox");
+                    list.SelectedIndex = list.Items.IndexOf("Sub");
+                    var underline = (ComboBox)Field(styles, "cbUnderline");
+                    underline.SelectedIndex = 0;
+                    var box = (System.Windows.Forms.CheckBox)Field(styles, "ovFontUnderline");
+                    Assert.True(box.Checked);
+                    box.Checked = false;
+                    Assert.Equal(1, underline.SelectedIndex);
+                }
+            }
+        });
+
         /// <summary>
         /// The output format dialog (the text box's OutputFormat editor) shows the category it lists beside the sample and
         /// that category's panel, and the group order dialog its label, groups panel, buttons and hint, each apart.

@@ -379,12 +379,12 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// Index 0 cannot be deleted, so the sheet always keeps at least its first style.
 			btnDeleteStyle.Enabled = (styleListBox.SelectedIndex != 0);
 
-			bSkipOverrideProcessing = false;
-
-			// Runs after the flag is cleared. The script list is rebuilt for the font now shown,
+			// Runs while the flag is still set. The script list is rebuilt for the font now shown,
 			// and the style's stored character set is then selected.
 			UpdateComboScripts();
 			UpdateScriptSelection();
+
+			bSkipOverrideProcessing = false;
 		}		
 		
 
@@ -420,7 +420,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 						style.FontSize = null;
 						// temporary turn off checkbox changed handling
 						bSkipOverrideProcessing = true;
-						cbFontSize.Text = ((float)style.Parent.FontSize).ToString();
+						cbFontSize.Text = (style.Parent.FontSize != null) ? ((float)style.Parent.FontSize).ToString() : "10";
 						bSkipOverrideProcessing = false;
 					}
 					if (checkBox.Equals(ovFontBold))
@@ -428,7 +428,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 						style.FontBold = null;
 						// temporary turn off checkbox changed handling
 						bSkipOverrideProcessing = true;
-						cbBold.SelectedIndex = ((bool) style.Parent.FontBold) ? 0 : 1;
+						cbBold.SelectedIndex = (style.Parent.FontBold != null && (bool) style.Parent.FontBold) ? 0 : 1;
 						bSkipOverrideProcessing = false;
 					}
 					if (checkBox.Equals(ovFontItalic))
@@ -436,7 +436,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 						style.FontItalic = null;
 						// temporary turn off checkbox changed handling
 						bSkipOverrideProcessing = true;
-						cbItalic.SelectedIndex = ((bool) style.Parent.FontItalic) ? 0 : 1;
+						cbItalic.SelectedIndex = (style.Parent.FontItalic != null && (bool) style.Parent.FontItalic) ? 0 : 1;
 						bSkipOverrideProcessing = false;
 					}
 					if (checkBox.Equals(ovFontUnderline))
@@ -444,7 +444,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 						style.FontUnderline = null;
 						// temporary turn off checkbox changed handling
 						bSkipOverrideProcessing = true;
-						cbUnderline.SelectedIndex = ((bool) style.Parent.FontUnderline) ? 0 : 1;
+						cbUnderline.SelectedIndex = (style.Parent.FontUnderline != null && (bool) style.Parent.FontUnderline) ? 0 : 1;
 						bSkipOverrideProcessing = false;
 					}
 					if (checkBox.Equals(ovFontStrikeThrough))
@@ -452,7 +452,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 						style.FontStrikeThrough = null;
 						// temporary turn off checkbox changed handling
 						bSkipOverrideProcessing = true;
-						cbStrikeThrough.SelectedIndex = ((bool) style.Parent.FontStrikeThrough) ? 0 : 1;
+						cbStrikeThrough.SelectedIndex = (style.Parent.FontStrikeThrough != null && (bool) style.Parent.FontStrikeThrough) ? 0 : 1;
 						bSkipOverrideProcessing = false;
 					}
 					if (checkBox.Equals(ovForeColor))

@@ -766,10 +766,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// Index 0 is the first style in the list; it cannot be deleted, which also keeps the
 			// list from becoming empty through this button.
 			btnDeleteStyle.Enabled = styleListBox.SelectedIndex!=0;
-			bSkipOverrideProcessing = false;
 
 			UpdateComboScripts();
 			UpdateScriptSelection();
+			bSkipOverrideProcessing = false;
 		}
 
 
@@ -801,9 +801,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 						{
 							s.FontSize = null;
 							bSkipOverrideProcessing = true;
-							// Unchecking assumes the parent has these values; the casts throw when
-							// the parent's value is null.
-							cbFontSize.Text = ((float) s.Parent.FontSize).ToString();
+							// A parent without a size shows 10, as a root style without one does.
+							cbFontSize.Text = s.Parent.FontSize != null ? ((float) s.Parent.FontSize).ToString() : "10";
 							bSkipOverrideProcessing = false;
 
 						}
@@ -811,28 +810,28 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 						{
 							s.FontBold = null;
 							bSkipOverrideProcessing = true;
-							cbBold.SelectedIndex = (bool) s.Parent.FontBold ? 0 : 1;
+							cbBold.SelectedIndex = s.Parent.FontBold != null && (bool) s.Parent.FontBold ? 0 : 1;
 							bSkipOverrideProcessing = false;
 						}
 						if (cb.Equals(ovFontItalic))
 						{
 							s.FontItalic = null;
 							bSkipOverrideProcessing = true;
-							cbItalic.SelectedIndex = (bool) s.Parent.FontItalic ? 0 : 1;
+							cbItalic.SelectedIndex = s.Parent.FontItalic != null && (bool) s.Parent.FontItalic ? 0 : 1;
 							bSkipOverrideProcessing = false;
 						}
 						if (cb.Equals(ovFontUnderline))
 						{
 							s.FontUnderline = null;
 							bSkipOverrideProcessing = true;
-							cbUnderline.SelectedIndex = (bool) s.Parent.FontUnderline ? 0 : 1;
+							cbUnderline.SelectedIndex = s.Parent.FontUnderline != null && (bool) s.Parent.FontUnderline ? 0 : 1;
 							bSkipOverrideProcessing = false;
 						}
 						if (cb.Equals(ovFontStrikeThrough))
 						{
 							s.FontStrikeThrough = null;
 							bSkipOverrideProcessing = true;
-							cbStrikeThrough.SelectedIndex = (bool) s.Parent.FontStrikeThrough ? 0 : 1;
+							cbStrikeThrough.SelectedIndex = s.Parent.FontStrikeThrough != null && (bool) s.Parent.FontStrikeThrough ? 0 : 1;
 							bSkipOverrideProcessing = false;
 						}
 						if (cb.Equals(ovForeColor))
