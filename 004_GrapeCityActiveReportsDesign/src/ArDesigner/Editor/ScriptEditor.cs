@@ -814,7 +814,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
                 // The combo boxes and text are rebuilt from the report each time focus enters,
                 // which picks up sections or script changed elsewhere. Modified is reset so that
                 // reload does not count as an edit.
+                bool savedIsScriptChangedFromOutside = _isScriptChangedFromOutside;
+                this._isScriptChangedFromOutside = true;
                 UpdateContent(this._report);
+                this._isScriptChangedFromOutside = savedIsScriptChangedFromOutside;
                 this.seScript.Modified = false;
                 this.seScript.Refresh();
             }

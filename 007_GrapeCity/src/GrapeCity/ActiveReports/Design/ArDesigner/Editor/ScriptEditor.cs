@@ -872,7 +872,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
             if (_report != null)
             {
                 ClearControlElements();
+                bool temp = _isScriptChangedFromOutside;
+                _isScriptChangedFromOutside = true;
                 UpdateContent(_report);
+                _isScriptChangedFromOutside = temp;
                 seScript.Modified = false;
                 seScript.Refresh();
             }
