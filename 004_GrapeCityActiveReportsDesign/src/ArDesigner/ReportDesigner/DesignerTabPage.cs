@@ -65,6 +65,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 					_componentTray.Dispose();
 				}
 			}
+			base.Dispose(disposing);
 		}
 
 		#region properties

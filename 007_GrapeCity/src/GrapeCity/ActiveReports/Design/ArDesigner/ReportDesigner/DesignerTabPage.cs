@@ -60,6 +60,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                 if (_componentTray != null)
                     _componentTray.Dispose();
             }
+            base.Dispose(disposing);
         }
 
         public ReportComponentTray Tray { get { return _componentTray; } }
