@@ -71,6 +71,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                     _componentTray.Dispose();
                 }
             }
+            base.Dispose(disposing);
         }
 
         public ReportComponentTray Tray
