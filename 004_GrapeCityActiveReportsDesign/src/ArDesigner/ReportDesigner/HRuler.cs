@@ -312,8 +312,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			for (int i = 0; i < this.m_theVerticalGuides.Count; ++i)
 			{
 				float fPos = this.m_theVerticalGuides[i].Position;
-				// Guide positions are scaled by dpi but not by zoom.
-				RectangleF rect2 = new RectangleF(rcTemp.Left + fPos * fDpi, rcTemp.Top + 1, 1, rcTemp.Height);
+				// Guide positions are scaled by dpi and zoom.
+				RectangleF rect2 = new RectangleF(rcTemp.Left + fPos * fDpi * this.m_fZoomFactor, rcTemp.Top + 1, 1, rcTemp.Height);
 				using (var br = new SolidBrush(this.guideColor))
 				{
 					g.FillRectangle(br, rect2);

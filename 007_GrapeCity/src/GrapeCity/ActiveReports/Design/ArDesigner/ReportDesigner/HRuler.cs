@@ -270,8 +270,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			for (int i = 0; i < m_theVerticalGuides.Count; i++)
 			{
 				float aPos = ((Guide)this.m_theVerticalGuides[i]).Position;
-				// Guide positions are scaled by DPI only, without the zoom factor.
-				RectangleF vertGuideRect = new RectangleF(rulerRect.Left + aPos * GridSettings2.dpiX, rulerRect.Top + 1, 1, rulerRect.Height);
+				// Guide positions are scaled by DPI and the zoom factor.
+				RectangleF vertGuideRect = new RectangleF(rulerRect.Left + aPos * GridSettings2.dpiX * m_fZoomFactor, rulerRect.Top + 1, 1, rulerRect.Height);
 				using (var brush = new SolidBrush(guideColor))
 				{
 					g.FillRectangle(brush, vertGuideRect);
