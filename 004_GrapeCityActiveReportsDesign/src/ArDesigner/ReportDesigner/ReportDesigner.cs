@@ -115,8 +115,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 		/// </summary>
 		private static Bitmap LoadBitmap(Assembly assembly, string resourceName)
 		{
-			using (var stream = assembly.GetManifestResourceStream(resourceName))
-				return stream != null ? new Bitmap(stream) : null;
+			// The stream stays open for the bitmap's lifetime, as GDI+ requires.
+			var stream = assembly.GetManifestResourceStream(resourceName);
+			return stream != null ? new Bitmap(stream) : null;
 		}
 		#endregion
 
