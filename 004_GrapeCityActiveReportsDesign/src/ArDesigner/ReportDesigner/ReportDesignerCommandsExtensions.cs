@@ -40,9 +40,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 
 					designer.OpenOutputFormatDialog();
 					return;
-				// The chart actions have no override in QueryActionEnabled, so they run only if
-				// the map has an entry for them whose command state is enabled; otherwise this
-				// case always breaks.
+				// The chart actions are always reported enabled by QueryActionEnabled, so the
+				// chart dialog itself decides what to do with the current selection.
 				case DesignerAction.OpenChartCustomize:
 					if (!QueryActionEnabled(designer, action))
 						break;
@@ -138,8 +137,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 		{
 			switch (action)
 			{
-				// These actions are always enabled, even though ExecuteAction handles none of them
-				// here; unless they are in the map, executing them does nothing.
+				// These actions are always enabled; apart from the chart dialogs, ExecuteAction
+				// handles none of them here, so unless they are in the map, executing them does nothing.
+				case DesignerAction.OpenChartCustomize:
+				case DesignerAction.OpenChartWizard:
 				case DesignerAction.EditScript:
 				case DesignerAction.EditPreview:
 				case DesignerAction.EditDesigner:
