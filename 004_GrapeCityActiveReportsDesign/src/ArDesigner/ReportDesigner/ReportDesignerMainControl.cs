@@ -911,8 +911,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			if (args.Member.Name.Equals("Name"))
 			{
 				// The surrounding pattern " {0}_" limits the check to handler names that start
-				// with the old section name. If the user agrees, however, the Replace below
-				// substitutes every occurrence of the old name in the script text.
+				// with the old section name. If the user agrees, the Replace below substitutes
+				// only those prefixes with the new section name.
 				string oldSectionName = string.Format(" {0}_", args.OldValue);
 				//Why do we search " {0}_" string?
 				//If user renamed section AND it has some script related by naming section(someSectionName_eventName), we must find this script as well.
@@ -922,7 +922,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 					var result = ((IUIService)_designerHost.GetService(typeof(IUIService))).ShowMessage(CommonResources.Designer_SectionNameChanged_Message, CommonResources.Designer_SectionNameChanged_Caption, MessageBoxButtons.YesNo);
 					if (result == DialogResult.Yes)
 					{
-						_report.Script = _report.Script.Replace(args.OldValue.ToString(), args.NewValue.ToString());
+						_report.Script = _report.Script.Replace(oldSectionName, string.Format(" {0}_", args.NewValue));
 					}
 				}
 			}

@@ -927,7 +927,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                     if (uis.ShowMessage(CommonResources.Designer_SectionNameChanged_Message,
                             CommonResources.Designer_SectionNameChanged_Caption,
                             MessageBoxButtons.YesNo) == DialogResult.Yes)
-                        _report.Script = _report.Script.Replace(ce.OldValue.ToString(), ce.NewValue.ToString());
+                        _report.Script = _report.Script.Replace(match, string.Format(" {0}_", ce.NewValue));
                 }
             }
         }
