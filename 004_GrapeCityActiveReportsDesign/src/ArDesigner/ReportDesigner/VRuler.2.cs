@@ -193,16 +193,16 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 						level = i;
 						return HitArea.Size;
 					}
-					// top1 is the scrolled bar bottom, so the Inside rectangle is offset by the
-					// scroll amount again on top of it.
-					ra.Y = top1;
-					ra.Height = bottom1 - top1;
+					// top1 is the scrolled bar bottom, so the scroll amount is added back before
+					// the Inside rectangle is offset by it.
+					ra.Y = top1 + m_fScrollAmount;
+					ra.Height = bottom1 - ra.Y;
 					ra.Offset(0, -m_fScrollAmount);
 					if (ra.Contains(pt))
 					{
 						level = i;
-						top = top1;
-						bottom = ra.Bottom;
+						top = top1 + m_fScrollAmount;
+						bottom = ra.Bottom + m_fScrollAmount;
 						return HitArea.Inside;
 					}
 				}
@@ -321,8 +321,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			if (view == null || component == null || view.Report == null)
 				return false;
 			var srv = view.InheritanceService;
-			if (srv != null)
-				srv.GetInheritanceAttribute(component);
+			if (srv != null && InheritanceAttribute.InheritedReadOnly.Equals(srv.GetInheritanceAttribute(component)))
+				return false;
 			return true;
 		}
 

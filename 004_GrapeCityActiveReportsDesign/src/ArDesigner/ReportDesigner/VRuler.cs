@@ -213,14 +213,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 						band = i;
 						return HitArea.Size;
 					}
-					clientRectangle.Y = num5;
-					clientRectangle.Height = num6 - num5;
+					clientRectangle.Y = num5 + m_fScrollAmount;
+					clientRectangle.Height = num6 - clientRectangle.Y;
 					clientRectangle.Offset(0f, -m_fScrollAmount);
 					if (clientRectangle.Contains(pt))
 					{
 						band = i;
-						top = num5;
-						bottom = clientRectangle.Bottom;
+						top = num5 + m_fScrollAmount;
+						bottom = clientRectangle.Bottom + m_fScrollAmount;
 						return HitArea.Inside;
 					}
 				}

@@ -313,15 +313,15 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 					return HitArea.Size;
 				}
 
-				r.Y = fLastBottom;
-				r.Height = fCurBottom - fLastBottom;
+				r.Y = fLastBottom + m_fScrollAmount;
+				r.Height = fCurBottom - r.Y;
 				r.Offset( 0,-m_fScrollAmount );
 				
 				if ( r.Contains((PointF)point) )
 				{
 					iBand = bands.IndexOf( oBI );
-					fTop = fLastBottom;
-					fBottom = r.Bottom;
+					fTop = fLastBottom + m_fScrollAmount;
+					fBottom = r.Bottom + m_fScrollAmount;
 					return HitArea.Inside;
 				}
 			}
@@ -449,12 +449,13 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			var service = reportDesigner.InheritanceService;
 			if (service != null || reportDesigner.Report.MasterReport)
 			{
-				// Every path returns true once the null checks pass, so inheritance does not
-				// change the result.
+				// Only a section inherited read-only from a base report cannot be resized.
 				if (service == null || service.GetInheritanceAttribute(section).InheritanceLevel == InheritanceLevel.NotInherited)
 				{
 					return true;
 				}
+				if (service.GetInheritanceAttribute(section).InheritanceLevel == InheritanceLevel.InheritedReadOnly)
+					return false;
 			}
 
 			return true;
