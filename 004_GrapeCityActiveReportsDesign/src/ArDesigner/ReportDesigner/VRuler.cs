@@ -331,7 +331,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			if (result)
 			{
 				// we should check if its height > 0 because we can't expand it to 0 but we can reduce it to zero if its already expanded
-				result = section.Height != 0 && view.DesignSurfaceView.IsSectionExpanded(section);
+				result = section.Height != 0 || view.DesignSurfaceView.IsSectionExpanded(section);
 			}
 
 			return result;

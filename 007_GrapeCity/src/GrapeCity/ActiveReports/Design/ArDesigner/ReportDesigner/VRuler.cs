@@ -436,8 +436,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			bool fAllowResize = AllowSectionResize(reportDesigner, section);
 			if (fAllowResize)
 			{
-				// A section of height zero cannot be resized from its own strip.
-				fAllowResize = section.Height !=0 && reportDesigner.DesignSurfaceView.IsSectionExpanded(section);
+				// A collapsed section of height zero cannot be expanded from its own strip.
+				fAllowResize = section.Height !=0 || reportDesigner.DesignSurfaceView.IsSectionExpanded(section);
 			}
 			return fAllowResize;
 		}
