@@ -378,6 +378,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
                 }
             }
 
+            try
+            {
 			var doc = new XmlDocument();
             XmlReaderSettings settings = new XmlReaderSettings()
             {
@@ -395,12 +397,15 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
 
 			var controls = DeserializeFromXmlDocument(doc, primarySelectionName, ref primarySelection, null);
 
-            if (sectionReport != null)
-            {
-                sectionReport.IsSerializing = false;
-            }
-
             return controls;
+            }
+            finally
+            {
+                if (sectionReport != null)
+                {
+                    sectionReport.IsSerializing = false;
+                }
+            }
 		}
 
 		public static bool ControlsAvailable
