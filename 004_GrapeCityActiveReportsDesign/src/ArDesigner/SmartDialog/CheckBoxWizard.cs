@@ -81,9 +81,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                     // labelled alignment editor to line up with its input rather than its label.
                     _checkedEditor.Top = (_checkAlignmentEditor.Top + _checkAlignmentEditor.Bottom) / 2;
 
-                    // Height follows the alignment editor alone, so the checked editor must never
-                    // extend below it.
-                    Height = _checkAlignmentEditor.Bottom;
+                    // Height covers whichever editor extends lower.
+                    Height = Math.Max(_checkAlignmentEditor.Bottom, _checkedEditor.Bottom);
                 }
                 /// <summary>
                 /// Re-splits the columns whenever the container width changes.

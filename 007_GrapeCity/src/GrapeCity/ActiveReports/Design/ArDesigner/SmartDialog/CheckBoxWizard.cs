@@ -114,9 +114,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
           // The checked editor has no label, so it is moved down to the middle of the labelled
           // alignment editor to line up with its input rather than its label.
           _checkedEditor.Top = (_checkAlignmentEditor.Top + _checkAlignmentEditor.Bottom) / 2;
-          // The container takes the alignment editor's height so it does not clip it or leave
-          // empty space below.
-          Height = _checkAlignmentEditor.Bottom;
+          // The container takes the height of whichever editor extends lower, so neither is
+          // clipped.
+          Height = Math.Max(_checkAlignmentEditor.Bottom, _checkedEditor.Bottom);
         }
         protected override void OnResize(EventArgs e)
         {
