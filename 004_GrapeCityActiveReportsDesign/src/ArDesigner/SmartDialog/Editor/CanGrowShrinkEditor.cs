@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
     /// Stacks a heading, the grow and shrink checkboxes and, for text items, shrink-to-fit and
     /// minimum condense rate, fitting its height to them.
     /// </summary>
-    internal sealed class CanGrowShrinkEditor : DesignerActionContainer
+    internal sealed partial class CanGrowShrinkEditor : DesignerActionContainer
     {
         private readonly ControlGroupHeadingLabel _tbHeightLabel;
         private readonly bool _allowCanGrowShrink;
