@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 	/// Builds the three-step settings panel (general, appearance, layout) for a report header or
 	/// footer section; every page edits the section owned by the designer passed in.
 	/// </summary>
-	internal static class ReportHeaderFooterWizard
+	internal static partial class ReportHeaderFooterWizard
 	{
 		/// <summary>
 		/// Registers the page-specific and shared resource types before any title or icon is read,
