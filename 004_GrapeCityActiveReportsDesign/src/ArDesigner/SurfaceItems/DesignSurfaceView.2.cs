@@ -207,7 +207,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
         public SectionTitleSurface GetSectionTitle(Section section)
         {
             return
-                _designSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(
+                DesignSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(
                     b => b.Section == section);
         }
 
@@ -649,6 +649,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
                         // expose any events)
 
                         EventDescriptor ed = TypeDescriptor.GetDefaultEvent(obj);
+                        eventProperty = null;
                         if (ed != null && eventBinding != null)
                         {
                             // get the property that corresponds to that event.

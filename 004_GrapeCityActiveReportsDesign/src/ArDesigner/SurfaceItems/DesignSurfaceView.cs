@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 
 		public SectionTitleSurface GetSectionTitle(Section section)
 		{
-			return _designSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(t => t.Section == section);
+			return DesignSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(t => t.Section == section);
 		}
 
 		public void InvalidateLayout()

@@ -269,7 +269,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 
 		public SectionTitleSurface GetSectionTitle(Section section)
 		{
-			return _designSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(item => item.Section == section);
+			return DesignSurfaceItems.OfType<SectionTitleSurface>().FirstOrDefault(item => item.Section == section);
 		}
 
 		public void InvalidateLayout()
