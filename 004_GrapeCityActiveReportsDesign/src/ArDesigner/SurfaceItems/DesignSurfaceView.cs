@@ -649,6 +649,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 					}
 
 					ComponentModel.EventDescriptor defaultEvent = ComponentModel.TypeDescriptor.GetDefaultEvent(component);
+					propDefaultEvent = null;
 					if (defaultEvent != null && eventBindingService != null)
 					{
 						propDefaultEvent = eventBindingService.GetEventProperty(defaultEvent);

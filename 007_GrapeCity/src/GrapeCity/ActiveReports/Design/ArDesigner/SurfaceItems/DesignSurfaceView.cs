@@ -668,6 +668,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 					if (selected is IComponent)
 					{
 						EventDescriptor newEvent = TypeDescriptor.GetDefaultEvent(selected);
+						handlerProp = null;
 						if (newEvent != null && eventBindSvc != null)
 							handlerProp = eventBindSvc.GetEventProperty(newEvent);
 
