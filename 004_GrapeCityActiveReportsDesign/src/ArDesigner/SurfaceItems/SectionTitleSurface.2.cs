@@ -61,6 +61,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 				if (this._displayDataSourceIcon != value)
 				{
 					this._displayDataSourceIcon = value;
+					this.LayoutItems(new Rectangle(Point.Empty, this.Bounds.Size));
 					this.DesignSurfaceView.Invalidate(this);
 				}
 			}

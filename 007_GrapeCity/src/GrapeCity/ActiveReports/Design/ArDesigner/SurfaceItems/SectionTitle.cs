@@ -260,8 +260,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 		private bool _displayDataSourceIcon;
 
 		/// <summary>
-		/// Only repaints; the icon rectangle is recomputed in LayoutItems, which runs when Bounds
-		/// is set.
+		/// Lays the items out again, so the icon rectangle and the text follow at once, and
+		/// repaints.
 		/// </summary>
 		public bool DisplayDataSourceIcon
 		{
@@ -271,6 +271,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 				if (_displayDataSourceIcon != value)
 				{
 					_displayDataSourceIcon = value;
+					LayoutItems(new Rectangle(Point.Empty, Bounds.Size));
 					DesignSurfaceView.Invalidate(this);
 				}
 			}
