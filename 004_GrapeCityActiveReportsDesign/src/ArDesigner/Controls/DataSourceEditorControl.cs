@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 							// Data sets are matched to the current value by site name, so the node
 							// keeps the current instance rather than the component found on the
 							// surface.
-							if ((_currentSelectedItem as System.Data.DataSet).Site.Name == dset.Site.Name)
+							if ((_currentSelectedItem as System.Data.DataSet).Site?.Name == dset.Site.Name)
 							{
 								selectedNode = currentNode;
 								currentNode.Tag = _currentSelectedItem;

@@ -298,7 +298,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
                         // Matching is by site name, not by reference, so the current object is
                         // found again even when the container holds a different instance with the
                         // same name.
-                        if ((_currentSelectedItem as DataSet).Site.Name == curSet.Site.Name)
+                        if ((_currentSelectedItem as DataSet).Site?.Name == curSet.Site.Name)
                         {
                             selectedNode = child;
                             child.Tag = _currentSelectedItem;

@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 						{
 							// Data sets are matched by site name, not by reference, so the current
 							// value's node is found by name.
-							if ((_currentSelectedItem as System.Data.DataSet).Site.Name == ds.Site.Name)
+							if ((_currentSelectedItem as System.Data.DataSet).Site?.Name == ds.Site.Name)
 							{
 								toSelect = item;
 								item.Tag = _currentSelectedItem;
