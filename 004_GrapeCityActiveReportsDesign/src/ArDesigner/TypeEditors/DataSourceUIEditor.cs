@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 				return value;
 			}
 
-		    if (!(context.Instance is IComponent comp))
+		    if (!(context.Instance is IComponent comp) || comp.Site == null)
 		    {
                 return value;
 		    }

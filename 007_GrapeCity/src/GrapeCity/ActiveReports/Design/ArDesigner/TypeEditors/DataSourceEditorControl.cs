@@ -558,7 +558,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 				return value;
 
 			IComponent comp = context.Instance as IComponent;
-			if (comp == null)
+			if (comp == null || comp.Site == null)
 				return value;
 
 			IARDesignerService designerUtil = comp.Site.GetService(typeof(IARDesignerService)) as IARDesignerService;
