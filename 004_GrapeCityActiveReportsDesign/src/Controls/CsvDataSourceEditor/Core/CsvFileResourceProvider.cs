@@ -21,7 +21,8 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core
                 try
                 {
                     var res = _resourceLocator.GetResource(new ResourceInfo(path, ResourceType.All));
-                    return !(res.Value == null);
+                    using (var stream = res.Value)
+                        return !(stream == null);
                 }
                 catch (Exception)
                 {

@@ -21,7 +21,8 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core
             if (!string.IsNullOrEmpty(path) && _resourceLocator != null) {
                 try {
                     var resource = _resourceLocator.GetResource(new ResourceInfo(path, ResourceType.DataFile));
-                    return resource.Value != null;
+                    using (var stream = resource.Value)
+                        return stream != null;
                 }
                 catch (Exception) {
                     return false;
