@@ -87,6 +87,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 						// script editor never stays visible while the panel is disabled or no code
 						// editor is found.
 						scriptEditorPanel.Controls.Clear();
+						_scriptEditor = null;
 						// The code editor is only fetched and hosted while the panel is enabled.
 						if (!_isEnabledPanel)
 							return;

@@ -89,6 +89,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 						// With no section report designer, the old editor is always taken out
 						// first, so a hidden panel holds no stale editor.
 						scriptEditorPanel.Controls.Clear();
+						_scriptEditor = null;
 						// Only an enabled panel gets a code editor; EnablePanel sets the flag
 						// before calling this method, so showing the panel fills it in.
 						if (!_isEnabledPanel)
