@@ -119,6 +119,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
 				// with a duplicate name being edited.
 				if (this.ActiveControl != CancelButton)
 				{
+					_viewModel.HttpHeaders.RaiseListChangedEvents = true;
 					if (e.ColumnIndex == 0)
 					{
 						// Only the name column is checked; values may repeat.

@@ -143,6 +143,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
         // change events are turned off so the half-edited row does not rewrite the headers.
         if (ActiveControl != CancelButton)
         {
+          _viewModel.HttpHeaders.RaiseListChangedEvents = true;
           if (e.ColumnIndex == 0)
           {
             // Only the name column is checked; values may repeat.
