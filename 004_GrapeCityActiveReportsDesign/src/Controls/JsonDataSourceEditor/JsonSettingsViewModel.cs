@@ -28,6 +28,7 @@ internal class JsonSettingsViewModel : ViewModelBase
 	private bool _internalChange;
 	private bool _isEnabledRequestBody;
 	private bool _isValid;
+	private int _validationVersion;
 
 	public BindingList<HttpHeaderViewModel> HttpHeaders { get; } = new();
 
@@ -58,11 +59,12 @@ internal class JsonSettingsViewModel : ViewModelBase
 		HttpHeaders.ListChanged += (sender, args) =>
 		{
 			IsValid = false;
-			// Rows with a null name or value are left out, and ToDictionary throws on a duplicate
-			// name.
+			// Rows with a null name or value are left out, and for a duplicate name the last row
+			// wins.
 			var dictionary = HttpHeaders
 				.Where(v => v.Name != null && v.Value != null)
-				.ToDictionary(k => k.Name, v => v.Value);
+				.GroupBy(v => v.Name)
+				.ToDictionary(g => g.Key, g => g.Last().Value);
 
 			if (dictionary.Count > 0)
 			{
@@ -160,6 +162,8 @@ internal class JsonSettingsViewModel : ViewModelBase
 		private set
 		{
 			_isValid = value;
+			if (!value)
+				_validationVersion++;
 			OnPropertyChanged(nameof(IsValid));
 		}
 	}
@@ -173,7 +177,7 @@ internal class JsonSettingsViewModel : ViewModelBase
 		ValidateHttpMethod(HttpMethod);
 		ValidateRequestBody(RequestBody);
 
-		var dictionary = HttpHeaders.Where(v => v.Name != null && v.Value != null).ToDictionary(k => k.Name, v => v.Value);
+		var dictionary = HttpHeaders.Where(v => v.Name != null && v.Value != null).GroupBy(v => v.Name).ToDictionary(g => g.Key, g => g.Last().Value);
 
 		var query = new QueryParameters(_connectionString.Uri, _connectionString.Method, dictionary, _connectionString.Body);
 		ValidateQuery(query);
@@ -223,9 +227,16 @@ internal class JsonSettingsViewModel : ViewModelBase
 		{
 			// Worked out before the call because the success callback needs it.
 			var isFile = CheckIsFile(parameters.Uri);
+			var version = _validationVersion;
 			
 			JsonValidator.ValidateQuery(parameters, OnValidationFailed,
-				() => OnValidationSuccess(isFile), _resourceLocator, true, true);
+				() =>
+				{
+					if (version == _validationVersion)
+						OnValidationSuccess(isFile);
+					else
+						Validated?.Invoke(this, System.EventArgs.Empty);
+				}, _resourceLocator, true, true);
 		}
 		catch (Exception ex)
 		{

@@ -52,11 +52,10 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
       HttpHeaders.ListChanged += (s, e) =>
       {
         IsValid = false;
-        // Rows with a null name or value are left out; duplicate names would throw in
-        // ToDictionary, which the grid's uniqueness check prevents.
+        // Rows with a null name or value are left out; for a duplicate name the last row wins.
         var headers = HttpHeaders
           .Where(f => f.Name != null && f.Value != null)
-          .ToDictionary(f => f.Name, f => f.Value);
+          .GroupBy(f => f.Name).ToDictionary(g => g.Key, g => g.Last().Value);
         if (headers.Count > 0)
         {
           var header = JsonSerializer.Serialize(headers);
@@ -129,12 +128,15 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
     }
 
     private bool _isValid;
+    private int _validationVersion;
     public bool IsValid
     {
       get { return _isValid; }
       private set
       {
         _isValid = value;
+        if (!value)
+          _validationVersion++;
         OnPropertyChanged();
       }
     }
@@ -153,7 +155,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
 
       var headers = HttpHeaders
         .Where(a => a.Name != null && a.Value != null)
-        .ToDictionary(a => a.Name, a => a.Value);
+        .GroupBy(a => a.Name).ToDictionary(g => g.Key, g => g.Last().Value);
 
       var parameters = new QueryParameters(_connectionString.Uri,
         _connectionString.Method,
@@ -204,12 +206,20 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
       Validating?.Invoke(this, EventArgs.Empty);
 
       var isFile = CheckIsFile(parameters.Uri);
+      var version = _validationVersion;
 
       try
       {
         // Success and failure arrive as callbacks; isFile is computed first because file sources
         // later reset the web options.
-        JsonValidator.ValidateQuery(parameters, OnValidationFailed, () => OnValidationSuccess(isFile), _resourceLocator, true);
+        JsonValidator.ValidateQuery(parameters, OnValidationFailed, () =>
+        {
+          // An edit made while a deferred check ran leaves the new settings unchecked.
+          if (version == _validationVersion)
+            OnValidationSuccess(isFile);
+          else
+            Validated?.Invoke(this, EventArgs.Empty);
+        }, _resourceLocator, true);
       }
       catch (Exception e)
       {
