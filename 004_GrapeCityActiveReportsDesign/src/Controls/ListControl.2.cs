@@ -127,7 +127,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
             {
                 foreach (TViewModel model in DataSource)
                 {
-                    Controls.Add(CreateControl(model));
+                    var control = CreateControl(model);
+                    Controls.Add(control);
+                    control.BringToFront();
                 }
             }
             ResumeLayout(true);
