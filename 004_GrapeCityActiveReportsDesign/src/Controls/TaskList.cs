@@ -14,8 +14,8 @@ namespace GrapeCity.ActiveReports.Design.Controls
 	{
 		public TaskList()
 		{
-			// Provider ids are list indexes handed out by RegisterTaskProvider, so they stay valid
-			// only while no earlier provider is removed.
+			// Provider ids are list indexes handed out by RegisterTaskProvider; removed slots are
+			// left empty, so ids stay valid.
 			_taskProviders = new ArrayList();
 			// -1 matches no column, so the first header click always sorts ascending instead of
 			// toggling.
@@ -91,9 +91,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
 
 		public void UnregisterTaskProvider(int providerId)
 		{
-			// RemoveAt shifts every later provider down one, so ids issued after this one now
-			// point at a different provider.
-			_taskProviders.RemoveAt(providerId);
+			// The slot is cleared rather than removed, so ids issued after this one still
+			// point at their own provider.
+			_taskProviders[providerId] = null;
 		}
 
 		public void RefreshTasks(int providerId)
