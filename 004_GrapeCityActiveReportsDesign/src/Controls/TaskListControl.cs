@@ -127,9 +127,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
 
         public void UnregisterTaskProvider(int providerId)
         {
-            // RemoveAt shifts every later provider's id down by one. An out-of-range id throws
-            // here rather than being ignored.
-            _taskProviders.RemoveAt(providerId);
+            // The slot is cleared, not removed, so later providers keep their ids. An out-of-range
+            // id throws here rather than being ignored.
+            _taskProviders[providerId] = null;
         }
 
         /// <summary>
