@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
     /// IWindowsFormsEditorService, so the editor's control opens in a borderless form below the
     /// button.
     /// </summary>
-    internal abstract class ToolStripDropDownButtonEx : ToolStripDropDownButton, IServiceProvider, IWindowsFormsEditorService
+    internal abstract partial class ToolStripDropDownButtonEx : ToolStripDropDownButton, IServiceProvider, IWindowsFormsEditorService
     {
         private EventHandler _selectedValueChanged;
 
