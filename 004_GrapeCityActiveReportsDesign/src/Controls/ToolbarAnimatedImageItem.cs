@@ -20,9 +20,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		{
 			_waitImage = CommonResources.wait;
 			Bounds = new Rectangle(0, 0, _waitImage.Width, _waitImage.Height);
-			// Animation starts here, but _currentlyAnimating stays false, so the first paint of a
-			// visible item registers the same handler a second time.
+			// Animation starts here and is recorded, so paint and dispose see the handler as registered.
 			ImageAnimator.Animate(_waitImage, FrameChangedHandler);
+			_currentlyAnimating = true;
 		}
 
 		private void FrameChangedHandler(object sender, EventArgs e)
