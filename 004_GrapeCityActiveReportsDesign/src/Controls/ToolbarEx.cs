@@ -278,12 +278,12 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			// Starts with one spacing as the left margin.
 			int result = Renderer.ItemSpacing;
 			bool itemPositionAdjustmentPerformed = false;
-			for (int i = 0; i < itemIndex; ++i)
+			for (int i = 0; i <= itemIndex; ++i)
 			{
 				var item = items[i];
 				if (item.Visible)
 				{
-					// The first visible right-aligned item before this one adds all free width
+					// The first visible right-aligned item up to this one adds all free width
 					// once, which pushes the right group to the right edge. Example: client width
 					// 200 and total width 90 give 110 added.
 					if ((item.Alignment == LeftRightAlignment.Right) && !itemPositionAdjustmentPerformed)
@@ -295,7 +295,8 @@ namespace GrapeCity.ActiveReports.Design.Controls
 							result += leftoverWidth;
 						itemPositionAdjustmentPerformed = true;
 					}
-					result += item.Bounds.Width + Renderer.ItemSpacing;
+					if (i < itemIndex)
+						result += item.Bounds.Width + Renderer.ItemSpacing;
 				}
 			}
 			return result;
