@@ -346,14 +346,14 @@ namespace GrapeCity.ActiveReports.Design.Controls
             resources.ApplyResources(trackBar, "trackBar");
             trackBar.BackColor = Color.Transparent;
             trackBar.BorderColor = SystemColors.ActiveBorder;
-            trackBar.DefaultValue = 100f;
+            trackBar.DefaultValue = LinToLog(100f);
             trackBar.FocusRectVisible = false;
             trackBar.ForeColor = Color.Transparent;
             trackBar.IndentHeight = 0;
             trackBar.IndentWidth = 0;
             trackBar.LargeChange = 1;
-            trackBar.Maximum = 400f;
-            trackBar.Minimum = 50f;
+            trackBar.Maximum = LinToLog(400f);
+            trackBar.Minimum = LinToLog(50f);
             trackBar.Name = "trackBar";
             trackBar.TickColor = SystemColors.ControlDark;
             trackBar.TickHeight = 5;
@@ -366,7 +366,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
             trackBar.TrackerHotColor = SystemColors.Control;
             trackBar.TrackerHotGradientColor = SystemColors.GradientActiveCaption;
             trackBar.TrackLineColor = SystemColors.ControlDarkDark;
-            trackBar.Value = 100f;
+            trackBar.Value = LinToLog(100f);
             trackBar.ValueChanged += TrackBarValueChanged;
             // 
             // ZoomSliderControl

@@ -340,15 +340,15 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			// 
 			this.trackBar.BackColor = System.Drawing.Color.Transparent;
 			this.trackBar.BorderColor = System.Drawing.SystemColors.ActiveBorder;
-			this.trackBar.DefaultValue = 100f;
+			this.trackBar.DefaultValue = LinToLog(100f);
 			this.trackBar.FocusRectVisible = false;
 			resources.ApplyResources(this.trackBar, "trackBar");
 			this.trackBar.ForeColor = System.Drawing.Color.Transparent;
 			this.trackBar.IndentHeight = 0;
 			this.trackBar.IndentWidth = 0;
 			this.trackBar.LargeChange = 1;
-			this.trackBar.Maximum = 400f;
-			this.trackBar.Minimum = 50f;
+			this.trackBar.Maximum = LinToLog(400f);
+			this.trackBar.Minimum = LinToLog(50f);
 			this.trackBar.Name = "trackBar";
 			this.trackBar.TickColor = System.Drawing.SystemColors.ControlDark;
 			this.trackBar.TickHeight = 5;
@@ -361,7 +361,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			this.trackBar.TrackerHotColor = System.Drawing.SystemColors.Control;
 			this.trackBar.TrackerHotGradientColor = System.Drawing.SystemColors.GradientActiveCaption;
 			this.trackBar.TrackLineColor = System.Drawing.SystemColors.ControlDarkDark;
-			this.trackBar.Value = 100f;
+			this.trackBar.Value = LinToLog(100f);
 			this.trackBar.ValueChanged += new ValueChangedHandler(this.TrackBarValueChanged);
 			// 
 			// ZoomSlider
