@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools
 
             foreach (var ds in dataSets)
             {
-                if (ds.IsNested() || !dataSources.TryGetValue(ds.Name, out var dataSource))
+                if (ds.IsNested() || !dataSources.TryGetValue(ds.Name, out var dataSource) || dataSource == null)
                 {
                     continue;
                 }
