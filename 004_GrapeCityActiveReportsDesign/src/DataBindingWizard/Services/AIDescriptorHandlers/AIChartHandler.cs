@@ -148,6 +148,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
 
                 foreach (var range in chartDefinitions.RangeSettings)
                 {
+                    if (range?.Field is null)
+                    {
+                        continue;
+                    }
                     // Color is left null so a color can be assigned elsewhere.
                     var rangeModel = new RangeSettings
                     {
