@@ -68,11 +68,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
 
             var columnGroupings = new TablixGroupingsSettings();
             var groupings = new List<TablixGroupingSettings>();
-            // The block runs if at least one grouping has a field, but the loop then visits every
-            // grouping, so a grouping with a null FieldValue throws on FieldName.
+            // The block runs if at least one grouping has a field, and the loop then visits only
+            // the groupings that have a FieldValue.
             if (tablixDefinition.ColumnGroupingsSettings != null && tablixDefinition.ColumnGroupingsSettings.Count(x => x.FieldValue != null) > 0)
             {
-                foreach (var grouing in tablixDefinition.ColumnGroupingsSettings)
+                foreach (var grouing in tablixDefinition.ColumnGroupingsSettings.Where(x => x.FieldValue != null))
                 {
                     // Exact, case-sensitive name match; a field not found leaves both name and
                     // type null in the grouping.
@@ -91,11 +91,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
 
             var rows = new TablixRowGroupingsSettings();
             var rowGroupings = new List<TablixGroupingSettings>();
-            // Same rule as for column groupings: one non-null field enables the loop over all
-            // entries.
+            // Same rule as for column groupings: one non-null field enables the loop over the
+            // entries that have a field.
             if (tablixDefinition.RowGroupingsSettings != null && tablixDefinition.RowGroupingsSettings.Count(x => x.FieldValue != null) > 0)
             {
-                foreach (var grouing in tablixDefinition.RowGroupingsSettings)
+                foreach (var grouing in tablixDefinition.RowGroupingsSettings.Where(x => x.FieldValue != null))
                 {
                     var field = sourceFields.Fields.FirstOrDefault(x => x.SourceFieldName == grouing.FieldValue.FieldName);
 
