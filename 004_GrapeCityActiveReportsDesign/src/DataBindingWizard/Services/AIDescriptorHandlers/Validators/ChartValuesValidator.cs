@@ -20,9 +20,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
                 return false;
             }
 
-            // A null Values list gives a null comparison, which is false, so it passes this test
-            // and throws in the loop below.
-            if (model.ValuesSettings.Values?.Count() <= 0)
+            // A null Values list counts as empty and is rejected.
+            if ((model.ValuesSettings.Values?.Count() ?? 0) <= 0)
             {
                 return false;
             }

@@ -13,8 +13,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
     {
         internal static bool Validate(RdnChart.ChartWizardModel model, FieldsSettingsModel sourceFields)
         {
-            // Values is not null-guarded here, so a null list throws instead of returning false.
-            if (model == null || model.PlotType != DvChartDesigner.DvChartTemplateType.Gantt || model.ValuesSettings?.Values.Count() != 2)
+            // A null Values list is treated as invalid and returns false.
+            if (model == null || model.PlotType != DvChartDesigner.DvChartTemplateType.Gantt || model.ValuesSettings?.Values?.Count() != 2)
             {
                 return false;
             }
