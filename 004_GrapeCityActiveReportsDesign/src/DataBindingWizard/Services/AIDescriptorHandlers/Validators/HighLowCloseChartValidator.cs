@@ -13,8 +13,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
     {
         internal static bool Validate(RdnChart.ChartWizardModel model, FieldsSettingsModel sourceFields)
         {
-            // Values is not null-guarded here, so a null list throws instead of returning false.
-            if (model == null || model.PlotType != DvChartDesigner.DvChartTemplateType.HighLowClose || model.ValuesSettings?.Values.Count() != 3)
+            // Values is null-guarded here, so a null list returns false.
+            if (model == null || model.PlotType != DvChartDesigner.DvChartTemplateType.HighLowClose || model.ValuesSettings?.Values?.Count() != 3)
             {
                 return false;
             }
