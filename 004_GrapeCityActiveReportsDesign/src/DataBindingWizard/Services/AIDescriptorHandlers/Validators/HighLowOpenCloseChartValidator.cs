@@ -14,8 +14,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
     {
         internal static bool Validate(RdnChart.ChartWizardModel model, FieldsSettingsModel sourceFields)
         {
-            // Values is not null-guarded here, so a null list throws instead of returning false.
-            if (model == null || model.PlotType != DvChartDesigner.DvChartTemplateType.HighLowOpenClose || model.ValuesSettings?.Values.Count() != 4)
+            // A null values list is treated as a mismatch, so validation returns false.
+            if (model == null || model.PlotType != DvChartDesigner.DvChartTemplateType.HighLowOpenClose || model.ValuesSettings?.Values?.Count() != 4)
             {
                 return false;
             }
