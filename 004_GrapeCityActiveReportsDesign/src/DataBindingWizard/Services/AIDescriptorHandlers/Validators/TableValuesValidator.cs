@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.AIDescriptor
                     return false;
             }
 
-            if ((model.TableColumnsSettings.Columns?.Count() ?? 0) <= 0)
+            if ((model.TableColumnsSettings?.Columns?.Count() ?? 0) <= 0)
                 return false;
 
             foreach (var columnValue in model.TableColumnsSettings.Columns)
