@@ -61,6 +61,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
 			// Pie, doughnut, funnel and pyramid types are always stacked, whatever layout the user
 			// picked.
 			return plotType == DvChartTemplateType.DoughnutStacked ||
+				   plotType == DvChartTemplateType.Doughnut ||
 				   plotType == DvChartTemplateType.PieStacked ||
 				   plotType == DvChartTemplateType.Pie ||
 				   plotType == DvChartTemplateType.FunnelStacked ||
