@@ -140,6 +140,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders
                                 args.Cancelled) == false)
                         {
                             host.DestroyComponent(reportComponent);
+                            reportComponent = null;
                             dragDropContext.BehaviorService.SelectedToolboxItemUsed();
                         }
                     }
