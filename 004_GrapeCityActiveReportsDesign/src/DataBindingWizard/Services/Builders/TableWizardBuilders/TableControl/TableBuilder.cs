@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
 
         private void AddGroups(IEnumerable<TableRow> footerRows, Table table)
         {
-            if (!_model.TableGroupingsSettings.TableGroupings.Any())
+            if (_model.TableGroupingsSettings?.TableGroupings?.Any() != true)
             {
                 return;
             }
@@ -190,8 +190,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
                 // In the column layout each grouping adds a leading column, so the empty row needs
                 // one cell for each user column and one for each grouping to keep the cell count
                 // equal to the column count.
-                var cells = !_model.TableGroupingsSettings.IsRowsLayout
-                ? emptyCells.Concat(_model.TableGroupingsSettings.TableGroupings?.Select(x => _tableElementsFactory.CreateTableCell(string.Empty, false, 1)).ToArray()).ToArray() ?? Array.Empty<TableCell>()
+                var cells = _model.TableGroupingsSettings?.IsRowsLayout != true
+                ? emptyCells.Concat(_model.TableGroupingsSettings?.TableGroupings?.Select(x => _tableElementsFactory.CreateTableCell(string.Empty, false, 1)) ?? Array.Empty<TableCell>()).ToArray()
 
                 : emptyCells;
                 var emptyRow = _tableElementsFactory.CreateTableRow(cells);

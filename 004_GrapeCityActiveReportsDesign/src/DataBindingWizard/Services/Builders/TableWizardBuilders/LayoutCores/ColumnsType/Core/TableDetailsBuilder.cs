@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
             // Walks the groupings backward while inserting each at index 0, so the group columns
             // end up first and in their original order, e.g. groupings A, B give A, B, then the
             // user columns.
-            for (var i = tableWizardSettings.TableGroupingsSettings.TableGroupings.Count() - 1; i >= 0; i--)
+            for (var i = (tableWizardSettings.TableGroupingsSettings?.TableGroupings?.Count() ?? 0) - 1; i >= 0; i--)
             {
                 columns.Insert(0, (ColumnSettings)
                     TableGroupColumnConverter.Convert(

@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
 
             // Inserts the group columns in front of the user columns in their original order,
             // matching the column order used for details and summary rows.
-            for (var i = tableWizardSettings.TableGroupingsSettings.TableGroupings.Count() - 1; i >= 0; i--)
+            for (var i = (tableWizardSettings.TableGroupingsSettings?.TableGroupings?.Count() ?? 0) - 1; i >= 0; i--)
             {
                 // MergePolicy.None is used for header cells, while details use EqualNull.
                 columns.Insert(0, (ColumnSettings)

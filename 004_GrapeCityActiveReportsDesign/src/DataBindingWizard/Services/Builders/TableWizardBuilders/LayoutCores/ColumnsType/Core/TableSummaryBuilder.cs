@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
     {
         internal static IEnumerable<TableRow> CreateSummaryRows(TableWizardModel tableWizardSettings, TableElementsFactory tableElementsFactory)
         {
-            var tableGroupingsCount = tableWizardSettings.TableGroupingsSettings.TableGroupings.Count();
+            var tableGroupingsCount = tableWizardSettings.TableGroupingsSettings?.TableGroupings?.Count() ?? 0;
             var tableColumnsCount = tableWizardSettings.TableColumnsSettings?.Columns != null ? tableWizardSettings.TableColumnsSettings.Columns.Count() : 0;
             // The cell count must equal the table's column count: the groupings' leading columns
             // plus the user columns.
