@@ -61,7 +61,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.CamelCaseCon
 				// capitals adds no space, which keeps acronyms together.
 				if ((char.IsUpper(ch)
 					&& previousIndex >= 0 && !char.IsUpper(sourceString[previousIndex]))
-					|| isEndOfAcronym)
+					|| isEndOfAcronym
+					|| (!wasSpace && previousIndex >= 0 && sourceString[previousIndex] == ' '))
 				{
 					builder.Append(' ');
 				}
