@@ -166,11 +166,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
         public override ReportItem Build(Report report, ReportItemWizardSettings settings = null)
         {
-            // Designer-hosted reports use the tablix designer so new text boxes match its
-            // defaults; otherwise the designer-less factory is used.
+            // Designer-hosted reports with an existing tablix use the tablix designer so new text
+            // boxes match its defaults; otherwise the designer-less factory is used.
             var designHost = (report as Component)?.Container as IDesignerHost;
             var tablix = settings?.Item as Tablix;
-            var tablixElementsFactory = designHost == null ?
+            var tablixElementsFactory = designHost == null || tablix == null ?
                 TablixElementsFactory.GetDefault(_nameCreationService) :
                 new TablixElementsFactory(designHost.GetDesigner(tablix) as GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.TablixDesigner, _nameCreationService);
 
