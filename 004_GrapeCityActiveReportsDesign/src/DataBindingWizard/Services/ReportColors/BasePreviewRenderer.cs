@@ -115,6 +115,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 					var regionWidth = (int)(bounds.Right - size.Width - 1);
 					bounds = new Rectangle(regionWidth, top, (int)size.Width + 1, (int)size.Height + 1);
 					break;
+				default:
+					bounds.Y = top;
+					break;
 			}
 			graphics.DrawString(text, font, brush, bounds);
 
