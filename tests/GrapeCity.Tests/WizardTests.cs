@@ -606,5 +606,33 @@ namespace GrapeCity.Tests
                 Assert.Equal(new[] { (0f, 0f), (2880f, 4320f) }, fixedPage.Pages[0].ReportItems.OfType<ActiveReports.PageReportModel.TextBox>().Select(t => (t.Left.ToTwips(), t.Top.ToTwips())));
             }
         });
+
+        /// <summary>
+        /// The colours step's preview saves a tablix's styles and puts them back before each colour scheme: a body cell
+        /// under a column group's total comes back with its own formatting.
+        /// </summary>
+        [Fact]
+        public void SavedTablixStylesBringBackTheColumnTotalsCells()
+        {
+            ActiveReports.PageReportModel.TablixCell Cell(string color) => new ActiveReports.PageReportModel.TablixCell { CellContents = new ActiveReports.PageReportModel.CellContents
+                { ReportItem = new ActiveReports.PageReportModel.TextBox { Style = new ActiveReports.PageReportModel.Style { Color = color } } } };
+            ActiveReports.PageReportModel.TablixMember Member(ActiveReports.PageReportModel.Grouping grouping, bool header) => new ActiveReports.PageReportModel.TablixMember { Grouping = grouping,
+                TablixHeader = header ? new ActiveReports.PageReportModel.TablixHeader { CellContents = Cell("Black").CellContents } : null };
+            var tablix = new ActiveReports.PageReportModel.Tablix();
+            var row = new ActiveReports.PageReportModel.TablixRow();
+            row.TablixCells.Add(Cell("Blue"));
+            row.TablixCells.Add(Cell("Red"));
+            tablix.TablixBody.TablixRows.Add(row);
+            var region = Member(new ActiveReports.PageReportModel.Grouping { Name = "Region" }, true);
+            region.TablixMembers.Add(Member(null, false));
+            tablix.TablixColumnHierarchy.TablixMembers.Add(region);
+            tablix.TablixColumnHierarchy.TablixMembers.Add(Member(null, true));
+            tablix.TablixRowHierarchy.TablixMembers.Add(Member(null, false));
+
+            var styleTree = typeof(ActiveReports.PageReportModel.Tablix).Assembly.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors.StyleTree", true);
+            var saved = styleTree.GetMethod("SaveStyles", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { tablix });
+            styleTree.GetMethod("RestoreStyles", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { saved });
+            Assert.Equal(new[] { "Blue", "Red" }, row.TablixCells.Select(c => c.CellContents.ReportItem.Style.Color.ToString()));
+        }
     }
 }

@@ -788,7 +788,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 
 			public virtual void ResetStyle(IComponent rootComponent)
 			{
-				foreach (var component in GetComponents(rootComponent))
+				foreach (var component in GetComponents(rootComponent) ?? Array.Empty<ReportItem>())
 				{
 					component.Style = new Style();
 				}
@@ -799,8 +799,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 			}
 
 			/// <summary>
-			/// Later nodes overwrite earlier entries for the same item, but the value stored is
-			/// always the item's current style reference.
+			/// The first node to reach an item records its style reference. Later nodes keep that
+			/// entry, so a style replaced while collecting components does not overwrite it.
 			/// </summary>
 			public virtual void SaveOriginalStyles(IComponent rootComponent, Dictionary<ReportItem, Style> savedStyles)
 			{
@@ -809,7 +809,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 				{
 					foreach (var component in components)
 					{
-						savedStyles[component] = component.Style;
+						if (!savedStyles.ContainsKey(component))
+						{
+							savedStyles[component] = component.Style;
+						}
 					}
 				}
 
@@ -1076,7 +1079,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 					return Array.Empty<ReportItem>();
 				}
 
-				return table.Footer.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray();
+				return table.Footer?.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray()
+					?? Array.Empty<ReportItem>();
 			}
 
 			public static readonly string StyleName = TableStyleGroup.FooterCell.ToString();
