@@ -428,6 +428,31 @@ namespace GrapeCity.Tests
             Assert.Equal(table.Left, table.Top);
         }
 
+        /// <summary>
+        /// The user's Cancel on the image page as its recognition starts: the recognition ends as failed, so the
+        /// page's Next and Finish are on again.
+        /// </summary>
+        [Fact]
+        public async Task AReportImageRecognitionCancelledAsItStartsLeavesNextOn()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "ai-report-image-cancel.png");
+            using (var bitmap = new Bitmap(60, 40))
+                bitmap.Save(path, ImageFormat.Png);
+            var service = New("ReportWizardService", new System.ComponentModel.Design.ServiceContainer(), new GrapeCity.ActiveReports.Configuration.DataProviderInfo[0], false);
+            var recognizer = New("Services.ReportFromImageServices.Analyzer.ReportFromImageRecognizer", new ReportImageAnalyzerFactory().Create(Settings(_server.Url)));
+            var page = New("ViewModels.ReportFromImageViewModel", recognizer);
+            Set(page, "ImagePath", path);
+            var step = New("ViewModels.WizardManager+Step+ReportFromImage", page, Get(service, "WizardManager"));
+            var changed = recognizer.GetType().GetEvent("RecognitionStatusChanged");
+            var cancel = System.Linq.Expressions.Expression.Call(System.Linq.Expressions.Expression.Constant(step), step.GetType().GetMethod("CancelRecognizer"));
+            changed.AddEventHandler(recognizer, System.Linq.Expressions.Expression.Lambda(changed.EventHandlerType, cancel,
+                System.Linq.Expressions.Expression.Parameter(changed.EventHandlerType.GetGenericArguments()[0])).Compile());
+
+            Assert.EndsWith("CannotSilently", (await Result(Call(step, "BeforeNext"))).GetType().Name);
+            Assert.Equal("Failed", Get(recognizer, "CurrentRecognitionStatus").ToString());
+            Assert.True((bool)Call(step, "CanGoNext"));
+        }
+
         [Fact]
         public async Task ATableThatFailsItsChecksIsAskedForAgain()
         {

@@ -54,6 +54,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
 
 				if (cancellationToken.IsCancellationRequested)
 				{
+					InvokeRecognitionStatusChanged(RecognitionStatus.Failed);
 					return new ReportFromImageRecognizerResult(false, null, null);
 				}
 				ocrResult = await _ocrReportImageAnalyzer.AnalyzeReportImage(stream, cancellationToken);
