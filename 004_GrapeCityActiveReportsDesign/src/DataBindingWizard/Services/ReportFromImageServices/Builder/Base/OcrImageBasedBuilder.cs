@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
 		/// </summary>
 		private static byte[] GetCroppedImageBytes(System.Drawing.Image sourceImage, Polygon bounds)
 		{
-			var figureImage = CropFigureRegion(sourceImage, bounds);
+			using var figureImage = CropFigureRegion(sourceImage, bounds);
 			using var ms = new MemoryStream();
 			figureImage.Save(ms, ImageFormat.Png);
 			return ms.ToArray();
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
 				(int)Math.Ceiling(bounds.Width),
 				(int)Math.Ceiling(bounds.Height));
 
-			var bitmap = new Bitmap(sourceImage);
+			using var bitmap = new Bitmap(sourceImage);
 			var croppedBitmap = new Bitmap(rect.Width, rect.Height);
 			using (var graphics = Graphics.FromImage(croppedBitmap))
 			{
