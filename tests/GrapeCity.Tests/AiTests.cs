@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.AI.AzureAI.DocumentIntelligence.ReportFromI
 using GrapeCity.ActiveReports.Design.AI.AzureOpenAI;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
+using GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage;
 using GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.ErrorCodes;
 using GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.Exceptions;
 using GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.Specification;
@@ -382,10 +383,12 @@ namespace GrapeCity.Tests
         /// <summary>
         /// "Report from image" as the new report wizard runs it: its image page's recognizer sends the image to the
         /// document-analysis connector (the stand-in), and the page report the wizard hands the designer holds the
-        /// ruled table found, laid out on the page.
+        /// ruled table found, laid out on the page; also when the analysis leaves out the header row's empty first cell.
         /// </summary>
-        [Fact]
-        public async Task AReportImageBecomesAReportWithItsTable()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task AReportImageBecomesAReportWithItsTable(bool cornerLeftOut)
         {
             var path = Path.Combine(Path.GetTempPath(), "ai-report-image.png");
             using (var bitmap = new Bitmap(300, 200))
@@ -404,6 +407,8 @@ namespace GrapeCity.Tests
             Set(page, "ImagePath", path);
             var step = New("ViewModels.WizardManager+Step+ReportFromImage", page, Get(service, "WizardManager"));
             Assert.EndsWith("Can", (await Result(Call(step, "BeforeNext"))).GetType().Name);
+            if (cornerLeftOut)
+                ((ReportImageOcrResult)Get(step, "ReportImageOcrResult")).Tables[0].Cells.RemoveAt(0);
 
             // What the new report wizard keeps of its image page (ReportWizardViewModel) and builds the report from.
             var model = New("ViewModels.WizardModel");

@@ -96,7 +96,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
             // A row holding any header cell goes into the header, and only once.
             if (cell.Kind == CellKind.ColumnHeader || cell.Kind == CellKind.RowHeader)
                 if (!table.Header.TableRows.Contains(row))
+                {
+                    table.Details.TableRows.Remove(row);
                     table.Header.TableRows.Add(row);
+                }
             if(cell.Cell.Spans != null)
                 ApplyStyle(item.Style, cell.Cell.Spans.FirstOrDefault());
             // add row to the table rows only if the table must remain the multi row, tableAsSingleRow if false
