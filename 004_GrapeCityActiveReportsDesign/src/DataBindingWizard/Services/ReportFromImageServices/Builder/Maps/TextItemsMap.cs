@@ -93,14 +93,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
                 {
                     // A cell with no contained lines and no spans gets no entry at all, so it is
                     // absent from TableItems.
-                    if (!cell.Spans.Any())
+                    if (cell.Spans == null || !cell.Spans.Any())
                     {
                         continue;
                     }
 
                     // Falls back to text offsets: any line whose first span overlaps the cell's
                     // first span is treated as this cell's text.
-                    var intersectedTextItems = page.Lines?.Where(l => l.Spans.First().IsIntersected(cell.Spans.First())) ?? Enumerable.Empty<DocumentLine>();
+                    var intersectedTextItems = page.Lines?.Where(l => l.Spans != null && l.Spans.Any() && l.Spans.First().IsIntersected(cell.Spans.First())) ?? Enumerable.Empty<DocumentLine>();
                     linesToRemove.AddRange(intersectedTextItems);
 
                     // The synthetic line only carries the cell content and a height, the tallest
