@@ -458,6 +458,24 @@ namespace GrapeCity.Tests
             Assert.True((bool)Call(step, "CanGoNext"));
         }
 
+        /// <summary>
+        /// A cell of the image's table that starts in its header row and runs down past it is cut at the header's end.
+        /// </summary>
+        [Fact]
+        public void AHeaderCellRunningIntoTheBodyEndsWithTheHeader()
+        {
+            DocumentTableCell Cell(int row, int column, int rows, CellKind kind) =>
+                new DocumentTableCell(row, column, rows, 1, "", kind, new[] { new Polygon(column * 50, row * 20, 50, rows * 20) });
+            var cells = new List<DocumentTableCell> { Cell(0, 0, 3, CellKind.Content), Cell(0, 1, 1, CellKind.ColumnHeader), Cell(1, 1, 1, CellKind.Content), Cell(2, 1, 1, CellKind.Content) };
+            var args = new object[] { cells, null, null };
+            var normalized = (System.Collections.IEnumerable)typeof(Report).Assembly.GetType(Wizard + "Services.ReportFromImageServices.Tools.TableItemsNormalizer", true)
+                .GetMethod("Normalize", BindingFlags.Static | BindingFlags.Public).Invoke(null, args);
+
+            var corner = normalized.Cast<object>().Single(w => (int)Get(w, "RowIndex") == 0 && (int)Get(w, "ColumnIndex") == 0);
+            Assert.Equal(1, Get(corner, "RowSpan"));
+            Assert.Equal(3, ((float[])args[1]).Length);
+        }
+
         [Fact]
         public async Task ATableThatFailsItsChecksIsAskedForAgain()
         {

@@ -147,7 +147,7 @@ internal static class TableItemsNormalizer
         {
             cell.Kind = CellKind.RowHeader;
             cell.RowSpan = cell.RowIndex + cell.RowSpan > maxHeaderRow
-                ? Math.Max(1, cell.RowSpan + (cell.RowIndex - maxHeaderRow)) 
+                ? Math.Max(1, maxHeaderRow - cell.RowIndex) 
                 : cell.RowSpan;
         }
 
