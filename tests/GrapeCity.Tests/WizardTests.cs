@@ -364,6 +364,37 @@ namespace GrapeCity.Tests
             }
         });
 
+        // A delimited CSV whose text field is quoted in double quotes and holds the separator: the data set page shows
+        // the field whole (the connection page's default qualifier).
+        [Fact]
+        public void CsvDataSetPageKeepsADoubleQuotedFieldWhole() => OnUiThread(() =>
+        {
+            var csv = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(csv, "model,type,seats\r\nA001,\"Sedan, 4 doors\",5\r\n");
+            string preview = null;
+            try
+            {
+                Drive(CreateReportUsingWizard, ToCsvDataSetPage(csv).Concat(new Func<bool>[]
+                {
+                    () =>
+                    {
+                        var w = Open("DataBindingWizard");
+                        var page = Page(w, "CsvCreateDataSetPage");
+                        if (page == null || !Button(w, "Finish").Enabled) return false;
+                        var grid = Descendants(page).OfType<DataGridView>().Single(g => g.Name == "dataGridViewPreview");
+                        preview = string.Join("|", grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText + "=" + grid.Rows[0].Cells[c.Index].FormattedValue));
+                        Press(w, "Cancel");
+                        return true;
+                    }
+                }).ToArray());
+                Assert.Equal("model=A001|type=Sedan, 4 doors|seats=5", preview);
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+        });
+
         // The Table route past its columns step: the colours step renders its preview in the machine's fonts (no "Arial"
         // here), and Finish gives a table whose header and detail cells are the chosen fields over the CSV's data set.
         [Fact]

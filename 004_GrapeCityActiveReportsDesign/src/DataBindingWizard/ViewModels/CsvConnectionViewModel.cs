@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             if(_rowDelimiters != null)
                 RowDelimiter = _rowDelimiters.Where(x => x.Value == "\r\n").Select(x => x.Key).First();
             if(_textQualifiers != null)
-                TextQualifier = _textQualifiers.Where(x => x.Value == "'").Select(x => x.Key).First();
+                TextQualifier = _textQualifiers.Where(x => x.Value == "\"").Select(x => x.Key).First();
             MergeConsecutiveColumnDelimiters = true;
             MergeConsecutiveRowDelimiters = true;
             ReadFieldsFromFirstRow = true;
