@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
             }
             catch (AIDataRegionException ex)
             {
-                // Other AIDataRegionException codes are caught here with no message shown.
+                // Other AIDataRegionException codes are shown with the general generation error header.
                 if (ex.ErrorCode == GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.ErrorCodes.AIDataRegionErrorCode.MissingCredentials)
                 {
                     // The error names the missing setting and the configuration file path; this
@@ -116,6 +116,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
                         DataBindingWizardResources.AIDataRegionMissingCredErrorDetails
                             .Replace("%PROPERTY%", ex.Description)
                             .Replace("%PATH%", defaultConfigurationProvider.ConfigPath));
+                }
+                else
+                {
+                    ShowError(DataBindingWizardResources.AIDataRegionGenerationErrorHeader, ex.Message);
                 }
             }
             catch (Exception ex)
