@@ -85,7 +85,16 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
 
             // The token only stops a render that has not started; a render already running
             // finishes, and its bitmap is dropped below if it is no longer current.
-            var bmp = await Task.Run(() => _colorsViewModel.RenderPreviewBitmap(), token);
+            var renderTask = Task.Run(() => _colorsViewModel.RenderPreviewBitmap(), token);
+            try
+            {
+                await renderTask;
+            }
+            catch (OperationCanceledException) when (token.IsCancellationRequested)
+            {
+                return;
+            }
+            var bmp = renderTask.Result;
             if (token.IsCancellationRequested)
                 return;
 
