@@ -79,14 +79,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
         }
 
         /// <summary>
-        /// A null settings object counts as multi-selection here. OnItemUpdated, however,
-        /// dereferences the settings without a null check.
+        /// A null settings object counts as multi-selection here. OnItemUpdated uses the same
+        /// rule.
         /// </summary>
         public bool IsSingleSelectionMode => _selectionSettings?.IsSingleSelection ?? false;
 
         private void OnItemUpdated(DataRegionItemViewModel item)
         {
-            if (_selectionSettings.IsSingleSelection)
+            if (IsSingleSelectionMode)
             {
                 if (item.IsSelected)
                 {
