@@ -84,6 +84,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
 			var count = _getValuesFunc().Count(x => x.Caption.StartsWith(s) && x != this);
 			if (count > 0)
 			{
+				while (_getValuesFunc().Any(x => x.Caption == s + count.ToString() && x != this))
+					count++;
 				s += count.ToString();
 			}
 			return s;

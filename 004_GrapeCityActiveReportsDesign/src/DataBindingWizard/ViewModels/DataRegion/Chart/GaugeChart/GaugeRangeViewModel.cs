@@ -128,9 +128,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
 			var name = CamelCaseConverter.Convert(field?.Name);
 			// The prefix match also counts names that only start with this one, so with "Sales"
 			// and "Sales1" present the new range becomes "Sales2".
-			var countValuesWithThisName = _getValuesFunc().Count(x => x.Name.StartsWith(name) && x != this);
+			var otherValues = _getValuesFunc().Where(x => x != this).ToList();
+			var countValuesWithThisName = otherValues.Count(x => x.Name.StartsWith(name));
 			if (countValuesWithThisName > 0)
+			{
+				while (otherValues.Any(x => x.Name == name + countValuesWithThisName.ToString()))
+					countValuesWithThisName++;
 				name += countValuesWithThisName.ToString();
+			}
 			return name;
 		}
 
