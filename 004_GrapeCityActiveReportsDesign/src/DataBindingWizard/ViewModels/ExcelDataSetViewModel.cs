@@ -234,9 +234,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
       _skipHiddenRows = false;
       _skipEmptyRows = false;
 
-      // Tokens are split on spaces, so a quoted source name that contains a space loses everything
-      // after its first word.
-      var query = initialQuery.Split(new[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+      // Tokens are split on spaces outside double quotes, so a quoted source name keeps its spaces.
+      var query = System.Text.RegularExpressions.Regex.Matches(initialQuery, "\"[^\"]*\"|\\S+").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value).ToArray();
       for (int i = 0; i < query.Length; i++)
       {
         var token = query[i];

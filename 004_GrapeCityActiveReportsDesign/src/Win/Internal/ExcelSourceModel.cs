@@ -265,9 +265,8 @@ internal class ExcelSourceModel : DataSetItem
         _skipHiddenColumns = false;
         _skipHiddenRows = false;
         _skipEmptyRows = false;
-        // Splitting on spaces means a quoted source name that contains a space is cut at the space
-        // and only its first word is kept.
-        var parameters = initialQuery.Split(new[] { " " }, System.StringSplitOptions.RemoveEmptyEntries);
+        // Tokens are split on spaces outside double quotes, so a quoted source name keeps its spaces.
+        var parameters = System.Text.RegularExpressions.Regex.Matches(initialQuery, "\"[^\"]*\"|\\S+").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value).ToArray();
         for (var index = 0; index < parameters.Length; index++)
         {
             var query = parameters[index];

@@ -690,10 +690,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_skipHiddenColumns = false;
 			_skipHiddenRows = false;
 			_skipEmptyRows = false;
-			string[] tokens = query.Split((new[]
-			{
-				" "
-			}), StringSplitOptions.RemoveEmptyEntries);
+			string[] tokens = System.Text.RegularExpressions.Regex.Matches(query, "\"[^\"]*\"|\\S+").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Value).ToArray();
 			for (int i = 0; i < tokens.Length; i++)
 			{
 				string token = tokens[i];
