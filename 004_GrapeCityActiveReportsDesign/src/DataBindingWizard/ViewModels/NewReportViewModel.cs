@@ -13,13 +13,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
         : ActiveModel
     {
         private List<NewReportButtonViewModel> _buttonsVM;
+        private NewReportButtonViewModel _selecting;
         public List<NewReportButtonViewModel> ButtonsVM => _buttonsVM;
 
         /// <summary>
         /// If nothing is selected, or the list is empty, this falls back to RdlMultiSection.
         /// </summary>
         public ReportWizardReportType ReportType
-            => _buttonsVM.FirstOrDefault(vm => vm.Selected)?.ReportType
+            => (_selecting ?? _buttonsVM.FirstOrDefault(vm => vm.Selected))?.ReportType
                ?? ReportWizardReportType.RdlMultiSection;
 
         public NewReportViewModel(IEnumerable<ReportWizardOption> reportOptions)
@@ -46,14 +47,22 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
         /// <summary>
         /// This runs before the caller sets its own Selected, so ReportType is raised while no
-        /// button may be selected. In that case it reports the fallback type.
+        /// button may be selected. While it is raised, ReportType reports the button being selected.
         /// </summary>
         private void ResetSelection(NewReportButtonViewModel current)
         {
             foreach (var viewModel in _buttonsVM)
                 if (viewModel != current && viewModel.Selected == true)
                     viewModel.Selected = false;
-            RaisePropertyChanged(nameof(ReportType));
+            _selecting = current;
+            try
+            {
+                RaisePropertyChanged(nameof(ReportType));
+            }
+            finally
+            {
+                _selecting = null;
+            }
         }
     }
 }
