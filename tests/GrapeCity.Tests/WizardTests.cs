@@ -258,6 +258,27 @@ namespace GrapeCity.Tests
             Assert.All(captionPixels, n => Assert.True(n > 10, string.Join(", ", captionPixels) + " caption pixels"));
         });
 
+        // The page settings step's Landscape then Portrait: the page turns back to the letter paper's portrait sizes.
+        [Fact]
+        public void PageSettingsPortraitAfterLandscapeTurnsThePageBack() => OnUiThread(() =>
+        {
+            var report = Drive(CreateReportUsingWizard,
+                () => { var w = Open("DataBindingWizard"); if (w == null) return false; Click(Card(w, "Page")); Press(w, "Next"); return true; },
+                () =>
+                {
+                    var w = Open("DataBindingWizard");
+                    var page = Page(w, "CommonPageSettingsPage");
+                    if (page == null) return false;
+                    Descendants(page).OfType<RadioButton>().Single(r => r.Text.StartsWith("Landscape")).Checked = true;
+                    Descendants(page).OfType<RadioButton>().Single(r => r.Text.StartsWith("Portrait")).Checked = true;
+                    Press(w, "Finish");
+                    return true;
+                });
+            var rdl = System.Xml.Linq.XDocument.Parse(Assert.IsType<PageReport>(report).ToRdlString()).Descendants().ToList();
+            Assert.Equal("Portrait", rdl.Single(e => e.Name.LocalName == "PaperOrientation").Value);
+            Assert.Equal("21.6cm", rdl.Single(e => e.Name.LocalName == "Page").Elements().Single(e => e.Name.LocalName == "Width").Value);
+        });
+
         [Fact]
         public void CsvStepRefusesAMissingFileAndCancelGivesNoReport() => OnUiThread(() =>
         {

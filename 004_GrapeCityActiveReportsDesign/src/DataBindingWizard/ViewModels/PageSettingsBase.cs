@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             }
             else
             {
-                Orientation = PaperOrientation.Protrait;
+                Orientation = PaperOrientation.Portrait;
             }
         }
         
@@ -185,7 +185,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
         /// </summary>
         public void UpdateMeasurements(PaperOrientation orientation)
         {
-            if (orientation == PaperOrientation.Protrait && Width.ToPoints() > Height.ToPoints())
+            if (orientation == PaperOrientation.Portrait && Width.ToPoints() > Height.ToPoints())
             {
                 var length = Height;
                 Height = Width;

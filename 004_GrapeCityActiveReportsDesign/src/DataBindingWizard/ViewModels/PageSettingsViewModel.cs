@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             }
             else
             {
-                Orientation = PaperOrientation.Protrait;
+                Orientation = PaperOrientation.Portrait;
             }
         }
         
