@@ -97,12 +97,18 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             foreach (var pair in _initialState)
             {
                 var savedParameter = pair.Value;
-                // A missing key means the original row was removed after the snapshot, so its
-                // saved copy is added in its place.
+                // A missing key means the original row was removed after the snapshot, so a new
+                // row with its saved values is added in its place.
                 var currentParameter = Items.FirstOrDefault(p => p == pair.Key);
                 if (currentParameter == null)
                 {
-                    Items.Add(savedParameter);
+                    Items.Add(new ParameterViewModel(_validator)
+                    {
+                        DataType = savedParameter.DataType,
+                        InputSource = savedParameter.InputSource,
+                        Name = savedParameter.Name,
+                        TestingValue = savedParameter.TestingValue
+                    });
                     continue;
                 }
 
