@@ -448,6 +448,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             {
                 case NewReport newReport:
                     Model.ReportType = newReport.ViewModel.ReportType;
+                    Model.ReportFromImageSettings = null;
                     break;
                 case SampleReportStep sampleReportStep:
                     Model.SampleReport = sampleReportStep.ViewModel.SelectedReport;
@@ -475,6 +476,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                     if (descriptor == null)
                         break;
                     // Each report gets exactly one data source, always named "DataSource1".
+                    Model.ConnectionName = null;
                     Model.DataSource = new DataSourceModel
                     {
                         DataSourceDescriptor = descriptor,
@@ -511,6 +513,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                     }
                     else if (sqlViewModel.DsViewModel != null)
                     {
+                        Model.ConnectionName = null;
                         Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(sqlViewModel.DsViewModel.ConnectionExpression?.ToString(), EncodingParameters.Quotes);
                         Model.IsIntegratedSecurity = sqlViewModel.DsViewModel is ISupportWindowsAuthentication windowsAuth && windowsAuth.IsWindowsAuth;
                     }
