@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 			if (node == null || reportsProvider?.Reports == null || string.IsNullOrWhiteSpace(id))
 				return;
 			
-			SampleReportDescriptor? descriptor = reportsProvider.Reports.FirstOrDefault(r => r.Id == id);
+			SampleReportDescriptor? descriptor = reportsProvider.Reports.Where(r => r.Id == id).Select(r => (SampleReportDescriptor?)r).FirstOrDefault();
 			
 			if(descriptor.HasValue) node.Descriptors?.Add(descriptor.Value);
 		}

@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // Only the first report with a matching id is used. An id with no matching report adds
             // nothing.
-            SampleReportDescriptor? descriptor = reportsProvider.Reports.FirstOrDefault(r => r.Id == id);
+            SampleReportDescriptor? descriptor = reportsProvider.Reports.Where(r => r.Id == id).Select(r => (SampleReportDescriptor?)r).FirstOrDefault();
             if (descriptor.HasValue)
             {
                 node.Descriptors?.Add(descriptor.Value);
