@@ -281,11 +281,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
         private void PaperSizeComboBoxSelectedValueChanged(object sender, EventArgs e)
         {
-            if (sender is ComboBox comboBox)
+            if (sender is ComboBox comboBox && comboBox.SelectedItem != null)
             {
-                // SelectedItem is dereferenced without a null check, unlike the size-source
-                // handler, so this handler expects a paper to be selected whenever the value
-                // changes. A custom paper type makes width and height editable and disables the
+                // As in the size-source handler, a change that leaves no paper selected is
+                // skipped. A custom paper type makes width and height editable and disables the
                 // orientation buttons; any named paper reverses both.
                 var isEnable = this.ViewModel.IsCustomPaperType(comboBox.SelectedItem.ToString());
                 widthTextBox.ReadOnly = !isEnable;
