@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 t.Visible = true;
                 t.Click += (x, y) => Process.Start(_manager.HelpButtonLink);
                 t.TabIndex = 105;
-                t.Margin = new Padding(t.Margin.Left, t.Margin.Top, Right + 6, t.Margin.Bottom);
+                t.Margin = new Padding(t.Margin.Left, t.Margin.Top, t.Margin.Right + 6, t.Margin.Bottom);
                 t.Dock = DockStyle.Left;
             });
             _backButton = DataWizardUiFactory.Button(DataBindingWizardResources.BackButtonCaption, t =>
