@@ -117,8 +117,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Grouping.Table
         /// </summary>
         private void UpdateSummaries()
         {
-            // Called with a null view model this would throw, since _viewModel is read without a
-            // null check.
+            // With a null view model the boxes keep their current state.
+            if (_viewModel == null)
+            {
+                return;
+            }
             _maxCheckBox.Enabled = _viewModel.IsNumericFieldType || _viewModel.IsDateFieldType; 
             _sumCheckBox.Enabled = _viewModel.IsNumericFieldType;
             _minCheckBox.Enabled = _viewModel.IsNumericFieldType || _viewModel.IsDateFieldType;
