@@ -177,14 +177,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             // Reports only while something is selected, so an empty selection never clears the
             // model.
             if (_grid.SelectedCells.Count > 0)
-                OnContentChanged(_grid.SelectedCells[0].Value?.ToString());
+                OnContentChanged(_grid.SelectedCells[0].OwningRow.Cells[0].Value?.ToString());
         }
 
         protected override void SetValueImpl(string value)
         {
             // Null leaves the selection as is. A name with no matching row also changes nothing.
             if (value == null) return;
-            if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells?[0].Value.ToString())
+            if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells?[0].OwningRow.Cells[0].Value.ToString())
             {
                 for (int i = 0; i < _grid.Rows.Count; i++) 
                 {
