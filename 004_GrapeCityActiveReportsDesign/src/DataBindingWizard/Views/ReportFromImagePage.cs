@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
         private void PaperSizeComboBoxSelectedValueChanged(object sender, EventArgs e)
         {
-            if (sender is ComboBox comboBox)
+            if (sender is ComboBox comboBox && comboBox.SelectedItem != null)
             {
                 // Only a custom paper type makes width and height editable. Orientation is
                 // disabled in that case, because it is implied by the typed dimensions.
