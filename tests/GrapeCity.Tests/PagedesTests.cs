@@ -608,6 +608,24 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// A designer action list collection on the action service keeps the service in step: a list removed from it
+        /// leaves the service, a list inserted into it joins the service.
+        /// </summary>
+        [Fact]
+        public void DesignerActionListsRemovedAndInsertedLeaveAndJoinTheService()
+        {
+            var service = (GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService)Activator.CreateInstance(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService), true);
+            var component = new Component();
+            var lists = new GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionListCollection(component, service);
+            var first = new GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList(component);
+            var second = new GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList(component);
+            lists.Add(first);
+            lists.Remove(first);
+            lists.Insert(0, second);
+            Assert.Equal(new[] { second }, service.GetComponentActions(component).Cast<object>());
+        }
+
         /// <summary>A text box's Color typed in the property grid's entry: the saved report holds the style.</summary>
         [Fact]
         public void PropertyGridSetsAStyleThatIsSaved() => OnUiThread(() =>

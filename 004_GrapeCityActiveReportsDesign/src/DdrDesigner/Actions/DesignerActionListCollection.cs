@@ -89,8 +89,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
 		/// <param name="item">The <see cref="DesignerActionList"/> object to be removed from the collection.</param>
 		public void Remove(DesignerActionList item) 
 		{
-			// InnerList.Remove does not raise OnRemove, so this path leaves the service registry
-			// unchanged for the removed list.
+			// InnerList.Remove does not raise OnRemove, so the removed list is unregistered from
+			// the service here.
+			if (this.actionListService != null && InnerList.Contains(item))
+			{
+				this.actionListService.Remove(this.component, item);
+			}
 			InnerList.Remove(item);
 		}
 
@@ -124,9 +128,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
 		/// <param name="item">The <see cref="DesignerActionList"/> object to insert into the collection.</param>
 		public void Insert(int index, DesignerActionList item) 
 		{
-			// Inserts are written straight to InnerList and are not reported to the service,
-			// unlike Add.
+			// Inserts are written straight to InnerList and then reported to the service,
+			// like Add.
 			InnerList.Insert(index, item);
+			if (this.actionListService != null)
+			{
+				this.actionListService.Add(this.component, item);
+			}
 		}
 		
 		/// <summary>
