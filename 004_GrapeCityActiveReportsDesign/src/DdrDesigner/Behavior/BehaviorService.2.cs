@@ -566,6 +566,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 						{
 							currentGlyph.Behavior.OnDragLeave(currentGlyph, EventArgs.Empty);
 						}
+						currentGlyph = null;
 						return false;
 					}
 					DragEventArgs dragEntryArgs = new DragEventArgs(e.Data, e.KeyState, point.X, point.Y, e.AllowedEffect, e.Effect);

@@ -1847,6 +1847,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                         {
                             currentGlyph.Behavior.OnDragLeave(currentGlyph, EventArgs.Empty);
                         }
+                        currentGlyph = null;
                         return false;
                     }
 
