@@ -394,7 +394,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior {
                     return selectedGlyphs;
                 }
                 if(BehaviorService.Adorners.Count == 0) {
-                    return null;
+                    return selectedGlyphs;
                 }
 
                 foreach(var adorner in BehaviorService.Adorners.Cast<Adorner>().Where(adorner => _owner.IsRootAdorner(adorner))) {

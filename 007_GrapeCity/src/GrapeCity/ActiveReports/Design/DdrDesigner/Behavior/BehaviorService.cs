@@ -466,8 +466,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             /// <summary>
             /// Root adorners are painted first over the whole client area. The others are painted
             /// after clipping to the sections panel client area. Adorners are visited from the last
-            /// index to the first, so index 0 ends up on top. Returns null when there are no
-            /// adorners, and an empty collection when repainting is disabled.
+            /// index to the first, so index 0 ends up on top. Returns an empty collection when there
+            /// are no adorners or repainting is disabled.
             /// </summary>
             private GlyphCollection Paint(Graphics graphics, Rectangle clipRectangle)
             {
@@ -479,7 +479,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                     graphics.FillRectangle(SystemBrushes.Control, clipRectangle);
                     return SelectedGlyphs;
                 }
-                if (BehaviorService.Adorners.Count == 0) { return null; }
+                if (BehaviorService.Adorners.Count == 0) { return SelectedGlyphs; }
 
                 foreach (var adorner in BehaviorService.Adorners.Cast<Adorner>().Where(ci => _owner.IsRootAdorner(ci)))
                 {
