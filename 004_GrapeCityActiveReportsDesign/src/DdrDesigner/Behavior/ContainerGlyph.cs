@@ -94,11 +94,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                 try
                 {
                     pe.Graphics.TranslateTransform(Bounds.Left, Bounds.Top);
-                    // The grid is sized from the clip rectangle's size but drawn from the glyph
+                    // The grid is sized from the glyph bounds and drawn from the glyph
                     // origin after the translation.
                     DesignerUtilities.DrawGrid(
                         pe.Graphics,
-                        new Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height),
+                        new Rectangle(0, 0, Bounds.Width, Bounds.Height),
                         _designer.ReportDesigner,
                         DesignerUtilities.GetBackgroundColor(_designer), _designer.ConversionService, DesignerUtilities.NeedsMajorLines(_designer.Component));
                 }

@@ -107,9 +107,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 						// The grid is drawn in glyph-local coordinates starting at the item's
 						// top-left corner, so grid lines start at the item's own origin.
 						pe.Graphics.TranslateTransform(this.Bounds.Left, this.Bounds.Top);
-						// The grid covers the clip rectangle's size rather than the item's, so it
-						// spans the whole repainted area.
-						ReportDesignHelpers.DrawGrid(pe.Graphics, new Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height),
+						// The grid covers the item's own size, whatever the clip rectangle.
+						ReportDesignHelpers.DrawGrid(pe.Graphics, new Rectangle(0, 0, this.Bounds.Width, this.Bounds.Height),
 							this._designer.ReportDesigner, ReportDesignHelpers.GetBackgroundColor(this._designer), this._designer.ConversionService,
 							ReportDesignHelpers.NeedsMajorLines(this._designer.Component));
 					}
