@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 					return HitResult.Nothing;
 				}
 
-				if (ControlIsBound)
+				if (ControlIsBound || !DesignerUtilities.IsFixedSizeApplicable(_designer.ReportItem))
 				{
 					return HitResult.Nothing;
 				}

@@ -795,7 +795,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				if (!_fixedSizeGlyph.IsFPL)
 					return HitResult.Nothing;
 
-				if (ControlIsBound)
+				if (ControlIsBound || !ReportDesignHelpers.IsFixedSizeApplicable(_designer.ReportItem))
 					return HitResult.Nothing;
 
 				CalculateGeometry();
