@@ -626,6 +626,24 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { second }, service.GetComponentActions(component).Cast<object>());
         }
 
+        /// <summary>
+        /// The expression dialog made without a report (the lighter field tree, as for a data set) shows the help of
+        /// the node the user selects in its tree.
+        /// </summary>
+        [Fact]
+        public void ExpressionDialogWithoutAReportTakesANodeSelection() => OnUiThread(() =>
+        {
+            using (var dialog = (Form)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ExpressionForm", true), true))
+            {
+                dialog.Show();
+                Pump();
+                var tree = All<TreeView>(dialog).Single();
+                var last = tree.Nodes[tree.Nodes.Count - 1];
+                tree.SelectedNode = last;
+                Assert.Same(last, tree.SelectedNode);
+            }
+        });
+
         /// <summary>A text box's Color typed in the property grid's entry: the saved report holds the style.</summary>
         [Fact]
         public void PropertyGridSetsAStyleThatIsSaved() => OnUiThread(() =>

@@ -160,7 +160,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
     /// This lighter tree has no parameters, constants, data sets or theme. It relies on _dataSet
     /// for fields and ignores the report.
     /// </summary>
-    internal void Initialize() => PopulateFieldsTree();
+    internal void Initialize()
+    {
+      PopulateFieldsTree();
+      PopulateExpressionHelper();
+    }
 
     internal void Initialize(IDataSet dataSet)
     {

@@ -226,6 +226,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
         internal void Initialize()
         {
             PopulateFieldsTree();
+            PopulateExpressionHelper();
         }
         internal void Initialize(IDataSet dataset)
         {
