@@ -505,12 +505,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 		private void OnFontSizeChanged(object sender, EventArgs e)
 		{
 			GrapeCity.ActiveReports.PageReportModel.Length length;
-			// SelectedItem is null when the selection is cleared, and the size then becomes
-			// Length.Empty.
+			// SelectedItem is null when the selection is cleared, and the size then stays as
+			// it is.
 			if (listFontSizes.SelectedItem != null)
 				length = (GrapeCity.ActiveReports.PageReportModel.Length)listFontSizes.SelectedItem;
 			else
-				length = GrapeCity.ActiveReports.PageReportModel.Length.Empty;
+				return;
 
 			// A re-selection of the same size is not counted as a change.
 			if (length != EditedFont.Size)

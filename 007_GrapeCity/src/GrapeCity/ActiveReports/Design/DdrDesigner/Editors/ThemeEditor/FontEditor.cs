@@ -428,8 +428,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 
 		private void OnFontSizeChanged(object sender, EventArgs e)
 		{
-			// A cleared selection stores an empty length, not null.
-			Length size = this.listFontSizes.SelectedItem != null ? (Length)this.listFontSizes.SelectedItem : Length.Empty;
+			// A cleared selection keeps the size as it is, e.g. a typed 13pt.
+			if (this.listFontSizes.SelectedItem == null) return;
+			Length size = (Length)this.listFontSizes.SelectedItem;
 			if (size != this.EditedFont.Size) _isDirty = true;
 
 			this.EditedFont.Size = (string)size;
