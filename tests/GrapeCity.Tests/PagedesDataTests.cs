@@ -309,6 +309,38 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// The JSON and XML data set step's query tree, bound to another model that has loaded the same schema, holds that
+        /// schema's nodes once.
+        /// </summary>
+        [Fact]
+        public void QueryTreeBoundToAnotherLoadedModelHoldsItsNodesOnce() => OnUiThread(() =>
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var library = typeof(PageReport).Assembly;
+            var schemaModel = "GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.";
+            var column = Activator.CreateInstance(library.GetType(schemaModel + "Column", true), "name", typeof(string), false);
+            var columns = Array.CreateInstance(column.GetType(), 1);
+            columns.SetValue(column, 0);
+            var table = Activator.CreateInstance(library.GetType(schemaModel + "Table", true),
+                Activator.CreateInstance(library.GetType(schemaModel + "DbName", true), "root", null), Enum.Parse(library.GetType(schemaModel + "TableType", true), "Table"), columns);
+            var tables = Array.CreateInstance(table.GetType(), 1);
+            tables.SetValue(table, 0);
+            var schema = Activator.CreateInstance(library.GetType(schemaModel + "DataSchema", true), tables, Array.CreateInstance(library.GetType(schemaModel + "ForeignKey", true), 0));
+            using (var editor = (Control)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Controls.TreeQueryEditorControl", true), true))
+            {
+                var viewModel = editor.GetType().GetProperty("ViewModel", any);
+                foreach (var load in new[] { 1, 2 })
+                {
+                    var model = Activator.CreateInstance(viewModel.PropertyType, true);
+                    model.GetType().GetMethod("LoadSchema", any, null, new[] { schema.GetType() }, null).Invoke(model, new[] { schema });
+                    viewModel.SetValue(editor, model);
+                }
+                var tree = Descendants(editor).OfType<TreeView>().Single();
+                Assert.Equal(new[] { "root" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            }
+        });
+
+        /// <summary>
         /// Job 4: the preview tab makes the viewer, whose own licence check refuses it (in the program the process ends
         /// there); the report's run is refused by the page report's check too. Behind both, what the preview does with
         /// the designed report (CorePreview.LoadReport: a PageReport read from the designer's RDL in the report's folder,

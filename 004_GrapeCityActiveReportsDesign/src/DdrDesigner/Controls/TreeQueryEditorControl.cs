@@ -158,7 +158,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
             {
                 _waitPanel.Visible = false;
                 jsonTree.Visible = true;
-                // Nodes are appended to whatever the tree already holds; nothing here clears them.
+                // Nodes from any earlier load are cleared before the tree is filled again.
+                jsonTree.Nodes.Clear();
                 PopulateTree(jsonTree.Nodes, _viewModel.Fields);
                 jsonTree.ExpandAll();
                 jsonTree.Enabled = true;
@@ -275,9 +276,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
             {
                 e.Cancel = true;
             }
-            // The flag is set even when the collapse is cancelled, so the next AfterSelect is
-            // always skipped.
-            _afterCollapse = true;
+            // The flag is set only when the collapse hides the selected node, because only then
+            // does the tree move the selection and raise AfterSelect.
+            _afterCollapse = !e.Cancel && IsInsideBranch(jsonTree.SelectedNode, e.Node);
+        }
+
+        private static bool IsInsideBranch(TreeNode node, TreeNode branch)
+        {
+            for (var n = node?.Parent; n != null; n = n.Parent)
+            {
+                if (n == branch)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private void jsonTree_AfterCheck(object sender, TreeViewEventArgs e)

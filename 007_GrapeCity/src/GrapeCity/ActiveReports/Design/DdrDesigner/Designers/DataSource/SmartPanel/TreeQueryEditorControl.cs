@@ -219,9 +219,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				}
 			}
 
-			// Set on every collapse attempt, even a cancelled one, so the next AfterSelect is
-			// always skipped once.
-			_afterCollapse = true;
+			// Set only when the collapse hides the selected node, because only then does the
+			// tree move the selection and raise AfterSelect.
+			_afterCollapse = !e.Cancel && IsInsideBranch(jsonTree.SelectedNode, e.Node);
+		}
+
+		private static bool IsInsideBranch(TreeNode node, TreeNode branch)
+		{
+			for (var n = node?.Parent; n != null; n = n.Parent)
+			{
+				if (n == branch)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		private void jsonTree_AfterCheck(object sender, TreeViewEventArgs e)
