@@ -335,6 +335,37 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// A banded list's detail band with an apply-parameters action whose first parameter has no value and the default
+        /// type (written as an empty element), written and read back: both parameters come back as they were.
+        /// </summary>
+        [Fact]
+        public void BandedListBandReadsBackAnEmptyApplyParameter() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = Host(designer);
+                ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new object[0]);
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true)));
+                Pump();
+                var list = Body(designer).ReportItems.OfType<CustomReportItem>().Single();
+                var band = Get(Get(host.GetDesigner(list), "BandedListComponent"), "Detail");
+                var apply = new ApplyParametersAction();
+                apply.Parameters.Add(new ApplyParameter { Name = "A", Value = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.EmptyString });
+                apply.Parameters.Add(new ApplyParameter { Name = "B", Value = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=1") });
+                band.GetType().GetProperty("Action").SetValue(band, new GrapeCity.ActiveReports.PageReportModel.Action { ApplyParameters = apply });
+                var text = new StringWriter();
+                using (var writer = System.Xml.XmlWriter.Create(text, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                    Call(band, "WriteXml", writer);
+                var reader = new System.Xml.XmlTextReader(new StringReader(text.ToString()));
+                reader.MoveToContent();
+                Call(band, "ReadXml", reader);
+                var read = ((GrapeCity.ActiveReports.PageReportModel.Action)Get(band, "Action")).ApplyParameters.Parameters;
+                Assert.Equal(new[] { "A:", "B:=1" }, read.Select(p => p.Name + ":" + p.Value));
+            }
+        });
+
+        /// <summary>
         /// The property grid's Value editor on a text box opens the designer's expression dialog with the box's
         /// expression; the field Make picked in its tree (its helper grid shows what it holds for the field), Replace, OK:
         /// the box's value is the field.

@@ -560,6 +560,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 					Name = reader.GetAttribute("Name")
 				};
 				var localName = reader.LocalName;
+				if (reader.IsEmptyElement)
+					return parameter;
 				while (reader.Read())
 				{
 					if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == localName)
@@ -672,6 +674,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 				var slicer = new Slicer();
 				slicer.Name = reader.GetAttribute("Name");
 				var localName = reader.LocalName;
+				if (reader.IsEmptyElement)
+					return slicer;
 				while (reader.Read())
 				{
 					if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == localName)

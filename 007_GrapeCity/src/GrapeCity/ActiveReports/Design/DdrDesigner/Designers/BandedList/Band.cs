@@ -681,6 +681,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
             var value = new ApplyParameter();
             value.Name = xmlTextReader.GetAttribute("Name");
             var name = xmlTextReader.LocalName;
+            if (xmlTextReader.IsEmptyElement) return value;
 
             while (xmlTextReader.Read())
             {
@@ -819,6 +820,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
             var value = new Slicer();
             value.Name = xmlTextReader.GetAttribute("Name");
             var name = xmlTextReader.LocalName;
+            if (xmlTextReader.IsEmptyElement) return value;
 
             while (xmlTextReader.Read())
             {
