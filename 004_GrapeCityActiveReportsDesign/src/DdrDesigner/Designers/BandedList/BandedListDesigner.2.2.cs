@@ -818,7 +818,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 					newHeight = ConversionService.ToGridSize(new DesignSize(default(Length), newHeight)).Height;
 					newWidth = ConversionService.ToGridSize(new DesignSize(newWidth, default(Length))).Width;
 
-					if (ComponentLeft + ComponentWidth < newWidth)
+					if (ComponentWidth < newWidth)
                     {
                         ComponentSize = new DesignSize(newWidth, ComponentHeight);
                         needUpdateParent = true;

@@ -1695,7 +1695,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 				width = ConversionService.ToGridSize(new DesignSize(width, new Length())).Width;
 
 				bool isChanged = false;
-				if (ComponentLeft + ComponentWidth < width)
+				if (ComponentWidth < width)
 				{
 					ComponentSize = new DesignSize(width, ComponentHeight);
 					isChanged = true;
