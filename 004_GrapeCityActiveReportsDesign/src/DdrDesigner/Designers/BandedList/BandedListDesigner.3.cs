@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                 newHeight = ConversionService.ToGridSize(new DesignSize(new Length(), newHeight)).Height;
                 newWidth = ConversionService.ToGridSize(new DesignSize(newWidth, new Length())).Width;
                 //last component can increase band
-                if (ComponentLeft + ComponentWidth < newWidth)
+                if (ComponentWidth < newWidth)
                 {
                     // The list only widens here and never narrows; only a child reaching past the
                     // current right edge changes its size.
@@ -162,8 +162,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
         private bool IsBandStyleDesigner(object component)
         {
             // Matches by reference, so only a style designer owned by one of this list's bands
-            // counts. This requires _bands to be non-null.
-            return component is StyleDesigner styleDesigner && _bands.Any(b => ReferenceEquals(b.BandDescriptor.StyleDesigner, styleDesigner));
+            // counts. Before the bands are built, nothing matches.
+            return component is StyleDesigner styleDesigner && _bands != null && _bands.Any(b => ReferenceEquals(b.BandDescriptor.StyleDesigner, styleDesigner));
         }
 
         #region Band Styles

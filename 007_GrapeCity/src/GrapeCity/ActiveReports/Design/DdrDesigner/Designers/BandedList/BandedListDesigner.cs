@@ -1800,8 +1800,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 			var styleDesigner = obj as StyleDesigner;
 
 			// True when the changed object is the style designer of one of this list's band
-			// descriptors. Such changes must re-serialize the list.
-			return styleDesigner != null && Enumerable.Any(_bands, by => ReferenceEquals(by.BandDescriptor.StyleDesigner, styleDesigner));
+			// descriptors. Such changes must re-serialize the list. Before the bands are built,
+			// nothing matches.
+			return styleDesigner != null && _bands != null && Enumerable.Any(_bands, by => ReferenceEquals(by.BandDescriptor.StyleDesigner, styleDesigner));
 		}
 
 		#endregion
