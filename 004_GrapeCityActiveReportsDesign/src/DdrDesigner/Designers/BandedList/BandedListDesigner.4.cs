@@ -488,7 +488,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
         {
             foreach (Group g in groupsToBeDeleted)
             {
-                foreach (ReportItem ri in g.Header.ReportItems.Concat(g.Footer.ReportItems).ToList())
+                IEnumerable<ReportItem> bandItems = Enumerable.Empty<ReportItem>();
+                if (g.Header != null)
+                    bandItems = bandItems.Concat(g.Header.ReportItems);
+                if (g.Footer != null)
+                    bandItems = bandItems.Concat(g.Footer.ReportItems);
+                foreach (ReportItem ri in bandItems.ToList())
                 {
                     DesignerHelper.RemoveLocalizedResources(ri);
                 }
