@@ -50,6 +50,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 						(e.AllowedEffect & (DragDropEffects.Copy | DragDropEffects.Move)) > 0))
 					{
 						base.OnDragDrop(glyph, e);
+						return;
 					}
 
 					// Handles report-data drops (fields, data sets, images) when no glyphs are
@@ -149,7 +150,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 				ISchemaField schemaField = null;
 				// The first navigator node is taken as the field. If it is not a schema field, the
 				// value is set to an empty expression.
-				if (dataSet != null || dataObjectNavigator.Nodes.Count > 0)
+				if (dataObjectNavigator.Nodes.Count > 0)
 				{
 					schemaField = dataObjectNavigator.Nodes[0].GetObject() as ISchemaField;
 				}

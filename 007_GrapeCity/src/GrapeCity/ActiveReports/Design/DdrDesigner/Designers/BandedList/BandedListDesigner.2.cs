@@ -1040,6 +1040,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                     {
                         //pipe is broken, kill it
                         base.OnDragDrop(g, e);
+                        return;
                     }
 
                     if (DragDrop.DataObjectNavigator != null && DragDrop.Glyphs == null &&
@@ -1144,10 +1145,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                 ExpressionInfo expr = ExpressionInfo.FromString(String.Empty);
                 IDataSet dataset = navigator.GetObject() as IDataSet;
                 SchemaField field = null;
-                if (dataset != null || navigator.Nodes.Count > 0)
+                if (navigator.Nodes.Count > 0)
                 {
-                    // Only the first node is used. If a dataset is returned and there are no
-                    // nodes, this throws.
+                    // Only the first node is used.
                     field = navigator.Nodes[0].GetObject() as SchemaField;
                 }
 
