@@ -328,6 +328,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 				}
 			}
 
+			if (itemDesigner == null)
+				return true;
+
 			Tools.DesignSize size = new(itemDesigner.ComponentWidth, itemDesigner.ComponentHeight);
 
 			BandedListDesigner bandedListDesigner = host.GetDesigner(Component) as BandedListDesigner;
