@@ -260,9 +260,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 			var host = _bandedListComponent.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
 			var riDesigner = host.GetDesigner(ri) as ReportItemDesigner;
 
-			// A null item is rejected; otherwise the item is rejected only when both its type and
-			// its designer's type are refused.
-			if (ri == null || (!CanAccept(ri.GetType()) && (riDesigner == null || !CanAccept(riDesigner.GetType()))))
+			// A null item or an item without a designer is rejected; otherwise the item is rejected
+			// when either its type or its designer's type is refused.
+			if (ri == null || riDesigner == null || !CanAccept(ri.GetType()) || !CanAccept(riDesigner.GetType()))
 				return false;
 
 			var container = ri as IRdlContainer;

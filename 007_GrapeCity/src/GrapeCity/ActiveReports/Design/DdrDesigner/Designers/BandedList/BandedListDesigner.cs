@@ -399,15 +399,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 
 		public bool CanAccept(ReportItem reportItem)
 		{
-			// Precondition: the component is sited, and the item has a designer once it gets past
-			// the null check. The size check below dereferences the designer without testing it.
+			// Precondition: the component is sited. An item without a designer is refused, as the
+			// size check below needs the designer.
 			IDesignerHost host = _bandedListComponent.Site.GetService(typeof (IDesignerHost)) as IDesignerHost;
 
 			ReportItemDesigner designer = host.GetDesigner(reportItem) as ReportItemDesigner;
 
-			// Refused only when both the item's type and its designer's type fail the check, so a
-			// table of contents item is refused through either route.
-			if (reportItem == null || (!CanAccept(reportItem.GetType()) && (designer == null || !CanAccept(designer.GetType()))))
+			// Refused when either the item's type or its designer's type fails the check, so a
+			// table of contents item is refused whatever its designer.
+			if (reportItem == null || designer == null || !CanAccept(reportItem.GetType()) || !CanAccept(designer.GetType()))
 			{
 				return false;
 			}
