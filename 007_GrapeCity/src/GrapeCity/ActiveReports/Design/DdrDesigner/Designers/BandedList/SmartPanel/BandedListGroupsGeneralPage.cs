@@ -354,6 +354,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
                 {
                     _typedValueParentGroup.ValueChanged -= OnValueChanged;
                 }
+                DetachGroupExpressionsEvents();
 
                 base.Dispose(disposing);
             }
