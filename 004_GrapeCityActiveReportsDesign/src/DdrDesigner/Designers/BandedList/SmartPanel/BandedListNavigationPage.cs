@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
     /// <summary>
     /// Wraps the document map label and bookmark editor, filling the whole page.
     /// </summary>
-    internal sealed class BandedListNavigationPage : BandedListPageBase
+    internal sealed partial class BandedListNavigationPage : BandedListPageBase
     {
         private Services.UI.DesignerActionUI.Controls.DocumentMapLabelAndBookmarkId _navigationEditor;
 
