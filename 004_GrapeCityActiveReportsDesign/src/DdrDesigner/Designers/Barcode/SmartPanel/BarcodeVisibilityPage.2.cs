@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.SmartPanel
 {
-	internal class BarcodeVisibilityPage : BarcodePageBase
+	internal partial class BarcodeVisibilityPage : BarcodePageBase
 	{
 		public BarcodeVisibilityPage(BarcodeDesigner barcode) : base(barcode, "Visibility_Panel")
 		{
