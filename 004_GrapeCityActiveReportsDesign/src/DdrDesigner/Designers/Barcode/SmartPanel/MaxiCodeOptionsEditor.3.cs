@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.SmartPanel
 {
-	internal sealed class MaxiCodeOptionsEditor : TableLayoutContainer
+	internal sealed partial class MaxiCodeOptionsEditor : TableLayoutContainer
 	{
 		public MaxiCodeOptionsEditor(IServiceProvider serviceProvider, object value, bool smartPanel)
 			: base(serviceProvider, value, false, 1, 1)
