@@ -492,15 +492,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
                     result = dataPoint.DataValues[index];
                 }
 
-                // A new value starts as an empty Object-typed expression and is appended at the
-                // end of DataValues.
+                // A new value starts as an empty Object-typed expression. Such values are appended
+                // at the end of DataValues until the requested index exists.
                 if (result == null && createIfNotExists)
                 {
-                    DataValue newDataValue = new DataValue();
-                    newDataValue.Value = ExpressionInfo.Parse("", ExpressionResultType.Object);
+                    while (dataPoint.DataValues.Count <= index)
+                    {
+                        DataValue newDataValue = new DataValue();
+                        newDataValue.Value = ExpressionInfo.Parse("", ExpressionResultType.Object);
 
-                    int valuesIndex = dataPoint.DataValues.Add(newDataValue);
-                    result = dataPoint.DataValues[valuesIndex];
+                        dataPoint.DataValues.Add(newDataValue);
+                    }
+
+                    result = dataPoint.DataValues[index];
                 }
             }
 

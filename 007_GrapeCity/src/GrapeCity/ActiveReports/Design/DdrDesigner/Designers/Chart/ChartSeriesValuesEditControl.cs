@@ -429,19 +429,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 			if (dataPoint != null)
 			{
 
-				// Only slots that already exist are read. A missing index is not padded; a single
-				// value is appended instead, so a write to index 2 on an empty point lands at
-				// index 0.
+				// Only slots that already exist are read. A missing index is padded with empty
+				// values, so a write to index 2 on an empty point lands at index 2.
 				if (dataPoint.DataValues.Count > index)
 				{
 					dataValue = dataPoint.DataValues[index];
 				}
 				if (dataValue == null && createIfNotFound)
 				{
-					DataValue newDataValue = new DataValue();
-					newDataValue.Value = ExpressionInfo.Parse("", ExpressionResultType.Variant);
-					int indexNewValue = dataPoint.DataValues.Add(newDataValue);
-					dataValue = dataPoint.DataValues[indexNewValue];
+					while (dataPoint.DataValues.Count <= index)
+					{
+						DataValue newDataValue = new DataValue();
+						newDataValue.Value = ExpressionInfo.Parse("", ExpressionResultType.Variant);
+						dataPoint.DataValues.Add(newDataValue);
+					}
+					dataValue = dataPoint.DataValues[index];
 				}
 			}
 
