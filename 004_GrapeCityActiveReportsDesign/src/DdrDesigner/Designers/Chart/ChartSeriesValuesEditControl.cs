@@ -448,10 +448,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 				}
 				if ((result == null) & createIfNotExists)
 				{
+				    while (dataPoint.DataValues.Count <= dataValueIndex)
+				    {
 				    DataValue dataValue = new DataValue();
 				    dataValue.Value = Enterprise.Data.Expressions.ExpressionInfo.FromString(string.Empty, Enterprise.Data.Expressions.ExpressionResultType.Auto);
-				    Int32 index = dataPoint.DataValues.Add(dataValue);
-					result = dataPoint.DataValues[index];
+				    dataPoint.DataValues.Add(dataValue);
+				    }
+					result = dataPoint.DataValues[dataValueIndex];
 				}
 			}
 			return result;
