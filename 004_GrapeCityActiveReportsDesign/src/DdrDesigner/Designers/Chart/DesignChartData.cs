@@ -141,10 +141,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
             {
                 throw new ArgumentOutOfRangeException("currentIndex");
             }
-            // newIndex may equal Count, because the item is removed before it is inserted again.
+            // newIndex may equal Count to mean the end; it then becomes the last index, because the
+            // item is removed before it is inserted again.
             if (newIndex < 0 || newIndex > Count)
             {
                 throw new ArgumentOutOfRangeException("newIndex");
+            }
+            if (newIndex == Count)
+            {
+                newIndex = Count - 1;
             }
             var item = InnerList[currentIndex];
             // A null slot is left in place and nothing is raised.

@@ -159,6 +159,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
                 throw new ArgumentOutOfRangeException("currentIndex");
             if (newIndex < 0 || newIndex > Count)
                 throw new ArgumentOutOfRangeException("newIndex");
+            if (newIndex == Count)
+                newIndex = Count - 1;
 
             object value = InnerList[currentIndex];
             if (value == null)
