@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 			{
 				throw new ArgumentOutOfRangeException("currentIndex");
 			}
-			if (newIndex < 0 || newIndex > Count)
+			if (newIndex < 0 || newIndex >= Count)
 			{
 				throw new ArgumentOutOfRangeException("newIndex");
 			}

@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 				return;
 			if (currentIndex < 0 || currentIndex >= Count)
 				throw new ArgumentOutOfRangeException("currentIndex");
-			if (newIndex < 0 || newIndex > Count)
+			if (newIndex < 0 || newIndex >= Count)
 				throw new ArgumentOutOfRangeException("newIndex");
 			object item = InnerList[currentIndex];
 			if (item == null)
