@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 	/// <summary>
 	/// Represents 3D Chart Designer smart panel page.
 	/// </summary>
-	internal class ChartAppearance3DEffectPage : ChartPageBase
+	internal partial class ChartAppearance3DEffectPage : ChartPageBase
 	{
 		private ChildPanelHeadingLabel _headingLabel;
 		private CheckBoxEx _checkBoxUse3D;
