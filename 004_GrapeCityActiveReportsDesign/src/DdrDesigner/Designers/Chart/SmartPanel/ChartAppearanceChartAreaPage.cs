@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 	/// <summary>
 	/// Represents the ChartArea panel of the Chart Appearance smart panel.
 	/// </summary>
-	internal class ChartAppearanceChartAreaPage : ChartPageBase
+	internal partial class ChartAppearanceChartAreaPage : ChartPageBase
 	{
 		/// <summary>
 		/// Both editors act on the chart through ChartDesigner.StyleDesigner; this page only hosts
