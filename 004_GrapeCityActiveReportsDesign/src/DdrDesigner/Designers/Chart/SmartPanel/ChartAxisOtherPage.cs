@@ -170,11 +170,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
         }
 
         /// <summary>
-        /// Reads the reference line fields without an IsXAxis check, so on the category axis they
-        /// are null when this runs.
+        /// Checks IsXAxis before reading the reference line fields, because on the category axis
+        /// they are null when this runs.
         /// </summary>
         private void UpdateReferenceLineControls()
         {
+            if (IsXAxis)
+                return; // Reference line is not available for x-axis.
+
             ReferenceLineWrapper referenceLineWrapper = new ReferenceLineWrapper(Chart, SelectedAxis.ReferenceLine);
 
             _referenceLineValue.ComponentProperty = ComponentProperty.Create(referenceLineWrapper, "Value");
