@@ -80,10 +80,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
         {
             get
             {
-                // The XOR flips the answer for Column and Line charts, where the category axis
-                // runs along the bottom: for example, a Column chart's category axis gives true ^
-                // true = false.
-                return ((Chart.Type == ChartType.Column || Chart.Type == ChartType.Line) ^ _isCategoryAxis);
+                // The XOR flips the answer for Bar charts, where the value axis runs along the
+                // bottom: for example, a Column chart's category axis gives false ^ true = true.
+                return ((Chart.Type == ChartType.Bar) ^ _isCategoryAxis);
             }
         }
 
