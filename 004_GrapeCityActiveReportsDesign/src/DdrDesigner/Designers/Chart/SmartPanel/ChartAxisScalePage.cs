@@ -100,10 +100,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
         {
             // Bind the controls of current page to the member of selected axis.
             _typedValueMinimum.ComponentProperty = ComponentProperty.Create(SelectedAxis, "Min");
-            // Scalar is not rebound here, so the numeric editor keeps the axis it was created
-            // with.
+            // Scalar is rebound as well, so the numeric editor follows the selected axis.
             _typedValueMaximum.ComponentProperty = ComponentProperty.Create(SelectedAxis, "Max");
             _typedValueLogarithmic.ComponentProperty = ComponentProperty.Create(SelectedAxis, "LogScale");
+            if (IsXAxis)
+            {
+                _typedValueNumeric.ComponentProperty = ComponentProperty.Create(SelectedAxis, "Scalar");
+            }
         }
     }
 }

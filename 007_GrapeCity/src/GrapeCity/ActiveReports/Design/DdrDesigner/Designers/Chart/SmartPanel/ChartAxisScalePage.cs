@@ -57,11 +57,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
         protected override void OnSelectedAxisChanged()
         {
-            // The numeric editor is not rebound here, so on an X axis page it stays on the axis
-            // given at construction.
+            // On an X axis page the numeric editor is rebound as well, so it follows the selected
+            // axis.
             _typedValueMinimum.ComponentProperty = ComponentProperty.Create(SelectedAxis, "Min");
             _typedValueMaximum.ComponentProperty = ComponentProperty.Create(SelectedAxis, "Max");
             _typedValueLogarithmic.ComponentProperty = ComponentProperty.Create(SelectedAxis, "LogScale");
+            if (IsXAxis)
+                _typedValueNumeric.ComponentProperty = ComponentProperty.Create(SelectedAxis, "Scalar");
         }
     }
 }
