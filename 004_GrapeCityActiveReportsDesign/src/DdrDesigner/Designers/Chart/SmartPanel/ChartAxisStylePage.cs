@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
     /// <summary>
     /// Line-style page for an axis: the border style and the end cap.
     /// </summary>
-    internal sealed class ChartAxisStylePage : ChartAxisPageBase
+    internal sealed partial class ChartAxisStylePage : ChartAxisPageBase
     {
         // The UI components, which will be shown on the page;
         private StyleBorderEditor _axisStyleEditor;
