@@ -54,7 +54,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
         {
             get
             {
-                return _childPanel.WizardGroup.CurrentStep.Page.UserContext;
+                var step = _childPanel.WizardGroup.CurrentStep;
+                return step != null ? step.Page.UserContext : Guid.Empty;
             }
         }
     }

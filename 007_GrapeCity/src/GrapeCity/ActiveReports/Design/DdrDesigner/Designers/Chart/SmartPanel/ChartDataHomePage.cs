@@ -56,6 +56,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
             }
         }
 
-        public override Guid UserContext => _childPanel.WizardGroup.CurrentStep.Page.UserContext;
+        public override Guid UserContext => _childPanel.WizardGroup.CurrentStep?.Page.UserContext ?? Guid.Empty;
     }
 }
