@@ -241,12 +241,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
             }
 
             /// <summary>
-            /// The Visible toggle only switches the other fields on or off; it raises no component
-            /// change here.
+            /// The Visible toggle switches the other fields on or off and raises a component
+            /// change.
             /// </summary>
             private void OnUIControlChangedHandler(object sender, EventArgs e)
             {
                 SetEnabled();
+                if (_isInitialized)
+                {
+                    RaiseComponentChanged();
+                }
             }
 
             private bool IsChartSeriesValid
