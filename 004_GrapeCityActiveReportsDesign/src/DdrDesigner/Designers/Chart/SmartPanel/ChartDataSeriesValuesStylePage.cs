@@ -57,8 +57,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
                 _borderEditor.RebindStyle(new StyleDesigner(new Style(), Chart) { Site = Chart.Site });
                 _fillEditor.RebindStyle(new StyleDesigner(new Style(), Chart) { Site = Chart.Site });
             }
-            else if (_ownerList.SelectedChartSeries.DataPoints != null &&
-                     _ownerList.SelectedChartSeries.DataPoints.Count > 0)
+            else
             {
                 DesignDataPointCollection dataPoints = _ownerList.SelectedChartSeries.DataPoints;
                 StyleDesigner styleDesigner = new StyleDesigner(

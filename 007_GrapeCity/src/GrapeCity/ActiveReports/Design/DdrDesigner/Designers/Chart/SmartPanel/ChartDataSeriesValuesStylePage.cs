@@ -80,29 +80,24 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 				localStyle.Site = Chart.Site;
 				_fillEditor.RebindStyle(localStyle);
 			}
-			else if(_ownerList.SelectedChartSeries.DataPoints!=null)
+			else
 			{
-				// A series with no data points leaves the editors bound to whatever they showed
-				// before.
-				if (_ownerList.SelectedChartSeries.DataPoints.Count > 0)
-				{
-					var dataPointCollection = _ownerList.SelectedChartSeries.DataPoints;
+				var dataPointCollection = _ownerList.SelectedChartSeries.DataPoints;
 
-					// Both editors share the first data point's style, so border and fill edits
-					// land on that one style object.
-					var localStyle = new StyleDesigner(dataPointCollection != null && dataPointCollection.Count > 0 ? dataPointCollection[0].Style : new Style(), Chart);
-					localStyle.Site = Chart.Site;
-					// A new color editor is built so the border color reads and writes the
-					// selected series' data points rather than the chart-only wrapper made at
-					// startup.
-					this._borderColorEditor = new TypedValueEditor(this.ServiceProvider,
-						LayoutStyle.LabelAbove,
-						CommonSmartPanel.BorderColorLabel,
-						new DataPointWrapper(this.Chart, _ownerList.SelectedChartSeries.DataPoints),
-						"BorderLineColor");
-					_borderEditor.RebindStyle(localStyle, _borderColorEditor);
-					_fillEditor.RebindStyle(localStyle);
-				}
+				// Both editors share the first data point's style, so border and fill edits
+				// land on that one style object.
+				var localStyle = new StyleDesigner(dataPointCollection != null && dataPointCollection.Count > 0 ? dataPointCollection[0].Style : new Style(), Chart);
+				localStyle.Site = Chart.Site;
+				// A new color editor is built so the border color reads and writes the
+				// selected series' data points rather than the chart-only wrapper made at
+				// startup.
+				this._borderColorEditor = new TypedValueEditor(this.ServiceProvider,
+					LayoutStyle.LabelAbove,
+					CommonSmartPanel.BorderColorLabel,
+					new DataPointWrapper(this.Chart, _ownerList.SelectedChartSeries.DataPoints),
+					"BorderLineColor");
+				_borderEditor.RebindStyle(localStyle, _borderColorEditor);
+				_fillEditor.RebindStyle(localStyle);
 			}
 		}
 
