@@ -62,10 +62,10 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 while (iterator.MoveNext())
                 {
                     T current = iterator.Current;
-                    // The matched member itself is not added to the map. A second request for it
-                    // continues past it instead of finding it, which ends in the exception below.
+                    // The matched member is added to the map as well, so a second request for it
+                    // finds it there.
                     if (ReferenceEquals(current, member))
-                        return index++;
+                        return map[current] = index++;
                     map[current] = index++;
                 }
                 // This is reached when the member is not found in the rest of the leaf sequence.

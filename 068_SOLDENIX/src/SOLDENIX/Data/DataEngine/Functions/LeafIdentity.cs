@@ -43,11 +43,11 @@ namespace GrapeCity.Data.DataEngine.Functions
                 while (iterator.MoveNext())
                 {
                     var current = iterator.Current;
-                    // The requested member is returned without being cached. A second lookup of it
-                    // finds it neither in the map nor further on, and throws.
+                    // The requested member is cached as well, so a second lookup of it finds it
+                    // in the map.
                     if (ReferenceEquals(current, member))
                     {
-                        return index++;
+                        return map[current] = index++;
                     }
                     map[current] = index++;
                 }
