@@ -108,8 +108,8 @@ internal class ValidationRunner
             for (int parameterIndex = 0; parameterIndex < parameters.Length; parameterIndex++)
             {
                 // A null argument matches any parameter type; otherwise the parameter type is
-                // compared with the argument object itself.
-                if (arguments[parameterIndex] != null && !parameters[parameterIndex].ParameterType.Equals(arguments[parameterIndex]))
+                // compared with the argument's type.
+                if (arguments[parameterIndex] != null && !parameters[parameterIndex].ParameterType.Equals(arguments[parameterIndex].GetType()))
                 {
                     matches = false;
                     break;
