@@ -334,7 +334,7 @@ private void WriteUserSort(GrapeCity.ActiveReports.PageReportModel.UserSort by, 
 			if (by == null || ((by.SortExpression == null || by.SortExpression.IsEmptyString) && ((by.SortExpressionScope == null || by.SortExpressionScope.Length == 0) && (by.SortTarget == null || by.SortTarget.Length == 0))))
 				return;
 			cb.WriteStartElement("UserSort");
-			if (!by.SortExpression.IsEmptyString) cb.WriteElementString("SortExpression", (string)by.SortExpression);
+			if (by.SortExpression != null && !by.SortExpression.IsEmptyString) cb.WriteElementString("SortExpression", (string)by.SortExpression);
 			if (by.SortExpressionScope != null && by.SortExpressionScope.Length > 0) cb.WriteElementString("SortExpressionScope", by.SortExpressionScope);
 			if (by.SortTarget != null && by.SortTarget.Length > 0) cb.WriteElementString("SortTarget", by.SortTarget);
 			cb.WriteEndElement();
