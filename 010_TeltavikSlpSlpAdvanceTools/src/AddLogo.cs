@@ -276,8 +276,8 @@ namespace Teltavik.Slp.SlpAdvanceTools {
 			// Remianing Memory Size for V50
 			//--------------------------------
 			lblTitleMemorySize.Visible = (m_nModel == SlpScaleModel.SLP_MODEL_V50);
-			// RefreshImageSize returns at once while this label is hidden, so visibility must be
-			// set first; only then is m_nRemainingByte computed for the V50 check.
+			// RefreshImageSize returns at once unless the model is V50; only then is
+			// m_nRemainingByte computed for the V50 check.
 			lblMemorySize.Visible = (m_nModel == SlpScaleModel.SLP_MODEL_V50);
 
 			// Logo size
@@ -479,7 +479,7 @@ namespace Teltavik.Slp.SlpAdvanceTools {
 
 
 		private void RefreshImageSize() {
-			if (!lblMemorySize.Visible) {
+			if (m_nModel != SlpScaleModel.SLP_MODEL_V50) {
 				return;
 			}
 
