@@ -28,6 +28,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		public SlpDbTable m_tableLabelFormat;
 		private ArrayList m_aConfigSetRows = new ArrayList();
 		private ArrayList m_aScaleConfigCtrls = new ArrayList();
+		private int m_nSendConfigDataSetId = 0;
 
 		#region Form desginer generated fields
 
@@ -469,6 +470,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				arrayList.Add(SlpDataTableId.DB_MISCSCALECFGDATA);
 				arrayList.Add(SlpDataTableId.DB_METEISETTING);
 
+				m_nSendConfigDataSetId = nDataSetId;
 				if (SendDataToScale(arrayList, scaleDef))
 				{
 					scaleDef.m_nConfigDataSetId = nDataSetId;
@@ -581,7 +583,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             int nStart = 0;
             int nEnd = 0;
 			m_SlpClient.GetAllRecords(nTableId, null, out aRecords);
-            nDataSetNo = GetDataSetId(model);
+            nDataSetNo = m_nSendConfigDataSetId > 0 ? m_nSendConfigDataSetId : GetDataSetId(model);
             aRecords = GetTableRecCount(aRecords, nDataSetNo, nTableId);
             if (aRecords.Count > 0)
             {
