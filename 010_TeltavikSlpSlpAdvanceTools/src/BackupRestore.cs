@@ -455,7 +455,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                      {
                         // Only move the file if the command has finished successfully (otherwise the
                         // server task will not get to delete it!)
-                        m_SlpClient.GetFileFromServer( nWorkFileId, sResultFile );
+                        m_SlpClient.GetFileFromServer( nWorkFileId, sLocalFile );
 
                         MessageBox.Show("Scale backup completed OK", Teltavik.Slp.Resource.ResourceManage.GetString( "iView" ),
                            MessageBoxButtons.OK, MessageBoxIcon.Exclamation );
@@ -923,9 +923,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
             if (scaleDef != null)
             {
-               // A scale with no recorded backup keeps whatever the fields showed for the previous
-               // scale, except txtFold2 below. An empty restore file falls back to the last backup
-               // file.
+               // A scale with no recorded backup shows no backup date or path. An empty restore
+               // file falls back to the last backup file.
                if (scaleDef.m_sFileName != "")
                {
                   lableBackUp.Text = scaleDef.m_sLastBackup;
@@ -933,6 +932,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                   if (scaleDef.m_sSelectedRestoreFile == "")
                      scaleDef.m_sSelectedRestoreFile = scaleDef.m_sFileName;
+               }
+               else
+               {
+                  lableBackUp.Text = "";
+                  txtFold1.Text    = "No backups performed";
                }
                txtFold2.Text = scaleDef.m_sSelectedRestoreFile;
 
