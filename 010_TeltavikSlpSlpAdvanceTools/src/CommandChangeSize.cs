@@ -10,6 +10,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		private Point	newLocation;	//现在的位置
 		private Size	newSize;		//新的大小
 		private Size	oldSize;		//旧的大小
+		private Hashtable	oldRects = new Hashtable();	//每个图形原来的矩形
 		
 		public CommandChangeSize(PanelDesign panel_design, ArrayList id_list, Point new_location, Size new_size)
 			:base(panel_design, id_list)
@@ -17,8 +18,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			newLocation = new_location;
 			newSize = new_size;
 			
-			// Only one old location and size are kept, so with several ids the last shape's
-			// rectangle is what Undo restores to every shape.
+			// The old rectangle of every shape is kept by id, so Undo restores each shape
+			// to its own location and size.
 			foreach (int id in idList)
 			{
 				Shape temp_shape = GetShapeFromId(id);   //这个函数获得并返回了panelDesign中id为图形的Id的图形
@@ -29,6 +30,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				   //存储该图形原本的长宽尺寸
 				oldLocation = temp.Location;  
 				oldSize = temp.Size;				
+				oldRects[id] = temp;
 			}
 		}
 		
@@ -73,13 +75,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			foreach (int id in idList )
 			{
 				Shape temp_shape = GetShapeFromId(id);
-				Rectangle temp = new Rectangle(oldLocation, oldSize);
+				Rectangle temp = (Rectangle)oldRects[id];
 				temp_shape.Location = temp.Location;
 				temp_shape.Size = temp.Size;
 				temp_shape.Invalidate();
 				
 				temp_shape.LabelUnit.m_Rect = panelDesign.LabelFormat.LPToLabP(
-					new Rectangle(oldLocation, oldSize));
+					temp);
 				// Unlike Do, the checked rectangle is not copied back to the shape, so the shape
 				// keeps the raw old location and size.
 				temp_shape.LabelUnit.CheckRect(
