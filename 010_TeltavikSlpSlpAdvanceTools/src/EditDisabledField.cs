@@ -189,7 +189,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		/// </summary>
 		private void buttonEdit_Click(object sender, System.EventArgs e)
 		{
-			if (nSelectedId == -1)
+			if (nSelectedId == -1 || this.listView1.SelectedItems.Count == 0)
 				return;
 			refreshSelectedItem();
 			// A reserved unit needs a unit type chosen first, and cancelling that choice abandons
@@ -240,7 +240,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		/// </summary>
 		private void buttonDelete_Click(object sender, System.EventArgs e)
 		{
-			if (nSelectedId == -1)
+			if (nSelectedId == -1 || this.listView1.SelectedItems.Count == 0)
 				return;
 			refreshSelectedItem();
 			// Removing shifts every later unit down one place, so the list is rebuilt to renumber
@@ -370,6 +370,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				int nIndex = 0;
 				this.listView1.Items.Clear();
+				this.m_aListViewIDs.Clear();
 				ListViewItem LVItem;
 				String[] sTemp = new String[2];
 
@@ -384,7 +385,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						unitType = this.m_EditLabelForm.panelDesign.SetupLabel.GetUnitType(unit.m_nUnitType);
 						printId = this.m_EditLabelForm.panelDesign.SetupLabel.GetPrintId(unit.m_nPrintId);
 						if(unit.m_bIsValid && unitType != null && unitType.m_nItemType == SlpItemType.SubFormat)
+						{
+							nIndex++;
 							continue;
+						}
 						if (unitType != null && printId != null)
 						{	
 							sTemp[0] = nIndex.ToString();
