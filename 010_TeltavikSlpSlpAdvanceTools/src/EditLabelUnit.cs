@@ -1157,7 +1157,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             if (m_Unit is SlpBarcodeUnit)
             {
                 int nUnitType = 0;
-                if (comboBoxUnitType.Visible)
+                if (comboBoxUnitType.Visible && comboBoxUnitType.SelectedIndex >= 0)
                 {
                     // The selected index is used against m_aItemCodes. This assumes the combo
                     // lists the item codes in their original order.
@@ -1228,7 +1228,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
             // An ID-independent item type on print ID 0 asks for confirmation before closing with
             // OK.
-            if (m_LabelFormat.IsNonIdSpecificItemType(m_UnitType.m_nItemType) && m_PrintID.m_nPrintID == 0)
+            if (m_LabelFormat.IsNonIdSpecificItemType(m_UnitType.m_nItemType) && m_Unit.m_nPrintId == 0)
             {
                 if (MessageBox.Show(ResourceManage.GetString("MsgDisableField"), SlpApp.theApp.sSoftName, MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) != DialogResult.OK)
                 {
@@ -1405,7 +1405,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             if(field.m_nId == (int) SlpLabelProp.BarNoOfDigits)
             {
                 int nUnitType = 0;
-                if (comboBoxUnitType.Visible)
+                if (comboBoxUnitType.Visible && comboBoxUnitType.SelectedIndex >= 0)
                 {
                     nUnitType = ((SlpFieldValue)m_UnitType.m_aItemCodes[comboBoxUnitType.SelectedIndex]).m_nValue;
                 }
