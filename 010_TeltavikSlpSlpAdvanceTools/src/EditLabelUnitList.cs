@@ -429,7 +429,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			}
 			else if (e.KeyCode == Keys.Delete)
 			{
-				DoDeleteUnit();
+				if (buttonDelete.Enabled)
+					DoDeleteUnit();
 			}
 			else
 			{
@@ -796,8 +797,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			InitUnitList();
 			if (m_EditLabelForm != null)
 			{
-				// DeleteShape acts on the designer's own selection. It relies on the list click
-				// having already selected the matching shape.
+				// DeleteShape acts on the designer's own selection, so the matching shape is
+				// selected first.
+				SetSelectedShape(selectUnit);
 				m_EditLabelForm.panelDesign.DeleteShape();
         m_EditLabelForm.panelDesign.m_bIsModified = true;
         RefreshAllItems();
