@@ -444,6 +444,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						// For a logo of one dot or less, no millimetre size is shown.
 						if (nWidth <= 1 && nHeight <= 1)
 						{
+							m_bIs12DotPrinter = SlpApp.theApp.theSetup.m_LabelFormatSetup.GetSetupForScale(m_nModel).m_bIs12DotPrinter;
+							nWidthByMM = nWidth * XmmPerDot;
+							nHeightByMM = nHeight * YmmPerDot;
 							strSizeMM = "";
 						}
 						else
@@ -462,6 +465,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						strLogSize = string.Format("{0}", nKByte.ToString("N", nfi)) + " KB";
 						// Decode the logo again from the same stream m used above for measuring,
 						// and draw it at its printed size instead of its dot size.
+						m.Position = 0;
 						using (Image image = Image.FromStream(m))
 						{
 							// Convert millimetres to screen pixels at 96 per inch. For example,
@@ -523,6 +527,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					// above.
 					if (m_bFirstDraw)
 					{
+						// A logo that did not decode keeps its place in m_aImageList with no image, so
+						// rows and images stay paired and that row shows no logo.
+						if (!bIsNormalLogo)
+						{
+							ArrayList placeholder = new ArrayList();
+							placeholder.Add(null);
+							m_aImageList.Add(placeholder);
+						}
 						ArrayList list = new ArrayList();
 						list.Add("Logo " + m_SlpLogo.m_nLogoNo.ToString() + "\r\n" + m_SlpLogo.m_sLogoName + "\r\n" + strSizeMM + "\r\n" + strSizeDot + "\r\n" + strLogSize);
 						// The "@~@" prefix marks the cell that InitDataGridView replaces with the
@@ -533,14 +545,15 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 				}
 			}
-			if (bError)
+			// From here on, painting only draws, and the report data stays as collected on the
+			// first paint.
+			bool bFirstDraw = m_bFirstDraw;
+			m_bFirstDraw = false;
+			if (bError && bFirstDraw)
 			{
 				MessageBox.Show(ResourceManage.GetString("The logo list contains one or more invalid logos. Delete them and add correct logo again."),
 					SlpApp.theApp.sSoftName, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
-			// From here on, painting only draws, and the report data stays as collected on the
-			// first paint.
-			m_bFirstDraw = false;
 		}
 
 		private void InitPrintDocument()
@@ -620,7 +633,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			try
 			{
 				stream = new MemoryStream(bytes);
-				return  Image.FromStream(stream);
+				using (Image img = Image.FromStream(stream))
+				{
+					return new Bitmap(img);
+				}
 			}
 			catch
 			{
