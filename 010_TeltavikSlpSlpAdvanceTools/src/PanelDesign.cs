@@ -273,6 +273,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			Command command = new CommandDeleteShape(this, GetSelectIdList());
 			command.Do();
 			commandUndoStack.Push(command);
+			commandRedoStack.Clear();
 		}
 
 		public void DoTabKey(Shape selShape, bool bIsShiftPressed)
@@ -508,6 +509,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			Command command = new CommandPaste(this, GetSelectIdList());
 			command.Do();
 			commandUndoStack.Push(command);
+			commandRedoStack.Clear();
 		}
 
 		// 非表示???
@@ -522,6 +524,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			Command command = new CommandDisableShape(this, GetSelectIdList());
 			command.Do();
 			commandUndoStack.Push(command);
+			commandRedoStack.Clear();
 		}
 
 		public void SelectAll()
@@ -762,6 +765,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			Command command = new CommandShowShape(this, GetSelectIdList());
 			command.Do();
 			commandUndoStack.Push(command);
+			commandRedoStack.Clear();
 
 			// 表示項目エリアに重ならない時は、非表示にする
 			RefreshShapeDisp(newShape);
@@ -866,10 +870,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 				ptMouseLast = ptMiddle;
 
-				// The Graphics object created here is never disposed, so each drag move allocates
-				// a new one.
-				Graphics g = this.CreateGraphics();
-				currentFactoryShape.CreateInMiddle(g, ptMouseOriginal, ptMiddle);
+				// The Graphics object created here is released after each drag move.
+				using (Graphics g = this.CreateGraphics())
+				{
+					currentFactoryShape.CreateInMiddle(g, ptMouseOriginal, ptMiddle);
+				}
 			}
 
 			if (MouseMoveEvent != null)
@@ -1233,7 +1238,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 
 					// Size はコピー、倍率変更する場合 g.ScaleTransform を使用
-					Image img = Image.FromStream(new MemoryStream(buff));
+					MemoryStream imgStream = new MemoryStream(buff);
+					Image img = Image.FromStream(imgStream);
 					float fRateX = labelFormat.m_Grid.m_nZoomX / 100.0f;
 					float fRateY = labelFormat.m_Grid.m_nZoomY / 100.0f;
 					// When no bitmap size is stored, the image is stretched to the panel's current
@@ -1257,6 +1263,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							(float)(LabelFormat.m_BmpSize.Height * fRateY));
 						g.DrawImage(img, destRect);
 					}
+					img.Dispose();
+					imgStream.Dispose();
 				}
 			}
 			#endregion //背景画像の描画
@@ -1288,9 +1296,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// グリッド描画範囲
 				Rectangle grdRect = m_LabRect1;
 				// A grid width or height that scales to 0 (for example a pitch under 1 at low
-				// zoom) makes the modulo below throw DivideByZeroException.
-				int nGridWidth = ScaleVal(labelFormat.m_Grid.m_nGridWidth, labelFormat.m_Grid.m_nZoomX);
-				int nGridHeight = ScaleVal(labelFormat.m_Grid.m_nGridHeight, labelFormat.m_Grid.m_nZoomY);
+				// zoom) is raised to 1 so the modulo below stays defined.
+				int nGridWidth = Math.Max(1, ScaleVal(labelFormat.m_Grid.m_nGridWidth, labelFormat.m_Grid.m_nZoomX));
+				int nGridHeight = Math.Max(1, ScaleVal(labelFormat.m_Grid.m_nGridHeight, labelFormat.m_Grid.m_nZoomY));
 
 				// グリッド描画開始点 (ラベル枠横線表示分 - 1 しても大丈夫かも)
 				int nStartX = grdRect.Left - grdRect.Left % nGridWidth;
@@ -1315,6 +1323,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 				}
 			}
+			penBlack.Dispose();
 		}
 
 		// 表示図形描画

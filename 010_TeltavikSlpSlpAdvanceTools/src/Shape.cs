@@ -888,6 +888,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				Command moveShape = new CommandMoveShape(panelDesign, panelDesign.GetSelectIdList(), nDistanceX, nDistanceY);
 				moveShape.Do();
 				panelDesign.CommandUndoStack.Push(moveShape);
+				panelDesign.CommandRedoStack.Clear();
 			}
 			if (changeSizeFlag)
 			{
@@ -904,6 +905,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				Command changeSize = new CommandChangeSize(panelDesign, shapeIdList, newLocation, newSize);
 				changeSize.Do();
 				panelDesign.CommandUndoStack.Push(changeSize);
+				panelDesign.CommandRedoStack.Clear();
 				
 				if (labelUnit.GetSlpItemType(labelUnit.m_nUnitType) == (int)SlpUnitType.unitTypeBarcode)
 				{
