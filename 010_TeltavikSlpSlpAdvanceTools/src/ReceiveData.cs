@@ -511,7 +511,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 								// "01FOMT12.bin" gives 12. A name with non-digits there makes
 								// Convert.ToInt32 throw.
 								aRecNos[nIndex] = Convert.ToInt32(fileName.ToUpper().Substring(
-									(fileName.LastIndexOf("01FOMT") + 6), (fileName.LastIndexOf(".BIN")- fileName.LastIndexOf("01FOMT") -6)));
+									(fileName.ToUpper().LastIndexOf("01FOMT") + 6), (fileName.ToUpper().LastIndexOf(".BIN")- fileName.ToUpper().LastIndexOf("01FOMT") -6)));
 								nIndex++;
 							}
 						}
@@ -526,7 +526,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							foreach(string fileName in FileEntries)
 							{
 								aRecNos[nIndex] = Convert.ToInt32(fileName.ToUpper().Substring(
-									(fileName.LastIndexOf("FOMT") + 4), (fileName.LastIndexOf(".BIN")- fileName.LastIndexOf("FOMT") -4)));
+									(fileName.ToUpper().LastIndexOf("FOMT") + 4), (fileName.ToUpper().LastIndexOf(".BIN")- fileName.ToUpper().LastIndexOf("FOMT") -4)));
 								nIndex++;
 							}
 						}
@@ -548,8 +548,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						int nIndex =0;
 						foreach(string fileName in FileEntries)
 						{
-							aRecNos[nIndex] = Convert.ToInt32(fileName.ToUpper().Substring((fileName.LastIndexOf("01IM1")+5),
-								(fileName.LastIndexOf(".BMP")-fileName.LastIndexOf("01IM1")) -5));
+							aRecNos[nIndex] = Convert.ToInt32(fileName.ToUpper().Substring((fileName.ToUpper().LastIndexOf("01IM1")+5),
+								(fileName.ToUpper().LastIndexOf(".BMP")-fileName.ToUpper().LastIndexOf("01IM1")) -5));
 							nIndex ++;
 						}
 						Array.Sort(aRecNos);
