@@ -2444,7 +2444,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			getScaleInfo();
 			
 			// scaleInfo comes from the fresh read just above, and only its thermal fields are
-			// overwritten with the box values. If that read returned nothing, this call throws.
+			// overwritten with the box values. If that read returned nothing, nothing is sent.
+			if (scaleInfo == null)
+				return;
 			SetSendData(scaleInfo);
 
 			//Add ALL Done message to scales message.
@@ -2492,18 +2494,18 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		/// <param name="scaleInfo">scaleInfo</param>
 		private void SetSendData(SlpScaleInfo scaleInfo)
 		{
-			// Parsing uses the current culture, while the boxes are formatted with en-US. Text
+			// Parsing uses en-US, the same format the boxes are shown in. Text
 			// that does not parse throws out of the click handler.
-			scaleInfo.m_ThermConfig.m_nHeadResistance = int.Parse(txtHeadR.Text);
+			scaleInfo.m_ThermConfig.m_nHeadResistance = int.Parse(txtHeadR.Text, nfi);
 			// This is the inverse of the display formula: km * 1e7 / 3 gives dots. For example 1.5
 			// becomes 5,000,000.
-			scaleInfo.m_ThermConfig.m_nHeadDist = (int)Math.Round((double.Parse(txtPrintDistance.Text)) * 10000000 / 3.0, 0);
-			scaleInfo.m_ThermConfig.m_nDensity = byte.Parse(txtPrintDensity.Text);
+			scaleInfo.m_ThermConfig.m_nHeadDist = (int)Math.Round((double.Parse(txtPrintDistance.Text, nfi)) * 10000000 / 3.0, 0);
+			scaleInfo.m_ThermConfig.m_nDensity = byte.Parse(txtPrintDensity.Text, nfi);
 			// The mm value is stored in tenths, for example 60.5 becomes 605. Unlike the display,
 			// no gap is subtracted.
-			scaleInfo.m_ThermConfig.m_nLabelLen = (int)Math.Round((double.Parse(txtLabelLen.Text)) * (10), 0);
-			scaleInfo.m_ThermConfig.m_nLabelSensorDist = (int)Math.Round((double.Parse(txtLableSensor.Text)) * (10), 0);
-			scaleInfo.m_ThermConfig.m_nPeelSensorDist = (int)Math.Round((double.Parse(txtPeerSensor.Text)) * (10), 0);
+			scaleInfo.m_ThermConfig.m_nLabelLen = (int)Math.Round((double.Parse(txtLabelLen.Text, nfi)) * (10), 0);
+			scaleInfo.m_ThermConfig.m_nLabelSensorDist = (int)Math.Round((double.Parse(txtLableSensor.Text, nfi)) * (10), 0);
+			scaleInfo.m_ThermConfig.m_nPeelSensorDist = (int)Math.Round((double.Parse(txtPeerSensor.Text, nfi)) * (10), 0);
 			scaleInfo.m_nModel = scaleSts.m_nModel;
 
 
@@ -2627,7 +2629,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			errorProvider1.SetError(this.txtHeadR, "" );
 			if (IsNumeric(this.txtHeadR.Text) == true)
 			{
-				double dT = (double)double.Parse(this.txtHeadR.Text);
+				double dT = (double)double.Parse(this.txtHeadR.Text, nfi);
 				// Truncates rather than rounds, for example 12.7 becomes 12.
 				this.txtHeadR.Text = String.Format("{0}", (int)dT);
 			}
@@ -2649,7 +2651,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					e.Cancel = true;
 					errorProvider1.SetError(this.txtHeadR, strErrMess);
 				}
-				else if (double.Parse(this.txtHeadR.Text) > 999 || double.Parse(this.txtHeadR.Text) < 0)
+				else if (double.Parse(this.txtHeadR.Text, nfi) > 999 || double.Parse(this.txtHeadR.Text, nfi) < 0)
 				{
 					e.Cancel = true;
 					this.txtHeadR.Select(0,this.txtHeadR.Text.Length);
@@ -2681,7 +2683,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				if (IsNumeric2(this.txtPrintDistance.Text) == true)
 				{
-					double dT = (double)double.Parse(this.txtPrintDistance.Text) / 10;
+					double dT = (double)double.Parse(this.txtPrintDistance.Text, nfi) / 10;
 					nfi.NumberDecimalDigits = 1;
 					this.txtPrintDistance.Text = String.Format("{0}", dT.ToString("N", nfi));
 				}
@@ -2714,14 +2716,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 					// The integer form is checked in tenths, so "999" gives 99.9, which is the
 					// upper limit.
-					if (double.Parse(this.txtPrintDistance.Text) / 10 > 99.9 || double.Parse(this.txtPrintDistance.Text) / 10 < 0)
+					if (double.Parse(this.txtPrintDistance.Text, nfi) / 10 > 99.9 || double.Parse(this.txtPrintDistance.Text, nfi) / 10 < 0)
 					{
 						e.Cancel = true;
 						this.txtPrintDistance.Select(0,this.txtPrintDistance.Text.Length);
 						errorProvider1.SetError(this.txtPrintDistance, strMess);
 					}
 				}
-				else if (double.Parse(this.txtPrintDistance.Text) > 99.9 || double.Parse(this.txtPrintDistance.Text) < 0)
+				else if (double.Parse(this.txtPrintDistance.Text, nfi) > 99.9 || double.Parse(this.txtPrintDistance.Text, nfi) < 0)
 				{
 					e.Cancel = true;
 					this.txtPrintDistance.Select(0,this.txtPrintDistance.Text.Length);
@@ -2798,7 +2800,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				if (IsNumeric2(this.txtLabelLen.Text) == true)
 				{
 					// An integer is taken as tenths of a mm, for example "605" becomes 60.5.
-					double dT = (double)double.Parse(this.txtLabelLen.Text) / 10;
+					double dT = (double)double.Parse(this.txtLabelLen.Text, nfi) / 10;
 					nfi.NumberDecimalDigits = 1;
 					this.txtLabelLen.Text = String.Format("{0}", dT.ToString("N", nfi));
 				}
@@ -2831,14 +2833,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 					// The limit of 242.5 mm applies to both input forms. As tenths that is 2425,
 					// which still fits in the MaxLength of 5.
-					if (double.Parse(this.txtLabelLen.Text) / 10 > 242.5 || double.Parse(this.txtLabelLen.Text) / 10 < 0)
+					if (double.Parse(this.txtLabelLen.Text, nfi) / 10 > 242.5 || double.Parse(this.txtLabelLen.Text, nfi) / 10 < 0)
 					{
 						e.Cancel = true;
 						this.txtLabelLen.Select(0,this.txtLabelLen.Text.Length);
 						errorProvider1.SetError(this.txtLabelLen, strMess);
 					}
 				}
-				else if (double.Parse(this.txtLabelLen.Text) > 242.5 || double.Parse(this.txtLabelLen.Text) < 0)
+				else if (double.Parse(this.txtLabelLen.Text, nfi) > 242.5 || double.Parse(this.txtLabelLen.Text, nfi) < 0)
 				{
 					e.Cancel = true;
 					this.txtLabelLen.Select(0,this.txtLabelLen.Text.Length);
@@ -2866,7 +2868,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				if (IsNumeric2(this.txtLableSensor.Text) == true)
 				{
-					double dT = (double)double.Parse(this.txtLableSensor.Text) / 10;
+					double dT = (double)double.Parse(this.txtLableSensor.Text, nfi) / 10;
 					nfi.NumberDecimalDigits = 1;
 					this.txtLableSensor.Text = String.Format("{0}", dT.ToString("N", nfi));
 				}
@@ -2899,14 +2901,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 					// The limit is 999.9 mm. An integer of up to 5 digits is read as tenths, for
 					// example 9999 becomes 999.9.
-					if (double.Parse(this.txtLableSensor.Text) / 10 > 999.9 || double.Parse(this.txtLableSensor.Text) / 10 < 0)
+					if (double.Parse(this.txtLableSensor.Text, nfi) / 10 > 999.9 || double.Parse(this.txtLableSensor.Text, nfi) / 10 < 0)
 					{
 						e.Cancel = true;
 						this.txtLableSensor.Select(0,this.txtLableSensor.Text.Length);
 						errorProvider1.SetError(this.txtLableSensor, strMess);
 					}
 				}
-				else if (double.Parse(this.txtLableSensor.Text) > 999.9 || double.Parse(this.txtLableSensor.Text) < 0)
+				else if (double.Parse(this.txtLableSensor.Text, nfi) > 999.9 || double.Parse(this.txtLableSensor.Text, nfi) < 0)
 				{
 					e.Cancel = true;
 					this.txtLableSensor.Select(0,this.txtLableSensor.Text.Length);
@@ -2934,7 +2936,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				if (IsNumeric2(this.txtPeerSensor.Text) == true)
 				{
-					double dT = (double)double.Parse(this.txtPeerSensor.Text) / 10;
+					double dT = (double)double.Parse(this.txtPeerSensor.Text, nfi) / 10;
 					nfi.NumberDecimalDigits = 1;
 					this.txtPeerSensor.Text = String.Format("{0}", dT.ToString("N", nfi));
 				}
@@ -2967,14 +2969,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 					// The limit is 99.9 mm. As tenths, "999" is the highest value that fits in the
 					// MaxLength of 4.
-					if (double.Parse(this.txtPeerSensor.Text) / 10 > 99.9 || double.Parse(this.txtPeerSensor.Text) / 10 < 0)
+					if (double.Parse(this.txtPeerSensor.Text, nfi) / 10 > 99.9 || double.Parse(this.txtPeerSensor.Text, nfi) / 10 < 0)
 					{
 						e.Cancel = true;
 						this.txtPeerSensor.Select(0,this.txtPeerSensor.Text.Length);
 						errorProvider1.SetError(this.txtPeerSensor, strMess);
 					}
 				}
-				else if (double.Parse(this.txtPeerSensor.Text) > 99.9 || double.Parse(this.txtPeerSensor.Text) < 0)
+				else if (double.Parse(this.txtPeerSensor.Text, nfi) > 99.9 || double.Parse(this.txtPeerSensor.Text, nfi) < 0)
 				{
 					e.Cancel = true;
 					this.txtPeerSensor.Select(0,this.txtPeerSensor.Text.Length);
@@ -3001,7 +3003,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// Returns true when the value has a fraction, or when its text differs from the
 				// plain integer form. For example "12.5" and "012" give true, while "12" gives
 				// false. Text that does not parse gives false.
-				double val = double.Parse(sValue);
+				double val = double.Parse(sValue, nfi);
 				int iPart = (int)val;
 				String sValue2 = String.Format("{0}",iPart);
 				double fPart = iPart;
@@ -3027,9 +3029,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		{
 			try 
 			{
-				// Any text the current culture parses as a number passes, including a value with a
+				// Any text that parses as an en-US number passes, including a value with a
 				// thousands separator. An empty string fails.
-				Convert.ToDouble(sValue);
+				Convert.ToDouble(sValue, nfi);
 				return true;
 			} 
 			catch 

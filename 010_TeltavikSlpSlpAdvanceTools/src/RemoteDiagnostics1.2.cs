@@ -656,14 +656,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
         private void SetSendData(SlpScaleInfo scaleInfo)
         {
             scaleInfo.m_ThermConfig.m_nHeadResistance = Int32.Parse(txtHeadR.Text);
-            scaleInfo.m_ThermConfig.m_nHeadDist = (int)Math.Round((Double.Parse(txtPrintDistance.Text) * 10000000.0 / 3.0), 0);
+            scaleInfo.m_ThermConfig.m_nHeadDist = (int)Math.Round((Double.Parse(txtPrintDistance.Text, nfi) * 10000000.0 / 3.0), 0);
 
             scaleInfo.m_ThermConfig.m_nDensity = byte.Parse(txtPrintDensity.Text);
             // The displayed length may include the gap, as in RefreshThermalConfig, but the value
             // is stored back here as the label length alone.
-            scaleInfo.m_ThermConfig.m_nLabelLen = (int)Math.Round((Double.Parse(txtLabelLen.Text) * 10.0), 0);
-            scaleInfo.m_ThermConfig.m_nLabelSensorDist = (int)Math.Round((Double.Parse(txtLableSensor.Text) * 10.0), 0);
-            scaleInfo.m_ThermConfig.m_nPeelSensorDist = (int)Math.Round((Double.Parse(txtPeerSensor.Text) * 10.0), 0);
+            scaleInfo.m_ThermConfig.m_nLabelLen = (int)Math.Round((Double.Parse(txtLabelLen.Text, nfi) * 10.0), 0);
+            scaleInfo.m_ThermConfig.m_nLabelSensorDist = (int)Math.Round((Double.Parse(txtLableSensor.Text, nfi) * 10.0), 0);
+            scaleInfo.m_ThermConfig.m_nPeelSensorDist = (int)Math.Round((Double.Parse(txtPeerSensor.Text, nfi) * 10.0), 0);
 
             scaleInfo.m_nModel = scaleSts.m_nModel;
         }

@@ -201,7 +201,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             this.errorProvider1.SetError(this.txtLabelLen, "");
             if (!IsNumeric(this.txtLabelLen.Text) && IsNumeric2(this.txtLabelLen.Text))
             {
-                label_len = double.Parse(this.txtLabelLen.Text) / 10;
+                label_len = double.Parse(this.txtLabelLen.Text, nfi) / 10;
                 // nfi is shared by all the fields, so each handler sets one decimal digit again
                 // before formatting.
                 nfi.NumberDecimalDigits = 1;
@@ -231,14 +231,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         this.errorProvider1.SetError(this.txtLabelLen, strMess);
                         return;
                     }
-                    if (((double.Parse(this.txtLabelLen.Text) / 10) > 242.5) || ((double.Parse(this.txtLabelLen.Text) / 10) < 0))
+                    if (((double.Parse(this.txtLabelLen.Text, nfi) / 10) > 242.5) || ((double.Parse(this.txtLabelLen.Text, nfi) / 10) < 0))
                     {
                         e.Cancel = true;
                         this.txtLabelLen.Select(0, this.txtLabelLen.Text.Length);
                         this.errorProvider1.SetError(this.txtLabelLen, strMess);
                     }
                 }
-                else if ((double.Parse(this.txtLabelLen.Text) > 242.5) || (double.Parse(this.txtLabelLen.Text) < 0))
+                else if ((double.Parse(this.txtLabelLen.Text, nfi) > 242.5) || (double.Parse(this.txtLabelLen.Text, nfi) < 0))
                 {
                     e.Cancel = true;
                     this.txtLabelLen.Select(0, this.txtLabelLen.Text.Length);
@@ -275,14 +275,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         this.errorProvider1.SetError(this.txtLableSensor, strMess);
                         return;
                     }
-                    if (((double.Parse(this.txtLableSensor.Text) / 10) > 999.9) || ((double.Parse(this.txtLableSensor.Text) / 10) < 0))
+                    if (((double.Parse(this.txtLableSensor.Text, nfi) / 10) > 999.9) || ((double.Parse(this.txtLableSensor.Text, nfi) / 10) < 0))
                     {
                         e.Cancel = true;
                         this.txtLableSensor.Select(0, this.txtLableSensor.Text.Length);
                         this.errorProvider1.SetError(this.txtLableSensor, strMess);
                     }
                 }
-                else if ((double.Parse(this.txtLableSensor.Text) > 999.9) || (double.Parse(this.txtLableSensor.Text) < 0))
+                else if ((double.Parse(this.txtLableSensor.Text, nfi) > 999.9) || (double.Parse(this.txtLableSensor.Text, nfi) < 0))
                 {
                     e.Cancel = true;
                     this.txtLableSensor.Select(0, this.txtLableSensor.Text.Length);
@@ -306,7 +306,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             this.errorProvider1.SetError(this.txtLableSensor, "");
             if (!IsNumeric(this.txtLableSensor.Text) && IsNumeric2(this.txtLableSensor.Text))
             {
-                lable_sensor_point = double.Parse(this.txtLableSensor.Text) / 10;
+                lable_sensor_point = double.Parse(this.txtLableSensor.Text, nfi) / 10;
                 nfi.NumberDecimalDigits = 1;
                 this.txtLableSensor.Text = String.Format("{0}", lable_sensor_point.ToString("N", nfi));
             }
@@ -318,7 +318,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             this.errorProvider1.SetError(this.txtPeerSensor, "");
             if (!IsNumeric(this.txtPeerSensor.Text) && IsNumeric2(this.txtPeerSensor.Text))
             {
-                peer_sensor_point = double.Parse(this.txtPeerSensor.Text) / 10;
+                peer_sensor_point = double.Parse(this.txtPeerSensor.Text, nfi) / 10;
                 nfi.NumberDecimalDigits = 1;
                 this.txtPeerSensor.Text = String.Format("{0}", peer_sensor_point.ToString("N", nfi));
             }
@@ -346,14 +346,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         return;
                     }
 
-                    if (((double.Parse(this.txtPeerSensor.Text) / 10) > 99.9) || ((double.Parse(this.txtPeerSensor.Text) / 10) < 0))
+                    if (((double.Parse(this.txtPeerSensor.Text, nfi) / 10) > 99.9) || ((double.Parse(this.txtPeerSensor.Text, nfi) / 10) < 0))
                     {
                         e.Cancel = true;
                         this.txtPeerSensor.Select(0, this.txtPeerSensor.Text.Length);
                         this.errorProvider1.SetError(this.txtPeerSensor, strMess);
                     }
                 }
-                else if ((double.Parse(this.txtPeerSensor.Text) > 99.9) || (double.Parse(this.txtPeerSensor.Text) < 0))
+                else if ((double.Parse(this.txtPeerSensor.Text, nfi) > 99.9) || (double.Parse(this.txtPeerSensor.Text, nfi) < 0))
                 {
                     e.Cancel = true;
                     this.txtPeerSensor.Select(0, this.txtPeerSensor.Text.Length);
@@ -407,7 +407,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             if (IsNumeric(this.txtHeadR.Text))
             {
                 double nTemp;
-                nTemp = double.Parse(this.txtHeadR.Text);
+                nTemp = double.Parse(this.txtHeadR.Text, nfi);
                 this.txtHeadR.Text = String.Format("{0}", (int)(nTemp));
             }
         }
@@ -422,7 +422,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             if (!IsNumeric(this.txtPrintDistance.Text) && IsNumeric2(this.txtPrintDistance.Text))
             {
                 
-                print_distance = double.Parse(this.txtPrintDistance.Text) / 10;
+                print_distance = double.Parse(this.txtPrintDistance.Text, nfi) / 10;
                 nfi.NumberDecimalDigits = 1;
                 this.txtPrintDistance.Text = String.Format("{0}", print_distance.ToString("N", nfi));
             }
@@ -449,14 +449,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         this.errorProvider1.SetError(this.txtPrintDistance, strMess);
                         return;
                     }
-                    if (((double.Parse(this.txtPrintDistance.Text) / 10) > 99.9) || ((double.Parse(this.txtPrintDistance.Text) / 10) < 0))
+                    if (((double.Parse(this.txtPrintDistance.Text, nfi) / 10) > 99.9) || ((double.Parse(this.txtPrintDistance.Text, nfi) / 10) < 0))
                     {
                         e.Cancel = true;
                         this.txtPrintDistance.Select(0, this.txtPrintDistance.Text.Length);
                         this.errorProvider1.SetError(this.txtPrintDistance, strMess);
                     }
                 }
-                else if ((double.Parse(this.txtPrintDistance.Text) > 99.9) || (double.Parse(this.txtPrintDistance.Text) < 0))
+                else if ((double.Parse(this.txtPrintDistance.Text, nfi) > 99.9) || (double.Parse(this.txtPrintDistance.Text, nfi) < 0))
                 {
                     e.Cancel = true;
                     this.txtPrintDistance.Select(0, this.txtPrintDistance.Text.Length);
@@ -526,7 +526,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             try
             {
-                double temp = double.Parse(sValue);
+                double temp = double.Parse(sValue, nfi);
                 int ntemp = (int)temp;
                 string num = String.Format("{0}", ntemp);
                 double tempdouble = ntemp;
@@ -550,7 +550,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             try
             {
-                Convert.ToDouble(sValue);
+                Convert.ToDouble(sValue, nfi);
                 return true;
             }
             catch
