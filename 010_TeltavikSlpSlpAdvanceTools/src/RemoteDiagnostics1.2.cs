@@ -161,11 +161,19 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                 if (dlgSaveFile.ShowDialog() == DialogResult.OK)
                 {
-                    Dump2File(dlgSaveFile.FileName);
+                    try
+                    {
+                        Dump2File(dlgSaveFile.FileName);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message, theApp.sSoftName,
+                                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
 
 
-                    // The prompt is shown after Dump2File returns even if writing failed, because
-                    // Dump2File swallows every exception.
+                    // The prompt is shown only after Dump2File returns without an exception.
                     if (MessageBox.Show(ResourceManage.GetString("Configuration data saved to file. Do you wish to view the file Contents?"),
                                              theApp.sSoftName,
                                              MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation)
@@ -181,7 +189,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         /// <summary>
         /// Writes a fixed 22-line header followed by one line per entry in aFaultyDots, so the
         /// array is sized 22 + aFaultyDots.Count. Any exception, such as an unwritable path, is
-        /// swallowed, and no file or a partial file results.
+        /// logged and passed on to the caller.
         /// </summary>
         private void Dump2File(string dir)
         {
@@ -240,8 +248,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                SlpClient.m_EventLog.LogException(ex);
+                throw;
             }
         }
 
@@ -268,10 +278,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         // ref: 5099
         private void btRefresh_Click(object sender, System.EventArgs e)
         {
-            // Running InitializeComponent again rebuilds the controls, so backcolor is captured
-            // again afterwards.
-            this.InitializeComponent();
-            backcolor = txtHeadR.BackColor;
+            // The existing controls are kept, so only the data is reloaded.
             doRequest();
             getScaleInfo();
             RefreshThermalConfig();
@@ -604,7 +611,16 @@ namespace Teltavik.Slp.SlpAdvanceTools
             getScaleInfo();
             // Non-numeric text in any editable box makes Parse throw here, and nothing is sent.
             // Density must fit in a byte (0 to 255).
-            SetSendData(scaleInfo);
+            try
+            {
+                SetSendData(scaleInfo);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, theApp.sSoftName,
+                                MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             string strMsg = ResourceManage.GetString("Sending thermal configuration data to scale completed OK");
 
@@ -691,6 +707,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             try
             {
                 listViewHeadDot.Items.Clear();
+                aFaultyDots.Clear();
                 ListViewItem vi = null;
                 string[] strDotInfo = new string[2];
                 ListViewEx m_HeadStatus = null;
@@ -703,6 +720,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 for (int k = 0; k < 5; k++)
                 {
                     GetHeadStatus(k, out m_HeadStatus, out arrHeadStatus, out arrHeadStatusCol);
+                    m_HeadStatus.Items.Clear();
                     // The size list gives how many status bytes each head reports. A head with 0
                     // bytes is skipped.
                     nConnectedHead = (int)scaleInfo.m_aHeadStatusSizeList[k];
