@@ -45,9 +45,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				b = 0;
 			}
 
-            // Walks all five head slots. This reads m_aHeadStatusSizeList[0..4], so that list must
-            // hold at least five entries.
-            for (int j = 0; j < 5; j++)
+            // Walks up to five head slots. Heads beyond the end of m_aHeadStatusSizeList are
+            // treated as absent and skipped.
+            for (int j = 0; j < 5 && j < scaleInfo.m_aHeadStatusSizeList.Count; j++)
             {
                 this.GetHeadStatus(j, out listViewCtrl, out aHeadStatus, out aOldHeadStatus);
                 // Each list is padded or overwritten up to the size the scale reported for that
