@@ -2230,9 +2230,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							{	
 								// This list must match GetNet4CheckBoxCtrl so that returning to
 								// standard mode restores the same ticks as the initial build.
-								// LANGUAGE_BACKUP_RESTORE_INFO_NET and SEND_SYSTEM_INFO_SW2_NET
-								// are ticked on creation but are not in this list, so they come
-								// back unticked.
 								switch ((int)((CheckBoxEx)vChildControl).Tag)
 								{
 									//数据项目全选
@@ -2269,7 +2266,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 									case (int)ScaleReceiveID.SCLOKPIECELIMIT:		// Scale Piece Limit
 									case (int)ScaleReceiveID.HDD_INFO_NET: // STORE HDD INFORMATION
 									case (int)ScaleReceiveID.SYSTEM_INFO_SW2_NET: // SYSTEM INFORMATION SW2 DATA
+									case (int)ScaleReceiveID.SEND_SYSTEM_INFO_SW2_NET: // SYSTEM INFORMATION SW2 DATA
 									case (int) ScaleReceiveID.ALL_MASTER_BACKUP_RESTORE_INFO_NET: // ALL MASTERS
+									case (int)ScaleReceiveID.LANGUAGE_BACKUP_RESTORE_INFO_NET: // ADDITIONAL LANGUAGE DATA
 									((CheckBoxEx)vChildControl).Checked	= true;
 										break;
 									//数据项目全不选
