@@ -1337,7 +1337,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							{
 								// The time code is the hour followed by two-digit minutes. For
 								// example, 905 reads as 9:05.
-								string strTmp = obj.ToString();
+								string strTmp = obj.ToString().PadLeft(3, '0');
 								string hour = (string)strTmp.Substring(0, strTmp.Length - 2);
 								object min = strTmp.Substring(strTmp.Length - 2);
 								objValue = System.Convert.ToString(hour) + ":" + System.Convert.ToString(min);
@@ -2535,6 +2535,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			SlpTypeHashtable aHashtable = new SlpTypeHashtable((Hashtable)(aSrc.m_Data.m_aData).Clone());
 			tmpData.m_aData = aHashtable;
 			aDes.m_Data = tmpData;
+			aDes.m_aCassette.Clear();
+			foreach(SlpDataBlock cassette in aSrc.m_aCassette)
+			{
+				aDes.m_aCassette.Add(cassette);
+			}
 		}
 	
 	}
