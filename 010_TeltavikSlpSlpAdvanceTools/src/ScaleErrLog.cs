@@ -695,6 +695,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						label2.Text = m_sAc3000ScaleOpErrorsText;
 						return;
 					}
+					else
+					{
+						label2.Text = m_sStdScaleOpErrorsText;
+					}
 
 					foreach(SlpScaleElog elog in m_aScaleElog)
 					{
