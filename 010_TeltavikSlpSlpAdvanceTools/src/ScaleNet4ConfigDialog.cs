@@ -1851,6 +1851,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				Cursor.Current = Cursors.WaitCursor;
 
+				m_ScaleConfig.ConvertToScale();
+				m_ScaleConfig.ConvertToScale_Adjust();
+
 				using (FileStream fstream = new FileStream(sFileName, FileMode.Create, FileAccess.Write))
 				{
 					using (BinaryWriter binWriter = new BinaryWriter(fstream))
