@@ -451,7 +451,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							// Download file from server if success
 							if (progDlg.m_Result == SlpScaleCmdStatus.Finished)
 							{
-								m_SlpClient.GetFileFromServer(uploadFileId, fd.FileName);
+								m_SlpClient.GetFileFromServer(uploadFileId, wrkFile);
 								ShowMessage(Resource.ResourceManage.GetString("MsgReceiveOK"), MessageBoxIcon.Information);
 								// Move downloaded file 
 								if (File.Exists(fd.FileName))
@@ -531,7 +531,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							// Download file from server if success
 							if (progDlg.m_Result == SlpScaleCmdStatus.Finished)
 							{
-								m_SlpClient.GetFileFromServer(uploadFileId, fd.FileName);
+								m_SlpClient.GetFileFromServer(uploadFileId, wrkFile);
 								ShowMessage(Resource.ResourceManage.GetString("MsgReceiveOK"), MessageBoxIcon.Information);
 								// Move downloaded file 
 								if (File.Exists(fd.FileName))
@@ -809,12 +809,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			try
 			{
 				//Uncompress zip file into temppath
-				temppath = Path.Combine(Path.GetDirectoryName(sZipFile),"soft");
+				temppath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 				string fileName = Path.GetFileName(sZipFile);
 				string ext = Path.GetExtension(sZipFile);
 
                 // Only a .zip, or an extensionless file for WM_AI_NAO/MICRO2, is unpacked into the
-                // "soft" folder. For any other file the folder is not created, and GetFiles below
+                // temporary folder. For any other file the folder is not created, and GetFiles below
                 // throws into the outer catch, giving SCALE_CONNECTION_FAILED.
                 if (ext.ToUpper() == ".ZIP" || (ext.ToUpper() == "" && (nModel == SlpScaleModel.WM_AI_NAO || nModel == SlpScaleModel.MICRO2)))
                 {
