@@ -666,6 +666,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 SlpApp.theApp.theSetup.UpdateSetupObject(SlpSetupType.GeneralSettings, SlpApp.theApp.theSetup);
             }
 
+            ((ConfigManager)(ParentForm)).RefreshSetup -= new EventHandler(OnRefreshSetupEvent);
+
             m_SlpClient.ClearScaleElog(-1, true, false, true);
         }
 
@@ -969,6 +971,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             }
 
             DoRequest(aScales);
+            timer2.Enabled = true;
         }
 
         private void SingleRequestScaleOp(SlpScaleOp op, SlpNonDbScaleOp nonDbOp, ArrayList aScales)
