@@ -406,12 +406,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 AddPresetReportWeeklyFieldList();
             }
 
-            // This is the template that names the three machine columns and supplies the send-flag
-            // choices used when the machine page is built.
-            m_MachineSetting = (SlpSetupUni7ScaleConfig.m_aDataDisMachineChild)m_ScaleConfig.m_ScaleConfigSetup.m_aDataDistributionMachineFields[0];
             DataMachineList.Clear();
             if (m_ScaleConfig.m_ScaleConfigSetup.m_aDataDistributionMachineFields.Count > 0)
             {   //DataDistribution Machine
+                // This is the template that names the three machine columns and supplies the send-flag
+                // choices used when the machine page is built.
+                m_MachineSetting = (SlpSetupUni7ScaleConfig.m_aDataDisMachineChild)m_ScaleConfig.m_ScaleConfigSetup.m_aDataDistributionMachineFields[0];
                 //Init ArrayList of Machine
                 for (int i = 1; i <= 32; i++)
                 {
@@ -832,6 +832,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
             int m_nId = MachineNumeric * 8 - 7;
             ((Byte[])DataMachineList[MachineNumeric - 1])[1] = (Byte)SelectedID;
             m_ScaleConfig.m_aDataDistributionMachine[(m_nId)] = (Byte)SelectedID;
+            if (MachineNumeric < m_sMachineInfo2.Count)
+                m_sMachineInfo2[MachineNumeric] = ((ComboBoxEx)sender).Text;
         }
         private void InitPresetReportWeekly()
         {
