@@ -120,10 +120,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			int type = 0;
 			bool bIsCompress = true;
 
-			// The file is decoded before its extension is checked, so an unreadable image throws
-			// here even for a supported extension.
-			Image image = new Bitmap( sPath );
-
 			string sFileExt = SlpUtils.GetFileExtFromPath( sPath );
 			sFileExt = sFileExt.ToUpper();
 			// The extension only chooses the type code kept in m_nIsCompressData;
@@ -147,6 +143,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				return -1;
 			}
+
+			// The file is decoded once its extension is accepted, so an unreadable image throws
+			// here even for a supported extension.
+			Image image = new Bitmap( sPath );
 
 			MemoryStream ms = new MemoryStream();
 			// Every format is re-encoded as BMP before storing, whatever the type code says.
@@ -184,20 +184,17 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				aLogo.m_nLogoNo = 1; //from begin is 1
 				int j;
 				bool bIsFind = false;
-				for( j = 0; j < m_Library.m_aBkgBmps.Count && !bIsFind; j++ )
+				while( !bIsFind )
 				{
-					if( ((SlpLogo)m_Library.m_aBkgBmps[j]).m_nLogoNo != aLogo.m_nLogoNo ) //nLogNo id unused
+					bIsFind = true;
+					for( j = 0; j < m_Library.m_aBkgBmps.Count && bIsFind; j++ )
 					{
-						aLogo.m_nLogoNo = ( j + 1 );
+						if( ((SlpLogo)m_Library.m_aBkgBmps[j]).m_nLogoNo == aLogo.m_nLogoNo ) //nLogNo is used
+						{
+							aLogo.m_nLogoNo++; //find next
+							bIsFind = false;
+						}
 					}
-					else
-					{
-						aLogo.m_nLogoNo++; //find next
-					}
-				}
-				if( !bIsFind )
-				{
-					aLogo.m_nLogoNo = ( j + 1 );
 				}
 				// The new image is appended, and its index is returned so the list can select it.
 				nIdx = m_Library.m_aBkgBmps.Count;
