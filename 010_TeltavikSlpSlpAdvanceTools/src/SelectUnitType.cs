@@ -173,6 +173,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
         }
         private void buttonOK_Click(object sender, EventArgs e)
         {
+            if (listView1.SelectedItems.Count == 0)
+                return;
+            itemType = (SlpItemType)listView1.SelectedItems[0].ImageIndex;
             doUnitType();
         }
         private void buttonCancel_Click(object sender, EventArgs e)
