@@ -418,10 +418,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			
 			if(this.viewFlg)
 			{
-				if(this.listViewScale.IconItems.Count != 0)
+				if(this.listViewScale.IconSelectedIndices.Count != 0)
 				{
-					// Before this point only the item count is checked, not the selection. With no
-					// scale selected, index 0 of an empty selection throws.
+					// With no scale selected, only the title is written.
 					SlpScaleDef theScale =
 						(SlpScaleDef)SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs[this.listViewScale.IconSelectedIndices[0]];
 
@@ -459,7 +458,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			}
 			else
 			{
-				if(this.listViewScale.LstItems.Count != 0)
+				if(this.listViewScale.LstSelectedIndices.Count != 0)
 				{
 					SlpScaleDef theScale =
 						(SlpScaleDef)SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs[this.listViewScale.LstSelectedIndices[0]];
