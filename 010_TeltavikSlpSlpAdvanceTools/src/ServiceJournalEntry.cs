@@ -269,16 +269,23 @@ namespace Teltavik.Slp.SlpAdvanceTools
         private void ServiceJournalEntry_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             // Asks only when a box was edited and Cancel was not pressed. Either answer lets the
-            // form close; only Yes copies the boxes into the entry.
-            if(m_bChanged && ssJournalEntry != null && MessageBox.Show(ResourceManage.GetString("MsgSaveChanges"), 
+            // form close; Yes copies the boxes into the entry and No discards the entry.
+            if(m_bChanged && ssJournalEntry != null)
+            {
+                if(MessageBox.Show(ResourceManage.GetString("MsgSaveChanges"), 
                               SlpApp.theApp.sSoftName, MessageBoxButtons.YesNo) == 
                              DialogResult.Yes)
-            {
-                // Stamped at close, not with the time shown in labelNowTime when the form opened.
-                ssJournalEntry.m_dtDateTime = System.DateTime.Now;
-                ssJournalEntry.m_sServicePerson = textBoxServicePerson.Text;
-                ssJournalEntry.m_sSummary = textBoxSummary.Text;
-                ssJournalEntry.m_sDetails = textBoxDetails.Text;
+                {
+                    // Stamped at close, not with the time shown in labelNowTime when the form opened.
+                    ssJournalEntry.m_dtDateTime = System.DateTime.Now;
+                    ssJournalEntry.m_sServicePerson = textBoxServicePerson.Text;
+                    ssJournalEntry.m_sSummary = textBoxSummary.Text;
+                    ssJournalEntry.m_sDetails = textBoxDetails.Text;
+                }
+                else
+                {
+                    ssJournalEntry = null;
+                }
             }        
         }
 
