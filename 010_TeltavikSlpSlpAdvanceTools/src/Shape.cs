@@ -1025,6 +1025,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			ptOld.X = e.X;
 			ptOld.Y = e.Y;
             oldRect = Rectangle.Empty;
+			newSize = Size.Empty;
 			RefreshSelectFlag();
 
 			// The mode depends on the cursor that Shape_MouseMove set, so that hit test has to run
