@@ -55,8 +55,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Internal.SvgMetaCanvas
 		}
 
 		/// <summary>
-		/// Holds one entry per open group so PostRender knows whether it must emit a matching end
-		/// item.
+		/// Holds one entry per rendered area (null when the area opened no group) so PostRender
+		/// knows whether it must emit a matching end item.
 		/// </summary>
 		private readonly Stack<SvgGroup> _groupStack = new Stack<SvgGroup>();
 
@@ -76,8 +76,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Internal.SvgMetaCanvas
 		{
 			var items = SvgMetaSerializer.ReadSvgMeta(new BinaryReader(stream));
 
-			// The filter runs for every item; returning true means it was handled here and is not
-			// drawn as an ordinary item.
+			// The filter runs for every item; returning false skips the item. Group items are
+			// applied here and every item is passed on to be drawn (drawing ignores group items).
 			FilteredMetaCanvas.DrawItems(canvas, items, delayed, images, deviceKind, item =>
 			{
 				var filteredCanvas = canvas as ISvgGroupScope;
@@ -132,6 +132,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Internal.SvgMetaCanvas
 				// full bounds even where nothing else is drawn.
 				DrawRectangle(new MetaPen(Color.Empty, 0f), rect);
 			}
+			else
+				_groupStack.Push(null);
 
 			// Each scope bookmark becomes an empty start/end pair, giving a bookmark target
 			// without wrapping any content.
@@ -154,12 +156,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Internal.SvgMetaCanvas
 		/// </summary>
 		public override void PostRender(ILayoutArea layoutArea)
 		{
-			// Not tied to layoutArea: this closes the most recent open group whenever one exists,
-			// and PreRender pushes only for non-empty groups.
-			if (_groupStack.Count > 0 && _groupStack.Peek() != null)
+			// PreRender pushes one entry per area; a null entry means the area opened no group.
+			if (_groupStack.Count > 0 && _groupStack.Pop() != null)
 			{
 				AddItem(new SvgGroupEndItem());
-				_groupStack.Pop();
 			}
 			base.PostRender(layoutArea);
 		}
