@@ -31,9 +31,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 			var source = _getPage(sourcePage);
 			var target = _getPage(targetPage);
 			AddGoToBookmark(source, key, sourceArea, targetPage);
-			// The target is shifted by the source page's offset; on separate pages the offset is
+			// The target is shifted by the target page's offset; on separate pages the offset is
 			// always zero.
-			targetArea.Y += _getVOffset(sourcePage);
+			targetArea.Y += _getVOffset(targetPage);
 			AddBookmarkTarget(target, key, targetArea);
 		}
 
