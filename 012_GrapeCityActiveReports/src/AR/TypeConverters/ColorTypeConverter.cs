@@ -206,7 +206,7 @@ namespace GrapeCity.ActiveReports.AR.TypeConverters
 			public int Compare(Color x, Color y)
 			{
 				// compare the hue
-				int compare = (int)(x.GetHue() * 10000000) - (int)(y.GetHue() * 10000000);
+				int compare = ((long)(x.GetHue() * 10000000)).CompareTo((long)(y.GetHue() * 10000000));
 				if (compare == 0)
 				{
 					// hue is the same; compare the saturation

@@ -192,7 +192,7 @@ namespace GrapeCity.ActiveReports.Internal
             /// </summary>
             public int Compare(Color x, Color y)
             {
-                int cmp = (int) (x.GetHue()*10000000) - (int) (y.GetHue()*10000000);
+                int cmp = ((long) (x.GetHue()*10000000)).CompareTo((long) (y.GetHue()*10000000));
                 if (cmp == 0)
                     cmp = (int) (x.GetSaturation()*10000000) - (int) (y.GetSaturation()*10000000);
                 if (cmp == 0)
