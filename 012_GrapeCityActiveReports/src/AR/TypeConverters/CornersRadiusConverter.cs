@@ -115,10 +115,6 @@ namespace GrapeCity.ActiveReports.AR.TypeConverters
 					}
 				}
 			}
-			else
-			{
-				cornersStr = cornersStr.Replace(unitSymbol, "");
-			}
 
 			// Fields are split on the first character of the culture's list separator, the same
 			// one ConvertTo writes.
