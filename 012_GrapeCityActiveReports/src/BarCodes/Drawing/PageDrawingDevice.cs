@@ -178,7 +178,7 @@ namespace GrapeCity.ActiveReports.BarCodes.Drawing
 			new RectangleF(bounds.X / twipsX, bounds.Y / twipsY, bounds.Width / twipsX, bounds.Height / twipsY);
 
 		/// <summary>
-		/// Switches the page to points for the device's lifetime and puts the earlier units back on
+		/// Switches the page to inches for the device's lifetime and puts the earlier units back on
 		/// Dispose.
 		/// </summary>
 		private sealed class StateUpdater : IDisposable
@@ -191,7 +191,7 @@ namespace GrapeCity.ActiveReports.BarCodes.Drawing
 				_page = page;
 
 				_units = _page.Units;
-				_page.Units = Units.Points;
+				_page.Units = Units.Inches;
 			}
 
 			public void Dispose()
