@@ -677,11 +677,12 @@ namespace GrapeCity.ActiveReports.Internal
             }
             t = m_lexer.Peek();
 
-            // Element access: the index expressions are parsed before the pending identifier is
-            // resolved, and PushArrayAccess receives the index count.
+            // Element access: the pending identifier is resolved before the index expressions are
+            // parsed, and PushArrayAccess receives the index count.
             if (t == ExpressionLexer.TokType.OpenBracket)
             {
                 m_lexer.GetToken();
+                ResolveIDStack();
                 int expCount;
                 if (!ParseExpressionList(out expCount))
                     return false;
@@ -691,7 +692,6 @@ namespace GrapeCity.ActiveReports.Internal
                     AddSyntaxError("Expecting ] in element access");
                     return false;
                 }
-                ResolveIDStack();
 
                 m_eval.PushArrayAccess(expCount);
 
@@ -1174,6 +1174,8 @@ namespace GrapeCity.ActiveReports.Internal
             }
             if (m_lexer.Peek() == ExpressionLexer.TokType.OpenBracket)
             {
+                if (type == null)
+                    return false;
                 throw new System.Exception(ExpressionResources.DDExpressionException4);
             }
             return true;

@@ -116,8 +116,8 @@ namespace CalroRenamics.JaldaFen.DDExpression
 		}
 
 		/// <summary>
-		/// Indexes the value on top of the stack with the <paramref name="indexCount"/> values below
-		/// it: the parser pushes the indexes before it resolves the indexed name.
+		/// Indexes the value below the <paramref name="indexCount"/> values on top of the stack with
+		/// them: the parser resolves the indexed name before it pushes the indexes.
 		/// </summary>
 		internal void PushArrayAccess(int indexCount)
 		{
@@ -214,8 +214,8 @@ namespace CalroRenamics.JaldaFen.DDExpression
 
 				case Kind.ArrayAccess:
 				{
-					object target = Value(stack.Pop());
-					stack.Push(GetElement(target, PopArgs(stack, instruction.Count)));
+					object[] indexes = PopArgs(stack, instruction.Count);
+					stack.Push(GetElement(Value(stack.Pop()), indexes));
 					break;
 				}
 

@@ -845,6 +845,9 @@ namespace CalroRenamics.JaldaFen.DDExpression
 			{
 				m_lexer.GetToken();
 
+				// The pending identifiers are resolved to a target before the index values are
+				// parsed, and the index operation then takes listCount index values.
+				ResolveIDStack();
 				result = ParseExpressionList( out int listCount );
 				if ( !result )
 					return false;
@@ -856,9 +859,6 @@ namespace CalroRenamics.JaldaFen.DDExpression
 					return false;
 				}
 
-				// The pending identifiers are resolved to a target before the index operation,
-				// which takes listCount index values.
-				ResolveIDStack();
 				m_eval.PushArrayAccess( listCount );
 
 				next = m_lexer.Peek();
@@ -1404,7 +1404,11 @@ namespace CalroRenamics.JaldaFen.DDExpression
 			// Normally at this point in the spec, we would process any number of Array Tokens "[" "]" to build up an array type,
             // however we will have to throw an exception here, since we are on a different platform.
 			if ( m_lexer.Peek() == Lexer.TokType.OpenBracket )
+			{
+				if ( type == null )
+					return false;
 				throw new Exception( Resources.DDExpressionException4 );
+			}
 
 			return true;
 		}
