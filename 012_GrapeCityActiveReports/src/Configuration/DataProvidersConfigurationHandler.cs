@@ -34,9 +34,9 @@ namespace GrapeCity.ActiveReports.Configuration
             // Default dictionary ignores case and is also used to decide whether an added provider
             // is custom.
             var defaultProviders = DataProviderDefaults.GetDefaultDataProviders();
-            // Unlike the defaults, this map compares keys by exact case, so remove or add with
-            // "sql" does not match the built-in "SQL" entry.
-            var providers = new Dictionary<string, DataProviderInfo>();
+            // Like the defaults, this map ignores key case, so remove or add with "sql" matches
+            // the built-in "SQL" entry.
+            var providers = new Dictionary<string, DataProviderInfo>(StringComparer.OrdinalIgnoreCase);
             foreach (var defaultProvider in defaultProviders)
             {
                 providers.Add(defaultProvider.Key, defaultProvider.Value);
@@ -128,8 +128,7 @@ namespace GrapeCity.ActiveReports.Configuration
                 // provider name.
                 adapter = DataProviderUtils.ResolveAdapterAssemblyName(name, adapter);
                 schema = DataProviderUtils.ResolveSchemaProviderAssemblyName(name, schema);
-                // Case-insensitive check, so "sql" counts as a built-in provider here although the
-                // list key keeps its own case.
+                // Case-insensitive check, so "sql" counts as a built-in provider here.
                 var isCustomProvider = !defaultProviders.ContainsKey(name);
 
                 return new DataProviderInfo(name, type, displayName, commandTextEditorType, connectStringEditorType, queryDesignerSupported,

@@ -39,9 +39,9 @@ namespace GrapeCity.ActiveReports.Internal
 		public object Create(object parent, object configContext, XmlNode section)
 		{
 			var defaultProviders = DataProviderDefaults.GetDefaultDataProviders();
-			// Unlike the defaults, this copy uses the default case-sensitive comparer, so remove
-			// name="sql" does not remove "SQL" and adding "sql" creates a second entry.
-			var dataProviders = new Dictionary<string, DataProviderInfo>();
+			// Like the defaults, this copy ignores key case, so remove name="sql" removes "SQL"
+			// and adding "sql" replaces it.
+			var dataProviders = new Dictionary<string, DataProviderInfo>(StringComparer.OrdinalIgnoreCase);
 			foreach (var defaultProvider in defaultProviders)
 			{
 				dataProviders.Add(defaultProvider.Key, defaultProvider.Value);
