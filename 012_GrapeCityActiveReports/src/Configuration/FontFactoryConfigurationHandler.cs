@@ -218,10 +218,9 @@ namespace GrapeCity.ActiveReports.Configuration
                     }
                 }
 
-                // Converting through Uri turns the path into its absolute path form; a value Uri
-                // cannot parse, such as a relative path, throws and fails the whole section, not
-                // just this entry.
-                folder = new System.Uri(folder).AbsolutePath;
+                // A folder written as a URI is turned into its local path; a relative path is
+                // kept as written.
+                if (System.Uri.TryCreate(folder, System.UriKind.Absolute, out var uri)) folder = uri.LocalPath;
 
                 // Folders that do not exist are skipped silently, as are exact-string duplicates.
                 if (!Directory.Exists(folder) || result.Contains(folder))
