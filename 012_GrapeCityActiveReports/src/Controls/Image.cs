@@ -265,7 +265,16 @@ namespace GrapeCity.ActiveReports.Controls
 		private static byte[] ReadFirstNBytesFromStream(Stream stream, int bytesToRead)
 		{
 			byte[] data = new byte[bytesToRead];
-			stream.Read(data, 0, bytesToRead);
+			int total = 0;
+			while (total < bytesToRead)
+			{
+				int read = stream.Read(data, total, bytesToRead - total);
+				if (read <= 0)
+					break;
+				total += read;
+			}
+			if (total < bytesToRead)
+				Array.Resize(ref data, total);
 			return data;
 		}
 
