@@ -91,11 +91,11 @@ namespace GrapeCity.ActiveReports.Data
 
             _eof = false;
 
-            // The cursor is positioned on the first row. _eof stays false even when the file has
-            // no rows, so callers see EOF only after MoveNext.
-            if (_reader.Read())
+            // The cursor is positioned on the first row. _eof is set at once when the file has
+            // no rows.
+            if (!_reader.Read())
             {
-                _eof = false;
+                _eof = true;
             }
         }
 
