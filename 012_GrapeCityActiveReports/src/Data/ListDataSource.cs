@@ -334,10 +334,13 @@ namespace GrapeCity.ActiveReports.Data
 				target = this.GetTargetObject( target, arry[i] );
 				i++;
 
+				if ( target == null )
+					return null;
+
 				if ( target != null )
 				{
 					// Returns as soon as the final path segment gives a non-null value. A null
-					// part-way restarts the next segment from the current row.
+					// part-way yields null.
 					if ( i == arry.Length )
 					{
 						return target;
@@ -451,7 +454,7 @@ namespace GrapeCity.ActiveReports.Data
 
 		/// <summary>
 		/// Returns 0 if the specified parameter is null otherwise returns
-		/// the length of the specified parameter.
+		/// the number of slots filled.
 		/// </summary>
 		public int GetValues( object[] values )
 		{
@@ -459,13 +462,12 @@ namespace GrapeCity.ActiveReports.Data
 				return 0;
 			for ( int i = 0 ; i < values.Length ; i++ )
 			{
-				// Fills at most as many slots as there are rows in the list, not as there are
-				// fields, yet always reports values.Length as filled.
-				if ( i >= listSource.Count )
+				// Fills at most as many slots as there are fields and reports that count.
+				if ( i >= FieldCount )
 					break;
 				values[i] = GetValue( i );
 			}
-			return values.Length;
+			return Math.Min( values.Length, FieldCount );
 		}
 
 		/// <summary>

@@ -148,7 +148,7 @@ namespace GrapeCity.ActiveReports.Internal
                 }
                 values[i] = GetValue(i);
             }
-            return values.Length;
+            return Math.Min(values.Length, _columns.Count);
         }
 
         public int GetOrdinal(string name)

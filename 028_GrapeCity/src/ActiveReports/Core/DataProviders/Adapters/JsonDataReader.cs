@@ -292,7 +292,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
                 return 0;
             }
 
-            // Stops at FieldCount, yet returns the array length, not the number of values filled.
+            // Stops at FieldCount and returns the number of values filled.
             for (int i = 0; i < values.Length; i++)
             {
                 if (i >= FieldCount)
@@ -303,7 +303,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
                 values[i] = GetValue(i);
             }
 
-            return values.Length;
+            return Math.Min(values.Length, FieldCount);
         }
     }
 }

@@ -239,8 +239,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 				values[i] = GetValue(i);
 			}
 
-			// Returns the array length even when fewer columns were filled.
-			return values.Length;
+			return Math.Min(values.Length, _columns.Count());
 		}
 
 		public override bool Read()
