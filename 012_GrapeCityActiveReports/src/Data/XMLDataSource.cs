@@ -109,6 +109,8 @@ namespace GrapeCity.ActiveReports.Data
 			{
 				_recordsetPattern = value;
 				_processedRecordsetPattern = null;
+				_currentNode = null;
+				_nodes = null;
 				if (_nodes == null)
 				{
 					// A pattern containing "<%" is left unevaluated here;
@@ -471,6 +473,7 @@ namespace GrapeCity.ActiveReports.Data
 				ExecutePattern(_document, ProcessedRecordsetPattern, ref _nodes);
 				if (_nodes != null && _nodes.Count > 0)
 				{
+					InitializeValues();
 					return true;
 				}
 			}
