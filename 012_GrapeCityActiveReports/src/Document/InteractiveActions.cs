@@ -25,8 +25,8 @@ namespace GrapeCity.ActiveReports.Document
 	{
 		/// <summary>
 		/// ToString writes the item key, this separator, the lowercase kind and, when data exists,
-		/// the data separator and the data. The parser splits on the last occurrence of each, so an
-		/// item key may contain "/".
+		/// the data separator and the data. The parser splits on the last '?' and on the last "/"
+		/// before it, so an item key or the data may contain "/".
 		/// </summary>
 		private const string Separator = "/";
 		/// <summary>
@@ -122,16 +122,17 @@ namespace GrapeCity.ActiveReports.Document
 		/// <returns></returns>
 		public static explicit operator ActionKey(string s)
 		{
-			// A null or empty string, or one without "/", gives Null. Otherwise parsing never
-			// throws.
+			// A null or empty string, or one without "/" before the data separator, gives Null.
+			// Otherwise parsing never throws.
 			if (string.IsNullOrEmpty(s))
 				return Null;
-			int kindPos = s.LastIndexOf(Separator, StringComparison.Ordinal);
+			// This takes the last '?' as the data separator, so item keys must not contain '?'.
+			int dataPos = s.LastIndexOf(DataSeparator);
+			int kindPos = dataPos < 0 ?
+				s.LastIndexOf(Separator, StringComparison.Ordinal) :
+				s.LastIndexOf(Separator, dataPos, StringComparison.Ordinal);
 			if (kindPos < 0)
 				return Null;
-			// This may find a '?' that lies before the last "/", inside the item key. Then kindLen
-			// goes negative and Substring throws, so item keys must not contain '?'.
-			int dataPos = s.LastIndexOf(DataSeparator);
 			string data = dataPos < 0 ? null : s.Substring(dataPos + 1);
 			int idPos = kindPos + 1;
 			// Example: "a/b/expand?x" gives kindPos 3 and dataPos 10, so kind is "expand" (start
