@@ -270,6 +270,7 @@ namespace GrapeCity.ActiveReports.Document
 	    public void SetLineBreaking(LineBreakingAlgorithm lineBreaking)
 	    {
 		    _lineBreaking = lineBreaking;
+		    SetServices();
 	    }
 
 	    [Browsable(false)]
@@ -448,6 +449,7 @@ namespace GrapeCity.ActiveReports.Document
 
         protected SectionDocument(SerializationInfo info, StreamingContext context)
 		{
+			SetServices();
 			Content = (byte[])info.GetValue("Content", typeof(byte[]));
 			PrinterSettings = (byte[])info.GetValue("Printer", typeof(byte[]));
             Name = (string)info.GetValue("Name", typeof(string));

@@ -71,6 +71,7 @@ namespace GrapeCity.ActiveReports.Document
 		public void SetLineBreaking(Core.Document.Drawing.Gc.LineBreakingAlgorithm lineBreaking)
 		{
 			_lineBreaking = lineBreaking;
+			SetServices();
 		}
 
 		///<summary>
@@ -486,6 +487,7 @@ namespace GrapeCity.ActiveReports.Document
 
 		protected SectionDocument(SerializationInfo info, StreamingContext context) 
 		{
+			SetServices();
 			// Content is restored first, because its Load raises LoadCompleted, which can change
 			// the mode; the CompatibilityMode restored last is the one that stays.
 			Content = (byte[])info.GetValue("Content", typeof(byte[]));
