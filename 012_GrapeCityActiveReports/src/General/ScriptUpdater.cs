@@ -74,6 +74,7 @@ namespace GrapeCity.ActiveReports.General
 			{ "CalroRenamics.ActiveReports.Web.ExportOptions", "GrapeCity.ActiveReports.Web.ExportOptions" },
 
 			{ "CalroRenamics.ActiveReports.ARControl", "GrapeCity.ActiveReports.SectionReportModel.ARControl" },
+			{ "CalroRenamics.ActiveReports.SectionType", "GrapeCity.ActiveReports.Document.Section.SectionType" },
 			{ "CalroRenamics.ActiveReports.Section", "GrapeCity.ActiveReports.SectionReportModel.Section" },
 			{ "CalroRenamics.ActiveReports.TextBox", "GrapeCity.ActiveReports.SectionReportModel.TextBox" },
 			{ "CalroRenamics.ActiveReports.Label", "GrapeCity.ActiveReports.SectionReportModel.Label" },
@@ -189,7 +190,7 @@ namespace GrapeCity.ActiveReports.General
         public static readonly IDictionary<Regex, string> RegexToMatchAR = new Dictionary<Regex, string>()
         {
             {
-                new Regex(@"(?<PRE>[ \f\n\r\t\v{;\x29]+)(?<AR>ActiveReport)(?<MID>(\s+)([a-zA-Z0-9_]+)(\s+)(=)(\s+)(new)(\s+))\k<AR>", RegexOptions.Compiled),
+                new Regex(@"(?<PRE>[ \f\n\r\t\v{;\x29]+)(?<AR>ActiveReport)(?<MID>(\s+)([a-zA-Z0-9_]+)(\s+)(=)(\s+)(new)(\s+))\k<AR>\b", RegexOptions.Compiled),
                 "${PRE}SectionReport${MID}SectionReport"
             },
             {
@@ -209,7 +210,7 @@ namespace GrapeCity.ActiveReports.General
         public static readonly IDictionary<Regex, string> RegexToMatchAR3 = new Dictionary<Regex, string>()
         {
             {
-                new Regex(@"(?<PRE>[ \f\n\r\t\v{;\x29]+)(?<AR3>ActiveReport3)(?<MID>(\s+)([a-zA-Z0-9_]+)(\s+)(=)(\s+)(new)(\s+))\k<AR3>", RegexOptions.Compiled),
+                new Regex(@"(?<PRE>[ \f\n\r\t\v{;\x29]+)(?<AR3>ActiveReport3)(?<MID>(\s+)([a-zA-Z0-9_]+)(\s+)(=)(\s+)(new)(\s+))\k<AR3>\b", RegexOptions.Compiled),
                 "${PRE}SectionReport${MID}SectionReport"
             },
             {
@@ -233,7 +234,7 @@ namespace GrapeCity.ActiveReports.General
         public static readonly IDictionary<Regex, string> RegexToMatchCornersRadiusImplicitAssignment = new Dictionary<Regex, string>()
         {
             {
-                new Regex(@"(?<PRE>([ \f\n\r\t\v{;\x29]+)(this\.)*(?<FIELD>[\S]+)(\.Radius|\.RoundingRadius)(\s+)(=)(\s+))(?<VAL>(\d*\.?\d+))[Ff]?", RegexOptions.Compiled),
+                new Regex(@"(?<PRE>([ \f\n\r\t\v{;\x29]+)(this\.)*(?<FIELD>[\S]+)(\.Radius|\.RoundingRadius)(\s+)(=)(\s+))(?<VAL>(\d*\.?\d+))[Ff!]?", RegexOptions.Compiled),
                 "${PRE}new GrapeCity.ActiveReports.Controls.CornersRadius(${VAL}F)"
             },
             {
@@ -346,7 +347,7 @@ namespace GrapeCity.ActiveReports.General
 
 		private static readonly Regex fontPattern = new Regex(@"(New\s+GrapeCity\.ActiveReports\.Chart\.FontInfo\s*\(\s*([A-Za-z]+(\.[A-Za-z]+)+)\s*,\s*(New))(\s+)(System\.Drawing\.Font)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 		private static readonly Regex hathStylePattern = new Regex(@"(New\s*GrapeCity\.ActiveReports\.Chart\.((Graphics\.Backdrop)|(BackdropItem))\s*\(\s*([A-Za-z]+(\.[A-Za-z]+)+)\s*,\s*([A-Za-z]+(\.[A-Za-z]+)+)\s*,\s*([A-Za-z]+(\.[A-Za-z]+)+)\s*,\s*([A-Za-z]+(\.[A-Za-z]+)+)\s*,)\s*(System\.Drawing\.Drawing2D\.HatchStyle)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
-		private static readonly Regex fontStylePattern = new Regex(@"(new\s*GrapeCity\.ActiveReports\.Chart\.Drawing\.Font\s*\(\s*(.*?),\s*[A-Za-z0-9]+\s*,)(\s*)(System\.Drawing\.FontStyle)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+		private static readonly Regex fontStylePattern = new Regex(@"(new\s*GrapeCity\.ActiveReports\.Chart\.Drawing\.Font\s*\(\s*(.*?),\s*[A-Za-z0-9\.!]+\s*,)(\s*)(System\.Drawing\.FontStyle)", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
 		#region CalroRenamics.ActiveReports -> GrapeCity.ActiveReports
 
