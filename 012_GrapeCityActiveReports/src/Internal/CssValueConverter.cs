@@ -86,7 +86,7 @@ namespace GrapeCity.ActiveReports.Internal
 				{
 					if ( parentStyle != null )
 					{
-						return parentStyle.FontSize * cssFontSize.GetFloatValue();
+						return parentStyle.FontSize * cssFontSize.GetPercentValue();
 					}
 					else
 					{
