@@ -75,24 +75,23 @@ namespace GrapeCity.ActiveReports.Internal
 
         public IDataReader GetReader(ConnectionProperties connectionProperties, Query query, Tuple<string, string> credentials)
         {
-            using (var command = CreateCommand(connectionProperties, query, credentials))
+            var command = CreateCommand(connectionProperties, query, credentials);
             {
                 command.Connection.Open();
 
                 try
                 {
                     // SingleResult asks the provider for the first result set only.
-                    return command.ExecuteReader(CommandBehavior.SingleResult);
+                    // CloseConnection closes the connection when the caller closes the reader.
+                    return command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
                 }
                 catch (Exception ex)
                 {
+                    command.Connection?.Close();
+                    command.Dispose();
                     // Any provider failure surfaces as ExecuteQueryError, with the provider's
                     // message and the original exception as inner.
                     throw new DataSourceException(DataSourceException.Codes.ExecuteQueryError, ex);
-                }
-                finally
-                {
-                    command.Connection?.Close();
                 }
             }
         }
