@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Internal
 			switch (m_currentType)
 			{
 				case eDType.Color:
-					return m_string;
+					return m_color.ToString();
 				case eDType.Float:
 					// Uses the current culture, so the decimal separator can vary.
 					return m_float.ToString();
