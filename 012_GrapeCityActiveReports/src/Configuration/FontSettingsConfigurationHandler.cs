@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Configuration
 			{
 				return;
 			}
-			path = new Uri(path).LocalPath;
+			if (Uri.TryCreate(path, UriKind.Absolute, out var uri)) path = uri.LocalPath;
 			// check whether font folder path exists on disk, and has not been added to the list already
 			if (!Directory.Exists(path) || fontFolders.Contains(path))
 				return;

@@ -91,7 +91,9 @@ namespace GrapeCity.ActiveReports.Internal
             // do not raise exception here if folder does not exist, this is not a fatal error
             // in addition, directory may be named using URI instead of local path
             // remove these non-local-path notations
-            path = new System.Uri(path).AbsolutePath;
+            System.Uri uri;
+            if (System.Uri.TryCreate(path, System.UriKind.Absolute, out uri))
+                path = uri.LocalPath;
             // The duplicate check compares the path after URI normalisation, so two spellings of
             // the same folder that normalise alike are stored once.
             if (!System.IO.Directory.Exists(path) || fontFolders.Contains(path))

@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Internal
                         continue;
                     }
 
-                    directory = (new Uri(directory)).LocalPath;
+                    if (Uri.TryCreate(directory, UriKind.Absolute, out var uri)) directory = uri.LocalPath;
 
                     // Folders that do not exist are skipped silently; duplicates are compared as
                     // exact strings.
