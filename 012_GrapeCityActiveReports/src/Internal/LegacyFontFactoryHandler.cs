@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Internal
                     // do not raise exception here if folder does not exist, this is not a fatal error
                     // in addition, directory may be named using URI instead of local path
                     // remove these non-local-path notations
-                    path = new System.Uri(path).AbsolutePath;
+                    if (System.Uri.TryCreate(path, System.UriKind.Absolute, out var uri)) path = uri.LocalPath;
                     // A folder that does not exist is skipped without error, and its subfolders
                     // are not walked.
                     if (!System.IO.Directory.Exists(path)) continue;
