@@ -1369,9 +1369,9 @@ namespace GrapeCity.ActiveReports.Internal
                         }
                         return true;
                     default:
-                        // Any other IDataSource leaves the layer closed. Its reads then yield a
+                        // Any other IDataSource opens with no fields. Its reads then yield a
                         // single record, and its field values are null.
-                        return false;
+                        return true;
                 }
             }
 
