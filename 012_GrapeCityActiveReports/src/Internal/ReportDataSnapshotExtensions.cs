@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Internal
       if (x is DataTree<object>.Tablix tablix)
       {
         // A tablix whose only body row has no cells counts as empty.
-        if (tablix.Body.Count == 1 && tablix.Body[0].Cells.Length == 0)
+        if (tablix.Body != null && tablix.Body.Count == 1 && tablix.Body[0].Cells.Length == 0)
         {
           return false;
         }
