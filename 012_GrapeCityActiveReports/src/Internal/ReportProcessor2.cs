@@ -273,7 +273,7 @@ namespace GrapeCity.ActiveReports.Internal
 			}
 
 			pPageHeaderSection = pageHeaderIndex == -1 ? null : m_sections[pageHeaderIndex];
-			pPageFooterSection = pageHeaderIndex == -1 ? null : m_sections[pageFooterIndex];
+			pPageFooterSection = pageFooterIndex == -1 ? null : m_sections[pageFooterIndex];
 			pReportHeaderSection = reportHeaderIndex == -1 ? null : m_sections[reportHeaderIndex];
 			pReportFooterSection = reportFooterIndex == -1 ? null : m_sections[reportFooterIndex];
 
@@ -1307,7 +1307,7 @@ namespace GrapeCity.ActiveReports.Internal
 				{
 					pageFooterBindingCache = new ControlValueCache();
 					pageFooterBindingCache.PrepareCache(pPageFooterSection);
-					pageHeaderBindingCache.Update(m_report);
+					pageFooterBindingCache.Update(m_report);
 				}
 			}
 			else if (pPageFooterSection != null && m_report.m_bindingLayer != null)
@@ -2287,7 +2287,7 @@ namespace GrapeCity.ActiveReports.Internal
 					else if (ti.groupIndex != -1)
 					{
 						if (ti.groupIndex > 0)
-							pFixUp.pageCountIncomplete = 1U << ti.groupIndex;
+							pFixUp.pageCountIncomplete |= 1U << ti.groupIndex;
 						else
 							pFixUp.pageCountIncomplete |= 1U;
 					}

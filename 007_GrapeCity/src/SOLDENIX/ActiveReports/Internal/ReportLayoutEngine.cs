@@ -2413,7 +2413,7 @@ namespace GrapeCity.ActiveReports.Internal
                     {
                         if (info.groupIndex > 0)
                         {
-                            ret.pageCountIncomplete = (uint)(1 << info.groupIndex);
+                            ret.pageCountIncomplete |= (uint)(1 << info.groupIndex);
                         }
                         else
                         {
