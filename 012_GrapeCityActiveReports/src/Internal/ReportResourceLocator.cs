@@ -26,6 +26,8 @@ namespace GrapeCity.ActiveReports.Internal
             // duplicate resource names resolve to whichever report is reached first.
             foreach (var subreport in _reports.Values)
             {
+                if (subreport.ResourceLocator == null)
+                    continue;
                 var r = subreport.ResourceLocator.GetResource(resourceInfo);
                 if (r.Value != null)
                     return r;

@@ -28,6 +28,8 @@ namespace GrapeCity.ActiveReports.Internal
                 // dictionary enumeration order.
                 foreach (var locator in _reports.Values)
                 {
+                    if (locator.ResourceLocator == null)
+                        continue;
                     var res = locator.ResourceLocator.GetResource(resourceInfo);
                     if (res.Value != null)
                     {
