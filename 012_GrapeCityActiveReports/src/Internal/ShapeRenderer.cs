@@ -92,6 +92,7 @@ namespace GrapeCity.ActiveReports.Internal
 			using (GcBitmapGraphics g = bitmap.CreateGraphics(Color.Transparent))
 			{
 				g.InterpolationMode = InterpolationMode.Cubic;
+				g.Resolution = shape.DeviceInfo.DpiX;
 				RenderToGc(shape, g, renderingRect);
 			}
 
