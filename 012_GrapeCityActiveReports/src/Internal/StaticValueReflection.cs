@@ -13,14 +13,14 @@ namespace GrapeCity.ActiveReports.Internal
         public static T GetStaticVal<T>(this Type dataProviderFactoryType, string propFldName)
         {
             PropertyInfo pi = dataProviderFactoryType.GetProperty(propFldName, BindingFlags.Static | BindingFlags.Public);
-            // The check uses the declaring type reflected on, not the member's own type, so it
-            // passes only when T is assignable from the type being inspected.
-            if (pi != null && typeof(T).IsAssignableFrom(pi.ReflectedType))
+            // The check uses the member's own type, so it
+            // passes only when T is assignable from the property or field type.
+            if (pi != null && typeof(T).IsAssignableFrom(pi.PropertyType))
             {
                 return (T)pi.GetValue(null, null);
             }
             FieldInfo fi = dataProviderFactoryType.GetField(propFldName, BindingFlags.Static | BindingFlags.Public);
-            if (fi != null && typeof(T).IsAssignableFrom(fi.ReflectedType))
+            if (fi != null && typeof(T).IsAssignableFrom(fi.FieldType))
             {
                 return (T)fi.GetValue(null);
             }

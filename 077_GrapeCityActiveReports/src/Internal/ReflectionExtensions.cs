@@ -11,13 +11,13 @@ namespace GrapeCity.ActiveReports.Internal
         public static T GetStaticVal<T>(this System.Type type, string name)
         {
             var p = type.GetProperty(name, BindingFlags.Public|BindingFlags.Static);
-            if (p != null && typeof(T).IsAssignableFrom(p.ReflectedType))
+            if (p != null && typeof(T).IsAssignableFrom(p.PropertyType))
             {
                 return (T)p.GetValue(null, null);
             }
 
             var f = type.GetField(name, BindingFlags.Public | BindingFlags.Static);
-            if (f != null && typeof(T).IsAssignableFrom(f.ReflectedType))
+            if (f != null && typeof(T).IsAssignableFrom(f.FieldType))
             {
                 return (T) f.GetValue(null);
             }

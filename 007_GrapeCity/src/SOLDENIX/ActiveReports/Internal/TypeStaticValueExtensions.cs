@@ -12,15 +12,14 @@ namespace GrapeCity.ActiveReports.Internal
         public static T GetStaticVal<T>(this Type type, string name)
         {
             var p = type.GetProperty(name, BindingFlags.Static | BindingFlags.Public);
-            // The check runs against ReflectedType, the declaring type, rather than the member's
-            // value type.
-            if (p != null && typeof(T).IsAssignableFrom(p.ReflectedType))
+            // The check runs against the member's own type.
+            if (p != null && typeof(T).IsAssignableFrom(p.PropertyType))
             {
                 return (T)p.GetValue(null);
             }
 
             var f = type.GetField(name, BindingFlags.Static | BindingFlags.Public);
-            if (f != null && typeof(T).IsAssignableFrom(f.ReflectedType))
+            if (f != null && typeof(T).IsAssignableFrom(f.FieldType))
             {
                 return (T)f.GetValue(null);
             }
