@@ -80,7 +80,10 @@ namespace GrapeCity.ActiveReports.Internal
                     if (duplicate != null)
                     {
                         //flush
-                        duplicate.DisplayName = info.DisplayName;
+                        if (!string.IsNullOrWhiteSpace(info.DisplayName))
+                        {
+                            duplicate.DisplayName = info.DisplayName;
+                        }
                         if (!string.IsNullOrWhiteSpace(info.AssemblyQualifiedName))
                         {
                             duplicate.AssemblyQualifiedName = info.AssemblyQualifiedName;
