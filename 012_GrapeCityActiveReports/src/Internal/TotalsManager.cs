@@ -494,6 +494,9 @@ namespace GrapeCity.ActiveReports.Internal
 			{
 				switch (val)
 				{
+					case double dblValue when _decData != null:
+						DecData.UndoAddNew(SafeConvertToDecimal(dblValue));
+						break;
 					case double dblValue:
 						_dblData.UndoAddNew(dblValue);
 						break;
@@ -1076,6 +1079,8 @@ namespace GrapeCity.ActiveReports.Internal
 							// M is always to show cumulative page no for the report
 							ptr.Running = SectionReportModel.SummaryRunning.None;
 							AddItemToTotals(ptr);
+							if ( section.m_totalsInfo == null )
+								section.m_totalsInfo = new ArrayList();
 							section.m_totalsInfo.Add(ptr);
 						}
 					}
