@@ -11,9 +11,9 @@ namespace GrapeCity.ActiveReports.JpCalendar
     public static class CultureInfoExtension
     {
         /// <summary>
-        /// Runs once, before the first use of this class. Either way, line 638 assigns
-        /// CustomJpCalendar last, so the exception-carrying calendar set just above is replaced by
-        /// null when the settings are invalid.
+        /// Runs once, before the first use of this class. When reading the settings produces an
+        /// exception, CustomJpCalendar keeps the exception-carrying calendar; otherwise it is
+        /// assigned from the settings.
         /// </summary>
         static CultureInfoExtension()
         {
@@ -23,10 +23,11 @@ namespace GrapeCity.ActiveReports.JpCalendar
                 if (exception != null)
                 {
                     JpCore.DateTimeFormat.CustomJpCalendar = new JpCore.JapaneseCalendarEx(exception);
+                    return;
                 }
             }
-            // A valid reader configures the calendar from its settings. Otherwise the custom
-            // calendar is cleared.
+            // A valid reader configures the calendar from its settings. Otherwise, with no
+            // exception to carry, the custom calendar is cleared.
             JpCore.DateTimeFormat.CustomJpCalendar = reader.IsValid ? JapaneseCalendarExtensions.ConfigureJpCalendar(reader) : null;
         }
 
