@@ -692,7 +692,10 @@ namespace GrapeCity.ActiveReports.Layout
 				if (val is double)
 				{
 					var d = (double) val;
-					_dblData.UndoAddNew(d);
+					if (_decData != null)
+						_decData.UndoAddNew(SafeConvertToDecimal(d));
+					else
+						_dblData.UndoAddNew(d);
 				}
 				else if (val is decimal)
 				{
@@ -876,7 +879,7 @@ namespace GrapeCity.ActiveReports.Layout
 					{
 						// Group footers are stored in reverse order of their headers. For example,
 						// with groupCount 3 and footers starting at 10, a footer at 11 gives group
-						// index 3 - 1 = 2.
+						// index 3 - 1 - 1 = 1.
 						var pos = m_process.m_sections.IndexOf(sgroup);
 						if (pos == -1)
 						{
@@ -893,7 +896,7 @@ namespace GrapeCity.ActiveReports.Layout
 							}
 						}
 						else if (pos >= m_process.groupFootersStartPos)
-							total.groupIndex = m_process.groupCount -
+							total.groupIndex = m_process.groupCount - 1 -
 								(pos - m_process.groupFootersStartPos);
 						else
 							total.groupIndex = pos - m_process.groupHeadersStartPos;

@@ -193,7 +193,7 @@ namespace GrapeCity.ActiveReports.Internal
 									}
 								}
 								else if (groupBegin >= m_process.groupFootersStartPos)
-									total.groupIndex = m_process.groupCount - (groupBegin - m_process.groupFootersStartPos);
+									total.groupIndex = m_process.groupCount - 1 - (groupBegin - m_process.groupFootersStartPos);
 								else
 									total.groupIndex = (groupBegin - m_process.groupHeadersStartPos);
 							}
