@@ -2261,7 +2261,7 @@ namespace MivoVia
 				case eCSSProperty.Counter_reset:
 					{
 						CSSCounterData next2 = this.m_pContent.m_cdCounterReset;
-						CSSValue m_vValue = default(CSSValue);
+						CSSValue m_vValue = this.m_pContent.m_cdCounterReset.m_vValue;
 						next2.m_vValue = m_vValue;
 						bool flag4 = true;
 						do
@@ -2607,6 +2607,8 @@ namespace MivoVia
 			pClone.m_pAural = new CSSAural(this.m_pAural);
 			pClone.m_pLine = new CSSLine(this.m_pLine);
 			pClone.m_pMisc = new CSSMisc(this.m_pMisc);
+			pClone.m_alOrder = (this.m_alOrder != null) ? (ArrayList)this.m_alOrder.Clone() : null;
+			pClone.m_unknownPropTable = (Hashtable)this.m_unknownPropTable.Clone();
 		}
 
 		private bool HasRect(CSSRect a)

@@ -1731,7 +1731,7 @@ namespace MivoVia
 			case eCSSProperty.Counter_reset:
 			{
 				CSSCounterData cSSCounterData = m_pContent.m_cdCounterReset;
-				cSSCounterData.m_vValue = default(CSSValue);
+				cSSCounterData.m_vValue = m_pContent.m_cdCounterReset.m_vValue;
 				bool flag = true;
 				do
 				{
@@ -2010,6 +2010,8 @@ namespace MivoVia
 			pClone.m_pAural = new CSSAural(this.m_pAural);
 			pClone.m_pLine = new CSSLine(this.m_pLine);
 			pClone.m_pMisc = new CSSMisc(this.m_pMisc);
+			pClone.m_alOrder = (this.m_alOrder != null) ? (ArrayList)this.m_alOrder.Clone() : null;
+			pClone.m_unknownPropTable = (Hashtable)this.m_unknownPropTable.Clone();
 		}
 
 		/// <summary>
