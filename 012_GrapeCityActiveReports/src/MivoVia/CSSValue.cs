@@ -552,7 +552,10 @@ namespace MivoVia
                 // Every unit that is not a string, int or colour unit lands here. GetFloatValue
                 // gives zero below MinFloatUnit, and SetFloatValue keeps the unit only at or above
                 // MinFloatUnit.
-                SetFloatValue(aSource.GetFloatValue(), aSource.Unit);
+                if (eCSSUnit.Percent == aSource.Unit)
+                    SetPercentValue(aSource.GetPercentValue());
+                else
+                    SetFloatValue(aSource.GetFloatValue(), aSource.Unit);
 
             }
         }
@@ -604,7 +607,7 @@ namespace MivoVia
                     }
 
                 }
-                else if (this.GetFloatValue() != other.GetFloatValue())
+                else if ((this.GetFloatValue() != other.GetFloatValue()) || (this.GetPercentValue() != other.GetPercentValue()))
                 {
                     return false;
                 }
