@@ -229,6 +229,7 @@ namespace MivoVia
 				if (value && (m_declaration != null))
 				{ 
 					m_declaration.m_pFont.m_vSize.Unit = eCSSUnit.Null;
+					m_isFontDirty = true;
 				}
 			}
 		}

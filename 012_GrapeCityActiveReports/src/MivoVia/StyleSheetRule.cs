@@ -261,6 +261,7 @@ namespace MivoVia
 					if (m_declaration != null)
 					{
 						m_declaration.m_pFont.m_vSize.Unit = eCSSUnit.Null;
+						m_isFontDirty = true;
 					}
 				}
 			}
