@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports
                     {
                         try
                         {
-                            sParam = DateTime.Parse(sParam, culture ?? CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss");
+                            sParam = DateTime.Parse(sParam, culture ?? CultureInfo.CurrentCulture).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                         }
                         catch { }
                     }

@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports
 							try
 							{
 								//Format as per ms format for consistency
-								val = DateTime.Parse(val).ToString("yyyy-MM-dd HH:mm:ss");
+								val = DateTime.Parse(val).ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 							}
 							catch
 							{
