@@ -353,12 +353,12 @@ namespace GrapeCity.ActiveReports.Printing
 
         #region Default components
         /// <summary>
-        /// Stands in for settings when no device is attached. IsValid is true, while PaperSizes,
+        /// Stands in for settings when no device is attached. IsValid is false, and PaperSizes,
         /// DefaultPageSettings and PrinterName stay null unless set.
         /// </summary>
         private sealed class InvalidSettings : IPrinterSettings
         {
-            public bool IsValid => true;
+            public bool IsValid => false;
             public bool CanDuplex { get; }
             public bool Collate { get; set; }
             public short Copies { get; set; }

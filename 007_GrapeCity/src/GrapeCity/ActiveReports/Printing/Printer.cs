@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.Printing
 
         sealed class EmptyPrinterSettings : IPrinterSettings
         {
-            public bool IsValid => true;
+            public bool IsValid => false;
 
             /// <summary>
             /// These get-only members stay at their defaults, such as false, 0 or null. PaperSizes
