@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Printing
         {
             // Height and width use the invariant culture, so the text does not change with locale.
             return "[PaperSize " + PaperName +
-                   " Kind=" + TypeDescriptor.GetConverter(typeof(PaperKind)).ConvertToString((int)Kind) +
+                   " Kind=" + Kind.ToString() +
                    " Height=" + Height.ToString(CultureInfo.InvariantCulture) +
                    " Width=" + Width.ToString(CultureInfo.InvariantCulture) +
                    "]";

@@ -476,10 +476,9 @@ namespace GrapeCity.ActiveReports.Printing
         public override string ToString()
         {
             // Widths and heights are formatted with the invariant culture, so the text does not
-            // vary between locales. The kind text comes from whatever converter is registered for
-            // PaperKind.
+            // vary between locales.
             return "[PaperSize " + this.PaperName + " Kind=" +
-                TypeDescriptor.GetConverter(typeof(PaperKind)).ConvertToString(((int)this.Kind)) +
+                this.Kind.ToString() +
                 " Height=" + this.Height.ToString(System.Globalization.CultureInfo.InvariantCulture) +
                 " Width=" + this.Width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "]";
         }
