@@ -55,7 +55,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 		public DataSchema GetSchema(DbConnection connection)
 		{
 			DataSchema schema = null;
-			// Reading Database touches the connection before any command is created.
+			// The connection is opened, and Database read, before any command is created.
+			if (connection.State != System.Data.ConnectionState.Open)
+				connection.Open();
 			_ = connection.Database;
 			var read = connection.CreateCommand();
 			read.CommandText = TableInfo.Query;
