@@ -305,10 +305,10 @@ namespace GrapeCity.ActiveReports.ReportsCore
             switch (e.ErrorCode)
             {
                 case Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
-                    // The message for a value that does not match its pattern comes from the
-                    // CommandTextIsEmpty resource, and the category is InvalidReport, while the
+                    // The message for a value that does not match its pattern is the original
+                    // exception message, and the category is InvalidReport, while the
                     // other era errors are internal errors.
-                    return new ReportException(AssemblyResources.CommonResources.CommandTextIsEmpty, e)
+                    return new ReportException(e.Message, e)
                     {
                         ErrorCode = ReportProcessingError.InvalidReport
                     };

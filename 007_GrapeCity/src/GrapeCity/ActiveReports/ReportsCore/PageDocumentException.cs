@@ -203,7 +203,7 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			switch (e.ErrorCode)
 			{
 				case global::GrapeCity.ActiveReports.Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
-					return new ReportException(AssemblyResources.CommonResources.CommandTextIsEmpty, e)
+					return new ReportException(e.Message, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
