@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			if (x is GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Tablix t)
 			{
 				// A single body row with no cells counts as empty.
-				if (t.Body.Count == 1 && t.Body[0].Cells.Length == 0)
+				if (t.Body != null && t.Body.Count == 1 && t.Body[0].Cells.Length == 0)
 					return false;
 				else
 					return t.Body != null && t.Body.Count > 0;
