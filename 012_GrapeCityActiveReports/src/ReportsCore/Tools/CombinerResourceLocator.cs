@@ -20,6 +20,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
       
       foreach (var value in _reports.Values)
       {
+        if (value.ResourceLocator == null)
+          continue;
         var resource = value.ResourceLocator.GetResource(resourceInfo);
         // First locator returning a non-null value wins; with none, an empty resource is returned.
         if (resource.Value != null)
