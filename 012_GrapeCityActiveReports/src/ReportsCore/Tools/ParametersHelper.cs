@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
         var validValues = reportParameter.ValidValues;
         // Any default not present in a non-empty valid-values list, or any invalid default
         // expression, marks the whole parameter MissingValidValue; null defaults are skipped.
-        if (validValues.ParameterValues != null &&
+        if (validValues?.ParameterValues != null &&
             validValues.ParameterValues.Count > 0 &&
             validValues.ParameterValues.FirstOrDefault(x =>
               x.Value == value) == null)
