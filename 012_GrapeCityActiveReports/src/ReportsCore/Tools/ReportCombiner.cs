@@ -141,10 +141,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
                 var name = GenerateNameForSubReport(childReport, uniqueNames);
                 embeddedResourceLocator.AddReport(name, childReport);
 
-                // This runs only while nothing has been numbered yet, because page breaks and
-                // subreports both increment _count. A page break placed before the first report
-                // therefore skips this setup.
-                if (_count == 0)
+                // This runs only for the first report, whether or not a page break was placed
+                // before it.
+                if (i == 0)
                     ConfigureParentPage(combinedReport.Report, childReport.Report);
 
                 AddSubReport(combinedReport.Report, childReport.Report, name);
