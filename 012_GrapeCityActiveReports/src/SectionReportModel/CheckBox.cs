@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 		/// <summary>
 		/// Bound values that are not bool go through Convert.ToBoolean, so "True", "false" and
-		/// nonzero numbers all work. Values that cannot be converted leave Checked as it was.
+		/// nonzero numbers all work. Values that cannot be converted clear Checked.
 		/// </summary>
 		void IRenderableControl.SetDefaultBoundValue(object val)
 		{
@@ -126,6 +126,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			}
 			catch (System.Exception)
 			{
+				Checked = false;
 			}
 		}
 

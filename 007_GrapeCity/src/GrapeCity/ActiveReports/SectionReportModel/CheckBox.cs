@@ -98,8 +98,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 		/// <summary>
 		/// Non-bool values go through Convert.ToBoolean. A null value gives false. A value that
-		/// cannot be converted throws, and that exception is swallowed, so Checked keeps its
-		/// previous value.
+		/// cannot be converted throws, and that exception is swallowed; Checked is cleared.
 		/// </summary>
 		void global::GrapeCity.ActiveReports.Internal.IRenderableItem.SetDefaultBoundValue(object value)
 		{
@@ -114,6 +113,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			}
 			catch (Exception)
 			{
+				Checked = false;
 			}
 		}
 
