@@ -281,6 +281,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			binWriter.Write(_cornersRadius.BottomRight ?? -1);
 			binWriter.Write(_cornersRadius.BottomLeft ?? -1);
 			binWriter.Write(BackColor.ToArgb());
+			binWriter.Write(_closeBorder);
 		}
 
 		protected override void QuickLoad(BinaryReader binReader)
@@ -289,7 +290,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			base.QuickLoad(binReader);
 
 			// Values must be read in exactly the order QuickSave wrote them: default radius, then
-			// TL, TR, BR, BL, then the colour.
+			// TL, TR, BR, BL, then the colour, then the surrounding border flag.
 			float defaultRadius = binReader.ReadSingle();
 			var roundingRadiusTL  = (float?) binReader.ReadSingle();
 			var roundingRadiusTR  = (float?) binReader.ReadSingle();
@@ -305,6 +306,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				BottomLeft = roundingRadiusBL == -1 ? null : roundingRadiusBL
 			};
 			BackColor = ReadColor(binReader);
+			_closeBorder = binReader.ReadBoolean();
 		}
 		#endregion
 	}

@@ -255,6 +255,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			binWriter.Write(_cornersRadius.BottomRight ?? -1f);
 			binWriter.Write(_cornersRadius.BottomLeft ?? -1f);
 			binWriter.Write(BackColor.ToArgb());
+			binWriter.Write(_closeBorder);
 		}
 
 		/// <summary>
@@ -279,8 +280,8 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				BottomRight = rBR == -1 ? null : (float?)rBR,
 				BottomLeft = rBL == -1 ? null : (float?)rBL
 			};
-			// CloseBorder is not part of this binary layout, so it is not restored here.
 			BackColor = ReadColor(binReader);
+			_closeBorder = binReader.ReadBoolean();
 		}
 		#endregion
 	}
