@@ -298,7 +298,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			if( _lineStyle != LineStyle.Solid )
 				PlatformInfo.WriteI4Attr( controlNode, "LineStyle", (int)_lineStyle );
 			if( _lineWeight != 1 )
-				PlatformInfo.WriteStringAttr( controlNode, "LineWeight", _lineWeight.ToString() );
+				PlatformInfo.WriteStringAttr( controlNode, "LineWeight", _lineWeight.ToString(CultureInfo.InvariantCulture) );
 			return true;
 		}
 

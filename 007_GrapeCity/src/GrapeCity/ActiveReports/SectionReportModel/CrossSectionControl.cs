@@ -301,9 +301,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			}
 			if (_lineWeight != 1)
 			{
-				// This uses the current culture, while the bounds are written with the invariant
-				// culture.
-				ReportUtilities.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString());
+				ReportUtilities.WriteStringAttr(controlNode, "LineWeight", _lineWeight.ToString(CultureInfo.InvariantCulture));
 			}
 			return true;
 		}
