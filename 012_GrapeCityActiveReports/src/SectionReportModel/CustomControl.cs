@@ -347,12 +347,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				return false;
 			if (_controlType != null)
 				PlatformInfo.WriteStringAttr(controlNode, "ControlType", _controlType);
-			else
+			else if (_type != null)
 				PlatformInfo.WriteStringAttr(controlNode, "ControlType", _type.FullName);
 			
 			if (_fullName != null)
 				PlatformInfo.WriteStringAttr(controlNode, "Assembly", _fullName);
-			else
+			else if (_type != null)
 				PlatformInfo.WriteStringAttr(controlNode, "Assembly", _type.Assembly.FullName);
 			
 			PlatformInfo.WriteI4Attr(controlNode, "ImageType", (int)_imageType);

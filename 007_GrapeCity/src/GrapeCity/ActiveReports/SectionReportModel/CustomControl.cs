@@ -348,12 +348,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 			if (_controlType != null)
 				ReportUtilities.WriteStringAttr(controlNode, "ControlType", _controlType);
-			else
+			else if (_type != null)
 				ReportUtilities.WriteStringAttr(controlNode, "ControlType", _type.FullName);
 
 			if (_fullName != null)
 				ReportUtilities.WriteStringAttr(controlNode, "Assembly", _fullName);
-			else
+			else if (_type != null)
 				ReportUtilities.WriteStringAttr(controlNode, "Assembly", _type.Assembly.FullName);
 
 			ReportUtilities.WriteI4Attr(controlNode, "ImageType", (int)_imageType);
