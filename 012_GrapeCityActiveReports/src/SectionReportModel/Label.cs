@@ -659,6 +659,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				if (m_style != null)
 				{
 					m_style.CSSText = value;
+					_cachedLineHeight = 0;
 					TypeDescriptor.Refresh(this);
 				}
 			}

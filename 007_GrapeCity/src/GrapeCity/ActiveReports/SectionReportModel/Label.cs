@@ -707,6 +707,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				if (m_style != null)
 				{
 					m_style.CSSText = value;
+					_cachedLineHeight = 0;
 					// Style text can change many derived properties, so the property grid is told
 					// to reread them all.
 					TypeDescriptor.Refresh(this);
