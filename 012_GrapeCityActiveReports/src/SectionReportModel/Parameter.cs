@@ -346,7 +346,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
             _site.Name = value;
           }
         }
-        // Also cached for unsited use and for WriteXml and ToString, which read _key directly.
+        // Also cached for unsited use and for ToString, which reads _key directly.
         _key = value;
       }
     }
@@ -632,20 +632,20 @@ namespace GrapeCity.ActiveReports.SectionReportModel
     /// </example>
     public Parameter Clone()
     {
-      // Shallow copy: Tag and the site are shared with the original, so while a site is set the
-      // clone's Key returns the same site name. Disposed subscribers and the disposed flag are not
+      // Shallow copy: Tag is shared with the original. The clone starts unsited and takes the
+      // original's current key. Disposed subscribers and the disposed flag are not
       // copied.
       return new Parameter
       {
         _dataType = this._dataType,
         _defValue = this._defValue,
-        _key = this._key,
+        _key = this.Key,
         _prompt = this._prompt,
         _tag = this._tag,
         _value = this._value,
         _queryCreated = this._queryCreated,
         _promptUser = this._promptUser,
-        _site = this._site,
+        _site = null,
         DisplayFormat = this.DisplayFormat
       };
     }
@@ -657,7 +657,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
     {
       // Key is always written. The other attributes are written only when they differ from what
       // ReadXml assumes for an absent attribute.
-      PlatformInfo.WriteStringAttr(baseNode, "Key", _key);
+      PlatformInfo.WriteStringAttr(baseNode, "Key", Key);
       // A whitespace-only format is not written and reads back as an empty string.
       if (!string.IsNullOrWhiteSpace(DisplayFormat))
         PlatformInfo.WriteStringAttr(baseNode, "DisplayFormat", DisplayFormat);

@@ -313,19 +313,18 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		///</summary>
 		public Parameter Clone()
 		{
-			// This is a shallow copy: Tag and the site are shared. While sited, the clone's Key
-			// follows the same site name as the original.
+			// This is a shallow copy: Tag is shared. The clone is unsited and takes the original's
+			// current Key.
 			Parameter p = new Parameter();
 
 			p._dataType = _dataType;
 			p._defValue = _defValue;
-			p._key = _key;
+			p._key = Key;
 			p._prompt = _prompt;
 			p._tag = _tag;
 			p._value = _value;
 			p._queryCreated = _queryCreated;
 			p._promptUser = _promptUser;
-			p._site = _site;
 			p.DisplayFormat = DisplayFormat;
 
 			return p;
