@@ -697,17 +697,17 @@ namespace GrapeCity.ActiveReports.SectionReportModel
           if (queryCreated.ContainsKey(name))
             queryCreated.Remove(name);
         }
-        if (queryCreated.Count > 0)
+      }
+      if (queryCreated.Count > 0)
+      {
+        IDictionaryEnumerator ie = queryCreated.GetEnumerator();
+        while (ie.MoveNext())
         {
-          IDictionaryEnumerator ie = queryCreated.GetEnumerator();
-          while (ie.MoveNext())
-          {
-            if (List.Contains(ie.Current))
-              List.Remove(ie.Current);
-          }
-          if (Modified != null)
-            Modified(this, new ParameterCollectionModifiedEventArgs(true));
+          if (List.Contains(ie.Value))
+            List.Remove(ie.Value);
         }
+        if (Modified != null)
+          Modified(this, new ParameterCollectionModifiedEventArgs(true));
       }
       _parseResult = ParseResultCode.Success;
     }
