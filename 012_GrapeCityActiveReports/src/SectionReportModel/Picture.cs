@@ -445,7 +445,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			if (_lineStyle == LineStyle.Double)
 			{
 				page.PenWidth = (short)(_lineWeight / 3);
-				page.PenStyle = PenStyles.Dash;
+				page.PenStyle = PenStyles.Solid;
 				bounds.Inflate(-borderOffset / 3, -borderOffset / 3);
 				page.DrawRect(bounds);
 				bounds.Inflate(-borderOffset / 3 * 4, -borderOffset / 3 * 4);
