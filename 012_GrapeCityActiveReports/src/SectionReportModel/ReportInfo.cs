@@ -921,7 +921,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel {
 			if(startPos > 0) {
 				float lineHeight = CalcLineHeight(Font, 0);
 				int firstLine = (int)(startPos / lineHeight);
-				if(firstLine == lines.Length)
+				if(firstLine >= lines.Length)
 					return;
 				int linesLeft = lines.Length - firstLine;
 				if (linesLeft > 0) {

@@ -1147,7 +1147,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				float height2 = CalcLineHeight(Font, 0);
 				int startIndex = (int)(lastHeight / height2);
 				// Every line was drawn on an earlier page, so only the background is drawn here.
-				if (startIndex == strArray.Length)
+				if (startIndex >= strArray.Length)
 					return;
 				
 				int length = strArray.Length - startIndex;
