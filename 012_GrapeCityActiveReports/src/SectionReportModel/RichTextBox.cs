@@ -832,7 +832,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					DDWord.LoadFile(stream);
 					break;
 				case RichTextType.Text:
-					var text = "<html><body>" + new StreamReader(stream, Encoding.UTF8, true, 4096, true).ReadToEnd() + "</body></html>";
+					var text = "<html><body>" + System.Net.WebUtility.HtmlEncode(new StreamReader(stream, Encoding.UTF8, true, 4096, true).ReadToEnd()) + "</body></html>";
 					LoadHtmlData(text);
 					break;
 				case RichTextType.Html:
@@ -1234,7 +1234,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				}
 				else
 				{
-					if (_currentIdentity != _previousIdentity)
+					if (_currentIdentity != _previousIdentity && _rtfMap[_currentIdentity] != DDWord)
 					{
 						_rtfMap[_currentIdentity].Dispose();
 						_rtfMap[_currentIdentity] = DDWord.Clone();

@@ -815,7 +815,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				case RichTextType.Text:
 				{
 					// Plain text is wrapped in html and body tags and shown through the HTML path.
-					var html = "<html><body>" + new StreamReader(stream, Encoding.UTF8, true, 4096, true).ReadToEnd() + "</body></html>";
+					var html = "<html><body>" + System.Net.WebUtility.HtmlEncode(new StreamReader(stream, Encoding.UTF8, true, 4096, true).ReadToEnd()) + "</body></html>";
 					LoadHtmlData(html);
 					break;
 				}
@@ -1164,7 +1164,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		        // Dispose also frees them.
 		        if (!_rtfMap.ContainsKey(_currentIdentity))
 		            _rtfMap[_currentIdentity] = DDWord.Clone();
-                else if(_currentIdentity != _previousIdentity)
+                else if(_currentIdentity != _previousIdentity && _rtfMap[_currentIdentity] != DDWord)
                 {
 		            _rtfMap[_currentIdentity].Dispose();
                     _rtfMap[_currentIdentity] = DDWord.Clone();
