@@ -1329,6 +1329,7 @@ data.m_bIsRepeating = m_bIsRepeating;
 					// callback.
 					subreportControl.Report.ResourceLocator = Report.ResourceLocator.Fork(subreportControl.Name);
 					subreportControl.Report.CompatibilityMode = Report.CompatibilityMode;
+					subreportControl.Report.LocateCredentials -= Report.OnSubreportLocateCredentials;
 					subreportControl.Report.LocateCredentials += Report.OnSubreportLocateCredentials;
 				}
 
@@ -2274,7 +2275,7 @@ data.m_bIsRepeating = m_bIsRepeating;
 			for (int i = 0; i < loopRange; i++)
 			{
 				iCbObj = EngineControls[i];
-				if (!iCbObj.Visible && !(iCbObj is PageBreak))
+				if (!iCbObj.Visible && !(iCbObj is PageBreak) && !(iCbObj is SubReport))
 					continue;
 
 				// We need to sort all visible controls and the breaks that are enabled.
@@ -2910,7 +2911,7 @@ data.m_bIsRepeating = m_bIsRepeating;
 					if (objBounds.Right > pageWidth || objBounds.Bottom - 0.00001f > m_height)
 					{
 						canvas.SaveClip();
-						canvas.IntersectClip(pageOffset.X, pageOffset.Y, pageWidth, drawEndPos - drawStartPos);
+						canvas.IntersectClip(pageOffset.X, pageOffset.Y, pageWidth, rHeight);
 						bClipped = true;
 					}
 				}

@@ -1175,8 +1175,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					subreportControl.Report.FontResolver = _report.FontResolver;
 					subreportControl.Report.ResourceLocator = _report.ResourceLocator.Fork(subreportControl.Name);
 					subreportControl.Report.CompatibilityMode = _report.CompatibilityMode;
-					// The handler is added on every call, so preparing proxies repeatedly
-					// subscribes it again each time.
+					subreportControl.Report.LocateCredentials -= _report.OnSubreportLocateCredentials;
 					subreportControl.Report.LocateCredentials += _report.OnSubreportLocateCredentials;
 				}
 				proxy.ExecReport = subreportControl.Report.GetIExecReport();
@@ -2264,7 +2263,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				control = EngineControls[i];
 				// Disabled page breaks are kept out, but enabled ones are counted, even though a
 				// page break is otherwise handled like an invisible control.
-				if (!control.Visible && !(control is PageBreak))
+				if (!control.Visible && !(control is PageBreak) && !(control is SubReport))
 				{
 					continue;
 				}
@@ -2906,7 +2905,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					pagedev.SaveClip();
 					// Set clipping rectangle to the section rectangle
 					pagedev.IntersectClip(absolutePosition.X, absolutePosition.Y,
-									   sectionWidth, currActualFinishPosY - currActualStartPosY);
+									   sectionWidth, desiredHeight);
 					bChanged = true;
 				}
 				float rectVerticalOffset = 0;
