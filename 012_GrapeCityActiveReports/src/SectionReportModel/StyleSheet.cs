@@ -580,10 +580,11 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 		int IList.Add(object value)
 		{
-			// Changed is raised before the add, so handlers see the collection without the new
+			// Changed is raised after the add, so handlers see the collection with the new
 			// rule.
+			int index = m_styles.Add((object)(value as StyleSheetRule));
 			OnChanged();
-			return m_styles.Add((object)(value as StyleSheetRule));
+			return index;
 		}
 
 		/// <summary>
@@ -709,9 +710,10 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <returns></returns>
 		public int Add(StyleSheetRule value)
 		{
-			// Raised before the add, so handlers see the collection without the new rule.
+			// Raised after the add, so handlers see the collection with the new rule.
+			int index = m_styles.Add((object)value);
 			OnChanged();
-			return m_styles.Add((object)value);
+			return index;
 		}
 
 		private void OnChanged()

@@ -579,8 +579,9 @@ namespace GrapeCity.ActiveReports.SectionReportModel
         /// </summary>
 		int System.Collections.IList.Add(object value)
 		{
+			int index = m_styles.Add(value as StyleSheetRule);
             OnChanged();
-			return m_styles.Add(value as StyleSheetRule);
+			return index;
 		}
 
         /// <summary>
@@ -697,8 +698,9 @@ namespace GrapeCity.ActiveReports.SectionReportModel
         /// </summary>
         public int Add(MivoVia.StyleSheetRule value)
         {
+            int index = m_styles.Add(value);
             OnChanged();
-            return m_styles.Add(value);
+            return index;
         }
 
 		private void OnChanged()
