@@ -1316,7 +1316,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				// The height of the text is measured so that the centring gap can be found for
 				// middle alignment.
 				SizeF sz = TextLayout.Layout(ARControl.NormalizeLineFeeds(_text), Font, this.m_size.Width - this.xMultiplier * 2 / 72f, textLayout).Size;
-				gap = (this.m_size.Height - (this.yMultiplier * 2 + Padding.Horizontal) / 72f - sz.Height ) / 2;
+				gap = (this.m_size.Height - (this.yMultiplier * 2 + Padding.Vertical) / 72f - sz.Height ) / 2;
 			}
 
 			float lineHeight = CalcLineHeight(Font, LineSpacing);
