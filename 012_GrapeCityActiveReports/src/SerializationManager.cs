@@ -282,7 +282,7 @@ namespace GrapeCity.ActiveReports
                 foreach (XmlNode childNode in xmlDocument.DocumentElement.ChildNodes)
                 {
                     XmlAttribute nameAttr = childNode.Attributes["name"];
-                    if (childNode.Name.Equals("Object") && reportName.CompareTo(nameAttr.Value) == 0)
+                    if (childNode.Name.Equals("Object") && reportName.CompareTo(string.IsNullOrEmpty(nameAttr?.Value) ? DefaultReportName : nameAttr.Value) == 0)
                     {
                         ReadObject(report, childNode, errors, typeResolutionService);
                     }
@@ -419,12 +419,13 @@ namespace GrapeCity.ActiveReports
             Type[] argTypes = null;
             if (node.ChildNodes.Count > 0)
             {
-                argTypes = new Type[node.ChildNodes.Count];
+                argTypes = new Type[node.SelectNodes("Argument").Count];
                 foreach (XmlNode childNode in node.ChildNodes)
                 {
                     // childNode could be "Argument", denoting the argument
                     // of the instance descriptor, or "Property", which is any simple
                     // properties setup in case the InstanceDescriptor is partial.
+                    if (!childNode.Name.Equals("Argument")) continue;
                     attr = childNode.Attributes["type"];
                     Type argType = typeResolutionService.Value.GetType(attr.Value);
                     if (argType == null)
