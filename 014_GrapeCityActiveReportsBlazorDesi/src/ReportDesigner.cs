@@ -357,7 +357,10 @@ namespace GrapeCity.ActiveReports.Blazor.Designer
       // Only absolute URLs get "api" joined to them; a relative Url is returned exactly as given.
       if (Uri.TryCreate(ServerSettings!.Url, UriKind.Absolute, out var uri))
       {
-        var result = new Uri(uri, "api");
+        var basePath = uri.GetLeftPart(UriPartial.Path).TrimEnd('/');
+        if (basePath.EndsWith("/api", StringComparison.OrdinalIgnoreCase))
+          return basePath;
+        var result = new Uri(new Uri(basePath + "/"), "api");
         return result.AbsoluteUri;
       }
       else
