@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
             // is refused while the report has a non-empty language set.
             changeService.ComponentChanging += (sender, args) =>
             {
-              if (args.Component is SectionReportModel.Section && args.Member!.Name == nameof(SectionReportModel.Section.Controls))
+              if (args.Component is SectionReportModel.Section && args.Member?.Name == nameof(SectionReportModel.Section.Controls))
               {
                 if (!string.IsNullOrEmpty(this._componentProvider!.Language))
                 {
