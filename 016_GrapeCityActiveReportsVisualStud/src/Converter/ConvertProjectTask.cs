@@ -272,7 +272,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 				var needUpdate = ProjectHelper.NeedUpdateTargetFramework(foundProject);
 				if (isApp || WebProjectHelper.IsWebSiteProject(foundProject))
 				{
-					var configItem = ProjectHelper.GetOrAddNewWebConfig(project);
+					var configItem = ProjectHelper.GetOrAddNewWebConfig(foundProject);
 					if (configItem == null)
 						return;
 					var configPath = configItem.FileNames[0];
