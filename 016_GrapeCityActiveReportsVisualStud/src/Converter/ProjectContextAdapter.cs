@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			uint count;
 			// Reads the running document table in batches of 32 until Next fails or returns
 			// nothing.
-			while (docEnum.Next((uint)fetched.Length, fetched, out count) == 0 && count > 0)
+			while (ErrorHandler.Succeeded(docEnum.Next((uint)fetched.Length, fetched, out count)) && count > 0)
 			{
 				for (uint i = 0; i < count; i++)
 				{
