@@ -485,10 +485,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 			Activate();
 			if (view == EnvDTE.Constants.vsViewKindCode)
 			{
-				// This runs only for script tasks, and those are built with a handler. The cast
-				// throws if the exception carries no "pos" entry.
-				var pos = (Point) task.Exception.Data["pos"];
-				task.Handle(pos);
+				// This runs only for script tasks, and those are built with a handler. The caret
+				// is moved only when the exception carries a "pos" entry.
+				var pos = (Point?) task.Exception.Data["pos"];
+				if (pos != null)
+					task.Handle(pos.Value);
 			}
 		}
 
