@@ -474,9 +474,9 @@ namespace GrapeCity.ActiveReports.VisualStudio
                     }
                 }
                 // Runs even when TargetFrameworks had entries. An empty string from
-                // GetSingleFramework matches every entry through StartsWith and returns true.
+                // GetSingleFramework is skipped, since it would match every entry through StartsWith.
                 var fr = GetSingleFramework(project);
-                if (oldNetcoreFrameworks.Any(x => x.StartsWith(fr)))
+                if (!string.IsNullOrEmpty(fr) && oldNetcoreFrameworks.Any(x => x.StartsWith(fr)))
                 {
                     return true;
                 }
@@ -532,10 +532,10 @@ namespace GrapeCity.ActiveReports.VisualStudio
             }
             finally
             {
-                // Releases the hierarchy COM reference on every path, including the early return.
+                // Drops the local reference on every path, including the early return. The
+                // hierarchy is shared with the solution, so its wrapper is not released here.
                 if (hier != null)
                 {
-                    Marshal.ReleaseComObject(hier);
                     hier = null;
                 }
             }
