@@ -21,6 +21,23 @@ namespace GrapeCity.ActiveReports.SetupWizard
             BootstrapperDispatcher = Dispatcher.CurrentDispatcher;
             var installationModel = new InstallationModel(this);
 
+            int exitCode = 0;
+            // Set when the engine is done: a failed plan (no apply follows) or the end of applying.
+            var finished = new ManualResetEvent(false);
+            PlanComplete += (sender, e) =>
+            {
+                if (e.Status < 0)
+                {
+                    exitCode = e.Status;
+                    finished.Set();
+                }
+            };
+            ApplyComplete += (sender, e) =>
+            {
+                exitCode = e.Status;
+                finished.Set();
+            };
+
             // Full and passive display show the wizard; every other display mode runs headless
             // below.
             if (Command.Display == Display.Full || Command.Display == Display.Passive)
@@ -64,18 +81,20 @@ namespace GrapeCity.ActiveReports.SetupWizard
                         if (installationModel.UninstallEnabled)
                         {
                             installationModel.UninstallExecute();
+                            finished.WaitOne();
                         }
                         break;
                     case LaunchAction.Install:
                         if (installationModel.InstallEnabled)
                         {
                             installationModel.InstallExecute();
+                            finished.WaitOne();
                         }
                         break;
                 }
             }
-            // Always quits with exit code 0, whatever the outcome.
-            Engine.Quit(0);
+            // Quits with the status reported by the engine for planning and applying.
+            Engine.Quit(exitCode);
         }
     }
 }
