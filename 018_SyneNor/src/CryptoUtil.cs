@@ -453,7 +453,9 @@ internal static class CryptoUtil
             byte[] hashkey;
             if (key.Length > 64)
             {
-                hashkey = sha.ComputeHash(key);
+                byte[] hashedKey = sha.ComputeHash(key);
+                hashkey = new byte[64];
+                Array.Copy(hashedKey, hashkey, hashedKey.Length);
             }
             else
             {
