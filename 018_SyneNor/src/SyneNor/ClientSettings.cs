@@ -43,7 +43,10 @@ namespace SyneNor
                     return;
                 }
 
-                ClientSettingsHelper.SETTINGS_MUTEX.WaitOne(5000);
+                if (ClientSettingsHelper.SETTINGS_MUTEX.WaitOne(5000) == false)
+                {
+                    return;
+                }
 
                 try
                 {
@@ -88,7 +91,10 @@ namespace SyneNor
 
         public static void SaveSettings()
         {
-            ClientSettingsHelper.SETTINGS_MUTEX.WaitOne(5000);
+            if (ClientSettingsHelper.SETTINGS_MUTEX.WaitOne(5000) == false)
+            {
+                return;
+            }
 
             try
             {

@@ -154,10 +154,10 @@ namespace SyneNor
                     return;
                 }
 
-                // The result of the wait is ignored: after 5 seconds the load goes ahead without
-                // the lock, and the release in finally then throws. That exception is caught below
-                // and resets the settings.
-                _mutex.WaitOne(5000);
+                // After 5 seconds without the lock the load is skipped and the settings stay as
+                // they are.
+                if (!_mutex.WaitOne(5000))
+                    return;
                 try
                 {
                     string filePath = string.Empty;
@@ -207,9 +207,9 @@ namespace SyneNor
         /// </summary>
         public static void SaveSettings()
         {
-            // If this wait times out, ReleaseMutex throws from finally, and that exception escapes
-            // to the caller.
-            _mutex.WaitOne(5000);
+            // After 5 seconds without the lock nothing is saved.
+            if (!_mutex.WaitOne(5000))
+                return;
             try
             {
                 var directoryPath = Path.GetDirectoryName(_commonSettingsFilePath);
