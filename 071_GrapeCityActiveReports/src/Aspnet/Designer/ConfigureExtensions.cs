@@ -29,8 +29,8 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer
 			{
 				ConfigureReportViewer(app, api);
 			}
-			// Registered after the viewer, so it covers only the designer's endpoints that follow
-			// it.
+			// Registered after the viewer, on the app's pipeline; each designer route's own
+			// pipeline also adds this step, so exceptions thrown by its handler pass through it.
 			app.Use<ErrorHandlingMiddleware>();
 			ReportApiRoutes.Configure(app, restEndpointsApi, settings.Prefix);
 		}

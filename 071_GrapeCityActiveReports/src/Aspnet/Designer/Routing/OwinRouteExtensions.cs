@@ -63,9 +63,10 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 		{
 			var route = RouteTable.Routes.MapOwinRoute(routeUri.TrimStart('/'), config =>
 			{
-				// The next middleware is never invoked, so the handler ends the pipeline for this
-				// route.
-				config.Use(async (context, next) => await handler(context));
+				// The route runs in its own pipeline, apart from the app's, so the error step is
+				// added here. The next middleware is never invoked, so the handler ends the
+				// pipeline for this route.
+				config.Use<ErrorHandlingMiddleware>().Use(async (context, next) => await handler(context));
 			});
 
 			// Without this constraint the route would match every HTTP method, not just the one

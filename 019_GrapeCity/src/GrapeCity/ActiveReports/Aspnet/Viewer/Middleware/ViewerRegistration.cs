@@ -23,11 +23,11 @@ namespace GrapeCity.ActiveReports.Aspnet.Viewer.Middleware
                 // MapOwinRoute expects a template without a leading slash, so a prefix such as
                 // "/api" is trimmed. The pipeline never calls next, so each route ends at its own
                 // handler.
-                RouteCollectionExtensions.MapOwinRoute(RouteTable.Routes, path.TrimStart('/'), b => b.Use((context, next) => handle(context)));
+                RouteCollectionExtensions.MapOwinRoute(RouteTable.Routes, path.TrimStart('/'), b => b.Use<ErrorHandlingMiddleware>().Use((context, next) => handle(context)));
             }
 
-            // Registered on the app before any route, so exceptions thrown by the handlers below
-            // pass through this step.
+            // Registered on the app before any route; each route pipeline also adds this step,
+            // so exceptions thrown by the handlers below pass through it.
             app.Use<ErrorHandlingMiddleware>();
 
             ConfigRoute(prefix + "/reports/{reportId}/info", async context =>
