@@ -13,8 +13,8 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             // Bars are stacked, sharing each category slot.
             context.Plot.Type = PlotType.StackedBar;
             context.Plot.Config.SeriesArrangement = interval;
-            context.AxisX.Scale = ValueScaleType.Logarithmic;
-            context.AxisY.Scale = ValueScaleType.Logarithmic;
+            context.AxisX.Scale = ValueScaleType.Category;
+            context.AxisY.Scale = ValueScaleType.Linear;
             // Funnel widths taper from 0.9 at top to 0.3 at bottom with no neck.
             context.Plot.Config.Bar.BottomWidth = 0.3;
             context.Plot.Config.Bar.NeckHeight = 0.0;
