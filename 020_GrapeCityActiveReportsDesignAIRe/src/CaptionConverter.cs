@@ -44,19 +44,23 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 					len = 0;
 				}
 
-				// A lowercase letter after two or more capitals starts a new word, so a space goes
-				// in before it and the letter is upper-cased.
+				// A lowercase letter after two or more capitals starts a new word with the last
+				// capital, so a space goes in before that capital.
 				bool sequenceFound = (char.IsLower(nextChar) && prevPos >= 0 && char.IsUpper(sourceString[prevPos]) && len > 1);
 				bool isNextUpper = char.IsUpper(nextChar) && prevPos >= 0 && !char.IsUpper(sourceString[prevPos]);
-				if(isNextUpper || sequenceFound)
+				if(isNextUpper)
 				{
 					builder.Append(' ');
+				}
+				else if(sequenceFound)
+				{
+					builder.Insert(builder.Length - 1, ' ');
 				}
 
 				// Existing spaces are dropped; word breaks come only from changes in case.
 				if(!isSpace)
 				{
-					builder.Append(sequenceFound ? char.ToUpper(nextChar) : nextChar);
+					builder.Append(nextChar);
 				}
 			}
 
