@@ -19,8 +19,8 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             context.Plot.Config.AxisMode = AxisMode.Radial;
             context.Plot.Config.InnerRadius = 0.5;
             context.Plot.Config.SeriesArrangement = interval;
-            context.AxisX.Scale = ValueScaleType.Logarithmic;
-            context.AxisY.Scale = ValueScaleType.Logarithmic;
+            context.AxisX.Scale = ValueScaleType.Category;
+            context.AxisY.Scale = ValueScaleType.Category;
             context.AxisX.Position = AxisPosition.Right;
             context.Plot.Config.Bar.BottomWidth = 0.55;
             context.Plot.Config.Bar.NeckHeight = 1.0;
