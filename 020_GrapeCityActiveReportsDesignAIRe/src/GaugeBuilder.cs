@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
         {
             context.PrepareSingleValueSeries();
 
-            context.Plot.Type = PlotType.Funnel3D;
+            context.Plot.Type = PlotType.Bar;
             context.Plot.Config.SeriesArrangement = Arrangement.SideBySide;
             context.Plot.Config.SwapAxes = false;
             context.Plot.Config.AxisMode = AxisMode.Radial;
