@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
     /// <summary>
-    /// Doughnut plot with swapped axes and a linear value scale over one value series.
+    /// Bar plot with swapped axes and a linear value scale over one value series.
     /// </summary>
     internal sealed class HorizontalBarPreset : IContextApplier
     {
@@ -12,8 +12,8 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             ChartSeriesHelper.PrepareSingleValueSeries(context);
             context.Plot.Config.StartAngle = 0;
             context.Plot.Config.Sweep = 360;
-            context.Plot.Config.AxisMode = AxisMode.None;
-            context.Plot.Type = PlotType.Doughnut;
+            context.Plot.Config.AxisMode = AxisMode.Cartesian;
+            context.Plot.Type = PlotType.Bar;
             context.Plot.Config.SwapAxes = true;
             context.Plot.Config.SeriesArrangement = Arrangement.Clustered;
             context.AxisY.Scale = ValueScaleType.Linear;
