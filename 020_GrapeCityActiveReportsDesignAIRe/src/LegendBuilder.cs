@@ -216,8 +216,8 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             {
                 case LegendType.Size:
                     plot.SizeSeries = chartElementsFactory.CreateSizeLegendSeries();
-                    // Bubble charts show size by values; every other kind groups size by series.
-                    plot.SizeSeries.Mode = !ContainsBubbleSizeSeriesGroupsLegends(type) ? LegendMode.SeriesGroups : LegendMode.Values;
+                    // Bubble charts group size by series; every other kind shows size by values.
+                    plot.SizeSeries.Mode = ContainsBubbleSizeSeriesGroupsLegends(type) ? LegendMode.SeriesGroups : LegendMode.Values;
                     ConfigureSizeSeriesGroupsLegend(model, plot.SizeSeries);
                     break;
 
