@@ -86,10 +86,10 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 			HeaderStyleHelper.ApplyDefaultHeaderStyle(datasetNameCell.CellContents?.ReportItem as TextBox);
 			// Row span and column span are set only above one, because a span of one is the
 			// default. The caption cell covers every column level and every row group column.
-			if (_columnLevelCount > 1)
+			if (_columnLevelCount > 1 && datasetNameCell.CellContents != null)
 				datasetNameCell.CellContents.RowSpan = _columnLevelCount;
 
-			if (_rowGroupsCount > 1)
+			if (_rowGroupsCount > 1 && datasetNameCell.CellContents != null)
 				datasetNameCell.CellContents.ColSpan = _rowGroupsCount;
 
 			return datasetNameCell;

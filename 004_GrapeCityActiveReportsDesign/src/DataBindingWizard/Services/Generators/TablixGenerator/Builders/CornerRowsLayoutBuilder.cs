@@ -90,11 +90,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
             // The title spans every column level and every row-group column. Spans are only set
             // above 1, so the defaults stay otherwise.
-            if (_columnLevelCount > 1)
+            if (_columnLevelCount > 1 && cell.CellContents != null)
             {
                 cell.CellContents.RowSpan = _columnLevelCount;
             }
-            if (_rowGroupsCount > 1)
+            if (_rowGroupsCount > 1 && cell.CellContents != null)
             {
                 cell.CellContents.ColSpan = _rowGroupsCount;
             }
