@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             // Series are prepared as X/Y pairs before markers are styled.
             context.PrepareXYSeries();
 
-            context.Plot.Type = PlotType.SolidGauge;
+            context.Plot.Type = PlotType.Scatter;
             context.Plot.Config.SeriesArrangement = Arrangement.SideBySide;
 
             ChartSeriesHelper.ForEach(
