@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
             var rc = inputFieldItem.Bounds;
             rc.Offset(Origin);
 
-            var innerRect = InchesToDevice(rc);
+            var innerRect = base.InchesToDevice(rc);
 
             if (State.BackColor != Color.Transparent && State.BackColor != Color.Empty)
             {
@@ -327,7 +327,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
             {
                 RenderInputFieldCheckBoxItem(inputFieldCheckBox, innerRect);
             }
-            RenderInputBorder(inputFieldItem, InchesToDevice(rc));
+            RenderInputBorder(inputFieldItem, base.InchesToDevice(rc));
         }
 
         private void RenderInputFieldTextItem(InputFieldTextItem canvasItem, RectangleF bounds, ConcurrentDictionary<ReportFont, Font> fonts)

@@ -294,7 +294,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
 			var bounds = inputFieldItem.Bounds;
 			bounds.Offset(Origin);
 
-			var deviceBounds = InchesToDevice(bounds);
+			var deviceBounds = base.InchesToDevice(bounds);
 
 			if (State.BackColor != Color.Transparent && State.BackColor != Color.Empty)
 			{
@@ -310,9 +310,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
 				RenderInputFieldCheckBoxItem(inputFieldCheckBoxItem, deviceBounds);
 			}
 
-			// Bounds are still in inches at this point; the Origin offset is applied again inside
-			// InchesToDevice.
-			RenderInputBorder(inputFieldItem, InchesToDevice(bounds));
+			// Bounds are still in inches at this point and already hold the Origin offset.
+			RenderInputBorder(inputFieldItem, base.InchesToDevice(bounds));
 		}
 
 		private void RenderInputFieldTextItem(InputFieldTextItem canvasItem, RectangleF bounds)
