@@ -39,10 +39,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Bitmap
 
             if (info.Compression == TiffCompressionType.Ccitt3 || info.Compression == TiffCompressionType.Ccitt4)
             {
-                // With dithering, the page is converted to 8-bit indexed with ordered 4x4
+                // With dithering, the page is converted to 1-bit indexed with ordered 4x4
                 // dithering; without it, the page goes straight to 1-bit.
                 var ditheringForIndexedImage = info.Dithering
-                                                   ? new FormatConverter(WicPixelFormat.Format8bppIndexed)
+                                                   ? new FormatConverter(WicPixelFormat.Format1bppIndexed)
                                                    {
                                                        DitherType = WicDitherType.Ordered4x4
                                                    }
