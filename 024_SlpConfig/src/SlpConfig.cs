@@ -934,11 +934,12 @@ namespace SlpConfig
             {
                 System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(sPath);
                 System.Security.AccessControl.DirectorySecurity ds = di.GetAccessControl();
+                // Users may add files here and in the subfolders (settings, work files, logs), but
+                // get no right on the installed files, so the executables cannot be replaced.
                 System.Security.AccessControl.FileSystemAccessRule fsar =
                     new System.Security.AccessControl.FileSystemAccessRule(
                     "Users",
-                    System.Security.AccessControl.FileSystemRights.FullControl,
-                    System.Security.AccessControl.InheritanceFlags.ObjectInherit |
+                    System.Security.AccessControl.FileSystemRights.Modify,
                     System.Security.AccessControl.InheritanceFlags.ContainerInherit,
                     System.Security.AccessControl.PropagationFlags.None,
                     System.Security.AccessControl.AccessControlType.Allow);
