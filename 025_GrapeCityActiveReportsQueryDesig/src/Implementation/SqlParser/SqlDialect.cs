@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser
         /// <summary>
         /// The trailing space leaves an empty entry after Split; the Where filter below drops it.
         /// </summary>
-        private const string SqlKeywords = "alter and as asc between by count create delete desc distinct drop from having in insert into is join like not on or order select set union update values where ";
+        private const string SqlKeywords = "alter and as asc between by count create delete desc distinct drop from group having in insert into is join like not on or order select set union update values where ";
 
         private const string MsSqlKeywords = "begin trigger proc view index for add constraint key primary foreign collate clustered nonclustered";
 
