@@ -544,6 +544,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 			                                                      }
 			                                                  };
 
+			if (relationsViewModel == null)
+			{
+				addOutputColumnToGroupByList(this);
+				return;
+			}
+
 			foreach (QueryField column in relationsViewModel.Columns)
 			{
 				addOutputColumnToGroupByList(column);
@@ -681,9 +687,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 						int index = value - 1;
 						// The item is removed before it is inserted at its new place, so the
 						// target index counts the list without it.
-						Query.OrderBy.RemoveAt(ordinal);
-						if (index > Query.OrderBy.Count)
+						if (index >= Query.OrderBy.Count)
 							throw new ArgumentOutOfRangeException("Sort Order");
+						Query.OrderBy.RemoveAt(ordinal);
 						Query.OrderBy.Insert(index, orderByColumn);
 					}
 				}
