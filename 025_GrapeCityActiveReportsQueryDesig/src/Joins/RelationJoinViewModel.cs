@@ -157,7 +157,9 @@ internal sealed class RelationJoinViewModel : ObservableModel, IModelNotifier, I
 			var leftTable = join.Left as TableReference;
 			var rightTable = join.Right as TableReference;
 			// Either side may be a subquery rather than a table; the casts then yield null and
-			// this dereference throws.
+			// no default join applies.
+			if (leftTable == null || rightTable == null)
+				return false;
 			var leftTableInfo = Schema.FindTable(new DbName(leftTable.TableName, leftTable.SchemaName));
 			var rightTableInfo = Schema.FindTable(new DbName(rightTable.TableName, rightTable.SchemaName));
 			// A side missing from the schema marks the join as erroneous, but the column pair
