@@ -30,12 +30,12 @@ internal static class ResponseExtensions
             }
             catch (Exception ex)
             {
-                // The full exception text, stack trace included, goes both to stderr and into the
-                // response body.
+                // The full exception text, stack trace included, goes to stderr; the response body
+                // carries only a generic message.
                 Console.Error.WriteLine(ex);
                 response.StatusCode = 500;
                 response.ContentType = "text/plain";
-                response.Write(ex.ToString());
+                response.Write("Internal server error");
             }
         }
     }
