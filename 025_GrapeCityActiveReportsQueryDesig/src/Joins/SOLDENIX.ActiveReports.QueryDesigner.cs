@@ -558,9 +558,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
         public override int GetHashCode()
         {
-            // The hash uses the case-sensitive string hash of the name. Names that differ only in
-            // case can therefore hash differently even though Equals treats them as equal.
-            return unchecked ((NodeType.GetHashCode() * 397 ^ (FunctionName != null ? FunctionName.GetHashCode() : 0)) * 397 ^ (Arguments != null ? Arguments.GetHashCode() : 0));
+            // The hash uses a case-insensitive string hash of the name, so names that differ only
+            // in case hash alike, in step with Equals.
+            return unchecked ((NodeType.GetHashCode() * 397 ^ (FunctionName != null ? System.StringComparer.OrdinalIgnoreCase.GetHashCode(FunctionName) : 0)) * 397 ^ (Arguments != null ? Arguments.GetHashCode() : 0));
         }
     }
 
@@ -695,9 +695,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
         public override int GetHashCode()
         {
-            // The hash is based on the MsSql rendering rather than on Name, so it stays in step
-            // with the text-based identity of the base class.
-            return base.GetHashCode();
+            // The hash is built from the name parts without regard to case, so it stays in step
+            // with Equals, which compares the parts case-insensitively.
+            return unchecked (NodeType.GetHashCode() * 397 ^ (Name != null ? System.Linq.Enumerable.Aggregate<string, int>((System.Collections.Generic.IEnumerable<string>)Name, 0, (h, p) => h * 397 ^ (p != null ? System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(p) : 0)) : 0));
         }
     }
 
@@ -763,9 +763,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
         public override int GetHashCode()
         {
-            // The hash is based on the MsSql rendering rather than on Owner, so it stays in step
-            // with the text-based identity of the base class.
-            return base.GetHashCode();
+            // The hash is built from the owner parts without regard to case, so it stays in step
+            // with Equals, which compares the parts case-insensitively.
+            return unchecked (NodeType.GetHashCode() * 397 ^ System.Linq.Enumerable.Aggregate<string, int>((System.Collections.Generic.IEnumerable<string>)Owner, 0, (h, p) => h * 397 ^ (p != null ? System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(p) : 0)));
         }
     }
 
