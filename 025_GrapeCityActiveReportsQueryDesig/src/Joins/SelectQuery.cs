@@ -87,16 +87,16 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins {
         /// Создает копию текущего объекта
         /// </summary>
         public SelectQuery Copy() {
-            // The copy shares the From object and the three lists with the original, so changing a
-            // list through the copy also changes the original.
+            // The copy gets its own three lists, but the From object is still shared with the
+            // original.
             return new SelectQuery(this.UnsupportedSql) {
                     IsDistinct = this.IsDistinct, 
                     Top = this.Top, 
                     HasTop = this.HasTop, 
                     From = this.From, 
-                    Columns = this.Columns, 
-                    GroupBy = this.GroupBy, 
-                    OrderBy = this.OrderBy, 
+                    Columns = new List<SelectColumn>(this.Columns), 
+                    GroupBy = new List<SqlExpression>(this.GroupBy), 
+                    OrderBy = new List<OrderByItem>(this.OrderBy), 
                     Where = this.Where, 
                     Having = this.Having};
         }
