@@ -91,7 +91,7 @@ internal sealed class SocketServer : IDisposable
             // Signalled before the request is handled, so the next accept starts while this
             // request is still running.
             completed.Set();
-            if (args.AcceptSocket.IsBound)
+            if (args.SocketError == SocketError.Success && args.AcceptSocket != null && args.AcceptSocket.IsBound)
             {
                 ProcessRequest(args.AcceptSocket);
             }
