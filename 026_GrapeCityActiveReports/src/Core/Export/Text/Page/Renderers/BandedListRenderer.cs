@@ -55,9 +55,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 			foreach (IBandedListGroup item in groups)
 			{
 				context.Cancel.ThrowIfCancellationRequested();
-				// A group counts as empty only when its header, its details and its subgroups are
-				// all empty; otherwise the loop stops at once with false.
-				if (IsContainerEmpty(context, item.GroupHeader))
+				// A group counts as empty only when its header, its footer, its details and its
+				// subgroups are all empty; otherwise the loop stops at once with false.
+				if (IsContainerEmpty(context, item.GroupHeader) && IsContainerEmpty(context, item.GroupFooter))
 				{
 					if (!AreBandsEmpty(context, item.Details))
 					{
@@ -168,9 +168,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 				dataElementOutputResults |= WriteGroup(context, item, dataElementOutputResults);
 			}
 			context.Writer.WriteEndElement();
-			// Always NoContent: the flags gathered from the groups are not passed on to the
-			// caller.
-			return DataElementOutputResults.NoContent;
+			// The flags gathered from the groups are passed on to the caller.
+			return dataElementOutputResults;
 		}
 
 		private static DataElementOutputResults WriteGroup(XmlExportContext context, IBandedListGroup group, DataElementOutputResults dataElementOutputResults)
