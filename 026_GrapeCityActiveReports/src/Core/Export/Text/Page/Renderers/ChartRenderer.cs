@@ -37,12 +37,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 				context.Cancel.ThrowIfCancellationRequested();
 				IChartMember chartMember = seriesMembers[i];
 				bool isVisible = !chartMember.Hidden || context.XmlExportSettings.OutputHiddenMatrixMembers;
-				// Returning here also skips the later siblings and the collection close at the
-				// end; if the collection element was already open, its end is left to the caller's
-				// WriteEndElement calls.
+				// A member with no output is skipped; the later siblings are still written and
+				// the collection element, if opened, is still closed after the loop.
 				if (chartMember.DataElementOutput == DataElementOutput.NoOutput)
 				{
-					return;
+					continue;
 				}
 				// The collection element opens at the first dynamic, visible member only, and
 				// closes once after the loop.
@@ -101,7 +100,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 				bool isVisible = !chartMember.Hidden || context.XmlExportSettings.OutputHiddenMatrixMembers;
 				if (chartMember.DataElementOutput == DataElementOutput.NoOutput)
 				{
-					return;
+					continue;
 				}
 				if (isFirst && !chartMember.IsStatic && isVisible)
 				{
