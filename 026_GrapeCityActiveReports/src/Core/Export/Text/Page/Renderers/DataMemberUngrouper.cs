@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
                 {
                     if (colData != null)
                     {
-                       yield return DataMember.Collection(null, sup.SelectMany(e => e.Children.Select(c => DataMember.Object(fields.Concat(c.Children)))));
+                       yield return DataMember.Collection(null, sup.Where(e => e.Type == DataType.Collection).SelectMany(e => e.Children.Select(c => DataMember.Object(fields.Concat(c.Children)))));
                     }
                     else
                     {
