@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
             {
                 context.Writer.WriteEndElement();
             }
-            return result;
+            return writeWrapper ? DataElementOutputResults.XmlElement : result;
         }
         public static readonly RectangleRenderer Instance = new RectangleRenderer();
     }

@@ -37,9 +37,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 			}
 			XmlExport.RenderReport( context, subreport.Report , "Report");
 			context.Writer.WriteEndElement();
-			// Returns NoContent even when an element was written, so callers cannot tell from the
-			// result that content was produced.
-			return DataElementOutputResults.NoContent;
+			return DataElementOutputResults.XmlElement;
 		}
 		public static readonly SubreportRenderer Instance = new SubreportRenderer();
     }
