@@ -47,8 +47,9 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
                     }
 					using var memStream = new MemoryStream(document); 
                     // The intermediate document is parsed with DTDs prohibited and no resolver, so
-                    // it cannot pull in external entities.
-                    using (var xmlrdr = XmlReader.Create(memStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
+                    // it cannot pull in external entities; character checks are off, as the writer
+                    // turns characters XML cannot hold into character references.
+                    using (var xmlrdr = XmlReader.Create(memStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, CheckCharacters = false }))
                     {
                         var wrt = new TextXmlWriter(writer, settings.Formatted);                        
                         xslTran.Transform(xmlrdr, wrt);

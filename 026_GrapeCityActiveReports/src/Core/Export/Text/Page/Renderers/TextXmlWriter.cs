@@ -45,7 +45,29 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 
 		public override void WriteString(string text)
 		{
-			base.WriteString(EscapeInvalidChars(text));
+			if (string.IsNullOrEmpty(text) || text.All(XmlConvert.IsXmlChar))
+			{
+				base.WriteString(text);
+				return;
+			}
+			int start = 0;
+			for (int index = 0; index < text.Length; index++)
+			{
+				char ch = text[index];
+				if (XmlConvert.IsXmlChar(ch))
+				{
+					continue;
+				}
+				if (index + 1 < text.Length && XmlConvert.IsXmlSurrogatePair(text[index + 1], ch))
+				{
+					index++;
+					continue;
+				}
+				base.WriteString(text.Substring(start, index - start));
+				base.WriteRaw(string.Format("&#x{0:X};", (int)ch));
+				start = index + 1;
+			}
+			base.WriteString(text.Substring(start));
 		}
 
 		public override void WriteCData(string text)
