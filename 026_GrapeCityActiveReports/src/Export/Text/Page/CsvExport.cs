@@ -96,6 +96,8 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 				// value.
 				if (str.Contains(settings.ColumnsDelimiter)
 					|| str.Contains(settings.RowsDelimiter)
+					|| str.Contains("\n")
+					|| str.Contains("\r")
 					|| str.Contains(settings.QuotationSymbol)
 					|| settings.QuotationMode == QuotationMode.AlwaysQuote)
 				{

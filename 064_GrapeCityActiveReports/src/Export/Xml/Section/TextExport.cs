@@ -578,7 +578,7 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
                         // A QuotationSymbol of char.MinValue turns quoting off entirely, even in
                         // Allways mode.
                         if (QuotationSymbol != char.MinValue &&
-                            (text.Contains(_textDelimiter) || text.Contains("\r\n") || text.Contains(QuotationSymbol) ||
+                            (text.Contains(_textDelimiter) || text.Contains("\n") || text.Contains("\r") || text.Contains(QuotationSymbol) ||
                              QuotationMode == QuotationMode.Allways))
                         {
                             buffer.Append(_quotationSymbol);
