@@ -32,8 +32,8 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
                 {
 	                var xslTran = new XslCompiledTransform();
                     // Turn on the documentFunction Documentation says "For security reasons, this does not enable the document function. The ability to load document from Uri, is an optional feature of XslCompiledTransform."
-                    // Not to use xml resolver we should give our transformer access to resources (documentFunction with href value as downloadable from network path) by setting XsltSetting.TrustedXslt
-                    var xsltSettings = new XsltSettings(true, true);
+                    // Not to use xml resolver we should give our transformer access to resources (documentFunction with href value as downloadable from network path) by enabling only the document function
+                    var xsltSettings = new XsltSettings(true, false);
                     xslTran.Load(settings.XslStylesheet, xsltSettings, null);
                     byte[] document;
                     // The untransformed XML is first rendered into memory with the writer's
