@@ -105,18 +105,21 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 
 		private string ParseSort(string value)
 		{
-			// Remove(0, 5) drops a five-character prefix such as "sort=", which assumes the option
-			// starts at index 0 of its segment. Quotes are removed so the value can go straight to
-			// DataView.Sort.
-			value = value.Remove(0, 5).Replace("\"", "");
+			// After leading spaces are trimmed, a five-character prefix such as "sort=" is dropped,
+			// which assumes the option starts the segment. Quotes are removed so the value can go
+			// straight to DataView.Sort.
+			value = value.TrimStart();
+			value = value.Substring(Math.Min(5, value.Length)).Replace("\"", "");
 			return value;
 		}
 
 		private string ParseFilter(string value)
 		{
-			// Remove(0, 7) drops a seven-character prefix such as "filter=". Note that Parserloop
-			// tests "sort" first, so a filter whose text contains "sort" is treated as a sort.
-			value = value.Remove(0, 7).Replace("\"", "");
+			// After leading spaces are trimmed, a seven-character prefix such as "filter=" is dropped.
+			// Note that Parserloop tests "sort" first, so a filter whose text contains "sort" is
+			// treated as a sort.
+			value = value.TrimStart();
+			value = value.Substring(Math.Min(7, value.Length)).Replace("\"", "");
 			return value;
 		}
 
@@ -139,9 +142,10 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 		private void SetDataViewFromDataTable(DataTable dataTable)
 		{
 			// This is the table's shared DefaultView, so the sort and filter set on it are seen by
-			// every other user of that view.
+			// every other user of that view. Both are replaced here, so empty values clear them.
 			this.dataView = dataTable.DefaultView;
-			SetDataViewFilterAndSort(this.dataView);
+			this.dataView.Sort = sort;
+			this.dataView.RowFilter = filter;
 		}
 
 		private void SetDataViewFilterAndSort(DataView dataView)
