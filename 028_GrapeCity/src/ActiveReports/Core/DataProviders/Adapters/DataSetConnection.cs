@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 			// The invariant locale makes parsing of the loaded XML independent of the machine
 			// culture.
 			dataSet.Locale = System.Globalization.CultureInfo.InvariantCulture;
-			using (FileStream stream = new FileStream(fullPath, FileMode.Open))
+			using (FileStream stream = new FileStream(fullPath, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
                 using (XmlTextReader reader = new XmlTextReader(stream))
                 {
