@@ -318,13 +318,15 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 
             if (mapping.MapKind == OrdinalMapKind.FieldWithSingleRelation)
             {
-                return this.rowView.Row.GetParentRow(mapping.Relation)[mapping.Column];
+                DataRow parentRow = this.rowView.Row.GetParentRow(mapping.Relation);
+                return parentRow == null ? DBNull.Value : parentRow[mapping.Column];
             }
 
             // Nested relations - i.e. 'Instruments.Type'
             // get the parent row of the table, for the passed '.' query path 'Instruments.Name' and get value
             // the path is stored in the nested 'System.Data.DataRelation' info
-            return GetFirstParentRow(this.rowView.Row, mapping.ChildRelations)[mapping.Column];
+            DataRow nestedParentRow = GetFirstParentRow(this.rowView.Row, mapping.ChildRelations);
+            return nestedParentRow == null ? DBNull.Value : nestedParentRow[mapping.Column];
 		}
 
 		private static DataRow GetFirstParentRow(DataRow currentRow, System.Data.DataRelation[] passedRelations)
@@ -332,7 +334,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 			int i = 0;
 			DataRow currentParentRow = currentRow;
 			// Relations are followed in path order, one parent hop each. GetParentRow returns null
-			// when no parent exists, and the next step would then fail.
+			// when no parent exists, and null is then returned to the caller.
 			for (; i < passedRelations.Length; i++)
 			{
 				// could have been not set because of a wrong column / request path
@@ -343,6 +345,10 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 				}
 
 				currentParentRow = currentParentRow.GetParentRow(currentRelation);
+				if (currentParentRow == null)
+				{
+					return null;
+				}
             }
 
 			return currentParentRow;
