@@ -3,9 +3,8 @@ using System;
 namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 {
     /// <summary>
-    /// Equality compares only the field name, while the hash also mixes in the type. Two signatures
-    /// with the same name and different types are equal but usually hash differently, so they can
-    /// miss each other in hash collections.
+    /// Equality and the hash both use only the field name. Two signatures with the same name and
+    /// different types are equal and hash alike.
     /// </summary>
     internal struct FieldSignature
     {
@@ -63,7 +62,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 
         public override int GetHashCode()
         {
-            return FieldName.GetHashCode() + DataType.GetHashCode();
+            return FieldName.GetHashCode();
         }
     }
 }

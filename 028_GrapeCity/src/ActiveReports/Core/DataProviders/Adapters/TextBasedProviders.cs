@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
     }
     public override int GetHashCode()
     {
-      return FieldName.GetHashCode() + DataType.GetHashCode();
+      return FieldName.GetHashCode();
     }
     public bool Equals(FieldDescriptor column)
     {
