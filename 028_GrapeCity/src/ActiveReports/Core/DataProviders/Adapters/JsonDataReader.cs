@@ -26,9 +26,9 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
         private readonly CommandBehavior _behavior;
         private JsonSchemaElement _schema;
         /// <summary>
-        /// Never assigned in the shown code, so HasRows always returns false.
+        /// Whether the selected path matched any records; set when the records are loaded.
         /// </summary>
-        private readonly bool _hasRows;
+        private bool _hasRows;
 
         /// <summary>
         /// With a schema the fields come from the selected part of it and the data loads lazily on
@@ -77,6 +77,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
             _schema = schema;
             _queryString = jsonPath;
             _recordsInformationCollector = fieldsCollector;
+            _hasRows = records.Any();
             _enumerator = records.GetEnumerator();
             _isLoaded = true;
             _behavior = behavior;
@@ -124,9 +125,9 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 
             try
             {
-                // Selection is deferred; path errors may surface only on enumeration, beyond this
-                // catch.
-                var records = jsonElement.SelectJsonElements(_queryString, false);
+                // The records are selected here at once, so path errors surface in this catch.
+                var records = jsonElement.SelectJsonElements(_queryString, false).ToList();
+                _hasRows = records.Count > 0;
                 return records.GetEnumerator();
             }
             catch (JsonException jsonPathException)
@@ -267,7 +268,14 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
         }
 
         public override int FieldCount => _recordsInformationCollector?.FieldsCount ?? 0;
-        public override bool HasRows => _hasRows;
+        public override bool HasRows
+        {
+            get
+            {
+                EnsureLoaded();
+                return _hasRows;
+            }
+        }
 
         public override object GetValue(int fieldIndex)
         {
