@@ -35,10 +35,9 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
         readonly IFieldInfoProvider _recordsInformationCollectorBase;
 
         /// <summary>
-        /// Counts only the provider's fields, so added custom fields are not included in
-        /// FieldCount.
+        /// Counts the provider's fields together with any added custom fields.
         /// </summary>
-        public int FieldsCount => _recordsInformationCollectorBase.FieldsInfo.Count;
+        public int FieldsCount => _fields.Count;
 
         readonly IDictionary<int, JsonFieldInfo> _fields = new Dictionary<int, JsonFieldInfo>();
         readonly IDictionary<string, int> _names = new Dictionary<string, int>();
