@@ -144,11 +144,15 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 			var currentElement = element;
 			foreach (var segment in jsonPathSegments.Where((s, i) => i>=elementPath.Length))
 			{
-				if (currentElement.Type == JsonSchemaElementType.Array && segment.StartsWith("["))
+				if (currentElement == null)
+				{
+					return null;
+				}
+				else if (currentElement.Type == JsonSchemaElementType.Array && segment.StartsWith("["))
 				{
 					currentElement = currentElement.Items;
 				}
-				else if (currentElement.Type == JsonSchemaElementType.Object && currentElement.Properties.ContainsKey(segment))
+				else if (currentElement.Type == JsonSchemaElementType.Object && currentElement.Properties != null && currentElement.Properties.ContainsKey(segment))
 				{
 					currentElement = currentElement.Properties[segment];
 				}
