@@ -44,6 +44,11 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 		public override JsonSchemaElementType Read(ref Utf8JsonReader reader, System.Type typeToConvert, JsonSerializerOptions options)
 		{
 			// An unknown or non-string name reads as Null instead of throwing.
+			if (reader.TokenType != JsonTokenType.String)
+			{
+				reader.Skip();
+				return JsonSchemaElementType.Null;
+			}
 			string str = reader.GetString();
 			if (str != null&& _fromPropNameDict.TryGetValue(str, out var value))
 			{
