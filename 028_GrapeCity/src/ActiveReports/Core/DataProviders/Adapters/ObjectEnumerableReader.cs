@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
         /// </summary>
         private readonly Type _baseType;
         /// <summary>
-        /// Never assigned, so HasRows always reports false even when rows exist.
+        /// Set once in the constructor; true when the source has at least one element.
         /// </summary>
         private readonly bool _hasRows;
         /// <summary>
@@ -83,6 +83,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
                 // Element type stays null for an empty source; the field methods then return
                 // defaults or throw instead of resolving names.
                 _isEmpty = !_enumerator.MoveNext();
+                _hasRows = !_isEmpty;
                 if (!_isEmpty)
                     _baseType = _enumerator.Current.GetType();
             }
