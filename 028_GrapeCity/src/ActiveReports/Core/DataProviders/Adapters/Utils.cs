@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
                 if (schema.Definitions.ValueKind == JsonValueKind.Object)
                 {
                     foreach (var prop in schema.Definitions.EnumerateObject())
-                        fullDefinitions[prop.Name] = ReadJsonSchemaCore(prop.Value, definitions: definitions);
+                        fullDefinitions[prop.Name] = ReadJsonSchemaCore(prop.Value, definitions: fullDefinitions);
                 }
             }
             if (schema.Type == JsonSchemaElementType.Object)
