@@ -29,6 +29,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
         internal XPathDataReader(XPathNodeIterator iterator, XmlNamespaceManager manager, IEnumerable<FieldMap> fieldMappings, Action dispose = null)
         {
             _iterator = iterator ?? throw new ArgumentNullException(nameof(iterator));
+            hasRows = _iterator.Clone().MoveNext();
             _dispose = dispose;
             if (manager != null)
             {
