@@ -193,6 +193,8 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 					{
 						break;
 					}
+
+					currentBuilder += "\\";
 				}
 
 				currentBuilder += iterator.Current.ToString();
