@@ -270,7 +270,14 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 			}
 		}
 
-		public override bool HasRows { get; }
+		public override bool HasRows
+		{
+			get
+			{
+				PrepareReader();
+				return _currentRow != null || !(_endReached || _reader.End);
+			}
+		}
 
 		public override Type GetFieldType(int i)
 		{
