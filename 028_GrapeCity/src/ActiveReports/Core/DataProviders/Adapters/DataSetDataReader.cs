@@ -48,6 +48,8 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 			position = 0;
 		}
 
+		public override bool HasRows => count > 0;
+
         /// <summary>
         /// Advances to the next row of the view.
         /// </summary>

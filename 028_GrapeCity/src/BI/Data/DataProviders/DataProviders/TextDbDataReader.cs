@@ -139,7 +139,7 @@ namespace GrapeCity.BI.Data.DataProviders.DataProviders
 			throw new NotImplementedException();
 		}
 
-		public override bool HasRows { get; }
+		public override bool HasRows => true;
 
 	}
 }
