@@ -82,9 +82,9 @@ namespace GrapeCity.BI.Data.DataProviders.Json
                             properties.SchemaBody = ReaderUtilities.ReadTo(reader, ';', false).TrimEnd(whiteSpace).Trim(quotes);
                             break;
                         case SchemaHeadersKey:
-                            // Schema headers are read up to the next ';', unlike data headers, so
-                            // a JSON object containing ';' here gets cut short.
-                            properties.SchemaHeaders = ReaderUtilities.ReadTo(reader, ';', false).TrimEnd(whiteSpace).Trim(quotes);
+                            // Schema headers are read like data headers, so a ';' inside brackets
+                            // or quotes does not end the value.
+                            properties.SchemaHeaders = ReadJson(reader).Trim(quotes);
                             break;
                         default:
                             throw JsonDataProviderException.InvalidKeyInConnectionString(name);
@@ -165,8 +165,7 @@ namespace GrapeCity.BI.Data.DataProviders.Json
                     return result.ToString();
                 default:
                     result.Append(ReaderUtilities.ReadTo(reader, ';', false));
-                    // Consumes the ';' that ends the value.
-                    reader.Read();
+                    // Leaves the ';' that ends the value for the caller to skip.
                     return result.ToString();
             }
         }
