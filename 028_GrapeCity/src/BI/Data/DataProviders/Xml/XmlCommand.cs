@@ -290,6 +290,7 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 									"the objects of {0} type are not supported by XML Data Provider",
 									data.GetType().Name));
 				}
+				data = null;
 			}
 			else
 			{
