@@ -81,7 +81,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 			  {
 			    continue;
 			  }
-			  var lowerName = param[0].ToLowerInvariant();
+			  var lowerName = param[0].Trim().ToLowerInvariant();
 			  // Only the separator keys decode \r and \n, which lets a line break be written
 			  // inside the string.
 			  var escapeMap = (lowerName == "rowsseparator" || lowerName == "columnsseparator")

@@ -45,9 +45,9 @@ namespace GrapeCity.BI.Data.DataProviders.Json
             {
                 while (reader.Peek() >= 0)
                 {
-                    // Key names are matched without regard to case and with trailing whitespace
+                    // Key names are matched without regard to case and with surrounding whitespace
                     // removed; any key not listed below throws.
-                    var name = ReaderUtilities.ReadTo(reader, '=', false).TrimEnd(whiteSpace);
+                    var name = ReaderUtilities.ReadTo(reader, '=', false).Trim(whiteSpace);
                     reader.Read(); // '='
 
                     switch (name.ToLower())

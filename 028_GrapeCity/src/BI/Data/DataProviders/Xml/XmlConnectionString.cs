@@ -56,7 +56,7 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 			// the four constants above.
 			while (reader.Peek() >= 0)
 			{
-				var key = reader.ReadTo('=', false).TrimEnd(charsToTrimEx);
+				var key = reader.ReadTo('=', false).Trim(charsToTrimEx);
 				// Consumes the '=' that ReadTo left in the reader.
 				reader.Read();
 				switch (key.ToLower())
