@@ -717,7 +717,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Viewer
 					case JsonValueKind.Number:
 						// Whole numbers that fit in a long stay integral. Others, such as 1.5 or
 						// values past long's range, become double.
-						return jsonElement.TryGetInt64(out var l) ? l : jsonElement.GetDouble();
+						return jsonElement.TryGetInt64(out var l) ? (object)l : jsonElement.GetDouble();
 					case JsonValueKind.True:
 						return true;
 					case JsonValueKind.False:
