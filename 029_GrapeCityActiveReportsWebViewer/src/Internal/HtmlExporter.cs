@@ -147,7 +147,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                                     continue;
                                 }
 
-                                action = $"{{\"Type\":\"hyperlink\",\"Target\":\"{cookedHref}\"}}";
+                                action = $"{{\"Type\":\"hyperlink\",\"Target\":\"{EncodeJsonString(cookedHref)}\"}}";
                             }
 
                             var rect = link.Value;

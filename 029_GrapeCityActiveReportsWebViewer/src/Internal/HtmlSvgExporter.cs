@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 									continue;
 								}
 
-								action = $"{{\"Type\":\"hyperlink\",\"Target\":\"{url}\"}}";
+								action = $"{{\"Type\":\"hyperlink\",\"Target\":\"{HtmlSvgExporter.EscapeJsonString(url)}\"}}";
 							}
 
 							var rectangle = pair.Value;
