@@ -74,6 +74,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             var id = NormalizeReportId(reportId);
             var descriptor = descriptorGetter(id);
             var stream = reportGetter(id);
+            stream?.Dispose();
 
             if (descriptor != null && stream != null)
             {
@@ -175,12 +176,12 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
             public override Resource GetResource(ResourceInfo resourceInfo)
             {
-                // Null names and data URIs go to the inner locator first. If it finds no value,
-                // the later steps still run with the same name.
+                // Null names and data URIs go to the inner locator first. A null name returns its
+                // result; for a data URI with no value, the later steps still run with the same name.
                 if (resourceInfo.Name == null || resourceInfo.Name.StartsWith(EmbeddedDataPrefix))
                 {
                     var resource = innerLocator.GetResource(resourceInfo);
-                    if (resource.Value != null)
+                    if (resource.Value != null || resourceInfo.Name == null)
                     {
                         return resource;
                     }
