@@ -339,7 +339,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
 			IFontsFactory ff = null;
 			// "FallbackFonts" takes precedence over "FontFallback"; when neither is set, the
-			// returned factory is null.
+			// original fonts factory is returned.
 			if (mappedSettings["FallbackFonts"] != null)
 			{
 				// The list accepts both ';' and ',' as separators, e.g. "Arial;Tahoma,Verdana"
@@ -355,7 +355,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 						.Split(new[] { ';', ',' }), null, false);
 			}
 
-			return (pdfSettings, ff);
+			return (pdfSettings, ff ?? fonts);
 		}
 
 		private object[] GetParameterValue(ReportParameter parameter,
