@@ -17,8 +17,8 @@ class StringJsonConverter : JsonConverter<string>
         switch (reader.TokenType)
         {
             case JsonTokenType.Number:
-                // GetInt32 throws for fractions or values outside the int range.
-                return reader.GetInt32().ToString();
+                // The number is kept as written, so fractions and large values bind too.
+                using (var document = JsonDocument.ParseValue(ref reader)) return document.RootElement.GetRawText();
             case JsonTokenType.False:
             case JsonTokenType.True:
                 // Booleans become "True" or "False" with capital letters.
