@@ -30,7 +30,7 @@ namespace GrapeCity.Tests
     {
         private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
 
-        private static IReport Process(int rows)
+        private static IReport Process(int rows, Func<int, string> make = null)
         {
             var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
             var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator)
@@ -39,7 +39,7 @@ namespace GrapeCity.Tests
             cars.Columns.Add("Make");
             cars.Columns.Add("Price", typeof(int));
             for (int i = 1; i <= rows; i++)
-                cars.Rows.Add("Car" + i, i * 10);
+                cars.Rows.Add(make?.Invoke(i) ?? "Car" + i, i * 10);
             var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = args => cars };
             return new ReportProcessor(report, locator, config).Process(false);
         }
@@ -78,6 +78,31 @@ namespace GrapeCity.Tests
             var details = xml.Root.Element("CarTable").Element("Detail_Collection").Elements("Detail").ToList();
             Assert.Equal(new[] { "Car1", "Car2", "Car3" }, details.Select(d => (string)d.Attribute("MakeCell")));
             Assert.Equal(new[] { "10", "20", "30" }, details.Select(d => (string)d.Attribute("PriceCell")));
+        }
+
+        [Fact]
+        public void Csv_QuotesAValueHoldingABareLineFeed()
+        {
+            var csv = Render(new CsvRenderingExtension(), Process(1, i => "Car\n" + i));
+
+            Assert.EndsWith("MakeCell,PriceCell\r\n\"Car\n1\",10", csv);
+        }
+
+        [Fact]
+        public void Xml_WritesAControlCharacterAsACharacterReference_AlsoThroughAStylesheet()
+        {
+            var identity = Path.Combine(Path.GetTempPath(), "identity-" + Guid.NewGuid() + ".xslt");
+            File.WriteAllText(identity, "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'>"
+                + "<xsl:template match='@*|node()'><xsl:copy><xsl:apply-templates select='@*|node()'/></xsl:copy></xsl:template></xsl:stylesheet>");
+            try
+            {
+                Assert.Contains("MakeCell=\"Car&#x1;1\"", Render(new XmlRenderingExtension(), Process(1, i => "Car\u0001" + i)));
+                Assert.Contains("MakeCell=\"Car&#x1;1\"", Render(new XmlRenderingExtension(), Process(1, i => "Car\u0001" + i), new NameValueCollection { { "XslStylesheet", identity } }));
+            }
+            finally
+            {
+                File.Delete(identity);
+            }
         }
 
         [Fact]
