@@ -107,5 +107,21 @@ namespace GrapeCity.Tests
             Assert.Equal(1, node.Span.Finish.Index);
             Assert.Empty(issues);
         }
+
+        /// <summary>
+        /// The section report's expression parser: an array indexed by a named item reads the element (the index
+        /// joined the array's pending name and was read as a member "arr.i").
+        /// </summary>
+        [Fact]
+        public void SectionReportExpression_IndexesAnArrayByANamedItem()
+        {
+            var type = typeof(Eval).Assembly.GetType("GrapeCity.ActiveReports.Internal.ExpressionParser", true);
+            var parser = Activator.CreateInstance(type, "arr[i]");
+            type.GetMethod("AddNamedItem").Invoke(parser, new object[] { "arr", new[] { 10, 20, 30 } });
+            type.GetMethod("AddNamedItem").Invoke(parser, new object[] { "i", 1 });
+
+            Assert.True((bool)type.GetMethod("Parse").Invoke(parser, null));
+            Assert.Equal(20, type.GetMethod("Execute").Invoke(parser, null));
+        }
     }
 }
