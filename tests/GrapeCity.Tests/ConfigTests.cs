@@ -66,6 +66,17 @@ namespace GrapeCity.Tests
             Assert.Contains(page.CanvasItems, i => i is ResourcedCanvasItem);
         }
 
+        [Fact]
+        public void DataProviders_RemoveNamesABuiltInProviderInAnyCase()
+        {
+            var config = new XmlDocument();
+            config.LoadXml("<DataProviders><remove name=\"csv\" /></DataProviders>");
+
+            var providers = (IList<DataProviderInfo>)Section("DataProvidersSectionHandler2", config.DocumentElement);
+
+            Assert.DoesNotContain(providers, p => p.InvariantName == "CSV");
+        }
+
         private static object Section(string handler, XmlNode section)
         {
             var type = typeof(DefaultConfigurationProvider).Assembly.GetType("GrapeCity.ActiveReports.Internal." + handler);
