@@ -108,6 +108,19 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void ReportCombiner_TakesTheFirstReportsPageBehindAPageBreak()
+        {
+            var child = new PageReport(new FileInfo(DataFile("cars.rdlx")));
+            child.Report.PageWidth = "11in";
+            var combiner = new ReportCombiner { Mode = CombineMode.SubReports };
+            combiner.AddReport(child, new LocationOptions { PageBreakBefore = true });
+
+            var report = combiner.BuildReport().Report;
+
+            Assert.Equal("11in", report.PageWidth.ToString());
+        }
+
+        [Fact]
         public void ReportCombiner_RefusesAReportWithAMaster()
         {
             var child = new PageReport(new FileInfo(DataFile("cars.rdlx")));
