@@ -2,10 +2,12 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Teltavik.Slp.SlpAdvanceTools;
@@ -308,6 +310,38 @@ namespace SlpMain.Tests
 			Thread.Sleep(1000);
 			Assert.Equal(new[] { "5,1,100,50," }, scale.Table(32));
 			File.Delete(Path.Combine(scale.m_sDataDir, "32.txt"));
+		}
+
+		[Fact]
+		public void DiagnosticsSendTheThermalValuesShownUnderACommaCulture()
+		{
+			// the values as the remote diagnostics screen shows them (en-US), sent from a German client
+			SlpScaleThermConfig sent = main.Run(() =>
+			{
+				CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				try
+				{
+					using (RemoteDiagnostics screen = new RemoteDiagnostics())
+					{
+						screen.scaleSts = new SlpScaleSts { m_nModel = SlpScaleModel.UNI7 };
+						string[][] aBoxes = { new[] { "txtHeadR", "120" }, new[] { "txtPrintDistance", "1.5" }, new[] { "txtPrintDensity", "5" },
+							new[] { "txtLabelLen", "60.5" }, new[] { "txtLableSensor", "12.5" }, new[] { "txtPeerSensor", "3.0" } };
+						foreach (string[] box in aBoxes)
+							((TextBox)typeof(RemoteDiagnostics).GetField(box[0], BindingFlags.NonPublic | BindingFlags.Instance).GetValue(screen)).Text = box[1];
+						SlpScaleInfo info = new SlpScaleInfo(2) { m_ThermConfig = new SlpScaleThermConfig() };
+						typeof(RemoteDiagnostics).GetMethod("SetSendData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen, new object[] { info });
+						return info.m_ThermConfig;
+					}
+				}
+				finally
+				{
+					Thread.CurrentThread.CurrentCulture = culture;
+				}
+			});
+			// in the scale's units: the print distance times 10,000,000 / 3, the lengths in tenths of a mm
+			Assert.Equal(new[] { 120, 5000000, 5, 605, 125, 30 }, new[] { sent.m_nHeadResistance, sent.m_nHeadDist, sent.m_nDensity,
+				sent.m_nLabelLen, sent.m_nLabelSensorDist, sent.m_nPeelSensorDist });
 		}
 	}
 
