@@ -186,5 +186,18 @@ namespace Sample {
 
             Assert.Equal(new[] { "<ITEM1>", "<ITEM2>" }, texts);
         }
+
+        [Fact]
+        public void LayoutWithACustomControlThatHasNoTypeYetSaves()
+        {
+            var report = new SectionReport();
+            var detail = report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Controls.Add(new CustomControl { Name = "custom1" });
+            var rpx = new MemoryStream();
+
+            report.SaveLayout(rpx);
+
+            Assert.Contains("custom1", System.Text.Encoding.UTF8.GetString(rpx.ToArray()));
+        }
     }
 }
