@@ -82,6 +82,23 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void AFilterOnALocatedTableDoesNotStayForTheNextQuery()
+        {
+            var report = Load();
+            var table = new DataTable();
+            table.Columns.Add("model");
+            table.Columns.Add("type");
+            table.Rows.Add("T9", "Van");
+            table.Rows.Add("S1", "Sedan");
+            var dataSet = report.DataSets.Cast<DataSet>().Single(d => d.Name == "FromTable");
+
+            dataSet.Query.CommandText = "Cars[filter=type='Van']";
+            Assert.Equal(new[] { "T9|Van|T9 Van|T9 Van!" }, Run(report, "FromTable", args => table));
+            dataSet.Query.CommandText = "Cars";
+            Assert.Equal(new[] { "T9|Van|T9 Van|T9 Van!", "S1|Sedan|S1 Sedan|S1 Sedan!" }, Run(report, "FromTable", args => table));
+        }
+
+        [Fact]
         public void WithNoProvidersHandedInTheEnginesDefaultRegistryOpensTheDataSource()
         {
             var report = Load();
