@@ -99,6 +99,17 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "A,B/Integer/0", "C/String/5" }, copy.Columns.Select(c => c.Name + "/" + c.Type + "/" + c.Width).ToArray());
         }
 
+        [Fact]
+        public void CsvColumnNamesWithBracketsSurviveARoundTrip()
+        {
+            var original = new CsvConnectionString("columns=Price \\(USD)(Double),Size \\[cm][4]");
+
+            var copy = new CsvConnectionString(original.ToString());
+
+            Assert.Equal(new[] { "Price (USD)/Double/0", "Size [cm]/String/4" }, original.Columns.Select(c => c.Name + "/" + c.Type + "/" + c.Width).ToArray());
+            Assert.Equal(new[] { "Price (USD)/Double/0", "Size [cm]/String/4" }, copy.Columns.Select(c => c.Name + "/" + c.Type + "/" + c.Width).ToArray());
+        }
+
         private const string Orders = "{\"orders\":[" +
             "{\"id\":1,\"name\":\"a;}\",\"items\":[{\"q\":1},{\"q\":2}]}," +
             "{\"id\":2,\"name\":\"b\",\"items\":[]}," +
