@@ -110,6 +110,22 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "Price (USD)/Double/0", "Size [cm]/String/4" }, copy.Columns.Select(c => c.Name + "/" + c.Type + "/" + c.Width).ToArray());
         }
 
+        [Fact]
+        public void ReadersWithRowsSayTheyHaveRows()
+        {
+            using (var reader = new CsvDataReader("columnsseparator=,;hasheaders=True", path => new MemoryStream(Encoding.UTF8.GetBytes("A,B\n1,2\n"))))
+                Assert.True(reader.HasRows);
+            using (var connection = JsonDataProviderFactory.Instance.CreateConnection())
+            {
+                connection.ConnectionString = "jsondata=[{\"a\":1}]";
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "$[*]";
+                using (var reader = command.ExecuteReader())
+                    Assert.True(((System.Data.Common.DbDataReader)reader).HasRows);
+            }
+        }
+
         private const string Orders = "{\"orders\":[" +
             "{\"id\":1,\"name\":\"a;}\",\"items\":[{\"q\":1},{\"q\":2}]}," +
             "{\"id\":2,\"name\":\"b\",\"items\":[]}," +
