@@ -281,6 +281,22 @@ namespace Web.Tests
         }
 
         /// <summary>
+        /// 019's OWIN viewer routes, each run in a route pipeline of its own: a render request whose body is no settings
+        /// object answers 500 with the viewer's error info as JSON.
+        /// </summary>
+        [Fact]
+        public void OwinViewer_HandlerErrorAnswersTheErrorInfo()
+        {
+            typeof(GrapeCity.ActiveReports.Aspnet.Viewer.WebHostBuilderExtensions).Assembly
+                .GetType("GrapeCity.ActiveReports.Aspnet.Viewer.Middleware.ViewerRegistration")
+                .GetMethod("Configure", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { new Microsoft.Owin.Builder.AppBuilder(), Services, "api/owin-errors" });
+            var answer = Send("POST", "api/owin-errors/reports/cars.rdlx/render", "settings");
+            Assert.Equal(500, answer.Status);
+            Assert.Contains("\"errorMessage\"", Encoding.UTF8.GetString(answer.Output.ToArray()));
+        }
+
+        /// <summary>
         /// A page report's SVG page: the render format picks the streaming view task (SvgPageRenderTask), which renders
         /// the pages through the streaming renderer into per-page metafiles; the page request replays the first one as
         /// an SVG page of the report's page size (4in x 3in at 96 px an inch) holding the drawing as a PNG (the
