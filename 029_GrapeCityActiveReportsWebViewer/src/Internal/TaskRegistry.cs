@@ -104,9 +104,9 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
         public void AddViewTask(DocumentTask documentTask, Id<RenderTask> viewId, RenderTask viewTask)
         {
-            // Disposes the task under the old view id, then points the document at the new view
-            // id.
-            if (RenderTasks.TryGetValue(documentTask.View, out var previousTask))
+            // Removes and disposes the task under the old view id, then points the document at the
+            // new view id.
+            if (RenderTasks.TryRemove(documentTask.View, out var previousTask))
                 previousTask.Dispose();
             documentTask.View = viewId;
             RenderTasks.TryAdd(viewId, viewTask);
