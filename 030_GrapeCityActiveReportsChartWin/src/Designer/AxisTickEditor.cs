@@ -137,6 +137,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
         private void cbVisible_CheckedChanged(object sender, EventArgs e)
         {
             tick.Visible = cbVisible.Checked;
+            if (cbVisible.Checked && tick.Length == 0)
+                tick.Length = (int)nudLength.Value;
         }
 
         private void nudStep_ValueChanged(object sender, EventArgs e)
