@@ -1124,8 +1124,18 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			graphControl.DoCommand(UICommand.Open);
 
 			// Refresh the page manually
-			currentStep--;
-			SwitchStep(currentStep + 1);
+			int step = currentStep;
+			if (step >= 0)
+			{
+				IDesignerPane page = stepData[step].Form as IDesignerPane;
+				if (page != null)
+				{
+					collectionEditor.ItemAdd -= new CollectionEditor.ItemAddEvent(page.OnItemAddEvent);
+					collectionEditor.SelectionChange -= new CollectionEditor.SelectionChangeEvent(page.OnSelectionChange);
+				}
+			}
+			currentStep = -1;
+			SwitchStep(step);
 		}
 
 		private void ToolBarButtonSave_Click(object sender, EventArgs e)
