@@ -54,6 +54,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 		internal void SetCanvasFactory(Func<System.Drawing.Graphics, GrapeCity.ActiveReports.Chart.Graphics.Canvas> canvasFactory)
 		{
 			_canvasFactory = canvasFactory;
+			sgrph.SetCanvasFactory(_canvasFactory);
 		}
 		Projection _projection;
 		Point _lastMousePos = Point.Empty;
