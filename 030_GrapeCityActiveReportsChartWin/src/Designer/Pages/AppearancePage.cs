@@ -429,6 +429,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 		private void listBoxChartPalette_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			if(listBoxChartPalette.SelectedItem == null)
+				return;
 			graphControl.ColorPalette = (ColorPalette)listBoxChartPalette.SelectedItem;
 			if(! dontResetPalette)
 			{
