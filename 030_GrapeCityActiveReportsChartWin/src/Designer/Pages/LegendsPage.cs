@@ -721,6 +721,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 		private void rbStyleColumn_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleColumn.Checked)
+				return;
 			// Column style fixes rows at 0 and needs at least one column. The minimum is lowered
 			// before the value is set, because NumericUpDown rejects a value below its current
 			// Minimum. Example: with columns at 0 the Math.Max step lifts them to 1, with columns
@@ -734,6 +736,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 		private void rbStyleRow_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleRow.Checked)
+				return;
 			// The mirror of column style: columns are fixed at 0 and rows are kept at 1 or more.
 			nudColumns.Minimum = 0; nudRows.Minimum = 1;
 			nudColumns.Value = 0; nudRows.Value = Math.Max(nudRows.Value, 1);
