@@ -24,8 +24,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
         {
             using (var stream = new System.IO.MemoryStream())
             {
-                // Saves in the image's own format so the round trip keeps its encoding.
-                image.Save(stream, image.RawFormat);
+                // Saves in the image's own format so the round trip keeps its encoding; in-memory
+                // bitmaps have no encoder for their raw format and are saved as PNG.
+                var format = image.RawFormat.Guid == System.Drawing.Imaging.ImageFormat.MemoryBmp.Guid
+                    ? System.Drawing.Imaging.ImageFormat.Png
+                    : image.RawFormat;
+                image.Save(stream, format);
                 stream.Position = 0;
                 return Drawing.Image.FromStream(stream);
             }

@@ -19,8 +19,9 @@ internal static class GdiConversions {
 
 	public static Image ToChartImage(this System.Drawing.Image image) {
 		using MemoryStream memoryStream = new MemoryStream();
-		// The image is saved in its own format so the chart image keeps the original encoding.
-		image.Save(memoryStream, image.RawFormat);
+		// The image is saved in its own format so the chart image keeps the original encoding;
+		// in-memory bitmaps have no encoder for their raw format and are saved as PNG.
+		image.Save(memoryStream, image.RawFormat.Guid == System.Drawing.Imaging.ImageFormat.MemoryBmp.Guid ? System.Drawing.Imaging.ImageFormat.Png : image.RawFormat);
 		// The stream is rewound so reading starts at the first byte that was written.
 		memoryStream.Position = 0L;
 		return Image.FromStream(memoryStream);
