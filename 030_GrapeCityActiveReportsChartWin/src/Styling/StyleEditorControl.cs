@@ -78,15 +78,15 @@ namespace GrapeCity.ActiveReports.Chart.Win.Styling
 				return this.curValue;
 			}
 
-			// The Custom value may not be listed yet, so the items are rebuilt after it is set.
+			// The Custom value may not be listed yet, so the items are rebuilt before it is selected.
 			set
 			{
-				this.curValue = value;
-                SelectedItem = value;
-				if (string.Equals(this.curValue, StyleManager.ItemCustom))
+				if (string.Equals(value, StyleManager.ItemCustom))
 				{
 					UpdateItems();
 				}
+				this.curValue = value;
+                SelectedItem = value;
 			}
 		}
 
