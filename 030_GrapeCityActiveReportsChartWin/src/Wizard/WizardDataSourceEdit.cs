@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 			IDesigner dsd = wizardForm.DesignerHost.GetDesigner(currentDataSource);
 			if (dsd != null)
 			{
-				if(dsd.Verbs.Count > 0)
+				if(dsd.Verbs.Count > 5)
 				{
 					// Show the Query Builder Dialog.
 					dsd.Verbs[5].Invoke();
