@@ -285,8 +285,9 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Excel
                     var refersTo = bookNamedRange.RefersTo;
                     // The sheet name is taken from between the leading "=" and the last "!". For
                     // example, "='My Sheet'!$A$1:$B$3" gives My Sheet. A reference with no "!"
-                    // makes the length negative and Substring throws.
-                    var worksheetName = refersTo.Substring(1, refersTo.LastIndexOf("!") - 1).Trim('\'');
+                    // gives no sheet name.
+                    var bangIndex = refersTo.LastIndexOf("!");
+                    var worksheetName = bangIndex > 0 ? refersTo.Substring(1, bangIndex - 1).Trim('\'') : null;
                     if (!string.IsNullOrEmpty(worksheetName))
                     {
                         var range = _book.Worksheets[worksheetName]?.Range[nameStr];
