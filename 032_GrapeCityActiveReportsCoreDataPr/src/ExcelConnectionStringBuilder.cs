@@ -86,9 +86,9 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Excel
 			var entries = connectionString.Split(';');
 			foreach (var entry in entries)
 			{
-				// Splitting on every '=' keeps only the text before the second one, so for
-				// "Key=a=b" the value is "a".
-				var items = entry.Split('=');
+				// Splitting on the first '=' only keeps the rest of the entry as the value, so for
+				// "Key=a=b" the value is "a=b".
+				var items = entry.Split(new[] { '=' }, 2);
 				var key = items[0].Trim().ToLower();
 				if (!string.IsNullOrWhiteSpace(key))
 				{
