@@ -15,6 +15,8 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Excel
 		private Dictionary<string, int> _columnLookup;
 		private IExcelRowReader _rowIterator;
 		private object[] _currentRow;
+		private bool _hasPeeked;
+		private object[] _peekedRow;
 
 		private Dictionary<string, int> ColumnLookup
 		{
@@ -63,6 +65,9 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Excel
 		{
 			_rowIterator = rowIterator;
 			FieldCount = _rowIterator.Schema.Length;
+			_hasPeeked = true;
+			_peekedRow = _rowIterator.MoveNext() ? _rowIterator.Current : null;
+			HasRows = _peekedRow != null;
 		}
 
 		/// <inheritdoc />
@@ -118,6 +123,12 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Excel
 		/// <inheritdoc />
 		public override bool Read()
 		{
+			if (_hasPeeked)
+			{
+				_hasPeeked = false;
+				_currentRow = _peekedRow;
+				return _currentRow != null;
+			}
 			bool hasMoreData = _rowIterator.MoveNext();
 			if (!hasMoreData)
 			{
