@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Canvas
                         {
                             // The drawing size is also doubled here so the SVG fills the
                             // double-resolution bitmap.
-                            drawingCanvas.DrawImage(svgImage, 0, 0, svg.Size.Width * 2, svg.Size.Height * 2, opacity);
+                            drawingCanvas.DrawImage(svgImage, 0, 0, svg.Size.Width * 2, svg.Size.Height * 2, 100f);
                         }
 
                         using (var memoryStream = new MemoryStream())

@@ -263,7 +263,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
                         return;
 
                     // When opacity is exactly 100 the first flag is true, otherwise false. Opacity
-                    // itself is applied when the inner canvas draws the image.
+                    // itself is applied once, when the bitmap is drawn below.
                     using (var gcBitmap = new GcBitmap(w, h, opacity == 100, _graph.DpiX, _graph.DpiY, false))
                     {
                         gcBitmap.ApplyLicenseKey(LicenseKey);
@@ -271,7 +271,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
                         {
                             IDrawingCanvas canvas = new GrapeCity.ActiveReports.Drawing.Core.GraphicsCanvas(gcBitmapGraphics, _fonts);
                             using (var innerImage = canvas.CreateImage(svgImage.ImageData))
-                                canvas.DrawImage(innerImage, 0, 0, svgImage.Size.Width * 2, svgImage.Size.Height * 2, opacity);
+                                canvas.DrawImage(innerImage, 0, 0, svgImage.Size.Width * 2, svgImage.Size.Height * 2, 100f);
 
                             using (var imageStream = new System.IO.MemoryStream())
                             {
