@@ -219,7 +219,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 				style.StyleParagraphProperties.SpacingBetweenLines = new SpacingBetweenLines
 				{
 					LineRule = LineSpacingRuleValues.Exact,
-					Line = p
+					Line = new Length(p).ToDocxTwips()
 				};
 			});
 			OpenXmlElement[] source = new OpenXmlElement[]
