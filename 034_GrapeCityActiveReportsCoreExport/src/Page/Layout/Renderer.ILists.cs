@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 			// Down/Right give a fixed number of columns. Otherwise there are RowsOrColumnsCount
 			// rows, and the column count is a ceiling division: 7 entries over 3 rows gives
 			// (7+2)/3 = 3 columns.
-			var rowCount = browserFlowDirection ? i.RowsOrColumnsCount : (count + i.RowsOrColumnsCount - 1) / i.RowsOrColumnsCount;
+			var rowCount = browserFlowDirection ? i.RowsOrColumnsCount : Math.Max(i.NoRows ? 1 : 0, (count + i.RowsOrColumnsCount - 1) / i.RowsOrColumnsCount);
 
 			var columnWidths = GenerateColumnWidths(i, rowCount, browserFlowDirection);
 
