@@ -164,7 +164,6 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 		{
 			WriteBandConfig(writer, bandInfo);
 			WriteKeepTogether(writer, bandInfo);
-			WriteRepeatOnNewPage(writer, bandInfo);
 			WritePageBreak(writer, bandInfo);
 			WriteRepeatOnNewPageElement(writer, bandInfo);
 		}
