@@ -263,7 +263,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
             //Need consider the ValueMembersY like label1,label2,fields point to Invoices.Table1.Price,value.
             if (dataValue.Value.Expression.IndexOf("Fields!") != -1)
             {
-              string addAggregate = "";
+              string addAggregate = "=";
               if (srChartSeries.Points.Count > 0)
               {
                 // Assumes every point has at least one Y value; an empty YValues collection throws
@@ -510,8 +510,8 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
     }
 
     /// <summary>
-    /// Replaces the plot config entirely, so the SeriesArrangement set by CreatePlotType is lost
-    /// after it has been read here.
+    /// Replaces the plot config entirely, carrying over the SeriesArrangement set by
+    /// CreatePlotType.
     /// </summary>
     private static DV.Plot CreatePlotConfig(this DV.Plot dvPlot, GrapeCity.ActiveReports.Chart.Series srSeries)
     {
@@ -532,6 +532,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
         StartAngle = 0,
         SwapAxes= isSwapAxesEnabled,
         Sweep = 360,
+        SeriesArrangement = dvPlot.Config.SeriesArrangement,
       };
       dvPlot.Config = dvPlotConfig;
       return dvPlot;
@@ -1062,8 +1063,8 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
     private static readonly Dictionary<string, string> LabelFormatDictionary = new Dictionary<string, string>
     {
       { "", ""},
-      { "{Value:#.00}", "f0"},
-      { "{Value:#}", "f"},
+      { "{Value:#.00}", "f"},
+      { "{Value:#}", "f0"},
       { "{Pct:#}%", "p"},
       { "{PPct:#}%", "p0"},
     };
