@@ -177,10 +177,10 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
             set_data_set(context);
 
             string s = dataSource.SQL;
-            // Placeholder replacement still adds query parameters to the dataset here, although
-            // the command text below is taken from CommandText, not from the rewritten string.
+            // Placeholder replacement adds query parameters to the dataset, and the command text
+            // below is taken from the rewritten string.
             QueryParameterBuilder.ReplaceParameterPlaceholders(ref s, context.Result.Source, context.Result.DataSetModel);
-            context.Result.DataSetModel.Query.CommandText = dataSource.CommandText;
+            context.Result.DataSetModel.Query.CommandText = s;
         }
 
         private static void set_data_source(ImportContext context, string provider, string connectionString)
@@ -217,9 +217,9 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
                     continue;
                 }
                 string[] fs = StyleExpressionHelper.ExtractFieldReferences(meta.DataField);
-                if(lastFieldOnly)
+                if(lastFieldOnly && fs.Length > 0)
                 {
-                    // If ExtractFieldReferences returns an empty array, Last() throws here.
+                    // An empty array from ExtractFieldReferences is left as is.
                     fs = new string[] { fs.Last() };
                 }
                 foreach(string f in fs)

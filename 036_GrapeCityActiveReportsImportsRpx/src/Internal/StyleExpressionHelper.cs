@@ -828,7 +828,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 			var fields = ExtractFieldReferences(expression);
 			// For a control's data field only the last reference is used, and a plain field
 			// replaces the whole expression rather than being substituted in place.
-			if (controlDataField)
+			if (controlDataField && fields.Length > 0)
 				fields = new string[] { fields.Last() };
 			foreach (var field in fields)
 			{
