@@ -25,28 +25,49 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
             // and excludes "<%param:...%>" references. The whole match, quotes included, is what
             // gets replaced.
             Regex declarationPattern = new Regex(@"([',""#]?<%)(?!param)(.+?)(%>[',""#]?)");
+            Regex referencePattern = new Regex(@"([',""]?<%param:)(.+?)(%>[',""]?)");
+            // Placeholders are handled in the order they appear in the query.
+            List<Match> matches = new List<Match>();
             foreach(Match declarationMatch in declarationPattern.Matches(query))
             {
-                string declaration = declarationMatch.Result("$2");
-                translate_param(dataSet, declaration);
-                string name = normalize_iparam(declaration);
-                // A placeholder repeated verbatim in the query makes Dictionary.Add throw.
-                placeholders.Add(declarationMatch.ToString(), name);
+                matches.Add(declarationMatch);
             }
-            Regex referencePattern = new Regex(@"([',""]?<%param:)(.+?)(%>[',""]?)");
             foreach(Match referenceMatch in referencePattern.Matches(query))
             {
-                string parameterName = referenceMatch.Result("$2");
-                translate_nparam(dataSet, parameterName);
-                string name = normalize_nparam(parameterName);
-                placeholders.Add(referenceMatch.ToString(), name);
+                matches.Add(referenceMatch);
+            }
+            matches.Sort((a, b) => a.Index.CompareTo(b.Index));
+            // Positional "?" markers need a query parameter at each place a placeholder appears.
+            string provider = dataSource.ConnectionProperties.DataProvider;
+            bool positional = provider == "OLEDB" || provider == "ODBC";
+            foreach(Match match in matches)
+            {
+                // A placeholder repeated verbatim in the query is translated once for named markers.
+                if(!positional && placeholders.ContainsKey(match.ToString()))
+                {
+                    continue;
+                }
+                if(match.Groups[1].Value.EndsWith("<%param:"))
+                {
+                    string parameterName = match.Result("$2");
+                    translate_nparam(dataSet, parameterName);
+                    string name = normalize_nparam(parameterName);
+                    placeholders[match.ToString()] = name;
+                }
+                else
+                {
+                    string declaration = match.Result("$2");
+                    translate_param(dataSet, declaration);
+                    string name = normalize_iparam(declaration);
+                    placeholders[match.ToString()] = name;
+                }
             }
             if(placeholders.Count == 0)
             {
                 return;
             }
-            // OLE DB and ODBC use positional "?" markers, so each distinct placeholder text needs
-            // its own query parameter in matching order; SQL and SQLITE use named "@name" markers.
+            // OLE DB and ODBC use positional "?" markers, so each placeholder has a query parameter
+            // at each place it appears, in matching order; SQL and SQLITE use named "@name" markers.
             switch(dataSource.ConnectionProperties.DataProvider)
             {
                 case "OLEDB":
