@@ -591,7 +591,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 
         internal static Image LoadImage(this byte[] data)
         {
-            using MemoryStream ms = new MemoryStream(data);
+            MemoryStream ms = new MemoryStream(data);
             return Image.FromStream(ms);
         }
 
