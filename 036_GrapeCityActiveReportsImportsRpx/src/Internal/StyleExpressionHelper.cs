@@ -620,7 +620,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 				// image with that name is kept.
 				if (!emImgs.Any(i => i.Name == embeddedImg.Name))
 				{
-					embeddedImg.MIMEType = MimeType(System.IO.Path.GetExtension(embeddedImg.Name));
+					embeddedImg.MIMEType = MimeType(System.IO.Path.GetExtension(r.Key));
 					embeddedImg.ImageData = Convert.ToBase64String(r.Value);
 					emImgs.Add(embeddedImg);
 				}
@@ -762,7 +762,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 			expression = expression.Replace(" ", string.Empty);
 
 			//mark the chars between "xpath:" and "/" as exception
-			expression = Regex.Replace(expression, @"(xpath:\w*?)/(\w)*", "$1|$2");
+			expression = Regex.Replace(expression, @"(xpath:\w*?)/(\w*)", "$1|$2");
 
 			// Only tokens that start with a letter or '@' are kept, so numeric literals are
 			// dropped. For example, "Price*2+Tax.Value" gives Price and Tax.
@@ -830,7 +830,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 			// replaces the whole expression rather than being substituted in place.
 			if (controlDataField && fields.Length > 0)
 				fields = new string[] { fields.Last() };
-			foreach (var field in fields)
+			foreach (var field in fields.Distinct())
 			{
 				// Names containing '@' are wrapped in Fields.Item(...). The xpath form keeps the
 				// text after the first slash, or after the prefix when there is no slash.
@@ -858,7 +858,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 			// NaN becomes an empty string instead of the text "NaN".
 			if (double.IsNaN(value))
 				return ExpressionInfo.EmptyString;
-			return ExpressionInfo.FromString(value.ToString());
+			return ExpressionInfo.FromString(value.ToString(CultureInfo.InvariantCulture));
 		}
 
 		internal static string StripParamPrefix(string value)
