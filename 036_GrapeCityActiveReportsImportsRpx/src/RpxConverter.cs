@@ -446,9 +446,9 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 			// the top and bottom margins.
 			var pageWidth = _targetReport.Report.PageHeight -
 				(_targetReport.Report.TopMargin + _targetReport.Report.BottomMargin);
-			// DataSources[0] must exist here. The main data source is added before this runs only
+			// The count is checked because the main data source is added before this runs only
 			// when one is imported.
-			return SectionBandBuilder.BuildMatches(bandedList, _currentArReport.Sections, pageWidth, reportType, _targetReport.Report.DataSources[0].ConnectionProperties.DataProvider.Equals("XML", StringComparison.InvariantCultureIgnoreCase));
+			return SectionBandBuilder.BuildMatches(bandedList, _currentArReport.Sections, pageWidth, reportType, _targetReport.Report.DataSources.Count > 0 && _targetReport.Report.DataSources[0].ConnectionProperties.DataProvider.Equals("XML", StringComparison.InvariantCultureIgnoreCase));
 		}
 
 		private void ConvertCharts(PageDocument.Length width, ReportType reportType, bool useNewChart)
