@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
@@ -62,9 +63,9 @@ namespace GrapeCity.ActiveReports.Export.Html.Internal
                 htmlWriter.AddStyleAttribute(HtmlTextWriterStyle.TextDecoration, "underline");
             }
             ColorStyleWriter.WriteColor(htmlWriter, HtmlTextWriterStyle.Color, style.ForeColor);
-            // Uses the current culture, so a fractional size may be written with a comma decimal
+            // Uses the invariant culture, so a fractional size is always written with a period decimal
             // separator.
-            string sizeInPt = font.SizeInPoints.ToString() + "pt";
+            string sizeInPt = font.SizeInPoints.ToString(CultureInfo.InvariantCulture) + "pt";
             htmlWriter.AddStyleAttribute(HtmlTextWriterStyle.FontSize, sizeInPt);
 
             var fontFamily = font.Name.CssEncode();
