@@ -104,7 +104,8 @@ namespace GrapeCity.ActiveReports.Export.Html.Internal
 
         public void AddAttribute(HtmlTextWriterAttribute attribute, string value, bool encode = true)
         {
-            _attributes[attribute.ToString().ToLowerInvariant()] = encode ? HtmlEncode(value) : value;
+            // The XML writer escapes attribute values itself, so the value is stored as given.
+            _attributes[attribute.ToString().ToLowerInvariant()] = value;
         }
 
         public void AddAttribute(string attribute, string value)
