@@ -80,9 +80,9 @@ namespace GrapeCity.ActiveReports.Export.Html.Section
                     fileName = this.GenNewFileName(".frame.html", -1, false);
                     break;
                 default:
-                    // Pre-increment here shares the counter with HTML pages, so the two kinds
+                    // Post-increment here shares the counter with HTML pages, so the two kinds
                     // never get the same number.
-                    fileName = this.GenNewFileName(".html", ++this.htmlFileCountPostFix, false);
+                    fileName = this.GenNewFileName(".html", this.htmlFileCountPostFix++, false);
                     break;
             }
             var str = info.OutputStream;
