@@ -14,9 +14,9 @@ namespace GrapeCity.ActiveReports.Converters
 		/// <inheritdoc/>
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			// Only the Default zoom maps to the two-page layout; every other zoom mode maps to one
+			// Only the FitTwoPages zoom maps to the two-page layout; every other zoom mode maps to one
 			// page.
-			return (ZoomMode)value == GrapeCity.Viewer.Common.Model.ZoomMode.Default
+			return (ZoomMode)value == GrapeCity.Viewer.Common.Model.ZoomMode.FitTwoPages
 				? GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage.ViewMode.TwoPages
 				: GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage.ViewMode.OnePage;
 		}
