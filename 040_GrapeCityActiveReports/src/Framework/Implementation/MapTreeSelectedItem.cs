@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Framework.Implementation
         {
             // Only arrow-key moves change the selection, so other keys do not update the bound
             // item.
-            if (args.Key != Key.Up && args.Key != Key.Down)
+            if (args.Key != Key.Up && args.Key != Key.Down && args.Key != Key.Left && args.Key != Key.Right)
             {
                 return;
             }
