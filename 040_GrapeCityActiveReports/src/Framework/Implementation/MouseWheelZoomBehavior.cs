@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Framework.Implementation
 			// Only Ctrl alone counts; Ctrl+Shift falls through to plain scrolling. Because zoom
 			// marks the event handled, the scroll call below returns early and a zoom step never
 			// also scrolls.
-			if (Keyboard.Modifiers == ModifierKeys.Control)
+			if (Keyboard.Modifiers == ModifierKeys.Control && this._model != null)
 			{
 				// Switching to an explicit value first keeps a fit-to-width or whole-page mode
 				// from overriding the zoom set below.
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Framework.Implementation
 
 		private void ScrollOnMouseWheel(ScrollViewer scrollViewer, MouseWheelEventArgs e)
 		{
-			if (scrollViewer == null)
+			if (scrollViewer == null || e.Handled)
 				return;
 			var scrollOffset = CalculateScrollOffset(e.Delta);
 			if (Keyboard.Modifiers == ModifierKeys.Shift)
