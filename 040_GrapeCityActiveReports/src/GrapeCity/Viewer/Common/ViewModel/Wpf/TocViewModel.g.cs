@@ -50,7 +50,7 @@ namespace GrapeCity.Viewer.Common.ViewModel.Wpf
             }
             set
             {
-                base.SelectedBookmark = value.Node;
+                base.SelectedBookmark = value?.Node;
             }
         }
     }
