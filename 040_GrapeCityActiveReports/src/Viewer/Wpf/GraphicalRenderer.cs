@@ -9,6 +9,7 @@ using Graphics = System.Drawing.Graphics;
 using MethodInvoker = System.Windows.Forms.MethodInvoker;
 using Size = GrapeCity.Viewer.Common.Size;
 using System.IO;
+using System.Runtime.InteropServices;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.Documents.Drawing;
 
@@ -201,6 +202,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                 return container;
             }
 
+            [DllImport("user32.dll")]
+            private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
             [System.Security.SecuritySafeCritical]
             private System.Windows.Media.Imaging.BitmapSource GetImage(float scale, Size pixelSize)
             {
@@ -276,7 +280,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
 
                     if (hdc != IntPtr.Zero)
                     {
-                        NativeMethods.DeleteDC(hdc);
+                        ReleaseDC(IntPtr.Zero, hdc);
                     }
                 }
 
