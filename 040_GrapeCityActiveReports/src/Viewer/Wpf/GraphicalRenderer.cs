@@ -222,12 +222,13 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                 // instead.
                 if (width == 0 || height == 0)
                 { return new System.Windows.Media.Imaging.BitmapImage(); }
-                // Shrinks each side by the full ratio. For example, 5000x4000 gives a ratio of 2,
-                // so the bitmap becomes 2500x2000 with half the scale.
+                // Shrinks each side by the square root of the area ratio. For example, 5000x4000
+                // gives a ratio of 2, so the bitmap becomes 3536x2829 with the scale over 1.414.
                 float bitmapRatio = ((float)width) * height / LargeBitmapSize;
                 if (bitmapRatio > 1)
                 {
                     GC.Collect();
+                    bitmapRatio = (float)Math.Sqrt(bitmapRatio);
                     width = (int)Math.Ceiling((width / bitmapRatio));
                     height = (int)Math.Ceiling((height / bitmapRatio));
                     scale /= bitmapRatio;

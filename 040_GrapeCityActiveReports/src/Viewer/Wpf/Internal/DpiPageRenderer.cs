@@ -195,6 +195,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                 return canvas;
             }
 
+            [DllImport("user32.dll")]
+            private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
             [System.Security.SecuritySafeCritical]  // DevDiv 1159726 - remove SecurityCritical (it's not needed and requires full-trust hosts)
             private BitmapSource GetImage(float scale, GrapeCity.Viewer.Common.Size pixelSize)
             {
@@ -216,6 +219,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                     // DevDiv 754975: Images are sometimes not properly redrawn.
                     // Solved by collecting objects to prevent fragmentation and memory errors
                     GC.Collect();
+                    k = (float)Math.Sqrt(k);
                     // fit to a more reasonable area but maintain aspect ratio so that page fits
                     w = (int)Math.Ceiling(w / k);
                     h = (int)Math.Ceiling(h / k);
@@ -255,7 +259,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                     if (hBitmap != IntPtr.Zero)
                         UnsafeNativeMethods.DeleteObject(hBitmap);
                     if (hDC != IntPtr.Zero)
-                        UnsafeNativeMethods.DeleteDC(hDC);
+                        ReleaseDC(IntPtr.Zero, hDC);
                 }
                 imgStream = new MemoryStream();
                 if (bitmap != null)
