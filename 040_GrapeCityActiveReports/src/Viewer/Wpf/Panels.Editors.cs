@@ -25,19 +25,21 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             // and only when they differ, which stops endless update loops with OnVisible.
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.InteractivityPanelVisible, () =>
             {
-                if (viewerViewModel.Sidebar.InteractivityPanelVisible != Visible)
+                // Send blocks until the UI thread has applied the value.
+                context.Send(_ =>
                 {
-                    // Send blocks until the UI thread has applied the value.
-                    context.Send(_ => { Visible = viewerViewModel.Sidebar.InteractivityPanelVisible; }, null);
-                }
+                    if (viewerViewModel.Sidebar.InteractivityPanelVisible != Visible)
+                        Visible = viewerViewModel.Sidebar.InteractivityPanelVisible;
+                }, null);
             }));
 
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.InteractivityPanelEnabled, () =>
             {
-                if (viewerViewModel.Sidebar.InteractivityPanelEnabled != Enabled)
+                context.Send(_ =>
                 {
-                    context.Send(_ => { Enabled = viewerViewModel.Sidebar.InteractivityPanelEnabled; }, null);
-                }
+                    if (viewerViewModel.Sidebar.InteractivityPanelEnabled != Enabled)
+                        Enabled = viewerViewModel.Sidebar.InteractivityPanelEnabled;
+                }, null);
             }));
 
             Text = WpfResources.InteractivityPanel_Title;
@@ -161,18 +163,20 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             // differ, which avoids feedback with OnVisible.
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.ParamsPanelVisible, () =>
             {
-                if (viewerViewModel.Sidebar.ParamsPanelVisible != Visible)
+                context.Send(_ =>
                 {
-                    context.Send(_ => { Visible = viewerViewModel.Sidebar.ParamsPanelVisible; }, null);
-                }
+                    if (viewerViewModel.Sidebar.ParamsPanelVisible != Visible)
+                        Visible = viewerViewModel.Sidebar.ParamsPanelVisible;
+                }, null);
             }));
 
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.ParamsPanelEnabled, () =>
             {
-                if (viewerViewModel.Sidebar.ParamsPanelEnabled != Enabled)
+                context.Send(_ =>
                 {
-                    context.Send(_ => { Enabled = viewerViewModel.Sidebar.ParamsPanelEnabled; }, null);
-                }
+                    if (viewerViewModel.Sidebar.ParamsPanelEnabled != Enabled)
+                        Enabled = viewerViewModel.Sidebar.ParamsPanelEnabled;
+                }, null);
             }));
 
             Text = WpfResources.ParametersPanel_Title;

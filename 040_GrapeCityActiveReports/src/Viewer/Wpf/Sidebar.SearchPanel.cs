@@ -29,14 +29,20 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             {
                 // Writing only when the values differ stops the loop where OnVisible writes the
                 // same value back to the view model and it raises the change again.
-                if (viewerViewModel.Sidebar.SearchPanelVisible != Visible)
-                    context.Send(_ => Visible = viewerViewModel.Sidebar.SearchPanelVisible, null);
+                context.Send(_ =>
+                {
+                    if (viewerViewModel.Sidebar.SearchPanelVisible != Visible)
+                        Visible = viewerViewModel.Sidebar.SearchPanelVisible;
+                }, null);
             }));
             // Same pattern as above, for the enabled state.
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.SearchPanelEnabled, () =>
             {
-                if (viewerViewModel.Sidebar.SearchPanelEnabled != Enabled)
-                    context.Send(_ => Enabled = viewerViewModel.Sidebar.SearchPanelEnabled, null);
+                context.Send(_ =>
+                {
+                    if (viewerViewModel.Sidebar.SearchPanelEnabled != Enabled)
+                        Enabled = viewerViewModel.Sidebar.SearchPanelEnabled;
+                }, null);
             }));
 
             // The title is stored in the view model's search pane through the Text override, not

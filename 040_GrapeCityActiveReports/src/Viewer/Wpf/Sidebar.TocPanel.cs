@@ -27,15 +27,21 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             // check prevents an echo loop with OnVisible.
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.TocPanelVisible, () =>
             {
-                if (viewerViewModel.Sidebar.TocPanelVisible != Visible)
-                    context.Send(_ => Visible = viewerViewModel.Sidebar.TocPanelVisible, null);
+                context.Send(_ =>
+                {
+                    if (viewerViewModel.Sidebar.TocPanelVisible != Visible)
+                        Visible = viewerViewModel.Sidebar.TocPanelVisible;
+                }, null);
             })
             );
             // Same pattern as above, for the enabled state.
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.TocPanelEnabled, () =>
             {
-                if (viewerViewModel.Sidebar.TocPanelEnabled != Enabled)
-                    context.Send(_ => Enabled = viewerViewModel.Sidebar.TocPanelEnabled, null);
+                context.Send(_ =>
+                {
+                    if (viewerViewModel.Sidebar.TocPanelEnabled != Enabled)
+                        Enabled = viewerViewModel.Sidebar.TocPanelEnabled;
+                }, null);
             }));
 
             // Text writes through to the view model's Toc.Text, so this sets the document-map
