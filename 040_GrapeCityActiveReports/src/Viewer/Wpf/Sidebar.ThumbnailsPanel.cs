@@ -27,15 +27,15 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             // already equal.
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.ThumbnailPanelVisible, () =>
                 {
-                    if (viewerViewModel.Sidebar.ThumbnailPanelVisible != Visible)
-                        context.Send(_ => Visible = viewerViewModel.Sidebar.ThumbnailPanelVisible, null);
+                    context.Send(_ => { if (viewerViewModel.Sidebar.ThumbnailPanelVisible != Visible)
+                        Visible = viewerViewModel.Sidebar.ThumbnailPanelVisible; }, null);
                 })
             );
             // Same pattern as above, for the enabled state.
             _listeners.Add(viewerViewModel.Sidebar.Listen(m => m.ThumbnailPanelEnabled, () =>
             {
-                if (viewerViewModel.Sidebar.ThumbnailPanelEnabled != Enabled)
-                    context.Send(_ => Enabled = viewerViewModel.Sidebar.ThumbnailPanelEnabled, null);
+                context.Send(_ => { if (viewerViewModel.Sidebar.ThumbnailPanelEnabled != Enabled)
+                    Enabled = viewerViewModel.Sidebar.ThumbnailPanelEnabled; }, null);
             }));
 
             // Text writes through to the view model's thumbnails pane, so this sets the pane title
