@@ -720,8 +720,8 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage
 			var dx = Math.Max(0, (ViewportWidth - _colCount * _actualItemSize.Width) / 2) - HorizontalOffset;
 
 			var visiblePageIndexes = new HashSet<int>(GetVisiblePages());
-			if (visiblePageIndexes.Count > _uiItemsPool.Count)
-				ExpandPool(visiblePageIndexes.Count - _uiItemsPool.Count);
+			if (Math.Min(visiblePageIndexes.Count, MaxPoolSize) > _uiItemsPool.Count)
+				ExpandPool(Math.Min(visiblePageIndexes.Count, MaxPoolSize) - _uiItemsPool.Count);
 			// _selectedItem is reset here and set again by LayoutItem when the selected page is
 			// among the laid-out pages.
 			_selectedItem = null;
