@@ -120,15 +120,15 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
         private DisposablesCollection _disposables = new DisposablesCollection();
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
-            // A DataContext of another type leaves the old subscriptions in place and only clears
-            // the cached view model.
+            // A DataContext of another type also drops the old subscriptions and clears the
+            // cached view model.
             _viewModel = DataContext as ToolbarViewModel;
-            if (_viewModel == null)
-                return;
             // Listeners on the previous view model are disposed before new ones are added, so a
             // toolbar never reacts to two models.
             _disposables.Dispose();
             _disposables = new DisposablesCollection();
+            if (_viewModel == null)
+                return;
 
             _disposables.Add(_viewModel.Listen(m => m.PageNumberHasFocus, () =>
             {

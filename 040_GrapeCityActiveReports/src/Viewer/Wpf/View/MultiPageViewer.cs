@@ -87,12 +87,11 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
             _viewModel = DataContext as MultiPageViewModel;
-            // As in the toolbar, a non-matching DataContext keeps earlier subscriptions.
-            if (_viewModel == null)
-                return;
-
+            // A non-matching DataContext drops earlier subscriptions.
             _disposables.Dispose();
             _disposables = new DisposablesCollection();
+            if (_viewModel == null)
+                return;
 
             _disposables.Add(
                 _viewModel.Listen(m => m.ScrollbarEnabled, UpdateScrollbarEnabled),
@@ -130,7 +129,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 
         private void UpdateHighlightPages()
         {
-            if (_scroll == null)
+            if (_scroll == null || _viewModel == null)
                 return;
             
             var panel = _scroll.Content as VirtualViewsControl;
@@ -154,13 +153,13 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 
          internal static void HighlightPage(Canvas canvas, int index, HighlightDocumentViewModel highlight, double zoom, Color foreColor, Color backColor)
         {
-            // The canvas is cleared only when this page has highlight data; otherwise any earlier
-            // rectangles stay.
+            // The canvas is always cleared; rectangles are drawn only when this page has highlight
+            // data.
             var highlightPage = highlight[index];
+            canvas.Children.Clear();
 
             if (highlightPage != null)
             {
-                canvas.Children.Clear();
                 var foreground = new System.Windows.Media.SolidColorBrush(foreColor.ToWpfSystem());
                 var background = new System.Windows.Media.SolidColorBrush(backColor.ToWpfSystem());
 

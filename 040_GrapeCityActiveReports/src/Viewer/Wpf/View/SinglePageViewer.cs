@@ -160,14 +160,12 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 		private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
 		{
 			_viewModel = DataContext as SinglePageViewModel;
-			// A non-matching DataContext keeps the old subscriptions alive; they are replaced only
-			// when a new SinglePageViewModel arrives.
+			// Old subscriptions are disposed first, also for a non-matching DataContext, so a
+			// previous view model no longer drives this control.
+			_disposables.Dispose();
 			if (_viewModel == null)
 				return;
 
-			// Old subscriptions are disposed before new ones so a previous view model no longer
-			// drives this control.
-			_disposables.Dispose();
 			_disposables = new DisposablesCollection
 			{
 				_viewModel.Listen(m => m.ScrollbarEnabled, () =>
@@ -216,7 +214,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 		/// </summary>
 		private void UpdateHighlightPage()
 		{
-			if (_highlightPage == null)
+			if (_highlightPage == null || _viewModel == null)
 				return;
 
 			var canvas = _highlightPage.Content as Canvas;
