@@ -43,9 +43,10 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 		/// <inheritdoc />
 		protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
 		{
-			// Marks this pane active before any child handles the press; this relies on
-			// DataContext having been a ReportPaneViewModel.
-			_viewModel.IsActive = true;
+			// Marks this pane active before any child handles the press; skipped when
+			// DataContext is not a ReportPaneViewModel.
+			if (_viewModel != null)
+				_viewModel.IsActive = true;
 			base.OnPreviewMouseDown(e);
 		}
 	}
