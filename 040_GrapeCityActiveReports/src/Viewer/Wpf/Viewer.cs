@@ -569,9 +569,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
         
         private void SetSecondaryViewByDashboardMode(bool isDashboard)
         {
-            // _secondaryRow is null until the template is applied, so this must not be reached in
-            // dashboard mode before OnApplyTemplate.
-            if (isDashboard)
+            // _secondaryRow is null until the template is applied; OnApplyTemplate applies the
+            // dashboard mode again once the row exists.
+            if (isDashboard && _secondaryRow != null)
             {
                 _secondaryRow.Height = new GridLength(0);
             }
@@ -1061,6 +1061,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             // Throws if the template has no ReportGrid part; the other parts are allowed to be
             // null here, but the size handlers use them.
             _reportGrid.SizeChanged += OnReportGridSizeChanged;
+            SetSecondaryViewByDashboardMode(_viewerModel.IsDashboard);
 
             _sidebarApi.TocView = _tocPanel;
         }
@@ -1306,9 +1307,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                 // blocking GetResult is on that worker thread, not the UI thread.
                 await Task.Run(() =>
                 {
-                    // Absolute URIs, including converted file URIs, go through HttpClient; only
-                    // relative URIs are read directly as files.
-                    if (uri.IsAbsoluteUri)
+                    // Absolute non-file URIs go through HttpClient; file URIs, including converted
+                    // ones, and relative URIs are read directly as files.
+                    if (uri.IsAbsoluteUri && !uri.IsFile)
                     {
                         using (var client = new HttpClient())
                         using (var stream = client.GetStreamAsync(uri).GetAwaiter().GetResult())
@@ -1318,7 +1319,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                     }
                     else
                     {
-                        using (var fileStream = File.OpenRead(uri.ToString()))
+                        using (var fileStream = File.OpenRead(uri.IsAbsoluteUri ? uri.LocalPath : uri.ToString()))
                         {
                             fileStream.CopyTo(memoryStream);
                         }
