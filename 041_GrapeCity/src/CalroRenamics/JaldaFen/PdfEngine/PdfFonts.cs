@@ -1104,7 +1104,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 					foreach (var characterCode in length)
 					{
 						sb.Append("#");
-						sb.Append(characterCode.ToString("X"));
+						sb.Append(characterCode.ToString("X2"));
 					}
 					return sb.ToString();
 				}
@@ -1157,7 +1157,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 				var embedPos = name.IndexOf(SufEMBED);
 				// Cuts at whichever suffix comes first. Example: "X:EUDC:EMBED" gives "X"; names
 				// without a suffix pass through.
-				if (embedPos >= 0 && embedPos < eudcPos)
+				if (embedPos >= 0 && (eudcPos < 0 || embedPos < eudcPos))
 				{
 					eudcPos = embedPos;
 				}
@@ -1676,6 +1676,10 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 					Marshal.FreeHGlobal(pvalue);
 					Marshal.FreeHGlobal(pcout);
 					Marshal.FreeHGlobal(pstring);
+					if (psc != IntPtr.Zero)
+					{
+						ScriptFreeCache(ref psc);
+					}
 				}
 			}
 		}
@@ -2462,10 +2466,10 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 
 			public override int GetDescriptorCount(bool withCIDset)
 			{
-				// Must match WriteDescriptor: none when empty, 2 with no embedded data, 3 for
-				// simple TrueType, 5 or 6 for Type0.
+				// Must match WriteDescriptor: none when empty, 4 or 5 for Type0 with no embedded
+				// data, 3 for simple TrueType, 5 or 6 for Type0.
 				if (charList.Count == 0) return 0;
-				if (_embedInfo == null) return 2;
+				if (_embedInfo == null) return 4 + (withCIDset ? 1 : 0);
 				return _embedInfo.IsSymbolFont || _embedInfo.RequiresCidMapping ? 5 + (withCIDset ? 1 : 0) : 3;
 			}
 
@@ -2613,7 +2617,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 					var descendantFontObjNum = descentObjNum + 1;
 					var toUnicodeObjNum = descendantFontObjNum + 1;
 					var subtypeObjNum = toUnicodeObjNum + 1;
-					var cidSetObjNum = subtypeObjNum + 1;
+					var cidSetObjNum = ms != null ? subtypeObjNum + 1 : subtypeObjNum;
 					writer.WriteLine("/DescendantFonts [{0} 0 R]", descendantFontObjNum);
 					writer.WriteLine("/ToUnicode {0} 0 R", toUnicodeObjNum);
 					writer.WriteLine(">>");
@@ -2791,7 +2795,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 				{
 					// Capacity must equal the bfchar lines written below, so both loops use the
 					// same test.
-					if (ms.GetGlyphIndex(ch) != 0xFFFF)
+					if (ms.GetGlyphIndex(ch) != 0xFFFF && ms.GetGlyphIndex(ch) != -1)
 					{
 						capacity++;
 					}
@@ -2854,7 +2858,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 				foreach (var ch in this.charList)
 				{
 					int glyphIndex = ms.GetGlyphIndex(ch);
-					if (glyphIndex != 0xFFFF)
+					if (glyphIndex != 0xFFFF && glyphIndex != -1)
 					{
 						ushort glyph;
 						if (_glyphMap != null && _glyphMap.TryGetValue((ushort)glyphIndex, out glyph))
