@@ -434,6 +434,10 @@ namespace CalroRenamics.JaldaFen.PdfEngine
             if (_storageStream == null)
             {
                 CreateTempFile();
+                if (_storageStream == null)
+                {
+                    return;
+                }
             }
 
             _storageStream.Position = _lastPosition;
@@ -476,13 +480,13 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                             _tempFileName = string.Format("{0}{1}.tmp", DocumentName, __tempFileCount);
                             for (int i = 0; i < len; i++)
                             {
-                                // When the name is already taken, the counter moves up and i is
-                                // stepped back so the same entry is checked again against the new
-                                // name. The loop ends only when the chosen name matches no
+                                // When the name is already taken, the counter moves up and the scan
+                                // restarts from the first entry so every entry is checked against
+                                // the new name. The loop ends only when the chosen name matches no
                                 // existing file.
                                 if (fileNames[i].CompareTo(_tempFileName) == 0)
                                 {
-                                    i--;
+                                    i = -1;
                                     __tempFileCount++;
                                     _tempFileName = string.Format("{0}{1}.tmp", DocumentName, __tempFileCount);
                                 }
