@@ -100,12 +100,13 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 					mp.Read( maxpData, 0 );
 					info.AdvanceWidths = new int[mp.numGlyphs];
 					info.AdvanceGlyphs = new int[mp.numGlyphs];
+					int numHMetrics = Mot.GetUSHORT(hheaData, 34);
 					// Glyph ids are stored in order, so here AdvanceGlyphs[i] == i. Each
 					// longHorMetric record is 4 bytes and starts with the advance width.
 					for ( int i = 0; i < mp.numGlyphs; i++ )
 					{
 						info.AdvanceGlyphs[i] = i; 
-                        info.AdvanceWidths[i] = Mot.GetUSHORT(hmtxData, i * 4);
+                        info.AdvanceWidths[i] = Mot.GetUSHORT(hmtxData, Math.Min(i, numHMetrics - 1) * 4);
 					}
 				}
 				return info;
@@ -285,7 +286,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
             int num1 = maxpTable.numGlyphs;
             // Sorting matters because the OS/2 first and last char index below are read from the
             // ends of the list. The partial cmap also expects ascending codes.
-            if (charList.Count > 0 && !buildEmpty)
+            if (charList.Count > 0)
             {
                 List<uint> uintList = new List<uint>(charList);
                 uintList.Sort();
