@@ -175,8 +175,8 @@ namespace CalroRenamics.JaldaFen.Ttf
                 } 
                 else
                 {
-                    encodeInfo.idRangeOffset[j]	= (ushort)(glyphIndex - offset);
-                    encodeInfo.idDelta[j]		= 0;
+                    encodeInfo.idRangeOffset[j]	= 0;
+                    encodeInfo.idDelta[j]		= unchecked((short)delta);
                 }
             }
 
