@@ -135,10 +135,14 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Win.AR.PDFRender
 		/// <param name="unicodeAllowed"></param>
 		public void WriteLiteralString(string literalString, bool appendLineFeed, bool unicodeAllowed)
 		{
-			// An empty string writes nothing, not even "()", so the caller's key is left without a
-			// value.
+			// An empty string writes just "()", so the caller's key still has a value.
 			if (literalString.Length < 1)
+			{
+				Write("()");
+				if (appendLineFeed)
+					WriteLine();
 				return;
+			}
 			// Three bytes per character leaves room for escapes and the UTF-16 prefix without
 			// growing the buffer.
 			var buffer = new MemoryStream(literalString.Length * 3);
