@@ -1176,8 +1176,8 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Win
 						rect29.Offset(offset.X, offset.Y);
 						var (startLink, endLink) = GetStartEndPosition(rect29);
 						DrawPDFText(_engine, pdfPage, outputContext, drawTextLink.Text, rect29, outputContext.TextAngle, outputContext.WrapMode, outputContext.EnableKinsoku, startPos : startLink, endPos : endLink);
-						// The link rectangle uses the unshifted bounds, not rect29.
-						AddLink(_engine, pdfPage, bookmarks, pagesMap, drawTextLink.Bounds, drawTextLink.Link);
+						// The link rectangle uses the shifted bounds, rect29.
+						AddLink(_engine, pdfPage, bookmarks, pagesMap, rect29, drawTextLink.Link);
 						break;
 					case CanvasType.DrawNoWrapText:
 						// Set the control text for the structure tree.
