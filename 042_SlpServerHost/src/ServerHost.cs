@@ -367,6 +367,7 @@ namespace SlpServerHost
 				{
 					SlpClient.m_EventLog.LogException(ex);
 				}
+				m_ScaleTimer.Enabled = true;
 			}
 
 		}
