@@ -44,12 +44,14 @@ namespace GrapeCity.ActiveReports.VisualStudio.Wizard
 				// Set only if both passes succeed. Otherwise RunFinished installs no packages.
 				_project = project;
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
 				var dte = project.DTE as _DTE;
 				try
 				{
 					var suppressUI = dte?.SuppressUI;
+					if (suppressUI != true)
+						Forms.MessageBox.Show(ex.Message);
 				}
 				catch
 				{
