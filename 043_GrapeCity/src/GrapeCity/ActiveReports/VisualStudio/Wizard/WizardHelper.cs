@@ -144,12 +144,12 @@ namespace GrapeCity.ActiveReports.VisualStudio.Wizard
                 // skip rename error.
             }
 
-            // Records the path the item had before the rename above, not the returned path, so
-            // IsNewReport only matches that earlier path.
-            UpdateReportFileName(currentFileName); // Record the current report file.
+            // Records the returned path, so IsNewReport matches the report as it is opened.
+            var newFilePath = Path.Combine(Path.GetDirectoryName(currentFileName), newFileName);
+            UpdateReportFileName(newFilePath); // Record the current report file.
             // The returned path uses the new name even when the rename above threw and was
             // ignored.
-            return Path.Combine(Path.GetDirectoryName(currentFileName), newFileName);
+            return newFilePath;
         }
 
         private static string ResolveReportBaseName(ProjectItem projectItem, string desiredBaseName, string currentPath, string extension)
