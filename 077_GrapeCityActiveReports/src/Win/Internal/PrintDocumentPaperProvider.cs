@@ -7,9 +7,9 @@ namespace GrapeCity.ActiveReports.Win.Internal
     {
         private bool _isPrinterSettingsValid;
         /// <summary>
-        /// Used as landscape Letter in inches until valid printer settings provide a real size.
+        /// Used as portrait Letter in inches until valid printer settings provide a real size.
         /// </summary>
-        private SizeF _paperSizeInch = new SizeF(11.0f, 8.5f);
+        private SizeF _paperSizeInch = new SizeF(8.5f, 11.0f);
         private bool _printerSettingsDirty = true;
         private bool _paperSizeDirty = true;
         private readonly PrintDocument _printDocument;
@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
         void CalcPaperSizeInInch()
         {
-            // When the printer settings are invalid, the last computed size or the 11 x 8.5
+            // When the printer settings are invalid, the last computed size or the 8.5 x 11
             // fallback is kept and the print document is not queried.
             if (!_isPrinterSettingsValid || !_paperSizeDirty)
                 return;

@@ -13,10 +13,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
 	{
 		private readonly System.Drawing.Printing.PrintDocument _printDocument;
 		/// <summary>
-		/// This holds 11 by 8.5, width before height. It is returned unchanged whenever the printer
-		/// settings are not valid.
+		/// This holds 8.5 by 11 (portrait Letter), width before height. It is returned unchanged
+		/// whenever the printer settings are not valid.
 		/// </summary>
-		private SizeF _paperSizeInch = new SizeF(11, 8.5f);
+		private SizeF _paperSizeInch = new SizeF(8.5f, 11);
 		private bool _isPrinterSettingsValid = false;
 		private bool _printerSettingsDirty = true;
 		private bool _paperSizeDirty = true;

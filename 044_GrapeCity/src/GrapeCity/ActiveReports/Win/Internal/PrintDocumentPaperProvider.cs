@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		/// <summary>
 		/// Returned until a valid printer supplies a size.
 		/// </summary>
-		private SizeF _paperSizeInch = new SizeF(11, 8.5f);
+		private SizeF _paperSizeInch = new SizeF(8.5f, 11);
 
 		private bool _printerSettingsDirty = true;
 		private bool _paperSizeDirty = true;
