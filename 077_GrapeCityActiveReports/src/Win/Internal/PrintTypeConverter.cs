@@ -54,12 +54,12 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
         internal static Margins ToCommon(this System.Drawing.Printing.Margins margins)
         {
-            return new Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
+            return new Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
         }
 
         internal static System.Drawing.Printing.Margins ToGdi(this Margins margins)
         {
-            return new System.Drawing.Printing.Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
+            return new System.Drawing.Printing.Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
         }
     }
 }

@@ -53,12 +53,12 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		
 		internal static GrapeCity.ActiveReports.Printing.Margins ToCommon(this System.Drawing.Printing.Margins margins)
 		{
-			return new GrapeCity.ActiveReports.Printing.Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
+			return new GrapeCity.ActiveReports.Printing.Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
 		}
 		
 		internal static System.Drawing.Printing.Margins ToGdi(this GrapeCity.ActiveReports.Printing.Margins margins)
 		{
-			return new System.Drawing.Printing.Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
+			return new System.Drawing.Printing.Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
 		}
 	}
 }

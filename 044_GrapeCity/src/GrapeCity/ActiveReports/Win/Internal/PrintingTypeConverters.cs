@@ -65,12 +65,12 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
 		internal static GrapeCity.ActiveReports.Printing.Margins ToCommon(this GdiMargins margins)
 		{
-			return new GrapeCity.ActiveReports.Printing.Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
+			return new GrapeCity.ActiveReports.Printing.Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
 		}
 
 		internal static GdiMargins ToGdi(this GrapeCity.ActiveReports.Printing.Margins margins)
 		{
-			return new GdiMargins(margins.Left, margins.Top, margins.Right, margins.Bottom);
+			return new GdiMargins(margins.Left, margins.Right, margins.Top, margins.Bottom);
 		}
 
 		internal static GrapeCity.ActiveReports.Printing.PrinterResolution ToCommon(this GdiPrinterResolution printerResolution)
