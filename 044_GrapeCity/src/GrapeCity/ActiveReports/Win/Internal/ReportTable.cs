@@ -609,7 +609,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
                 }
                 else
                 {
-                    pUnitWidth = RealWidth.Value;
+                    pUnitWidth = tableWidth;
                 }
 
                 // Percent columns share what is left after the fixed widths, e.g. 10 less 4 fixed
