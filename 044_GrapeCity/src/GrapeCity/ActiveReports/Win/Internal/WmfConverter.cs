@@ -17,6 +17,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		private static extern IntPtr GlobalLockExtern(IntPtr hMem);
 		[DllImport("kernel32", EntryPoint = "GlobalUnlock", SetLastError = true)]
 		private static extern bool GlobalUnlockExtern(IntPtr hMem);
+		[DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile", SetLastError = true)]
+		private static extern bool DeleteEnhMetaFileExtern(IntPtr hemf);
 		public static byte[] UnmanagedWmfFromImage(Image image, int mappingMode)
 		{
 			Bitmap bitmap = null;
@@ -24,6 +26,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			IntPtr intPtr = IntPtr.Zero;
 			IntPtr intPtr2 = IntPtr.Zero;
 			Metafile metafile = null;
+			IntPtr henhmetafile = IntPtr.Zero;
 			try
 			{
 				System.IO.MemoryStream w = new System.IO.MemoryStream();
@@ -39,7 +42,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
                 // metafile handle is read.
                 try { graphics2.Dispose(); } catch (Exception) { }
 				uint num = 0u;
-				IntPtr henhmetafile = metafile.GetHenhmetafile();
+				henhmetafile = metafile.GetHenhmetafile();
 				// A call with a null buffer only returns the size needed in bytes. Zero means the
 				// conversion failed.
 				num = GetWinMetaFileBitsExtern(henhmetafile, 0u, IntPtr.Zero, mappingMode, intPtr);
@@ -64,6 +67,11 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					{
 						GlobalUnlockExtern(intPtr2);
 						Marshal.FreeHGlobal(intPtr2);
+					}
+
+					if (henhmetafile != IntPtr.Zero)
+					{
+						DeleteEnhMetaFileExtern(henhmetafile);
 					}
 
 					if (metafile != null)
