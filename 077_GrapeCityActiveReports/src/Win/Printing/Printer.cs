@@ -165,6 +165,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 
 				// Update the IsPrinterSettingsValid and other private properties since we need to re-initialize
 				// after changing the printer name.
+				_printerSettingsDirty = true;
 				EnsurePrinterSettingsValid();
 
 				// Orientation and the paper provider belong to the old printer, so both are

@@ -125,6 +125,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 				{
 					this.PrinterSettings.PrinterName = value;
 				}
+				this._printerSettingsDirty = true;
 				this.EnsurePrinterSettingsValid();
 				this._landscapeDirty = true;
 				// Dropping the backend makes the paper size queries rebuild it for the new

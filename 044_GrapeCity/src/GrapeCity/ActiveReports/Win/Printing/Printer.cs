@@ -126,7 +126,8 @@ namespace GrapeCity.ActiveReports.Win.Printing
 					PrinterSettings.PrinterName = value;
 
 				// Settings validity is refreshed only when its dirty flag is set; a name change
-				// alone does not set that flag.
+				// sets that flag.
+				_printerSettingsDirty = true;
 				EnsurePrinterSettingsValid();
 
 				_landscapeDirty = true;
