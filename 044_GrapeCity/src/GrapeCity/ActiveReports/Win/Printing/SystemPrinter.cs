@@ -88,14 +88,15 @@ namespace GrapeCity.ActiveReports.Win.Printing
 			}
 		}
 		/// <summary>
-		/// Reading goes through the managed page settings, but writing only changes a DEVMODE copy,
-		/// so the getter may not show the new value.
+		/// Reading and writing go through the managed page settings; writing also updates the
+		/// DEVMODE of an open DC.
 		/// </summary>
 		public bool Landscape
 		{
 			get { return PrinterSettings.DefaultPageSettings.Landscape; }
 			set
 			{
+				PrinterSettings.DefaultPageSettings.Landscape = value;
 				SetDevmode((devmode) =>
 				{
 					// 2 = landscape, 1 = portrait
@@ -316,7 +317,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		internal void CreateHdc()
 		{
 			// The DEVMODE handle is locked only long enough for CreateDC to copy it.
-			IntPtr handle = PrinterSettings.GetHdevmode();
+			IntPtr handle = PrinterSettings.GetHdevmode(PrinterSettings.DefaultPageSettings);
 			IntPtr p = SpoolerNative.GlobalLock(handle);
 			_hdc = GdiNative.CreateDC(null, PrinterSettings.PrinterName, null, new HandleRef(null, p));
 			SpoolerNative.GlobalUnlock(handle);
@@ -484,7 +485,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 					_printerInfo.pPortName = value;
 					// The string field is marshalled into the same buffer, so the buffer must stay
 					// allocated until SetPrinter returns.
-					Marshal.StructureToPtr(_printerInfo, _data, true);
+					Marshal.StructureToPtr(_printerInfo, _data, false);
 					if (SpoolerNative.SetPrinter(new HandleRef(null, _handle),
 						2, new HandleRef(null, _data), 0) == 0)
 					{
