@@ -66,12 +66,12 @@ namespace GrapeCity.ActiveReports.Win.Services
 		public Image RenderToPng(SharpGraphCore chart, float w, float h, Rectangle boundsRect, Rectangle clipRect, IFontResolver fonts)
 		{
 			// The bitmap size comes from w and h, truncated, but the returned image is sized from
-			// boundsRect; clipRect is ignored in favour of boundsRect.
+			// boundsRect; the content is clipped to clipRect.
 			using (var image = new Bitmap((int) w, (int) h))
 			{
 				// Canvases here are always non-cross-platform, because crossplat is left at its
 				// default of false.
-				DrawContentOnImage(chart, false, image, boundsRect, boundsRect, fonts, out var dpiX, out var dpiY);
+				DrawContentOnImage(chart, false, image, boundsRect, clipRect, fonts, out var dpiX, out var dpiY);
 				var ms = new MemoryStream();
 				image.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
 				ms.Position = 0;

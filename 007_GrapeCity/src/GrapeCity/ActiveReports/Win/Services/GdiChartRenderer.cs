@@ -49,13 +49,13 @@ namespace GrapeCity.ActiveReports.Win.Services
 
 		/// <summary>
 		/// The bitmap is w x h pixels, truncated to whole numbers. The chart is drawn into
-		/// boundsRect, and clipRect is not used, so boundsRect also serves as the clip.
+		/// boundsRect, clipped to clipRect.
 		/// </summary>
 		public Image RenderToPng(SharpGraphCore chart, float w, float h, Rectangle boundsRect, Rectangle clipRect, IFontResolver fonts)
 		{
 			using (var nonScaledImage = new Bitmap((int)w, (int)h))
 			{
-				DrawContentOnImage(chart, false, nonScaledImage, boundsRect, boundsRect, fonts);
+				DrawContentOnImage(chart, false, nonScaledImage, boundsRect, clipRect, fonts);
 				var stream = new MemoryStream();
 				nonScaledImage.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
 				stream.Position = 0;

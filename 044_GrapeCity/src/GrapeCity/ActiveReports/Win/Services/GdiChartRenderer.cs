@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 			using (var image = new Bitmap((int)w, (int)h))
 			{
 				float dpiX, dpiY;
-				DrawContentOnImage(chart, false, image, boundsRect, boundsRect, fonts, out dpiX, out dpiY);
+				DrawContentOnImage(chart, false, image, boundsRect, clipRect, fonts, out dpiX, out dpiY);
 				var stream = new MemoryStream();
 				image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
 				stream.Position = 0;
