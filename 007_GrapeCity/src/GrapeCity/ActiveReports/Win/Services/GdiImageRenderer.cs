@@ -158,6 +158,8 @@ namespace GrapeCity.ActiveReports.Win.Services
 		{
 			var henhmetafile = ((Metafile)nonScaledImage).GetHenhmetafile();
 			var handle = henhmetafile.ToInt32();
+			try
+			{
 			// The first call, with no buffer, returns the size needed; the second call fills a
 			// buffer of that size.
 			var size = GetEnhMetaFileBits(handle, 0, null);
@@ -170,6 +172,11 @@ namespace GrapeCity.ActiveReports.Win.Services
 				output.Write(buffer, 0, size);
 				output.Flush();
 			}
+			}
+			finally
+			{
+				DeleteEnhMetaFile(henhmetafile);
+			}
 
 			output.Position = 0;
 			return new ImageInfo(output, mimeType);
@@ -177,6 +184,9 @@ namespace GrapeCity.ActiveReports.Win.Services
 
 		[DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
 		private static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
+
+		[DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile")]
+		private static extern bool DeleteEnhMetaFile(IntPtr hemf);
 
 		private static GraphicsRenderContext CreateRenderContext(IDrawingCanvas canvas, ITextMetricsProvider metricsProvider, 
 			IRenderersFactory renderersFactory, bool doContent = true, bool doBackground = true, bool doBorders = false)

@@ -113,7 +113,10 @@ namespace GrapeCity.ActiveReports.Win.Services
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			static ImageInfo SaveMetafile(string mimeType, System.Drawing.Image nonScaledImage, MemoryStream output)
 			{
-				var ipWmf = ((Metafile)nonScaledImage).GetHenhmetafile().ToInt32();
+				var hemf = ((Metafile)nonScaledImage).GetHenhmetafile();
+				var ipWmf = hemf.ToInt32();
+				try
+				{
 				// The first call with a null buffer returns the required size, and the second call
 				// fills the buffer. If the copy returns 0, an empty stream is still returned with
 				// the metafile MIME type.
@@ -123,6 +126,11 @@ namespace GrapeCity.ActiveReports.Win.Services
 				{
 					output.Write(arMeta, 0, length);
 					output.Flush();
+				}
+				}
+				finally
+				{
+					DeleteEnhMetaFile(hemf);
 				}
 				output.Position = 0;
 				return new ImageInfo(output, mimeType);
@@ -212,7 +220,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 
 				// Also reached when saving the metafile throws. The result is then PNG and the
 				// MIME type says so.
-				nonScaledImage.Save(output, ImageFormat.Png);
+				nonScaledImage.Save(output, System.Drawing.Imaging.ImageFormat.Png);
 				output.Position = 0;
 				return new ImageInfo(output, Mimes.ImagePng);
 			}
@@ -220,6 +228,9 @@ namespace GrapeCity.ActiveReports.Win.Services
 
 		[DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
 		private static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[]? lpbBuffer);
+
+		[DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile")]
+		private static extern bool DeleteEnhMetaFile(IntPtr hemf);
 
 		private static GraphicsRenderContext CreateRenderContext(
 			IDrawingCanvas canvas,
