@@ -76,8 +76,11 @@ namespace GrapeCity.ActiveReports.Win.Services
 							found = true;
 							if (isVirtual)
 							{
-								size.Width = paperSizeCustom.Width;
-								size.Height = paperSizeCustom.Height;
+								if (paperSizeCustom != null)
+								{
+									size.Width = paperSizeCustom.Width;
+									size.Height = paperSizeCustom.Height;
+								}
 								_printer.PaperKind = ((DDPaperSize)size).Kind;
 							}
 							else

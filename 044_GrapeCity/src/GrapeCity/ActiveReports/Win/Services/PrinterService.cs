@@ -89,8 +89,11 @@ namespace GrapeCity.ActiveReports.Win.Services
 							{
 								// On a virtual printer, the matching form takes the requested
 								// size.
-								paperSize.Width = custom.Width;
-								paperSize.Height = custom.Height;
+								if (custom != null)
+								{
+									paperSize.Width = custom.Width;
+									paperSize.Height = custom.Height;
+								}
 								_printer.PaperKind = ((DDPaperSize)paperSize).Kind;
 							}
 							else
