@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 						// The line height passed in is the font line spacing plus one point (20
 						// twips), so a line stops being added once lines × that height exceeds the
 						// box. The height limit applies only to top-aligned horizontal text.
-						lines = ApplyCharWrap(text, charCounter, length, stringFormat.LineAlignment == StringLineAlignmentEx.Near && !stringFormat.IsVertical ? boundHeight : float.MaxValue, GetFontLineSpacing(mappedFont) + TwipsPerPoint);
+						lines = ApplyCharWrap(text, charCounter, length, stringFormat.LineAlignment == StringLineAlignmentEx.Near && !stringFormat.IsVertical && boundHeight > 0 ? boundHeight : float.MaxValue, GetFontLineSpacing(mappedFont) + TwipsPerPoint);
 					}
 
 					// Under char wrap the pre-split lines are joined with "\r\n" so each measured

@@ -191,14 +191,14 @@ namespace GrapeCity.ActiveReports.Win.Services
 						float wrapWidth = stringFormat.IsVertical ? boundHeight : boundWidth;
 
 						Func<string, SizeF, int> charCounter = (s, size) => MeasureStringImpl(mappedFont, s, format, size.Width, size.Height).CharsFitted;
-						// The height limit applies only to top-aligned horizontal text; otherwise
-						// wrapping runs to the end. Each line step is the line spacing plus one
+						// The height limit applies only to top-aligned horizontal text with a positive
+						// height; otherwise wrapping runs to the end. Each line step is the line spacing plus one
 						// point (20 twips).
 						wrappedText = ApplyCharWrap(
 							text,
 							charCounter,
 							wrapWidth,
-							stringFormat.LineAlignment != StringLineAlignmentEx.Near || stringFormat.IsVertical ? float.MaxValue : boundHeight,
+							stringFormat.LineAlignment != StringLineAlignmentEx.Near || stringFormat.IsVertical || boundHeight <= 0 ? float.MaxValue : boundHeight,
 							GetFontLineSpacing(mappedFont) + TwipsPerPoint);
 					}
 

@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 						Func<string, SizeF, int> counter = (s, fsize) => MeasureStringImpl(
 								mappedFont, s, formatEx, fsize.Width, fsize.Height).CharsFitted;
 						charWrapped = ApplyCharWrap(text, counter, size,
-							stringFormat.LineAlignment != StringLineAlignmentEx.Near || stringFormat.IsVertical ? float.MaxValue : boundHeight,
+							stringFormat.LineAlignment != StringLineAlignmentEx.Near || stringFormat.IsVertical || boundHeight <= 0 ? float.MaxValue : boundHeight,
 							GetFontLineSpacing(mappedFont) + TwipsPerPoint);
 					}
 					var metrics = MeasureStringImpl(mappedFont, charWrap
@@ -316,8 +316,8 @@ namespace GrapeCity.ActiveReports.Win.Services
 				destination.Alignment = source.Alignment == StringAlignmentEx.Justify
 					? (StringAlignment)StringAlignmentEx.Near : (StringAlignment)source.Alignment;
 				destination.FormatFlags = GetNativeFlags(source);
-				destination.LineAlignment = source.LineAlignment;
-				destination.Trimming = source.Trimming;
+				destination.LineAlignment = (StringAlignment)source.LineAlignment;
+				destination.Trimming = (StringTrimming)source.Trimming;
 			}
 
 			private static RText CreateRText(string text, Font font, Color textColor, StringFormatEx stringFormat)
