@@ -178,6 +178,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 					}
 				});
 
+				thread.SetApartmentState(ApartmentState.STA);
 				thread.Start();
 
 				// Rendering gets at most 5 seconds before the thread is aborted. An abort is not

@@ -153,6 +153,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 					}
 				});
 
+				thread.SetApartmentState(System.Threading.ApartmentState.STA);
 				thread.Start();
 				// The thread gets 5 seconds and is then aborted, and an abort error is not treated
 				// as a failure.

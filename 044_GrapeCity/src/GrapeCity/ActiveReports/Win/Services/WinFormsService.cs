@@ -115,6 +115,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 						error = ex;
 					}
 				});
+				renderThread.SetApartmentState(ApartmentState.STA);
 				renderThread.Start();
 				// Rendering is limited to 5 seconds. Thread.Abort throws
 				// PlatformNotSupportedException on .NET Core and later.
