@@ -63,14 +63,14 @@ namespace GrapeCity.ActiveReports.Design.AI.Core.Helpers
                     errors.Add("One or more Body columns have a null Field reference.");
                 }
 
-                if (string.IsNullOrWhiteSpace(columnSetting.Field?.FieldName))
+                if (string.IsNullOrWhiteSpace(columnSetting?.Field?.FieldName))
                 {
                     errors.Add("One or more Body columns have an empty or whitespace FieldName.");
                 }
 
-                // This line dereferences columnSetting without a null check, unlike the two tests
-                // above it.
-                if (columnSetting.IncludeAverage &&
+                // A null column is skipped by this test, like the two tests above it.
+                if (columnSetting is not null &&
+                    columnSetting.IncludeAverage &&
                     columnSetting.FormatType == FormatType.Date)
                 {
                     errors.Add("In one or more columns in the “Body” section, the “IncludeAverage” field is set to True and the FormatType is set to Date. You cannot use Date when IncludeAverage is True.");
@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Core.Helpers
 
             // Check duplicated names in Body section
             var bodyFieldNames = table.Body
-                .Where(f => f.Field is not null)
+                .Where(f => f?.Field is not null)
                 .Select(f => f.Field!.FieldName);
 
             // Comparison is ordinal and case sensitive: "Sales" and "sales" are not duplicates.
@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Core.Helpers
                 // Distinct keeps each overlapping name once even if it also appears twice in Body,
                 // which the duplicate check already reports.
                 var overlapping = table.Body
-                    .Where(f => f.Field is not null)
+                    .Where(f => f?.Field is not null)
                     .Select(f => f.Field!.FieldName)
                     .Where(name => groupingFieldNames.Contains(name))
                     .Distinct()
