@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Core.Helpers
 
             // Check duplicated names in TablixValuesSettings section
             var valueFieldNames = values
-                .Where(f => f.FieldValue is not null)
+                .Where(f => f?.FieldValue is not null)
                 .Select(f => f.FieldValue!.FieldName);
 
             var duplicates = valueFieldNames
