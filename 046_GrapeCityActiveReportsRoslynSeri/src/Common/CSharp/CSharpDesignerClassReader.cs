@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.CSharp
         case ObjectCreationExpressionSyntax objectCreation:
           return ParseObjectCreation(objectCreation, contextVariables);
         case IdentifierNameSyntax identifier:
-          return contextVariables[identifier.Identifier.ValueText];
+          return contextVariables.TryGetValue(identifier.Identifier.ValueText, out var variable) ? variable : ReadConst(expr);
         case MemberAccessExpressionSyntax member:
           return new MemberDescriptor
           {
@@ -357,7 +357,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.CSharp
           }
           else if (memberAccess.Expression is IdentifierNameSyntax name)
           {
-            var obj = localVars[name.Identifier.ValueText] as ObjectDescriptor;
+            var obj = localVars.TryGetValue(name.Identifier.ValueText, out var local) ? local as ObjectDescriptor : null;
             var firstPropName = memberAccess.Name.ToString();
             return obj?.GetProperty(firstPropName);
           }
