@@ -444,6 +444,10 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.CSharp
                     // C# has no byte literal suffix, so a cast is written instead. For example, 5
                     // becomes "(byte)5".
                     return $"(byte){@byte}";
+                case double d:
+                    return d.ToString("R", CultureInfo.InvariantCulture);
+                case decimal m:
+                    return m.ToString(CultureInfo.InvariantCulture) + "M";
                 default:
                     return value.ToString();
             }

@@ -340,6 +340,8 @@ internal static class VbDesignerClassWriter
             string s => FormatStringLiteral(s),
             float f => f.ToString(CultureInfo.InvariantCulture) + "F",
             long l => l.ToString(CultureInfo.InvariantCulture) + "L",
+            double d => d.ToString(CultureInfo.InvariantCulture),
+            decimal m => m.ToString(CultureInfo.InvariantCulture) + "D",
             bool b => b ? "True" : "False",
             Enum e => $"{e.GetType().FullName!.Replace('+', '.')}.{value}",
             byte by => $"CType({by}, Byte)",
