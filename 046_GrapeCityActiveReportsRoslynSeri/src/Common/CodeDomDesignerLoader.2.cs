@@ -93,6 +93,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common
                     // Aggregate exceptions are flattened so that the host shows each inner error
                     // separately.
                     var exceptions = (e as AggregateException)?.Flatten().InnerExceptions.ToArray() ?? new[] {e};
+                    await _taskFactory.SwitchToMainThreadAsync(CancellationToken.None);
                     OnEndLoad(host, exceptions);
                 }
                 finally
