@@ -90,6 +90,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common
                 }
                 catch (Exception e)
                 {
+                    if (cancellationToken.IsCancellationRequested) return;
                     // Aggregate exceptions are flattened so that the host shows each inner error
                     // separately.
                     var exceptions = (e as AggregateException)?.Flatten().InnerExceptions.ToArray() ?? new[] {e};

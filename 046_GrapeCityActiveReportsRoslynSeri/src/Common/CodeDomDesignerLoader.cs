@@ -102,6 +102,12 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common
                 }
                 catch (Exception e)
                 {
+                    if (cancellationToken.IsCancellationRequested)
+                        // do not fire load complete event as the operation has been aborted
+                        return;
+
+                    // EndLoad is called on the main thread.
+                    await _taskFactory.SwitchToMainThreadAsync(CancellationToken.None);
                     // Aggregate exceptions are flattened so the host receives each inner error
                     // separately.
                     var exceptions = (e as AggregateException)?.Flatten().InnerExceptions.ToArray() ?? new[] { e };
