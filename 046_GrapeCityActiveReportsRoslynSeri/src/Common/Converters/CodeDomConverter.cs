@@ -585,7 +585,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
             return new CollectionDescriptor(col)
             {
                 WritingMode = addRangeMethod != null ? CollectionWritingModes.AddRange : CollectionWritingModes.Add,
-                ItemType = addRangeMethod == null ? null : methodParams[0].ParameterType.GetElementType().FullName
+                ItemType = addRangeMethod == null ? null : (methodParams[0].ParameterType.GetElementType() ?? methodParams[0].ParameterType.GetGenericArguments().FirstOrDefault())?.FullName
             };
         }
 
@@ -696,7 +696,15 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
                         var value1 = prop.GetValue(obj);
                         // The default is converted to the property's type first, so Equals
                         // compares values of the same type.
-                        var value2 = ChangeType(defValue, prop);
+                        object value2;
+                        try
+                        {
+                            value2 = ChangeType(defValue, prop);
+                        }
+                        catch
+                        {
+                            value2 = defValue;
+                        }
 
                         if(Equals(value1, value2))
                         {
@@ -716,7 +724,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
         /// <summary>
         /// Uses the property's TypeConverter with the invariant culture when it accepts the
         /// default's type. Otherwise Convert.ChangeType is used; an exception from it makes the
-        /// caller hide the property.
+        /// caller compare against the unconverted default.
         /// </summary>
         private static object ChangeType(object defaultValue, PropertyDescriptor prop)
         {
