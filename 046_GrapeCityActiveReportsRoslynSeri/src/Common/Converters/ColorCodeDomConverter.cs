@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
 
         public override BaseDescriptor Encode(CodeDomEncodingContext ctx, object obj)
         {
-            // Known colours are written as a static Color member. All others are rebuilt with
+            // Known colours are written as a static Color or SystemColors member. All others are rebuilt with
             // FromArgb(alpha, red, green, blue).
             var color = (Color)obj;
 
@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
                 MemberDescriptor md = new MemberDescriptor()
                 {
                     Name = color.IsEmpty ? "Empty" : color.Name ?? "",
-                    Owner = typeof(Color).FullName
+                    Owner = color.IsSystemColor ? typeof(SystemColors).FullName : typeof(Color).FullName
                 };
                 return md;
             }
