@@ -336,6 +336,23 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.IL
             }
         }
 
+        private static string ResolveMethodOwner(MetadataReader reader, int token)
+        {
+            var handle = MetadataTokens.EntityHandle(token);
+            switch (handle.Kind)
+            {
+                case HandleKind.MethodDefinition:
+                    var declaringType = reader.GetTypeDefinition(reader.GetMethodDefinition((MethodDefinitionHandle)handle).GetDeclaringType());
+                    return BuildFullName(reader, declaringType.Namespace, declaringType.Name);
+                case HandleKind.MemberReference:
+                    return ResolveTypeReference(reader, reader.GetMemberReference((MemberReferenceHandle)handle).Parent).typeName;
+                case HandleKind.MethodSpecification:
+                    return ResolveMethodOwner(reader, MetadataTokens.GetToken(reader.GetMethodSpecification((MethodSpecificationHandle)handle).Method));
+                default:
+                    return null;
+            }
+        }
+
         private static System.Type TryResolveLoadedType(string fullName)
         {
             // The first loaded assembly that defines the name wins. A type that is not loaded
@@ -801,8 +818,21 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.IL
 
                 if (name.StartsWith("get_", System.StringComparison.Ordinal))
                 {
-                    // A static get_ has no receiver, so its slot is attributed to the root.
-                    var obj = sig.HasThis && stack.Count > 0 ? stack.Pop() : null;
+                    // Indexer arguments are popped before the receiver.
+                    for (int p = 0; p < sig.ParamCount; p++)
+                    {
+                        if (stack.Count > 0)
+                            stack.Pop();
+                    }
+
+                    // A static get_ has no receiver, so it is pushed as a member of its declaring type.
+                    if (!sig.HasThis)
+                    {
+                        stack.Push(new ValueItem(new MemberDescriptor { MemberType = MemberTypes.Property, Name = name.Substring(4), Owner = ResolveMethodOwner(_reader, token) }));
+                        return;
+                    }
+
+                    var obj = stack.Count > 0 ? stack.Pop() : null;
                     var target = obj != null ? ResolveObject(obj) : _root;
                     // The property slot is pushed rather than a value, so a later set_, Add or
                     // ldfld can attach to the same owner and name.
