@@ -223,7 +223,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Resx
                 }
                 else if (property is CollectionDescriptor collectionDescriptor)
                 {
-                    foreach (ObjectDescriptor obj in collectionDescriptor.Values)
+                    foreach (var obj in collectionDescriptor.Values.OfType<ObjectDescriptor>())
                     {
                         DecodeComponentResources(actualResxData, obj);
                     }
