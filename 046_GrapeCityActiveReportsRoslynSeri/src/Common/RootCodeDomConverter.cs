@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common
 			var m = ctx.Manager;
 			// Decoding records the class name, namespace and field access levels in the shared
 			// state, so a later encode can restore them.
-			m.State.ClassName = rootObj.TypeName;
+			m.State.ClassName = rootObj.TypeName?.Substring(rootObj.TypeName.LastIndexOf('.') + 1);
 			m.State.Namespace = rootObj.Namespace;
 			foreach (var prop in rootObj.Properties)
 			{
