@@ -28,10 +28,10 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.TypeDescriptors
 			=> (component as IComponent)?.Site?.GetService(typeof(IComponentLocalizationService)) as IComponentLocalizationService;
 
 		/// <summary>
-		/// Falls back to DefaultLanguage when there is no localization service or it returns null.
+		/// Returns null, which the converter shows as DefaultLanguage, when there is no localization service or it returns null.
 		/// </summary>
 		public override object GetValue(object component)
-			=> GetLocalizationService(component)?.GetLanguage(component) ?? DefaultLanguage;
+			=> GetLocalizationService(component)?.GetLanguage(component) is string name ? CultureInfo.GetCultureInfo(name) : null;
 
 		public override bool IsReadOnly => false;
 
