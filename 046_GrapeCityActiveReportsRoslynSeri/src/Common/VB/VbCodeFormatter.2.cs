@@ -18,8 +18,8 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
 			// Assumes the unit holds at least one class block. First() throws otherwise.
 			SyntaxNode parentNode =
 				compilationUnit.DescendantNodes().OfType<ClassBlockSyntax>().First();
-			// Taken from the tree before methods are inserted or strings wrapped. It is later
-			// matched by text, not by node identity.
+			// Taken again after strings are wrapped. It is later matched by text, not by node
+			// identity.
 			FieldDeclarationSyntax lastMember =
 				parentNode.DescendantNodes().OfType<FieldDeclarationSyntax>().LastOrDefault();
 			MethodBlockSyntax initializeMethod =
@@ -36,6 +36,8 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
 			// Wrapping runs before field spacing, so the spacing pass sees the final wrapped text.
 			compilationUnit = (CompilationUnitSyntax)new CodeLinesWrapper().Visit(compilationUnit).SyntaxTree.GetCompilationUnitRoot();
 
+			lastMember = compilationUnit.DescendantNodes().OfType<ClassBlockSyntax>().First()
+				.DescendantNodes().OfType<FieldDeclarationSyntax>().LastOrDefault();
 			if (lastMember != null)
 			{
 				compilationUnit = (CompilationUnitSyntax)new MemberCarriageReturnFormatter(lastMember).Visit(compilationUnit)

@@ -39,6 +39,8 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
 
 			// Visit returns a SyntaxNode, so the root is retyped through its tree.
 			roslynGeneratedCode = new CodeLinesWrapper().Visit(roslynGeneratedCode).SyntaxTree.GetCompilationUnitRoot();
+			// Taken again after wrapping, which can change the last field's text.
+			lastMember = roslynGeneratedCode.DescendantNodes().OfType<VB.Syntax.ClassBlockSyntax>().First().DescendantNodes().OfType<VB.Syntax.FieldDeclarationSyntax>().LastOrDefault();
 
 			if (lastMember is not null)
 			{
