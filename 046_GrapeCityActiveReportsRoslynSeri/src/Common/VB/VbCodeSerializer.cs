@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
 			// The user's class is matched by name. It may be null when the main part declares no
 			// class with that name.
 			var mainClass = compilationUnit2.DescendantNodes().OfType<ClassBlockSyntax>()
-				.Where(x => x.ClassStatement.Identifier.Value == viewerClass.ClassStatement.Identifier.Value)
+				.Where(x => x.ClassStatement.Identifier.ValueText == viewerClass.ClassStatement.Identifier.ValueText)
 				.FirstOrDefault();
 			RootObjectDescriptor ret = VbDesignerClassReader.ParseClass(viewerClass, mainClass);
 
