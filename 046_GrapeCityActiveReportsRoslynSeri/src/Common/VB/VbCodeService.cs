@@ -358,7 +358,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
                 // For MyBase or Me, the container is a keyword and only the member name is
                 // compared. For other containers, both the WithEvents field name and the member
                 // must match.
-                if (eventId.Contains("MyBase"))
+                if (eventId.Contains("MyBase") || eventId.StartsWith("Me.", StringComparison.Ordinal))
                 {
                     // First() throws if no item matches, so the event must really be in this
                     // clause.
