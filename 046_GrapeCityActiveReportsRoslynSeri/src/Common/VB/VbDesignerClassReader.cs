@@ -218,9 +218,11 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
                 case ObjectCreationExpressionSyntax newExpr:
                     return ParseObjectCreation(newExpr, contextVariables);
                 case IdentifierNameSyntax identifierName:
-                    // This also uses the indexer, so an identifier on the right side must have
-                    // been declared earlier in the method as a local with New.
-                    return contextVariables[identifierName.Identifier.ValueText];
+                    // A local declared earlier with New gives its descriptor. Any other identifier
+                    // is read as a constant.
+                    return contextVariables.TryGetValue(identifierName.Identifier.ValueText, out var localValue)
+                        ? localValue
+                        : ReadConst(expr);
                 case MemberAccessExpressionSyntax memberAccess:
                     return new MemberDescriptor
                     {
@@ -481,9 +483,11 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
                 }
                 else if (ma.Expression is IdentifierNameSyntax id)
                 {
-                    // The dictionary indexer throws KeyNotFoundException when the identifier was
-                    // never declared as a local, so only names added earlier are expected here.
-                    ownerObject = localVars[id.Identifier.ValueText] as ObjectDescriptor;
+                    // An identifier that was never declared as a local gives no property, so the
+                    // statement is skipped.
+                    ownerObject = localVars.TryGetValue(id.Identifier.ValueText, out var ownerValue)
+                        ? ownerValue as ObjectDescriptor
+                        : null;
                     if (ownerObject != null)
                     {
                         return ownerObject.GetProperty(ma.Name.ToString());
@@ -553,9 +557,9 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
 
         private static void AddObjEvents(Dictionary<string, List<string>> eventMap, string componentName, ObjectDescriptor od)
         {
-            // Keys are matched by prefix. With "Me", a component whose name starts with "Me" also
-            // matches, and the key must contain a dot, or the indexer below throws.
-            foreach (var ev in eventMap.Where(x => x.Key.StartsWith(componentName)))
+            // Keys are matched by the component name followed by a dot, so only that component's
+            // events match.
+            foreach (var ev in eventMap.Where(x => x.Key.StartsWith(componentName + ".")))
             {
                 var prop = od.GetProperty(ev.Key.Split('.')[1]);
                 var evOd = new ObjectDescriptor { TypeName = "System.EventHandler" };
