@@ -379,7 +379,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.CSharp
             // and inline items are constructed in place. Items of any other kind become null and
             // are dropped from the collection.
             var formattedValues = collectionDescriptor.Values.Select(item =>
-                (item is ObjectDescriptor descr) ? (descr.WritingMode == WritingModes.Field ? varNames[descr] : (descr.WritingMode == WritingModes.LocalVar ? descr.Name : (descr.WritingMode == WritingModes.Inline ? BuildObjectCreation(descr) : null))) :
+                (item is ObjectDescriptor descr) ? (descr.WritingMode == WritingModes.Field ? varNames[descr] : (descr.WritingMode == WritingModes.LocalVar ? (varNames.TryGetValue(descr, out var localName) ? localName : descr.Name) : (descr.WritingMode == WritingModes.Inline ? BuildObjectCreation(descr) : null))) :
                 (item is ConstDescriptor constValue ? FormatValue(constValue.Value) : null)
                 ).Where(x => x != null).ToArray();
             if (collectionDescriptor.WritingMode == CollectionWritingModes.Add)

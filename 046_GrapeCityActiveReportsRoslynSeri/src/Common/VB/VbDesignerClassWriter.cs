@@ -288,7 +288,7 @@ internal static class VbDesignerClassWriter
             .Select(item => item switch
             {
                 ObjectDescriptor { WritingMode: WritingModes.Field } obj => varNames[obj],
-                ObjectDescriptor { WritingMode: WritingModes.LocalVar } obj => obj.Name,
+                ObjectDescriptor { WritingMode: WritingModes.LocalVar } obj => varNames.TryGetValue(obj, out var localName) ? localName : obj.Name,
                 ObjectDescriptor { WritingMode: WritingModes.Inline } obj => BuildObjectCreation(obj),
                 ConstDescriptor { Value: var value } => FormatValue(value),
                 _ => default!
