@@ -59,11 +59,11 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             }
             public static TestResult OpenError(string errorMessage)
             {
-                return new TestResult { Code = ResultCodes.OpenError, Error = null };
+                return new TestResult { Code = ResultCodes.OpenError, Error = errorMessage };
             }
             public static TestResult ConnectionStringError(string errorMessage)
             {
-                return new TestResult { Code = ResultCodes.ConnectionStringError, Error = null };
+                return new TestResult { Code = ResultCodes.ConnectionStringError, Error = errorMessage };
             }
 
             public static TestResult SharedDataSourceNotFound(string dataSource)
