@@ -27,10 +27,10 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             dbToSystem[DbType.Int64] = typeof(long);
             dbToSystem[DbType.UInt64] = typeof(ulong);
             dbToSystem[DbType.Single] = typeof(float);
-            // VarNumeric and Currency map to float here, yet Decimal maps to decimal, so these two
-            // lose precision when turned into a system type.
-            dbToSystem[DbType.VarNumeric] = typeof(float);
-            dbToSystem[DbType.Currency] = typeof(float);
+            // VarNumeric and Currency map to decimal here, like Decimal, so these two
+            // keep their precision when turned into a system type.
+            dbToSystem[DbType.VarNumeric] = typeof(decimal);
+            dbToSystem[DbType.Currency] = typeof(decimal);
             dbToSystem[DbType.Double] = typeof(double);
             dbToSystem[DbType.Decimal] = typeof(decimal);
             dbToSystem[DbType.Boolean] = typeof(bool);
