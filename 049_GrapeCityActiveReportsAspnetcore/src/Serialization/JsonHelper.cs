@@ -117,6 +117,9 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
                     }
                     utf8JsonWriter.WriteEndObject();
                     break;
+                case JsonValue nullValue when nullValue.Equals(JsonValue.Null):
+                    utf8JsonWriter.WriteNullValue();
+                    break;
                 case JsonArray jsonArray:
                     utf8JsonWriter.WriteStartArray();
                     // Missing items are dropped from arrays, so the written array can be shorter
