@@ -43,9 +43,13 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
                 return ValidationResult.Invalid;
             }
 
-            // Case-insensitive prefix test: a sibling folder sharing the root's name prefix also
-            // passes unless root ends with a separator.
-            if (!absoluteFilePath.StartsWith(root, StringComparison.OrdinalIgnoreCase))
+            // Case-insensitive prefix test against root ending with a separator, so a sibling folder
+            // sharing the root's name prefix does not pass.
+            var rootPrefix = root.EndsWith(Path.DirectorySeparatorChar.ToString()) || root.EndsWith(Path.AltDirectorySeparatorChar.ToString())
+                ? root
+                : root + Path.DirectorySeparatorChar;
+            if (!absoluteFilePath.StartsWith(rootPrefix, StringComparison.OrdinalIgnoreCase)
+                && !string.Equals(absoluteFilePath, root, StringComparison.OrdinalIgnoreCase))
             {
                 absolutePath = null;
                 return ValidationResult.Prohibited;
