@@ -39,11 +39,17 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
                     }
 
                 case ResourceType.Report:
-                    using (stream)
+                    Stream converted = null;
+                    try
                     {
-                        // If the report can't be described, the stream is returned from inside
-                        // this using block and is already disposed.
-                        return ConvertReportToJson(stream, resource);
+                        // If the report can't be described, the stream is returned unconverted
+                        // and left open for the caller.
+                        converted = ConvertReportToJson(stream, resource);
+                        return converted;
+                    }
+                    finally
+                    {
+                        if (!ReferenceEquals(converted, stream)) stream.Dispose();
                     }
                 default:
                     return stream;
