@@ -1,6 +1,7 @@
 using MivoVia;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 #pragma warning disable
@@ -113,8 +114,8 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
         /// trailing 'p' and 't' characters and parses the rest.
         /// </summary>
         public static readonly Coder<float> StringPt = new Coder<float>(
-            i => Encoders.String($"{i}pt"),
-            v => float.Parse(Decoders.String(v).TrimEnd('p', 't')));
+            i => Encoders.String(i.ToString(CultureInfo.InvariantCulture) + "pt"),
+            v => float.Parse(Decoders.String(v).TrimEnd('p', 't'), CultureInfo.InvariantCulture));
 
         public static readonly Encoder<StyleSheetRule> Encoder =
             rule =>
