@@ -496,24 +496,32 @@ namespace GrapeCity.ActiveReports.BarCodes
             if (string.IsNullOrEmpty(str))
                 return;
 
-            // Items are split on commas, so a Value read back this way cannot contain a comma.
+            // Items are split on commas. Items after a Value item that do not start a new Type
+            // entry are rejoined to the Value, so a Value may contain commas.
             string[] values = str.Split(',');
+            bool inValue = false;
             foreach (string value in values)
             {
                 int index = -1;
                 // This match uses InvariantCulture, which is case-sensitive, unlike the ordinal
                 // ignore-case matching in the other option classes.
-                if ((index = value.IndexOf(Option_Type, StringComparison.InvariantCulture)) >= 0)
+                if (inValue && !value.TrimStart().StartsWith(Option_Type + "=", StringComparison.InvariantCulture))
+                {
+                    _value += "," + value;
+                }
+                else if ((index = value.IndexOf(Option_Type, StringComparison.InvariantCulture)) >= 0)
                 {
                     _type = (GS1CompositeType)Enum.Parse(
                         typeof(GS1CompositeType),
                         value.Substring(index + Option_Type.Length + 1),
                         true);
+                    inValue = false;
                 }
                 else if ((index = value.IndexOf(Option_Value, StringComparison.InvariantCulture)) >= 0)
                 {
                     // Everything after "Value=" is kept as-is, including any spaces.
                     _value = value.Substring(index + Option_Value.Length + 1);
+                    inValue = true;
                 }
             }
         }
