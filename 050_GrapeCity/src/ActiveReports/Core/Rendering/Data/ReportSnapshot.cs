@@ -118,6 +118,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Data
             Parameters = new Dictionary<string, List<ReportParameterInfo<Variant>>>();
             foreach (var key in current.Parameters.Keys)
                 Parameters[key] = new List<ReportParameterInfo<Variant>>(current.Parameters[key]);
+            Slicers = current.Slicers;
         }
 
         /// <summary>

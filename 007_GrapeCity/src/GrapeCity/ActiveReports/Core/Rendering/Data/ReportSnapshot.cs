@@ -107,6 +107,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Data
 			{
 				Parameters[key] = new List<ReportParameterInfo<Variant>>(other.Parameters[key]);
 			}
+			Slicers = other.Slicers;
 		}
 
 		public static ReportSnapshot Load(Stream input)
