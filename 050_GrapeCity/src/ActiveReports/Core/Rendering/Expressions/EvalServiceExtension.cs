@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Expressions
 			// Constant expressions are evaluated without the service. The invariant culture means
 			// only "True" and "False" text converts, and other text throws.
 			var val = exp.IsConstant ? exp.EvalConst(false) : evaluator.Evaluate(exp);
-			return (bool)Convert.ChangeType(val, typeof(bool), CultureInfo.InvariantCulture);
+			return (bool)ConvertTo(val, typeof(bool), defVal);
 		}
 
 		public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, ExpressionInfo exp, T defVal)

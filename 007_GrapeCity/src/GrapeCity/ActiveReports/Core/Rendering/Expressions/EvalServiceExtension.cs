@@ -44,8 +44,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Expressions
                 return defVal;
             // A constant is evaluated on its own, so the evaluator service is not called.
             var ret = exp.IsConstant ? GrapeCity.Enterprise.Data.Expressions.Evaluation.ExpressionExtensions.EvalConst(exp, false) : evaluator.Evaluate(exp);
-            // Conversion uses the invariant culture and throws for values that cannot become bool.
-            return (bool) Convert.ChangeType(ret, typeof(bool), CultureInfo.InvariantCulture);
+            // A null result gives defVal; other values convert with the invariant culture and
+            // throw if they cannot become bool.
+            return (bool) ConvertTo(ret, typeof(bool), defVal);
         }
 
         public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, ExpressionInfo exp, T defVal)
