@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Extensibility
             var factory = GetDefinitionFactory(item.GetType());
             if (factory == null)
                 return null;
-            return factory.CreateProgram(services, item, content);
+            return factory.CreateProgram<ReportItem>(services, item, content);
         }
 
         private static IReportItemFactory? GetDefinitionFactory(Type definitionType)
