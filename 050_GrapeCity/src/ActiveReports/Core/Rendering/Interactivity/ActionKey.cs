@@ -138,11 +138,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Interactivity
             if (string.IsNullOrEmpty(s))
                 return Null;
 
-            // The last "/" ends the item key and the last "?" starts the data. For
+            // The first "?" starts the data and the last "/" before it ends the item key. For
             // "1.5.d/hyperlink?abc": i = 5, d = 15, kind = Substring(6, 9) = "hyperlink", data =
             // "abc".
-            var i = s.LastIndexOf(Separator, StringComparison.Ordinal);
-            var d = s.LastIndexOf('?');
+            var d = s.IndexOf('?');
+            var i = d < 0 ? s.LastIndexOf(Separator, StringComparison.Ordinal) : s.LastIndexOf(Separator, d, StringComparison.Ordinal);
 
             var data = d < 0 ? null : s.Substring(d + 1);
             var kind = d < 0 ? s.Substring(i + 1) : s.Substring(i + 1, d - i - 1);
