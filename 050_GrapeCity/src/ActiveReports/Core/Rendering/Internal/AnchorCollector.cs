@@ -41,6 +41,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// dropped so it never walks a stale map.
 			_documentMap = new Lazy<DocumentMapNode>(_factoryMethod);
 			_nodes = null;
+			_resolvableNodes.Clear();
 			DocumentMapChanged?.Invoke(this, EventArgs.Empty);
 		}
 

@@ -59,13 +59,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		#region IDocumentMapProvider additional methods
 		/// <summary>
-		/// Discards the built tree and the shared walk, then raises DocumentMapChanged. Nodes
-		/// already in nodeMap stay registered.
+		/// Discards the built tree, the shared walk and the registered nodes, then raises
+		/// DocumentMapChanged.
 		/// </summary>
 		public void Reset()
 		{
 			_documentMap = new Lazy<DocumentMapNode>(_rootFactory);
 			_flattenEnumerator = null;
+			nodeMap.Clear();
 			_documentMapChanged?.Invoke(this, EventArgs.Empty);
 		}
 
