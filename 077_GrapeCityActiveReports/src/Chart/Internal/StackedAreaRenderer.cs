@@ -58,13 +58,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 			{
 				stackedY[pointIndex][0] = axisY.ToWorldFromValue(0);
+				double stacked = 0;
 				// The extra check on values.GetLength(1) leaves the upper levels of categories
 				// beyond the value grid at zero.
 				for (int seriesIndex = 0; seriesIndex < seriesCount && pointIndex < values.GetLength(1); seriesIndex++)
 				{
-					// Stacking adds world coordinates, not values, so each level is the previous
-					// level plus the world position of this value.
-					stackedY[pointIndex][seriesIndex + 1] = stackedY[pointIndex][seriesIndex] + axisY.ToWorldFromValue(values[seriesIndex, pointIndex]);
+					// Each level is the world position of the running sum of values.
+					stacked += values[seriesIndex, pointIndex];
+					stackedY[pointIndex][seriesIndex + 1] = axisY.ToWorldFromValue(stacked);
 					markers.PutMarkerPosition(seriesIndex, pointIndex, new PointF(xCenters[pointIndex], stackedY[pointIndex][seriesIndex + 1]));
 				}
 
@@ -74,12 +75,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					// segments.
 					AreaSegment segment = new AreaSegment(xCenters[pointIndex - 1], xCenters[pointIndex], stackedY[pointIndex - 1], stackedY[pointIndex], depth);
 					// Only the first and last segments draw the end caps; with exactly two
-					// categories the single segment gets only the left cap.
+					// categories the single segment gets both.
 					if (pointIndex == 1)
 					{
 						segment.IsLeft = true;
 					}
-					else if (pointIndex == pointCount - 1)
+					if (pointIndex == pointCount - 1)
 					{
 						segment.IsRight = true;
 					}

@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			int seriesCount = values.GetLength(0);
 			// yValues[point][0] is the zero baseline and yValues[point][s + 1] is the top of
 			// series s, so each point holds seriesCount + 1 levels. Example: values 2 and 3 give
-			// levels world(0), world(0)+world(2), then plus world(3).
+			// levels world(0), world(2), then world(5).
 			float[][] yValues = new float[pointCount][];
 			for (int j = 0; j < pointCount; j++)
 			{
@@ -52,11 +52,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			for (int k = 0; k < pointCount; k++)
 			{
 				yValues[k][0] = axisY.ToWorldFromValue(0.0);
+				double stacked = 0.0;
 				for (int l = 0; l < seriesCount; l++)
 				{
-					// Levels add world coordinates rather than values, so this stacks correctly
-					// only while ToWorldFromValue maps zero to the base the sums start from.
-					yValues[k][l + 1] = yValues[k][l] + axisY.ToWorldFromValue(values[l, k]);
+					// Levels map the running sum of values, so each level is the world position
+					// of the cumulative value.
+					stacked += values[l, k];
+					yValues[k][l + 1] = axisY.ToWorldFromValue(stacked);
 					PutMarkerPosition(l, k, new PointF(xValues[k], yValues[k][l + 1]));
 				}
 				// A segment needs two points, so none is made for the first point; with a single
@@ -65,13 +67,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					AreaSegment segment = new AreaSegment(xValues[k - 1], xValues[k], yValues[k - 1], yValues[k], depth);
 					// Only the outermost segments get end caps. With exactly two points k == 1 is
-					// also the last point, but the else branch means that segment is marked left
-					// only.
+					// also the last point, so that segment is marked both left and right.
 					if (k == 1)
 					{
 						segment.IsLeft = true;
 					}
-					else if (k == pointCount - 1)
+					if (k == pointCount - 1)
 					{
 						segment.IsRight = true;
 					}
@@ -118,8 +119,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					DrawSurface(graphics, base.Layer, data);
 				}
 			}
-			// Restore the axis plane that was active before the shift, so later drawing such as
-			// markers is not offset by the half depth.
+			// The plane is left shifted forward by half the depth, so later drawing such as
+			// markers sits on the front surface.
 			graphics.SetPlane(origin, axisX.AxisWorldVector, axisY.AxisWorldVector);
 		}
 
