@@ -165,15 +165,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 device.SetPlane(device.PlaneOrigin + new Vector3d(baseLastPoint.X, baseFirstPoint.Y, 0),
                     -Vector3d.OrtZ, Vector3d.OrtY);
                 RectangleF innerSquare = new RectangleF(0, 0, WidthFactor * style.Width, (baseLastPoint.Y - baseFirstPoint.Y));
-                // This backdrop is the style's own object, so FitToRectangle changes it for later
-                // users too.
-                ChartBackdrop backdrop = style.Backdrop.GraphicsBackdrop;
+                // Works on a copy so that fitting does not change the style's shared backdrop.
+                ChartBackdrop backdrop = style.Backdrop != null ? new ChartBackdrop() : null;
+                if (backdrop != null)
+                    backdrop.CopyFrom(style.Backdrop.GraphicsBackdrop);
                 // because of the style of the gradient LeftRight - it is not applicable on a vertical plane,
                 // replacing it with setting color2 for all inner squares
-                if (backdrop.ResolvedBackdropStyle == BackdropStyle.Gradient &&
+                if (backdrop != null && backdrop.ResolvedBackdropStyle == BackdropStyle.Gradient &&
                     backdrop.Gradient == GradientType.LeftRight)
                     backdrop = new ChartBackdrop(backdrop.Color2);
-                else
+                else if (backdrop != null)
                     backdrop.FitToRectangle(innerSquare);
                 Rectangle2 rect = new Rectangle2(style.Line, backdrop, innerSquare);
                 device.Draw(rect);
@@ -191,13 +192,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 device.SetPlane(device.PlaneOrigin + new Vector3d(baseFirstPoint.X, 0, 0),
                                 Vector3d.OrtX, -Vector3d.OrtZ);
                 RectangleF innerSquare = new RectangleF(0, 0, System.Math.Abs(baseLastPoint.X - baseFirstPoint.X), WidthFactor * style.Width);
-                ChartBackdrop backdrop = new ChartBackdrop();
+                ChartBackdrop backdrop = style.Backdrop != null ? new ChartBackdrop() : null;
                 // Works on a copy so that fitting does not change the style's shared backdrop.
-                backdrop.CopyFrom(style.Backdrop.GraphicsBackdrop);
-                if (backdrop.ResolvedBackdropStyle == BackdropStyle.Gradient &&
+                if (backdrop != null)
+                    backdrop.CopyFrom(style.Backdrop.GraphicsBackdrop);
+                if (backdrop != null && backdrop.ResolvedBackdropStyle == BackdropStyle.Gradient &&
                     backdrop.Gradient == GradientType.LeftRight)
                     backdrop = new ChartBackdrop(backdrop.Color2);
-                else
+                else if (backdrop != null)
                     backdrop.FitToRectangle(innerSquare);
                 // The signed width is kept here, while the backdrop was fitted to the absolute
                 // width.

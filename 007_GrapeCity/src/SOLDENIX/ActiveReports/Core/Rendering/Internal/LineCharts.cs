@@ -263,15 +263,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// its width is the depth and its height is p2.Y - p1.Y.
 				gr.SetPlane(gr.PlaneOrigin + new Vector3d(p2.X, p1.Y, 0), -Vector3d.UnitZ, Vector3d.UnitY);
 				var bounds = new RectangleF(0, 0, WidthFactor * sheet.Width, p2.Y - p1.Y);
-				BackdropFill fill = sheet.Backdrop.GraphicsBackdrop;
+				// The backdrop is copied before fitting, so refitting it to the side face leaves
+				// the series' shared backdrop unchanged. A null backdrop draws no fill.
+				BackdropFill fill = null;
+				if (sheet.Backdrop != null)
+				{
+					fill = new BackdropFill();
+					fill.CopyFrom(sheet.Backdrop.GraphicsBackdrop);
+				}
 				// A left-right gradient on a face seen edge-on is replaced by a solid fill of its
-				// second color. Otherwise the shared backdrop object itself is refitted here, not
-				// a copy.
-				if (fill.ResolvedStyle == BackdropStyle.Gradient && fill.Gradient == GradientType.LeftRight)
+				// second color.
+				if (fill != null && fill.ResolvedStyle == BackdropStyle.Gradient && fill.Gradient == GradientType.LeftRight)
 				{
 					fill = new BackdropFill(fill.Color2);
 				}
-				else
+				else if (fill != null)
 				{
 					fill.FitToRectangle(bounds);
 				}
@@ -296,15 +302,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// The bounds use the absolute length, but the shape below keeps the signed p2.X -
 				// p1.X.
 				var bounds = new RectangleF(0, 0, Math.Abs(p2.X - p1.X), WidthFactor * sheet.Width);
-				var fill = new BackdropFill();
+				var fill = sheet.Backdrop != null ? new BackdropFill() : null;
 				// The backdrop is copied before fitting, so refitting it to the bottom face leaves
 				// the series' shared backdrop unchanged.
-				fill.CopyFrom(sheet.Backdrop.GraphicsBackdrop);
-				if (fill.ResolvedStyle == BackdropStyle.Gradient && fill.Gradient == GradientType.LeftRight)
+				if (fill != null)
+					fill.CopyFrom(sheet.Backdrop.GraphicsBackdrop);
+				if (fill != null && fill.ResolvedStyle == BackdropStyle.Gradient && fill.Gradient == GradientType.LeftRight)
 				{
 					fill = new BackdropFill(fill.Color2);
 				}
-				else
+				else if (fill != null)
 				{
 					fill.FitToRectangle(bounds);
 				}
