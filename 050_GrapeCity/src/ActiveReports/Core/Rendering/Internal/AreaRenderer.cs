@@ -7,9 +7,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		protected override ChartDrawable CreateBarStyle(SeriesStyleBase style)
 		{
 			ThickLineStyle lineSeriesStyle = style as ThickLineStyle;
-			// The width is capped at the layer depth band. lineSeriesStyle is read here before the
-			// null check below.
-			float width = System.Math.Min(lineSeriesStyle.Width, Layer.pxj * Layer.pxk);
+			// The width is capped at the layer depth band. lineSeriesStyle is checked for null here
+			// as well as below.
+			float width = lineSeriesStyle != null ? System.Math.Min(lineSeriesStyle.Width, Layer.pxj * Layer.pxk) : 0f;
             ThickLine3D polygon = null;
 			if (lineSeriesStyle != null)
 			{
@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		protected override void DrawPolyline(Graphics3DBase device, ChartDrawable shape, PointF[] points)
 		{
 			ThickLine3D line = shape as ThickLine3D;
-			if (points.Length > 1)
+			if (line != null && points.Length > 1)
 			{
 				line.PointData = points;
 				device.Draw(line);

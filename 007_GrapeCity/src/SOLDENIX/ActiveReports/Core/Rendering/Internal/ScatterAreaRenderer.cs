@@ -15,10 +15,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// <returns></returns>
 		protected override Drawable CreateLineShape(SeriesStyle2 aStyle)
 		{
-			// Style is used before the null check, so a style other than LineBackdropStyle fails
-			// here.
+			// A style other than LineBackdropStyle gives no shape.
 			LineBackdropStyle style = aStyle as LineBackdropStyle;
-			float thickness = Math.Min(style.Width, (Layer.drawWidth * Layer.drawHeight));
+			float thickness = style != null ? Math.Min(style.Width, (Layer.drawWidth * Layer.drawHeight)) : 0f;
 			Ribbon3D draw3D = null;
 			if (style != null)
 			{
@@ -37,7 +36,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		protected override void AddSeriesViewGraphics(Viewport3D graphics, Drawable element, PointF[] points)
 		{
 			Ribbon3D draw3D = element as Ribbon3D;
-			if (points.Length > 1)
+			if (draw3D != null && points.Length > 1)
 			{
 				// One ribbon object is reused for every run of the view, with its points replaced
 				// each time.
