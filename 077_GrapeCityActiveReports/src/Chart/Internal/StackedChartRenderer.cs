@@ -78,12 +78,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					max = System.Math.Max(max, pointMax);
 				}
 
-				// The scale limit is the larger of the axis maximum and minimum, used only when
-				// data exists on that side.
+				// The scale limit is the larger of the axis maximum and the size of the minimum,
+				// used only when data exists on that side.
 				double limit = 0;
 				if (min < 0 && axisY.Min < 0)
 				{
-					limit = System.Math.Max(limit, axisY.Min);
+					limit = System.Math.Max(limit, -axisY.Min);
 				}
 
 				if (max > 0 && axisY.Max > 0)

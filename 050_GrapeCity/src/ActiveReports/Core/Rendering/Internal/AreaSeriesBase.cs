@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				double limit = 0.0;
 				if (totalMin < 0.0 && axisY.Min < 0.0)
 				{
-					limit = Math.Max(limit, (double)axisY.Min);
+					limit = Math.Max(limit, -(double)axisY.Min);
 				}
 				if (totalMax > 0.0 && axisY.Max > 0.0)
 				{
