@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			System.Drawing.PointF location;
 
 			// Labels are placed outside of the shape with a callout line.
-			if(seriesStyle.OutsideLabels)
+			if(seriesStyle != null && seriesStyle.OutsideLabels)
 			{
 				PointF[]		outsideLabelPoints    = new PointF[2];
 

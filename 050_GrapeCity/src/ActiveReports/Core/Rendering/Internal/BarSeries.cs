@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			TextAnchor anch;
 			PointF midbox;
-			if (fig.OutsideLabels)
+			if (fig != null && fig.OutsideLabels)
 			{
 				PointF[] pp = new PointF[2];
 				if (fig.OutsideLabelsPlacement == LabelsPlacement.Right)

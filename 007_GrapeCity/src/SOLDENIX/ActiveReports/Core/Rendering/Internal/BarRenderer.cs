@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             PointF markerPos;
             string text;
 
-            if (style.OutsideLabels)
+            if (style != null && style.OutsideLabels)
             {
                 PointF[] points = new PointF[2];
                 if (style.OutsideLabelsPlacement == LabelsPlacement.Right)
