@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         int count = series.Series.Count;
         for (int index = 0; index < count; ++index)
         {
-          SeriesMarker marker = series.Point[index].Marker;
+          SeriesMarker marker = series.Point[index].Marker ?? series.Marker;
           if (marker != null && marker.Label != null)
           {
             DataLabel2 label = marker.Label;

@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				int count = series.Series.Count;
 				for (int index = 0; index < count; index++)
 				{
-					Marker2 marker = series.Point[index].Marker;
+					Marker2 marker = series.Point[index].Marker ?? series.Marker;
 					if (marker != null && marker.Label != null)
 					{
 						MarkerLabel label = marker.Label;

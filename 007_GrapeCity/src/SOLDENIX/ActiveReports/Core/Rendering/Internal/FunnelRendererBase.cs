@@ -81,7 +81,7 @@ System.Drawing.PointF(w / 2f, this.labelSize.Height / 2f);
 				int count = series.Series.Count;
 				for (int i = 0; i < count; i++)
 				{
-					ChartMarker marker = series.Point[i].Marker;
+					ChartMarker marker = series.Point[i].Marker ?? series.Marker;
 					if (marker != null && marker.Label != null)
 					{
 						MarkerLabel markerLabel = marker.Label;
