@@ -158,7 +158,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 if (sview.Visible)
                 {
                     VisibleSeriesCount++;
-                    seriesViewCount = System.Math.Max(seriesViewCount, sview.Series.Count);
+                    seriesViewCount = System.Math.Max(seriesViewCount, sview.Series == null ? 0 : sview.Series.Count);
                 }
             }
 

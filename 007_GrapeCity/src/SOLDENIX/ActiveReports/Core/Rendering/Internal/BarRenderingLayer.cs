@@ -184,7 +184,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					VisibleSeriesCount++;
 					// The category count is the longest visible series.
-					dispCategoryCount = Math.Max(dispCategoryCount, sview.Series.Count);
+					dispCategoryCount = Math.Max(dispCategoryCount, sview.Series == null ? 0 : sview.Series.Count);
 				}
 			}
 
