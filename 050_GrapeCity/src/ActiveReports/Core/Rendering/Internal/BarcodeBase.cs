@@ -97,6 +97,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 this.hasBinaryValue = true;
                 this.binaryData = value;
+                this._converted = false;
             }
         }
 

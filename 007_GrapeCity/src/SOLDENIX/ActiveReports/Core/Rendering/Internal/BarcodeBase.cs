@@ -175,9 +175,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			set
 			{
 				this.hasBinaryValue = true;
-				// isConverted is not reset here, so a barcode that was already converted is not
-				// validated again.
+				// isConverted is reset, so the new bytes are validated and encoded again.
 				this.binaryData = value;
+				this.isConverted = false;
 			}
 		}
 
