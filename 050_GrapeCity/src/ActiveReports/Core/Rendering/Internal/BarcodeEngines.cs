@@ -204,9 +204,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if (m_Barcode != null && !m_IsDirty)
                 return;
 
-            // Cleared before building; if a step below throws, the half-built encoder stays and is
-            // reused until another change.
-            m_IsDirty = false;
+            // Kept set while building and cleared only at the end; if a step below throws, the
+            // encoder is rebuilt on next use.
+            m_IsDirty = true;
             m_Barcode = CreateEngine();
             m_Barcode.IsAutoModuleSize = IsAutoModuleSize;
             m_Barcode.FixedMoudleSize = FixedModuleSize;
@@ -237,6 +237,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             m_Barcode.CheckDigit = m_CheckDigit;
             // Runs last, after value and check-digit flag are set.
             m_Barcode.ConvertCode();
+            m_IsDirty = false;
         }
     }
 
@@ -332,10 +333,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         internal byte[] GetEncodedBytes()
         {
-            // Builds an encoder on first call, but this path does not set the value or run
-            // ConvertCode, unlike EnsureEngine.
-            if (m_QrEngine == null)
-                m_QrEngine = (QrCodeEngineBase)CreateEngine();
+            // Builds or rebuilds the encoder through EnsureEngine, which sets the value and runs
+            // ConvertCode.
+            EnsureEngine();
 
             return m_QrEngine.GetBytes();
         }
