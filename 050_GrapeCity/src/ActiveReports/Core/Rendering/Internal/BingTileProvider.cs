@@ -104,8 +104,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			private readonly int _timeout;
 			public TimeoutWebClient(int timeout)
 			{
-				// The timeout is taken as seconds and stored as milliseconds: 5 becomes 5000.
-				_timeout = timeout * 1000;
+				// The timeout is taken and stored as milliseconds.
+				_timeout = timeout;
 			}
 
 			protected override WebRequest GetWebRequest(Uri address)
@@ -358,7 +358,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			var serviceUrl = string.Format(ServiceUrlFormat, UseSecureConnection ? "https" : "http", "{0}", ApiKey);
 			// A new builder is made per call, so the metadata request runs again for every tile.
 			var tilesProvider = new TileUrlBuilder(string.Format(serviceUrl, GetBingTileStyle(Style)), Timeout);
-			WebDownloader.DownloadDataAsync(string.Format(tilesProvider.GetTileUrlFormat(culture), tileKey.ToQuadKey()), Timeout,
+			var tileUrlFormat = tilesProvider.GetTileUrlFormat(culture);
+			if (tileUrlFormat == null)
+			{
+				error(new InvalidOperationException("Tile metadata could not be loaded."));
+				return;
+			}
+			WebDownloader.DownloadDataAsync(string.Format(tileUrlFormat, tileKey.ToQuadKey()), Timeout,
 				(stream, url) => success(new MapTileItem(tileKey, new ImageInfo(stream, url))), e =>
 				{
 					// HTTP error statuses on the tile download are reported as an invalid key, the
