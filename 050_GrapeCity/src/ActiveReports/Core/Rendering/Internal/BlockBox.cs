@@ -1204,6 +1204,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         num4 = textBox.Text.Count((char c) => char.IsWhiteSpace(c)) * (num / num5);
                         textBox.SetSize2(new SizeF(textBox.Size.Width + num4, textBox.Size.Height));
                     }
+                    else
+                    {
+                        num4 = 0f;
+                    }
 					element.Location = new PointF(element.Location.X + num2, element.Location.Y);
 					num2 += num4;
 				}
@@ -1218,7 +1222,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						textBox.SetSize2(new SizeF(textBox.Size.Width + num4, textBox.Size.Height));
 					}
 					element.Location = new PointF(element.Location.X + num2, element.Location.Y);
-					num2 += num4;
+					if (textBox != null && textBox.IsNormalWhiteSpace)
+						num2 += num4;
 				}
 			}
 		}
@@ -1950,7 +1955,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						if (num2 > 0)
 						{
 							UnicodeClass unicodeClass = BidiClassTable.GetUnicodeClass(array[num2 - 1]);
-							if (unicodeClass == UnicodeClass.OverrideRtl || unicodeClass == UnicodeClass.OverrideLtr || unicodeClass == UnicodeClass.EmbedRtl)
+							if (unicodeClass == UnicodeClass.OverrideRtl || unicodeClass == UnicodeClass.OverrideLtr || unicodeClass == UnicodeClass.EmbedRtl || unicodeClass == UnicodeClass.EmbedLtr)
 							{
 								num2--;
 								num++;

@@ -1302,9 +1302,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         sizeF = text.Size;
                         text2.ApplySize( new SizeF( width, sizeF.Height ) );
                     }
+                    else
+                    {
+                        num4 = 0f;
+                    }
                     box.Location = new PointF( box.Location.X + num2, box.Location.Y );
-                    // num4 keeps the last text box's growth, so non-text boxes after it also add
-                    // that amount to the running shift.
+                    // Only text boxes that grew add to the running shift.
                     num2 += num4;
                 }
                 return;
@@ -1323,7 +1326,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     text4.ApplySize( new SizeF( width, sizeF.Height ) );
                 }
                 box2.Location = new PointF( box2.Location.X + num2, box2.Location.Y );
-                num2 += num4;
+                if ( text3 != null && text3.CollapsesWhiteSpace )
+                    num2 += num4;
             }
         }
 
@@ -2048,7 +2052,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     if ( num2 > 0 )
                     {
                         UnicodeClass unicodeClass = BidiClassTable.GetUnicodeClass( array[num2 - 1] );
-                        if ( unicodeClass == UnicodeClass.OverrideRtl || unicodeClass == UnicodeClass.OverrideLtr || unicodeClass == UnicodeClass.EmbedRtl )
+                        if ( unicodeClass == UnicodeClass.OverrideRtl || unicodeClass == UnicodeClass.OverrideLtr || unicodeClass == UnicodeClass.EmbedRtl || unicodeClass == UnicodeClass.EmbedLtr )
                         {
                             num2--;
                             num++;
