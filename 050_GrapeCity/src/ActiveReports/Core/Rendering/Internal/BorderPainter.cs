@@ -1103,7 +1103,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             for (int i = parent.SortedChildren.Count - 1; i >= 0; i--)
             {
                 child = parent.SortedChildren[i] as IPageBreakSettings;
-                if (child != null && child.SortedChildren.Count > 0 && layout.HasChildren && layout.Children.Count > childIndex)
+                if (child != null && child.SortedChildren.Count > 0 && layout.HasChildren && childIndex >= 0 && layout.Children.Count > childIndex)
                 {
                     LayoutBox childLayout = layout.Children[childIndex];
                     if (childLayout.Status == BoxLayoutStatus.Complete || childLayout.Status == BoxLayoutStatus.None)

@@ -1172,9 +1172,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 if (bag.SortedChildren[index] is IPageBreakRules)
                 {
-                    // The Count > childLayoutIndex test also guards the lower end only partly.
-                    // After enough decrements, a negative index passes this check.
-                    if ((bag.SortedChildren[index] as IPageBreakRules).SortedChildren.Count > 0 && layout.HasChildren && layout.Children.Count > childLayoutIndex)
+                    // The index is checked at both ends, as it can drop below zero after enough
+                    // decrements.
+                    if ((bag.SortedChildren[index] as IPageBreakRules).SortedChildren.Count > 0 && layout.HasChildren && childLayoutIndex >= 0 && layout.Children.Count > childLayoutIndex)
                     {
                         if (layout.Children[childLayoutIndex].Status == BoxLayoutStatus.Complete || layout.Children[childLayoutIndex].Status == BoxLayoutStatus.None)
                         {
