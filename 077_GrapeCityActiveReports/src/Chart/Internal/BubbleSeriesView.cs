@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				}
 				bubbleOffset = min;
 				// Sizes scale so that max maps near maxBubbleSize. A zero max or a tiny limit
-				// gives a scale of 0, so every bubble is sized by the offset alone.
+				// gives a scale of 0, so every bubble gets the smallest size.
 				if (max != 0 && maxBubbleSize > 1)
 				{
 					bubbleScale = Math.Abs((maxBubbleSize - 1) / max);
@@ -120,9 +120,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		}
 		protected float GetBubbleSize(double value)
 		{
-			// size = value * scale + min, clamped to [1, maxBubbleSize]. For example, value 5,
-			// scale 2 and min 1 give 11.
-			double rc = (float)value * bubbleScale + bubbleOffset;
+			// size = value * scale + 1, clamped to [1, maxBubbleSize]. For example, value 5 and
+			// scale 2 give 11.
+			double rc = (float)value * bubbleScale + 1;
 			rc = Math.Min((double)maxBubbleSize, rc);
 			rc = Math.Max(1, rc);
 			return (float)rc;

@@ -150,12 +150,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         /// <summary>
         /// Maps a size value to a drawn diameter, clamped to the range minBubbleSize to maxDiam.
-        /// Example: value 10, coeff 2 and minValue 3 give 23.
+        /// Example: value 10 and coeff 2 give 21.
         /// </summary>
         protected float GetBubbleSize(double value)
         {
             // size could not be more than maxDiam and not less than minBubbleSize
-            double size = (float)value * coeff + minValue;
+            double size = (float)value * coeff + minBubbleSize;
             size = Math.Min(maxDiam, size);
             size = Math.Max(minBubbleSize, size);
             return (float)size;

@@ -725,9 +725,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		protected float GetBubbleSize(double rawSize)
 		{
-			// The size is value * multiplier offset by the minimum value, then clamped to [1,
-			// maxBubbleSize]. With a multiplier of 5, a min of 2 and a value of 4, the size is 22.
-			double sizeValue = (float)rawSize * multiplier + minBubbleSize;
+			// The size is value * multiplier plus the minimal bubble size, then clamped to [1,
+			// maxBubbleSize]. With a multiplier of 5 and a value of 4, the size is 21.
+			double sizeValue = (float)rawSize * multiplier + MIN_BUBBLE_SIZE;
 			sizeValue = Math.Min(maxBubbleSize, sizeValue);
 			sizeValue = Math.Max(MIN_BUBBLE_SIZE, sizeValue);
 			return (float)sizeValue;
