@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 			// The width flag is added on top of the category, so callers mask FullWidth off to
 			// compare the base type.
-			if (IsFullWidth(blocks, c))
+			if (IsFullWidth(c))
 				a |= CharType.FullWidth;
 			return a;
 		}

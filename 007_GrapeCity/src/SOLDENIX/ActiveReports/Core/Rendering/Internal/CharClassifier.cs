@@ -298,7 +298,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
             // Every category that reaches this point can still gain FullWidth, including Control
             // and OtherChar.
-            if(IsWideChar(block, c))
+            if(IsFullWidth(c))
                 result |= CharType.FullWidth;
             return result;
         }
