@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					if (SupportedChartProperties.IsSupported(item.Name))
 					{
-						string value = ExpressionEvaluator.Evaluate(item.Value).ToString();
+						string value = Convert.ToString(ExpressionEvaluator.Evaluate(item.Value));
 						yield return new KeyValuePair<string, string>(item.Name, value);
 					}
 				}

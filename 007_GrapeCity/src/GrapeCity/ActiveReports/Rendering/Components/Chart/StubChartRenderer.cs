@@ -1109,7 +1109,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 						// evaluated to text on each enumeration.
 						if (!ChartPropertyRegistry.IsSupported(property.Name))
 							continue;
-						string value = ExpressionEvaluator.Evaluate(property.Value).ToString();
+						string value = Convert.ToString(ExpressionEvaluator.Evaluate(property.Value));
 						yield return new KeyValuePair<string, string>(property.Name, value);
 					}
 				}
