@@ -530,7 +530,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
 
             // The walk below cuts the arc at alternating silhouette angles, phi1, phi2, phi1+2pi,
-            // phi2+4pi, phi1+4pi, sending each piece to the front or back list. It relies on the
+            // phi2+2pi, phi1+4pi, sending each piece to the front or back list. It relies on the
             // arc start lying in [0, 2pi), which the EllipseArc constructor ensures.
             double startAngle = arc.StartAngle;
             double endAngle = arc.EndAngle;
@@ -575,7 +575,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 startAngle = bound;
             }
 
-            bound = phi2 + Math.PI * 4;
+            bound = phi2 + Math.PI * 2;
             if (startAngle < bound)
             {
                 if (endAngle <= bound)
@@ -2011,7 +2011,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                     // The bottom edge is stroked before the fill and the top edge after it, so the
                     // top edge stays visible.
                     device.StrokePolyline(lineStyle, bottom, false, false);
-                    if (device.DirectionalLightRatio > 0f)
+                    if (device.DirectionalLightRatio > 0f && fillStyle != null)
                     {
                         FillLit(device, fillStyle, top, bottom, width);
                     }

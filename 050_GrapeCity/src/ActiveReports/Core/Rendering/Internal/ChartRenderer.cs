@@ -503,7 +503,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         /// <summary>
         /// Splits an arc at its two secant angles into a front list (b) and a rear list (c). A
-        /// partial arc is followed across up to five boundaries: num, num2, num + 2pi, num2 + 4pi,
+        /// partial arc is followed across up to five boundaries: num, num2, num + 2pi, num2 + 2pi,
         /// num + 4pi. It throws if the arc reaches past the last one.
         /// </summary>
         private void SplitArc(ArcShape a, ArrayList b, ArrayList c)
@@ -570,7 +570,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     num3 = num4;
                 }
 
-                num4 = num2 + Math.PI * 4.0;
+                num4 = num2 + Pi2;
                 if (num3 < num4)
                 {
                     if (endAngle <= num4)
@@ -2021,7 +2021,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // The top outline goes first and the bottom outline goes last, so the bottom
                     // line stays on top of the fill.
                     device.DrawOutline(lineStyle, top, false, false);
-                    if (device.DirectionalLightRatio > 0f)
+                    if (device.DirectionalLightRatio > 0f && fillStyle != null)
                     {
                         FillLitStrip(device, fillStyle, bottom, top, width);
                     }

@@ -390,10 +390,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 frontParts.Add(new SectorShape(sector, start, limit));
                 start = limit;
             }
-            // This limit is secantEnd+4π, not +2π. Between secantStart+2π and here the test can
-            // therefore also take in a following front range as back; only the shown arithmetic
-            // holds.
-            limit = secantEnd + 4 * Math.PI;
+            limit = secantEnd + 2 * Math.PI;
             if (start < limit)
             {
                 if (end <= limit)
@@ -1473,7 +1470,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         renderer.SetPlane(owner.origin, owner.axisX, owner.axisY);
                     }
                     renderer.DrawPoints(pen, far, false, false);
-                    if (renderer.DirectionalLightRatio > 0f)
+                    if (renderer.DirectionalLightRatio > 0f && fill != null)
                     {
                         DrawLit(renderer, fill, near, far, depth);
                     }
