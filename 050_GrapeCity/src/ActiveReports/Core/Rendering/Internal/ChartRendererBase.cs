@@ -430,14 +430,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					legendItem.Text = modelAxisReferenceLine.LegendLabel;
 					legendItem.Style = StdLegendMarkers.Line;
 					legendItem.Line = referenceLine.Line;
-					// The legend must not be null here, because reference lines are made only for
-					// chart types that add a legend label.
-					bool flag3 = coreLegend.CustomLegendItems == null;
-					if (flag3)
+					// The legend is null when the chart model has no legend; the item is then not
+					// added.
+					if (coreLegend != null)
 					{
-						coreLegend.CustomLegendItems = new LegendItemCollection();
+						bool flag3 = coreLegend.CustomLegendItems == null;
+						if (flag3)
+						{
+							coreLegend.CustomLegendItems = new LegendItemCollection();
+						}
+						coreLegend.CustomLegendItems.Add(legendItem);
 					}
-					coreLegend.CustomLegendItems.Add(legendItem);
 				}
 			}
 			else

@@ -352,9 +352,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// designer.
 				if (double.IsNaN(line.Value) && !ChartData2.IsDesignTimeEnvironment)
 					line.Visible = false;
-				// Only a visible line with a legend label adds a custom legend entry, and the
-				// shared collection is created on first use.
-				if (line.Visible && !string.IsNullOrEmpty(referenceLine.LegendLabel))
+				// Only a visible line with a legend label adds a custom legend entry, when the chart
+				// has a legend, and the shared collection is created on first use.
+				if (line.Visible && !string.IsNullOrEmpty(referenceLine.LegendLabel) && legend != null)
 				{
 					DataPointStyle customLegendItem = new DataPointStyle();
 					customLegendItem.Text = referenceLine.LegendLabel;
