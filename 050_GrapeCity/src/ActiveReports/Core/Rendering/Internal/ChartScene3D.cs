@@ -316,7 +316,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					ee.Prepare(device);
 				}
-				if (wallYZ != null)
+				if (wallXY != null)
 				{
 					wallXY.Prepare(device);
 				}

@@ -415,7 +415,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					line.Prepare(renderer);
 				}
 
-				if (_wallYZ != null)
+				if (_wallXY != null)
 				{
 					_wallXY.Prepare(renderer);
 				}
