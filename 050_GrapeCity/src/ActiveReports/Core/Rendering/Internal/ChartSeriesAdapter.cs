@@ -40,14 +40,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 								return ChartType.DotPlot;
 						}
 					default:
-						return series.Type;
+						return (ChartType)series.Type;
 				}
 			}
 		}
 
 		public ChartSubtype Subtype
 		{
-			get { return series.Subtype; }
+			get { return (ChartSubtype)series.Subtype; }
 		}
 
 		public IAxis ValueAxis
