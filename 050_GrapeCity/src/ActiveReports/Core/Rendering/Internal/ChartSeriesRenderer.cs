@@ -298,9 +298,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     return;
                 }
 
-                // Per-point markers keep the shape chosen for the series default, so an Auto shape
-                // stays the same across all points of a series.
-                marker.Type = this.DefaultStyle.Marker.Type;
+                // Per-point markers keep the shape chosen for the series default when it has a
+                // marker, so an Auto shape stays the same across all points of a series.
+                if (this.DefaultStyle.Marker != null)
+                    marker.Type = this.DefaultStyle.Marker.Type;
+                else if (gr.Type == MarkerType.Auto)
+                    marker.Type = markerTypes[mSeriesIndex % markerTypes.Length];
             }
 
             if (mChartBuilder.IsPlainScatterChart||mChartBuilder.IsDotPlotChart)

@@ -289,9 +289,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					return;
 				}
 
-				// For other chart types a per-point marker keeps only the series marker shape. Its
-				// size, line and fill are still taken from this point's own data.
-				target.Type = DefaultStyle.Marker.Type;
+				// For other chart types a per-point marker keeps only the series marker shape, when
+				// the series has a marker. Its size, line and fill are still taken from this point's
+				// own data.
+				if (DefaultStyle.Marker != null)
+					target.Type = DefaultStyle.Marker.Type;
+				else if (m.Type == MarkerType.Auto)
+					target.Type = autoMarkerStyles[this.seriesIndex % autoMarkerStyles.Length];
 			}
 
 			//Adjust markers for plain scatter charts
