@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 									{
 										// When the X axis runs along Y, the coordinates are
 										// swapped.
-										list2.Add(new PointF(axisY.ToWorldFromValue(qHoleValue), t1.X));
+										list2.Add(new PointF(axisY.ToWorldFromValue(qHoleValue), t1.Y));
 									}
 								}
 								DrawFillPath(device, list2, view);
@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 										// X.
 										if (tuple.Item2 != qHoleValue)
 										{
-											list2.Add(new PointF(t1.X, axisY.ToWorldFromValue(qHoleValue)));
+											list2.Add(!isYTrending ? new PointF(t1.X, axisY.ToWorldFromValue(qHoleValue)) : new PointF(axisY.ToWorldFromValue(qHoleValue), t1.Y));
 										}
 										flag = false;
 									}

@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 								}
 								else
 								{
-									fillPoints.Add(new PointF(yAxis.ToWorldFromValue(baseValue), current.X));
+									fillPoints.Add(new PointF(yAxis.ToWorldFromValue(baseValue), current.Y));
 								}
 							}
 
@@ -187,9 +187,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							{
 								if (pointValue.Value != baseValue)
 								{
-									// Without swapping, the opening baseline point is added, even
-									// when the axes are swapped.
-									fillPoints.Add(new PointF(current.X, yAxis.ToWorldFromValue(baseValue)));
+									// The opening baseline point is swapped like the other points.
+									fillPoints.Add(!swapped ? new PointF(current.X, yAxis.ToWorldFromValue(baseValue)) : new PointF(yAxis.ToWorldFromValue(baseValue), current.Y));
 								}
 								newSegment = false;
 							}
