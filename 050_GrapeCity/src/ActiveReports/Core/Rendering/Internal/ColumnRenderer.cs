@@ -250,9 +250,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			ChartBackdrop backdrop = null;
 			if (barStyle != null && barStyle.Backdrop != null && bounds.Height > 0f)
 			{
-				// Unlike the flat renderer, the shared style backdrop is fitted in place rather
-				// than cloned.
-				backdrop = barStyle.Backdrop.GraphicsBackdrop;
+				// The backdrop is cloned because it is fitted to each bar's bounds.
+				backdrop = barStyle.Backdrop.GraphicsBackdrop.Clone() as ChartBackdrop;
 				backdrop.NeedsRefresh = true;
 				backdrop.FitToRectangle(bounds);
 			}
