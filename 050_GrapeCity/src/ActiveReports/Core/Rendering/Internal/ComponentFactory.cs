@@ -90,9 +90,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// Styles with no external style share the key with an empty name, so one program
 			// serves them.
 			StyleProgramKey key = new StyleProgramKey(style, styleDef != null ? styleDef.Name : string.Empty);
-			// The first lookup runs without the lock; a miss is checked again under the lock so
-			// that two threads never add the same key.
-			if (!_styles.TryGetValue(key, out var component))
+			// The lookup and the add both run under the lock so that two threads never add the
+			// same key.
+			StyleProgram component;
 			{
 				lock (_instanceLock)
 				{
@@ -123,7 +123,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		private static Style MissingExternalStylesOperator(IStyleSheetService styleSheetService, ref Style styleRef, IExpressionEvaluatorService expressionEvaluator)
 		{
-			return styleSheetService.GetExternalStyle(ref styleRef, expression => expressionEvaluator.Evaluate(expression).ToString(), true, false);
+			return styleSheetService.GetExternalStyle(ref styleRef, expression => expressionEvaluator.Evaluate(expression)?.ToString() ?? string.Empty, true, false);
 		}
 
 		public IStyle CreateStyle(StyleProgram program, IDataScopeInternal dataScope)

@@ -94,10 +94,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // An empty string stands for "no external style", so the key never holds a null name.
             var key = new StyleCacheKey(style, (externalProperties != null) ? externalProperties.Name : string.Empty);
             StyleProgram result;
-            // The first lookup takes no lock. The second lookup inside the lock stops two threads
-            // from both building and adding a program for the same key, which would make Add
-            // throw.
-            if (!programs.TryGetValue(key, out result))
+            // The lookup and the add both run under the lock, so that a read never meets a
+            // concurrent Add and two threads never add a program for the same key.
             {
                 lock (syncRoot)
                 {
@@ -123,9 +121,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
         private static Style ResolveExternalStyle(IStyleSheetService ssp, ref Style originalStyle, IExpressionEvaluatorService expressionEvaluatorService)
         {
-            // Each dynamic style-name expression is evaluated and converted with ToString. A null
-            // result would throw here.
-            return ssp.GetExternalStyle(ref originalStyle, expression => expressionEvaluatorService.Evaluate(expression).ToString(), true);
+            // Each dynamic style-name expression is evaluated and converted with ToString; a null
+            // result gives an empty name.
+            return ssp.GetExternalStyle(ref originalStyle, expression => expressionEvaluatorService.Evaluate(expression)?.ToString() ?? string.Empty, true);
         }
         private sealed class StyleCacheKey
         {
