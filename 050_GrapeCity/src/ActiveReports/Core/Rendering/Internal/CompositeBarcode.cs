@@ -78,9 +78,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     }
                     num4 += this.ScaleBarWidth(this.InnerModuleSize);
                 }
-                // Row advance goes through ScaleBarWidth again, so it equals the bar height only
-                // when BarRatio is 100.
-                num2 += this.ScaleBarWidth(num3);
+                // Row advance equals the bar height.
+                num2 += num3;
             }
         }
 

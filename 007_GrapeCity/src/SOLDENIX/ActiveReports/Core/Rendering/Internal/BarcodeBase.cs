@@ -682,9 +682,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					}
 					pos += this.ScaleByBarRatio(this.InnerModuleSize);
 				}
-				// The row step is the bar-ratio-scaled bar height, so at ratios other than 100 the
-				// step differs from the drawn bar height.
-				y += this.ScaleByBarRatio(barHeight);
+				// The row step equals the drawn bar height.
+				y += barHeight;
 			}
 		}
 	}
