@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						ChartBackdrop bottomFill = this.GetElementFill(Cone3D.ConeElements.Bottom);
 						bottomFill.FitToRectangle(bottomBounds);
 						graphics.SetPlane(center, axisX, -depthAxis);
-						graphics.FillCone(this.lineStyle, bottomFill, new System.Drawing.PointF(0f, 0f), 0f, 0f, radiusX, radiusY, 0f, 6.2831855f, false);
+						graphics.FillCone(this.lineStyle, bottomFill, new System.Drawing.PointF(0f, 0f), 0f, 0f, bottomBounds.Width / 2f, bottomBounds.Height / 2f, 0f, 6.2831855f, false);
 					}
 					if (pass == topPass)
 					{
