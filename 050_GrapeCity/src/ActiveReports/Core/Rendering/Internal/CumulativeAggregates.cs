@@ -205,7 +205,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						.BodyArea.GetTextBoxes()
 						.Select(i => new { i = i, t = ToTextBox(i) })
 						.Where(a => a.t != null && (a.t.Name == name || object.Equals(((TextItem)a.t.ReportItemDefinition).Value, info.Argument)) && a.t.ReportItemDefinition.FindParentDataSetName() == info.DataSetName)
-						.Select(a => a.t)
+						.Select(a => a.i)
 						.Select(t => Variant.FromObject(t.Value));
 
 					foreach (Variant v in textBoxes)

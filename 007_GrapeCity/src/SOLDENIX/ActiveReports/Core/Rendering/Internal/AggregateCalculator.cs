@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					string text = AggregateCalculator.ResolveArgumentName(info.Argument);
 					// Matches a text box either by name equal to the resolved argument or by its
 					// definition value equal to the argument expression.
-					foreach (EnterpriseExpressions.Evaluation.Variant value in Enumerable.Select(Enumerable.Select(Enumerable.Where(Enumerable.Select(LayoutAreaExtensions2.GetTextBoxes(page.BodyArea), (t) => new { i = t, t = AggregateCalculator.GetTextBox(t) }), (pair) => pair.t != null && (pair.t.Name == text || object.Equals(pair.t.ReportItemDefinition.Value, info.Argument))), (pair) => pair.t), (tb) => EnterpriseExpressions.Evaluation.Variant.FromObject(tb.Value)))
+					foreach (EnterpriseExpressions.Evaluation.Variant value in Enumerable.Select(Enumerable.Select(Enumerable.Where(Enumerable.Select(LayoutAreaExtensions2.GetTextBoxes(page.BodyArea), (t) => new { i = t, t = AggregateCalculator.GetTextBox(t) }), (pair) => pair.t != null && (pair.t.Name == text || object.Equals(pair.t.ReportItemDefinition.Value, info.Argument))), (pair) => pair.i), (tb) => EnterpriseExpressions.Evaluation.Variant.FromObject(tb.Value)))
 					{
 						aggregate.Accumulate(value);
 					}
