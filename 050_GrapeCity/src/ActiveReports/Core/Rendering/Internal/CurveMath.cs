@@ -178,8 +178,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
 
             var pointsList = new List<PointF>();
-            // The Range guard above ensures at least one point, so pointsList[0] exists.
-            pointsList.AddRange(Range(rangeStart, rangeEnd, startPoinsCount).Select(f));
+            // Evenly spaced points including both ends, so pointsList[0] exists.
+            pointsList.AddRange(Enumerable.Range(0, startPoinsCount + 2)
+                .Select(i => i == startPoinsCount + 1 ? rangeEnd : rangeStart + (rangeEnd - rangeStart) * i / (startPoinsCount + 1))
+                .Select(f));
             var length = PolyLength(pointsList);
             float deltaLength = 0;
             do

@@ -172,8 +172,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				throw new ArgumentOutOfRangeException("maxDelta");
 			}
 			List<PointF> list = new List<PointF>();
-			list.AddRange(from v in Range(b, c, d)
-				select a(v));
+			// Evenly spaced samples including both ends.
+			list.AddRange(from i in Enumerable.Range(0, d + 2)
+				select a(i == d + 1 ? c : b + (c - b) * i / (d + 1)));
 			float num = PolylineLength(list);
 			float num2 = 0f;
 			do
