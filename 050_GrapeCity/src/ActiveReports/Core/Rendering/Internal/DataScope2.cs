@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         public static IDataScopeInternal IncreaseRowNumber(IDataScopeInternal source)
         {
             var scope = source.Scope;
-            var dst = new object[scope.Values.Length];
+            var dst = scope.Values.ToArray();
             var rowNumbers = new Dictionary<ExpressionInfo, int>();
 
             var rowAggregates = GetRowAggregates(source).Distinct();

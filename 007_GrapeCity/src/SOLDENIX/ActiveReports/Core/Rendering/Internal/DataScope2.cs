@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public static IDataScopeInternal IncreaseRowNumber(IDataScopeInternal dataScope)
 		{
 			var scope = dataScope.Scope;
-			object[] values = new object[scope.Values.Length];
+			object[] values = scope.Values.ToArray();
 			var rowNumbers = new Dictionary<ExpressionInfo, int>();
 			// This sequence is lazy and is enumerated again by Any, by the loop and by the new
 			// scope. Each pass re-runs CollectExpressions over the source scope.
