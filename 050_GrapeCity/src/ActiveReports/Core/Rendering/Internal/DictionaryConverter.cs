@@ -12,8 +12,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			var dictType = typeof(Dictionary<,>).MakeGenericType(typeof(string), typeToConvert.GenericTypeArguments[1]);
 			var dictTemp = JsonSerializer.Deserialize(ref reader, dictType, options);
 			// The target type must have a public parameterless constructor and be castable to
-			// Dictionary<T0,T1>, or this throws.
-			var objDict = (Dictionary<T0,T1>)Activator.CreateInstance(typeToConvert, BindingFlags.Instance | BindingFlags.Public, null, null, CultureInfo.CurrentCulture);
+			// IDictionary<T0,T1>, or this throws.
+			var objDict = (IDictionary<T0,T1>)Activator.CreateInstance(typeToConvert, BindingFlags.Instance | BindingFlags.Public, null, null, CultureInfo.CurrentCulture);
 			var enumerator = (IEnumerator)dictType.GetMethod("GetEnumerator").Invoke(dictTemp, null);
 			// Keys are rebuilt through a static Parse(string) on the key type, matching ToString
 			// output from Write.
