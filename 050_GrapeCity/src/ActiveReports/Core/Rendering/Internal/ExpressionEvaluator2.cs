@@ -166,7 +166,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
                 // Add quotes to string values, otherwise the data engine does not recognize the parameter value as such.
                 if (!string.IsNullOrEmpty(value))
-                    value = "\"" + value + "\"";
+                    value = "\"" + value.Replace("\"", "\"\"") + "\"";
 
                 // This is a plain text match. Parameter P with value 5 turns "=Parameters!P.Value"
                 // into "=\"5\"", so non-string values are quoted as well.

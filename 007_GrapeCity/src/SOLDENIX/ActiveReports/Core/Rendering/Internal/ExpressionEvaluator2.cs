@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 var val = parameter.Value?.ToString();
                 if (!string.IsNullOrEmpty(val))
                 {
-                    val = $"\"{val}\"";
+                    val = $"\"{val.Replace("\"", "\"\"")}\"";
                 }
                 // The trailing ".Value" keeps a key from matching a longer key that starts with
                 // it. A null or empty parameter value removes the reference entirely. For example,
