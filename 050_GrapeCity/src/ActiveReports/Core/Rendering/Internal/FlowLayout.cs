@@ -731,7 +731,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         // The first test checks a float around the line top, with tolerant
                         // comparisons; the second checks a float that covers the line bottom.
-                        if (FloatComparer.IsGreater(item.Location.Y - positionOffset.Y, start) && FloatComparer.IsLess(item.Location.Y - positionOffset.Y + item.Size.Height, start))
+                        if (!FloatComparer.IsGreater(item.Location.Y - positionOffset.Y, start) && FloatComparer.IsGreater(item.Location.Y - positionOffset.Y + item.Size.Height, start))
                         {
                             result = Math.Min(item.Location.X - positionOffset.X, result);
                         }
@@ -789,7 +789,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     if (item.FloatSide == FloatLocation.Left)
                     {
-                        if (item.Location.Y - positionOffset.Y < start && FloatComparer.IsLess(item.Location.Y - positionOffset.Y + item.Size.Height, start))
+                        if (item.Location.Y - positionOffset.Y < start && FloatComparer.IsGreater(item.Location.Y - positionOffset.Y + item.Size.Height, start))
                         {
                             result = Math.Max(item.Location.X - positionOffset.X + item.Size.Width, result);
                         }
