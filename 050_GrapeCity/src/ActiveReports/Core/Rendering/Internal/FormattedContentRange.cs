@@ -258,7 +258,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 if (context.LayoutDirection == LayoutDirection.Vertical)
                 {
                     if (this.EndHorzRange > 0)
-                        startHorzRange = this.EndHorzRange;
+                        startHorzRange = this.StartHorzRange;
 
                     if (this.EndVertRange <= 0)
                         startVertRange = this.StartVertRange;

@@ -60,11 +60,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 					}
 				}
 
-				// For vertical layout the horizontal start moves only when a positive horizontal
-				// end was recorded; otherwise it resets to zero.
+				// For vertical layout the horizontal start is kept when a positive horizontal end was
+				// recorded; otherwise it resets to zero.
 				if (lc.LayoutDirection == LayoutDirection.Vertical) {
 					if (EndHorzRange > 0f) {
-						offsetX = EndHorzRange;
+						offsetX = StartHorzRange;
 					}
 
 					if (EndVertRange <= 0f) {
