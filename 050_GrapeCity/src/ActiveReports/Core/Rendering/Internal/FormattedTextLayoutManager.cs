@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				var formattedTextReport = _owner as FormattedTextReportItem;
 			    if (formattedTextReport != null)
-			        ParseAndMeasureHtml(formattedTextReport, context.MetricsProvider, new SizeF(context.AvailableSize.Width, _owner.Height.ToTwips()), out _parsed);
+			        ParseAndMeasureHtml(formattedTextReport, context.MetricsProvider, new SizeF(context.AvailableSize.Width, _isFixedPageReport ? _owner.Height.ToTwips() : int.MaxValue), out _parsed);
 			}
 
 		    FormattedContentRange htmlRange = context.ContentRange as FormattedContentRange;
@@ -214,6 +214,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     return;
             }
 
+			// StartIndex begins at EndIndex + 1 and is lowered to the first child that is still
+			// Some or None.
+			boxStatus.StartIndex = boxStatus.EndIndex + 1;
             if (boxStatus.HasChildren)
 			{
 			    for (int i = 0; i < boxStatus.Children.Count; )
@@ -228,9 +231,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					i += 1;
 				}
 			}
-			// After the loop StartIndex is always EndIndex + 1; the minimum found inside the loop
-			// does not last.
-			boxStatus.StartIndex = boxStatus.EndIndex + 1;
         }
 
         private static void ParseAndMeasureHtml(FormattedTextReportItem reportItem, ITextMetricsProvider metricsProvider, 

@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 
 		LayoutResult ILayoutManager.Measure(LayoutContext lc) {
 			if (!_isMeasured && _item is FormattedTextReportItem) {
-				MeasureHtml(_item as FormattedTextReportItem, lc.MetricsProvider, new SizeF(lc.AvailableSize.Width, _item.Height.ToTwips()), out _isMeasured);
+				MeasureHtml(_item as FormattedTextReportItem, lc.MetricsProvider, new SizeF(lc.AvailableSize.Width, _isFixedPageReport ? _item.Height.ToTwips() : 2.1474836E+09f), out _isMeasured);
 			}
 
 			if (lc.ContentRange is FormattedContentRange contentRange) {
@@ -166,6 +166,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 				return;
 			}
 
+			// StartIndex begins at EndIndex + 1 and is lowered to the first child that is still
+			// Some or None.
+			parentBoxStatus.StartIndex = parentBoxStatus.EndIndex + 1;
 			if (parentBoxStatus.HasChildren) {
 				for (int idx = 0; idx < parentBoxStatus.Children.Count; idx++) {
 					LayoutBox childBoxStatus = parentBoxStatus.Children[idx];
@@ -175,10 +178,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 					}
 				}
 			}
-
-			// This overwrites the minimum computed in the loop above, so StartIndex always ends up
-			// as EndIndex + 1.
-			parentBoxStatus.StartIndex = parentBoxStatus.EndIndex + 1;
 		}
 
 		private static void MeasureHtml(FormattedTextReportItem frti, ITextMetricsProvider textMetricsProvider, SizeF availableSize, out bool success) {
