@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			// Any style other than YIsHeight, including a null style, falls through to the width
 			// funnel.
-			if ((series.Style as FunnelSeriesStyle).FunnelStyle == FunnelStyle.YIsHeight)
+			if ((series.Style is FunnelSeriesStyle) && (series.Style as FunnelSeriesStyle).FunnelStyle == FunnelStyle.YIsHeight)
 			{
 				this.DrawHeightFunnel(graphics, layer, center, width, height, series);
 				return;
@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// Converted to device units only after the loop, because the width formulas above need
 			// world units.
 			this.neckWidth *= scaleX;
-			this.neckHeight *= scaleY;
+			this.neckHeight = center.Y + (this.neckHeight * scaleY);
 			// Sorting happens before drawing so that a 3D subclass can paint its segments back to
 			// front.
 			this.SortSegments(segments, graphics);

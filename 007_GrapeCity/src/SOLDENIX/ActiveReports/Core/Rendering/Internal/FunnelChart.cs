@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		protected override void DrawSeries(Viewport3D viewport, Series2 layer, System.Drawing.PointF origin, float width,
 			float height, SeriesView series)
 		{
-			if (((series.Style as FunnelSeriesStyle).FunnelStyle == FunnelStyle.YIsHeight))
+			if ((series.Style is FunnelSeriesStyle) && ((series.Style as FunnelSeriesStyle).FunnelStyle == FunnelStyle.YIsHeight))
 			{
 				this.DrawFunnelByHeight(viewport, layer, origin, width, height, series);
 			}
