@@ -100,7 +100,7 @@ internal class PolymorphicJsonConverter<T> : JsonConverter<T>
         {
             // Parameters are matched by name ignoring case, then by the first parameter whose type
             // accepts the value; parameters left unmatched receive null.
-            var m = parameters.FindIndex(p => string.Equals(p.Name,value.Name,StringComparison.CurrentCultureIgnoreCase));
+            var m = parameters.FindIndex(p => string.Equals(p.Name,value.Name,StringComparison.OrdinalIgnoreCase));
             if (m == -1)
             {
                 m = parameters.FindIndex(p => p.ParameterType.IsInstanceOfType(value.Value));

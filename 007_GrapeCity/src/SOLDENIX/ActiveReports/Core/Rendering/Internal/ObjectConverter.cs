@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					// Members are matched to parameters by name ignoring case; failing that, the
 					// first parameter whose type accepts the value gets it, which may overwrite an
 					// earlier match.
-					var paramIndex = ctorParams.FindIndex(p => string.Equals(p.Name, v.Name, StringComparison.CurrentCultureIgnoreCase));
+					var paramIndex = ctorParams.FindIndex(p => string.Equals(p.Name, v.Name, StringComparison.OrdinalIgnoreCase));
 					if (paramIndex == -1)
 					{
 						paramIndex = ctorParams.FindIndex(p => p.ParameterType.IsInstanceOfType(v.Value));
