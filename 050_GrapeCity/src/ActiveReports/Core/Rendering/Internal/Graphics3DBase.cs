@@ -409,9 +409,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         internal void FillRect(Pen2 pen, ChartBackdrop backdrop, RectangleF bounds, bool isCentered)
         {
-            // This is the only fill that passes the pen and backdrop through without the colour
+            // Like the other fills, this passes the pen and backdrop through the colour
             // translator.
-            FillRectCore(pen, backdrop, bounds, isCentered);
+            FillRectCore(translator.Translate(pen, PreserveColor2), translator.Translate(backdrop, PreserveColor2), bounds, isCentered);
         }
 
         private IColorMapper translator = IdentityTranslator.Instance;

@@ -384,11 +384,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             DrawTextWithBackdrop(translator.Translate(font, PreserveColorOnTransform), location, text, pen, translator.Translate(backdrop, PreserveColorOnTransform));
         }
         /// <summary>
-        /// Unlike the other wrappers, pen and backdrop reach the drawing method untranslated.
+        /// Like the other wrappers, this passes pen and backdrop through the translator.
         /// </summary>
         internal void DrawBackdropRectangleTranslated(Pen2 pen, BackdropFill backdrop, RectangleF rectangle, bool flag)
         {
-            DrawBackdropRectangle(pen, backdrop, rectangle, flag);
+            DrawBackdropRectangle(translator.Translate(pen, PreserveColorOnTransform), translator.Translate(backdrop, PreserveColorOnTransform), rectangle, flag);
         }
         public Vector3d GetObserverPoint()
         {
