@@ -36,10 +36,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           sections[row] = region;
         }
 
+        if (reverseOrder) row += repeat.Cells.Sum(c => c.RowSpan);
         foreach (var r in reverseOrder ? repeat.Cells.Reverse() : repeat.Cells)
         {
+          if (reverseOrder) row -= r.RowSpan;
           CollectSections(r, sections, row, reverseOrder);
-          row += r.RowSpan;
+          if (!reverseOrder) row += r.RowSpan;
         }
       }
     }

@@ -29,12 +29,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					sections[row] = section;
 				}
+				// The reverse pass starts past the last child and steps back, so both passes key each
+				// child by the same cumulative row position.
+				if (reverse) row += container.Cells.Sum(c => c.RowSpan);
 				foreach (var element in reverse ? container.Cells.Reverse() : container.Cells)
 				{
+					if (reverse) row -= element.RowSpan;
 					CollectSections(element, sections, row, reverse);
 					// The row offset advances by each child's row span whatever the container's
 					// direction, so the keys are cumulative row positions.
-					row += element.RowSpan;
+					if (!reverse) row += element.RowSpan;
 				}
 			}
 		}
