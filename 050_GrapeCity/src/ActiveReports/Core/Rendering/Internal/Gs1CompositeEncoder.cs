@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     strIndex += 2;
                 }
 
-                if (!string.IsNullOrEmpty(LotNumber_AI))
+                if (!string.IsNullOrEmpty(LotNumber_AI) && string.IsNullOrEmpty(NoDate))
                 {
                     // Only the lot number's AI digits are skipped here. Its data goes to the
                     // general encoder starting at strIndex.

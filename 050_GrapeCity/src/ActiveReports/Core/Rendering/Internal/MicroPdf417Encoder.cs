@@ -175,7 +175,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				}
 
 				//If lot number specified, shift 2
-				if (!string.IsNullOrEmpty(lotNumberAI))
+				if (!string.IsNullOrEmpty(lotNumberAI) && string.IsNullOrEmpty(noDateAI))
 					index += 2;
 				else if (!string.IsNullOrEmpty(productAI) || !string.IsNullOrEmpty(expireAI))//Else insert a separator after the date
 					byte_value = BarcodeBase.EncodeSpecialCharacters(str.Insert(index, '\u2000'.ToString()), Encoding);

@@ -178,7 +178,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					AppendBits(3, 2);
 					position += 2;
 				}
-				if (!string.IsNullOrEmpty(lotNumber))
+				if (!string.IsNullOrEmpty(lotNumber) && string.IsNullOrEmpty(noDate))
 				{
 					position += 2;
 				}
