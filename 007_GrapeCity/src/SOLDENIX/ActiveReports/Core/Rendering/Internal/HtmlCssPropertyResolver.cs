@@ -97,7 +97,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 case "font-weight":
                 case "font-style":
                 case "text-decoration":
-                case "white-space":
                 case "background-image":
                     return base.GetPropertyCssValue(propertyName);
                 default:
