@@ -98,14 +98,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							// With no repeat option the icon is drawn once. Otherwise the
 							// GraphicalUtils helpers decide how many copies fit in the cell.
 							int rows = repeat.HasValue ? GraphicalUtils.GetNumberOfRows(repeat.Value, bounds.Height, imageSize.Height) : 1;
-							int columns = repeat.HasValue ? GraphicalUtils.GetNumberOfColumns(repeat.Value, bounds.Width, imageSize.Width) : 1;
+							int columns = repeat.HasValue ? GraphicalUtils.GetNumberOfColumns(repeat.Value, bounds.Width, imageSize.Height) : 1;
 							for (int i = 0; i < rows; i++)
 							{
 								for (int j = 0; j < columns; j++)
 								{
-									float x = (float)j * imageSize.Width;
+									float x = (float)j * imageSize.Height;
 									float y = (float)i * imageSize.Height;
-									// Each tile is offset by whole image sizes in icon space, then
+									// Each tile is offset by whole square frame sizes in icon space, then
 									// mapped by the cell transform. For a 360 by 360 icon, tile
 									// (row 1, column 2) starts at (720, 360).
 									canvas.Transform = new Matrix3x2(1f, 0f, 0f, 1f, x, y) * transform;

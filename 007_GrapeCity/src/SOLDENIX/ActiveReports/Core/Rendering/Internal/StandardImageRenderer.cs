@@ -117,12 +117,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							// Without a repeat option there is exactly one tile. With one,
 							// RenderHelpers2 decides how many tiles fit along each axis.
 							int numberOfRows = repeat.HasValue ? RenderHelpers2.GetNumberOfRows(repeat.Value, rect.Height, cell.Height) : 1;
-							int numberOfColumns = repeat.HasValue ? RenderHelpers2.GetNumberOfColumns(repeat.Value, rect.Width, cell.Width) : 1;
+							int numberOfColumns = repeat.HasValue ? RenderHelpers2.GetNumberOfColumns(repeat.Value, rect.Width, cell.Height) : 1;
 							for (int j = 0; j < numberOfRows; j++)
 							{
 								for (int i = 0; i < numberOfColumns; i++)
 								{
-									float x = i * cell.Width;
+									float x = i * cell.Height;
 									float y = j * cell.Height;
 
 									// The offset is in icon units, before scaling. Tile (2, 1) of
