@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			/// An empty or null name means the first dataset of the report. An unknown name, or an
 			/// IDataSet that is not a DataSet, gives null.
 			/// </summary>
-			public DataSet? FindDataSet(string? name) => string.IsNullOrEmpty(name) ? (DataSet?)_defaultDataSet :
+			public DataSet? FindDataSet(string? name) => string.IsNullOrEmpty(name) ? _defaultDataSet as DataSet :
 				(_dataSetMap.TryGetValue(name ?? string.Empty, out var ds) ? ds as DataSet : null);
 
 			/// <summary>
