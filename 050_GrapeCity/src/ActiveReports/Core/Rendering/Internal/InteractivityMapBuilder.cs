@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         RegionEx.CreateRegion(toggle == null
                             ? areaRect
                             : new RectangleF(imageRect.Right, areaRect.Top,
-                                areaRect.Width - imageRect.Right, areaRect.Height)), reportItem.Action, null)
+                                areaRect.Right - imageRect.Right, areaRect.Height)), reportItem.Action, null)
             };
 
             // Order of insertion is toggle, sorting, action; null slots are skipped.

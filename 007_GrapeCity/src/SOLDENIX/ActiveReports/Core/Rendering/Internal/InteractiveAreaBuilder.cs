@@ -50,7 +50,7 @@ internal static class InteractiveAreaBuilder
 		{
 			nextArea,
 			sortingArea,
-			reportItem.Action.IsActionEmpty() ? null : InteractiveArea.CreateAction(RegionEx.CreateRegion(nextArea != null ? new RectangleF(nextAreaBounds.Right, value.Top, value.Width - nextAreaBounds.Right, value.Height) : value), reportItem.Action, null)
+			reportItem.Action.IsActionEmpty() ? null : InteractiveArea.CreateAction(RegionEx.CreateRegion(nextArea != null ? new RectangleF(nextAreaBounds.Right, value.Top, value.Right - nextAreaBounds.Right, value.Height) : value), reportItem.Action, null)
 		}.Where((InteractiveArea a) => a != null).ToArray();
 		// Nothing is added when the item has no toggle, sort or action.
 		if (redefinedAreas.Length == 0)
