@@ -35,14 +35,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			_bookletPagesCount = count;
 		}
 
-		private void AddBookmarkLink(string link, int pageNumber, RectangleF area, Matrix3x2 transform)
+		private void AddBookmarkLink(string link, int pageNumber, int logicalPageNumber, RectangleF area, Matrix3x2 transform)
 		{
 			if (string.IsNullOrEmpty(link))
 				return;
 			// Only the first transform seen for a page is kept; RenderBookmarks applies it to
-			// every bookmark destination on that page.
-			if (!_pageTransforms.ContainsKey(pageNumber))
-				_pageTransforms.Add(pageNumber, transform);
+			// every bookmark destination on that page. It is keyed by the logical page number,
+			// before mapping, as RenderBookmarks looks it up by the metadata's logical page.
+			if (!_pageTransforms.ContainsKey(logicalPageNumber))
+				_pageTransforms.Add(logicalPageNumber, transform);
 			// One link may appear in several places, so each source location is kept and each gets
 			// its own bookmark.
 			if (!_bookmarkTargets.TryGetValue(link, out var list))
@@ -91,6 +92,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			// The booklet page count must be set before actions arrive, since it feeds the page
 			// mapping; a result of zero or less means the page is not emitted.
+			var logicalPageNumber = pageNumber;
 			pageNumber = GetActualPageNumber(pageNumber);
 			if (pageNumber <= 0)
 				return false;
@@ -103,7 +105,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			switch (action)
 			{
 				case BookmarkLinkAction book:
-					AddBookmarkLink(book.Link, pageNumber, bounds, transform);
+					AddBookmarkLink(book.Link, pageNumber, logicalPageNumber, bounds, transform);
 					break;
 				case HyperLinkAction url:
 					AddHyperLink(url.Link, pageNumber, bounds);
@@ -165,9 +167,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					var entry = bookmarks[target.Key];
 					if (entry != null)
 					{
-						// The untranslated page number is kept on purpose: transforms are keyed by
-						// the page number as passed in to AddAction, which is after mapping, so
-						// lookups only match when the mapping leaves the number unchanged.
+						// Transforms are keyed by the logical page number, before mapping, so the
+						// lookup uses the metadata's logical page number.
 						var pageNumber = entry.LayoutArea.Page.PageNumber;
 						var actualPageNumber = GetActualPageNumber(pageNumber);
 						if (actualPageNumber <= 0)
