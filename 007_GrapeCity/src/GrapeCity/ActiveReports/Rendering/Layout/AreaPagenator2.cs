@@ -148,7 +148,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
         public static float GetDefaultRoundingForArea(this ILayoutArea area)
         {
             var shape = area.ContentRange.Owner as IShape;
-            return shape == null ? 0f : shape.RoundingRadius.Default.ToTwips();
+            return shape == null || shape.RoundingRadius == null ? 0f : shape.RoundingRadius.Default.ToTwips();
         }
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             // Only shapes carry rounding; every other owner gets a radius of zero.
             var rectangle = (area.ContentRange.Owner as IShape);
-            if (rectangle == null)
+            if (rectangle == null || rectangle.RoundingRadius == null)
             {
                 return 0;
             }
