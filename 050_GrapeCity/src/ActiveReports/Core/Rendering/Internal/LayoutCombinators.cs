@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
 using System;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using static GrapeCity.ActiveReports.Core.Rendering.Internal.SliceResults;
 
@@ -76,10 +77,11 @@ internal static class LayoutCombinators
                     var lastProcessed = curr;
 
                     // if we have space then just take result
-                    for (; parallelResults != null && parallelResults.Head.IsCompleted && stackHeight + parallelResults.Head.Size <= offset; parallelResults = ~parallelResults)
+                    for (; parallelResults != null && parallelResults.Head.IsCompleted && !parallelResults.Head.IsPageBreakAfter && stackHeight + parallelResults.Head.Size <= offset; parallelResults = ~parallelResults)
                     {
                         processed = parallelResults.Head | processed;
                         stackHeight += parallelResults.Head.Size;
+                        endSection = combine(parallelResults.Head.EndSection);
 
                         // processed the layout from tail, moving pointer
                         lastProcessed = curr;
@@ -242,6 +244,7 @@ internal static class LayoutCombinators
     {
         var results = new T1[data.Length];
         var waitHandles = new ManualResetEvent[data.Length];
+        Exception error = null;
 
         for (var i = 0; i < data.Length; i++)
         {
@@ -256,10 +259,14 @@ internal static class LayoutCombinators
                 {
                     results[index] = map(data[index]);
                 }
+                catch (Exception ex)
+                {
+                    Interlocked.CompareExchange(ref error, ex, null);
+                }
                 finally
                 {
-                    // The handle is set in finally so WaitAll still returns when map throws; that
-                    // element's slot is then left at default.
+                    // The handle is set in finally so WaitAll still returns when map throws; the
+                    // exception is kept and thrown again after WaitAll.
                     currentHandle.Set();
                 }
             }
@@ -270,6 +277,11 @@ internal static class LayoutCombinators
         // WaitHandle.WaitAll accepts at most 64 handles, so data with more than 64 elements makes
         // this call throw.
         WaitHandle.WaitAll(waitHandles);
+
+        if (error != null)
+        {
+            ExceptionDispatchInfo.Capture(error).Throw();
+        }
 
         return results;
     }
@@ -603,6 +615,11 @@ internal static class LayoutCombinators
                     : SliceResults.PageBreakAfter(result.Size, makeResult(result), result.EndSection);
             }
 
+            if (result.IsPageBreak)
+            {
+                return PageBreak(KeepTogether(result.Tail, pageSize, makeResult), result.EndSection);
+            }
+
             if (pageSize > 0 && !result.IsPageBreak)
             {
                 // It splits in place when space is already more than a whole page, or when even a
@@ -799,7 +816,8 @@ internal static class LayoutCombinators
             {
                 throw new ArgumentNullException(nameof(body));
             }
-            // Without a body the header and footer are simply stacked.
+            // Without a body the header and footer are simply stacked; without a header too, the
+            // footer comes to combine in the header slot, where TableLayoutBuilder expects it.
             return StackPair(header, footer, 1, combineB);
         }
 
@@ -1076,13 +1094,13 @@ internal static class LayoutCombinators
 
             // The counter goes back to 0 after a page that is finished with attempts at 1 or less;
             // otherwise it keeps counting. & is used here as a non-short-circuit logical and.
-            attempts = attempts <= 1 & isPageFinished ? 0 : attempts + 1;
+            var nextAttempts = attempts <= 1 & isPageFinished ? 0 : attempts + 1;
 
             if (!(hr.IsCompleted) || !br.IsCompleted)
             {
                 // A header that is finished comes back on the next page only while attempts is 0;
                 // otherwise the tail repeats without it.
-                var tail = Repeat(hr.Tail ?? (attempts == 0 ? header : null), br.Tail ?? body, makeResult, takeAllSpace, attempts, true);
+                var tail = Repeat(hr.Tail ?? (nextAttempts == 0 ? header : null), br.Tail ?? body, makeResult, takeAllSpace, nextAttempts, true);
 
                 return Split(accumulatedSize, resultc, tail, endSection);
             }
@@ -1384,6 +1402,11 @@ internal static class LayoutCombinators
             while (hr.IsPageBreak)
             {
                 hr = hr.Tail(offset);
+            }
+
+            if (hr.IsFailed)
+            {
+                return Fail<TR>();
             }
 
             var sizeH = hr.Size;

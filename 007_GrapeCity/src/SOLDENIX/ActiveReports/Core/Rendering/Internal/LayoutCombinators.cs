@@ -199,6 +199,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			var results = new T1[data.Length];
 			var handles = new System.Threading.ManualResetEvent[data.Length];
+			Exception error = null;
 
 			for (var i = 0; i < data.Length; i++)
 			{
@@ -210,15 +211,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				Action wrappedAction = () =>
 				{
 					// The handle is set in finally, so a throwing map still releases WaitAll. The
-					// exception itself is not passed back to the caller, and that slot keeps its
-					// default value.
+					// exception is kept and thrown again to the caller after WaitAll.
 					try { results[index] = map(data[index]); }
+					catch (Exception ex) { System.Threading.Interlocked.CompareExchange(ref error, ex, null); }
 					finally { currentHandle.Set(); }
 				};
 				System.Threading.ThreadPool.QueueUserWorkItem(state => wrappedAction());
 			}
 			// WaitHandle.WaitAll accepts at most 64 handles, so data must not be longer than that.
 			System.Threading.WaitHandle.WaitAll(handles);
+			if (error != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
 			return results;
 		}
 		#endregion Multivariate  utilities
@@ -502,6 +505,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						? SectionResults.PageBreakAfter(intact.Size, makeResult(intact), intact.EndSection)
 						: SectionResults.Complete(intact.Size, makeResult(intact), intact.EndSection);
 				}
+
+				// Content that starts with a page break goes on after it with its tail, still kept
+				// together.
+				if (intact.IsPageBreak)
+					return SectionResults.PageBreak(KeepTogether(intact.Tail, pageSize, makeResult), intact.EndSection);
 
 				if (pageSize > 0 && !intact.IsPageBreak)
 				{
@@ -887,14 +895,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				var bodyComplete = hStatus.IsCompleted && !pageBreakAfter;
 				// attempts is reset to 0 only after a complete header and body. Otherwise it
 				// counts up, and the continuation repeats the header only when attempts is 0.
-				attempts = attempts > 1 | !bodyComplete ? attempts + 1 : 0;
+				var nextAttempts = attempts > 1 | !bodyComplete ? attempts + 1 : 0;
 				if (!(hStatus.IsCompleted && b_allowedSize.IsCompleted))
 					return SectionResults.Split
 						(accumulatedSize, resultSlot,
 							 Repeat(
-								 hStatus.Tail ?? (attempts == 0 ? header : null),
+								 hStatus.Tail ?? (nextAttempts == 0 ? header : null),
 								 b_allowedSize.Tail ?? body,
-								 makeResult, takeAllSpace, attempts, true),  // Achtung, null header is possible to return!
+								 makeResult, takeAllSpace, nextAttempts, true),  // Achtung, null header is possible to return!
 							 accEndSection);
 				if (!b_allowedSize.IsPageBreakAfter)
 					return SectionResults.Complete(accumulatedSize, resultSlot, accEndSection);
