@@ -1191,12 +1191,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							borderSpacing = column.RightOffset + column.GapAfter;
 						}
 
-						// Width was already set to include borderSpacing, so the amount taken off
-						// here is measured against the new width.
+						// The amount taken off here is measured against the width before it is
+						// raised to the maximum.
 						if (column.MaxWidthValue - column.Width <= extra)
 						{
-							column.Width = column.MaxWidthValue + borderSpacing;
 							extra -= column.MaxWidthValue - column.Width;
+							column.Width = column.MaxWidthValue + borderSpacing;
 						}
 						else
 						{
@@ -1703,7 +1703,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					return BreakType.None;
 				}
 
-				// A box that starts before the page bottom is reset and reported as a soft break.
+				// A box that starts below the page bottom is reset and reported as a soft break
+				// (this FloatComparer's IsGreaterOrEqual(a, b) tests a <= b).
 				if (!FloatComparer.IsGreaterOrEqual(location.Y, -dirtyAnchor.Y + availableSize.Height))
 				{
 					range.Status = BoxLayoutStatus.None;
@@ -1724,7 +1725,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				orphans = box.OrphanMinimum;
 				widows = box.WidowMinimum;
 				// avoidBreaking starts false, so this stays false and the avoid branches never
-				// run.
+				// run: page-break-inside is avoid by default, so honouring it would keep every box
+				// from splitting.
 				avoidBreaking = avoidBreaking && box.PageBreakInside == PageBreak.Avoid;
 			}
 
@@ -1982,7 +1984,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					float horzStart = range.HorizontalStart;
 					float horzEnd = range.HorizontalWidth;
 					// Content wider than the slice end means another horizontal slice is still
-					// needed.
+					// needed (this FloatComparer's IsLess(a, b) tests a > b).
 					if (FloatComparer.IsLess((fullSize.Width - (horzStart + horzEnd)), 0))
 					{
 						// we have to do another horizontal range
