@@ -165,9 +165,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 int i;
                 for (i = 0; i < 1; i++)
                 {
-                    // This assumes the marker has a backdrop; a marker with only a line would
-                    // throw here.
-                    marker.Backdrop.NeedsRefresh = false;
+                    // A marker with only a line has no backdrop to hold.
+                    if (marker.Backdrop != null)
+                        marker.Backdrop.NeedsRefresh = false;
                     marker.Draw(device, point, null, null);
                     point.X += markerSize.Width / 2;
                 }
