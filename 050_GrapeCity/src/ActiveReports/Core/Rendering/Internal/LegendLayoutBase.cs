@@ -90,7 +90,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // fitting.
                 row.IsHidden = layoutDone;
                 if (layoutDone)
+                {
+                    isFit = false;
                     continue;
+                }
                 var x1 = startX;
                 var y1 = startY;
                 var h = row.MeasuredSize.Height;
@@ -118,7 +121,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     col = layout.Columns[++colIndex];
                 else
                 {
-                    isFit = false;
                     layoutDone = true;
                 }
             }

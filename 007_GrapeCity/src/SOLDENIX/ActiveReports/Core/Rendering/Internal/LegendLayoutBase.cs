@@ -95,6 +95,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// Once every column is full, the remaining rows are hidden and the layout is
 				// reported as not fitting.
 				row.IsHidden = isOverflow;
+				if (isOverflow)
+				{
+					isFit = false;
+				}
 				if (!isOverflow)
 				{
 					float cellX = x;
@@ -126,7 +130,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						}
 						else
 						{
-							isFit = false;
 							isOverflow = true;
 						}
 					}
