@@ -256,6 +256,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     boxBase.Location = new PointF(boxBase.Location.X, boxBase.Location.Y + resizeHeight);
                 }
+                y += resizeHeight;
             }
 
             if (m_layoutBounds.Height > boxHeight && valign_middle)
@@ -447,7 +448,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // 1.1 times the font size, so 16px becomes 240 twips and a 264 twip line.
             float fontSizeTw = ElementFontSize(style,node,selectors) * 1440 / 96; // pixels to twips
             var lineHeightValue = style.GetPropertyCssValue("line-height");
-            if (lineHeightValue.CssText == "normal" || !(lineHeightValue is CssPrimitiveValue lineLength))
+            if (lineHeightValue?.CssText == "normal" || !(lineHeightValue is CssPrimitiveValue lineLength))
                 return fontSizeTw * 1.1f;
             if (lineLength.PrimitiveType == CssPrimitiveType.Percentage)
             {
