@@ -14,9 +14,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		protected override void DrawLinePath(Graphics3DBase device, List<PointF> points, ChartSeries2 view)
 		{
 			GraphicStyle lineSeriesStyle = view.Style as GraphicStyle;
-			// This skips drawing when BorderLine.Weight is 0, even though Line is the pen that
+			// This skips drawing when Line.Weight is 0, since Line is the pen that
 			// does the drawing.
-			if (lineSeriesStyle == null || lineSeriesStyle.Line == null || points.Count < 2 || lineSeriesStyle.BorderLine.Weight == 0f)
+			if (lineSeriesStyle == null || lineSeriesStyle.Line == null || points.Count < 2 || lineSeriesStyle.Line.Weight == 0f)
 			{
 				return;
 			}
