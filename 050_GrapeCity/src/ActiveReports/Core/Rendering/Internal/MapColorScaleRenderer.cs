@@ -227,7 +227,7 @@ internal sealed class MapColorScaleRenderer : IMapComponent
             elements.Select(element => element.Middle) : GetBoundaryValues(elements);
 
         // Dropping the first and last values must happen before stepping, so the interval counts
-        // from the first inner value; Render offsets the first tick by one step to match.
+        // from the first inner value; Render offsets the first tick by one band to match.
         if (colorScale.HideEndLabels)
             values = GetInnerItems(values);
 
@@ -397,7 +397,7 @@ internal sealed class MapColorScaleRenderer : IMapComponent
                 intervalWidth * scale.LabelInterval : intervalWidth;
 
             if (scale.HideEndLabels)
-                firstTickX += tickStep;
+                firstTickX += intervalWidth;
 
             string[] labels = GetLabels();
             // Each label is given the full step as its width, so adjacent labels on one side do

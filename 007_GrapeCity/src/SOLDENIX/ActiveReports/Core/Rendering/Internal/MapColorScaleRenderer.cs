@@ -375,11 +375,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// The spacing must follow the same LabelInterval stepping that GetLabels applies,
 				// or the labels drift away from their boundaries.
 				float labelStep = ((scale.LabelInterval <= 1) ? step : (step * (float)scale.LabelInterval));
-				// The first label is shifted one label step so it lines up with the second
+				// The first label is shifted one band so it lines up with the second
 				// boundary, matching the trimmed label list.
 				if (scale.HideEndLabels)
 				{
-					labelLocationX += labelStep;
+					labelLocationX += step;
 				}
 				string[] labels = GetLabels();
 				DrawLabels(canvas, scale, labelLocationX, top, bottom, gradientPad, labelStep, labelStep, labels, pen);
