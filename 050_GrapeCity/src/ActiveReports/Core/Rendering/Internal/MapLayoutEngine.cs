@@ -533,13 +533,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         var rect = CreateLayoutRectangle(CreateLayoutItem(item, bounds, boundaries));
 
         if (IsTopOrBottom(item.Position))
-          topSpace = Math.Max(topSpace, rect.Top + rect.Height);
+          topSpace = Math.Max(topSpace, rect.Top + rect.Height - boundaries.Top);
 
         if (IsBottomOrTop(item.Position))
           bottomSpace = Math.Max(bottomSpace, boundaries.Top + boundaries.Height - rect.Top);
 
         if (IsLeftOrRight(item.Position))
-          leftSpace = Math.Max(leftSpace, rect.Left + rect.Width);
+          leftSpace = Math.Max(leftSpace, rect.Left + rect.Width - boundaries.Left);
 
         if (IsRightOrLeft(item.Position))
           rightSpace = Math.Max(rightSpace, boundaries.Left + boundaries.Width - rect.Left);

@@ -884,7 +884,7 @@ Func<MapPosition, bool> sameSide)
                 var rect = FindFreePosition(CreateCandidate(item, bounds, area));
                 if (IsTop(item.Position))
                 {
-                    top = Math.Max(top, rect.Top + rect.Height);
+                    top = Math.Max(top, rect.Top + rect.Height - area.Top);
                 }
                 if (IsBottom(item.Position))
                 {
@@ -892,7 +892,7 @@ Func<MapPosition, bool> sameSide)
                 }
                 if (IsLeft(item.Position))
                 {
-                    left = Math.Max(left, rect.Left + rect.Width);
+                    left = Math.Max(left, rect.Left + rect.Width - area.Left);
                 }
                 if (IsRight(item.Position))
                 {
