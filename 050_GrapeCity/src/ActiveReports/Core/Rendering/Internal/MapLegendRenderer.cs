@@ -621,7 +621,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 get
                 {
                     var extended = _innerStyle as IStyleExtended;
-                    return extended != null
+                    return extended != null && FontSize.Equals(_innerStyle.FontSize)
                         ? extended.FontInfo
                         : new FontInfo(FontFamily, FontSize.ToPoints(), FontStyle, FontWeight, TextDecoration);
                 }

@@ -404,7 +404,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 get
                 {
                     var extended = _style as IStyleExtended;
-                    return extended != null ? extended.FontInfo : new FontInfo(FontFamily, FontSize.ToPoints(), FontStyle, FontWeight, TextDecoration);
+                    return extended != null && FontSize == _style.FontSize ? extended.FontInfo : new FontInfo(FontFamily, FontSize.ToPoints(), FontStyle, FontWeight, TextDecoration);
                 }
             }
 
