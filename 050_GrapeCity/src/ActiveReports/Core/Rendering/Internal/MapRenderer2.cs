@@ -108,11 +108,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					for (var value = System.Math.Ceiling(lowerLimit / interval) * interval; value.LesserEqual(upperLimit); value += interval)
 						values.Add(value);
 				}
-				else if (upperLimit.LesserThan(0))
+				else if (upperLimit.LesserEqual(0))
 				{
-					// Limits entirely below zero walk down from the highest multiple not above the
-					// upper limit. A range whose upper limit is exactly zero matches none of the
-					// branches and yields no lines.
+					// Limits entirely at or below zero walk down from the highest multiple not above
+					// the upper limit.
 					for (var value = System.Math.Floor(upperLimit / interval) * interval; value.GreaterEqual(lowerLimit); value -= interval)
 						values.Add(value);
 				}
@@ -617,9 +616,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					try
 					{
 						var tileProvider = m_tileProviderFactory.CreateProvider(tileLayer);
-						// Zoom is read from MapView here without a null check, unlike Render,
-						// which tolerates a null view.
-						MapTileRenderer.Render(device, this, tileLayer, tileProvider, CanvasViewRect, MapViewport.MapLimits, MapViewport.MapView.Zoom);
+						// Zoom is the value Render took from MapView, or the default when there is
+						// no view.
+						MapTileRenderer.Render(device, this, tileLayer, tileProvider, CanvasViewRect, MapViewport.MapLimits, Zoom);
 						if (!string.IsNullOrEmpty(tileProvider.Copyright))
 							m_tileCopyrights.Add(tileProvider.Copyright);
 					}
@@ -667,7 +666,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// color is not transparent. A NaN interval passes this check, and the interval is then
 			// computed from the limits.
 			Func<IMapGridLines, bool> isVisible = gridLines => !gridLines.Hidden &&
-															Math.Abs(gridLines.Interval) >= float.Epsilon &&
+															(double.IsNaN(gridLines.Interval) || Math.Abs(gridLines.Interval) >= float.Epsilon) &&
 															!(gridLines.Style.Color.ToColor().IsTransparent());
 			var meridiansVisible = isVisible(MapViewport.MapMeridians);
 			var parallelsVisible = isVisible(MapViewport.MapParallels);

@@ -403,7 +403,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           try
           {
             IMapTileProviderInternal tileProvider = this.tileProviderFactory.CreateProvider(tileLayer);
-            MapTileRenderer.Render(device, this, tileLayer, tileProvider, this.CanvasViewRect, this.viewport.MapLimits, this.viewport.MapView.Zoom);
+            MapTileRenderer.Render(device, this, tileLayer, tileProvider, this.CanvasViewRect, this.viewport.MapLimits, this.viewport.MapView?.Zoom ?? this.Zoom);
             if (!string.IsNullOrEmpty(tileProvider.Copyright))
               this.tileCopyrights.Add(tileProvider.Copyright);
           }
@@ -882,8 +882,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       {
         List<double> positions = new List<double>();
         // When the range crosses zero, stepping starts at 0, so a line always sits at 0. The
-        // result is sorted. Example: step 30 over -100..100 gives -90, -60, -30, 0, 30, 60, 90. A
-        // max of exactly 0 produces no positions.
+        // result is sorted. Example: step 30 over -100..100 gives -90, -60, -30, 0, 30, 60, 90.
         if (DoubleExtensions.LesserThan(min, 0.0) && DoubleExtensions.GreaterThan(max, 0.0))
         {
           for (double position = 0.0; DoubleExtensions.LesserEqual(position, max); position += step)
@@ -896,7 +895,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           for (double position = Math.Ceiling(min / step) * step; DoubleExtensions.LesserEqual(position, max); position += step)
             positions.Add(position);
         }
-        else if (DoubleExtensions.LesserThan(max, 0.0))
+        else if (DoubleExtensions.LesserEqual(max, 0.0))
         {
           for (double position = Math.Floor(max / step) * step; DoubleExtensions.GreaterEqual(position, min); position -= step)
             positions.Add(position);
