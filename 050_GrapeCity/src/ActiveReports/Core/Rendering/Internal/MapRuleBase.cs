@@ -303,7 +303,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						// N boundaries enclose N - 1 buckets, so one value is requested per gap;
 						// for example boundaries 0, 10, 20, 30 give three buckets [0,10), [10,20)
 						// and [20,30].
-						return CreateBoundaryRanges(boundaries, rule.CreateBucketValues(boundaries.Count - 1).ToItemCollection());
+						return CreateBoundaryRanges(boundaries, rule.CreateBucketValues(Math.Max(1, boundaries.Count - 1)).ToItemCollection());
 					}
 					IItemCollection<MapBucketRange> buckets = rule.Buckets;
 					// A custom distribution with no buckets defined gives no ranges.
@@ -321,7 +321,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						// A single boundary means all data collapsed to one value, so a closed
 						// range of zero width is produced and still catches that value.
-						yield return RangeBoundary<T0>.Create(boundaries[0], boundaries[0], true, true, values[0]);
+						yield return RangeBoundary<T0>.Create(boundaries[0], boundaries[0], true, true, values.Count > 0 ? values[0] : default(T0));
 					}
 					else if (count > 1)
 					{

@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             itemCollection = DistributionGrouping.Group(series.Cast<IConvertible>().Select<IConvertible, double>((Func<IConvertible, double>) (t => t.ToDouble(CultureInfo.InvariantCulture))), owner.BucketCount, owner.StartValue, owner.EndValue, owner.DistributionType).ToItemCollection<double>();
             // Group returns border values, so N borders make N-1 ranges and N-1 produced values;
             // for example borders 0, 10, 20, 30 give three ranges. No borders gives no ranges.
-            return itemCollection.Count <= 0 ? Enumerable.Empty<ValueRange<T>>() : MapRuleBase<T>.RangeProvider2.BucketRangeProvider.GetRanges(itemCollection, owner.ProduceValues(itemCollection.Count - 1).ToItemCollection<T>());
+            return itemCollection.Count <= 0 ? Enumerable.Empty<ValueRange<T>>() : MapRuleBase<T>.RangeProvider2.BucketRangeProvider.GetRanges(itemCollection, owner.ProduceValues(Math.Max(1, itemCollection.Count - 1)).ToItemCollection<T>());
           }
           IItemCollection<MapRuleBase<T>.BucketBounds> buckets = owner.Buckets;
           // Custom buckets need one value each, since every bucket is its own range.
@@ -189,7 +189,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           // A single border still yields one closed range [v, v] so a constant series is coloured.
           if (borders == 1)
           {
-            yield return ValueRange<T>.Create(values[0], values[0], true, true, colors[0]);
+            yield return ValueRange<T>.Create(values[0], values[0], true, true, colors.Count > 0 ? colors[0] : default (T));
           }
           else
           {
