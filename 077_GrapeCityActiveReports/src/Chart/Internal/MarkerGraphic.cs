@@ -125,11 +125,13 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 							0, 6.2831855f, false);
 					break;
 				case SeriesMarker.MarkerType.Point:
-					// Point reads LineStyle.Color, so Point markers require a line style.
-					device.FillSector(null, new Backdrop(this.LineStyle.Color), Position,
-							0, 0,
-							halfsize, halfsize,
-							0, 6.2831855f, true);
+					// Point reads LineStyle.Color, so a Point marker without a line style draws nothing.
+					if(LineStyle != null) {
+						device.FillSector(null, new Backdrop(this.LineStyle.Color), Position,
+								0, 0,
+								halfsize, halfsize,
+								0, 6.2831855f, true);
+					}
 					break;
 
 			}

@@ -121,7 +121,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 case Marker2.MarkerType.Point:
                     // Point markers are filled with the line colour, so a Point marker needs a
                     // line style.
-                    context.FillCone(null, new ChartBackdrop(LineStyle.Color), Position, 0, 0, r, r, 0, (float)(Math.PI * 2), true);
+                    if (lineStyle != null)
+                        context.FillCone(null, new ChartBackdrop(LineStyle.Color), Position, 0, 0, r, r, 0, (float)(Math.PI * 2), true);
                     break;
 
                 case Marker2.MarkerType.Cross:

@@ -342,18 +342,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				break;
 
 			  case ChartMarker.MarkerType.Point:
-				// draw filled ellipse with the line color
+				// draw filled ellipse with the line color, which needs a line style
 
-				context.FillSectorBackdrop(null,
-					new BackdropFill(LineStyle.Color),
-					Position, 
-					0.0f, 
-					0.0f, 
-					fHalfSize, 
-					fHalfSize, 
-					0.0F, 
-					2F * (float)Math.PI, 
-					true);				
+				if (LineStyle != null)
+					context.FillSectorBackdrop(null,
+						new BackdropFill(LineStyle.Color),
+						Position, 
+						0.0f, 
+						0.0f, 
+						fHalfSize, 
+						fHalfSize, 
+						0.0F, 
+						2F * (float)Math.PI, 
+						true);				
 				break;
 			}
 
