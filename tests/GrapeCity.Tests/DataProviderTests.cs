@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
+using GrapeCity.ActiveReports.Core.DataProviders.Excel;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.BI.Data.DataProviders.Json;
 using Xunit;
@@ -123,6 +124,30 @@ namespace GrapeCity.Tests
                 command.CommandText = "$[*]";
                 using (var reader = command.ExecuteReader())
                     Assert.True(((System.Data.Common.DbDataReader)reader).HasRows);
+            }
+        }
+
+        [Fact]
+        public void ExcelReaderOverASheetWithRowsSaysItHasRows()
+        {
+            var book = new NPOI.XSSF.UserModel.XSSFWorkbook();
+            var sheet = book.CreateSheet("Cars");
+            sheet.CreateRow(0).CreateCell(0).SetCellValue("Make");
+            sheet.CreateRow(1).CreateCell(0).SetCellValue("Car1");
+            var file = new MemoryStream();
+            book.Write(file);
+            using (var connection = new ExcelConnection { ConnectionString = "DataSource=cars.xlsx", ResourceLocator = name => new MemoryStream(file.ToArray()) })
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "From Sheet \"Cars\" FirstRowIsHeader";
+                using (var reader = command.ExecuteReader())
+                {
+                    Assert.True(reader.HasRows);
+                    Assert.True(reader.Read());
+                    Assert.Equal("Car1", reader.GetValue(0));
+                    Assert.False(reader.Read());
+                }
             }
         }
 
