@@ -151,6 +151,15 @@ namespace GrapeCity.Tests
             }
         }
 
+        [Fact]
+        public void ExcelConnectionStringKeepsAnEqualsSignInAValue()
+        {
+            var builder = ExcelConnectionStringBuilder.FromString("DataSource=C:\\data\\a=b.xlsx;Key=abc==");
+
+            Assert.Equal("C:\\data\\a=b.xlsx", builder.DataSource);
+            Assert.Equal("abc==", builder.LicenseKey);
+        }
+
         private const string Orders = "{\"orders\":[" +
             "{\"id\":1,\"name\":\"a;}\",\"items\":[{\"q\":1},{\"q\":2}]}," +
             "{\"id\":2,\"name\":\"b\",\"items\":[]}," +
