@@ -187,6 +187,27 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void Docx_WritesTheNoRowsTextOfAnEmptyListGridThatGrowsUp()
+        {
+            // A list of two rows growing up over the cars, processed with no cars: its no-rows text stands in its place.
+            XNamespace rdl = "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition";
+            var definition = XDocument.Load(Path.Combine(DataFolder, "pages.rdlx"));
+            definition.Root.Element(rdl + "Body").Element(rdl + "ReportItems").Add(new XElement(rdl + "List", new XAttribute("Name", "Grid"),
+                new XElement(rdl + "DataSetName", "CarList"), new XElement(rdl + "NoRows", "No cars"), new XElement(rdl + "RowsOrColumnsCount", "2"),
+                new XElement(rdl + "GrowDirection", "Up"), new XElement(rdl + "Top", "0.5in"), new XElement(rdl + "Width", "3in"), new XElement(rdl + "Height", "0.5in"),
+                new XElement(rdl + "ReportItems", new XElement(rdl + "Textbox", new XAttribute("Name", "MakeItem"), new XElement(rdl + "Value", "=Fields!Make.Value"),
+                    new XElement(rdl + "Width", "1in"), new XElement(rdl + "Height", "0.25in")))));
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pageword-" + Guid.NewGuid().ToString("N"))).FullName;
+            var path = Path.Combine(folder, "grid.rdlx");
+            definition.Save(path);
+
+            using (var stream = Export(Process(path, 0), new NameValueCollection { ["FileFormat"] = "OOXML" }, out _))
+            using (var document = WordprocessingDocument.Open(stream, false))
+                Assert.Contains(document.MainDocumentPart.Document.Body.Descendants<TableCell>(), c => c.InnerText == "No cars");
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void Docx_IsEncryptedWithTheSettingsPassword()
         {
             using (var stream = Export(Process(2), new NameValueCollection { ["FileFormat"] = "OOXML", ["Password"] = "secret" }, out _))
