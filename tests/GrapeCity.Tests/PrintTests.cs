@@ -344,5 +344,19 @@ namespace GrapeCity.Tests
                 System.Threading.SynchronizationContext.SetSynchronizationContext(saved);
             }
         });
+
+        /// <summary>Margins converted to the GDI margins and back keep each side (both take left, right, top, bottom).</summary>
+        [Fact]
+        public void MarginsKeepEachSideThroughTheGdiMargins()
+        {
+            var conversions = Library.GetType("GrapeCity.ActiveReports.Win.Internal.PrinterConversions", true);
+            var toGdi = conversions.GetMethod("ToGdi", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(GrapeCity.ActiveReports.Printing.Margins) }, null);
+            var toCommon = conversions.GetMethod("ToCommon", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(System.Drawing.Printing.Margins) }, null);
+
+            var gdi = (System.Drawing.Printing.Margins)toGdi.Invoke(null, new object[] { new GrapeCity.ActiveReports.Printing.Margins(10, 20, 30, 40) });
+            Assert.Equal(new[] { 10, 20, 30, 40 }, new[] { gdi.Left, gdi.Right, gdi.Top, gdi.Bottom });
+            var common = (GrapeCity.ActiveReports.Printing.Margins)toCommon.Invoke(null, new object[] { new System.Drawing.Printing.Margins(10, 20, 30, 40) });
+            Assert.Equal(new[] { 10, 20, 30, 40 }, new[] { common.Left, common.Right, common.Top, common.Bottom });
+        }
     }
 }
