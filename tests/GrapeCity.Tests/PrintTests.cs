@@ -358,5 +358,17 @@ namespace GrapeCity.Tests
             var common = (GrapeCity.ActiveReports.Printing.Margins)toCommon.Invoke(null, new object[] { new System.Drawing.Printing.Margins(10, 20, 30, 40) });
             Assert.Equal(new[] { 10, 20, 30, 40 }, new[] { common.Left, common.Right, common.Top, common.Bottom });
         }
+
+        /// <summary>A printer that is not available gives the portrait Letter size, 8.5 by 11 inches.</summary>
+        [Fact]
+        public void AnUnavailablePrintersPaperIsPortraitLetter()
+        {
+            var document = new System.Drawing.Printing.PrintDocument();
+            document.PrinterSettings.PrinterName = "";
+            var provider = Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Win.Internal.PrintDocumentPaperSizeProvider", true), document);
+
+            Assert.Equal(8.5f, (float)provider.GetType().GetProperty("PaperWidth").GetValue(provider));
+            Assert.Equal(11f, (float)provider.GetType().GetProperty("PaperHeight").GetValue(provider));
+        }
     }
 }
