@@ -370,5 +370,18 @@ namespace GrapeCity.Tests
             Assert.Equal(8.5f, (float)provider.GetType().GetProperty("PaperWidth").GetValue(provider));
             Assert.Equal(11f, (float)provider.GetType().GetProperty("PaperHeight").GetValue(provider));
         }
+
+        /// <summary>Character wrap with no height bound (0) measures the whole text, as with an unlimited height.</summary>
+        [Fact]
+        public void CharWrapWithoutAHeightBoundMeasuresEveryLine()
+        {
+            var metrics = GrapeCity.ActiveReports.Win.Services.RTextMetricsFactory.Instance.CreateMetricsProvider();
+            var format = new GrapeCity.ActiveReports.Drawing.StringFormatEx { WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode.CharWrap };
+            var size = metrics.MeasureString(new GrapeCity.ActiveReports.Drawing.FontInfo("DejaVu Sans", 10), "First\nSecond", format, 5 * 1440, 0);
+            (metrics as IDisposable)?.Dispose();
+
+            Assert.Equal("First\nSecond".Length, size.CharsFitted);
+            Assert.True(size.Fitted);
+        }
     }
 }
