@@ -150,6 +150,27 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void SystemColourIsWrittenAsASystemColorsMemberThatCompiles()
+        {
+            var original = BuildReport();
+            original.Sections["Detail"].BackColor = SystemColors.Control;
+            RoslynRpxConverter.SerializeToCSharp(original, "SalesList", out var designer, out _);
+            Assert.Contains("System.Drawing.SystemColors.Control", designer);
+            var report = (SectionReport)Activator.CreateInstance(Compile(designer, MainPart).GetType("ARTemp.SalesList"));
+            Assert.Equal(SystemColors.Control, report.Sections["Detail"].BackColor);
+        }
+
+        [Fact]
+        public void CSharpCodeWithAFieldNamedWithoutThisIsReadSkippingThatStatement()
+        {
+            RoslynRpxConverter.SerializeToCSharp(BuildReport(), "SalesList", out var designer, out var resx);
+            var edited = designer.Replace("this.txtAmount.OutputFormat = \"#,##0.00\";", "this.txtAmount.OutputFormat = \"#,##0.00\";\n            txtName.DataField = \"Name\";");
+            Assert.NotEqual(designer, edited);
+            RoslynRpxConverter.SerializeToCSharpFromMainCode(edited, resx, "SalesList", out var again, out _);
+            Assert.Equal(designer, again, ignoreCase: true);
+        }
+
+        [Fact]
         public void VisualBasicCodeReadBackGivesTheSameCode()
         {
             RoslynRpxConverter.SerializeToVB(BuildReport(), "SalesList", out var designer, out var resx);
