@@ -86,6 +86,14 @@ namespace GrapeCity.Tests
             Assert.DoesNotContain(page, t => t.StartsWith("Total"));
         }
 
+        [Fact]
+        public void ActionKey_WithSlashesInItsDataParsesBack()
+        {
+            var key = (GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey)"Report1/Chart1/3/slice?1/2/2020";
+            Assert.Equal(GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKind.Slice, key.Kind);
+            Assert.Equal("Report1/Chart1/3/slice?1/2/2020", key.ToString());
+        }
+
         /// <summary>
         /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
         /// </summary>

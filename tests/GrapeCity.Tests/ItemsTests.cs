@@ -44,6 +44,15 @@ namespace GrapeCity.Tests
             Assert.Equal(BarCodeException.ErrorCodes.BadValue, Assert.IsType<BarCodeException>(error.InnerException).ErrorCode);
         }
 
+        [Fact]
+        public void Gs1CompositeOptions_ValueWithACommaReadsBackWhole()
+        {
+            var options = new GS1CompositeOptions(GS1CompositeType.CCA, "(10)AB,12");
+            var read = new GS1CompositeOptions(options.ToString());
+            Assert.Equal(GS1CompositeType.CCA, read.Type);
+            Assert.Equal("(10)AB,12", read.Value);
+        }
+
         private static Device Render(Item item)
         {
             var device = new Device();
