@@ -490,6 +490,20 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "=Fields!Amount.Value" }, Texts(table.Details?.TableRows));
         }
 
+        [Theory]
+        [InlineData(DataRegionBuilderType.Table, "Body", "One or more Body columns have a null Field reference.")]
+        [InlineData(DataRegionBuilderType.Tablix, "TablixValuesSettings", "One or more TablixValuesSettings entries have a null FieldValue reference.")]
+        public async Task AnAnswerWithANullColumnIsAskedForAgain(DataRegionBuilderType type, string list, string error)
+        {
+            var answers = 0;
+            _server.Rewrite = answer => answers++ == 0 ? answer.Replace("\"" + list + "\":[", "\"" + list + "\":[null,") : answer;
+            var result = await new OpenAIDataRegionsBuilderFactory().Create(Settings(_server.Url + "v1/")).BuildDataRegionsAsync(new BuildSettings(type, Fields));
+
+            Assert.True(result.BuilderResult == BuilderResult.Success, result.Message);
+            Assert.Equal(2, _server.Requests.Count);
+            Assert.Contains(error, (string)System.Text.Json.Nodes.JsonNode.Parse(_server.Requests[1])["messages"][0]["content"]);
+        }
+
         [Fact]
         public async Task ARejectedAnswerAddsNothing()
         {
