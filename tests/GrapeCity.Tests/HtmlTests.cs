@@ -59,6 +59,17 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void ATableCellWithTheNowrapAttributeKeepsItsTextFromWrapping()
+        {
+            var block = Create("<html><body><table><tr><td nowrap='nowrap'>a b</td></tr></table></body></html>");
+
+            block.Measure(new SizeF(5000, 5000));
+
+            var text = Leaves(block).First(b => b.GetType().Name == "InlineText");
+            Assert.Equal("nowrap", Style(text, "white-space"));
+        }
+
+        [Fact]
         public void MarkupWithoutABodyGivesNoBlock()
         {
             var factory = Library.GetType("GrapeCity.ActiveReports.FormattedText.Layout.Boxes.ContainingBlockFactory", true);
