@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Numerics;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Configuration;
@@ -92,6 +93,39 @@ namespace GrapeCity.Tests
             var key = (GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey)"Report1/Chart1/3/slice?1/2/2020";
             Assert.Equal(GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKind.Slice, key.Kind);
             Assert.Equal("Report1/Chart1/3/slice?1/2/2020", key.ToString());
+        }
+
+        /// <summary>
+        /// The layout combinators' KeepTogether over content that starts with a page break (LayoutCombinators.PageBreakBefore):
+        /// after the break the content goes on with what follows the break, instead of breaking again on every page.
+        /// </summary>
+        [Fact]
+        public void KeptTogetherContentStartingWithAPageBreakGoesOnAfterTheBreak()
+        {
+            var library = typeof(TextMetricsProvider).Assembly;
+            Type Internal(string name) => library.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal." + name, true);
+            var combinators = Internal("LayoutCombinators");
+            var group = Internal("ILayoutGroup`1").MakeGenericType(typeof(string));
+            var result = Internal("IBlockLayoutResult`1").MakeGenericType(typeof(string));
+            var size = Expression.Parameter(typeof(int));
+            var complete = Internal("SectionResults").GetMethod("Complete").MakeGenericMethod(typeof(string));
+            var body = Expression.Lambda(group, Expression.Call(complete, Expression.Constant(10), Expression.Constant("body"),
+                Expression.Constant(GrapeCity.ActiveReports.Layout.EndSection.None)), size).Compile();
+            var content = combinators.GetMethod("PageBreakBefore").MakeGenericMethod(typeof(string))
+                .Invoke(null, new object[] { body, GrapeCity.ActiveReports.Layout.EndSection.PageBreak });
+            var r = Expression.Parameter(result);
+            var makeResult = Expression.Lambda(typeof(Func<,>).MakeGenericType(result, typeof(string)), Expression.Property(r, "Body"), r).Compile();
+            var keepTogether = combinators.GetMethods().Single(m => m.Name == "KeepTogether" && m.GetParameters().Length == 3)
+                .MakeGenericMethod(typeof(string), typeof(string));
+            object Is(object segment, string property) => result.GetProperty(property).GetValue(segment);
+
+            var first = ((Delegate)keepTogether.Invoke(null, new object[] { content, 100, makeResult })).DynamicInvoke(100);
+            var next = ((Delegate)Is(first, "Tail")).DynamicInvoke(100);
+
+            Assert.Equal(true, Is(first, "IsPageBreak"));
+            Assert.Equal(false, Is(next, "IsPageBreak"));
+            Assert.Equal(true, Is(next, "IsCompleted"));
+            Assert.Equal("body", Is(next, "Body"));
         }
 
         /// <summary>
