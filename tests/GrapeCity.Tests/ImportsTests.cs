@@ -282,6 +282,27 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "X", "Y" }, loaded.PlotArea.Axes.Select(a => a.Type.ToString()));
         }
 
+        /// <summary>
+        /// A value that uses one field twice names the field once at each place, and an OLE DB query that uses one
+        /// parameter twice gets a positional marker and a query parameter at each place.
+        /// </summary>
+        [Fact]
+        public void RpxFieldAndQueryParameterUsedTwiceConvert()
+        {
+            var report = new SectionReport { DataSource = new GrapeCity.ActiveReports.Data.OleDBDataSource { SQL = "SELECT * FROM Orders WHERE Region = <%param:Region%> OR ShipRegion = <%param:Region%>" } };
+            report.Sections.Add(SectionType.Detail, "Detail").Controls.Add(new sec.TextBox { Name = "txtSquare", DataField = "=Price * Price", Size = new SizeF(1, 0.2f) });
+            var rpx = Path.Combine(_dir, "square.rpx");
+            report.SaveLayout(rpx);
+
+            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx");
+
+            Assert.True(log.Contains("Converted."), log);
+            var rdl = XDocument.Load(Path.Combine(_dir, "square.rdlx"));
+            Assert.Equal("=Fields!Price.Value * Fields!Price.Value", Value(Item(rdl, "txtSquare"), "Value"));
+            Assert.Equal("SELECT * FROM Orders WHERE Region = ? OR ShipRegion = ?", rdl.Descendants().Single(e => e.Name.LocalName == "CommandText").Value);
+            Assert.Equal(2, rdl.Descendants().Count(e => e.Name.LocalName == "QueryParameter"));
+        }
+
         [Fact]
         public void CrystalAndAccessSourcesRunThroughTheProgramInOneBatch()
         {
