@@ -48,6 +48,27 @@ namespace GrapeCity.Tests
             Assert.Equal(BarCodeException.ErrorCodes.TooBigValue, Assert.IsType<BarCodeException>(error.InnerException).ErrorCode);
         }
 
+        [Fact]
+        public void Gs1Composite_LotNumberStartingWith10KeepsItsFirstDigits()
+        {
+            // AI 10 with lot 10AB and AI 10 with lot AB are two different values.
+            Assert.NotEqual(CompositeBars("1010AB"), CompositeBars("10AB"));
+        }
+
+        private static string CompositeBars(string value)
+        {
+            var type = typeof(BarcodeUtils).Assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.Gs1CompositeEncoder", true);
+            var encoder = Activator.CreateInstance(type, true);
+            type.GetProperty("Encoding").SetValue(encoder, System.Text.Encoding.ASCII);
+            type.GetProperty("CCA_Value").SetValue(encoder, value);
+            Invoke(encoder, "CodeConv");
+            var bars = (bool[,])Invoke(encoder, "DrawBar");
+            var text = new System.Text.StringBuilder();
+            foreach (var bar in bars)
+                text.Append(bar ? '1' : '0');
+            return text.ToString();
+        }
+
         private static object Encoder(string value, QRCodeErrorLevel level, int version)
         {
             var type = typeof(BarcodeUtils).Assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.BarCodeEncoderBase", true);
