@@ -128,6 +128,15 @@ namespace GrapeCity.Tests
             Assert.Equal("body", Is(next, "Body"));
         }
 
+        [Fact]
+        public void StyleNameThatEvaluatesToNothing_RendersTheTextBoxInTheDefaultStyle()
+        {
+            var report = Load("pages.rdlx");
+            ((TextBox)report.Body.ReportItems[0]).Style.StyleName = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.Parse("=Nothing");
+            var page = Assert.Single(Render(report, Cars(3)));
+            Assert.Contains("Total 120", page);
+        }
+
         /// <summary>
         /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
         /// </summary>
