@@ -138,6 +138,24 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A table group with PageBreakAtEnd (read as BreakLocation Between) breaks between its instances only: the
+        /// table goes on under the text box on page 1 with the first group's rows, one page a group.
+        /// </summary>
+        [Fact]
+        public void TableGroupWithPageBreakAtEnd_StartsOnPageOneAndGivesAPageAGroup()
+        {
+            var xml = File.ReadAllText(Path.Combine(DataFolder, "pages.rdlx")).Replace("<Details>", "<TableGroups><TableGroup><Grouping Name=\"Pair\"><GroupExpressions>" +
+                "<GroupExpression>=(Fields!Price.Value + 10) \\ 20</GroupExpression></GroupExpressions><PageBreakAtEnd>true</PageBreakAtEnd></Grouping></TableGroup></TableGroups><Details>");
+            Report report = null;
+            new PersistenceFilter(ReportComponentFactory.Instance, null, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)))
+                .DeserializeRoot(new StringReader(xml), r => report = r);
+            var pages = Render(report, Cars(6));
+
+            Assert.Equal(new[] { "Car1", "Car2" }, pages[0].Where(t => t.StartsWith("Car") && t != "Car list"));
+            Assert.Equal(3, pages.Count);
+        }
+
+        /// <summary>
         /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
         /// </summary>
         private sealed class TextRecorder : IGenerator
