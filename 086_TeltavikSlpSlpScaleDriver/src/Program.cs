@@ -371,6 +371,9 @@ namespace Teltavik.Slp.SlpScaleDriver
                 {
                     Console.Write(SlpUtils.GetErrorMessage(err));
                 }
+                // The session ends with the driver, and with it the setup event handler it left on
+                // the server, which would fail the server's next setup change once the driver is gone.
+                m_SlpClient.Shutdown();
             }
         }
     }

@@ -4,12 +4,16 @@
 // its stop theApp.Stop. Under Mono it runs with mono-service.
 using System;
 using System.ServiceProcess;
+using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.SlpApp;
 
 namespace SlpService
 {
 	public class SlpService : ServiceBase
 	{
+		// The scheduled operations of the server's setup, run in the server's process.
+		private readonly Scheduler m_scheduler = new Scheduler();
+
 		public SlpService()
 		{
 			ServiceName = theApp.IsSilkVersion() ? "MT800Service" : "Slp5Service";
@@ -24,15 +28,18 @@ namespace SlpService
 			{
 				throw new InvalidOperationException("The SLP server did not start.");
 			}
+			m_scheduler.Start();
 		}
 
 		protected override void OnStop()
 		{
+			m_scheduler.Stop();
 			theApp.Stop();
 		}
 
 		protected override void OnShutdown()
 		{
+			m_scheduler.Stop();
 			theApp.Stop();
 		}
 

@@ -4,9 +4,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.Remoting;
+using System.Threading;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.Setup;
+using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.Utils;
 using Xunit;
 
@@ -104,6 +106,24 @@ namespace SlpService.Tests
 			Assert.Contains("|E " + ResourceManage.GetString("TextFormatError"), run.Item2);
 
 			Assert.Equal(aBefore, ReadPlus());
+		}
+
+		[Fact]
+		public void ATextExportScheduledThroughTheClientRunsInTheServiceAndWritesItsFile()
+		{
+			// PLUs the scale driver imports, then a PLU export due now, stored in the server's
+			// schedule as the Scheduler screen stores it
+			Assert.Equal("", RunDriver("importtextfile", "-u", "-c", "-fPLU", WriteFile("Plu31.csv", "Plu_No,UnitPrice,Tare", "31,310,0")).Item1);
+			string sFile = Path.Combine(m_server.m_sql.m_sWorkDirectory, "Scheduled.csv");
+			object schedules;
+			Assert.Equal(SlpErrCode.OK, m_server.Client.GetSetupObject(SlpSetupType.ScheduledOps, true, out schedules));
+			((ScheduledOpList)schedules).m_aOps.Add(new ScheduleItem { m_sName = "Export", m_nScheduleOpType = ScheduleOpType.TextExport,
+				m_Operation = new SlpSetupExport { m_sFilePath = sFile, m_nExportData = (int)SlpDataTableId.PLU, m_aFieldIds = new SlpArrayList { (int)PLU_FIELDS.PLUNO } } });
+			Assert.Equal(SlpErrCode.OK, m_server.Client.PutSetupObject(SlpSetupType.ScheduledOps, schedules));
+
+			for (int i = 0; i < 300 && !(File.Exists(sFile) && File.ReadAllLines(sFile).Contains("31")); i++)
+				Thread.Sleep(100);
+			Assert.Contains("31", File.ReadAllLines(sFile));
 		}
 	}
 }
