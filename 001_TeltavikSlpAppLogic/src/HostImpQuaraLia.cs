@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Teltavik.Slp.Resource;
+using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 
@@ -242,35 +243,39 @@ namespace Teltavik.Slp.AppLogic
                     m_aPluFieldIds.Add(SlpFieldId.SLP_FIELD_ID_MERCHANDISE_TYPE);
                     m_aPluFieldIds.Add(SlpFieldId.SLP_FIELD_ID_LABEL_TYPE);
 
-                    // Get the maximum values from the Setup information
+                    // Get the maximum values from the Setup information. Its PLU fields are made
+                    // from the PLU table's definition (MergeFieldDefs), which gives them no limits
+                    // (SlpField's 255), so a value is held to its column's type, as the PLU records
+                    // take it, and the PLU number to the table's highest record number.
                     for (int j = 0; j < SlpClient.m_Setup.m_aPluFields.m_aFields.Count; j++)
                     {
                         SlpField field = (SlpField)SlpClient.m_Setup.m_aPluFields.m_aFields[j];
+                        int nMaxValue = field.m_nType == dbType.dbByte ? byte.MaxValue : field.m_nType == dbType.dbShortInt ? short.MaxValue : int.MaxValue;
                         switch (field.m_nId)
                         {
                             case SlpFieldId.SLP_FIELD_ID_PLU:
-                                nMaxPLU = (int)field.m_nMaxValue;
+                                nMaxPLU = (int)m_SlpClient.GetTable(SlpDataTableId.PLU).MaxRecNo;
                                 break;
                             case SlpFieldId.SLP_FIELD_ID_UNIT_PRICE:
-                                nMaxUNITPRICE = (int)field.m_nMaxValue;
+                                nMaxUNITPRICE = nMaxValue;
                                 break;
                             case SlpFieldId.SLP_FIELD_ID_SALE_MODE:
-                                nMaxSALEMODE = (int)field.m_nMaxValue;
+                                nMaxSALEMODE = nMaxValue;
                                 break;
                             case SlpFieldId.SLP_FIELD_ID_DEPT:
-                                nMaxDEPT = (int)field.m_nMaxValue;
+                                nMaxDEPT = nMaxValue;
                                 break;
                             case SlpFieldId.SLP_FIELD_ID_POS_FLAG_CODE:
-                                nMaxPOSFLAGCD = (int)field.m_nMaxValue;
+                                nMaxPOSFLAGCD = nMaxValue;
                                 break;
                             case SlpFieldId.SLP_FIELD_ID_ITEM:
-                                nMaxITEM = (int)field.m_nMaxValue;
+                                nMaxITEM = nMaxValue;
                                 break;
                             case SlpFieldId.SLP_FIELD_ID_POS_CODE:
-                                nMaxPOSCODE = (int)field.m_nMaxValue;
+                                nMaxPOSCODE = nMaxValue;
                                 break;
                             case SlpFieldId.SLP_FIELD_ID_BEST_BEFORE:
-                                nMaxBESTBEFORE = (int)field.m_nMaxValue;
+                                nMaxBESTBEFORE = nMaxValue;
                                 break;
                         }
 
