@@ -113,7 +113,7 @@ public class HostImpSylaVik
 			newcmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, m_ImportSettings.m_nImportData, nRecord, nRecord);
 			if (m_ImportSettings.m_nImportData == 1) //for import_food data
 			{
-				 cdscmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int) SlpDataTableId.FOOD, nRecord, nRecord);
+				 cdscmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int) SlpDataTableId.Nutrition, nRecord, nRecord);
 				 cdscmdIngred = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int) SlpDataTableId.Ingredients, nRecord, nRecord);
 			}
 			InserteRecord = false;
@@ -165,7 +165,7 @@ public class HostImpSylaVik
 			newcmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, m_ImportSettings.m_nImportData, nRecord, nRecord);
 			if (m_ImportSettings.m_nImportData == 1) //for import_food data
 			{
-				cdscmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.FOOD, nRecord, nRecord);
+				cdscmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Nutrition, nRecord, nRecord);
 				cdscmdIngred = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Ingredients, nRecord, nRecord);
 				aModifiedSerials.Add(nRecord);
 			}
@@ -211,7 +211,7 @@ public class HostImpSylaVik
 
 		if (aModifiedSerials.Count > 0)
 		{
-			SlpScaleCmd cmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.FOOD, 1, 1);
+			SlpScaleCmd cmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Nutrition, 1, 1);
 			cmdFood.m_bIsSerial = false;
 			aModifiedSerials.Sort();
 			cmdFood.m_Tag = aModifiedSerials;
@@ -627,7 +627,7 @@ public class HostImpSylaVik
 		if (aDelOps.Count > 0)
 		{
 			aField.Add(0);		// item no column
-			eRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.FOOD, aField, aDelRecords, null, aDelOps, null, out aPluErrors, out aInvalidFields);
+			eRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Nutrition, aField, aDelRecords, null, aDelOps, null, out aPluErrors, out aInvalidFields);
 			eRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Ingredients, aField, aDelRecords, null, aDelOps, null, out aPluErrors, out aInvalidFields);
 		}
 		return eRetCode;
@@ -711,7 +711,7 @@ public class HostImpSylaVik
 				    // INGRED imports, and FOOD imports when IsNzAust holds, go through the
 				    // client's nutrition/ingredient path; everything else uses the local
 				    // SendToScales.
-				    if ( (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.Ingredients || SlpUtils.IsNzAust && (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.FOOD)
+				    if ( (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.Ingredients || SlpUtils.IsNzAust && (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.Nutrition)
                         m_SlpClient.SendNutrIngredToScales(aPluErrors, aInvalidFields, (SlpDataTableId)m_ImportSettings.m_nImportData, out nReqId, bSplitCmd, out scalelist, out cmdlist);
                     else
 					    SendToScales( aPluErrors, aInvalidFields, out nReqId, bSplitCmd, out scalelist, out cmdlist );

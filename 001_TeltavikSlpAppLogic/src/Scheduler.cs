@@ -1812,6 +1812,18 @@ namespace Teltavik.Slp.AppLogic
                 nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
 
             }
+            else if (sCustCode == "SYLAVIK")
+            {
+
+                HostImpSylaVik hostImp = new HostImpSylaVik(slpClient, new SlpSetupImport());
+                ArrayList aReceiveScaleIds;
+                ArrayList aSendScaleIds;
+                // the file's first line holds the column titles, the lines after it the data
+                using (StreamReader reader = new StreamReader(sFilePath))
+                {
+                    nErrCode = hostImp.DoImport(reader.ReadLine(), reader.ReadToEnd(), out reqId, false, out aReceiveScaleIds, out aSendScaleIds);
+                }
+            }
 
             else
             {
