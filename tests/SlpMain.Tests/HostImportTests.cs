@@ -29,15 +29,23 @@ namespace SlpMain.Tests
 			string sFile = Path.Combine(main.m_server.m_sWorkDirectory, "SylaVik.csv");
 			File.WriteAllLines(sFile, new[] { "Cmd,Plu_No,UnitPrice,DescLarge,DescSmall1", "A,6101,1299,Lamb,Chops", "A,6102,899,Beef mince," });
 			main.Run(() => { theApp.theSetup.m_GeneralSettings.m_sCustomerCode = "SYLAVIK"; main.Call("ImportXml"); });
-			// the file typed into the menu's file dialog
+			// the file typed into the menu's file dialog: its folder first (the dialog may start in a
+			// folder that is gone), then its name
+			bool bTyped = false;
 			main.m_dialog = dlg =>
 			{
-				ComboBox name = MainWindow.Controls(dlg).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+				ComboBox name = MainWindow.Controls(dlg).OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown);
 				Button open = MainWindow.Controls(dlg).OfType<Button>().FirstOrDefault(b => b.Text == "Open");
-				if (name == null || open == null)
-					return false;
-				name.Text = sFile;
-				dlg.BeginInvoke((Action)(() => open.PerformClick()));
+				if (name == null || open == null || bTyped)
+					return bTyped;
+				bTyped = true;
+				dlg.BeginInvoke((Action)(() =>
+				{
+					name.Text = Path.GetDirectoryName(sFile);
+					open.PerformClick();
+					name.Text = sFile;
+					open.PerformClick();
+				}));
 				return true;
 			};
 			main.Open("Import Host Data");
