@@ -450,14 +450,14 @@ namespace Teltavik.Slp.AppLogic
 			{
 				sValue = new string(aChars, (int)aFieldIdxs[i], (int)aFieldLens[i]);
 				bAdd = false;
-				// Description titles bind to the first string-typed field of the PLU table. They
-				// also choose the description layout used by GetLineByLineDescText.
+				// Description titles bind to the first description (long text) field of the PLU
+				// table. They also choose the description layout used by GetLineByLineDescText.
 				if (sValue == "Font1" || sValue == "Line1" || sValue == "FontType1" || sValue == "Desc")
 				{
 					for (int j = 0; !bAdd && j < pTable.m_aFields.Count; j++)
 					{
 						oDbField = (SlpDbField)pTable.m_aFields[j];
-						if (oDbField.m_nType == dbType.dbText)
+						if (oDbField.m_nType == dbType.dbLongBinary)
 							bAdd = true;
 					}
 					bDescExist = true;
@@ -491,7 +491,7 @@ namespace Teltavik.Slp.AppLogic
 
 				// Once any description title has been seen, a later title that resolves to a
 				// non-string field rejects the whole title line.
-				if (bAdd && bDescExist && oDbField.m_nType != dbType.dbText)
+				if (bAdd && bDescExist && oDbField.m_nType != dbType.dbText && oDbField.m_nType != dbType.dbLongBinary)
 				{
 					return SlpErrCode.TextFormatError;
 				}
@@ -867,7 +867,7 @@ namespace Teltavik.Slp.AppLogic
 			{
 				return "";
 			}
-			if (oImpField.m_DbField != null && (oImpField.m_DbField.m_nType == dbType.dbText))
+			if (oImpField.m_DbField != null && (oImpField.m_DbField.m_nType == dbType.dbLongBinary))
 			{
 				string sRet = string.Empty;
 				{	// Line by Line Desc part, Comma is consider to be the end of the desc field.
@@ -1056,8 +1056,8 @@ namespace Teltavik.Slp.AppLogic
 			int nValue;
 			switch(impField.m_DbField.m_nType)
 			{
-				case dbType.dbInteger:
 				case dbType.dbText:
+				case dbType.dbLongBinary:
 					aRecordValues.Add(sValue);
 					break;
 

@@ -83,12 +83,13 @@ namespace Teltavik.Slp.Tests
 			hostImp.m_SlpClient = client;
 			hostImp.m_ImportSettings = new SlpSetupImport();
 			hostImp.m_ImportSettings.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "HostIn.csv");
-			File.WriteAllLines(hostImp.m_ImportSettings.m_sFilePath, new[] { "Plu_No,UnitPrice", "11,4", "12,5" });
+			File.WriteAllLines(hostImp.m_ImportSettings.m_sFilePath, new[] { "Plu_No,UnitPrice,DescText", "11,4,Oolong tea", "12,5,Green tea" });
 			int nReqId;
 			ArrayList aScaleIds, aCmds;
-			// the records are stored before the scale commands are built; the result is not checked
-			// here: building them casts the changed keys to long, and the keys come back as strings
-			hostImp.DoImport(out nReqId, null, false, out aScaleIds, out aCmds);
+			Assert.Equal(SlpErrCode.OK, hostImp.DoImport(out nReqId, null, false, out aScaleIds, out aCmds));
+			DataTable dt;
+			client.GetTable(SlpDataTableId.PLU).Get(out dt);
+			Assert.Equal("Oolong tea", Teltavik.Slp.Utils.SlpDescTextUtils.GetAsText((string)dt.Rows.Find(11)["DescText"]));
 
 			SlpSetupExport export = new SlpSetupExport();
 			export.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "HostOut.csv");
