@@ -212,7 +212,7 @@ namespace Teltavik.Slp.AppLogic
 					if (aModifiedRecords.Count > 0)
 					{
                         //建立 commmand - 刪除所有記錄與 File System上的 Plu/TextData 檔案
-                        SlpScaleCmd oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
+                        SlpScaleCmd oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
 						oScaleCmd.m_bIsSerial = false;
                         //鍵內容依照數字排順
                         aModifiedRecords.Sort();
@@ -1118,7 +1118,7 @@ namespace Teltavik.Slp.AppLogic
 			// Add "Clear Command" of the registered key
 			foreach (long nKey in aModifiedRecords)
 			{
-				oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nKey, nKey);
+				oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nKey, nKey);
 				aScaleCmds.Add(oScaleCmd);
 			}
 			return errCode;
