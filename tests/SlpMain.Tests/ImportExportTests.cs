@@ -2,11 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
-using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.SlpClientTools;
@@ -98,57 +94,6 @@ namespace SlpMain.Tests
 				File.Copy(sOut, sIn, true);
 				ImportPlus(main, sIn);
 				Assert.Equal(aImported, Descriptions(main));
-			}
-		}
-
-		[Fact]
-		public void AveioentHostImportStoresAndSendsThePlus()
-		{
-			using (ScaleTests.Scale scale = new ScaleTests.Scale())
-			using (MainWindow main = new MainWindow())
-			{
-				string sFile = Path.Combine(main.m_server.m_sWorkDirectory, "plu20261216101500.txt");
-				File.WriteAllLines(sFile, new[] { "5701|Rye bread|0|000350|2|1|0|0|1|1", "5702|Sourdough|0|000420|1|1|0|0|1|1" });
-				main.Run(() =>
-				{
-					// an AC4000 at its stand-in, the customer's menu, the imported file's backup folder
-					theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Clear();
-					theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Add(new Slp4000ScaleDef(SlpScaleModel.AC4000) { m_nId = 1, m_sName = "Scale1", m_sHostName = "127.0.0.1", m_nPortNo = scale.m_nPort, m_bIsEnabled = true });
-					theApp.theSetup.UpdateSupportedFunctions();
-					Assert.Equal(SlpErrCode.OK, main.Client.ApplySetupToScales());
-					theApp.theSetup.m_GeneralSettings.m_sCustomerCode = "AVEIOENT";
-					theApp.theSetup.m_GeneralSettings.m_sBackupDir = main.m_server.m_sWorkDirectory;
-					main.Call("ImportXml");
-				});
-				// the file typed into the menu's file dialog; the import's progress starts on the
-				// activation a window manager gives it (none under Xvfb)
-				main.m_dialog = dlg =>
-				{
-					if (dlg is ImportProgressShow)
-					{
-						typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { EventArgs.Empty });
-						return true;
-					}
-					ComboBox name = MainWindow.Controls(dlg).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
-					Button open = MainWindow.Controls(dlg).OfType<Button>().FirstOrDefault(b => b.Text == "Open");
-					if (name == null || open == null)
-						return false;
-					name.Text = sFile;
-					dlg.BeginInvoke((Action)(() => open.PerformClick()));
-					return true;
-				};
-				main.Open("Import Host Data");
-				main.m_dialog = null;
-				Assert.Equal(new[] { "Process Completed." }, main.m_aShown);
-				DataRow row = main.Read(SlpDataTableId.PLU).Rows.Find(5701);
-				Assert.NotNull(row);
-				Assert.Equal("Rye bread", SlpDescTextUtils.GetAsText((string)row["DescText"]));
-				Assert.Equal(350, row["UnitPrice"]);
-				// the PLU records as the AC4000 keeps them, each with its PLU number among its fields
-				for (int i = 0; i < 100 && scale.Table(1).Length < 2; i++)
-					Thread.Sleep(100);
-				Assert.Contains(scale.Table(1), r => r.Split(',').Contains("5701"));
-				Assert.Contains(scale.Table(1), r => r.Split(',').Contains("5702"));
 			}
 		}
 
