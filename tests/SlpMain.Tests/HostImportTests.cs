@@ -106,5 +106,15 @@ namespace SlpMain.Tests
 			Assert.Equal(new[] { "5701:350:Rye bread", "5702:420:Sourdough" }, StoredPlus(5701, 5702));
 			AssertSent("5701", "5702");
 		}
+
+		[Fact]
+		public void CaldaTixHostFileStoresAndSendsThePlusWithTheirDescriptions()
+		{
+			string sFile = Path.Combine(setup.m_main.m_server.m_sWorkDirectory, "CaldaTix.csv");
+			File.WriteAllLines(sFile, new[] { "Plu_No,UnitPrice,Tare,DescText", "5101,1299,5,Oolong tea", "5102,899,0,Green tea" });
+			ImportHostFile("CALDATIX", sFile);
+			Assert.Equal(new[] { "5101:1299:Oolong tea", "5102:899:Green tea" }, StoredPlus(5101, 5102));
+			AssertSent("5101", "5102");
+		}
 	}
 }
