@@ -306,9 +306,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             if (member.ReportItem != null)
             {
-                // The header is sized to the narrowest of the leaf columns it spans, not to their
-                // sum. The span itself is expressed through subColumnCount on the cell.
-                int columnWidth = columnWidths.Skip(index).Take(subColumnCount).Min();
+                // The header is sized to the sum of the leaf columns it spans. The span itself is
+                // expressed through subColumnCount on the cell.
+                int columnWidth = columnWidths.Skip(index).Take(subColumnCount).Sum();
                 int rowHeight = UnitConverter.ToLayoutUnits(member.Height);
 
                 var layout = ReportItemLayout.ComposeLayout(context, member.ReportItem, columnWidth, rowHeight, default(Size<int>));

@@ -189,8 +189,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var cellLayouts = members.CellsStripes;
             if (colMember.ReportItem != null)
             {
-                // The narrowest of the spanned data columns is used as the header width.
-                var width = m_columnSizes.Skip(colIndex).Take(mcolCount).Min();
+                // The sum of the spanned data columns is used as the header width.
+                var width = m_columnSizes.Skip(colIndex).Take(mcolCount).Sum();
                 var height = colMember.Height.ToLayoutUnits();
                 var layout = ItemLayouts.ComposeLayout(m_renderer, colMember.ReportItem, width, height, default(Size<int>));
                 var rowCount = colMember.RowSpan;
