@@ -273,7 +273,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 if (IsStatic) {
                     return null;
                 }
-                return Definition.Visibility.ToggleItem;
+                return Definition.Visibility == null ? null : Definition.Visibility.ToggleItem;
             }
         }
 
@@ -381,7 +381,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 // matrix root.
                 for (IMatrixMember member = Parent; (member is MatrixMember2); member = member.Parent) {
                     IMatrixMember memberParent = member.Parent;
-                    if (!string.IsNullOrEmpty(((MatrixMember2)member).ReportItem.ToggleItem) && memberParent is MatrixMember2) {
+                    if (((MatrixMember2)member).ReportItem != null && !string.IsNullOrEmpty(((MatrixMember2)member).ReportItem.ToggleItem) && memberParent is MatrixMember2 && ((MatrixMember2)memberParent).ReportItem != null) {
                         int scopeId = ((IDataScopeInternal)((MatrixMember2)memberParent).ReportItem).Scope.Id;
                         parentKeys.Add(new ReportItemKey(scopeId, ((MatrixMember2)memberParent).ReportItem.Name, Matrix.RenderingContext.ReportInternalName));
                     }

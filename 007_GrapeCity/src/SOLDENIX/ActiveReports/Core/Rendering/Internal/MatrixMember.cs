@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // An ancestor that has its own toggle item adds its parent's header key,
                     // provided that parent is also a MatrixMember. Ancestors without a toggle add
                     // nothing.
-                    if (!string.IsNullOrEmpty(parentMember.ReportItem.ToggleItem) && grandParent is MatrixMember grandParentMember)
+                    if (!string.IsNullOrEmpty(parentMember.ReportItem?.ToggleItem) && grandParent is MatrixMember grandParentMember && grandParentMember.ReportItem != null)
                     {
                         var id = ((IDataScopeInternal)grandParentMember.ReportItem).Scope.Id;
                         parents.Add(new ReportItemKey(id, grandParentMember.ReportItem.Name, Matrix.RenderingContext.ReportInternalName));
