@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						DrawBar(device, left, y, left + ScaleBarWidth(InnerModuleSize), y + rowHeight);
 					left += ScaleBarWidth(InnerModuleSize);
 				}
-				y += ScaleBarWidth(rowHeight);
+				y += rowHeight;
 			}
 		}
 	}

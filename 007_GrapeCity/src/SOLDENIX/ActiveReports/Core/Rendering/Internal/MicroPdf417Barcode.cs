@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     currentX += ScaleByBarRatio(InnerModuleSize);
                 }
 
-                y += ScaleByBarRatio(rowHeight);
+                y += rowHeight;
             }
 
         }
