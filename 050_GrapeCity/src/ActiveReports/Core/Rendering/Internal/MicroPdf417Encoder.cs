@@ -142,6 +142,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			var str = ccb_value;
 			int index = 0;
 			Match match = null;
+			Array.Clear(valueBytes, 0, valueBytes.Length);
+			valueIndex = 0;
+			mode = ENC_MODE.Numeric;
+			if (str != null)
+				byte_value = BarcodeBase.EncodeSpecialCharacters(str, Encoding);
 			//AI 10 or AI 11 or AI 17
 			if ((match = Regex.Match(str, "^(?<DateAI>(((?<ProductDate>11)|(?<ExpireDate>17))[0-9]{6}|(?<NoDate>10)))(?<LotNumber>(10)[^\u2000]+)?")).Success)
 			{
