@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					// Under equal spacing every earlier column will grow to this row's width, so
 					// their extra width is reserved in advance.
-					sizeLeft -= (column.Width - rowWidth) * (columns.Count - 1);
+					sizeLeft -= (rowWidth - column.Width) * (columns.Count - 1);
 				}
 
 				// A row stays in the current column only when both the column height and the
@@ -113,8 +113,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						fits = false;
 						// Even the first row of a column does not fit, so no columns are kept and
-						// the loop goes on with an empty list.
+						// the layout stops with an empty list.
 						columns.Clear();
+						break;
 					}
 				}
 			}

@@ -323,7 +323,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     // With equal spacing every existing column grows to the new row width, so the
                     // extra width is charged once per earlier column.
-                    width -= (column.Width - rowWidth) * (columns.Count - 1);
+                    width -= (rowWidth - column.Width) * (columns.Count - 1);
                 }
 
                 if (column.Height + rowHeight <= availableSize.Height && rowWidth <= width)
@@ -377,9 +377,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     else
                     {
                         // The very first row does not fit even an empty column, so no columns are
-                        // reported; later rows are still tried against the same empty column.
+                        // reported and the layout stops.
                         isFit = false;
                         columns.Clear();
+                        break;
                     }
                 }
             }
