@@ -137,9 +137,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public string LeadingChar => _data.LeadingChar;
 
 		/// <summary>
-		/// Returns 0 for an empty Levels array and otherwise the first element, not the depth.
+		/// Returns the depth, which is the number of elements in Levels.
 		/// </summary>
-		public int Level => _data.Levels.Length == 0 ? _data.Levels.Length : _data.Levels[0];
+		public int Level => _data.Levels.Length;
 
 		public ITocLevel TocLevel => _data.LevelDef;
 

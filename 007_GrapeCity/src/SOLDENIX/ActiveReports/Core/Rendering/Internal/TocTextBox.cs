@@ -146,9 +146,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public string Text => _data.Label;
 		public string LeadingChar => _data.LeadingChar;
 		/// <summary>
-		/// Returns 0 for an empty Levels array, otherwise the first number in the path.
+		/// Returns the depth, which is the number of elements in Levels.
 		/// </summary>
-		public int Level => _data.Levels.Length == 0 ? _data.Levels.Length : _data.Levels[0];
+		public int Level => _data.Levels.Length;
 		public ITocLevel TocLevel => _data.LevelDef;
 		public bool IsLicenceBanner => _data.IsLicenseBanner;
 
