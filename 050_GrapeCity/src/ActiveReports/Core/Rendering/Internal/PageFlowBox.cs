@@ -414,9 +414,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						Children.Add(current);
 						break;
 					}
-					// Later loose boxes are added both as themselves and as a copy, so each
-					// appears twice in the cell.
-					cell.Children.Add(current);
+					// Later loose boxes are also added as a copy recreated under the new cell.
 					copy = LayoutBox2.Create(current.Content, cell, Context);
 					cell.Children.Add(copy);
 				}

@@ -331,7 +331,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  /// <summary>
  /// Builds the cells once. Each run of non-cell boxes is gathered into one new TableCell2 that uses
  /// this row's style; a following real cell closes the run. Each loose box gets a copy made from
- /// its content; after the first, the original is also added.
+ /// its content.
  /// </summary>
  protected virtual void EnsureChildren() 
  { 
@@ -371,7 +371,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  Children.Add(box); 
  break; 
  } 
- cell.Children.Add(box); 
  copy = LayoutBox2.Create(box.Content, cell, RenderContext); 
  cell.Children.Add(copy); 
  } 
