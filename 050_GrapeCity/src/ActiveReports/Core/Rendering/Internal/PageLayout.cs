@@ -228,7 +228,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// <returns>Angle in radians.</returns>
 		private static float GetLayoutRotation(PrintLayoutMode pageLayoutMode)
 		{
-			return pageLayoutMode == PrintLayoutMode.TwoLogicalPagesOnSinglePhysicalPage || pageLayoutMode == PrintLayoutMode.FourLogicalPagesOnSinglePhysicalPage ||
+			return pageLayoutMode == PrintLayoutMode.TwoLogicalPagesOnSinglePhysicalPage || pageLayoutMode == PrintLayoutMode.BookletMode ||
 			       pageLayoutMode == PrintLayoutMode.EightLogicalPagesOnSinglePhysicalPage
 				? (float)(Math.PI / 2) // 90 deg
 				: 0;
@@ -362,10 +362,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 						items.Add(new PageItem<TPage>(page, transform));
 
-						// The sheet is closed on the absolute page number, not on indexOnSheet, so
-						// when StartPage is not one past a multiple of pagesPerSheet the first
-						// sheet holds fewer pages.
-						if (pageNumber%pagesPerSheet != 0)
+						// The sheet is closed on indexOnSheet, so sheets are grouped relative to
+						// StartPage and every sheet but the last is full.
+						if (indexOnSheet%pagesPerSheet != 0)
 						{
 							continue;
 						}
