@@ -164,9 +164,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // example, if A references B and B references A, checking A visits B and finds A among
             // B's dependencies. The cast to object forces a reference comparison instead of any
             // overloaded equality.
+            return CheckParametersOnCyclicDependencies(parameterToMatch, parameterDependencies, new List<object>());
+        }
+
+        private static bool CheckParametersOnCyclicDependencies(Parameter parameterToMatch,
+            System.Collections.IEnumerable parameterDependencies, List<object> visited)
+        {
             return parameterDependencies.Cast<Parameter>().Any(dependency =>
-                (object)dependency == parameterToMatch ||
-                CheckParametersOnCyclicDependencies(parameterToMatch, dependency.MyDependencies));
+            {
+                if ((object)dependency == parameterToMatch)
+                    return true;
+                if (visited.Any(v => ReferenceEquals(v, dependency)))
+                    return false;
+                visited.Add(dependency);
+                return CheckParametersOnCyclicDependencies(parameterToMatch, dependency.MyDependencies, visited);
+            });
         }
     }
 }
