@@ -54,9 +54,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         return;
       }
 
-      // Returns without setting isValid, so the result of the previous call stands.
+      // When the valid-values check is skipped, the value is accepted.
       if (ctx.Parameter.SkipValidValuesCheck)
+      {
+        isValid = true;
         return;
+      }
 
       var dataType = ctx.Parameter.DataType;
       // A match may also replace the parameter's label with the label from the list.
