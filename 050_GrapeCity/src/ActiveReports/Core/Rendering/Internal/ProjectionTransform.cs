@@ -87,14 +87,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
 
             /// <summary>
-            /// Unlike Project, this result is left in radians and not scaled back by DegreesInRad.
+            /// Like Project, this result is scaled back to degrees by DegreesInRad.
             /// </summary>
             private PointF SimpleProject(double lng, double lat)
             {
                 var x = lng * Math.Cos(lat);
                 var y = lat;
 
-                return new PointF((float)x, (float)y);
+                return new PointF((float)(x * DegreesInRad), (float)(y * DegreesInRad));
             }
         }
 

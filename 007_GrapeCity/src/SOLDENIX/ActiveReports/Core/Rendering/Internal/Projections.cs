@@ -354,15 +354,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 
 			/// <summary>
-			/// Sinusoidal form. Unlike the other branch, it returns radians without converting to
-			/// degrees.
+			/// Sinusoidal form. Like the other branch, it converts the result back to degrees.
 			/// </summary>
 			private PointF TransformNone(double x, double y)
 			{
 				double rx = x * Math.Cos(y);
 				double ry = y;
 
-				return new PointF((float)rx, (float)ry);
+				return new PointF((float)(rx * DegreesInRad), (float)(ry * DegreesInRad));
 			}
 		}
 	}
