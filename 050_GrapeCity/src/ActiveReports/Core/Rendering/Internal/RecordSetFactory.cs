@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 if (!ds.IsNested())
                     return dbRecordSetFn(args);
 
-                var ancestors = ancestorsMap[args.Name];
+                var ancestors = ancestorsMap[ds.Name];
 
                 // A parent name that is null or not in the ancestor chain cannot supply records.
                 // The path is then rebuilt from the topmost ancestor, which is fetched without

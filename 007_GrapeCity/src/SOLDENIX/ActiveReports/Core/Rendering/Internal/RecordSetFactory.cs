@@ -174,7 +174,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
                 if (reportDataSet.IsNested())
                 {
-                    var reportDataSetAncestors = ancestorsMap[args.Name];
+                    var reportDataSetAncestors = ancestorsMap[reportDataSet.Name];
 
                     if (Array.IndexOf(reportDataSetAncestors, args.ParentDataSetName) < 0)
                     {
