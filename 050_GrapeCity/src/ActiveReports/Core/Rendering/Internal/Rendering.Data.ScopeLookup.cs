@@ -22,9 +22,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			if(bindings == null)
 				throw new ArgumentNullException(nameof(bindings));
 			var template = bindings.ToArray();
-			// ToDictionary throws on duplicate keys, so two layer members whose binding values all
-			// match stop construction.
-			scopes = GetScopeMembers(layerScope).ToDictionary(member => CreateKey(member,template),member => member);
+			// Layer members whose binding values all match share one key; the first such member
+			// is kept.
+			scopes = GetScopeMembers(layerScope).GroupBy(member => CreateKey(member,template)).ToDictionary(group => group.Key,group => group.First());
 			defaultScope = layerScope;
 		}
 

@@ -20,9 +20,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				throw new ArgumentNullException("bindings");
 			}
 			ExpressionInfo[] template = bindings.ToArray<ExpressionInfo>();
-			// ToDictionary throws if two members evaluate to equal keys, so the binding values
-			// must be unique per member.
-			membersByKey = GetScopeMembers(scope).ToDictionary((IDataScopeInternal member) => DataScopeLookup.CreateKey(member, template), (IDataScopeInternal member) => member);
+			// Members whose binding values all match share one key; the first such member is
+			// kept.
+			membersByKey = GetScopeMembers(scope).GroupBy((IDataScopeInternal member) => DataScopeLookup.CreateKey(member, template)).ToDictionary(group => group.Key, group => group.First());
 			fallbackScope = scope;
 		}
 
