@@ -152,10 +152,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				cnt += js;
 			}
 			// The first pass only counts boxes so the box size can be enlarged when there would be
-			// more than MAX_DATA_POINTS; integer division means 1500 boxes give a box size of 1.
+			// more than MAX_DATA_POINTS; for example, 1500 boxes of size 10 give a box size of 15.
 			if (totcnt > MAX_DATA_POINTS) //box size is adjusted depending on the amount of the boxes calculated
 			{
-				boxSize = totcnt / MAX_DATA_POINTS;
+				boxSize = boxSize * totcnt / MAX_DATA_POINTS;
 			}
 
 			//forming the columns

@@ -115,9 +115,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 else
                     maxv = minv + boxSize;
             }
-            // Integer division gives a whole-number box size, so 2500 units yields 2.
+            // The box size grows with the unit count, so 2500 units of size 2 give a size of 5.
             if (unitCount > MAX_DATA_POINTS)
-                boxSize = unitCount / MAX_DATA_POINTS;
+                boxSize = boxSize * unitCount / MAX_DATA_POINTS;
 
             minv = seriesSet[0];
             maxv = seriesSet[0];
