@@ -222,21 +222,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         public IReportItemProgram<PageReportModel.ReportItem> GetProgram(PageReportModel.ReportItem item, IDataScopeInternal dataScope)
         {
-            // The first lookup runs without the lock; the lookup is repeated under the lock so two
-            // threads missing together build and add only one program.
-            if (! programs.TryGetValue(item, out IReportItemProgram<PageReportModel.ReportItem> program))
+            // The lookup and the add both run under the lock, so two threads missing together
+            // build and add only one program.
+            IReportItemProgram<PageReportModel.ReportItem> program;
+            lock (programsLock)
             {
-                lock (programsLock)
+                if (! programs.TryGetValue(item, out program))
                 {
-                    if (! programs.TryGetValue(item, out program))
-                    {
-                        program = CreateItemProgram(item, dataScope?.DataContent);
-                        // Programs for a fixed-page report are cached only when built over
-                        // non-empty data content, so a program built before data exists is rebuilt
-                        // on the next call instead of being reused.
-                        if (reportDefinition.IsFixedPageReport == false || dataScope?.DataContent?.IsEmpty == false)
-                            programs.Add(item, program);
-                    }
+                    program = CreateItemProgram(item, dataScope?.DataContent);
+                    // Programs for a fixed-page report are cached only when built over
+                    // non-empty data content, so a program built before data exists is rebuilt
+                    // on the next call instead of being reused.
+                    if (reportDefinition.IsFixedPageReport == false || dataScope?.DataContent?.IsEmpty == false)
+                        programs.Add(item, program);
                 }
             }
 

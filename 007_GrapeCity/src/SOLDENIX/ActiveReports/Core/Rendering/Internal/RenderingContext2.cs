@@ -292,29 +292,26 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         public IReportItemProgram<ReportItem> GetProgram(ReportItem reportItem, IDataScopeInternal scope)
         {
-            if (!m_cacheReportItemProgram.TryGetValue(reportItem, out var program))
+            IReportItemProgram<ReportItem> program;
+            // The lookup and the add both run under the lock, so no thread reads the cache while
+            // another is adding, and two threads missing together create and add only one
+            // program for the same item, because Add would throw on the duplicate key.
+            lock (m_syncRoot)
             {
-                // The first lookup runs without the lock, so a fast path can hit the cache while
-                // another thread is adding. The second lookup under the lock keeps two threads
-                // from both creating and adding a program for the same item, because Add would
-                // throw on the duplicate key.
-                lock (m_syncRoot)
+                if (!m_cacheReportItemProgram.TryGetValue(reportItem, out program))
                 {
-                    if (!m_cacheReportItemProgram.TryGetValue(reportItem, out program))
+                    program = CreateProgram(reportItem, scope?.DataContent);
+                    // In a fixed-page report, a program built with no scope, no data content
+                    // or empty content is returned but not stored. A later call with real
+                    // content then builds a program bound to that content instead of reusing
+                    // the empty one.
+                    if(ReportDefinition.IsFixedPageReport && (scope == null || scope.DataContent == null || scope.DataContent.IsEmpty))
                     {
-                        program = CreateProgram(reportItem, scope?.DataContent);
-                        // In a fixed-page report, a program built with no scope, no data content
-                        // or empty content is returned but not stored. A later call with real
-                        // content then builds a program bound to that content instead of reusing
-                        // the empty one.
-                        if(ReportDefinition.IsFixedPageReport && (scope == null || scope.DataContent == null || scope.DataContent.IsEmpty))
-                        {
-                            //Do not cache for an empty report item
-                        }
-                        else
-                        {
-                            m_cacheReportItemProgram.Add(reportItem, program);
-                        }
+                        //Do not cache for an empty report item
+                    }
+                    else
+                    {
+                        m_cacheReportItemProgram.Add(reportItem, program);
                     }
                 }
             }
