@@ -241,11 +241,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     }
                     else if (mantessa < 2.5)
                     {
-                        bestInterval = 2.5;
+                        bestInterval = 2;
                     }
                     else if (mantessa < 3)
                     {
-                        bestInterval = 2;
+                        bestInterval = 2.5;
                     }
                     else if (mantessa < 7)
                     {
@@ -422,7 +422,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 double negativeAddition = 0;
                 if (Min > 0)
                 {
-                    negativeAddition = Math.Abs(Math.Log(Min));
+                    negativeAddition = Math.Abs(Math.Log10(Min));
                 }
                 this.NTicks = (int)Math.Floor(Math.Log10(Max) + negativeAddition);
                 this.NTicks = this.NTicks <= 1 ? 10 : this.NTicks;
@@ -450,9 +450,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if ((type & AutoScaleType.SmartLabelFormat) != 0 && !IsDateTime)
             {
                 // The number of decimals comes from the fractional part of the step, capped at 9.
-                // For example, a step of 0.25 gives 1 digit ("0.#"), and a whole-number step gives
+                // For example, a step of 0.25 gives 2 digits ("0.##"), and a whole-number step gives
                 // "0".
                 int digits = (int)Math.Max(-Math.Floor(Math.Log10(majorStep % 1 / power)), 0);
+                if (digits > 0 && Math.Round(majorStep % 1, Math.Min(digits, 9)) != Math.Round(majorStep % 1, 9))
+                {
+                    digits++;
+                }
                 StringBuilder format = new StringBuilder("0");
                 if (digits > 0)
                 {

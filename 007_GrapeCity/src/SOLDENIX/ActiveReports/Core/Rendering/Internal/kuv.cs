@@ -203,11 +203,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					}
 					else if (m < 2.5)
 					{
-						factor = 2.5;
+						factor = 2;
 					}
 					else if (m < 3)
 					{
-						factor = 2;
+						factor = 2.5;
 					}
 					else if (m < 7)
 					{
@@ -387,7 +387,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				var minLogPow = 0.0;
 				if(Min > 0)
 				{
-					minLogPow = Math.Abs(Math.Log(Min));
+					minLogPow = Math.Abs(Math.Log10(Min));
 				}
 				// For a log axis the tick count comes from the number of decades the range covers.
 				// A result of 0 or 1 is replaced by 10.
@@ -418,10 +418,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			if ((value & AutoScaleType.SmartLabelFormat) != 0 && !IsDateTime)
 			{
 				// Decimal places follow the fraction part of the step. Example: step 2.25 has
-				// fraction 0.25, giving d = 1 and format "0.#". A whole step has fraction 0, so
+				// fraction 0.25, giving d = 2 and format "0.##". A whole step has fraction 0, so
 				// log10 is negative infinity, d is 0 and the format is "0". At most 9 '#' digits
 				// are used.
 				var d = (int)Math.Max(-Math.Floor(Math.Log10((majorTickFactor % 1) / decimalPointScale)), 0d);
+				if (d > 0 && Math.Round(majorTickFactor % 1, Math.Min(d, 9)) != Math.Round(majorTickFactor % 1, 9))
+				{
+					d++;
+				}
 				var sbFormat = new StringBuilder("0");
 				if (d > 0)
 				{
