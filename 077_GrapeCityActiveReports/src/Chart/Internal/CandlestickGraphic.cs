@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
         // The upswing fill is used when close is greater than open, and the downswing fill
         // otherwise, including when they are equal.
         BackdropElement backdrop = openValue < closeValue ? drawStyle.BodyUpswingBk : drawStyle.BodyDownswingBk;
-        if (backdrop != null) {
+        if (backdrop != null && backdrop.GraphicsBackdrop != null) {
           // The fill is fitted to the body rectangle before drawing so gradients span the candle
           // body and not the whole plot.
           backdrop.GraphicsBackdrop.IsInvertedY = true;

@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					new PointF(this.x + halfWidth, this.open)
 				};
 				Backdrop2 backdrop = ((this.open < this.close) ? this.style.BodyUpswingBk : this.style.BodyDownswingBk);
-				if (backdrop != null)
+				if (backdrop != null && backdrop.GraphicsBackdrop != null)
 				{
 					backdrop.GraphicsBackdrop.AutoFit = true;
 					RectangleF rect = new RectangleF(this.x - halfWidth, Math.Min(this.open, this.close), width, Math.Abs(this.close - this.open));
