@@ -61,8 +61,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					if (!_state.ContainsKey(slicerName))
 						_state.Add(slicerName, Variant.FromObject(new[] { actionData.Value }));
 					else
+					{
+						var current = _state[slicerName].ToObject();
 						_state[(SlicerKey)actionData.Name] =
-							Variant.FromObject(Toggle((object[])_state[slicerName].ToObject(), actionData.Value));
+							Variant.FromObject(Toggle(current as object[] ?? (current == null ? null : new[] { current }), actionData.Value));
+					}
 					return;
 				case SliceActionType.Reset:
 					// Reset restores the initial value, or null when the slicer had no initial

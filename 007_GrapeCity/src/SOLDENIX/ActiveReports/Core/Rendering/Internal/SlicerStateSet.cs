@@ -68,10 +68,9 @@ internal class SlicerStateSet
                     }));
                     break;
                 }
-                Variant current = _states[key];
-                // Assumes the stored value is an object array; a Set action that stored a scalar
-                // would make this cast fail.
-                object[] items = ToggleItem((object[])current.ToObject(), action.Value);
+                object current = _states[key].ToObject();
+                // A scalar stored by a Set action counts as a one-item selection.
+                object[] items = ToggleItem(current as object[] ?? (current == null ? null : new object[] { current }), action.Value);
                 _states[(SlicerKey)action.Name] = Variant.FromObject((object[])items);
                 break;
             case SliceActionType.Reset:
