@@ -83,10 +83,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     }
                 case OpenGisType.LineString:
                     {
-                        return new GeoLineString(shape.Figures.First().Points);
+                        var figure = shape.Figures?.FirstOrDefault();
+                        if (figure == null)
+                            return new GeoLineString(Enumerable.Empty<GeoPoint>());
+                        return new GeoLineString(figure.Points);
                     }
                 case OpenGisType.Polygon:
                     {
+                        if (shape.Figures == null)
+                            return new GeoPolygon(Enumerable.Empty<GeoLinearRing>());
                         var exteriorRing = shape.Figures.FirstOrDefault(e => e.Figure.Attributes.IsPolygonExteriorRing);
                         if (exteriorRing == null)
                             throw new SpatialDecoderException("Missing exterior ring for polygon.");

@@ -97,9 +97,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					return figure.Points.First();
 
 				case OpenGisType.LineString:
-					return new GeoLineString(shape.Figures.First().Points);
+					var lineFigure = shape.Figures?.FirstOrDefault();
+					if (lineFigure == null)
+					{
+						return new GeoLineString(Enumerable.Empty<GeoPoint>());
+					}
+					return new GeoLineString(lineFigure.Points);
 
 				case OpenGisType.Polygon:
+					if (shape.Figures == null)
+					{
+						return new GeoPolygon(Enumerable.Empty<GeoLinearRing>());
+					}
 					var figureAttribute = new WkbDecoder2.PolygonBuilder();
 					// Only version 1 attributes can mark an exterior ring, so a version 2 polygon
 					// always fails here.
