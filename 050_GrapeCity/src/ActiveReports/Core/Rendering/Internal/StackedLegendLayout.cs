@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			var w = MeasureColumnWidths(tm, canvas, constraints);
 			isFit = true;
 			var left = constraints;
-			var totalWidth = w.Sum();
+			var totalWidth = w?.Sum() ?? 0f;
 			var totalHeight = 0f;
 
 			// Uses each row's MeasuredSize from a previous measure pass, not the sizes just
