@@ -48,8 +48,8 @@ internal static class StreamSequenceExtensions
             }
         } while (read != 0);
 
-        // An empty stream leaves current null, so the sequence end has no segment.
-        return new ReadOnlySequence<byte>(firstSegment, 0, current, endIndex);
+        // An empty stream leaves current null, so an empty sequence is returned.
+        return current == null ? ReadOnlySequence<byte>.Empty : new ReadOnlySequence<byte>(firstSegment, 0, current, endIndex);
     }
 
     private sealed class MemorySegment : ReadOnlySequenceSegment<byte>

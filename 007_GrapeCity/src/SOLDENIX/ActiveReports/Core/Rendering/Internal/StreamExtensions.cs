@@ -19,8 +19,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             do
             {
                 var newSegment = new MemorySegment(bufferSize, last);
-                // The first segment is kept even if nothing is read, so an empty stream gives a
-                // sequence of length zero starting and ending in it.
                 first ??= newSegment;
 
                 offset = 0;
@@ -45,8 +43,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             } while (readResult != 0);
 
             // offset is the byte count in the last linked segment, so it marks where the sequence
-            // ends.
-            return new ReadOnlySequence<byte>(first, 0, last, offset);
+            // ends; an empty stream links no segment and gives an empty sequence.
+            return last == null ? ReadOnlySequence<byte>.Empty : new ReadOnlySequence<byte>(first, 0, last, offset);
         }
 
         private static int ReadSpan(this Stream stream, Span<byte> span)
