@@ -316,9 +316,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			get
 			{
-				// The cast throws if the wrapped style lacks the upright-text interface; the null
-				// check covers only a null reference, and then the result falls back to "None".
-				return ((Ext.IUprightTextStyle)_style)?.UprightInVerticalText ?? "None";
+				// If the wrapped style lacks the upright-text interface, the result falls back to "None".
+				return (_style as Ext.IUprightTextStyle)?.UprightInVerticalText ?? "None";
 			}
 		}
 
@@ -610,11 +609,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			get
 			{
 				// An explicit font comes first, then the wrapped style's font but only while the
-				// sizes still match, so a resized decorator never reuses a font of the old size;
-				// otherwise a font is built from the effective family, size, style, weight and
-				// decoration.
+				// sizes still match and no font member is overridden, so a resized or overridden
+				// decorator never reuses the wrapped font; otherwise a font is built from the
+				// effective family, size, style, weight and decoration.
 				return _fontInfo
-				?? (ExtendedStyle?.FontSize == FontSize ? ExtendedStyle.FontInfo : null)
+				?? (ExtendedStyle?.FontSize == FontSize && _fontFamily == null && _fontStyle == null && _fontWeight == null && _textDecoration == null ? ExtendedStyle.FontInfo : null)
 				?? new Drawing.FontInfo(this.FontFamily, this.FontSize.ToPoints(), this.FontStyle, this.FontWeight, this.TextDecoration);
 			}
 		}

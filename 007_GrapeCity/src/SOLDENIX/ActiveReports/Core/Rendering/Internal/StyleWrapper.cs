@@ -125,10 +125,9 @@ internal sealed class StyleWrapper: IStyleExtended, IUprightTextStyle
     public string WritingMode => _style.WritingMode;
 
     /// <summary>
-    /// The wrapped style is cast directly, so one that does not implement IUprightTextStyle throws
-    /// here; "None" covers only a null setting.
+    /// A wrapped style that does not implement IUprightTextStyle, or a null setting, gives "None".
     /// </summary>
-    public string UprightInVerticalText => ((IUprightTextStyle)_style)?.UprightInVerticalText ?? "None";
+    public string UprightInVerticalText => (_style as IUprightTextStyle)?.UprightInVerticalText ?? "None";
 
     public string Direction => _style.Direction;
 
