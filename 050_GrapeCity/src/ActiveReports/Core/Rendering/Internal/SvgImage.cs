@@ -140,6 +140,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 if (resources.TryGetValue(resName, out XElement resource) && resource.Name == "radialGradient") {
                     // By default gradient coordinates are offsets from the shape's top-left; with
                     // userSpaceOnUse they are absolute.
+                    // The bounds arrive already scaled; they are brought back to unscaled
+                    // coordinates so that the single scaling below applies to all values alike.
+                    if (scale != 1f) {
+                        bounds = new RectangleF(bounds.X / scale, bounds.Y / scale, bounds.Width / scale, bounds.Height / scale);
+                    }
                     PointF origin = bounds.Location;
                     if (resource.Attribute("gradientUnits")?.Value == "userSpaceOnUse") {
                         origin = PointF.Empty;
@@ -174,9 +179,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                         }
                         outer = stopColor;
                     }
-                    // The bounds were already scaled, but the gradient attributes were read
-                    // unscaled, so everything is scaled again here. With a scale other than 1,
-                    // centres computed from the scaled bounds are scaled twice.
+                    // The bounds were unscaled above and the gradient attributes were read
+                    // unscaled, so everything is scaled once here.
                     if (scale != 1f) {
                         cx *= scale;
                         cy *= scale;

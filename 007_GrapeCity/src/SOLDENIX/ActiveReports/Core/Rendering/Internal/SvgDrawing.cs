@@ -146,6 +146,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             string id = fill.Substring(5).TrimEnd(')'); // gradient id, trim from url(#* to *)
             // An unknown id or a gradient other than radialGradient yields no brush.
             if (resources.TryGetValue(id, out XElement gradient) && gradient.Name == "radialGradient") {// we need only RadialGradient
+                // The bounds arrive already scaled; they are brought back to markup units so that
+                // the single scaling below applies to all values alike.
+                if (scaleFactor != 1f) {
+                    bounds = new RectangleF(bounds.X / scaleFactor, bounds.Y / scaleFactor, bounds.Width / scaleFactor, bounds.Height / scaleFactor);
+                }
                 var standardGradientOffset = bounds.Location;
                 // With userSpaceOnUse the center is taken as absolute; otherwise it is offset by
                 // the shape's top-left corner.
@@ -183,9 +188,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     color2 = stopColor;
                 }
 
-                // Bounds of a path are already scaled, but gradient attributes are raw markup
-                // values, so the whole computed geometry is scaled here; bounds-derived values are
-                // therefore scaled a second time.
+                // The bounds were brought back to markup units above and the gradient attributes
+                // are raw markup values, so the whole computed geometry is scaled once here.
                 if (scaleFactor != 1f) {
                     gradientCenterX *= scaleFactor;
                     gradientCenterY *= scaleFactor;
