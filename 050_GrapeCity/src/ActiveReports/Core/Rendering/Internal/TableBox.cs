@@ -797,9 +797,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							{
 								return first as PageFlowBox;
 							}
-							j++;
 						}
+						j++;
 					}
+					i++;
+				}
+				else
+				{
 					i++;
 				}
 			}
@@ -832,9 +836,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							{
 								return i + j;
 							}
-							j++;
 						}
+						j++;
 					}
+					i++;
+				}
+				else
+				{
 					i++;
 				}
 			}

@@ -796,9 +796,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 {
                                     return nestedRow;
                                 }
-                                nestedIndex++;
                             }
+                            nestedIndex++;
                         }
+                        position++;
+                    }
+                    else
+                    {
                         position++;
                     }
                 }
@@ -839,9 +843,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 {
                                     return position + nestedIndex;
                                 }
-                                nestedIndex++;
                             }
+                            nestedIndex++;
                         }
+                        position++;
+                    }
+                    else
+                    {
                         position++;
                     }
                 }
