@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
                 // A table border attribute above zero gives every cell at least a 1-pixel (15
                 // twips) solid black border.
-                if (margins != null && margins.HasAttribute("border") && Convert.ToDouble(margins.GetAttribute("border"), CultureInfo.InvariantCulture) > 0)
+                if (margins != null && margins.HasAttribute("border") && double.TryParse(margins.GetAttribute("border"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var borderAttr) && borderAttr > 0)
                 {
                     var lineStyle = BorderStyle.Solid;
                     var color = Color.Black;
@@ -613,7 +613,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             // If nothing is found, earlier rows are tried, because a row-spanning cell belongs
             // only to the row where it starts. The recursion ends at row 0.
-            while (cell == null && row > 0)
+            if (cell == null && row > 0)
             {
                 row--;
                 TryGetCell(table, column, row, out cell);

@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 				// Handle the legacy border attribute on the <table> element.
 				if (tableElement != null && tableElement.HasAttribute("border") &&
-					System.Convert.ToDouble(tableElement.GetAttribute("border"), CultureInfo.InvariantCulture) > 0)
+					double.TryParse(tableElement.GetAttribute("border"), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var tableBorderAttr) && tableBorderAttr > 0)
 				{
 					var tableBorderStyle = BorderStyle.Solid;
 					var tableBorderColor = Color.Black;
@@ -924,10 +924,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				}
 			}
 
-			// When no cell starts in this row at or before the column, the search moves up one row
-			// at a time. This finds a cell from an earlier row whose rowspan covers this position.
-			// It stops at row 0 and then returns false.
-			while (cell == null && row > 0)
+			// When no cell starts in this row at or before the column, the search moves up to the
+			// previous row, whose own search goes on upwards. This finds a cell from an earlier row
+			// whose rowspan covers this position. It stops at row 0 and then returns false.
+			if (cell == null && row > 0)
 			{
 				row--;
 				TryGetCell(table, column, row, out cell);
