@@ -97,8 +97,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					select (ITableColumn)new TableColumnItem(col.Width, hidden, col.AutoWidth)).ToItemCollection();
 			}
 			// Details are marked hidden only when their visibility is both constant and evaluates
-			// to true; a null Visibility passes the static check but is then dereferenced.
-			if (base.Definition.Details != null && IsStaticVisibility(base.Definition.Details.Visibility) && EvalConst<bool>(base.Definition.Details.Visibility.Hidden))
+			// to true; a null Visibility leaves the details visible.
+			if (base.Definition.Details != null && base.Definition.Details.Visibility != null && IsStaticVisibility(base.Definition.Details.Visibility) && EvalConst<bool>(base.Definition.Details.Visibility.Hidden))
 			{
 				detailsStaticallyHidden = true;
 			}
