@@ -584,7 +584,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private static bool HasPageBreakAtStart(PageBreakLocation @break) => @break == PageBreakLocation.Start || @break == PageBreakLocation.StartAndEnd;
 
-        private static bool HasPageBreakAtEnd(PageBreakLocation @break) => @break == PageBreakLocation.End;
+        private static bool HasPageBreakAtEnd(PageBreakLocation @break) => @break == PageBreakLocation.End || @break == PageBreakLocation.StartAndEnd;
 
         private static int GetMaxHeaderHeight(ITablix tablix)
         {
@@ -730,7 +730,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if (hasCells && !rowMember.Children.Any())
             {
                 var trow = _tablix.Body.RowCollection[cellIndex];
-                var canShrink = !_context.InsideCell && trow.Cells.All(a => a.CellContents.ReportItem is ITextBox textBox && textBox.CanShrink);
+                var canShrink = !_context.InsideCell && trow.Cells.All(a => a.CellContents is null || a.CellContents.ReportItem is ITextBox textBox && textBox.CanShrink);
 
                 cells = LazyListExtensions.Select(
                     LazyListExtensions.Select(
@@ -1097,7 +1097,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             Ordinal = ordinal
                         };
                     }
-                    else if (index > 1 && _columns[index - 1].Value)
+                    else if (index > 0 && _columns[index - 1].Value)
                     {
                         // The cell may be covered by a span that starts in a hidden column.
                         for (var start = index - 1; start >= 0; start--)

@@ -569,9 +569,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 var trow = mTablix.Body.RowCollection[cellIndex];
                 // The row can shrink only outside a cell and only if every cell holds a text box
-                // that can shrink.
+                // that can shrink; cells covered by a span hold no contents and are skipped.
                 var canShrink = !layoutContext.InsideCell && trow.Cells.All(cell =>
                 {
+                    if (cell.CellContents == null)
+                        return true;
                     var textBox = cell.CellContents.ReportItem as ITextBox;
                     return textBox != null && textBox.CanShrink;
                 });
@@ -945,7 +947,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             Ordinal = ordinal
                         };
                     }
-                    else if (i > 1 && mColumns[i - 1].Value)
+                    else if (i > 0 && mColumns[i - 1].Value)
                     {
                         //the cell is covered by a cell which starts in a hidden column
                         for (var j = i - 1; j >= 0; j--)
