@@ -380,7 +380,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 if (hyphenPosition > -1)
                                 {
                                     firstSplitPosition = firstSplitPosition + hyphenPosition + 1;
-                                    s = s.Insert(firstSplitPosition + hyphenPosition, "-");
+                                    s = s.Insert(firstSplitPosition, "-");
                                 }
                             }
                         }

@@ -577,7 +577,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 									if (hyphenIndex > -1)
 									{
 										position = position + hyphenIndex + 1;
-										text = text.Insert(position + hyphenIndex, "-");
+										text = text.Insert(position, "-");
 									}
 								}
 							}
