@@ -423,8 +423,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			char t = text[i];
 
 			// No lines starting with these
-			if (!Kinsoku.CanBeLastCharOnLineJap(text[i + 1])) return LineBreakType.None;
-			if (!Kinsoku.CanBeFirstCharOnNextLineJap(t)) return LineBreakType.None;
+			if (!Kinsoku.CanBeFirstCharOnNextLineJap(text[i + 1])) return LineBreakType.None;
+			if (!Kinsoku.CanBeLastCharOnLineJap(t)) return LineBreakType.None;
 
 			// Break after two Chinese/Japanese ideographs in a row
 			if (IsKinsoku(char.ConvertToUtf32(text, i)) && IsKinsoku(char.ConvertToUtf32(text, i + 1))) return LineBreakType.After;

@@ -419,9 +419,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             char current_char = text[pos_of_current_char];
             LineBreakType ret = LineBreakType.None;
-            if (!Kinsoku.CanBeLastCharOnLineJap(text[pos_of_current_char + 1]))
+            if (!Kinsoku.CanBeFirstCharOnNextLineJap(text[pos_of_current_char + 1]))
                 return LineBreakType.None;
-            if (!Kinsoku.CanBeFirstCharOnNextLineJap(current_char))
+            if (!Kinsoku.CanBeLastCharOnLineJap(current_char))
                 return LineBreakType.None;
 
             if (IsAsianChar(Char.ConvertToUtf32(text, pos_of_current_char)) && IsAsianChar(Char.ConvertToUtf32(text, pos_of_current_char + 1)))
