@@ -25,14 +25,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			IChartDataSeries series = view.Series;
 			ArrayList shapes = new ArrayList();
 			List<PointF> points = new List<PointF>();
-			// Reads series[0] and series[1] before the loop, so the series must have at least two
-			// values.
+			// Reads series[0] and, when present, series[1] before the loop; an empty series draws
+			// nothing.
+			if (series.Count == 0)
+			{
+				return;
+			}
 			double firstValue = (double)series[0];
 			PointF point = new PointF(base.Layer.AxisX.ToWorldFromValue(this.firstIndex), base.Layer.AxisY.ToWorldFromValue(firstValue));
 			points.Add(point);
 			this.PutMarkerPosition(seriesIndex, 0, point);
 			float previous = (float)firstValue;
-			float current = (float)series[1];
+			float current = series.Count > 1 ? (float)series[1] : previous;
 			// A flat start counts as an uptrend.
 			TrendSeriesBase.Direction direction = Math.Sign(current - firstValue) >= 0 ? TrendSeriesBase.Direction.Uptrend : TrendSeriesBase.Direction.Downtrend;
 			float low = Math.Min(previous, current);
