@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.IO;
+using System.Threading;
 
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -26,7 +27,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 request.Timeout = timeoutMilliseconds;
             }
 
-            request.BeginGetResponse(a =>
+            var asyncResult = request.BeginGetResponse(a =>
             {
                 try
                 {
@@ -58,6 +59,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     error(e);
                 }
             }, null);
+
+            if (timeoutMilliseconds > 0)
+            {
+                ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, (state, timedOut) =>
+                {
+                    if (timedOut)
+                    {
+                        request.Abort();
+                    }
+                }, null, timeoutMilliseconds, true);
+            }
         }
     }
 }
