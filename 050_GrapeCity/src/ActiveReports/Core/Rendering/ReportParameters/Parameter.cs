@@ -541,10 +541,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
 			get
 			{
 				// Valid values already loaded count first. After that the RDL definition is read
-				// without a null check, so this property assumes _rdlParameter is set.
+				// when one is present.
 				if (_validValues.Count > 0)
 					return true;
-				if (_rdlParameter.ValidValues != null)
+				if (_rdlParameter?.ValidValues != null)
 				{
 					if (_rdlParameter.ValidValues.DataSetReference != null &&
 						!string.IsNullOrEmpty(_rdlParameter.ValidValues.DataSetReference.DataSetName))
