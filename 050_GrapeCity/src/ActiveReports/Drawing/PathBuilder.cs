@@ -70,6 +70,9 @@ namespace GrapeCity.ActiveReports.Drawing
       }
 
       var prevPoint = Vector2.Zero;
+      var subpathStart = Vector2.Zero;
+      var quadControl = Vector2.Zero;
+      char lastCmd = ' ';
       for (int i = 0; i < split.Count; i++)
       {
         string item = split[i];
@@ -174,33 +177,35 @@ namespace GrapeCity.ActiveReports.Drawing
               break;
             case 'T':
               {
-                // The neighbouring tokens must be the previous Q's control and end point: Q cx cy
-                // ex ey T. The new control is the previous control reflected through the previous
-                // end. For example, end (10,0) and control (5,5) give (15,-5).
-                float controlLastX = float.Parse(split[i - 2], CultureInfo.InvariantCulture);
-                float controlLastY = float.Parse(split[i - 1], CultureInfo.InvariantCulture);
-                float lastX = float.Parse(split[i - 4], CultureInfo.InvariantCulture);
-                float lastY = float.Parse(split[i - 3], CultureInfo.InvariantCulture);
+                // After a Q or T, the new control is the previous control reflected through the
+                // current point; otherwise it is the current point. For example, end (10,0) and
+                // control (5,5) give (15,-5).
+                bool smooth = lastCmd == 'Q' || lastCmd == 'T';
+                float controlLastX = prevPoint.X;
+                float controlLastY = prevPoint.Y;
+                float lastX = smooth ? quadControl.X : prevPoint.X;
+                float lastY = smooth ? quadControl.Y : prevPoint.Y;
                 float controlX = controlLastX + (controlLastX - lastX);
                 float controlY = controlLastY + (controlLastY - lastY);
                 float endX = float.Parse(split[i + 1], CultureInfo.InvariantCulture);
                 float endY = float.Parse(split[i + 2], CultureInfo.InvariantCulture);
                 path.SegmentsInternal.Add(ConvertToCubicBezier(controlLastX, controlLastY, controlX, controlY, endX, endY));
+                quadControl = new Vector2(controlX, controlY);
                 prevPoint = new Vector2(endX, endY);
                 i = i + 2;
               }
               break;
             case 'Q':
               {
-                // The start point is taken from the two tokens just before Q, so the preceding
-                // command must end with an absolute x y pair.
-                float startX = float.Parse(split[i - 2], CultureInfo.InvariantCulture);
-                float startY = float.Parse(split[i - 1], CultureInfo.InvariantCulture);
+                // The start point is the current point.
+                float startX = prevPoint.X;
+                float startY = prevPoint.Y;
                 float controlX = float.Parse(split[i + 1], CultureInfo.InvariantCulture);
                 float controlY = float.Parse(split[i + 2], CultureInfo.InvariantCulture);
                 float endX = float.Parse(split[i + 3], CultureInfo.InvariantCulture);
                 float endY = float.Parse(split[i + 4], CultureInfo.InvariantCulture);
                 path.SegmentsInternal.Add(ConvertToCubicBezier(startX, startY, controlX, controlY, endX, endY));
+                quadControl = new Vector2(controlX, controlY);
                 prevPoint = new Vector2(endX, endY);
                 i = i + 4;
               }
@@ -225,6 +230,7 @@ namespace GrapeCity.ActiveReports.Drawing
                 float param1 = float.Parse(split[i + 1], CultureInfo.InvariantCulture);
                 float param2 = float.Parse(split[i + 2], CultureInfo.InvariantCulture);
                 path.SegmentsInternal.Add(PathEx.Segment.MoveTo(prevPoint = new Vector2(param1, param2)));
+                subpathStart = prevPoint;
                 i = i + 2;
               }
               break;
@@ -235,6 +241,7 @@ namespace GrapeCity.ActiveReports.Drawing
                 // Relative move: the offsets are added to the current point.
                 prevPoint = new Vector2(param1 + prevPoint.X, param2 + prevPoint.Y);
                 path.SegmentsInternal.Add(PathEx.Segment.MoveTo(prevPoint));
+                subpathStart = prevPoint;
                 i = i + 2;
               }
               break;
@@ -276,13 +283,14 @@ namespace GrapeCity.ActiveReports.Drawing
             case 'Z':
             case 'z':
               path.SegmentsInternal.Add(PathEx.Segment.FigureEnd(true));
-              // After a close, the current point returns to the origin, so a following relative
-              // move is measured from (0,0).
-              prevPoint = Vector2.Zero;
+              // After a close, the current point returns to the start of the closed subpath, so a
+              // following relative move is measured from there.
+              prevPoint = subpathStart;
               break;
             default:
               break;
           }
+          lastCmd = cmd;
 
         }
       }
