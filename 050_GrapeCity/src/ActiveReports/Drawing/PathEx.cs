@@ -620,9 +620,9 @@ namespace GrapeCity.ActiveReports.Drawing
 		/// <returns>PathEx.</returns>
 		public PathEx Clone()
 		{
-			// The clone shares this instance's read-only segment view until either side writes.
+			// The clone takes its own copy of the segments, so later writes to either side stay apart.
 			// The cached bounds are copied as well.
-			return new PathEx(Segments, FillMode) { _bounds = _bounds };
+			return new PathEx(Segments.ToList(), FillMode) { _bounds = _bounds };
 		}
 
 		/// <summary>
@@ -1460,7 +1460,7 @@ namespace GrapeCity.ActiveReports.Drawing
 			// chord length squared. Only the midpoint is emitted at each leaf, so the end point
 			// must be added by the caller, as Flatten(float) does. A zero-length chord with
 			// off-chord controls keeps splitting until the float midpoints converge.
-			if ((d1 + d2) * (d1 + d2) < flatness * (dx * dx + dy * dy))
+			if ((d1 + d2) * (d1 + d2) < flatness * (dx * dx + dy * dy) || (p1 == c1 && c1 == c2 && c2 == p2))
 			{
 				addPoint(new Vector2(m123X, m123Y));
 				return;
@@ -1654,7 +1654,7 @@ namespace GrapeCity.ActiveReports.Drawing
 			{
 				// Only the first piece connects to an open figure with a LineTo. Later pieces
 				// continue from the previous Bezier end point.
-				_pathSegments.Add(_pathSegments.Count > 0 && !_pathSegments.Last().Closed
+				_pathSegments.Add(_pathSegments.Count > 0 && _pathSegments.Last().Type != SegmentType.FigureEnd
 					? Segment.LineTo(new Vector2((float)startPointX, (float)startPointY))
 					: Segment.MoveTo(new Vector2((float)startPointX, (float)startPointY)));
 			}

@@ -471,9 +471,9 @@ namespace GrapeCity.ActiveReports.Drawing
         /// <returns>The PathEx this method creates.</returns>
         public PathEx Clone()
         {
-            // Passes the read-only view, so the clone shares storage until either side writes. The
-            // cached bounds are copied along.
-            return new PathEx(Segments, FillMode) { _bounds = _bounds };
+            // Passes a copy of the segments, so later writes to either side stay apart. The cached
+            // bounds are copied along.
+            return new PathEx(Segments.ToList(), FillMode) { _bounds = _bounds };
         }
 
 		/// <summary>
@@ -1104,8 +1104,8 @@ namespace GrapeCity.ActiveReports.Drawing
             double d2 = Math.Abs((b.X - p2.X) * dy - (b.Y - p2.Y) * dx);
 
             // Comparing squared values avoids a square root. A chord of zero length makes the
-            // right side zero, so this can only succeed when d1 + d2 is also zero.
-            if ((d1 + d2) * (d1 + d2) < flatness * (dx * dx + dy * dy))
+            // right side zero, so a curve whose points all coincide is taken as flat here.
+            if ((d1 + d2) * (d1 + d2) < flatness * (dx * dx + dy * dy) || (p1 == a && a == b && b == p2))
             {
                 writePoint(new Vector2(x6, y6));
                 return;
@@ -1240,9 +1240,9 @@ namespace GrapeCity.ActiveReports.Drawing
             if (starting)
             {
 				// Only the first piece starts the arc. It joins the open figure with a line, or
-				// begins a new figure when the path is empty or its last segment is closed.
+				// begins a new figure when the path is empty or its last segment is a figure end.
 				_pathSegments.Add((_pathSegments.Count > 0 &&
-					!_pathSegments.Last().Closed)
+					_pathSegments.Last().Type != SegmentType.FigureEnd)
 					? Segment.LineTo(new Vector2((float)b1, (float)b2))
 					: Segment.MoveTo(new Vector2((float)b1, (float)b2)));
             }
