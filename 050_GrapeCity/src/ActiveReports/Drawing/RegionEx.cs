@@ -17,9 +17,13 @@ namespace GrapeCity.ActiveReports.Drawing
         private List<RegionEntity> _entities = new List<RegionEntity>();
         public RegionEx Clone()
         {
-            // Only the list is copied. Entity objects are shared with the clone, which means a
-            // path or region transformed in place through one copy is also seen through the other.
-            return new RegionEx { _entities = _entities.ToList() };
+            // Path and region entities are copied as well, so a path or region transformed in
+            // place through one copy is not seen through the other.
+            return new RegionEx
+            {
+                _entities = _entities.Select(e => e.Type == EntityType.Path ? new RegionEntity(e.Path, e.Action)
+                    : e.Type == EntityType.Region ? new RegionEntity(e.Region, e.Action) : e).ToList()
+            };
         }
         public static RegionEx CreateRegion(RectangleF rect)
         {
@@ -70,13 +74,12 @@ namespace GrapeCity.ActiveReports.Drawing
         }
 
         /// <summary>
-        /// The other region's operations are appended directly, including its excludes and
-        /// intersects. Those entries then also act on everything already in this region, not only
-        /// on the other region's own shapes.
+        /// The other region is cloned and added as a single include entry, so its excludes and
+        /// intersects act only on the other region's own shapes.
         /// </summary>
         public void Union(RegionEx region)
         {
-            _entities.AddRange(region._entities);
+            _entities.Add(new RegionEntity(region, EntityAction.Include));
         }
 
         public void Intersect(RectangleF rect)
@@ -141,8 +144,8 @@ namespace GrapeCity.ActiveReports.Drawing
         {
             for (var i = 0; i < _entities.Count; i++)
             {
-                // Region and path entities are transformed in place. Because clones share
-                // entities, a transform also changes those shapes in any clone.
+                // Region and path entities are transformed in place. Clones own their own
+                // copies, so a transform does not change those shapes in any clone.
                 var entitiy = _entities[i];
                 if (entitiy.Type == EntityType.Region)
                     entitiy.Region.Transform(matrix);

@@ -17,10 +17,11 @@ namespace GrapeCity.ActiveReports.Drawing
 		public IReadOnlyCollection<RegionEntity> Entities => _entities.AsReadOnly();
 
 		/// <summary>
-		/// Copies the list, not the entries; entries are never changed in place, since Transform
-		/// replaces rectangle entries and mutates only the path or region copies each entry owns.
+		/// Copies the list and the path or region of each entry, since Transform mutates those in
+		/// place; rectangle entries are replaced, not changed, so they are shared.
 		/// </summary>
-		public RegionEx Clone() => new RegionEx {_entities = _entities.ToList()};
+		public RegionEx Clone() => new RegionEx {_entities = _entities.Select(a => a.Type == EntityType.Path ? new RegionEntity(a.Path, a.Action)
+			: a.Type == EntityType.Region ? new RegionEntity(a.Region, a.Action) : a).ToList()};
 
 		public static RegionEx CreateRegion(RectangleF rect)
 		{
@@ -50,10 +51,10 @@ namespace GrapeCity.ActiveReports.Drawing
 		public void Union(PathEx path) => _entities.Add(new RegionEntity(path, EntityAction.Include));
 
 		/// <summary>
-		/// Appends the other region's steps as they are, so its excludes and intersects also act on
-		/// everything added before them.
+		/// Adds a copy of the other region as one include step, so its excludes and intersects act
+		/// only on its own shapes.
 		/// </summary>
-		public void Union(RegionEx region) => _entities.AddRange(region._entities);
+		public void Union(RegionEx region) => _entities.Add(new RegionEntity(region, EntityAction.Include));
 
 		public void Intersect(RectangleF rect) => _entities.Add(new RegionEntity(rect, EntityAction.Intersect));
 
