@@ -65,9 +65,9 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 
                 if (itemGroupHidden)
                 {
-                    // Inside a hidden group only the group end gets through, so that it can clear
-                    // the flag.
-                    if (!(item is GroupEndCanvasItem))
+                    // Inside a hidden group only the group end and device switches get through, so
+                    // that the group end can clear the flag.
+                    if (!(item is GroupEndCanvasItem) && !(item is SetTargetDeviceCanvasItem))
                         return false;
                 }
 

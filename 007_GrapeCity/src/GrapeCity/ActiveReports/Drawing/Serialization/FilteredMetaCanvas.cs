@@ -116,9 +116,10 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 
             Draw(canvas, items, images, a =>
             {
-                // Inside a hidden group everything up to the next group end is dropped; groups do
-                // not nest, so an inner end reopens drawing.
-                if (skipUntilEndOfGroup && !(a is GroupEndCanvasItem))
+                // Inside a hidden group everything up to the next group end is dropped, except
+                // device switches, which still update the current device; groups do not nest, so
+                // an inner end reopens drawing.
+                if (skipUntilEndOfGroup && !(a is GroupEndCanvasItem) && !(a is SetTargetDeviceCanvasItem))
                 {
                     return false;
                 }
