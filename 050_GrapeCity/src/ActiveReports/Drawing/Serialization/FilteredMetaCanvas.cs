@@ -54,8 +54,10 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
         /// </summary>
         protected static void DrawItems(IDrawingCanvas canvas, IEnumerable<CanvasItem> items, ReportMetaCanvas.DelayedContent delayed, IImageStore images, TargetDeviceKind deviceKind, Func<CanvasItem, bool> beforeItemDraw = null)
         {
-            // Groups are not nested: one flag, cleared by the first group end reached.
+            // One flag for the hidden group, cleared by its own group end; the groups nested in it
+            // are counted so that their ends are passed over.
             var itemGroupHidden = false;
+            var nestedGroups = 0;
             // Starts as All, so commands before any device switch are drawn for every device.
             var currentDevice = TargetDeviceKind.All;
             Draw(canvas, items, images, item =>
@@ -65,10 +67,17 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 
                 if (itemGroupHidden)
                 {
-                    // Inside a hidden group only the group end and device switches get through, so
-                    // that the group end can clear the flag.
+                    // Inside a hidden group only its own group end and device switches get
+                    // through, so that the group end can clear the flag.
+                    if (item is GroupStartCanvasItem)
+                        nestedGroups++;
                     if (!(item is GroupEndCanvasItem) && !(item is SetTargetDeviceCanvasItem))
                         return false;
+                    if (item is GroupEndCanvasItem && nestedGroups > 0)
+                    {
+                        nestedGroups--;
+                        return false;
+                    }
                 }
 
                 if (item is SetTargetDeviceCanvasItem sdk)

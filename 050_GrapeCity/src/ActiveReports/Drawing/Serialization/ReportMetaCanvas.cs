@@ -43,6 +43,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
     {
         private readonly DelayedContent _delayedContent;
         private bool _groupStarted;
+        private readonly Stack<ILayoutArea> _groupAreas = new Stack<ILayoutArea>();
         private readonly Stack<ILayoutArea> _areas = new Stack<ILayoutArea>();
         private TargetDeviceKind _currentDevice = TargetDeviceKind.All;
         /// <summary>
@@ -84,6 +85,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                         GroupStart(groupId);
                         _delayedItems.Add(groupId);
                         _groupStarted = true;
+                        _groupAreas.Push(layoutArea);
                     }
                 }
             }
@@ -92,12 +94,13 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 
         public virtual void PostRender(ILayoutArea layoutArea)
         {
-            // Closes the group opened by PreRender. There is a single flag, so only one group is
-            // tracked as open at a time.
-            if (_groupStarted)
+            // Closes the group opened by PreRender for this same area. Open groups are tracked per
+            // area, so nested groups close in order.
+            if (_groupAreas.Count > 0 && _groupAreas.Peek() == layoutArea)
             {
                 GroupEnd();
-                _groupStarted = false;
+                _groupAreas.Pop();
+                _groupStarted = _groupAreas.Count > 0;
             }
             // Only the area that switched the device restores it. Nested areas with the same
             // device leave the stack untouched.

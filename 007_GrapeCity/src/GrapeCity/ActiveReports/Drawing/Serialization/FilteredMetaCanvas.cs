@@ -110,18 +110,28 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
             // Flag and current device are captured by the filter, so they persist across all items
             // of one stream.
             var skipUntilEndOfGroup = false;
+            // Groups opened inside the hidden group, whose ends do not end the hidden group.
+            var nestedGroups = 0;
 
             // Drawing starts for all devices until a SetTargetDevice item narrows it.
             TargetDeviceKind currentDevice = TargetDeviceKind.All;
 
             Draw(canvas, items, images, a =>
             {
-                // Inside a hidden group everything up to the next group end is dropped, except
-                // device switches, which still update the current device; groups do not nest, so
-                // an inner end reopens drawing.
-                if (skipUntilEndOfGroup && !(a is GroupEndCanvasItem) && !(a is SetTargetDeviceCanvasItem))
+                // Inside a hidden group everything up to its own group end is dropped, except
+                // device switches, which still update the current device; the ends of groups
+                // nested in it are counted off first.
+                if (skipUntilEndOfGroup && !(a is SetTargetDeviceCanvasItem))
                 {
-                    return false;
+                    if (a is GroupStartCanvasItem)
+                        nestedGroups++;
+                    if (!(a is GroupEndCanvasItem))
+                        return false;
+                    if (nestedGroups > 0)
+                    {
+                        nestedGroups--;
+                        return false;
+                    }
                 }
 
                 // Device switches only change state and are never drawn themselves.

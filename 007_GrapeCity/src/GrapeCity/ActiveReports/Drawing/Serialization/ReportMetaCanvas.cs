@@ -59,7 +59,10 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 		private readonly Stack<ILayoutArea> _areas = new Stack<ILayoutArea>();
 		private PageReportModel.TargetDeviceKind _currentDevice = PageReportModel.TargetDeviceKind.All;
 		private readonly HashSet<string> _delayedItems = new HashSet<string>();
-		private bool _groupStarted;
+		/// <summary>
+		/// The areas that opened a group, so each group is closed by the PostRender of its own area.
+		/// </summary>
+		private readonly Stack<ILayoutArea> _groupAreas = new Stack<ILayoutArea>();
 
 		/// <summary>
 		/// Creates an instance of the metacanvas
@@ -114,7 +117,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 				{
 					GroupStart(groupId);
 					_delayedItems.Add(groupId);
-					_groupStarted = true;
+					_groupAreas.Push(layoutArea);
 				}
 			}
 
@@ -124,11 +127,11 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 		/// <inheritdoc />
 		public virtual void PostRender(ILayoutArea layoutArea)
 		{
-			// Whatever PostRender call comes next closes the group opened by PreRender.
-			if (_groupStarted)
+			// Only the area that opened a group closes it, so nested groups close in order.
+			if (_groupAreas.Count > 0 && ReferenceEquals(_groupAreas.Peek(), layoutArea))
 			{
 				GroupEnd();
-				_groupStarted = false;
+				_groupAreas.Pop();
 			}
 			// The area is popped only when it is the one that was pushed. The device then falls
 			// back to the enclosing switched area, or to All when the stack is empty.
