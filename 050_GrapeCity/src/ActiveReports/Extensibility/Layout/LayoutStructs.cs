@@ -244,7 +244,7 @@ namespace GrapeCity.ActiveReports.Extensibility.Layout {
 				: this(report, targetDevice, textMetrixProvider, null) {
 		}
 
-		public LayoutInfo(IReport report, ITargetDevice targetDevice, ITextMetricsProvider textMetrixProvider, LayoutNotificationCallback notificationCallback) {
+		public LayoutInfo(IReport report, ITargetDevice targetDevice, ITextMetricsProvider textMetrixProvider, LayoutNotificationCallback notificationCallback) : this() {
 			TargetDevice = targetDevice;
 			Report = report;
 			NotificationCallback = notificationCallback;
