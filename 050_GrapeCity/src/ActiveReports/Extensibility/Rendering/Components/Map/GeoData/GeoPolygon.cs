@@ -87,6 +87,6 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 		public override RectangleF Bounds => this._bounds ?? (this._bounds = this.ExteriorRing?.Bounds ?? RectangleF.Empty).Value;
 
 		/// <inheritdoc/>
-		public override PointF Center => this.ExteriorRing.Center;
+		public override PointF Center => this.ExteriorRing?.Center ?? PointF.Empty;
 	}
 }

@@ -65,6 +65,6 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 		public override RectangleF Bounds => _bounds ?? (_bounds = (ExteriorRing != null ? ExteriorRing.Bounds : RectangleF.Empty)).Value;
 
 		/// <include file='Doc/GeoPolygon.xml' path='doc/member[@name="GeoPolygon.Center"]/*'/>
-		public override PointF Center => ExteriorRing.Center;
+		public override PointF Center => ExteriorRing?.Center ?? PointF.Empty;
 	}
 }
