@@ -94,8 +94,8 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 			double minLatitude = double.MaxValue;
 			double maxatitude = double.MinValue;
 
-			// With no points the extremes are never replaced, and the width and height come from
-			// MinValue minus MaxValue, which overflows.
+			// With no points the extremes are never replaced, and an empty rectangle is returned
+			// instead.
 			foreach (var point in points)
 			{
 				if (point.X < minLongitude)
@@ -117,6 +117,11 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 				{
 					maxatitude = point.Y;
 				}
+			}
+
+			if (minLongitude > maxLongitude)
+			{
+				return RectangleF.Empty;
 			}
 
 			// X is treated as longitude and Y as latitude. For points (1,2) and (4,7) the result

@@ -46,8 +46,7 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 		protected RectangleF GetPointsBounds(IEnumerable<GeoPoint> points)
 		{
 			// The seeds are reversed, so the first point always replaces them. With no points, the
-			// min stays MaxValue and the max stays MinValue, and the width becomes an overflowing
-			// negative value.
+			// min stays MaxValue and the max stays MinValue, and an empty rectangle is returned.
 			double minX = double.MaxValue;
 			double maxX = double.MinValue;
 			double minY = double.MaxValue;
@@ -59,6 +58,9 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 				if (point.Y < minY) minY = point.Y;
 				if (point.Y > maxY) maxY = point.Y;
 			}
+
+			if (minX > maxX)
+				return RectangleF.Empty;
 
 			// Doubles are narrowed to float here, so large or very precise coordinates lose
 			// precision.
