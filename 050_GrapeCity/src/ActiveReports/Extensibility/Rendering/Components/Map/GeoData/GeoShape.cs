@@ -198,6 +198,11 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 		/// </summary>
 		private PointF CalcCenter()
 		{
+			if (!Polygons.Any())
+			{
+				var b = Bounds;
+				return new PointF(b.X + (b.Width / 2), b.Y + (b.Height / 2));
+			}
 			return MaxObject(Polygons, p => p.Bounds.Width * p.Bounds.Height).Center;
 		}
 

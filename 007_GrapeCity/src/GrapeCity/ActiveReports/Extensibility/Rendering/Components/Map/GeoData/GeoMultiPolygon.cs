@@ -35,13 +35,18 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 		/// </summary>
 		private PointF CalcCenter()
 		{
+			if (!Polygons.Any())
+			{
+				var bounds = Bounds;
+				return new PointF(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+			}
 			// Choose biggest polygon.
 			return MaxObject(Polygons, a => a.Bounds.Width * a.Bounds.Height).Center;
 		}
 
 		/// <summary>
-		/// Aggregate with no seed throws InvalidOperationException when the sequence is empty, so a
-		/// multipolygon with no polygons throws on Center.
+		/// Aggregate with no seed throws InvalidOperationException when the sequence is empty, so
+		/// CalcCenter takes a multipolygon with no polygons from its bounds instead.
 		/// </summary>
 		private static T MaxObject<T, U>(IEnumerable<T> source, Func<T, U> selector) where U : IComparable<U>
 		{
