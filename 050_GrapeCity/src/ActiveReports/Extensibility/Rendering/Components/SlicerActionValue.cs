@@ -76,6 +76,18 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
 			{
 				result = i.ToString(CultureInfo.InvariantCulture);
 			}
+			else if (argValue is float flt)
+			{
+				result = flt.ToString("R", CultureInfo.InvariantCulture) + "f";
+			}
+			else if (argValue is long lng)
+			{
+				result = lng.ToString(CultureInfo.InvariantCulture) + "l";
+			}
+			else if (argValue is DateTime dt)
+			{
+				result = Uri.EscapeDataString(dt.ToString("o", CultureInfo.InvariantCulture)) + "t";
+			}
 			else
 			{
 				result = Uri.EscapeDataString(argValue.ToString());
@@ -136,6 +148,10 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
 				return double.Parse(value.Substring(0, value.Length - 1), CultureInfo.InvariantCulture);
 			if (value.EndsWith("f"))
 				return float.Parse(value.Substring(0, value.Length - 1), CultureInfo.InvariantCulture);
+			if (value.EndsWith("l"))
+				return long.Parse(value.Substring(0, value.Length - 1), CultureInfo.InvariantCulture);
+			if (value.EndsWith("t"))
+				return DateTime.Parse(Uri.UnescapeDataString(value.Substring(0, value.Length - 1)), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 			// Plain digits become an int, and larger or fractional numbers fall back to decimal.
 			// Text that matches no rule gives null.
 			if (int.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out var i))

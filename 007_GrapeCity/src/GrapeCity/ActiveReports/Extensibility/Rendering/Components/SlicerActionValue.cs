@@ -71,6 +71,12 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
                 return ((double)a).ToString(CultureInfo.InvariantCulture) + "d";
             if (a is int)
                 return ((int)a).ToString(CultureInfo.InvariantCulture);
+            if (a is float)
+                return ((float)a).ToString("R", CultureInfo.InvariantCulture) + "f";
+            if (a is long)
+                return ((long)a).ToString(CultureInfo.InvariantCulture) + "l";
+            if (a is DateTime)
+                return Uri.EscapeDataString(((DateTime)a).ToString("o", CultureInfo.InvariantCulture)) + "t";
             // Other types fall back to escaped ToString, so they decode as int, decimal or null
             // rather than their original type.
             return Uri.EscapeDataString(a.ToString());
@@ -135,6 +141,10 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
                 return double.Parse(str.Substring(0, str.Length - 1), CultureInfo.InvariantCulture);
             if (str.EndsWith("f"))
                 return float.Parse(str.Substring(0, str.Length - 1), CultureInfo.InvariantCulture);
+            if (str.EndsWith("l"))
+                return long.Parse(str.Substring(0, str.Length - 1), CultureInfo.InvariantCulture);
+            if (str.EndsWith("t"))
+                return DateTime.Parse(Uri.UnescapeDataString(str.Substring(0, str.Length - 1)), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             // Unsuffixed text tries int first, then decimal; anything else becomes null.
             var i = 0;
             if (int.TryParse(str, NumberStyles.Any, CultureInfo.InvariantCulture, out i))
