@@ -63,14 +63,24 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering
 			// Each stream is read in full into a buffer of its length and then rewound, so a
 			// comparison leaves both positioned at the start.
 			var b1 = new byte[s1.Length];
-			s1.Read(b1, 0, (int)s1.Length);
+			s1.Position = 0;
+			ReadFully(s1, b1);
 			s1.Position = 0;
 
 			var b2 = new byte[s2.Length];
-			s2.Read(b2, 0, (int)s2.Length);
+			s2.Position = 0;
+			ReadFully(s2, b2);
 			s2.Position = 0;
 
 			return b1.SequenceEqual(b2);
+		}
+
+		private static void ReadFully(Stream s, byte[] buffer)
+		{
+			int offset = 0;
+			int read;
+			while (offset < buffer.Length && (read = s.Read(buffer, offset, buffer.Length - offset)) > 0)
+				offset += read;
 		}
 
 		/// <inheritdoc/>
