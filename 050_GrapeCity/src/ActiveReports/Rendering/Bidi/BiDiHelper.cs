@@ -242,11 +242,19 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
         private static string ReverseCharacters(string text)
         {
             var builder = new StringBuilder();
-            foreach (var c in text)
+            for (var i = 0; i < text.Length; i++)
             {
-                // Inserting each char at the front reverses UTF-16 units one at a time, so a
-                // surrogate pair ends up with its halves swapped.
-                builder.Insert(0, c);
+                // Inserting each code point at the front reverses the text; a surrogate pair is
+                // inserted as one two-char string so its halves stay in order.
+                if (char.IsHighSurrogate(text[i]) && i < text.Length - 1 && char.IsLowSurrogate(text[i + 1]))
+                {
+                    builder.Insert(0, text.Substring(i, 2));
+                    i++;
+                }
+                else
+                {
+                    builder.Insert(0, text[i]);
+                }
             }
 
             return builder.ToString();

@@ -163,6 +163,13 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
             value = toReverse;
             for (var i = 0; i < value.Length; i++)
             {
+                // A surrogate pair is inserted as one two-char string so its halves stay in order.
+                if (char.IsHighSurrogate(value[i]) && i < value.Length - 1 && char.IsLowSurrogate(value[i + 1]))
+                {
+                    charBuilder.Insert(0, value.Substring(i, 2));
+                    i++;
+                    continue;
+                }
                 var c = value[i];
                 charBuilder.Insert(0, c);
             }
