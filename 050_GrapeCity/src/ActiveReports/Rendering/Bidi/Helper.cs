@@ -403,7 +403,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
         {
             // The capacity only sizes the dictionary up front; Add throws if a key is listed
             // twice.
-            BidiMirroring = new Dictionary<int, int>(333);
+            IDictionary<int, int> BidiMirroring = new Dictionary<int, int>(333);
             BidiMirroring.Add(0x0028, 0x0029);
             BidiMirroring.Add(0x0029, 0x0028);
             BidiMirroring.Add(0x003C, 0x003E);
@@ -738,6 +738,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
             BidiMirroring.Add(0xFF60, 0xFF5F);
             BidiMirroring.Add(0xFF62, 0xFF63);
             BidiMirroring.Add(0xFF63, 0xFF62);
+            Volatile.Write(ref Helper.BidiMirroring, BidiMirroring);
         }
 
         /// <summary>

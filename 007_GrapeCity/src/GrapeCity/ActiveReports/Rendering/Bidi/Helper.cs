@@ -350,7 +350,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
         /// </summary>
         private static void LoadMirrorCharacters()
         {
-            BidiMirroring = new Dictionary<int, int>(333);
+            IDictionary<int, int> BidiMirroring = new Dictionary<int, int>(333);
             BidiMirroring.Add(40, 41 );
             BidiMirroring.Add(41, 40 );
             BidiMirroring.Add(60, 62 );
@@ -683,7 +683,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
             BidiMirroring.Add(65376, 65375 );
             BidiMirroring.Add(65378, 65379 );
             BidiMirroring.Add(65379, 65378 );
-
+            System.Threading.Volatile.Write(ref Helper.BidiMirroring, BidiMirroring);
         }
     }
 }
