@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 			var bookmarkExpression = ActionType == ActionType.ApplyParameters && action.ApplyParameters != null ? action.ApplyParameters.TargetBookmark : action.BookmarkLink;
 			BookmarkLink = CompileExpression<string>(bookmarkExpression, string.Empty);
 			HyperLink = CompileExpression<string>(action.Hyperlink, string.Empty);
-			DrillThroughReportName = CompileExpression<string>(action.Drillthrough.ReportName, string.Empty);
+			DrillThroughReportName = CompileExpression<string>(action.Drillthrough?.ReportName, string.Empty);
 			if (ActionType == ActionType.Slice)
 			{
 				// One compiled value per slicer, in the same order as Slice.Slicers; Create zips
