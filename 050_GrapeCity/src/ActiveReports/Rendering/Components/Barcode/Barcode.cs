@@ -353,7 +353,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
             {
                 // Same rule as the QR encoding: an unsupported code page throws BarCodeException,
                 // an invalid number falls back to the default encoding.
-                int num = BarcodeUtils.GetCustomPropertyAsInteger("dd:DataMatrixCodeOptions.Encoding", BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage, this._customProperties);
+                int num = BarcodeUtils.GetCustomPropertyAsInteger("dd:DataMatrixOptions.Encoding", BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage, this._customProperties);
                 try
                 {
                     return Encoding.GetEncoding(num);

@@ -490,7 +490,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 		{
 			get
 			{
-				int codePage = BarcodeUtils.GetCustomPropertyAsInteger("dd:DataMatrixCodeOptions.Encoding", BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage, _customProperties);
+				int codePage = BarcodeUtils.GetCustomPropertyAsInteger("dd:DataMatrixOptions.Encoding", BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage, _customProperties);
 				try
 				{
 					// Same split as the QR encoding: an unsupported code page throws
