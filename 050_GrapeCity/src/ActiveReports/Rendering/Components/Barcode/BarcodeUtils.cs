@@ -352,7 +352,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 			string supplementBarcode = barcode.FormattedSupplementValue;
 			// The supplement path runs when either the formatted value or the raw SupplementValue
 			// is non-empty. The formatted value can still be null or empty here, and then the
-			// length split uses it as it is.
+			// length split counts it as zero characters.
 			if (AllowsSupplementBarcode(barcode.Symbology) && (!string.IsNullOrEmpty(supplementBarcode) || !string.IsNullOrEmpty(barcode.SupplementValue as string)))
 			{
 
@@ -451,8 +451,11 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 					try
 					{
 						// Convert.ToBoolean on a string throws FormatException for unrecognised
-						// text, and that exception is not caught here.
+						// text, and then the default value is returned.
 						return Convert.ToBoolean(cpd.Value.ToString());
+					}
+					catch (FormatException)
+					{
 					}
 					catch (InvalidCastException)
 					{
@@ -721,7 +724,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 			// Example: 12 main characters, a 5-character supplement and 1700 twips left after
 			// spacing give 12/17 of 1700 = 1200 twips for the main bar and 500 for the supplement.
 			// If both strings are empty, this divides zero by zero and mainPart is NaN.
-			var mainPart = (float)barcodeData.Length / (barcodeData.Length + supplementBarcodeData.Length);
+			var mainPart = (float)barcodeData.Length / (barcodeData.Length + (supplementBarcodeData?.Length ?? 0));
 			var mainSpace = totalSpace * mainPart;
 
 			var suppBarHeight = barcode.SupplementBarHeight.ToTwips();

@@ -227,6 +227,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 					{
 						return Convert.ToBoolean(customProperty.Value.ToString());
 					}
+					catch (FormatException)
+					{
+					}
 					catch (InvalidCastException)
 					{
 					}
