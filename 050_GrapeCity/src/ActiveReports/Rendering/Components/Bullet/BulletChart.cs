@@ -180,14 +180,15 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Bullet
 					object temp = PropertyBag.GetValue("bullet:Interval");
 					if (temp != null)
 					{
-						_interval = ConvertNumber.ToDouble(temp);
+						var interval = ConvertNumber.ToDouble(temp);
 						// Zero or negative steps are rejected because they cannot advance the
 						// scale; the exception is thrown on every access, since nothing is cached
 						// before it.
-						if (_interval <= 0)
+						if (interval <= 0)
 						{
 							throw new ArgumentOutOfRangeException("bullet:Interval", "Interval should be a positive number.");
 						}
+						_interval = interval;
 					}
 				}
 				return _interval;

@@ -199,12 +199,13 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Bullet
 					object vInterval = this.PropertyBag.GetValue("bullet:Interval");
 					if (null != vInterval)
 					{
-						_interval = ConvertNumber.ToDouble(vInterval);
+						double interval = ConvertNumber.ToDouble(vInterval);
 						// Zero and negative intervals are rejected with
 						// ArgumentOutOfRangeException.
-						if (this._interval.Value <= 0)
+						if (interval <= 0)
 							throw new ArgumentOutOfRangeException(
 								"bullet:Interval", "Interval should be a positive number.");
+						_interval = interval;
 					}
 				}
 				return this._interval;
