@@ -1200,9 +1200,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 				get
 				{
 					// The index wraps modulo the point count, so a series longer than the table
-					// reads rows again. With a count of 40, index 30 reads row 30 and index 30 %
-					// 40 is 30, which fails when it exceeds the 25 stored rows.
-					return _data[index % _dataCount][_valueIndex];
+					// reads rows again. With a count of 40, index 30 reads row 30 % 25, which is
+					// row 5.
+					return _data[index % POINT_COUNT][_valueIndex];
 				}
 			}
 

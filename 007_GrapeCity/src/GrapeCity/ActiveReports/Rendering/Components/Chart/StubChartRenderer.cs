@@ -848,7 +848,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 			/// <summary>
 			/// Indices past the point count wrap, so any index reads one of the stored rows.
 			/// </summary>
-			public double this[int index] => _data[index%_dataCount][_valueIndex];
+			public double this[int index] => _data[index%POINT_COUNT][_valueIndex];
 
 			public bool IsEmpty(int index)
 			{
