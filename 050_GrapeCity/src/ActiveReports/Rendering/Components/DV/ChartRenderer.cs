@@ -656,7 +656,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
                 // Matches on the trimmed report plot name because CreateDvOption trims plot names
                 // when it builds the options; comparing untrimmed names would miss plots whose
                 // names carry spaces.
-                return unpivotPlots.Where(by => by.Name.Trim() == dvPlot.name).Any();
+                return unpivotPlots.Where(by => by.Name.Trim() == dvPlot.name).Any() && dvPlot.encodings.values.All(v => v is _FieldsValueEncodingOption);
             }).ToList();
             // Replaces any transform list with a fresh one, so this must stay the only step that
             // sets transforms; it also leaves an empty list when no plot is unpivoted.

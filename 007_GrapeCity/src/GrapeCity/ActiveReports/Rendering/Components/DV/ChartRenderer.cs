@@ -719,7 +719,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
             {
                 var dvPlot = cc;
 
-                return unpivotPlots.Any(by => by.Name.Trim() == dvPlot.name);
+                return unpivotPlots.Any(by => by.Name.Trim() == dvPlot.name) && dvPlot.encodings.values.All(v => v is _FieldsValueEncodingOption);
             }).ToList();
 
             // The transform list is replaced here, not appended to, so any transform set earlier
@@ -728,8 +728,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
 
             dvPlots.ForEach(cd =>
             {
-                // The cast assumes every value encoding of an unpivoted plot is a plain fields
-                // encoding. A range or stock encoding here would throw InvalidCastException.
+                // Only plots whose value encodings are all plain fields encodings are unpivoted,
+                // so the cast holds; range and stock encodings are left as they are.
                 var unpivotFields = cd.encodings.values.Select(ci => ((_FieldsValueEncodingOption)ci).field).ToList();
                 // The derived value field name is the plain concatenation of the source field
                 // names. Fields "Sales" and "Cost" give "SalesCost". The Aggregate call throws if
