@@ -92,8 +92,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Interactivity
 						   m1.Grouping?.Name == m2.Grouping?.Name &&
 						   string.Join("|", m1.Grouping?.GroupExpressions?.Select(ex => (string)ex) ?? Enumerable.Empty<string>()) ==
 							   string.Join("|", m2.Grouping?.GroupExpressions?.Select(ex => (string)ex) ?? Enumerable.Empty<string>()) &&
-						   m1.Visibility?.ToggleItem == m2?.Visibility.ToggleItem &&
-						   m1.Visibility?.Hidden == m2?.Visibility.Hidden &&
+						   m1.Visibility?.ToggleItem == m2.Visibility?.ToggleItem &&
+						   m1.Visibility?.Hidden == m2.Visibility?.Hidden &&
 						   Equals(m1.Parent, m2.Parent);
 				if (x is TablixHierarchy h1 && y is TablixHierarchy h2)
 					return Equals(h1.Parent, h2.Parent);
