@@ -193,11 +193,11 @@ namespace GrapeCity.ActiveReports.Rendering.Components
                         int compare = xItem.ZIndex.CompareTo(yItem.ZIndex);
                         // On equal z-index a cumulative text box sorts last, so it is drawn on
                         // top.
-                        if (compare == 0 && IsCumulativeItem(xItem))
+                        if (compare == 0 && IsCumulativeItem(xItem) && !IsCumulativeItem(yItem))
                         {
                             return 1;
                         }
-                        else if (compare == 0 && IsCumulativeItem(yItem))
+                        else if (compare == 0 && IsCumulativeItem(yItem) && !IsCumulativeItem(xItem))
                         {   // Textbox IsCumulative should always ontop the items.
                             return -1;
                         }

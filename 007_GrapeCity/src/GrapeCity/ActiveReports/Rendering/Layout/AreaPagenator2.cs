@@ -454,12 +454,12 @@ namespace GrapeCity.ActiveReports.Rendering.Components
                     }
 
                     var dc = x.ZIndex.CompareTo(y.ZIndex);
-                    if (dc == 0 && IsCumulativeItem(x))
+                    if (dc == 0 && IsCumulativeItem(x) && !IsCumulativeItem(y))
                     {
                         return 1;
                     }
 
-                    if (dc == 0 && IsCumulativeItem(y))
+                    if (dc == 0 && IsCumulativeItem(y) && !IsCumulativeItem(x))
                     {
                         return -1;
                     }
