@@ -290,7 +290,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf
                     case DbfType.Float:
                         try
                         {
-                            var floatStr = GetString(index);
+                            var floatStr = GetString(index).Trim();
                             // An empty value or one ending in '?' is treated as null instead of
                             // being parsed.
                             return floatStr.Length == 0 || floatStr[floatStr.Length - 1] == DbfConsts.NumericDbNull
@@ -328,7 +328,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf
                     case DbfType.Numeric:
                         try
                         {
-                            var numStr = GetString(index);
+                            var numStr = GetString(index).Trim();
                             return numStr.Length == 0 || numStr[numStr.Length - 1] == '?'
                                 ? DBNull.Value as object
                                 : decimal.Parse(numStr, NumberStyles.Float, CultureInfo.InvariantCulture);
