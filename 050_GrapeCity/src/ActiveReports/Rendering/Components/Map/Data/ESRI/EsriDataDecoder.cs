@@ -51,6 +51,12 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 		/// <returns>Collection of decoded GeoShapes.</returns>
 		public static IEnumerable<GeoShape> DecodeSpatial(byte[] data)
 		{
+			var shapes = DecodeAllShapes(data);
+			return shapes == null ? null : shapes.Where(x => x != null);
+		}
+
+		private static IEnumerable<GeoShape> DecodeAllShapes(byte[] data)
+		{
 			int position;
 			var header = ShapefileHeader.Decode(data, out position);
 			if (header == null)
@@ -68,9 +74,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 				throw new EsriDecoderException("MultiPatch decoding is not supported.");
 			}
 			// This is lazy, so decoding errors surface during enumeration. Null shapes, from null
-			// or multipatch records, are skipped, and this shifts later shapes' indexes relative
-			// to the .dbf rows.
-			return ReadRecords(data, position).Where(x => x != null).Select(x => x.ToGeoShape()).Where(x => x != null);
+			// or multipatch records, are kept, so shapes' indexes match the .dbf rows.
+			return ReadRecords(data, position).Select(x => x.ToGeoShape());
 		}
 
 		private static IEnumerable<EsriShapeRecord> ReadRecords(byte[] data, int position)
@@ -105,7 +110,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 				{
 					// ToList forces decoding while the stream is open and turns lazy errors into
 					// EsriDecoderException inside this try.
-					spatialRecords = DecodeSpatial(stream).ToList();
+					spatialRecords = DecodeAllShapes(ToBytes(stream)).ToList();
 				}
 			}
 			catch (EsriDecoderException e)
@@ -134,8 +139,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 					// Shapes are paired with .dbf rows by position. Shapes beyond the row count
 					// get null data.
 					var dbfRecord = i <= dbfRecords.Count - 1 ? dbfRecords[i] : null;
-					return new EsriRecord(s, dbfRecord);
-				});
+					return s == null ? null : new EsriRecord(s, dbfRecord);
+				}).Where(r => r != null);
 		}
 
 		/// <summary>
@@ -369,8 +374,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 			public override void DecodeContent(byte[] data, ref int position)
 			{
 				// A null record carries only its 4-byte type, and that was already consumed in
-				// Decode.
-				position += IntSize;
+				// Decode. Any remaining content, counted in 16-bit words, is skipped.
+				position += ContentLength * 2 - IntSize;
 			}
 		}
 
@@ -455,6 +460,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 
 			public override void DecodeContent(byte[] data, ref int position)
 			{
+				var contentEnd = position - IntSize + ContentLength * 2;
 				base.DecodeContent(data, ref position);
 				NumParts = ReadInt(data, ref position, ByteOrder.LittleEndian);
 				NumPoints = ReadInt(data, ref position, ByteOrder.LittleEndian);
@@ -464,16 +470,20 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 					parts.Add(ReadInt(data, ref position, ByteOrder.LittleEndian));
 				}
 				Parts = parts.ToItemCollection();
-				// Each point needs at least two doubles, X and Y. Z and M, if present, are checked
-				// only by the reads themselves.
+				// Each point is two doubles, X and Y. Z and M, if present, are stored in separate
+				// arrays after all points and are skipped to the end of the content.
 				EnsureCount(NumPoints, 2 * DoubleSize, data, position);
 				var points = new List<EsriPointRecord>(NumPoints);
 				for (var i = 0; i < NumPoints; ++i) {
-					var point = new EsriPointRecord(ToPointType(Type));
+					var point = new EsriPointRecord(EsriShapeType.Point);
 					point.DecodeContent(data, ref position);
 					points.Add(point);
 				}
 				Points = points.ToItemCollection();
+				if (ToPointType(Type) != EsriShapeType.Point)
+				{
+					position = contentEnd;
+				}
 			}
 		}
 
@@ -490,18 +500,23 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 
 			public override void DecodeContent(byte[] data, ref int position)
 			{
+				var contentEnd = position - IntSize + ContentLength * 2;
 				base.DecodeContent(data, ref position);
 				var numPoints = ReadInt(data, ref position, ByteOrder.LittleEndian);
-				// Twelve bytes is the minimum for a nested record header plus its type, so this
-				// only limits the count. Each point is then decoded as a complete record, header
-				// included.
-				EnsureCount(numPoints, 3 * IntSize, data, position);
+				// Each point is a plain X/Y pair of two doubles. Z and M, if present, are stored
+				// in separate arrays after all points and are skipped to the end of the content.
+				EnsureCount(numPoints, 2 * DoubleSize, data, position);
 				Points = new List<EsriPointRecord>(numPoints);
 				for(var i = 0; i < numPoints; ++i) {
-					var point = EsriShapeRecord.Decode(data, ref position) as EsriPointRecord;
+					var point = new EsriPointRecord(EsriShapeType.Point);
+					point.DecodeContent(data, ref position);
 					if(point != null) {
 						Points.Add(point);
 					}
+				}
+				if (Type != EsriShapeType.MultiPoint)
+				{
+					position = contentEnd;
 				}
 			}
 		}
@@ -544,8 +559,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 					var points = ring.Select(x => x.ToGeoShape()).Cast<GeoPoint>().ToItemCollection();
 					var linearRing = new GeoLinearRing(points);
 					// Clockwise rings start a new polygon and counterclockwise rings are holes. A
-					// hole is added to the polygon at the head of the queue, which is the first
-					// one found, not the most recent. A hole that comes before any outer ring is
+					// hole is added to the polygon at the tail of the queue, which is the most
+					// recent one found. A hole that comes before any outer ring is
 					// dropped, and so are collinear rings.
 					switch (DetermineOrientation(points))
 					{
@@ -555,7 +570,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 						case Orientation.Counterclockwise:
 							if (polygons.Count > 0)
 							{
-								polygons.Peek().Add(linearRing);
+								polygons.Last().Add(linearRing);
 							}
 							break;
 					}

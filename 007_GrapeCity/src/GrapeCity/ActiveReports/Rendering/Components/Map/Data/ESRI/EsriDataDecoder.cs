@@ -214,12 +214,12 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
             }
 
             /// <summary>
-            /// A null record's content is only its shape type, which Decode has already read, so
-            /// this skips 4 more bytes.
+            /// A null record's content is only its shape type, which Decode has already read; any
+            /// remaining content, counted in 16-bit words, is skipped.
             /// </summary>
             public override void DecodeContent(byte[] data, ref int position)
             {
-                position += 4;
+                position += ContentLength * 2 - IntSize;
             }
         }
 
@@ -293,6 +293,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 
             public override void DecodeContent(byte[] data, ref int position)
             {
+                int contentEnd = position - IntSize + ContentLength * 2;
                 base.DecodeContent(data, ref position);
                 NumParts = ReadInt(data, ref position, ByteOrder.LittleEndian);
                 NumPoints = ReadInt(data, ref position, ByteOrder.LittleEndian);
@@ -306,20 +307,22 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
                 }
                 Parts = parts.ToItemCollection();
 
-                // Each point takes at least two doubles (X, Y); Z and M types take more, and the
-                // reads after this check reach those extra bytes.
+                // Each point is two doubles (X, Y); Z and M, if present, are stored in separate
+                // arrays after all points and are skipped to the end of the content.
                 CheckCount(NumPoints, data, position, 2 * DoubleSize);
                 var points = new List<EsriPointRecord>(NumPoints);
 
                 for (int i = 0; i < NumPoints; i++)
                 {
-                    // Every point is given the dimension of its parent shape, so PolygonZ points
-                    // read Z and M as well.
-                    var point = new EsriPointRecord(ToPointType(Type));
+                    var point = new EsriPointRecord(EsriShapeType.Point);
                     point.DecodeContent(data, ref position);
                     points.Add(point);
                 }
                 Points = points.ToItemCollection();
+                if (ToPointType(Type) != EsriShapeType.Point)
+                {
+                    position = contentEnd;
+                }
             }
 
             private static EsriShapeType ToPointType(EsriShapeType compositeType)
@@ -361,21 +364,22 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 
             public override void DecodeContent(byte[] data, ref int position)
             {
+                int contentEnd = position - IntSize + ContentLength * 2;
                 base.DecodeContent(data, ref position);
                 int pointCount = ReadInt(data, ref position, ByteOrder.LittleEndian);
-                // Each item here is read as a full record with its own header, so at least one int
-                // per item must remain.
-                CheckCount(pointCount, data, position, IntSize);
+                // Each point is a plain X/Y pair of two doubles; Z and M, if present, are stored
+                // in separate arrays after all points and are skipped to the end of the content.
+                CheckCount(pointCount, data, position, 2 * DoubleSize);
                 Points = new List<EsriPointRecord>(pointCount);
                 for(int i = 0; i < pointCount; i++)
                 {
-                    // Items that are not points are decoded to keep position in step, and then
-                    // left out.
-                    var record = EsriShapeRecord.Decode(data, ref position) as EsriPointRecord;
-                    if(record != null)
-                    {
-                        Points.Add(record);
-                    }
+                    var record = new EsriPointRecord(EsriShapeType.Point);
+                    record.DecodeContent(data, ref position);
+                    Points.Add(record);
+                }
+                if (Type != EsriShapeType.MultiPoint)
+                {
+                    position = contentEnd;
                 }
             }
         }
@@ -431,8 +435,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
                     var linearRing = new GeoLinearRing(points);
 
                     // Clockwise rings start a new polygon and counterclockwise rings are holes
-                    // added to the first polygon in the queue. A hole that comes before any outer
-                    // ring is dropped, and so is a collinear ring.
+                    // added to the most recent polygon in the queue. A hole that comes before any
+                    // outer ring is dropped, and so is a collinear ring.
                     switch (DetermineOrientation(points))
                     {
                         case Orientation.Clockwise:
@@ -441,7 +445,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
                         case Orientation.Counterclockwise:
                             if (input.Count > 0)
                             {
-                                input.Peek().Add(linearRing);
+                                input.Last().Add(linearRing);
                             }
                             break;
                     }
@@ -491,6 +495,12 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 
         public static IEnumerable<GeoShape> DecodeSpatial(byte[] data)
         {
+            var shapes = DecodeAllShapes(data);
+            return shapes == null ? null : shapes.Where(a => a != null);
+        }
+
+        private static IEnumerable<GeoShape> DecodeAllShapes(byte[] data)
+        {
             var header = ShapefileHeader.Decode(data, out int position);
             if (header == null)
                 throw new RenderingException("Shapefile has invalid content.");
@@ -502,11 +512,10 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
                 throw new RenderingException("MultiPatch decoding is not supported.");
 
             // The result is lazy, so records are decoded only when it is enumerated, and decoding
-            // errors come out at that point.
+            // errors come out at that point. Null shapes are kept, so shapes' indexes match the
+            // attribute rows.
             return ReadRecords(data, position)
-               .Where(a => a != null)
-               .Select(a => a.ToGeoShape())
-               .Where(a => a != null);
+               .Select(a => a.ToGeoShape());
         }
 
         private static IEnumerable<EsriShapeRecord> ReadRecords(byte[] data, int position)
@@ -540,7 +549,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
                 {
                     // ToList forces the decode while the stream is open and turns its errors into
                     // RenderingException here.
-                    spatialRecords = DecodeSpatial(stream).ToList();
+                    spatialRecords = DecodeAllShapes(ToBytes(stream)).ToList();
                 }
             }
             catch (RenderingException e)
@@ -566,12 +575,12 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
             }
 
             // Shapes are paired with attribute rows by position; shapes past the last row get null
-            // data. Because empty or null records were filtered out, rows can drift.
+            // data. Null shapes are dropped only after pairing, so rows do not drift.
             return spatialRecords.Select((a, i) =>
             {
                 var dbfData = i <= dbfRecords.Count - 1 ? dbfRecords[i] : null;
-                return new EsriRecord(a, dbfData);
-            });
+                return a == null ? null : new EsriRecord(a, dbfData);
+            }).Where(a => a != null);
         }
 
         public static IEnumerable<EsriRecord> Decode(string filePath, float ratio)
