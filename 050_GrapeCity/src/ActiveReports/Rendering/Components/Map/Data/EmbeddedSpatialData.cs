@@ -172,10 +172,18 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data
             if( field?.Value == null )
                 return null;
 
-            // The definition is looked up by the element field's own name, which must match a
-            // field definition exactly; a difference only in case would throw KeyNotFoundException
-            // here.
-            return ChangeType( field.Value, _fieldDefinitions[ field.Name ] );
+            // The definition is looked up by the element field's own name, preferring an exact
+            // match and otherwise matching case-insensitively; a field without a definition
+            // yields null.
+            if( !_fieldDefinitions.TryGetValue( field.Name, out var dataType ) )
+            {
+                var match = _fieldDefinitions.FirstOrDefault( d => string.Compare( d.Key, field.Name, StringComparison.OrdinalIgnoreCase ) == 0 );
+                if( match.Key == null )
+                    return null;
+                dataType = match.Value;
+            }
+
+            return ChangeType( field.Value, dataType );
         }
 
         private static object ChangeType( string value, MapDataType dataType )

@@ -183,8 +183,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data
     #endregion
 
     /// <summary>
-    /// Field names are matched case-insensitively, but the type lookup uses the element's own
-    /// spelling, so a field whose casing differs from its definition throws KeyNotFoundException.
+    /// Field names are matched case-insensitively. The type lookup prefers the element's own
+    /// spelling and otherwise matches case-insensitively; a field without a definition yields null.
     /// </summary>
     private object LookupFieldValue(MapSpatialElement el, string fieldName)
     {
@@ -195,7 +195,15 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data
       if (field == null || field.Value == null)
         return null;
 
-      return ChangeType(field.Value, _fieldDefinitions[field.Name]);
+      if (!_fieldDefinitions.TryGetValue(field.Name, out var dataType))
+      {
+        var match = _fieldDefinitions.FirstOrDefault(a => String.Compare(a.Key, field.Name, StringComparison.OrdinalIgnoreCase) == 0);
+        if (match.Key == null)
+          return null;
+        dataType = match.Value;
+      }
+
+      return ChangeType(field.Value, dataType);
     }
 
     /// <summary>
