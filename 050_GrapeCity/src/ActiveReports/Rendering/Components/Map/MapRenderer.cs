@@ -337,10 +337,10 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 						// joined by dots. For example, "Layer" with "Shape" inside it becomes
 						// "Layer.Shape". The sequence always holds at least one name, so Aggregate
 						// does not throw.
-						string name = string.Concat(_stack.Select(x => x.Name).Concat(new[]
+						string name = _stack.Select(x => x.Name).Concat(new[]
 						{
 							Map.ResolveElementName(element)
-						})).Aggregate((a, x) => a + "." + x);
+						}).Aggregate((a, x) => a + "." + x);
 						_interactiveElements.Add(element, interactiveElement = new InteractiveElement(element, name, new PathEx(), !transparent));
 					}
 
