@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 			// Only the first action of the template is used; no actions yields null.
 			if (template.ActionInfo?.Actions == null || template.ActionInfo.Actions.Count == 0)
 				return null;
-			return _actionFactory.CreateAction(template.ActionInfo.Actions[0], evaluator);
+			return _actionFactory?.CreateAction(template.ActionInfo.Actions[0], evaluator);
 		}
 
 		internal ColorRuleBinding CreateRule(rdl.MapColorRule rule, rt.IExpressionEvaluatorService layerScope)
