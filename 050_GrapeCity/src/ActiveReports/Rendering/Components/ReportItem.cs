@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 				{
 					// Items with a toggle use the raw Hidden expression as their starting state; a
 					// null result counts as visible before toggles are applied.
-					var isHidden = ((bool?)DataScope.Evaluate(visibility.Hidden)).GetValueOrDefault();
+					var isHidden = ((bool?)ExpressionEvaluator.Evaluate(visibility.Hidden)).GetValueOrDefault();
 					return IsToggleItemHidden(isHidden);
 				}
 
@@ -427,7 +427,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 		}
 
 		///<inheritdoc />
-		public bool IsStatic => this.Program.IsStatic && this.Program.Style.IsStatic;
+		public bool IsStatic => this.Program.IsStatic && (this.Program.Style ?? RenderingContext.GetProgram(ReportItemDefinition.Style, this, ExpressionEvaluator)).IsStatic;
 
 		ReportItemKey IReportItemRenderInfo.Key => this.ReportItemKey;
 

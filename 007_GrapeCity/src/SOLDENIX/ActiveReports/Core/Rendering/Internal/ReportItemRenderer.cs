@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// alone.
 				if (!string.IsNullOrEmpty(visibility.ToggleItem))
 				{
-					bool toggledHidden = ((bool?)DataScope.Evaluate(visibility.Hidden)).GetValueOrDefault();
+					bool toggledHidden = ((bool?)ExpressionEvaluator.Evaluate(visibility.Hidden)).GetValueOrDefault();
 					return CheckToggledVisibility(toggledHidden);
 				}
 				return Program.Hidden.Invoke(DataScope);
@@ -499,7 +499,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public bool IsStatic {
 			get {
 				// Static only when both the item program and its style program are static.
-				return Program.IsStatic && Program.Style.IsStatic;
+				return Program.IsStatic && (Program.Style ?? RenderingContext.GetProgram(ReportItemDefinition.Style, this, ExpressionEvaluator)).IsStatic;
 			}
 		}
 
