@@ -288,8 +288,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Table
                     var scope = function.Arguments.Length == 0
                         ? string.Empty
                         : function.Arguments[0].EvalConstString() ?? string.Empty;
-                    // Add throws if two RowNumber fields resolve to the same scope key.
-                    data.Add(scope, val);
+                    // A later RowNumber field with the same scope key overwrites an earlier one.
+                    data[scope] = val;
                 }
             }
 

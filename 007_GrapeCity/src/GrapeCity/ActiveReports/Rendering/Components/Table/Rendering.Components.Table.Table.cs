@@ -247,8 +247,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Table
           // RowNumber without an argument, or with one that is not a constant string, is stored
           // under the empty key, which is also the key Invoke uses for a call without arguments.
           string scopeName = functionExpressionInfo.Arguments.Length != 0 ? functionExpressionInfo.Arguments[0].EvalConstString() ?? string.Empty : string.Empty;
-          // Add throws if two RowNumber fields resolve to the same scope name.
-          rowNumbers.Add(scopeName, int32);
+          // A later RowNumber field with the same scope name overwrites an earlier one.
+          rowNumbers[scopeName] = int32;
         }
       }
       return (IReadOnlyDictionary<string, int>) rowNumbers;
