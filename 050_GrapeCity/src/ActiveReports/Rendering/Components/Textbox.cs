@@ -287,6 +287,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components
                     var n = Array.FindIndex(r.Content.Regions, x => x.Name == name);
                     if (n >= 0)
                     {
+                        if (scope.Scope.IsEmpty)
+                            return -1;
                         var frame = scope.Scope.Regions[i];
                         return frame.Scope.IsEmpty ? -1 : frame.Scope.Regions[n].Scope.Id;
                     }

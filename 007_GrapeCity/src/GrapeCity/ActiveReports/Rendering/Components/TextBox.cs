@@ -351,6 +351,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 					var index = Array.FindIndex(set.Content.Regions, by => by.Name == name);
 					if (index >= 0)
 					{
+						if (dataScope.Scope.IsEmpty)
+							return -1;
 						var dataRegion = dataScope.Scope.Regions[i];
 						return dataRegion.Scope.IsEmpty ? -1 : dataRegion.Scope.Regions[index].Scope.Id;
 					}
