@@ -194,9 +194,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components
         void IToggleController.Toggle() => (_textBox as IToggleController)?.Toggle();
 
         /// <summary>
-        /// Reports the current expanded state, the same as IsExpanded.
+        /// Reports the wrapped box's initial state.
         /// </summary>
-        bool IToggleController.InitialState => (_textBox as IToggleController)?.IsExpanded ?? false;
+        bool IToggleController.InitialState => (_textBox as IToggleController)?.InitialState ?? false;
 
         /// <summary>
         /// A wrapped box that cannot toggle or sort yields an empty key, not null.
