@@ -78,7 +78,12 @@ namespace GrapeCity.ActiveReports.Rendering
 			{
 				// Each grouping definition is paired with the member at the same position by
 				// ZipEx, so the order of definitions must match the order of the data members.
-				return new Groups(groupings.ZipEx(members, (g, d) => MakeMember(item, g, d, null)));
+				return Members(item, groupings, members, null);
+			}
+
+			static DataGroupingCollection Members(PageReportModel.CustomReportItem item, System.Collections.Generic.IEnumerable<PageReportModel.DataGrouping> groupings, System.Collections.Generic.IEnumerable<TablixDataMember> members, DataMember parent)
+			{
+				return new Groups(groupings.ZipEx(members, (g, d) => MakeMember(item, g, d, parent)));
 			}
 
 			static DataMemberCollection MakeMember(PageReportModel.CustomReportItem item, PageReportModel.DataGrouping def, TablixDataMember data, DataMember parent)
@@ -86,9 +91,9 @@ namespace GrapeCity.ActiveReports.Rendering
 				// A collection member expands into one Member per child, all sharing the same
 				// grouping definition; a plain member becomes a single-entry group.
 				if (data.IsCollection)
-					return new Group(data.Members.Select(m => new Member(item, def, m, parent, member => Members(item, def.DataGroupings, m.Members))));
+					return new Group(data.Members.Select(m => new Member(item, def, m, parent, member => Members(item, def.DataGroupings, m.Members, member))));
 
-				return new Group(new[] { new Member(item, def, data, parent, member => Members(item, def.DataGroupings, data.Members)) });
+				return new Group(new[] { new Member(item, def, data, parent, member => Members(item, def.DataGroupings, data.Members, member)) });
 			}
 
 			public string Name { get; private set; }

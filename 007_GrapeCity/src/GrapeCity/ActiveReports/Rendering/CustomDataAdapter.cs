@@ -78,13 +78,14 @@ namespace GrapeCity.ActiveReports.Rendering
 
             private static DataGroupingCollection Members(PageReportModel.CustomReportItem item,
                                                           IEnumerable<PageReportModel.DataGrouping> definitions,
-                                                          IEnumerable<TablixMemberScope> datas)
+                                                          IEnumerable<TablixMemberScope> datas,
+                                                          DataMember parent = null)
             {
                 // Pairs each grouping definition with the data member at the same position. Every
                 // pair becomes one DataMemberCollection.
                 return new Groups(
                             definitions
-                                .ZipEx(datas, (by, cb) => MakeMember(item, by, cb)));
+                                .ZipEx(datas, (by, cb) => MakeMember(item, by, cb, parent)));
             }
 
             private static DataMemberCollection MakeMember(PageReportModel.CustomReportItem item,
@@ -98,10 +99,10 @@ namespace GrapeCity.ActiveReports.Rendering
                 {
                     return new Group(
                         data.Members
-                           .Select(m => new Member(item, def, m, parent, md => Members(item, def.DataGroupings, m.Members))));
+                           .Select(m => new Member(item, def, m, parent, md => Members(item, def.DataGroupings, m.Members, md))));
                 }
 
-                return new Group(new[] { new Member(item, def, data, parent, md => Members(item, def.DataGroupings, data.Members)) });
+                return new Group(new[] { new Member(item, def, data, parent, md => Members(item, def.DataGroupings, data.Members, md)) });
             }
 
             #region IDataScope Members
