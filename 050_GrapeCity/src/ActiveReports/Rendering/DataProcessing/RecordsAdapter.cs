@@ -380,10 +380,10 @@ namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 				// Each branch gets its own copy of the visited set. A field reached twice through
 				// separate paths (A uses B and C, and both use D) is therefore not reported as a
 				// cycle.
-				visitedFields = new HashSet<string>(visitedFields, StringComparer.InvariantCultureIgnoreCase);
+				var branchFields = new HashSet<string>(visitedFields, StringComparer.InvariantCultureIgnoreCase) { fieldValueStr };
 
 				if (fields.FirstOrDefault(t => string.Equals(t.Name, fieldValueStr, StringComparison.InvariantCultureIgnoreCase)) is Field field)
-					return !string.IsNullOrEmpty(field.DataField) ? original : ExpressionInfoExtensions.ReplaceFields(field.Value, MakeReplaceFn(visitedFields, fields));
+					return !string.IsNullOrEmpty(field.DataField) ? original : ExpressionInfoExtensions.ReplaceFields(field.Value, MakeReplaceFn(branchFields, fields));
 
 				// A name that matches no field becomes Nothing.
 				return "=Nothing";

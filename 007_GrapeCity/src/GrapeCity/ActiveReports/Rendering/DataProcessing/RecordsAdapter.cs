@@ -267,14 +267,14 @@ namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 
                 // Each level works on its own copy of the set, so a field referenced twice on
                 // separate branches (A uses B and C, both use D) is not taken for a cycle.
-                visitedFields = new HashSet<string>(visitedFields, StringComparer.InvariantCultureIgnoreCase);
+                var branchFields = new HashSet<string>(visitedFields, StringComparer.InvariantCultureIgnoreCase) { fieldValueStr };
 
                 var field = fields.FirstOrDefault(f => string.Equals(f.Name, fieldValueStr, StringComparison.InvariantCultureIgnoreCase));
 
                 if (field != null)
                 {
                     if (string.IsNullOrEmpty(field.DataField))
-                        return field.Value.ReplaceFields(MakeReplaceFn(visitedFields, fields));
+                        return field.Value.ReplaceFields(MakeReplaceFn(branchFields, fields));
                     return _;
                 }
 
