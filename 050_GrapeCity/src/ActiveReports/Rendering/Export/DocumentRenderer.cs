@@ -353,6 +353,9 @@ namespace GrapeCity.ActiveReports.Rendering.Export
                 pageCounter += 1;
                 if (keeper != null && keeper.IsCancelled(pageCounter))
                     return;
+                // Pages before the start page are skipped.
+                if (pageSettings.StartPage > 0 && pageCounter < pageSettings.StartPage)
+                    continue;
                 // Returning here stops on the first page past the range, or on the first empty
                 // page, rather than skipping it.
                 if (!CheckGalleyModeCanRender(pageSettings, pageCounter, layoutPage))

@@ -401,7 +401,12 @@ namespace GrapeCity.ActiveReports.Rendering.Export
 				{
 					return;
 				}
-				// The first page outside the range or with no size stops rendering, so later pages
+				// Pages before the start page are skipped.
+				if (pageSettings.StartPage > 0 && pageNum < pageSettings.StartPage)
+				{
+					continue;
+				}
+				// The first page past the range or with no size stops rendering, so later pages
 				// are never drawn.
 				if (!CheckGalleyModeCanRender(pageSettings, pageNum, layoutTreePage))
 				{
