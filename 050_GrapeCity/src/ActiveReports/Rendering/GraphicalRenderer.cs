@@ -183,11 +183,12 @@ namespace GrapeCity.ActiveReports.Rendering
 					if (child == null || child.Children == null)
 						continue;
 
-					// Only the first area of each row is framed, and only if it has a report item.
+					// Every area of each row is framed if it has a report item.
 					// The border is drawn only when that item is not hidden.
-					if (child.Children.FirstOrDefault()?.ReportItem != null)
+					foreach (var cell in child.Children)
 					{
-						GraphicalUtils.RenderFrame(context, child.Children.First(), false, !child.Children.First().ReportItem.Hidden);
+						if (cell.ReportItem != null)
+							GraphicalUtils.RenderFrame(context, cell, false, !cell.ReportItem.Hidden);
 					}
 				}
 

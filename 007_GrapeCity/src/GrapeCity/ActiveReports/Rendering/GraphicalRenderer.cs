@@ -194,14 +194,16 @@ namespace GrapeCity.ActiveReports.Rendering
 					continue;
 				}
 
-				var cell = tableRow.Children.FirstOrDefault();
-				if (cell?.ReportItem != null)
-				{	
-					// Borders are drawn only after every row's cells are painted, so a
-					// neighbouring cell's background cannot cover a frame. Only the first child of
-					// each row gets this frame. Its borders are left out when that cell's item is
-					// hidden.
-					RenderHelpers2.RenderFrame(context, tableRow.Children.First(), false, !tableRow.Children.First().ReportItem.Hidden);
+				foreach (var cell in tableRow.Children)
+				{
+					if (cell?.ReportItem != null)
+					{	
+						// Borders are drawn only after every row's cells are painted, so a
+						// neighbouring cell's background cannot cover a frame. Every cell of each
+						// row gets this frame. Its borders are left out when that cell's item is
+						// hidden.
+						RenderHelpers2.RenderFrame(context, cell, false, !cell.ReportItem.Hidden);
+					}
 				}
 			}
 		}
