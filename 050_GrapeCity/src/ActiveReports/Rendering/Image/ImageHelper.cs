@@ -718,8 +718,10 @@ namespace GrapeCity.ActiveReports.Rendering.Image
             // Both rationals must be read in ascending offset order because the reader cannot seek
             // back. The density read first is assigned back to X or Y by this flag.
             var findXDensity = intXDensity.Value < intYDensity.Value;
-            var density1 = ReadDensity(binaryReader, intXDensity.Value, ref intOffset, bigEndian);
-            var density2 = ReadDensity(binaryReader, intYDensity.Value, ref intOffset, bigEndian);
+            var density1 = ReadDensity(binaryReader, findXDensity ? intXDensity.Value : intYDensity.Value, ref intOffset, bigEndian);
+            var density2 = intXDensity.Value == intYDensity.Value
+                ? density1
+                : ReadDensity(binaryReader, findXDensity ? intYDensity.Value : intXDensity.Value, ref intOffset, bigEndian);
 
             result.XDensity = findXDensity ? density1 : density2;
             result.YDensity = findXDensity ? density2 : density1;

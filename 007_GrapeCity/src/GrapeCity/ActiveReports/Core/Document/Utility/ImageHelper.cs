@@ -498,14 +498,15 @@ namespace GrapeCity.ActiveReports.Core.Document.Utility
             // TIFF units 2 (inch) and 3 (cm) become 1 and 2, the codes DecodeJpeg's unit switch
             // uses.
             decodedResult.Units = resolutionUnits == null ? (int?)null : resolutionUnits - 1;
-            // ReadDensity can only move forward. When the Y value lies first, the second read
-            // finds its offset already passed and yields DefaultDpi, and the two results are
-            // assigned crosswise.
+            // ReadDensity can only move forward, so the value at the lower offset is read first and
+            // the two results are assigned back to X and Y; a shared offset is read once.
             var shouldSwapXYResolution = xDensityOffset < yDensityOffset;
-            var xResolution = binaryReader.ReadDensity(xDensityOffset.Value, ref intOffset, isLittleEndian);
-            var yResolution = binaryReader.ReadDensity(yDensityOffset.Value, ref intOffset, isLittleEndian);
-            decodedResult.XDensity = shouldSwapXYResolution ? xResolution : yResolution;
-            decodedResult.YDensity = shouldSwapXYResolution ? yResolution : xResolution;
+            var firstResolution = binaryReader.ReadDensity(shouldSwapXYResolution ? xDensityOffset.Value : yDensityOffset.Value, ref intOffset, isLittleEndian);
+            var secondResolution = xDensityOffset == yDensityOffset
+                ? firstResolution
+                : binaryReader.ReadDensity(shouldSwapXYResolution ? yDensityOffset.Value : xDensityOffset.Value, ref intOffset, isLittleEndian);
+            decodedResult.XDensity = shouldSwapXYResolution ? firstResolution : secondResolution;
+            decodedResult.YDensity = shouldSwapXYResolution ? secondResolution : firstResolution;
             return decodedResult;
         }
 
