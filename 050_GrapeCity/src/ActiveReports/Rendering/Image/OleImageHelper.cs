@@ -38,6 +38,13 @@ namespace GrapeCity.ActiveReports.Rendering.Image
 			int imageStart = -1;
 			for (var i = 0; i < ID_BLOCKS.Length; i++)
 			{
+				if (IndexOf(data, 0, 300, ID_BLOCKS[i]) == 0)
+				{
+					return null;
+				}
+			}
+			for (var i = 0; i < ID_BLOCKS.Length; i++)
+			{
 				// Only the first 300 bytes are scanned for a signature.
 				imageStart = IndexOf(data, 0, 300, ID_BLOCKS[i]);
 

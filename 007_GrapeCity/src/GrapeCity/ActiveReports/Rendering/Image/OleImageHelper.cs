@@ -37,6 +37,11 @@ namespace GrapeCity.ActiveReports.Rendering.Image
 				return null;
 
 			int pos = -1;
+			for (int i = 0; i < ID_BLOCKS.Length; i++)
+			{
+				if (IndexOf(data, 0, 300, ID_BLOCKS[i]) == 0)
+					return null; // 'no header data was found.
+			}
 			// Signatures are tried in array order and the first one found wins, even if a later
 			// signature appears earlier in the data. Only about the first 300 bytes are searched.
 			for (int i = 0; i < ID_BLOCKS.Length; i++)
