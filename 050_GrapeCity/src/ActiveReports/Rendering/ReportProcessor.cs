@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Rendering
 
             // The initial slicer state is evaluated once, at construction. Reset on a forced data
             // refresh goes back to the state built here.
-            var initialSlicers = SlicersHelper.EvaluateInitialState(report, resourceLocator, _dataTreeBuilderConfig);
+            var initialSlicers = SlicersHelper.EvaluateInitialState(report, _resourceLocator, _dataTreeBuilderConfig);
             _interactiveStateStore = new InteractiveStateStore(initialSlicers);
         }
 

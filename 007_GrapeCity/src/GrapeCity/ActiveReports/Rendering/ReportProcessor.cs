@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Rendering
             _customContext = customContext;
             // Slicer initial state is evaluated once here, so Reset on the store returns to these
             // values rather than to an empty state.
-            GrapeCity.Enterprise.Data.DataEngine.DataProcessing.SlicerState[] initialContext = GrapeCity.ActiveReports.Rendering.RenderingTree.Tools.SlicersHelper.EvaluateInitialState(report, resourceLocator, _dataTreeBuilderConfig);
+            GrapeCity.Enterprise.Data.DataEngine.DataProcessing.SlicerState[] initialContext = GrapeCity.ActiveReports.Rendering.RenderingTree.Tools.SlicersHelper.EvaluateInitialState(report, _resourceLocator, _dataTreeBuilderConfig);
             _interactiveStateStore = new GrapeCity.ActiveReports.Rendering.Components.InteractiveStateStore(initialContext);
         }
 
