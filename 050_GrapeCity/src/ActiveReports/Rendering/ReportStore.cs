@@ -220,9 +220,11 @@ namespace GrapeCity.ActiveReports.Rendering
 				}
 			}
 
-			// Map entries come out in dictionary enumeration order, not keyed by parent id; the
-			// caller has to rely on that order matching the ids.
-			var dictionaries = map.Select(item => new Dictionary<string, int>(item.Value)).ToList();
+			// Map entries are placed at the index of their parent id; a parent without children
+			// gets an empty mapping.
+			var dictionaries = Enumerable.Range(0, map.Count == 0 ? 0 : map.Keys.Max() + 1)
+				.Select(id => map.TryGetValue(id, out var item) ? new Dictionary<string, int>(item) : new Dictionary<string, int>())
+				.ToList();
 
 			return new SubreportsStore(serializedReports, dictionaries);
 		}

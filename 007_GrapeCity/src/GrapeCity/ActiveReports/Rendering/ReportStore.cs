@@ -276,9 +276,8 @@ namespace GrapeCity.ActiveReports.Rendering
 					tmp.Remove(subreportData.Key);
 				}
 			}
-			// Dictionary enumeration order sets the order of Map, which is not ordered by
-			// parentIndex.
-			List<Dictionary<string, int>> map = subreportsData.Select((KeyValuePair<int, Dictionary<string, int>> pair) => new Dictionary<string, int>(pair.Value)).ToList();
+			// Map is ordered by parentIndex; a parent without subreports gets an empty mapping.
+			List<Dictionary<string, int>> map = Enumerable.Range(0, subreportsData.Count == 0 ? 0 : subreportsData.Keys.Max() + 1).Select((int index) => subreportsData.TryGetValue(index, out var value) ? new Dictionary<string, int>(value) : new Dictionary<string, int>()).ToList();
 			return new SubreportsStore(subreports, map);
 		}
 
