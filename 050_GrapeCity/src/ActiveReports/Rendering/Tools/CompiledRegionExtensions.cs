@@ -163,11 +163,27 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
         /// <param name="path">Path to intersect.</param>
         public static void Intersect(this CompiledRegion rgn, PathEx path)
         {
-            // Each figure narrows the region again, so a multi-figure path leaves only the area
-            // common to all figures, not their union.
-            foreach (var pts in GetPolygons(path))
+            // A path with one figure or none is intersected directly.
+            var polygons = new List<List<PointF>>(GetPolygons(path));
+            if (polygons.Count < 2)
             {
-                rgn.Intersect(pts.ToArray());
+                foreach (var pts in polygons)
+                    rgn.Intersect(pts.ToArray());
+                return;
+            }
+            // With several figures the part of rgn outside all figures is collected on a copy and
+            // then removed from rgn, which keeps the part of rgn inside the union of the figures.
+            var outside = new CompiledRegion(new List<CompiledRegion.Entity>(rgn.Entities));
+            foreach (var pts in polygons)
+            {
+                outside.Exclude(pts.ToArray());
+            }
+            foreach (var outsideEntity in outside.Entities)
+            {
+                if (outsideEntity.IsRect)
+                    rgn.Exclude(outsideEntity.Rectangle);
+                else
+                    rgn.Exclude(outsideEntity.Points);
             }
         }
 

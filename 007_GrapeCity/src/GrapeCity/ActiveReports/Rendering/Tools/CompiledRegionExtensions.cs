@@ -128,14 +128,32 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 		}
 
 		/// <summary>
-		/// Each polygon of the path is intersected in turn, so a multi-figure path narrows the
-		/// result to the overlap of all its figures.
+		/// A path with one figure is intersected directly. With several figures the part of the
+		/// region outside all figures is collected on a copy and then excluded, which keeps the
+		/// part inside the union of the figures.
 		/// </summary>
 		public static void Intersect(this CompiledRegion rgn, PathEx path)
 		{
-			foreach (var poly in path.GetPolygons())
+			var polygons = new List<List<PointF>>(path.GetPolygons());
+			if (polygons.Count < 2)
 			{
-				rgn.Intersect(poly.ToArray());
+				foreach (var poly in polygons)
+				{
+					rgn.Intersect(poly.ToArray());
+				}
+				return;
+			}
+			var outside = new CompiledRegion(new List<CompiledRegion.Entity>(rgn.Entities));
+			foreach (var poly in polygons)
+			{
+				outside.Exclude(poly.ToArray());
+			}
+			foreach (var entity in outside.Entities)
+			{
+				if (entity.IsRect)
+					rgn.Exclude(entity.Rectangle);
+				else
+					rgn.Exclude(entity.Points);
 			}
 		}
 
