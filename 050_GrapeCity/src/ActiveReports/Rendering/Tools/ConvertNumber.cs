@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
                 result.Insert(firstIndex, alphabet[index]);
                 value /= len;
             }
-            while (value > 0);
+            while (value-- > 0);
             return result.ToString();
         }
 

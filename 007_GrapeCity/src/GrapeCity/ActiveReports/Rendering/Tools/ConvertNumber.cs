@@ -229,7 +229,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 				sb.Insert(s, b[n]);
 				a /= i;
 			}
-			while (a > 0);
+			while (a-- > 0);
 			return sb.ToString();
 		}
 
