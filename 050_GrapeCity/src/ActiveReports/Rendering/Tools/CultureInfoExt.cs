@@ -15,9 +15,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
         /// <param name="calendarName">The name of the calendar to use.</param>
         /// <returns>A <see cref="CultureInfo"/> instance representing the input cultire with the date and time calendar set to the specified calendar..</returns>
         /// <exception cref="System.ArgumentException">
-        /// The current culture specified by the <c>culture</c> parameter does not support the specified calendar;
-        /// -or-
-        /// <c>culture</c> is read-only, and the specified calendar is not the culture's current calendar.
+        /// The current culture specified by the <c>culture</c> parameter does not support the specified calendar.
         /// </exception>
         public static CultureInfo SetCalendar(this CultureInfo culture, string calendarName)
         {
@@ -28,9 +26,9 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
             var newCalendar = GetOptionalCalendar(culture, calendarName, out isCurrentCalendar);
             if (newCalendar != null)
             {
-                // A read-only format is never changed or cloned: the input culture comes back as
-                // it was even when the requested calendar differs.
-                if (!isCurrentCalendar && !culture.DateTimeFormat.IsReadOnly)
+                // A read-only culture is cloned as well, since the clone is writable; the input
+                // culture comes back as it was only when the requested calendar is already current.
+                if (!isCurrentCalendar)
                 {
                     // Cloning keeps the caller's culture unchanged; only the returned copy gets
                     // the new calendar.

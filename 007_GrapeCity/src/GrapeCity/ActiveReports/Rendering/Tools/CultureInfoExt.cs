@@ -7,8 +7,8 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 	{
 		/// <summary>
 		/// Returns the original culture when the name is empty, does not match one of its optional
-		/// calendars, is already the current calendar, or the culture is read-only. Otherwise it
-		/// returns a clone, so the caller's culture is never mutated.
+		/// calendars, or is already the current calendar. Otherwise it returns a clone, also of a
+		/// read-only culture, so the caller's culture is never mutated.
 		/// </summary>
 		public static CultureInfo SetCalendar(this CultureInfo culture, string calendarName)
 		{
@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 			var optionalCalendar = GetOptionalCalendar(culture, calendarName, out isEqual);
 			if (optionalCalendar != null)
 			{
-				if (!isEqual && !culture.DateTimeFormat.IsReadOnly)
+				if (!isEqual)
 				{
 					// The clone is needed because DateTimeFormat is shared with the original
 					// culture object.
