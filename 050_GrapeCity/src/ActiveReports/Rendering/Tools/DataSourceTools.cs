@@ -165,7 +165,8 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 		/// <returns>The shared data source.</returns>
 		public static DataSource LoadSharedDataSource(ResourceLocator resourceLocator, string dataSourceReference)
 		{
-			return LoadSharedDataSource(LoadSharedDataSourceXml(resourceLocator, dataSourceReference));
+			using (var stream = LoadSharedDataSourceXml(resourceLocator, dataSourceReference))
+				return LoadSharedDataSource(stream);
 		}
 
 		private static DataSource LoadSharedDataSource(XmlDocument dataSourceXml)

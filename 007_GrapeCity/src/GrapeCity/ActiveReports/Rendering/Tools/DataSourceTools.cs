@@ -158,8 +158,10 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 		/// <returns>Instance of the <see cref="GrapeCity.ActiveReports.PageReportModel.DataSource"/> class.</returns>
 		public static DataSource LoadSharedDataSource(ResourceLocator resourceLocator, string dataSourceReference)
 		{
-			var doc = LoadSharedDataSourceXml(resourceLocator, dataSourceReference);
-			return LoadSharedDataSource(doc);
+			using (var doc = LoadSharedDataSourceXml(resourceLocator, dataSourceReference))
+			{
+				return LoadSharedDataSource(doc);
+			}
 		}
 
 		/// <summary>
