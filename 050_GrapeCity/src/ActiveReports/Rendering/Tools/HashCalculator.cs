@@ -255,7 +255,12 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 			do
 			{
 				/* Reads block */
-				bytesRead = stream.Read(buffer, 0, BlockSize);
+				bytesRead = 0;
+				int count;
+				while (bytesRead < BlockSize && (count = stream.Read(buffer, bytesRead, BlockSize - bytesRead)) > 0)
+				{
+					bytesRead += count;
+				}
 
 				if (bytesRead == BlockSize)
 				{

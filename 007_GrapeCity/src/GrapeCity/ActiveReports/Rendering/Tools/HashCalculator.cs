@@ -224,9 +224,8 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 		}
 
 		/// <summary>
-		/// Reads until Read returns fewer than 64 bytes. A short read in the middle of the stream
-		/// would end hashing early, so the stream has to fill each request until it reaches its
-		/// end.
+		/// Reads 64-byte blocks until the stream ends; a short read in the middle of the stream is
+		/// followed by further reads until the block is full.
 		/// </summary>
 		private static byte[] Compute(Stream stream, Func<MD5Digest, byte[], MD5Digest> transformFunc)
 		{
@@ -242,7 +241,12 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 			int chunkSize;
 			do
 			{
-				chunkSize = stream.Read(block, 0, BlockSize);
+				chunkSize = 0;
+				int count;
+				while (chunkSize < BlockSize && (count = stream.Read(block, chunkSize, BlockSize - chunkSize)) > 0)
+				{
+					chunkSize += count;
+				}
 				if (chunkSize == BlockSize)
 				{
 					state = transformFunc(state, block);
