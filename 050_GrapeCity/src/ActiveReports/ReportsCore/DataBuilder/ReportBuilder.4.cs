@@ -303,7 +303,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 
         private static IEnumerable<TablixMember> IndexMember(this TablixMember member)
         {
-            yield return member;
+            if (!member.TablixMembers.Any())
+                yield return member;
             foreach (var child in member.TablixMembers)
             {
                 foreach (var subtree in IndexMember(child))
@@ -357,7 +358,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                 && !string.IsNullOrEmpty(member.Visibility.ToggleItem)
                 && parentMembers.Where(m => !m.Equals(member))
                     .All(m =>
-                        m.Visibility.ToggleItem == member.Visibility.ToggleItem
+                        m.Visibility != null
+                        && m.Visibility.ToggleItem == member.Visibility.ToggleItem
                         && m.Visibility.Hidden == member.Visibility.Hidden))
             {
                 if (isColumn)

@@ -421,11 +421,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
     }
 
     /// <summary>
-    /// Depth first, parent before its children.
+    /// Depth first, leaves only, as the body has a row or column for each leaf member.
     /// </summary>
     static IEnumerable<TablixMember> IndexMember(this TablixMember a)
     {
-      yield return a;
+      if (a.TablixMembers.Count == 0)
+        yield return a;
       if (a.TablixMembers.Count > 0)
       {
         foreach (var by in a.TablixMembers.SelectMany(_a => _a.IndexMember()))

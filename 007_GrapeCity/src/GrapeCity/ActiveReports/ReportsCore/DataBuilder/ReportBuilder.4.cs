@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				// expression get a toggle total; a mixed set of siblings is left unchanged.
 				if (member.Visibility != null
 					&& !string.IsNullOrEmpty(member.Visibility.ToggleItem)
-					&& siblings.Where(other => !other.Equals(member)).All(other => other.Visibility.ToggleItem == member.Visibility.ToggleItem && other.Visibility.Hidden == member.Visibility.Hidden))
+					&& siblings.Where(other => !other.Equals(member)).All(other => other.Visibility != null && other.Visibility.ToggleItem == member.Visibility.ToggleItem && other.Visibility.Hidden == member.Visibility.Hidden))
 				{
 					if (isColumn)
 					{
