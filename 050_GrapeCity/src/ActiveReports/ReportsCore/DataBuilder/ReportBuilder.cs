@@ -207,8 +207,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
             bool topLevel = false,
             bool handleEmptyGroups = true)
         {
-            // The handleEmptyGroups argument is not passed on to the per-item overload.
-            return items.SelectMany(x => Regions(ctx, x, topLevel));
+            // The handleEmptyGroups argument is passed on to the per-item overload.
+            return items.SelectMany(x => Regions(ctx, x, topLevel, handleEmptyGroups));
         }
 
         private static Context GetContext(Context ctx, IReportComponent cmp)

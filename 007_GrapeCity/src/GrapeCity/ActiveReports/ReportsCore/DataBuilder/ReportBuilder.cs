@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
         private static IEnumerable<Definitions.Region> Regions(Context ctx, IEnumerable<ReportItem> items, bool topLevel = false,
                                                    bool handleEmptyGroups = true)
         {
-            return items.SelectMany(item => Regions(ctx, item, topLevel));
+            return items.SelectMany(item => Regions(ctx, item, topLevel, handleEmptyGroups));
         }
 
         private static Context GetContext(Context ctx, IReportComponent component)
@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
         }
 
         private static IEnumerable<Definitions.Region> RegionsInternal(Context ctx, ReportItem item, bool topLevel = false,
-                                                   bool handleEmptyGroups = true /* It`s always true and has no sense */)
+                                                   bool handleEmptyGroups = true)
         {
             IEnumerable<Definitions.Region> regions;
             switch (item)
