@@ -227,7 +227,7 @@ namespace GrapeCity.DataVisualization.Chart
             var innerCenter = outter.center;
             size1 = inner.size;
             size2 = outter.size;
-            // The offset from the outer center to the inner center. Projecting it onto one axis of
+            // The offset from the inner center to the outer center. Projecting it onto one axis of
             // the rotated inner rectangle moves the center along that axis only.
             pl = Vector.pointSub(center, innerCenter);
             tsa.hAlign = hAlign;
@@ -238,8 +238,8 @@ namespace GrapeCity.DataVisualization.Chart
                 // Auto, Top and Bottom stack the note vertically, so the note takes the outer
                 // height. Its center moves along the rectangle's own vertical axis, so a rotated
                 // note stays in line with its rotation. For example, with no rotation, an inner
-                // center of (10, 50) and an outer center of (10, 20) give an offset of (0, 30),
-                // which moves the center 30 along y.
+                // center of (10, 50) and an outer center of (10, 20) give an offset of (0, -30),
+                // which moves the center -30 along y.
                 case Placement.Auto:
                 case Placement.Top:
                 case Placement.Bottom:
