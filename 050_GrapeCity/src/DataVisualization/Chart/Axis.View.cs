@@ -122,9 +122,9 @@ namespace GrapeCity.DataVisualization.Chart
 
                         // The cache is indexed by traversal depth and filled lazily, so each depth
                         // gets its own list the first time a group at that depth is visited.
-                        if (null == _groupLabelViewsCache[index])
+                        while (_groupLabelViewsCache.Count <= index)
                         {
-                            _groupLabelViewsCache[index] = new List<IAxisGroupLabelView>();
+                            _groupLabelViewsCache.Add(new List<IAxisGroupLabelView>());
                         }
                         _groupLabelViewsCache[index].push(labelView);
                     }
