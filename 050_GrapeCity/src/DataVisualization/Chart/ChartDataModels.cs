@@ -138,9 +138,13 @@ namespace GrapeCity.DataVisualization.Chart
                 return;
             }
 
+            if (lowerDimensionValue == null || upperDimensionValue == null)
+            {
+                return;
+            }
+
             var item = _item();
-            // Reads the dimension values set by _generateValues; these are null when fewer than
-            // two y values were given.
+            // Reads the dimension values set by _generateValues, which are set when there are two y values.
             item.set(rangeValueEncodingDefinition._lowerFieldDefinition._dataField._name, lowerDimensionValue.rawValue);
             item.set(rangeValueEncodingDefinition._upperFieldDefinition._dataField._name, upperDimensionValue.rawValue);
         }

@@ -104,11 +104,9 @@ namespace GrapeCity.DataVisualization.Chart
             base._generateItem();
             var yDefintern = _group()._yValueDefinition();
             IRangeValueEncodingDefinition rangeDef = yDefintern as IRangeValueEncodingDefinition;
-            if (rangeDef != null)
+            if (rangeDef != null && this._lower != null && this._upper != null)
             {
                 var item = this.GetDataValueTypes();
-                // Reads _lower.rawValue without a null check, so a range encoding with fewer than
-                // two y values would throw here.
                 DictionaryExtension.set(item, rangeDef._lowerFieldDefinition._dataField._name, this._lower.rawValue);
                 DictionaryExtension.set(item, rangeDef._upperFieldDefinition._dataField._name, this._upper.rawValue);
             }
