@@ -219,7 +219,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // yields an empty literal.
                 if (token.index != 0)
                 {
-                    segments.Add(new _LiteralTemplateSegment(StringExtension.substring(escaped, lastIndex, token.index)));
+                    segments.Add(new _LiteralTemplateSegment(this._unescapeCurlyBrackets(StringExtension.substring(escaped, lastIndex, token.index))));
                 }
                 lastIndex = tokenRegExp.lastIndex;
                 var tokenText = ArrayExtension.@get<string>(token, 0);
@@ -240,8 +240,8 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (lastIndex != escaped.Length)
             {
-                // Trailing text after the last placeholder is unescaped, but the literals added
-                // inside the loop keep the marker words.
+                // Trailing text after the last placeholder is unescaped, like the literals added
+                // inside the loop.
                 segments.Add(new _LiteralTemplateSegment(this._unescapeCurlyBrackets(StringExtension.substring(escaped, lastIndex))));
             }
             return segments;
