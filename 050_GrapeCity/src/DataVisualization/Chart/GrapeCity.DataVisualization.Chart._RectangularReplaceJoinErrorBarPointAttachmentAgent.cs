@@ -39,7 +39,7 @@ namespace GrapeCity.DataVisualization.Chart
                 IAxisView ax = _overlayItem._getAxisBy(yRelated);
                 // Maps the join value of the variability onto the related axis, giving a pixel
                 // position.
-                double? p = ax._scaleModel._value(_overlayItem._varibility().join).Value;
+                double? p = ax._scaleModel._value(_overlayItem._varibility().join);
                 if (point != null && p.HasValue)
                 {
                     // Vertical bars move only the y coordinate of the connection point and
