@@ -143,7 +143,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // instead.
                     if (i > 0)
                     {
-                        winding += this.windingLine(xi, yi, startX, startY, x, y);
+                        winding += isStroke ? 0 : this.windingLine(xi, yi, startX, startY, x, y);
                     }
                     else
                     {
@@ -182,7 +182,7 @@ namespace GrapeCity.DataVisualization.Chart
                     var startY = Math.sin(startAngle) * radiusY + centerY;
                     if (i > 0)
                     {
-                        winding += this.windingLine(xi, yi, startX, startY, x, y);
+                        winding += isStroke ? 0 : this.windingLine(xi, yi, startX, startY, x, y);
                     }
                     else
                     {
