@@ -212,7 +212,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (jsonElement.ValueKind == System.Text.Json.JsonValueKind.True ||
                 jsonElement.ValueKind == System.Text.Json.JsonValueKind.False)
             {
-                if (targetType == typeof(bool) || targetType == typeof(object))
+                if (targetType == typeof(bool) || targetType == typeof(bool?) || targetType == typeof(object))
                 {
                     return jsonElement.GetBoolean();
                 }

@@ -188,7 +188,7 @@ namespace GrapeCity.DataVisualization.Chart
                 case JsonValueKind.True:
                 case JsonValueKind.False:
                     {
-                        if (t == typeof(bool) || t == typeof(object))
+                        if (t == typeof(bool) || t == typeof(bool?) || t == typeof(object))
                         {
                             return element.GetBoolean();
                         }
