@@ -137,6 +137,7 @@ namespace GrapeCity.DataVisualization.Chart
                     if (col.items.Count == 1 && col.height == height)
                     {
                         list = best;
+                        onColumChange();
                         return;
                     }
                 }

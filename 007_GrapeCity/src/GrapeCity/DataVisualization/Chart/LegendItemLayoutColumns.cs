@@ -228,6 +228,7 @@ public class LegendItemLayoutColumns
                     }
 
                     this.Columns = result;
+                    this.onColumChange();
                     return;
                 }
             }
