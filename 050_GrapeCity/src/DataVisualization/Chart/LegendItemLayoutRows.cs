@@ -54,12 +54,12 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Height is replaced by this row's height rather than added to it, while width and index
+        /// Height is increased by this row's height, while width and index
         /// only move when the row is strictly wider than any pushed so far.
         /// </summary>
         public void push(LegendItemLayoutRow row)
         {
-            height = row._height();
+            height += row._height();
             if (row.width > this.width)
             {
                 width = row.width;
@@ -143,6 +143,7 @@ namespace GrapeCity.DataVisualization.Chart
                     if (row.items.Count == 1 && row.width == this.width)
                     {
                         this.list = ncopy;
+                        onRowChange();
                         return;
                     }
 

@@ -96,12 +96,12 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Sets height to the new row's height instead of adding it, while width keeps the maximum;
-        /// onRowChange recomputes both as a sum and a maximum over all rows.
+        /// Adds the new row's height, while width keeps the maximum, as onRowChange recomputes
+        /// them as a sum and a maximum over all rows.
         /// </summary>
         public void push(LegendItemLayoutRow row)
         {
-            height = row._height();
+            height += row._height();
             if (row.width > this.width)
             {
                 this.width = row.width;
@@ -175,6 +175,7 @@ namespace GrapeCity.DataVisualization.Chart
                         if (_list[index].items.Count == 1 && _list[index].width == this.width)
                         {
                             this.Rows = _rows;
+                            this.onRowChange();
                             return;
                         }
                     }
