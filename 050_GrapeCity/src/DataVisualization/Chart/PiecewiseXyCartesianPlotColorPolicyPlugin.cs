@@ -25,9 +25,9 @@ namespace GrapeCity.DataVisualization.Chart
 
 		public IPlotColorPolicy _buildPlotColorPolicy(IPlotView plotView, IConfigPluginOption pluginOption)
 		{
-			// Only plots whose axis mode is None get a piecewise policy; any other mode yields
+			// Only plots whose axis mode is Cartesian get a piecewise policy; any other mode yields
 			// null.
-			if (plotView is ICartesianPlotView cartesianPlotView && cartesianPlotView._getCartesianPlotDefinition()._getAxisMode() == AxisMode.None)
+			if (plotView is ICartesianPlotView cartesianPlotView && cartesianPlotView._getCartesianPlotDefinition()._getAxisMode() == AxisMode.Cartesian)
 			{
 				var pluginArguments = pluginOption?.arguments;
 				// Arguments that are not already a piecewise option are parsed from their raw
