@@ -139,11 +139,12 @@ namespace GrapeCity.DataVisualization.Chart
                 else
                 {
                     // Grows the group list so that the index is valid, filling every skipped slice
-                    // with an empty list.
-                    for (var totalCount = packGroups.Count; totalCount <= group; totalCount++)
+                    // with null.
+                    for (var totalCount = packGroups.Count; totalCount < group; totalCount++)
                     {
-                        ArrayExtension.push(packGroups, new List<SmartLabelPack>());
+                        ArrayExtension.push(packGroups, null);
                     }
+                    ArrayExtension.push(packGroups, new List<SmartLabelPack>());
                 }
                 ArrayExtension.push(ArrayExtension.get(packGroups, group), pack);
             }

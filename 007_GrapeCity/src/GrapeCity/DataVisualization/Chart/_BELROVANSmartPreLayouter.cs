@@ -115,7 +115,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     for (int i = labelsInAngle.Count; i <= calcindex; i++)
                     {
-                        labelsInAngle.push(new List<SmartLabelPack>());
+                        labelsInAngle.push(i == calcindex ? new List<SmartLabelPack>() : null);
                     }
                 }
                 labelsInAngle[calcindex].push(item);
