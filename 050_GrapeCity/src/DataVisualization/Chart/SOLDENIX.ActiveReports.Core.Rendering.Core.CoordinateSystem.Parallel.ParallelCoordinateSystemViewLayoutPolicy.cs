@@ -118,7 +118,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 foreach (var g in axes)
                 {
-                    g._measure(render, new Size(newGap, clone.height));
+                    g._measure(render, new Size(clone.width, newGap));
                 }
             }
 

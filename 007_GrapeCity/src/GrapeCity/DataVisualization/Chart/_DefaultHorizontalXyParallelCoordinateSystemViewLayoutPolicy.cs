@@ -107,7 +107,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 foreach (var axis in axes)
                 {
-                    ISize availableSize = new Size(newInterval, content.height);
+                    ISize availableSize = new Size(content.width, newInterval);
                     axis._measure(render, availableSize);
                 }
             }
