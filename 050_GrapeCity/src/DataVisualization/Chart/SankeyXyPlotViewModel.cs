@@ -99,6 +99,10 @@ namespace GrapeCity.DataVisualization.Chart
 
 			foreach (var flow in flows)
 			{
+				if (flow._source == null || flow._target == null || _DataValueTypeUtility._isNaN(flow._target))
+				{
+					continue;
+				}
 				var sourceIndex = TypeScript.ArrayExtension.indexOf(values, flow._source);
 				var targetIndex = TypeScript.ArrayExtension.indexOf(values, flow._target);
 				matrix._addEdge(sourceIndex, targetIndex);

@@ -87,9 +87,12 @@ namespace GrapeCity.DataVisualization.Chart
 
             foreach (var flow in flows)
             {
-                // Null or missing targets also get a port, since _getUniqueValues collects them
-                // like any other value; a drop-off flow therefore adds an edge to that shared
-                // port.
+                // Flows without a source and drop-off flows are no edges, as _initViews draws
+                // them without a link between two nodes.
+                if (flow._source == null || flow._target == null || _DataValueTypeUtility._isNaN(flow._target))
+                {
+                    continue;
+                }
                 var sourcePort = uniqueValues.indexOf(flow._source);
                 var targetPort = uniqueValues.indexOf(flow._target);
 
