@@ -98,12 +98,13 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				return;
 			}
-			foreach (AsyncResourcePoolCompleteCallBack callback in this.callbacks)
+			// The list is replaced before the callbacks run, so each waiter fires at most once.
+			System.Collections.Generic.List<AsyncResourcePoolCompleteCallBack> readyCallbacks = this.callbacks;
+			this.callbacks = new System.Collections.Generic.List<AsyncResourcePoolCompleteCallBack>();
+			foreach (AsyncResourcePoolCompleteCallBack callback in readyCallbacks)
 			{
 				callback(this);
 			}
-			// The list is replaced after the callbacks run, so each waiter fires at most once.
-			this.callbacks = new System.Collections.Generic.List<AsyncResourcePoolCompleteCallBack>();
 		}
 
 		public void wait(AsyncResourcePoolCompleteCallBack callback)

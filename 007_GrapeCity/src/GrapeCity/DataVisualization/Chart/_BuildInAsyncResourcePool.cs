@@ -31,8 +31,8 @@ namespace GrapeCity.DataVisualization.Chart
                 return;
             }
             ArrayExtension.push(this._delayResources, resource);
-            // The handler removes the finished resource and, once none remain pending, runs every
-            // queued callback and then replaces the list so each callback fires once.
+            // The handler removes the finished resource and, once none remain pending, replaces
+            // the list and then runs every queued callback, so each callback fires once.
             resource.Load((completedResource) =>
             {
                 int i = ArrayExtension.indexOf(this._delayResources, completedResource);
@@ -42,11 +42,12 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 if (this._delayResources.Count <= 0)
                 {
-                    foreach (AsyncResourcePoolCompleteCallBack callback in this._callbacks)
+                    List<AsyncResourcePoolCompleteCallBack> callbacks = this._callbacks;
+                    this._callbacks = new List<AsyncResourcePoolCompleteCallBack>();
+                    foreach (AsyncResourcePoolCompleteCallBack callback in callbacks)
                     {
                         callback(this);
                     }
-                    this._callbacks = new List<AsyncResourcePoolCompleteCallBack>();
                 }
             });
         }
