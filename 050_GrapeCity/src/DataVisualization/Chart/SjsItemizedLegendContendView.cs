@@ -160,6 +160,7 @@ namespace GrapeCity.DataVisualization.Chart
       // measured.
       this._contentSize = new Size(0,0);
       _scrollBarItemsRectangles = new List<IRectangle>();
+      this._itemViews = new List<ILegendItemView>();
       return new _RectangleViewMetricsResult(new Size(0, 0));
     }
 

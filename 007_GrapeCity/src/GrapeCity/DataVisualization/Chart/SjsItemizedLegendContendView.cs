@@ -56,6 +56,7 @@ namespace GrapeCity.DataVisualization.Chart {
             if (contentSize.width <= 0 || contentSize.height <= 0) {
                 this._contentSize = new Size (0, 0);
                 this._layoutedItemRects = new List<IRectangle> ();
+                this._legendItemViewsInCache = new List<ILegendItemView> ();
                 return new _RectangleViewMetricsResult (new Size (0, 0));
             }
             var textSize = new List<ISize> ();
