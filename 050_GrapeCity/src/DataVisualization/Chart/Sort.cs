@@ -213,14 +213,14 @@ namespace GrapeCity.DataVisualization.Chart
         public static readonly _DataSlicesComparer _defaultComparer = new _DataSlicesComparer();
         public double _compare(IDataSlices dataSlicesA, IDataSlices dataSlicesB, ISortDefinition sortDefinition)
         {
-            if (sortDefinition != null)
+            if (sortDefinition is IFieldSortDefinition)
             {
                 IFieldSortDefinition fieldSortDefinition = sortDefinition as IFieldSortDefinition;
                 // Slices are ordered by the aggregate of the rule's field, in the same way as the
                 // groups above.
                 return _DataValueTypeComparer._defaultDataValueTypeComparer._compare(_DataSlicesAggregate._defaultAggregate._aggregate(dataSlicesA, fieldSortDefinition._dataField, fieldSortDefinition._aggregate), _DataSlicesAggregate._defaultAggregate._aggregate(dataSlicesB, fieldSortDefinition._dataField, fieldSortDefinition._aggregate));
             }
-            // Without a rule, slices compare equal.
+            // Without a field rule, slices compare equal.
             return 0d;
         }
     }
