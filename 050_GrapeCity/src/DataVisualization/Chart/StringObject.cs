@@ -95,7 +95,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 var index = (double)match.index;
                 if (index > num)
-                    list.push(new StringObject("text", str.substr(num, index)));
+                    list.push(new StringObject("text", str.substr(num, index - num)));
                 list.push(FromJson(match.get(1)));
                 // Moves past the whole marker so the next text fragment starts right after "%>".
                 num = index + (double)match.get(0).Length;
