@@ -160,9 +160,9 @@ namespace GrapeCity.DataVisualization.Chart
             transfromInfo.rotation = rotationT;
             if (reflect)
             {
-                // Multiplies the stored x scale by -1. The mirror is kept in the transform info so
+                // Makes the stored x scale negative. The mirror is kept in the transform info so
                 // later re-layouts reuse it.
-                ArrayExtension.set(transfromInfo.scale, 0, ArrayExtension.get(transfromInfo.scale, 0) * -1);
+                ArrayExtension.set(transfromInfo.scale, 0, -System.Math.Abs(ArrayExtension.get(transfromInfo.scale, 0)));
             }
             this._start = info.point.clone();
             var matrix = new Matrix(null);

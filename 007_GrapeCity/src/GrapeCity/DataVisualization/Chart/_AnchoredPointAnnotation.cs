@@ -143,7 +143,7 @@ namespace GrapeCity.DataVisualization.Chart
 				radian = tmp.Value;
 			}
 			// A negative cross product means the axes form a mirrored frame; the angle is turned
-			// by pi and the x scale is negated so the box is not drawn flipped.
+			// by pi and the x scale is made negative so the box is not drawn flipped.
 			if (info.yDir.cross(info.xDir) < 0)
 			{
 				add_HalfPI = true;
@@ -152,7 +152,7 @@ namespace GrapeCity.DataVisualization.Chart
 			tr.rotation = radian;
 			if (add_HalfPI)
 			{
-				tr.scale[0] = tr.scale[0] * -1;
+				tr.scale[0] = -System.Math.Abs(tr.scale[0]);
 			}
 			this._start = info.point.clone();
 			var mat = new Matrix(null);
