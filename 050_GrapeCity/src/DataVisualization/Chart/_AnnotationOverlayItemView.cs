@@ -150,7 +150,7 @@ namespace GrapeCity.DataVisualization.Chart
                 _StyleUtility._applyStroke(style, hoverColor);
             }
 
-            annotation._applyCustomStyle(style);
+            annotation?._applyCustomStyle(style);
         }
 
         /// <summary>

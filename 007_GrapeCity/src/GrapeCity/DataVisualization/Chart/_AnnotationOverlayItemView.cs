@@ -154,7 +154,7 @@ namespace GrapeCity.DataVisualization.Chart
 				_StyleUtility._applyStroke(style, color);
 			}
 
-			annotation._applyCustomStyle(style);
+			annotation?._applyCustomStyle(style);
 		}
 
 		public void _refresh()
