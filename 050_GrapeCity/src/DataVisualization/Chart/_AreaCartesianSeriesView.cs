@@ -98,17 +98,17 @@ namespace GrapeCity.DataVisualization.Chart
             _renderAreaShapes(render, context, _getSeriesShapes());
         }
         /// <summary>
-        /// True only when every shape contains the point; this also holds when there are no shapes.
+        /// True when any shape contains the point; false when there are no shapes.
         /// </summary>
         public bool _contains(IPoint point)
         {
-            bool ex = true;
+            bool ex = false;
 
             foreach (IAreaShape areaShape in m_seriesShapes)
             {
-                if (!_ShapeUtil._shapeContainsPoint(areaShape, point))
+                if (_ShapeUtil._shapeContainsPoint(areaShape, point))
                 {
-                    ex = false;
+                    ex = true;
                     break;
                 }
             }

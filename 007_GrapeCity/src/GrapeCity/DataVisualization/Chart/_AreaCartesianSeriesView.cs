@@ -110,17 +110,17 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// True only when the point lies inside every area shape, unlike contains, which needs any
-        /// one of them. It is also true when there are no shapes.
+        /// True when the point lies inside any area shape, like contains; false when there are no
+        /// shapes.
         /// </summary>
         public bool _contains(IPoint point)
         {
-            var result = true;
+            var result = false;
             foreach (var area in this.seriesShapes)
             {
-                if (!_ShapeUtil._shapeContainsPoint(area, point))
+                if (_ShapeUtil._shapeContainsPoint(area, point))
                 {
-                    result = false;
+                    result = true;
                 }
             }
 
