@@ -132,9 +132,9 @@ namespace GrapeCity.DataVisualization.Chart
                     _LabelOverlapChecker._checkOverlap(context, _labelViews(), GrapeCity.DataVisualization.Options.OverlappingLabels.HideAll);
                     this._drawViewItems(render, context);
                     break;
-                // Hide is handled exactly like HideAll here.
+                // Hide passes its own mode to the checker.
                 case GrapeCity.DataVisualization.Options.OverlappingLabels.Hide:
-                    _LabelOverlapChecker._checkOverlap(context, _labelViews(), GrapeCity.DataVisualization.Options.OverlappingLabels.HideAll);
+                    _LabelOverlapChecker._checkOverlap(context, _labelViews(), GrapeCity.DataVisualization.Options.OverlappingLabels.Hide);
                     this._drawViewItems(render, context);
                     break;
                 case GrapeCity.DataVisualization.Options.OverlappingLabels.Smart:

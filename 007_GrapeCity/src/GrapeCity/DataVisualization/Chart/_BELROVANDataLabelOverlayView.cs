@@ -129,12 +129,12 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return;
             }
-            // Hide and HideAll both run the overlap check in HideAll mode. Labels the check marks
+            // Hide and HideAll run the overlap check in their own mode. Labels the check marks
             // as overlapped are then skipped by __renderLabels.
             switch (this._ownerView._dataPointDataLabelOption().overlappingLabels)
             {
                 case OverlappingLabels.Hide:
-                    _LabelOverlapChecker._checkOverlap<IDataLabelView>(context, this._labelViews(), OverlappingLabels.HideAll);
+                    _LabelOverlapChecker._checkOverlap<IDataLabelView>(context, this._labelViews(), OverlappingLabels.Hide);
                     this.__renderLabels(render, context);
                     break;
                 case OverlappingLabels.HideAll:
