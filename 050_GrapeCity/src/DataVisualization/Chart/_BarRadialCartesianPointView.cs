@@ -627,7 +627,7 @@ namespace GrapeCity.DataVisualization.Chart
 					if(this._swapAxes()) {
 						return new List<ITracker> { new _RadialTrackLine(lineOption, this._center.x, this._center.y, this._innerRadius, axisView._startAngle(), axisView._sweep, shape) };
 					}
-					return new List<ITracker> { new _TrackStraightLine(lineOption, this.GetPointAtAngle(innerRadius, this._startAngle), this.GetPointAtAngle(outerRadius, this._startAngle), shape) };
+					return new List<ITracker> { new _TrackStraightLine(lineOption, this.GetPointAtAngle(innerRadius, this._startAngle - Math.PI * 3d / 2d), this.GetPointAtAngle(outerRadius, this._startAngle - Math.PI * 3d / 2d), shape) };
 				}
 				if(this._swapAxes()) {
 					return new List<ITracker> { new _RadialTrackLine(lineOption, this._center.x, this._center.y, this._radius, axisView._startAngle(), axisView._sweep, shape) };

@@ -919,7 +919,7 @@ namespace GrapeCity.DataVisualization.Chart
                         return new System.Collections.Generic.List<ITracker> { new _RadialTrackLine(lineOption, this.centerPoint.x, this.centerPoint.y, this.innerRadiusValue, xAxis._startAngle(), xAxis._sweep, shape) };
                     }
 
-                    return new System.Collections.Generic.List<ITracker> { new _TrackStraightLine(lineOption, GetPointOnRadius(x1, this.startAngleValue), GetPointOnRadius(x0, this.startAngleValue), shape) };
+                    return new System.Collections.Generic.List<ITracker> { new _TrackStraightLine(lineOption, GetPointOnRadius(x1, this.startAngleValue - threeHalfPI), GetPointOnRadius(x0, this.startAngleValue - threeHalfPI), shape) };
                 }
 
                 if (_swapAxes())
