@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Chart
 					return new _AxisCategoryModel(this._categoryValueViews());
 				case "IShapeModel":
 				// Both interfaces are served by this view itself.
-				case "IAxisLabelModel":
+				case "IAxisModel":
 					return this;
 				default:
 					return base.queryInterface(name);

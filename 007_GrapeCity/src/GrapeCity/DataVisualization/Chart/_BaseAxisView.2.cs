@@ -50,7 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
             switch (name)
             {
                 case "IShapeModel":
-                case "IAxisLabelModel":
+                case "IAxisModel":
                     return this;
                 case "IAxisTitle":
                     var title = _titleView();
