@@ -52,13 +52,14 @@ namespace GrapeCity.DataVisualization.Chart
                     i++;
                     continue;
                 }
-                // If a matches none of these model kinds, the partner at j is still removed by the
-                // splice below without being merged into anything.
+                // If a matches none of these model kinds, it is left as is and the partner at j is
+                // kept.
                 switch (true)
                 {
                     case var _ when a is _CustomValueDataPointItemizedLegendDataModel || a is _MergedCustomLegendDataModel: mL[i] = new _MergedCustomLegendDataModel(a, mL[j]); break;
                     case var _ when a is _RangeDataPointItemizedLegendDataModel || a is _MergedRangeLegendDataModel: mL[i] = new _MergedRangeLegendDataModel(a, mL[j]); break;
                     case var _ when a is _ValueDataPointItemizedLegendDataModel || a is _MergedValueLegendDataModel: mL[i] = new _MergedValueLegendDataModel(a, mL[j]); break;
+                    default: i++; continue;
                 }
                 // Removal happens after the replacement at i. If j < i, the merged model shifts
                 // down one slot, and the same index i then points at the next unvisited legend.

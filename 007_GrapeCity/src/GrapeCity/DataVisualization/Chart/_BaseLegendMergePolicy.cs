@@ -52,8 +52,8 @@ namespace GrapeCity.DataVisualization.Chart
                 }
 
                 // The merged wrapper follows the kind of the entry at i. Custom, range and value
-                // legends each keep their own merged class. An entry of any other kind is not
-                // wrapped, but its partner is still removed.
+                // legends each keep their own merged class. An entry of any other kind is left
+                // as is and its partner is kept.
                 if (r[i] is _CustomValueDataPointItemizedLegendDataModel || r[i] is _MergedCustomLegendDataModel)
                 {
                     r[i] = new _MergedCustomLegendDataModel(s, r[c]);
@@ -65,6 +65,11 @@ namespace GrapeCity.DataVisualization.Chart
                 else if (r[i] is _ValueDataPointItemizedLegendDataModel || r[i] is _MergedValueLegendDataModel)
                 {
                     r[i] = new _MergedValueLegendDataModel(s, r[c]);
+                }
+                else
+                {
+                    i++;
+                    continue;
                 }
 
                 // Removing the partner shifts later entries left. If c was before i, the merged
