@@ -85,21 +85,21 @@ namespace GrapeCity.DataVisualization.Chart
                     if (isHorizontal)
                     {
                         double? labelPos = _scaleModel._value(value);
-                        // A missing or NaN position hides the label, but labelPos.Value is still
-                        // read on the next lines, so a null position would throw there.
+                        // A missing or NaN position hides the label; a missing position is then
+                        // laid out as NaN, the same as a NaN position.
                         if (!labelPos.HasValue || Functions.isNaN(labelPos))
                             _labelView._visible = false;
 
                         if (isNear)
                         {
-                            var idealPos = new Point(labelPos.Value, position + defaultLabelPadding);
+                            var idealPos = new Point(labelPos ?? double.NaN, position + defaultLabelPadding);
                             _labelView._setRotatedRectangle(_RectangleShape._fromTopConnectingPoint(idealPos, labelSize, angleRadian));
                             _labelView._setTextLocation(idealPos);
                             _labelView._setTextAngle(labelAngle);
                             _labelView._layout(render, _calculateTopConnectingLabelBounds(idealPos, labelSize, labelAngle), context);
                         }
                         else {
-                            var idealPos = new Point(labelPos.Value, position - defaultLabelPadding);
+                            var idealPos = new Point(labelPos ?? double.NaN, position - defaultLabelPadding);
                             _labelView._setRotatedRectangle(_RectangleShape._fromBottomConnectingPoint(idealPos, labelSize, angleRadian));
                             _labelView._setTextLocation(idealPos);
                             _labelView._setTextAngle(labelAngle);
@@ -112,7 +112,7 @@ namespace GrapeCity.DataVisualization.Chart
                             _labelView._visible = false;
 
                         HAlign? _alignment = _getDefinition()._option.labelAlignment;
-                        var p = new Point(0, labelPos.Value);
+                        var p = new Point(0, labelPos ?? double.NaN);
 
                         if (isNear)
                         {

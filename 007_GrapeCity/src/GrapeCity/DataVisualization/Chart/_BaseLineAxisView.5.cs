@@ -96,8 +96,8 @@ namespace GrapeCity.DataVisualization.Chart
                     if (isHorizontal)
                     {
                         var x = _scaleModel._value(value);
-                        // An unmappable value hides the label, but x.Value is still read on the
-                        // next lines. A null x would throw here.
+                        // An unmappable value hides the label; a null x is then laid out as NaN,
+                        // the same as a NaN x.
                         if (!x.HasValue || GrapeCity.DataVisualization.TypeScript.Functions.isNaN(x))
                         {
                             label._visible = false;
@@ -107,7 +107,7 @@ namespace GrapeCity.DataVisualization.Chart
                             // On the near side labels hang below the offset and are anchored at
                             // their top. On the far side they are anchored at their bottom above
                             // the offset.
-                            var location = new Point(x.Value, offset + defaultLabelPadding);
+                            var location = new Point(x ?? double.NaN, offset + defaultLabelPadding);
                             label._setRotatedRectangle(_RectangleShape._fromTopConnectingPoint(location, labelSize, radians));
                             label._setTextLocation(location);
                             label._setTextAngle(angle);
@@ -115,7 +115,7 @@ namespace GrapeCity.DataVisualization.Chart
                         }
                         else
                         {
-                            var location = new Point(x.Value, offset - defaultLabelPadding);
+                            var location = new Point(x ?? double.NaN, offset - defaultLabelPadding);
                             label._setRotatedRectangle(_RectangleShape._fromBottomConnectingPoint(location, labelSize, radians));
                             label._setTextLocation(location);
                             label._setTextAngle(angle);
@@ -132,7 +132,7 @@ namespace GrapeCity.DataVisualization.Chart
                         var alignment = _getDefinition()._option.labelAlignment;
                         // x is filled in below from the alignment and side. Only y comes from the
                         // scale.
-                        var location = new Point(0, y.Value);
+                        var location = new Point(0, y ?? double.NaN);
                         if (isNear)
                         {
                             if (alignment == GrapeCity.DataVisualization.Options.HAlign.Left)
