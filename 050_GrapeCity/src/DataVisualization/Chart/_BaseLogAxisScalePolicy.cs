@@ -115,6 +115,13 @@ namespace GrapeCity.DataVisualization.Chart
                 trueMinorUnit = logBase;
             }
 
+            if (!segFlag && trueMinorUnit > logBase)
+            {
+                var unitLog = Math.log(trueMinorUnit);
+                startPower = (int)Math.floor(Math.log(min) / unitLog);
+                endPower = (int)Math.ceil(Math.log(max) / unitLog);
+            }
+
             for (var i = startPower; i <= endPower; i++)
             {
                 if (segFlag)

@@ -105,6 +105,12 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				tickBase = logBase;
 			}
+			if (!b && tickBase > logBase)
+			{
+				var unitLog = Math.log(tickBase);
+				minLog = (int)Math.floor(Math.log(min) / unitLog);
+				maxLog = (int)Math.ceil(Math.log(max) / unitLog);
+			}
 			var step = 1;
 			for (var logVal2 = minLog; logVal2 <= maxLog; logVal2 += step)
 			{
