@@ -389,7 +389,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 			if (name == ("IDisplayablePipeLine"))
 			{
-				return this;
+				return this._displayablePipeLine as IQueryInterface;
 			}
 
 			if (name == "IPlotView" || name == "IPlotModel")

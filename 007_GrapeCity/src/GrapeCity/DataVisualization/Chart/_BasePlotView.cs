@@ -460,11 +460,10 @@ namespace GrapeCity.DataVisualization.Chart
         public override IQueryInterface queryInterface(string name)
         {
 
-            // The view returns itself for "IDisplayablePipeLine" and does not hand out the
-            // _displayablePipeLine field.
+            // "IDisplayablePipeLine" hands out the _displayablePipeLine field.
             if ((name == "IDisplayablePipeLine"))
             {
-                return this;
+                return this._displayablePipeLine;
             }
             else if (name == "IPlotView" || name == "IPlotModel")
             {
