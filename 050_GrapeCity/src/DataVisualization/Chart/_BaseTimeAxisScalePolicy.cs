@@ -153,7 +153,7 @@ namespace GrapeCity.DataVisualization.Chart
                         fillTicks(_ => _.setSeconds(_.getSeconds() + secoffset));
                         break;
                     case DateMode.MilliSecond:
-                        var spanToMilliseconds = Math.round(span.Ticks / 1000d);
+                        var spanToMilliseconds = Math.round(span.Ticks / 10000d);
                         var msecoffset = spanToMilliseconds <= 0 ? 1 : spanToMilliseconds;
                         fillTicks(_ => _.setMilliseconds(_.getMilliseconds() + msecoffset));
                         break;

@@ -69,9 +69,8 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     case DateMode.MilliSecond:
                         MillisecondStep millisecondStep = new MillisecondStep();
-                        // Ticks divided by 1000 is not a millisecond count; one millisecond is
-                        // 10000 ticks.
-                        double milliseconds = Math.round(new double?(span.Ticks / 1000.0));
+                        // One millisecond is 10000 ticks.
+                        double milliseconds = Math.round(new double?(span.Ticks / 10000.0));
                         // A step that rounds to zero or below is forced to 1 so the collecting
                         // loop always advances.
                         millisecondStep.Amount = milliseconds <= 0.0 ? 1.0 : milliseconds;
