@@ -223,9 +223,8 @@ namespace GrapeCity.DataVisualization.Chart
                 controlPoints.push(_controlPoints.get(i).slice());
             }
 
-            // The clone copies the origin and control arrays, but the stroke width is not carried
-            // over.
-            return new _BezierCurveShape(this._originXs.slice(), this._originYs.slice(), controlPoints, null);
+            // The clone copies the origin and control arrays, and carries the stroke width over.
+            return new _BezierCurveShape(this._originXs.slice(), this._originYs.slice(), controlPoints, this._strokeWidth);
         }
 
         public override IQueryInterface queryInterface(string name)

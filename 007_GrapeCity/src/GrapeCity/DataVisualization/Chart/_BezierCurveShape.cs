@@ -192,7 +192,7 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				c.push(_controlPoints[i].slice());
 			}
-			return new _BezierCurveShape(_originXs.slice(), _originYs.slice(), c, null);
+			return new _BezierCurveShape(_originXs.slice(), _originYs.slice(), c, strokeWidth);
 		}
 
 		public override IQueryInterface queryInterface(string name)
