@@ -113,7 +113,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if(!_ColorUtility._isTransparent(render.fill) || (render.strokeWidth != null && render.strokeWidth.Value > 0))
             {
-                double _strokeWidth = render.strokeWidth.Value;
+                double _strokeWidth = render.strokeWidth != null ? render.strokeWidth.Value : 0;
 
                 // A stroke is centred on its path, so the rectangle is moved in by half the stroke
                 // to keep the whole stroke inside the box. A stroke of 2 on a box at 0,0 sized 100

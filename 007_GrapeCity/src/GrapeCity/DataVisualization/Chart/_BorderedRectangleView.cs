@@ -95,7 +95,7 @@ namespace GrapeCity.DataVisualization.Chart
 			if (!_ColorUtility._isTransparent(render.fill) || strokeWidth > 0)
 			{
 				//draw background and border
-				double sw = render.strokeWidth.Value;
+				double sw = strokeWidth;
 				// The stroke is centred on its path, so offsetting by half the width keeps the
 				// outer edge of the border on the view rectangle.
 				render.drawRect(rect.left + sw / 2, rect.top + sw / 2, rect.width - sw, rect.height - sw, null, null);
