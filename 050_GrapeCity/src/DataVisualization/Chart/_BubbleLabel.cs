@@ -21,6 +21,7 @@ namespace GrapeCity.DataVisualization.Chart
         private double _minTipOffset;
         private _TextMetricsResult _textMetrics = null;
         private bool _isDirty;
+        private bool _defaultPointerApplied;
         private ITextStyleOption _textStyle;
         private IStyleOption _backgroundStyle;
         private IJunctionLayouter _junctionLayouter;
@@ -117,9 +118,13 @@ namespace GrapeCity.DataVisualization.Chart
                 return this.junctionLayouter._getJunction(matrix, info);
 
             // Without a layouter the pointer is forced to the bottom and the junction is the
-            // bottom centre of the box. Because the bubble size grows on each call, each call
-            // moves that point down by one more pointer height.
-            this._setPointerType(BubblePointerType.Bottom);
+            // bottom centre of the box. The pointer height is added to the bubble size only once
+            // per refresh, so repeated calls report the same point.
+            if (!this._defaultPointerApplied)
+            {
+                this._setPointerType(BubblePointerType.Bottom);
+                this._defaultPointerApplied = true;
+            }
 
             var box = this._box();
 
@@ -173,6 +178,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 this._textSize = new Size(0, 0);
                 this._bubbleSize = new Size(0, 0);
+                this._defaultPointerApplied = false;
                 return;
             }
 
@@ -187,6 +193,7 @@ namespace GrapeCity.DataVisualization.Chart
             var metrics = this._measureMultiLineString(render, this._text, double.MaxValue, TextOverflow.Wrap);
             this._textSize = metrics.size.clone();
             this._bubbleSize = metrics.size.clone();
+            this._defaultPointerApplied = false;
 
             var strokeWidth = this.buildBackgroundStyle().strokeWidth;
             var strokeWidth_ = (double)strokeWidth;

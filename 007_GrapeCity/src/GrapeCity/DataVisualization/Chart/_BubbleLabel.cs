@@ -58,6 +58,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private double _textHeightEst;
         private bool _isDirty;
+        private bool _defaultPointerApplied;
         public IJunctionLayouter junctionLayouter { get; set; }
 
         public _BubbleLabel(string text)
@@ -184,9 +185,14 @@ namespace GrapeCity.DataVisualization.Chart
             }
             if (this.junctionLayouter == null)
             {
-                // With no layouter the pointer is forced to Bottom, which also grows the box. The
-                // junction is then the bottom centre of the box, mapped through the matrix.
-                _setPointerType(BubblePointerType.Bottom);
+                // With no layouter the pointer is forced to Bottom, which also grows the box once
+                // per refresh. The junction is then the bottom centre of the box, mapped through
+                // the matrix.
+                if (!_defaultPointerApplied)
+                {
+                    _setPointerType(BubblePointerType.Bottom);
+                    _defaultPointerApplied = true;
+                }
                 IRectangle box = Box();
                 return _MatrixUtility._transformPoint(matrix, new Point(box.center.x, box.bottom), null);
             }
@@ -237,6 +243,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 width = new Size(0,0);
                 _box = new Size(0,0);
+                _defaultPointerApplied = false;
                 return;
             }
 
@@ -250,6 +257,7 @@ namespace GrapeCity.DataVisualization.Chart
             // grows into the outer size.
             width = result.size.clone();
             _box = result.size.clone();
+            _defaultPointerApplied = false;
 
             // The stroke width comes from the background style, so the box grows by one stroke on
             // every side and the outline fits inside it.
