@@ -382,9 +382,9 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 		
 		/// <summary>
-		/// This reads all four hit bands, so _refresh must have produced four of them; after a
-		/// refresh with no wicks and an empty rectangle the list is empty. With swapped axes, left
-		/// and right take the place of top and bottom.
+		/// This reads all four hit bands, so no trackers are made unless _refresh produced four of
+		/// them; after a refresh with no wicks and an empty rectangle the list is empty. With
+		/// swapped axes, left and right take the place of top and bottom.
 		/// </summary>
 		private List<ITracker> _createBandTrackers(ITrackLineOption option)
 		{
@@ -392,6 +392,10 @@ namespace GrapeCity.DataVisualization.Chart
 			_CartesianTrackLine lowLine;
 			_CartesianTrackLine upperBodyLine;
 			_CartesianTrackLine lowerBodyLine;
+			if (this._hitRectangles.Count < 4)
+			{
+				return new List<ITracker>();
+			}
 			if (this._swapAxes())
 			{
 				highLine = this._createTrackLine(this._hitRectangles[0], option, this._hitRectangles[0].right + __padding);

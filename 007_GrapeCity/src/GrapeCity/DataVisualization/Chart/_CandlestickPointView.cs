@@ -311,8 +311,11 @@ public class _CandlestickPointView : _StockPointView, ICandlestickPointView, IHo
 		_CartesianTrackLine yLine2;
 
 		// The four lines sit at high (padding removed again from band 0), low, and the body's
-		// upper and lower edges. Indexing assumes _refresh produced all four bands. With swapped
-		// axes the positions are taken from the horizontal edges instead.
+		// upper and lower edges. Without the four bands from _refresh there are no lines. With
+		// swapped axes the positions are taken from the horizontal edges instead.
+		if (this._segmentRectangles.Count < 4) {
+			return new List<ITracker>();
+		}
 		if (this._swapAxes()) {
 			xLine = this._createTrackLine(this._segmentRectangles[0], option, this._segmentRectangles[0].right + __padding);
 			xLine2 = this._createTrackLine(this._segmentRectangles[3], option, this._segmentRectangles[3].left - __padding);
