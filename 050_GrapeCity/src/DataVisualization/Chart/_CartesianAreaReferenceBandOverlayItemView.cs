@@ -29,9 +29,9 @@ namespace GrapeCity.DataVisualization.Chart
 			var horizontalAxisView = cartesianGroupView._horizontalAxisView();
 			var verticalAxisView = cartesianGroupView._verticalAxisView();
 
-			// A value-axis band runs along the horizontal axis unless axes are swapped, and a swap
+			// A category-axis band runs along the horizontal axis unless axes are swapped, and a swap
 			// flips that; the band then fills the full vertical range.
-			if ((referenceBandOverlayOption.axis == ReferenceBandAxis.Value) != _swapAxes())
+			if ((referenceBandOverlayOption.axis == ReferenceBandAxis.Value) == _swapAxes())
 			{
 				var x1 = horizontalAxisView._scaleModel._value(start);
 				var x2 = horizontalAxisView._scaleModel._value(end);
