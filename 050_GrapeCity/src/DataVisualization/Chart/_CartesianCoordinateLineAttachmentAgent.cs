@@ -99,11 +99,11 @@ namespace GrapeCity.DataVisualization.Chart
                 }
 
                 // With swapped axes the vertical axis supplies the angle from the first value. The
-                // radius also gets a quarter turn added, as written.
+                // radius comes from the horizontal axis with the second value.
                 if (this.getGroupView()._getCartesianPlotView()._swapAxes())
                 {
                     angle = this.valueToCoordinate(verticalAxisView, _a) + GrapeCity.DataVisualization.TypeScript.Math.PI / 2d;
-                    radius = GrapeCity.DataVisualization.TypeScript.Math.PI / 2d + this.valueToCoordinate(horizontalAxisView, _b);
+                    radius = this.valueToCoordinate(horizontalAxisView, _b);
                 }
                 else
                 {

@@ -74,9 +74,7 @@ namespace GrapeCity.DataVisualization.Chart
           double? radiusIndex = this.convert(verticalAxisView, x);
           if (radiusIndex.HasValue)
             radian = new double?(radiusIndex.GetValueOrDefault() + Math.PI / 2.0);
-          double? radiusValue = this.convert(horizontalAxisView, y);
-          if (radiusValue.HasValue)
-            distance = new double?(Math.PI / 2.0 + radiusValue.GetValueOrDefault());
+          distance = this.convert(horizontalAxisView, y);
         }
         else
         {
