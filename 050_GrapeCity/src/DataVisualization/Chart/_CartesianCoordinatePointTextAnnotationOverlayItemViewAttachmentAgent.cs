@@ -14,7 +14,7 @@ namespace GrapeCity.DataVisualization.Chart {
         }
 
         private _RectangleShape _getOutterBox() {
-            return _calcOutterBox(this._getInnerBox(), _groupedViews);
+            return _calcOutterBox(this._getInnerBox(), _host._getGroupedViews().slice());
         }
 
         private _RectangleShape _getInnerBox() {
@@ -47,8 +47,8 @@ namespace GrapeCity.DataVisualization.Chart {
 
         public _CartesianCoordinatePointTextAnnotationOverlayItemViewAttachmentAgent(ITextXyCoordinateValueCartesianAnnotationOverlayItemView host) {
             _host = host;
-            // Copies the grouped views once here, so views grouped with the host later do not
-            // widen the outer box.
+            // Copies the grouped views once here; the outer box reads the host's current grouped
+            // views each time it is computed.
             _groupedViews = host._getGroupedViews().slice();
         }
 

@@ -18,7 +18,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         private _RectangleShape _positionTextAnnotationShape()
         {
-            return (_RectangleShape)_calcOutterBox(this._outterBoxOfAnnotation(), _groupedViews);
+            return (_RectangleShape)_calcOutterBox(this._outterBoxOfAnnotation(), _host._getGroupedViews());
         }
         private _RectangleShape _outterBoxOfAnnotation()
         {
@@ -56,8 +56,8 @@ namespace GrapeCity.DataVisualization.Chart
         public _CartesianCoordinatePointTextAnnotationOverlayItemViewAttachmentAgent(ITextXyCoordinateValueCartesianAnnotationOverlayItemView host)
         {
             this._host = host;
-            // Copies the grouped views once here, so the box computed later uses this snapshot
-            // rather than the host's live list.
+            // Copies the grouped views once here; the box computed later reads the host's live
+            // list.
             this._groupedViews = host._getGroupedViews().slice<IGroupedTextXyCoordinateValueCartesianAnnotationOverlayItemView>();
         }
 
