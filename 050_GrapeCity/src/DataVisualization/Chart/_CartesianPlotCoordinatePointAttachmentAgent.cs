@@ -82,11 +82,11 @@ namespace GrapeCity.DataVisualization.Chart
                 IAxisView i = this._groupView()._verticalAxisView()!;
                 IAxisView j = this._groupView()._horizontalAxisView()!;
 
-                // With swapped axes, a maps to the angle and b to the radius, and the radius is
-                // shifted by π/2. Without swapping, b is the angle and a is the radius.
+                // With swapped axes, a maps to the angle and b to the radius.
+                // Without swapping, b is the angle and a is the radius.
                 if (this._groupView()._getCartesianPlotView()!._swapAxes()) {
                     g = this._axisValue(i, a);
-                    h = this._axisValue(j, b) + Math.PI / 2;
+                    h = this._axisValue(j, b);
                 }
                 else {
                     g = this._axisValue(i, b);

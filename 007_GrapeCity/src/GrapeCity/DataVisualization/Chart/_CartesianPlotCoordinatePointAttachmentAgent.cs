@@ -80,13 +80,7 @@ namespace GrapeCity.DataVisualization.Chart
                 if (this._groupView()._getCartesianPlotView()._swapAxes())
                 {
                     angle = this._getAxisValue(angleAxis, x);
-                    var radiusValue = this._getAxisValue(radiusAxis, y);
-                    if (radiusValue != null)
-                    {
-                        // A quarter turn is added to the scaled radius value, and only when that
-                        // value exists.
-                        radius = Math.PI / 2d + radiusValue;
-                    }
+                    radius = this._getAxisValue(radiusAxis, y);
                 }
                 else
                 {
