@@ -147,12 +147,13 @@ namespace GrapeCity.DataVisualization.Chart
                 var cx = plotView._getCenter().x;
                 var cy = plotView._getCenter().y;
                 // The sweep is taken as an absolute value, so reversed angles still draw. The arc
-                // always starts at _startAngle, though, so a negative difference sweeps from the
-                // start angle in the positive direction instead of back toward the end angle.
+                // starts at the smaller of the two angles, so it covers the band's range either way.
                 double sweep = this._endAngle - this._startAngle;
+                double arcStart = this._startAngle;
                 if (sweep < 0)
                 {
                     sweep = -sweep;
+                    arcStart = this._endAngle;
                 }
                 // A zero sweep also covers the state where layout found no valid scale values and
                 // left every field at zero.
@@ -163,11 +164,11 @@ namespace GrapeCity.DataVisualization.Chart
                     // radii 40 and 90 draw outer 90 and inner 40.
                     if (this._startRadius < this._endRadius)
                     {
-                        render.drawDonut(cx, cy, this._endRadius, this._startRadius, this._startAngle, sweep, null, null);
+                        render.drawDonut(cx, cy, this._endRadius, this._startRadius, arcStart, sweep, null, null);
                     }
                     else
                     {
-                        render.drawDonut(cx, cy, this._startRadius, this._endRadius, this._startAngle, sweep, null, null);
+                        render.drawDonut(cx, cy, this._startRadius, this._endRadius, arcStart, sweep, null, null);
                     }
                 }
             }

@@ -116,7 +116,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         /// <summary>
         /// The band is only drawn when its angular sweep is not zero. For example, angles 1.2 and
-        /// 0.5 give a sweep of 0.7 that starts at _min.
+        /// 0.5 give a sweep of 0.7 that starts at 0.5, the smaller of _min and _max.
         /// </summary>
         protected override void _drawView(IRender render, IRenderContext context)
         {
@@ -129,11 +129,13 @@ namespace GrapeCity.DataVisualization.Chart
             double x = 0d;
             double y = 0d;
             // This takes the absolute sweep because _min and _max can come in either order from
-            // the scale models.
+            // the scale models; the arc then starts at the smaller one.
             var temp = _max - _min;
+            var arcStart = _min;
             if (temp < 0d)
             {
                 temp = -temp;
+                arcStart = _max;
             }
             if (opacity != null)
             {
@@ -165,11 +167,11 @@ namespace GrapeCity.DataVisualization.Chart
                 // This passes the outer radius first, whichever order layout stored the radii in.
                 if (_polarMax > _polarMin)
                 {
-                    render.drawDonut(x, y, _polarMax, _polarMin, _min, temp, null, null);
+                    render.drawDonut(x, y, _polarMax, _polarMin, arcStart, temp, null, null);
                 }
                 else
                 {
-                    render.drawDonut(x, y, _polarMin, _polarMax, _min, temp, null, null);
+                    render.drawDonut(x, y, _polarMin, _polarMax, arcStart, temp, null, null);
                 }
             }
             // This pairs with the beginTransform call at the start of the method. The style set
