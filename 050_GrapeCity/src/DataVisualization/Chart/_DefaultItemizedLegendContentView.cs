@@ -189,7 +189,7 @@ namespace GrapeCity.DataVisualization.Chart
 				double? maxWidth = _itemizedLegendView()._legendListView()._groupMaxWidth();
 				if (maxWidth.HasValue)
 				{
-					groupWidth = Math.min(width, suggestedSize.width);
+					groupWidth = Math.min(maxWidth.Value, suggestedSize.width);
 				}
 				else if (width.HasValue)
 				{

@@ -238,8 +238,8 @@ namespace GrapeCity.DataVisualization.Chart {
                 System.Nullable<double> groupWidth = this._itemizedLegendView()._legendListView()._groupWidth();
                 System.Nullable<double> groupMaxWidth = this._itemizedLegendView()._legendListView()._groupMaxWidth();
                 if (groupMaxWidth.HasValue) {
-                    // With a maximum set, the group width is capped by the suggested width.
-                    limitWidth = GrapeCity.DataVisualization.TypeScript.Math.min(new System.Nullable<double>[]{groupWidth, new System.Nullable<double>((double)suggestedSize.width)});
+                    // With a maximum set, the maximum is capped by the suggested width.
+                    limitWidth = GrapeCity.DataVisualization.TypeScript.Math.min(new System.Nullable<double>[]{groupMaxWidth, new System.Nullable<double>((double)suggestedSize.width)});
                 } else if (groupWidth.HasValue) {
                     limitWidth = groupWidth;
                 }

@@ -331,11 +331,11 @@ namespace GrapeCity.DataVisualization.Chart
 			var maxWidth = default(double?);
 			var groupWidth = _legendListView()._groupWidth();
 			var groupMaxWidth = _legendListView()._groupMaxWidth();
-			// With a max group width set, the title width is the smaller of group width and space
+			// With a max group width set, the title width is the smaller of that maximum and space
 			// left; otherwise any group width is used as is.
 			if (groupMaxWidth.HasValue)
 			{
-				maxWidth = TS.Math.min(groupWidth, size.width);
+				maxWidth = TS.Math.min(groupMaxWidth, size.width);
 			}
 			else if (groupWidth.HasValue)
 			{
