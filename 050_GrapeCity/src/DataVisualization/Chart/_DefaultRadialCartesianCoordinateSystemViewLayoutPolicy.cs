@@ -433,7 +433,7 @@ namespace GrapeCity.DataVisualization.Chart
             // fallback is skipped when that radius is still minRadius. If the loop never ran
             // (minRadius > maxRadius), cRectangle stays null and the caller skips the
             // fitted-layout branch.
-            if ((cRectangle.width > plotRect.width || cRectangle.height > plotRect.height) && cFitRadius != minRadius && cFitRectangle != null)
+            if (cRectangle != null && (cRectangle.width > plotRect.width || cRectangle.height > plotRect.height) && cFitRadius != minRadius && cFitRectangle != null)
             {
                 cRadius = cFitRadius;
                 cRectangle = cFitRectangle;
