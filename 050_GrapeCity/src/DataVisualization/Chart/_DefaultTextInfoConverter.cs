@@ -30,10 +30,9 @@ namespace GrapeCity.DataVisualization.Chart
         {
             if (stringFormatting != null)
             {
-                if (format == null)
+                if (format == null && value != null)
                 {
-                    // Called on value without a null check, so a null value with a null format and
-                    // non-null formatting reaches this call.
+                    // Called on value only when it is not null; a null value keeps a null format.
                     if (value._isNumber())
                     {
                         format = stringFormatting.defaultFormat(DataType.Number, false);
