@@ -133,7 +133,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             var labelAngle = axis._getCorrectAngle();
 
-            angle = labelAngle.Value;
+            angle = labelAngle.HasValue ? labelAngle.Value : 0.0;
             width = size.width;
             height = size.height;
 
