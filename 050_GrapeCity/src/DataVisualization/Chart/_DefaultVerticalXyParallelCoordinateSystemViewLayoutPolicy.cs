@@ -6,6 +6,8 @@ namespace GrapeCity.DataVisualization.Chart
 	/// </summary>
 	public class _DefaultVerticalXyParallelCoordinateSystemViewLayoutPolicy : _BaseXyParallelCoordinateSystemViewLayoutPolicy
 	{
+		private double _configuredTitleGap = _XyParallelCoordinateSystemViewLayoutConstants._titleGap;
+
 		private double _calculateAxisSpace(IRectangle rect, System.Collections.Generic.List<ILineParallelAxisView> axisViews)
 		{
 			// The first and last axes sit on the rectangle edges, so n axes share n - 1 gaps; a
@@ -15,7 +17,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 		private IRectangle _calculatePlotRectangle(IRectangle rect, IRender render, System.Collections.Generic.List<ILineParallelAxisView> axisViews, GrapeCity.DataVisualization.Options.TitlePosition titlePosition, IRectangle plotsMarginRectangle, ISize minSize)
 		{
-			double titleGap = _XyParallelCoordinateSystemViewLayoutConstants._titleGap;
+			double titleGap = this._configuredTitleGap;
 			int count = axisViews.Count;
 			IAxisViewMetricsResult firstMetrics = GrapeCity.DataVisualization.TypeScript.ArrayExtension.get(axisViews, 0)._measure(render, new Size(rect.width / count, rect.height));
 			IAxisViewMetricsResult lastMetrics = GrapeCity.DataVisualization.TypeScript.ArrayExtension.get(axisViews, count - 1)._measure(render, new Size(rect.width / count, rect.height));
@@ -126,6 +128,7 @@ namespace GrapeCity.DataVisualization.Chart
 			GrapeCity.DataVisualization.Options.IParallelAxisOption option = definition._getParallelAxisOption();
 			GrapeCity.DataVisualization.Options.TitlePosition titlePosition = option != null ? option.titlePosition : GrapeCity.DataVisualization.Options.TitlePosition.Start;
 			double titleGap = option != null && option.titleGap.HasValue ? option.titleGap.Value : _XyParallelCoordinateSystemViewLayoutConstants._titleGap;
+			this._configuredTitleGap = titleGap;
 			ISize size = _calculateMinSizeValue(innerRectangle, definition._plotAreaOption.innerMinSize);
 			IRectangle plotsMarginRectangle = context._plotsMarginRectangle;
 			IRectangle rectangle = this._calculatePlotRectangle(innerRectangle, render, axisViews, titlePosition, plotsMarginRectangle, size);

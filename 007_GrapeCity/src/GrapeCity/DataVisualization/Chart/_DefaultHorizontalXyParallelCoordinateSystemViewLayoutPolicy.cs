@@ -15,7 +15,7 @@ namespace GrapeCity.DataVisualization.Chart
             return rectangle.height / (((axes.Count) - (1)) | 0);
         }
 
-        private IRectangle MeasureContentRectangle(IRectangle rectangle, IRender render, List<ILineParallelAxisView> axes, TitlePosition titlePosition, IRectangle plotsMarginRectangle, ISize minSize)
+        private IRectangle MeasureContentRectangle(IRectangle rectangle, IRender render, List<ILineParallelAxisView> axes, TitlePosition titlePosition, IRectangle plotsMarginRectangle, ISize minSize, double titleGap)
         {
             IAxisViewMetricsResult firstMetrics = ArrayExtension.get(axes, 0)._measure(render, new Size(rectangle.width, rectangle.height));
             IAxisViewMetricsResult lastMetrics = ArrayExtension.get(axes, ((axes.Count) - (1)) | 0)._measure(render, new Size(rectangle.width, rectangle.height));
@@ -64,7 +64,6 @@ namespace GrapeCity.DataVisualization.Chart
                     endLabelWidth = Math.Max(endLabelWidth, lastLabelSize.width);
                 }
             }
-            var titleGap = (15.0);
             switch (titlePosition)
             {
                 case TitlePosition.Start:
@@ -198,7 +197,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             var minSize = _calculateMinSizeValue(innerRectangle, definition._plotAreaOption.innerMinSize);
             var plotsMarginRectangle = context._plotsMarginRectangle;
-            var content = this.MeasureContentRectangle(innerRectangle, render, axes, titlePosition, plotsMarginRectangle, minSize);
+            var content = this.MeasureContentRectangle(innerRectangle, render, axes, titlePosition, plotsMarginRectangle, minSize, gap);
             var interval = this.GetAxisInterval(content, axes);
             var top = content.top;
             for (var index = 0; index < axes.Count; index++)

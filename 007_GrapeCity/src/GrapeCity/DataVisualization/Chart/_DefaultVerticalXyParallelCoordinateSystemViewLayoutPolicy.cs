@@ -19,7 +19,7 @@ namespace GrapeCity.DataVisualization.Chart
             return innerRectangle.width / (count - 1);
         }
 
-        private IRectangle _layout(IRectangle innerRectangle, IRender render, List<ILineParallelAxisView> valueAxisViews, TitlePosition titlePosition, IRectangle plotsMarginRectangle, ISize minSize)
+        private IRectangle _layout(IRectangle innerRectangle, IRender render, List<ILineParallelAxisView> valueAxisViews, TitlePosition titlePosition, IRectangle plotsMarginRectangle, ISize minSize, double configuredTitleGap)
         {
             var count = valueAxisViews.Count;
             // The outer axes are measured first so their half-title widths and the last axis's
@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Chart
             // height from the bottom, so end labels centred on the axis ends stay inside.
             if (titlePosition == TitlePosition.Start)
             {
-                var deltaY = titleHeight + _XyParallelCoordinateSystemViewLayoutConstants._titleGap;
+                var deltaY = titleHeight + configuredTitleGap;
                 var lableGap = lableHeight / 2;
                 rectangle.top += deltaY;
                 rectangle.height -= deltaY;
@@ -64,7 +64,7 @@ namespace GrapeCity.DataVisualization.Chart
             else
             {
                 var deltaY = lableHeight / 2;
-                var titleGapI = titleHeight + _XyParallelCoordinateSystemViewLayoutConstants._titleGap;
+                var titleGapI = titleHeight + configuredTitleGap;
                 rectangle.top += deltaY;
                 rectangle.height -= deltaY;
                 rectangle.height -= titleGapI;
@@ -161,7 +161,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             var plotsMarginRectangle = context._plotsMarginRectangle;
 
-            var realRectangle = _layout(innerRectangle, render, valueAxisViews, titlePosition, plotsMarginRectangle, minSize);
+            var realRectangle = _layout(innerRectangle, render, valueAxisViews, titlePosition, plotsMarginRectangle, minSize, titleGap);
             var startX = realRectangle.left;
             var titleGap2 = _calculateTitleGap(realRectangle, valueAxisViews);
             var valueAxisLength = valueAxisViews.Count;
