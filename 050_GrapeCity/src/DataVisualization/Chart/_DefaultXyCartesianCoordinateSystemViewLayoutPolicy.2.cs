@@ -288,7 +288,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         // Derived from the gap between the axis left edge, at the cross value
                         // minus axisWidth, and plotLogicRect.left.
-                        axisRangeLeft += Math.b(0, (actualCrossValueTmp - axisWidth) - plotLogicRect.left);
+                        axisRangeLeft -= Math.b(0, plotLogicRect.left - (actualCrossValueTmp - axisWidth));
                     }
                     else if (axisViewPosition == Position.Right)
                     {

@@ -266,10 +266,9 @@ namespace GrapeCity.DataVisualization.Chart
                     var value = horizontalBaseAxisView._scaleModel._value(actualOrigin);
                     if ((leftPosition) == (GrapeCity.DataVisualization.Options.Position.Left))
                     {
-                        // Unlike the horizontal top case, this adds to left the amount by which
-                        // the axis' left edge lies right of the plot's left edge, rather than the
-                        // overhang past it.
-                        left += Ts.Math.Max(0d, ((value.HasValue && !(Ts.Functions.isNaN((value)))) ? value.Value : 0d) - axisViewLeftWidth - plotLogicRect.left);
+                        // As in the horizontal top case, only the overhang past plotLogicRect.left
+                        // widens the band to the left.
+                        left -= Ts.Math.Max(0d, plotLogicRect.left - (((value.HasValue && !(Ts.Functions.isNaN((value)))) ? value.Value : 0d) - axisViewLeftWidth));
                     }
                     else if ((leftPosition) == (GrapeCity.DataVisualization.Options.Position.Right))
                     {
