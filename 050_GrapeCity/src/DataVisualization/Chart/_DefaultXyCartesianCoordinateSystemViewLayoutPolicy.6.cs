@@ -95,7 +95,7 @@ namespace GrapeCity.DataVisualization.Chart
                     rectangle.left += (rectangle.width - width) / 2d;
                 }
             }
-            else if (position == Position.None)
+            else if (position == Position.Left)
             {
                 rectangle.left += rectangle.width - width;
             }
