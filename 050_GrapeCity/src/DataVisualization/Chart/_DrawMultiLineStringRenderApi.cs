@@ -54,15 +54,15 @@ namespace GrapeCity.DataVisualization.Chart
 					switch (alignment)
 					{
 						case HAlign.Left:
-							renderEngine.drawString(lineStringMetricsResult.text, tx - lineStringMetricsResult.size.width, ty, null, null);
+							renderEngine.drawString(lineStringMetricsResult.text, tx, ty, null, null);
 							break;
 
 						case HAlign.Center:
-							renderEngine.drawString(lineStringMetricsResult.text, tx - lineStringMetricsResult.size.width, ty + (rectangle.height - lineStringMetricsResult.size.height) / 2, null, null);
+							renderEngine.drawString(lineStringMetricsResult.text, tx, ty + (rectangle.height - lineStringMetricsResult.size.height) / 2, null, null);
 							break;
 
 						case HAlign.Right:
-							renderEngine.drawString(lineStringMetricsResult.text, tx - lineStringMetricsResult.size.width, ty + rectangle.height - lineStringMetricsResult.size.height, null, null);
+							renderEngine.drawString(lineStringMetricsResult.text, tx, ty + rectangle.height - lineStringMetricsResult.size.height, null, null);
 							break;
 					}
 				}

@@ -139,11 +139,11 @@ namespace GrapeCity.DataVisualization.Chart {
                     // columns 20 wide, the first column gets x = 180 and the second x = 160.
                     x -= line.size.width;
                     if (alignment == GrapeCity.DataVisualization.Options.HAlign.Left)
-                        renderEngine.drawString(line.text, x - line.size.width, y, null, null);
+                        renderEngine.drawString(line.text, x, y, null, null);
                     else if (alignment == GrapeCity.DataVisualization.Options.HAlign.Center)
-                        renderEngine.drawString(line.text, x - line.size.width, y + (rectangle.height - line.size.height) / 2d, null, null);
+                        renderEngine.drawString(line.text, x, y + (rectangle.height - line.size.height) / 2d, null, null);
                     else if (alignment == GrapeCity.DataVisualization.Options.HAlign.Right)
-                        renderEngine.drawString(line.text, x - line.size.width, y + rectangle.height - line.size.height, null, null);
+                        renderEngine.drawString(line.text, x, y + rectangle.height - line.size.height, null, null);
                 }
                 return;
             }

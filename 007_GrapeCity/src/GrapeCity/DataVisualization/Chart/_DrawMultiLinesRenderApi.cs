@@ -36,13 +36,13 @@ namespace GrapeCity.DataVisualization.Chart
               switch (alignment)
               {
                 case HAlign.Left:
-                  renderEngine.drawString(current.text, num1 - current.size.width, top1, null, null);
+                  renderEngine.drawString(current.text, num1, top1, null, null);
                   break;
                 case HAlign.Center:
-                  renderEngine.drawString(current.text, num1 - current.size.width, top1 + (rectangle.height - current.size.height) / 2.0, null, null);
+                  renderEngine.drawString(current.text, num1, top1 + (rectangle.height - current.size.height) / 2.0, null, null);
                   break;
                 case HAlign.Right:
-                  renderEngine.drawString(current.text, num1 - current.size.width, top1 + rectangle.height - current.size.height, null, null);
+                  renderEngine.drawString(current.text, num1, top1 + rectangle.height - current.size.height, null, null);
                   break;
               }
             }
