@@ -85,10 +85,9 @@ namespace GrapeCity.DataVisualization.Chart
             // otherwise the rectangle keeps its full size and padding is applied directly to it.
             if (!_ColorUtility._isTransparent(render.fill) || (render.strokeWidth.HasValue && render.strokeWidth > 0))
             {
-                // Reading Value is safe here only because a transparent fill with no stroke width
-                // skips the block; a non-transparent fill with a null stroke width reaches this
-                // line with no value.
-                var strokeWidth = render.strokeWidth.Value;
+                // A non-transparent fill with a null stroke width reaches this line, so a missing
+                // stroke width is read as zero.
+                var strokeWidth = render.strokeWidth.GetValueOrDefault();
 
                 // Only the z-level currently being painted draws the border, but the content
                 // rectangle below is still shrunk so inner layout matches on every pass.
