@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Chart
             IAxisView cp = this._getAxisBy(isYRelated);
             double? join = this._varibility().join;
             RectangularErrorBarPrototype cv = new RectangularErrorBarPrototype(isYRelated, value >= 0, endCap);
-            double? cx = cp._scaleModel._value(join);
+            double? cx = cp._scaleModel._value(new double?(join.HasValue ? join.Value : 0));
             IAxisScaleModel cy = cp._scaleModel;
             // Unlike the radial view, a missing join falls back to 0 here, so a bar is always
             // sized; e.g. join null, value 5 scales 0 and 5.

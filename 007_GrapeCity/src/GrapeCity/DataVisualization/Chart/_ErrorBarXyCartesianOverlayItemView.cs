@@ -57,11 +57,10 @@ namespace GrapeCity.DataVisualization.Chart
             var join = _varibility().join;
             var overlay = new RectangularErrorBarPrototype(isYRelated, offset >= 0, endCap);
             var axis = _getAxisBy(isYRelated);
-            var value = axis._scaleModel._value(join);
+            var value = axis._scaleModel._value(join.HasValue ? join.Value : 0);
             var join2 = axis._scaleModel;
             double? valueResult;
-            // With no join value the bar is measured from 0, but the start position below may
-            // still be null.
+            // With no join value the bar is measured from 0, like its start position above.
             if (join.HasValue == false)
             {
                 valueResult = join2._value(0 + offset);
