@@ -52,7 +52,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
 
             // Null until two coefficients have been set.
-            if (m_coefficients.Count < 2)
+            if (m_coefficients == null || m_coefficients.Count < 2)
             {
                 return null;
             }

@@ -102,7 +102,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // Evaluation needs both a and b, and stays undefined until setCoefficients has
             // succeeded.
-            if (this._coefficients.Count < 2)
+            if (this._coefficients == null || this._coefficients.Count < 2)
             {
                 return default;
             }
