@@ -136,7 +136,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return _Util.rad2Degree(Math.atan((0.5 - bottomRightX) / (bottomRightY - 0.5))) + 180;
             }
-            return _Util.rad2Degree(Math.atan((0.5 - bottomRightX) / (0.5 - bottomRightY))) + 270;
+            return _Util.rad2Degree(Math.atan((0.5 - bottomRightY) / (0.5 - bottomRightX))) + 270;
         }
     }
 }

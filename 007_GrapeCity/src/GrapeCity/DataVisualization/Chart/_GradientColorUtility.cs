@@ -136,7 +136,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return _Util.rad2Degree(Math.atan((0.5 - x2) / (y2 - 0.5))) + 180;
             }
 
-            return _Util.rad2Degree(Math.atan((0.5 - x2) / (0.5 - y2))) + 270;
+            return _Util.rad2Degree(Math.atan((0.5 - y2) / (0.5 - x2))) + 270;
         }
     }
 }
