@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Pick the adjacent pair with the smallest a() as the reference; iActual stays 0 when
             // the first pair already holds the smallest value or ties.
-            length = tickPairs[0].a();
+            length = tickPairs.Count > 0 ? tickPairs[0].a() : 0;
             double total = 0;
             for (int i = 1; i < tickPairs.Count; i++)
             {
@@ -74,14 +74,14 @@ namespace GrapeCity.DataVisualization.Chart
             double tickTotal = ticks[ticks.Count - 1].value - ticks[0].value;
             // Scales the whole value range by the reference pair's b()/c() ratio, so every pair is
             // spaced at that pair's rate.
-            total = tickTotal * tickPairs[iActual].b() / tickPairs[iActual].c();
+            total = tickPairs.Count > 0 ? tickTotal * tickPairs[iActual].b() / tickPairs[iActual].c() : 0;
 
             double thickness = 0;
             foreach (_GradientLegendTick i_Actual in ticks)
             {
                 // Distances are proportional to value. For example, values 0, 50 and 100 with
                 // total 200 give 0, 100 and 200, and the first tick always lands at 0.
-                i_Actual.actualDistance = total * (i_Actual.value - ticks[0].value) / tickTotal;
+                i_Actual.actualDistance = tickTotal != 0 ? total * (i_Actual.value - ticks[0].value) / tickTotal : 0;
 
                 thickness = Math.b(i_Actual._maxSide(), thickness);
             }

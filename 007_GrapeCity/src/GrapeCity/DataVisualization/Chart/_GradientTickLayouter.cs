@@ -51,7 +51,7 @@ namespace GrapeCity.DataVisualization.Chart
             _spaces = _tickSpaces(_sortedTicks);
             // The adjacent pair with the smallest RangeToExtentRatio sets the scale for the whole
             // bar.
-            var min = _spaces[0].RangeToExtentRatio();
+            var min = _spaces.Count > 0 ? _spaces[0].RangeToExtentRatio() : 0;
             int minIndex = 0;
             int spaceIndex = 1;
 
@@ -71,14 +71,14 @@ namespace GrapeCity.DataVisualization.Chart
             // The total length is scaled so the chosen pair spans its AverageExtent over its
             // ValueRange. For example, a data range of 100, an extent of 30 and a value range of
             // 10 give a total of 300.
-            var totalDistance = dataRange * _spaces[minIndex].AverageExtent() / _spaces[minIndex].ValueRange();
+            var totalDistance = _spaces.Count > 0 ? dataRange * _spaces[minIndex].AverageExtent() / _spaces[minIndex].ValueRange() : 0;
             var totalRange = 0d;
 
             foreach (var item in _sortedTicks)
             {
                 // Distance is linear in value: 0 for the first tick and totalDistance for the
                 // last. With values 0..100 over 200, a value of 25 lands at 50.
-                item.actualDistance = totalDistance * (item.value - dataMin) / dataRange;
+                item.actualDistance = dataRange != 0 ? totalDistance * (item.value - dataMin) / dataRange : 0;
                 totalRange = TsMath.Max(item._maxSide(), totalRange);
             }
 
