@@ -50,9 +50,9 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (format == null)
             {
-                // When no format is given, the formatter's default date format is used for every
+                // When no format is given, the formatter's default number format is used for every
                 // price.
-                format = _stringFormatting.defaultFormat(DataType.Date, false);
+                format = _stringFormatting.defaultFormat(DataType.Number, false);
             }
 
             return $"{_stringFormatting.format(format, _high, type)}, {_stringFormatting.format(format, _low, type)}, {_stringFormatting.format(format, _open, type)}, {_stringFormatting.format(format, _close, type)}";

@@ -79,9 +79,8 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				if (format == null)
 				{
-					// If no format is given, the default comes from the Date data type, not a
-					// numeric type.
-					format = this.stringFormatting.defaultFormat(Options.DataType.Date, false);
+					// If no format is given, the default comes from the Number data type.
+					format = this.stringFormatting.defaultFormat(Options.DataType.Number, false);
 				}
 
 				return this.stringFormatting.format(format, this.highValue, type) + ", " +
