@@ -301,6 +301,11 @@ namespace GrapeCity.DataVisualization.Chart
 				}
 				i++;
 			}
+			if (result.Count == 0)
+			{
+				// When no legend field matches, fall back to level 0 as for a single field.
+				ArrayExtension.push(result, new double[]{0d});
+			}
 			return result;
 		}
 

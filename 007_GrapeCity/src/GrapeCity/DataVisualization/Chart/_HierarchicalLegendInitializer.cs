@@ -331,6 +331,12 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             }
 
+            // When no legend field matches, fall back to level 0 as for a single field.
+            if (newArrayValue.Count == 0)
+            {
+                ArrayExtension.push(newArrayValue, 0);
+            }
+
             return newArrayValue;
 
         }
