@@ -187,6 +187,7 @@ namespace GrapeCity.DataVisualization.Chart
                             margin = -margin;
                         }
                         IPoint s = _hlocPointView()._highLowStart();
+                        IPoint e = _hlocPointView()._highLowEnd();
                         // The Left/Right tests measure from the series rectangle's centre x, not
                         // from the bar edges used later by _layoutPoint.
                         IPoint textPosition = seriesRectangle.center;
@@ -217,13 +218,13 @@ namespace GrapeCity.DataVisualization.Chart
                                 {
                                     if (reversed)
                                     {
-                                        if (s.y - margin - size.height < dataLabelRectangle.top)
+                                        if (e.y - margin - size.height < dataLabelRectangle.top)
                                         {
                                             return TextPosition.Outside;
                                         }
                                         return TextPosition.Inside;
                                     }
-                                    if (s.y + margin + size.height > dataLabelRectangle.bottom)
+                                    if (e.y + margin + size.height > dataLabelRectangle.bottom)
                                     {
                                         return TextPosition.Inside;
                                     }

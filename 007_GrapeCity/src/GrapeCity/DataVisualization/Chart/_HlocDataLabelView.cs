@@ -158,6 +158,7 @@ namespace GrapeCity.DataVisualization.Chart
 				offset = -offset;
 			}
 			IPoint highStart = _hlocPointView()._highLowStart();
+			IPoint highEnd = _hlocPointView()._highLowEnd();
 			IPoint centerPos = pointRectangle.center;
 			switch (placement)
 			{
@@ -173,9 +174,9 @@ namespace GrapeCity.DataVisualization.Chart
 				case Placement.Bottom:
 					if (negative)
 					{
-						return highStart.y - offset - size.height < plotRectangle.top ? TextPosition.Outside : TextPosition.Inside;
+						return highEnd.y - offset - size.height < plotRectangle.top ? TextPosition.Outside : TextPosition.Inside;
 					}
-					return highStart.y + offset + size.height > plotRectangle.bottom ? TextPosition.Inside : TextPosition.Outside;
+					return highEnd.y + offset + size.height > plotRectangle.bottom ? TextPosition.Inside : TextPosition.Outside;
 				case Placement.Left:
 					if (negative)
 					{
