@@ -53,7 +53,6 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         var aggregateOption = this._aggregateOptions.get(i);
                         var fieldName = aggregateOption.dataFieldDefinition._dataField._name + i;
-                        result.info.aggregateFields.push(fieldName);
                         // The value is stored under the name at position i, so it matches the
                         // aggregate field announced for option i.
                         _NativeExtension.setPropertyValue(x.item, result.info.aggregateFields.get(i), this._aggregate(aggregateOption, x._dataSlices as _DataSlices));

@@ -60,10 +60,6 @@ namespace GrapeCity.DataVisualization.Chart
                     for (int n = 0; n < _aggregateOptions.Count; n++)
                     {
                         QueryAggregateOption nodeAggregate = _aggregateOptions.get(n);
-                        string nodeFieldName = nodeAggregate.dataFieldDefinition._dataField._name + n.ToString();
-                        // Each visited node pushes its names again, but only the first entries are
-                        // read back through get(n).
-                        result.info.aggregateFields.push(nodeFieldName);
                         // Every group node at every depth gets its own aggregates, computed over
                         // that node's slices.
                         _NativeExtension.setPropertyValue(node.item, result.info.aggregateFields.get(n), _aggregate(nodeAggregate, node._dataSlices as _DataSlices));
