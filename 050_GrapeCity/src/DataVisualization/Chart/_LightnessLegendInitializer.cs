@@ -85,12 +85,16 @@ namespace GrapeCity.DataVisualization.Chart
 
         double _getTickStep(double minimum, double maximum, double tickCount)
         {
-            // When every value is equal, the raw step is zero, so the value itself is used to pick
-            // a magnitude.
+            // When every value is equal, the raw step is zero, so the size of the value itself is
+            // used to pick a magnitude, or a unit step when that value is zero.
             double step = (maximum - minimum) / tickCount;
             if (step == 0d)
             {
-                step = maximum;
+                step = maximum < 0d ? -maximum : maximum;
+                if (step == 0d)
+                {
+                    step = 1d;
+                }
             }
             double upow;
             double upower;

@@ -197,10 +197,15 @@ namespace GrapeCity.DataVisualization.Chart
 			// Count is the number of all point views, including those skipped for null or NaN
 			// values. So it can exceed the number of values actually seen.
 			var step = (maxValue-minValue)/count;
-			// All values are equal here, so the step falls back to the value itself.
+			// All values are equal here, so the step falls back to the size of the value itself,
+			// or to 1 when that value is zero.
 			if (step==0)
 			{
-				step = maxValue;
+				step = maxValue<0 ? -maxValue : maxValue;
+				if (step==0)
+				{
+					step = 1;
+				}
 			}
 			// Tail is the largest power of ten not above step. Head is then the mantissa, in [1,
 			// 10) for a positive finite step.
