@@ -111,20 +111,20 @@ namespace GrapeCity.DataVisualization.Chart
                 var tSize = new Size(renderSize.height, Max(measureSize.height, renderSize.width));
                 // Left and top here are the centre of the rotated title. For a 20-wide title, left
                 // is 10 past the area's left edge.
-                var left = rectangle.left + tSize.height / 2;
+                var left = rectangle.left + tSize.width / 2;
                 var top = rectangle.top + rectangle.height / 2;
                 if (position)
                 {
-                    if (rectangle.width < tSize.height)
+                    if (rectangle.width < tSize.width)
                     {
-                        left = rectangle.right - tSize.height / 2;
+                        left = rectangle.right - tSize.width / 2;
                     }
                 }
                 else
                 {
-                    if (rectangle.width > tSize.height)
+                    if (rectangle.width > tSize.width)
                     {
-                        left = rectangle.right - tSize.height / 2;
+                        left = rectangle.right - tSize.width / 2;
                     }
                 }
                 var location = new Point(left, top);

@@ -108,18 +108,18 @@ namespace GrapeCity.DataVisualization.Chart
                 );
                 // x is the centre of the title band, half its thickness in from the left edge. y
                 // is the vertical middle of the area.
-                var x = rectangle.left + size.height / 2;
+                var x = rectangle.left + size.width / 2;
                 var y = rectangle.top + rectangle.height / 2;
                 if (isNear) {
                     // The near side moves to the right edge only when the area is narrower than
                     // the title.
-                    if (rectangle.width < size.height) {
-                        x = rectangle.right - size.height / 2;
+                    if (rectangle.width < size.width) {
+                        x = rectangle.right - size.width / 2;
                     }
                 }
                 else {
-                    if (rectangle.width > size.height) {
-                        x = rectangle.right - size.height / 2;
+                    if (rectangle.width > size.width) {
+                        x = rectangle.right - size.width / 2;
                     }
                 }
                 // The text location is the centre point. The rectangle passed to the base is
