@@ -64,10 +64,15 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// The width argument is never applied here; only endOffset is taken from the constructor.
+        /// Width and endOffset are taken from the constructor when given.
         /// </summary>
         public _LineGaugeAnnotation(double? width = null, double? endOffset = null) : base()
         {
+            if (Functions.isDefined(width))
+            {
+                this.width = (width.Value);
+            }
+
             if (Functions.isDefined(endOffset))
             {
                 this.endOffset = (endOffset.Value);

@@ -33,6 +33,10 @@ namespace GrapeCity.DataVisualization.Chart
 
         public _LineGaugeAnnotation(double? width = null, double? endOffset = null)
         {
+            if (width.HasValue)
+            {
+                this.width = width.Value;
+            }
             this.endOffset = endOffset;
         }
 
