@@ -23,8 +23,8 @@ namespace GrapeCity.DataVisualization.Chart
         private List<ISeriesSegment> seriesSegments = new List<ISeriesSegment>();
 
         /// <summary>
-        /// Hit-test cache filled lazily by getLineShapes; it is only built while empty and is not
-        /// cleared when layout rebuilds seriesSegments.
+        /// Hit-test cache filled lazily by getLineShapes; it is only built while empty and is
+        /// replaced when layout rebuilds seriesSegments.
         /// </summary>
         private List<IPolylineShape> lineShapes = new List<IPolylineShape>();
 
@@ -50,6 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Replaced rather than cleared, so segments from an earlier layout never mix with the
             // new ones.
             this.seriesSegments = new List<ISeriesSegment>();
+            this.lineShapes = new List<IPolylineShape>();
             // Filtered points are dropped before splitting, so the points on either side of a
             // filtered point are compared directly and can still be joined.
             List<TPointView> pointViews = this._pointViews.FindAll((pointView) => !pointView._isFiltered());

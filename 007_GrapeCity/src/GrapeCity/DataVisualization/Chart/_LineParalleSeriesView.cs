@@ -33,6 +33,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             base._layoutContent(render, rectangle, context);
             this._pointViewsList = new List<ISeriesSegment>();
+            this._shapeList = new List<IPolylineShape>();
             // Filtered points are removed before runs are built, so a filtered point never causes
             // a gap; its neighbours join directly if their values allow.
             List<TPointView> filterResult = _pointViews.filter(pt => !(pt._isFiltered()));
@@ -322,9 +323,8 @@ namespace GrapeCity.DataVisualization.Chart
             int index, lineSegmentLength;
             List<ILineSegment> lineSegment;
             int lineCount;
-            // The shape cache is filled at most once per instance; nothing shown clears
-            // _shapeList, so later layouts keep the shapes built from the first _pointViewsList
-            // seen here.
+            // The shape cache is filled at most once per layout; _layoutContent replaces
+            // _shapeList whenever it rebuilds _pointViewsList.
             if (this._shapeList.Count != 0)
             {
                 return this._shapeList;
