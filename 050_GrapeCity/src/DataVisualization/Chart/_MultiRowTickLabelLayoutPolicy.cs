@@ -84,9 +84,8 @@ namespace GrapeCity.DataVisualization.Chart
 			for (var i = 0; i < this._row; i++)
 			{
 				var s = base._calculateMaxLabelSize(axis, rowArray._get(i), axisLabelLayoutPolicy, render, suggestedSize);
-				// This throws if the axis has no corrected angle, unlike _layout, which falls back
-				// to 0.
-				var angle = axis._getCorrectAngle().Value;
+				// A missing corrected angle is treated as 0, as in _layout.
+				var angle = axis._getCorrectAngle() ?? 0.0;
 				var angleRad = angle * System.Math.PI / 180.0;
 				// Bounding box of a rotated w by h box: at 90 degrees a 40 by 10 label takes 10
 				// wide and 40 tall.
