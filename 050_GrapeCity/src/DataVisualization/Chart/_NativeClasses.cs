@@ -101,7 +101,7 @@ namespace GrapeCity.DataVisualization.Chart {
         public IColorStop _scaleValue(double value) {
             var colorStop = new _ColorStop(null, this._mapValueToColorStop(value));
 
-            var startIndex = 0;
+            var startIndex = this._range.Count - 1;
             // Finds the last stop at or below the mapped ratio. The range is expected to be sorted
             // by stop, non-empty, and to start at a stop no greater than the ratio. Otherwise
             // startIndex can be -1 and indexing fails.
@@ -119,9 +119,10 @@ namespace GrapeCity.DataVisualization.Chart {
                 }
             }
 
-            // With no later stop to blend toward, the last stop's color is used as is.
+            // With no later stop to blend toward, the last stop's color is used as is, or the
+            // previous stop's color when reversed.
             if (startIndex == this._range.Count - 1) {
-                colorStop.color = this._getRange()[startIndex].color;
+                colorStop.color = this._getRange()[this._reversed && startIndex > 0 ? startIndex - 1 : startIndex].color;
                 return colorStop;
             }
 

@@ -131,14 +131,14 @@ namespace GrapeCity.DataVisualization.Chart
         public IColorStop _scaleValue(double value)
         {
             var colorStop = new _ColorStop(null, this._getScaledValue(value));
-            var interval = 0d;
+            var interval = this._colorStops.Count - 1d;
             IColorStop upper;
             IColorStop lower;
             var ratio = 0d;
             for (var i = 0; i < this._colorStops.Count; i++)
             {
                 // Stops are expected in ascending stop order. A value below the first stop leaves
-                // interval at -1, and a value past the last stop leaves it at 0.
+                // interval at -1, and a value past the last stop leaves it at the last stop.
                 var closure = ArrayExtension.@get<IColorStop>(this._colorStops, i);
                 if (colorStop.stop < closure.stop)
                 {
@@ -153,8 +153,8 @@ namespace GrapeCity.DataVisualization.Chart
                 }
             }
 
-            // A value equal to the last stop has no upper neighbour, so it takes that stop's color
-            // directly.
+            // A value at or past the last stop has no upper neighbour, so it takes that stop's
+            // color directly.
             if (interval == this._colorStops.Count - 1)
             {
                 colorStop.color = ArrayExtension.@get<IColorStop>(this._colorStops, interval).color;
