@@ -70,6 +70,17 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void ATableWithAnEmptyBorderAttributeLaysOutItsCells()
+        {
+            var block = Create("<html><body><table border=''><tr><td>a</td></tr></table></body></html>");
+
+            block.Measure(new SizeF(5000, 5000));
+
+            var text = Leaves(block).First(b => b.GetType().Name == "InlineText");
+            Assert.Equal("a", (string)Get(text, "Text"));
+        }
+
+        [Fact]
         public void MarkupWithoutABodyGivesNoBlock()
         {
             var factory = Library.GetType("GrapeCity.ActiveReports.FormattedText.Layout.Boxes.ContainingBlockFactory", true);
