@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using Xunit;
 
@@ -74,6 +75,19 @@ namespace GrapeCity.Tests
                 region.Intersect(new RectangleF(20, 20, 5, 5));
 
             Assert.Empty(region.Entities);
+        }
+
+        [Fact]
+        public void UnitingARegionKeepsItsExcludeToItsOwnShapes()
+        {
+            var region = RegionEx.CreateRegion(new RectangleF(0, 0, 10, 10));
+            var other = RegionEx.CreateRegion(new RectangleF(20, 0, 10, 10));
+            other.Exclude(new RectangleF(0, 0, 5, 5));
+
+            region.Union(other);
+
+            Assert.True(region.IsVisible(new PointF(2, 2)));
+            Assert.True(region.Compile().Entities.Any(e => e.IsRect && e.Rectangle.Contains(new PointF(2, 2))));
         }
     }
 }
