@@ -95,6 +95,17 @@ namespace GrapeCity.Tests
             Assert.Equal("Report1/Chart1/3/slice?1/2/2020", key.ToString());
         }
 
+        [Fact]
+        public void ImageInfos_WhoseStreamsWereReadAlready_DifferByTheirBytes()
+        {
+            var first = new MemoryStream(new byte[] { 1, 2, 3 });
+            var second = new MemoryStream(new byte[] { 1, 2, 4 });
+            first.Position = first.Length;
+            second.Position = second.Length;
+
+            Assert.False(new ImageInfo(first, "image/png").Equals(new ImageInfo(second, "image/png")));
+        }
+
         /// <summary>
         /// The layout combinators' KeepTogether over content that starts with a page break (LayoutCombinators.PageBreakBefore):
         /// after the break the content goes on with what follows the break, instead of breaking again on every page.
