@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.Documents.Imaging;
 using Xunit;
+using Dv = GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.Tests
 {
@@ -147,6 +148,59 @@ namespace GrapeCity.Tests
                 Assert.Equal(2, columns.Count);
                 Assert.InRange(columns[0] / (double)columns[1], 2.3, 2.7);
             }
+        }
+
+        /// <summary>
+        /// A stroke hit test on a line that runs from the current point to where a canvas arc starts: a point far
+        /// from the line and from the arc is no hit.
+        /// </summary>
+        [Fact]
+        public void DvPathStrokeHitTestMissesAPointFarFromItsLines()
+        {
+            var path = new Dv._Path(new List<Dv.IPathCommand>
+            {
+                new Dv._MoveToPathCommand(0, 0),
+                new Dv._CanvasArcPathCommand(10, 10, 0, 100, 100, 0, Math.PI / 2, 0),
+            });
+            Assert.False(new Dv._PathUtil().containStroke(path, 2, 0, 50));
+        }
+
+        private sealed class PendingResource : Dv.IAsyncResource
+        {
+            private Dv.AsyncResourceCompleteCallBack _callback;
+            private bool _completed;
+            public bool _isCompleted() => _completed;
+            public void Load(Dv.AsyncResourceCompleteCallBack callback) => _callback = callback;
+            public void Complete()
+            {
+                _completed = true;
+                _callback(this);
+            }
+        }
+
+        /// <summary>
+        /// A waiter of the DV resource pool (images the chart loads) that loads another resource and waits again is
+        /// called back once that resource is there, and the other waiters still run.
+        /// </summary>
+        [Fact]
+        public void DvResourcePoolWaiterMayLoadAndWaitAgain()
+        {
+            var pool = new Dv._BuildInAsyncResourcePool();
+            var first = new PendingResource();
+            var second = new PendingResource();
+            var calls = new List<string>();
+            pool.load(first);
+            pool.wait(p =>
+            {
+                calls.Add("first");
+                pool.load(second);
+                pool.wait(q => calls.Add("second"));
+            });
+            pool.wait(p => calls.Add("other"));
+            first.Complete();
+            Assert.Equal(new[] { "first", "other" }, calls);
+            second.Complete();
+            Assert.Equal(new[] { "first", "other", "second" }, calls);
         }
     }
 }
