@@ -202,5 +202,28 @@ namespace GrapeCity.Tests
             second.Complete();
             Assert.Equal(new[] { "first", "other", "second" }, calls);
         }
+
+        /// <summary>
+        /// A DV time axis in millisecond mode steps by its unit: a unit of 1 over 0 to 10 ms gives a tick per millisecond.
+        /// </summary>
+        [Fact]
+        public void DvTimeAxis_MillisecondUnitGivesATickPerUnit()
+        {
+            var ticks = new GrapeCity.DataVisualization.Chart._BaseTimeAxisScalePolicy()
+                .calculateTicks(0, 10, 1, GrapeCity.DataVisualization.Options.DateMode.MilliSecond);
+
+            Assert.Equal(Enumerable.Range(0, 11).Select(i => (double)i), ticks);
+        }
+
+        /// <summary>
+        /// A DV log axis with base 10 and a major unit of 100 puts a tick on each power of 100 in its range.
+        /// </summary>
+        [Fact]
+        public void DvLogAxis_MajorUnitAboveTheBaseTicksEachPowerOfTheUnit()
+        {
+            var ticks = new GrapeCity.DataVisualization.Chart._BaseLogAxisScalePolicy().generateMajorTicks(1e4, 1e8, 10, 100);
+
+            Assert.Equal(new[] { 1e4, 1e6, 1e8 }, ticks);
+        }
     }
 }
