@@ -55,6 +55,33 @@ namespace GrapeCity.Tests
             Assert.NotEqual(CompositeBars("1010AB"), CompositeBars("10AB"));
         }
 
+        [Fact]
+        public void BonneMapProjection_CenteredOnTheEquatorGivesDegrees()
+        {
+            var assembly = typeof(BarcodeUtils).Assembly;
+            var projections = assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.Projections", true);
+            var transform = projections.GetMethod("Create").Invoke(null, new object[] { GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapProjection.Bonne, 0f, 0f });
+            var points = (System.Collections.Generic.IEnumerable<System.Drawing.PointF>)assembly
+                .GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.IPointTransform", true)
+                .GetMethod("Transform").Invoke(transform, new object[] { new[] { new System.Drawing.PointF(90, 0) } });
+
+            // On the equator the sinusoidal form keeps the longitude: 90 degrees east stays 90.
+            Assert.Equal(90f, System.Linq.Enumerable.First(points).X, 3);
+        }
+
+        [Fact]
+        public void RenkoBoxes_TooManyBoxesGrowTheBoxSizeToTheLimit()
+        {
+            var assembly = typeof(BarcodeUtils).Assembly;
+            var series = Activator.CreateInstance(assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.RangeSeries", true), 0d, 20000d, 20000d);
+            var arguments = new object[] { series, 10f, null, null };
+            assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.PointAndFigureRenderer", true)
+                .GetMethod("ComputeBoxes", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, arguments);
+
+            // A rise of 20000 in boxes of 10 makes 2000 boxes, past the limit of 1000: the box size doubles to 20.
+            Assert.Equal(1000, ((System.Collections.ICollection)arguments[2]).Count);
+        }
+
         private static string CompositeBars(string value)
         {
             var type = typeof(BarcodeUtils).Assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.Gs1CompositeEncoder", true);
