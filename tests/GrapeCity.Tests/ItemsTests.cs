@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -8,8 +9,11 @@ using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.Barcode;
+using GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf;
+using GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -52,6 +56,52 @@ namespace GrapeCity.Tests
             Assert.Equal(GS1CompositeType.CCA, read.Type);
             Assert.Equal("(10)AB,12", read.Value);
         }
+
+        [Fact]
+        public void MapShapefile_NullRecordThenMultiPoint_ReadsThePoints()
+        {
+            // A shapefile of a null shape and a multipoint of (1,2) and (3,4): the points are plain X/Y pairs.
+            var records = new MemoryStream();
+            var w = new BinaryWriter(records);
+            WriteBigEndian(w, 1); WriteBigEndian(w, 2); w.Write(0);
+            WriteBigEndian(w, 2); WriteBigEndian(w, 36); w.Write(8);
+            foreach (var d in new double[] { 1, 2, 3, 4 }) w.Write(d);
+            w.Write(2);
+            foreach (var d in new double[] { 1, 2, 3, 4 }) w.Write(d);
+            var file = new MemoryStream();
+            w = new BinaryWriter(file);
+            WriteBigEndian(w, 9994);
+            for (int i = 0; i < 5; i++) w.Write(0);
+            WriteBigEndian(w, (100 + (int)records.Length) / 2); w.Write(1000); w.Write(8);
+            foreach (var d in new double[] { 1, 2, 3, 4, 0, 0, 0, 0 }) w.Write(d);
+            w.Write(records.ToArray());
+
+            var shape = Assert.IsType<GeoMultiPoint>(Assert.Single(EsriDataDecoder.DecodeSpatial(file.ToArray())));
+            Assert.Equal(new[] { "1,2", "3,4" }, shape.Points.Select(p => p.X + "," + p.Y));
+        }
+
+        [Fact]
+        public void MapDbf_BlankNumericField_ReadsAsNull()
+        {
+            // A .dbf with one numeric field of width 8: a row with 100 and a row left blank (all spaces).
+            var file = new MemoryStream();
+            var w = new BinaryWriter(file);
+            w.Write((byte)3); w.Write(new byte[3]); w.Write(2); w.Write((short)65); w.Write((short)9); w.Write(new byte[20]);
+            w.Write(Encoding.ASCII.GetBytes("POP")); w.Write(new byte[8]); w.Write((byte)'N'); w.Write(0); w.Write((byte)8); w.Write((byte)0); w.Write(new byte[14]);
+            w.Write((byte)0x0D);
+            w.Write(Encoding.ASCII.GetBytes(" " + "     100" + " " + "        "));
+            w.Write((byte)0x1A);
+            file.Position = 0;
+
+            using (var reader = new DbfReader(file))
+            {
+                var rows = reader.ReadRecords().ToList();
+                Assert.Equal(100m, rows[0][0]);
+                Assert.Equal(DBNull.Value, rows[1][0]);
+            }
+        }
+
+        private static void WriteBigEndian(BinaryWriter w, int value) => w.Write(Enumerable.Reverse(BitConverter.GetBytes(value)).ToArray());
 
         private static Device Render(Item item)
         {
