@@ -46,12 +46,12 @@ namespace GrapeCity.Tests
             return cars;
         }
 
-        private static List<List<string>> Render(Report report, DataTable table)
+        private static List<List<string>> Render(Report report, DataTable table, PageGeneratorSettings settings = null)
         {
             var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = args => table };
             var processor = new ReportProcessor(report, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)), config);
             var generator = new TextRecorder();
-            new DocumentRenderer(processor.Process(false), generator).Render(new PageGeneratorSettings());
+            new DocumentRenderer(processor.Process(false), generator).Render(settings ?? new PageGeneratorSettings());
             return generator.Pages;
         }
 
@@ -164,6 +164,29 @@ namespace GrapeCity.Tests
 
             Assert.Equal(new[] { "Car1", "Car2" }, pages[0].Where(t => t.StartsWith("Car") && t != "Car list"));
             Assert.Equal(3, pages.Count);
+        }
+
+        /// <summary>
+        /// Continuous (galley) layout from page 2 on: the pages before the start page are skipped and the rest are
+        /// rendered, as in the same layout from page 1 less its first page.
+        /// </summary>
+        [Fact]
+        public void ContinuousLayoutWithAStartPage_RendersThePagesFromThatPageOn()
+        {
+            Report GroupedReport()
+            {
+                var xml = File.ReadAllText(Path.Combine(DataFolder, "pages.rdlx")).Replace("<Details>", "<TableGroups><TableGroup><Grouping Name=\"Pair\"><GroupExpressions>" +
+                    "<GroupExpression>=(Fields!Price.Value + 10) \\ 20</GroupExpression></GroupExpressions><PageBreakAtEnd>true</PageBreakAtEnd></Grouping></TableGroup></TableGroups><Details>");
+                Report report = null;
+                new PersistenceFilter(ReportComponentFactory.Instance, null, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)))
+                    .DeserializeRoot(new StringReader(xml), r => report = r);
+                return report;
+            }
+            var all = Render(GroupedReport(), Cars(6), new PageGeneratorSettings { PageSettings = { IsPaginated = false } });
+            var fromTwo = Render(GroupedReport(), Cars(6), new PageGeneratorSettings { PageSettings = { IsPaginated = false, StartPage = 2 } });
+
+            Assert.True(all.Count > 1, all.Count.ToString());
+            Assert.Equal(all.Skip(1), fromTwo);
         }
 
         /// <summary>
