@@ -60,6 +60,23 @@ namespace GrapeCity.Tests
             Assert.Contains(new PointF(10, 10), rest.Points);
         }
 
+        /// <summary>
+        /// A path of two separate figures clips the region to both figures, not to their (empty) common area.
+        /// </summary>
+        [Fact]
+        public void IntersectingWithAPathOfTwoFiguresKeepsThePartInsideEither()
+        {
+            var region = new CompiledRegion();
+            region.Union(new RectangleF(0, 0, 10, 10));
+            var path = new PathEx();
+            path.AddRectangle(new RectangleF(0, 0, 4, 4));
+            path.AddRectangle(new RectangleF(6, 6, 4, 4));
+
+            region.Intersect(path);
+
+            Assert.Equal(32d, (double)region.Entities.Sum(e => e.IsRect ? e.Rectangle.Width * e.Rectangle.Height : Area(e.Points)), 3);
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
