@@ -225,5 +225,35 @@ namespace GrapeCity.Tests
 
             Assert.Equal(new[] { 1e4, 1e6, 1e8 }, ticks);
         }
+
+        /// <summary>
+        /// A stock point's HLOC value written with the DV string formatting and no format string: the prices are
+        /// numbers, so they take the default number format (whole prices with no decimals, others with two).
+        /// </summary>
+        [Fact]
+        public void DvHlocValue_WithoutFormat_WritesItsPricesAsNumbers()
+        {
+            var value = new GrapeCity.DataVisualization.Chart._HLOCValueInfo(12.5, 10.25, 11, 12, new GrapeCity.DataVisualization.Chart._StringFormatting());
+
+            Assert.Equal(string.Join(", ", 12.5.ToString("n2"), 10.25.ToString("n2"), 11d.ToString("n0"), 12d.ToString("n0")), value._toString());
+        }
+
+        /// <summary>
+        /// A DV linear gradient given by its angle is written back as a CSS gradient with that angle, here one that
+        /// points up and to the left (between 270 and 360 degrees).
+        /// </summary>
+        [Fact]
+        public void DvLinearGradient_FromAnUpLeftAngle_IsWrittenWithThatAngle()
+        {
+            var stops = new List<GrapeCity.DataVisualization.Chart.IColorStop>
+            {
+                new GrapeCity.DataVisualization.Chart._ColorStop("#ff0000", 0),
+                new GrapeCity.DataVisualization.Chart._ColorStop("#0000ff", 1),
+            };
+
+            var css = GrapeCity.DataVisualization.Chart._ColorUtility._toCssString(GrapeCity.DataVisualization.Chart._LinearGradientColor._fromDegree(300, stops));
+
+            Assert.StartsWith("linear-gradient(" + 300d.ToString("f3") + "deg,", css);
+        }
     }
 }
