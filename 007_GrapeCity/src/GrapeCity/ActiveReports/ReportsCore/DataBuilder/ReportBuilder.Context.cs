@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
       internal Context MakeChildContext(ReportItem ri)
       {
         // Only tablix items open a new data scope; other items open a plain child context.
-        var childContext = ri is Tablix
+        var childContext = ri is PageReportModel.Tablix
           ? MakeScopeChildContext(ri.Name)
           : MakeChildContext(ri.Name);
         childContext.ResolveToggle(ri);
