@@ -190,6 +190,29 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A tablix in place of the table, a header row over a row group on the make, renders a row a car.
+        /// </summary>
+        [Fact]
+        public void PageReportWithATablix_RendersItsRows()
+        {
+            string Cell(string name, string value) => "<TablixRow><Height>0.25in</Height><TablixCells><TablixCell><CellContents><Textbox Name=\"" + name +
+                "\"><Value>" + value + "</Value></Textbox></CellContents></TablixCell></TablixCells></TablixRow>";
+            var xml = File.ReadAllText(Path.Combine(DataFolder, "pages.rdlx"));
+            int start = xml.IndexOf("<Table "), end = xml.IndexOf("</Table>") + "</Table>".Length;
+            xml = xml.Substring(0, start) + "<Tablix Name=\"CarTablix\"><DataSetName>CarList</DataSetName><Top>0.25in</Top><Width>2in</Width><TablixBody><TablixColumns><TablixColumn>" +
+                "<Width>2in</Width></TablixColumn></TablixColumns><TablixRows>" + Cell("Head", "Makes") + Cell("MakeCell", "=Fields!Make.Value") + "</TablixRows></TablixBody>" +
+                "<TablixColumnHierarchy><TablixMembers><TablixMember /></TablixMembers></TablixColumnHierarchy><TablixRowHierarchy><TablixMembers><TablixMember>" +
+                "<KeepWithGroup>After</KeepWithGroup></TablixMember><TablixMember><Group Name=\"Car\"><GroupExpressions><GroupExpression>=Fields!Make.Value" +
+                "</GroupExpression></GroupExpressions></Group></TablixMember></TablixMembers></TablixRowHierarchy></Tablix>" + xml.Substring(end);
+            Report report = null;
+            new PersistenceFilter(ReportComponentFactory.Instance, null, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)))
+                .DeserializeRoot(new StringReader(xml), r => report = r);
+            var page = Assert.Single(Render(report, Cars(3)));
+
+            Assert.Equal(new[] { "Makes", "Car1", "Car2", "Car3" }, page.Where(t => t == "Makes" || t.StartsWith("Car") && t != "Car list"));
+        }
+
+        /// <summary>
         /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
         /// </summary>
         private sealed class TextRecorder : IGenerator
