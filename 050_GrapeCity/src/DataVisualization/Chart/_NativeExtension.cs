@@ -349,7 +349,7 @@ namespace GrapeCity.DataVisualization.Chart
             object[] index = null;
             if (int.TryParse(propPath, out int intIndex))
             {
-                index = new object[] { intIndex };
+                index = obj.GetType().Name == "Array`1" ? new object[] { (double)intIndex } : new object[] { intIndex };
             }
             else
             {
@@ -357,9 +357,9 @@ namespace GrapeCity.DataVisualization.Chart
             }
 
             // Integer-looking keys go to an int indexer, and any other text goes in as a string.
-            // The lookup always asks for an Item indexer taking int, so a string key only works if
-            // that indexer accepts one. "items[2]" passes 2, and "map[key]" passes "key".
-            return obj.GetType().GetProperty("Item", new Type[] { typeof(int) }).GetValue(obj, index);
+            // The lookup asks for an Item indexer taking the type of the key passed. "items[2]"
+            // passes 2, and "map[key]" passes "key".
+            return obj.GetType().GetProperty("Item", new Type[] { index[0].GetType() }).GetValue(obj, index);
         }
 
         private static void _setPropertyValue(object obj, object value, string propPath)
@@ -473,7 +473,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return ObjectUtil.ToDouble(value);
             }
-            if (valueType == typeof(string) && value is string)
+            if (valueType == typeof(string))
             {
                 return ObjectUtil.ToString(value);
             }

@@ -401,8 +401,8 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Only an Item indexer that takes an int is looked up. A non-numeric index is still passed
-        /// as a string, so the invocation fails for it.
+        /// The Item indexer is looked up by the type of the key: a numeric index is passed as an int,
+        /// any other index as a string.
         /// </summary>
         private static object _getProp(object a, string index)
         {
@@ -416,7 +416,7 @@ namespace GrapeCity.DataVisualization.Chart
                 args = new object[] { index };
             }
 
-            return a.GetType().GetProperty("Item", new System.Type[] { typeof(int) })
+            return a.GetType().GetProperty("Item", new System.Type[] { args[0].GetType() })
                     .GetValue(a, args);
         }
 
@@ -543,7 +543,7 @@ namespace GrapeCity.DataVisualization.Chart
                 value = GrapeCity.DataVisualization.TypeScript.ObjectUtil.ToDouble(value);
                 return value;
             }
-            else if (memberType == typeof(string) && value is string)
+            else if (memberType == typeof(string))
             {
                 value = GrapeCity.DataVisualization.TypeScript.ObjectUtil.ToString(value);
                 return value;
