@@ -112,6 +112,12 @@ namespace GrapeCity.DataVisualization.Chart
             }
 
             digits = _indexOfGe(unit.Value);
+            // A unit set through _setUnit keeps its decimal places, up to the 15 that toFixed
+            // can round to.
+            while (_getUnit() != null && digits < 15 && _niceFloor(unit.Value, digits) != unit.Value)
+            {
+                digits++;
+            }
             // Rounding to that many decimal places drops floating-point noise such as
             // 0.30000000000000004.
             unit = _niceFloor(unit.Value, digits);

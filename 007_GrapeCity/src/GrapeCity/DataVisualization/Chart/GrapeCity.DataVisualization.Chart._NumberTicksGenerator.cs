@@ -74,6 +74,9 @@ else
 if (unit == null)
 {unit = this._calculateStepFor(minimum,maximum,this._count());}
 double pr = this._calculatePrecision(unit.Value);
+// A unit set through _setUnit keeps its decimal places, up to the 15 that toFixed can round to.
+while (this._getUnit() != null && pr < 15 && this._adjustPrecision(unit.Value,pr) != unit.Value)
+{pr++;}
 // Rounding at every step keeps floating error from piling up, so 0.1+0.2 stays 0.3 and the last
 // tick is not dropped.
 unit = this._adjustPrecision(unit.Value,pr);
