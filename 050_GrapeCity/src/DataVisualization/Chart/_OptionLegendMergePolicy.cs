@@ -63,7 +63,7 @@ namespace GrapeCity.DataVisualization.Chart
 				ILegendDataModel _legend = ArrayExtension.@get<ILegendDataModel>(legends, linearLegendDataModelIndex);
 				// Empty color legends stay where they are. They are never used as the anchor and
 				// are never merged.
-				if (_legend is _EmptyColorLegendDataModel)
+				if ((_legend is _EmptyColorLegendDataModel) || (_legend == linearLegendDataModel))
 				{
 					continue;
 				}

@@ -50,8 +50,8 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 var found = ArrayExtension.get(result, index);
                 // Empty color legends match but are skipped: they neither become the anchor nor
-                // join a merge group, and stay in the list.
-                if (found is _EmptyColorLegendDataModel)
+                // join a merge group, and stay in the list. The anchor found again is skipped too.
+                if (found is _EmptyColorLegendDataModel || found == anchor)
                 {
                     continue;
                 }
