@@ -361,14 +361,15 @@ namespace GrapeCity.DataVisualization.Chart
 				else if (keyword == GradientPositionKeyword.Right) {
 					result.x = 1 - option.get(0).offset;
 				}
-				// Once any entry exists, a second entry is read as the vertical position, so a
-				// list holding only one entry reaches index 1.
-				keyword = option.get(1).keyword;
-				if (keyword == GradientPositionKeyword.Top) {
-					result.y = option.get(1).offset;
-				}
-				else if (keyword == GradientPositionKeyword.Bottom) {
-					result.y = 1 - option.get(1).offset;
+				// A second entry, when present, is read as the vertical position.
+				if (option.Count > 1) {
+					keyword = option.get(1).keyword;
+					if (keyword == GradientPositionKeyword.Top) {
+						result.y = option.get(1).offset;
+					}
+					else if (keyword == GradientPositionKeyword.Bottom) {
+						result.y = 1 - option.get(1).offset;
+					}
 				}
 			}
 			return result;

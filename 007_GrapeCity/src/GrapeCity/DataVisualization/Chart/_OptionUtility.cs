@@ -346,10 +346,9 @@ namespace GrapeCity.DataVisualization.Chart {
 						break;
 					}
 				}
-				// This reads the second entry whenever the list is not empty, so a list with one
-				// entry reaches index 1.
-				posOption = options.@get(1);
-				switch (posOption.keyword) {
+				// A second entry, when present, sets y.
+				posOption = options.Count > 1 ? options.@get(1) : null;
+				switch (posOption?.keyword) {
 					case GradientPositionKeyword.Top: {
 						ret.y = posOption.offset;
 						break;
