@@ -21,7 +21,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Keeps only items with a null data value and the Primary type, preserving their order;
+        /// Keeps only items with a null data value and the Index type, preserving their order;
         /// other items are skipped.
         /// </summary>
         private List<IColorOption> CreateColorOptions(List<IPaletteItemOption> paletteItemOptions)
@@ -33,7 +33,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     continue;
                 }
-                if (current.type == PaletteItemType.Primary)
+                if (current.type == PaletteItemType.Index)
                 {
                     GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(result, current.color);
                 }
