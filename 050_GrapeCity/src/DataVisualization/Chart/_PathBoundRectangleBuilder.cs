@@ -9,9 +9,9 @@ namespace GrapeCity.DataVisualization.Chart
     public class _PathBoundRectangleBuilder : IPathBoundRectangleBuilder
     {
         /// <summary>
-        /// Shared scratch lists reused by every call and every instance; each cubic segment
-        /// overwrites slots from index 0, so concurrent builds on different threads would corrupt
-        /// each other's parameters.
+        /// Scratch lists of extremum parameters. Each build method declares its own lists of the
+        /// same names for every call, so concurrent builds on different threads keep their
+        /// parameters apart.
         /// </summary>
         private static readonly List<double> _xExtremumParameters = new List<double>();
         private static readonly List<double> _yExtremumParameters = new List<double>();
@@ -40,6 +40,8 @@ namespace GrapeCity.DataVisualization.Chart
             // Stays null until the first command that adds geometry, so a path with no commands,
             // or only Close commands, returns null.
             IRectangle rectangle = null;
+            List<double> _xExtremumParameters = new List<double>();
+            List<double> _yExtremumParameters = new List<double>();
             double x = 0;
             double y = 0;
             double startX = 0;
@@ -78,7 +80,7 @@ namespace GrapeCity.DataVisualization.Chart
                     double minX = double.PositiveInfinity;
                     double maxX = double.NegativeInfinity;
                     // Only parameters in [0, 1] are counted, so the loop reads just the valid
-                    // entries this call wrote into the shared list.
+                    // entries this call wrote into the list.
                     double countX = GetCubicExtremumParameters(x, cpx1, cpx2, endX, _xExtremumParameters);
                     for (int i = 0; i < countX; i++)
                     {
@@ -196,6 +198,8 @@ namespace GrapeCity.DataVisualization.Chart
         public IRectangle _buildPathBoundRectangle(IPath path)
         {
             IRectangle rectangle = null;
+            List<double> _xExtremumParameters = new List<double>();
+            List<double> _yExtremumParameters = new List<double>();
             double x = 0;
             double y = 0;
             double startX = 0;

@@ -24,6 +24,7 @@ namespace GrapeCity.DataVisualization.Chart
             var commands = path.commands;
             IRectangle result = null;
             double currentX = 0, currentY = 0, startX = 0, startY = 0;
+            List<double> bcrs = new List<double>(), bcrt = new List<double>();
             foreach (var cmd in commands)
             {
                 switch (cmd.Type)
@@ -64,8 +65,8 @@ namespace GrapeCity.DataVisualization.Chart
                             // bounds.
                             var minX = double.PositiveInfinity;
                             var maxX = double.NegativeInfinity;
-                            // bcrs and bcrt are static and shared by every instance; only the
-                            // first count entries written by this call are read back.
+                            // bcrs and bcrt belong to this call; only the first count entries
+                            // written by it are read back.
                             var rootCountX = this.FindCubicExtremaParameters(currentX, control1X, control2X, endX, bcrs);
                             for (var r = 0; r < rootCountX; r++)
                             {
@@ -178,6 +179,7 @@ namespace GrapeCity.DataVisualization.Chart
             var commands = path.commands;
             IRectangle result = null;
             double currentX = 0, currentY = 0, startX = 0, startY = 0;
+            List<double> bcrs = new List<double>(), bcrt = new List<double>();
             foreach (var cmd in commands)
             {
                 switch (cmd.Type)
@@ -574,11 +576,9 @@ namespace GrapeCity.DataVisualization.Chart
         /// Shared threshold for IsNearZero and IsNotNearZero, set to 1e-8 by the constructor.
         /// </summary>
         private readonly double tolerance;
-        private static readonly List<double> bcrs = new List<double>();
-        private static readonly List<double> bcrt = new List<double>();
         /// <summary>
-        /// Shared default instance; calls on any instance reuse the static root lists bcrs and
-        /// bcrt.
+        /// Shared default instance; each call uses its own root lists, so calls on several threads
+        /// do not mix their roots.
         /// </summary>
         public static readonly IPathBoundRectangleBuilder _defaultPathBoundRectangleBuilder = new _PathBoundRectangleBuilder();
         #endregion
