@@ -547,11 +547,11 @@ namespace GrapeCity.DataVisualization.Chart
 
             var fromAngle = counterclockwise == 0 ? startAngle : endAngle;
             var toAngle = counterclockwise == 0 ? endAngle : startAngle;
-            // The span is divided by half the remaining size, so the loop takes roughly size/2
-            // steps rather than size. Example: size 9 becomes 8, a sweep of 2 radians gives a step
-            // of 0.5, which yields four loop points plus the end point. When size is 1 the divisor
-            // is zero and the step becomes infinity for a nonzero span, or NaN for a zero span.
-            var step = Math.abs(toAngle - fromAngle) / (size / 2);
+            // The span is divided by the remaining size, so the loop takes roughly size steps.
+            // Example: size 9 becomes 8, a sweep of 2 radians gives a step of 0.25, which yields
+            // eight loop points plus the end point. When size is 1 the divisor is zero and the
+            // step becomes infinity for a nonzero span, or NaN for a zero span.
+            var step = Math.abs(toAngle - fromAngle) / size;
 
             if (step != 0)
             {

@@ -539,10 +539,10 @@ namespace GrapeCity.DataVisualization.Chart
             // order.
             double fromAngle = counterclockwise == 0 ? startAngle : endAngle;
             double toAngle = counterclockwise == 0 ? endAngle : startAngle;
-            // The loop covers the span with about aim / 2 steps, not aim. For example, aim 9
-            // becomes 8, and a span of pi gives a step of pi / 4, so the loop yields 4 points
-            // before the end point is added.
-            double delta = Math.abs(toAngle - fromAngle) / (aim / 2);
+            // The loop covers the span with about aim steps. For example, aim 9 becomes 8, and a
+            // span of pi gives a step of pi / 8, so the loop yields 8 points before the end point
+            // is added.
+            double delta = Math.abs(toAngle - fromAngle) / aim;
             if (delta != 0)
             {
                 // When the step is too small to change the angle in double precision, the loop
