@@ -169,6 +169,10 @@ namespace GrapeCity.DataVisualization.Chart
         private IRectangle getBoundRectangle(List<IPath> list)
         {
             IRectangle bounds = null;
+            if (list == null)
+            {
+                return null;
+            }
             // Returns null when the list is empty, which callers treat as having no bounds.
             foreach (var path in list)
             {

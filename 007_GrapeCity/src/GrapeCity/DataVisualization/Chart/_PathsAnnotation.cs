@@ -163,14 +163,15 @@ namespace GrapeCity.DataVisualization.Chart
                 
             }
         /// <summary>
-        /// Returns null for an empty list. Otherwise it returns the union of the bounds of every
-        /// path.
+        /// Returns null for a missing or empty list. Otherwise it returns the union of the bounds
+        /// of every path.
         /// </summary>
         private IRectangle _getPathsBounds(List<IPath>  
         pathList)
         {
             IRectangle
              bounds = null;
+            if (pathList == null) {return null;}
             foreach (var path in pathList)
             {
                 var pathBounds = _PathBoundRectangleBuilder.
