@@ -413,7 +413,7 @@ namespace GrapeCity.DataVisualization.Chart
             // The frame is drawn only when the fill is visible or the stroke has a positive width.
             if (!_ColorUtility._isTransparent(render.fill) || (render.strokeWidth != null && render.strokeWidth.Value > 0))
             {
-                double strokeWidth = render.strokeWidth.Value;
+                double strokeWidth = render.strokeWidth ?? 0;
 
                 //把底边贴到坐标内
                 render.drawRect(
@@ -436,7 +436,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             if (!_ColorUtility._isTransparent(render.fill) || (render.strokeWidth != null && render.strokeWidth.Value > 0))
             {
-                double strokeWidth = render.strokeWidth.Value;
+                double strokeWidth = render.strokeWidth ?? 0;
 
                 // Children are clipped to the rectangle inside the border when a fill or stroke is
                 // drawn, so plots do not paint over the border.

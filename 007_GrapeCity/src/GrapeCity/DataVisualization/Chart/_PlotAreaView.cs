@@ -232,7 +232,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             IRectangle rect = _getRectangle().clone();
 
-            strokeWidth = render.strokeWidth;
+            strokeWidth = render.strokeWidth ?? 0;
             if (!_ColorUtility._isTransparent(render.fill) || (strokeWidth != null && (double)strokeWidth > 0))
             {
                 // The stroke is centred on the path, so the rectangle is moved in by half the
@@ -256,7 +256,7 @@ namespace GrapeCity.DataVisualization.Chart
             _applyBorderStyle(render);
             IRectangle rect = _getRectangle();
 
-            double? strokeWidth = render.strokeWidth;
+            double? strokeWidth = render.strokeWidth ?? 0;
             // The border test here matches the one in _drawView, so the clip region starts where
             // the drawn border ends.
             if (!_ColorUtility._isTransparent(render.fill) || (strokeWidth != null && (double)strokeWidth > 0))
