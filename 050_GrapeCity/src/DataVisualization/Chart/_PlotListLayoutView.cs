@@ -63,13 +63,16 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 // Each coordinate system is drawn twice: first with context._renderLabel left as
                 // the caller set it, then with it forced to true so labels are drawn in a second
-                // pass over every system. The flag is reset to false after each pass, so callers
+                // pass over every system. The flag is reset to false after the label pass, so callers
                 // always get it back as false, whatever it was on entry.
                 coordinateSystemView._render(render , context);
-                context._renderLabel = true;
-                coordinateSystemView._render(render , context);
-                context._renderLabel = false;
             }
+            context._renderLabel = true;
+            foreach (var coordinateSystemView in this._coordinateSystemViews())
+            {
+                coordinateSystemView._render(render , context);
+            }
+            context._renderLabel = false;
         }
         protected void _applyStyle(IRender render)
         {

@@ -77,15 +77,17 @@ namespace GrapeCity.DataVisualization.Chart
             foreach (var item in this._coordinateSystemViews())
             {
                 // Each coordinate system is drawn twice: first with _renderLabel false for shapes,
-                // then with it true for labels, so labels of every system land after its shapes.
-                // The flag is set back to false so later systems start their shape pass correctly.
+                // then, after the shapes of every system, with it true for labels, so no system's
+                // shapes cover another's labels. The flag is set back to false afterwards.
                 item._render(render, context);
-                //render label
-                context._renderLabel = true;
-                item._render(render, context);
-                context._renderLabel = false;
-
             }
+            //render label
+            context._renderLabel = true;
+            foreach (var item in this._coordinateSystemViews())
+            {
+                item._render(render, context);
+            }
+            context._renderLabel = false;
         }
         protected void _applyStyle(IRender render)
         {
