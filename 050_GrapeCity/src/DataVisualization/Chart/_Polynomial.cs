@@ -51,7 +51,7 @@ public void translateY(double dy){coefficients.set(0,coefficients.get(0)+dy);}
 private double binomial(double n,double k){return factorial(n)/(factorial(k)*factorial(n-k));}
 private double factorial(double n,double product=1){if(n<=1){return product;}
 product*=n;return factorial(n-1,product);}
-public _Polynomial clone(){var copy=new _Polynomial(order,intercept);copy.setCoefficients(this.coefficients);return copy;}
+public _Polynomial clone(){var copy=new _Polynomial(order,intercept);copy.coefficients=this.coefficients.slice();return copy;}
 /// <summary>
 /// Terms are emitted from the highest power down to x¹, and the constant term is left out when it
 /// is exactly zero.

@@ -223,7 +223,7 @@ namespace GrapeCity.DataVisualization.Chart
         public _Polynomial clone()
         {
             var pf = new _Polynomial(this.order, this.intercept);
-            pf.setCoefficients(this.coefficients);
+            pf.coefficients = GrapeCity.DataVisualization.TypeScript.ArrayExtension.slice(this.coefficients);
             return pf;
         }
         /// <summary>
