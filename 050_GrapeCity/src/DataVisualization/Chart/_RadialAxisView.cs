@@ -321,7 +321,7 @@ namespace GrapeCity.DataVisualization.Chart
 			else
 			{
 				double labelOffset = tempMaxSize.height;
-				if (labelAngle.HasValue && labelAngle != 0)
+				if (labelAngle.HasValue && labelAngle != 0 && !Functions.isNaN(labelAngle))
 				{
 					var labelAngleRad = labelAngle.Value * Math.PI / 180;
 					double width = tempMaxSize.width,

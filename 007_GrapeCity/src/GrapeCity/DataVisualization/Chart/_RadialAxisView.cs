@@ -222,7 +222,7 @@ namespace GrapeCity.DataVisualization.Chart {
 				// bounding height is used, e.g. 40x10 at 30 degrees gives 40*0.5 + 10*0.866 ≈
 				// 28.7.
 				double axisRotationOffestHeight = annoSize.height;
-				if(angle.HasValue && angle.Value != 0) {
+				if(angle.HasValue && angle.Value != 0 && !Functions.isNaN(angle.Value)) {
 					var radian = (double)angle.Value * Math.PI / 180;
 					var width = annoSize.width;
 					var height = annoSize.height;
