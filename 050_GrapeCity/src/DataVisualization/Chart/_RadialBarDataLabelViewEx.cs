@@ -364,12 +364,12 @@ namespace GrapeCity.DataVisualization.Chart
                 labelAngle -= System.Math.PI;
             }
 
-            // Adds half-turns until the angle falls in [angleMin, angleMax]. If labelAngle starts
+            // Shifts by half-turns until the angle falls in [angleMin, angleMax]. If labelAngle starts
             // far below angleMin this can take several steps. It also relies on isBetween
             // accepting some value in every π-wide window.
             while (!LayoutHelper.isBetween(labelAngle, angleMin, angleMax))
             {
-                labelAngle += System.Math.PI;
+                labelAngle += labelAngle > angleMax ? -System.Math.PI : System.Math.PI;
             }
 
             double X = connectionPoint.x,

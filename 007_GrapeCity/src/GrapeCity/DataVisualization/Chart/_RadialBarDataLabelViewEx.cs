@@ -251,12 +251,12 @@ namespace GrapeCity.DataVisualization.Chart {
 			if (angle < 0) {
 				rotateAngle -= GrapeCity.DataVisualization.TypeScript.Math.PI;
 			}
-			// Half turns are added until the text angle lies within a quarter turn either side of
-			// the label angle, so the label never reads upside down along its line. When the angle
-			// is negative, a half turn is first taken off so that the search starts on the
-			// matching side.
+			// Half turns are added, or taken off while it is above the range, until the text
+			// angle lies within a quarter turn either side of the label angle, so the label never
+			// reads upside down along its line. When the angle is negative, a half turn is first
+			// taken off so that the search starts on the matching side.
 			while (!LayoutHelper.isBetween(rotateAngle, angleDir1, angleDir2)) {
-				rotateAngle += GrapeCity.DataVisualization.TypeScript.Math.PI;
+				rotateAngle += rotateAngle > angleDir2 ? -GrapeCity.DataVisualization.TypeScript.Math.PI : GrapeCity.DataVisualization.TypeScript.Math.PI;
 			}
 
       var ex = connectionPoint.x;
