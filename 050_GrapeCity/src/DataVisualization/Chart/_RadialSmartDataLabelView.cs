@@ -124,13 +124,19 @@ namespace GrapeCity.DataVisualization.Chart
 			_endpoint.x += x;
 			_connectingLineRect.left += x;
 			// With keepradius the label slides along the circle of radius _offset. Acos returns
-			// 0..π, so the endpoint is placed at cy plus a non-negative sine. For example, with
-			// cx=100, offset=50 and the new x at 130, the angle is acos(0.6)≈0.927 and y=cy+40.
+			// 0..π, so the previous angle's half of the circle decides how to map it back. For
+			// example, with cx=100, offset=50 and the new x at 130, the angle is acos(0.6)≈0.927
+			// and y=cy+40 in the lower half.
 			if (keepradius)
 			{
 				if (_offset != null && Math.abs(_endpoint.x - this._cx) < _offset)
 				{
-					_angle = Math.acos((_endpoint.x - this._cx) / _offset);
+					double angle = Math.acos((_endpoint.x - this._cx) / _offset);
+					if (_angle > Math.PI && _angle < _Utility._PI2)
+					{
+						angle = _Utility._PI2 - angle;
+					}
+					_angle = angle;
 					double cy = _endpoint.y;
 					_endpoint.y = Math.sin(_angle) * (double)_offset.Value + this._cy;
 					rect.top += _endpoint.y - cy;

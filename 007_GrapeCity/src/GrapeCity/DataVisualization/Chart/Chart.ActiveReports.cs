@@ -156,9 +156,14 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				if (this.radius != null && Math.abs(this.startPoint.x - this.centerX) < this.radius)
 				{
-					// acos only returns 0..PI, so after this the start point always lies on the
-					// lower half (y >= centerY in screen coordinates).
-					this.angle = Math.acos((this.startPoint.x - this.centerX) / this.radius);
+					// acos only returns 0..PI, so an angle in the upper half (PI..2PI) is mirrored
+					// back there, keeping the start point on its half of the circle.
+					var ret = Math.acos((this.startPoint.x - this.centerX) / this.radius);
+					if (this.angle > Math.PI && this.angle < _Utility._PI2)
+					{
+						ret = _Utility._PI2 - ret;
+					}
+					this.angle = ret;
 					var old = this.startPoint.y;
 					this.startPoint.y = Math.sin(this.angle) * this.radius.Value + this.centerY;
 					rect.top += this.startPoint.y - old;
