@@ -55,13 +55,13 @@ namespace GrapeCity.DataVisualization.Chart
                 // "[current.index]".
                 if (new RegExp("\\[.+\\]", "").test(match.@get(0)))
                 {
-                    result = expression.replace(match.@get(0), "[current." + match.@get(0).substring(1));
+                    result = result.replace(match.@get(0), "[current." + match.@get(0).substring(1));
                 }
                 else
                 {
                     // A bare leading reference gets the prefix: "parent.value" becomes
                     // "current.parent.value".
-                    result = expression.replace(match.@get(0), "current." + match.@get(0));
+                    result = result.replace(match.@get(0), "current." + match.@get(0));
                 }
             }
 
