@@ -86,7 +86,7 @@ namespace GrapeCity.DataVisualization.Chart
       IValueColorProvider colorProvider = sankeyPlotView._getSankeyPlotDefinition()._flowValueColorProvider;
       List<IValueEncodingDefinition> valueEncDefs = sankeyPlotView._getSankeyPlotDefinition()._encodingsDefinition._valueEncodingDefinitions;
       // Without a value encoding there is nothing to map, so the caller falls back to the palette.
-      if (valueEncDefs.Count <= 0)
+      if (valueEncDefs == null || valueEncDefs.Count <= 0)
       {
         return null;
       }
