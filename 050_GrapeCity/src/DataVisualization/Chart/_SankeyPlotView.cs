@@ -248,11 +248,18 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override bool _hasSelectedPointView()
         {
-            // Only node views are checked here, so a selected flow alone does not make this return
-            // true.
+            // Node views and flow views are both checked, since flows act as this plot's point
+            // views.
             foreach (var nodeView in _nodeViews)
             {
                 if (nodeView._isSelected())
+                {
+                    return true;
+                }
+            }
+            foreach (var flowView in _flowViews)
+            {
+                if (flowView._isSelected())
                 {
                     return true;
                 }

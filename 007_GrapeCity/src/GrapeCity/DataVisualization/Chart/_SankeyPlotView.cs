@@ -220,7 +220,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
-        /// Only nodes are checked here; a selected flow alone gives false.
+        /// True when any node or flow is selected.
         /// </summary>
         public override bool _hasSelectedPointView()
         {
@@ -229,6 +229,17 @@ namespace GrapeCity.DataVisualization.Chart
             foreach (TNodeView nodeView in this._nodeViews)
             {
                 if (nodeView._isSelected())
+                {
+                    has = true;
+
+                    break;
+                }
+            }
+
+            // Flows are this plot's point views, so a selected flow counts as well.
+            foreach (TFlowView flowView in this._flowViews)
+            {
+                if (flowView._isSelected())
                 {
                     has = true;
 
