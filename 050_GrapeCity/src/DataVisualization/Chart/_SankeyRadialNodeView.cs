@@ -211,7 +211,7 @@ namespace GrapeCity.DataVisualization.Chart {
             var radius = nodeView._getRadius();
             var innerRadius = radius - a._getHeightInRadius();
 
-            var startRadian = a._getLocation()._radian - a._getWidthInRadian() / 2;
+            var startRadian = nodeView._adjustPolarCoordinateRadian(a._getLocation())._radian - a._getWidthInRadian() / 2;
 
             var sweepRadian = a._getWidthInRadian();
 

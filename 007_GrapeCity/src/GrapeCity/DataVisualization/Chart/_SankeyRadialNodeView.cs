@@ -195,7 +195,7 @@ namespace GrapeCity.DataVisualization.Chart {
             // The segment's thickness is measured inward from the shared outer radius, so the
             // inner edge is the outer radius minus that thickness.
             var innerRadius = outerRadius - element._getHeightInRadius();
-            var startAngle = element._getLocation()._radian - element._getWidthInRadian() / 2;
+            var startAngle = sankeyCoordinateSystemView._adjustPolarCoordinateRadian(element._getLocation())._radian - element._getWidthInRadian() / 2;
             var sweepAngle = element._getWidthInRadian();
 
             var x = point.x - center.x;
