@@ -80,8 +80,11 @@ namespace GrapeCity.DataVisualization.Chart
 					result.top += legendListView._getRectangle().height;
 					result.height -= legendListView._getRectangle().height;
 				}
-				// Width is always reduced by the list width, whichever way the list runs.
-				result.width -= legendListView._getRectangle().width;
+				else
+				{
+					// Otherwise the list runs beside the plot, so the width is reduced by the list width.
+					result.width -= legendListView._getRectangle().width;
+				}
 			}
 			// Unless the option asks to avoid overlap, the chart keeps the full input rectangle
 			// and the legend is drawn over it.

@@ -103,9 +103,10 @@ namespace GrapeCity.DataVisualization.Chart
 					result.top += listView._getRectangle().height;
 					result.height -= listView._getRectangle().height;
 				}
-				// The list width is always taken off the plot width, whichever branch ran above,
-				// so a wide horizontal list can leave the plot very narrow.
-				result.width -= listView._getRectangle().width;
+				else
+				{
+					result.width -= listView._getRectangle().width;
+				}
 			}
 			// With overlap allowed, the plot keeps the full rectangle it was given and the legend
 			// is drawn over it; the shrunk rectangle is used only when the option asks to avoid
