@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // The push step comes from the widest and tallest labels, which may be different
             // labels. For example, width 50 and height 30 give sqrt(2500 - 900) = 40.
-            var offset = Math.sqrt(maxSize.width * maxSize.width - maxSize.height * maxSize.height);
+            var offset = maxSize.width > maxSize.height ? Math.sqrt(maxSize.width * maxSize.width - maxSize.height * maxSize.height) : 0d;
 
             shiftLabelsQ1(labelsQuadrant1, offset);
             shiftLabelsQ2(labelsQuadrant2, offset);

@@ -58,7 +58,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Base shift distance from the largest label size. For example, width 50 and height 30
             // give sqrt(2500 - 900) = 40.
-            var distSum = Math.sqrt(maxSize.width * maxSize.width - maxSize.height * maxSize.height);
+            var distSum = maxSize.width > maxSize.height ? Math.sqrt(maxSize.width * maxSize.width - maxSize.height * maxSize.height) : 0d;
             localCheck(top, distSum);
             leftCheck(bottom, distSum);
             rightCheck(right, distSum);
