@@ -197,6 +197,10 @@ namespace GrapeCity.DataVisualization.Chart
             if (!IsRangeField(valueField))
             {
                 var stockOption = (valueDefinition as IHlocStockValueEncodingDefinition);
+                if (stockOption == null)
+                {
+                    return false;
+                }
                 var availableFields = _FiledsFromHlocOption(stockOption);
 
                 return availableFields.indexOf(valueField) >= 0;

@@ -90,9 +90,13 @@ namespace GrapeCity.DataVisualization.Chart {
                     return true;
                 }
 
-                // If the value definition is not an HLOC stock definition this cast gives null,
-                // and reading its field definitions then throws.
+                // A value definition that is not an HLOC stock definition encodes none of the
+                // price fields.
                 var stockValueDefinition = valueDefinition as IHlocStockValueEncodingDefinition;
+                if (stockValueDefinition == null)
+                {
+                    return false;
+                }
                 var encodingValues = this._getEncodedFields(stockValueDefinition);
                 return encodingValues.indexOf(valueField) >= 0;
             }

@@ -189,7 +189,8 @@ namespace GrapeCity.DataVisualization.Chart
             // only dash-free names must match a defined high, low, open or close field.
             if (!_containsDash(field))
             {
-                return ArrayExtension.indexOf<string>(_getStockFields(valueDefinition as IHlocStockValueEncodingDefinition), field) >= 0;
+                var stockDefinition = valueDefinition as IHlocStockValueEncodingDefinition;
+                return stockDefinition != null && ArrayExtension.indexOf<string>(_getStockFields(stockDefinition), field) >= 0;
             }
 
             return true;
@@ -207,7 +208,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         /// <summary>
         /// Fields are added in the order high, low, open, close, and only when their definition
-        /// exists; a cast that yields null fails on the first property access.
+        /// exists.
         /// </summary>
         private List<string> _getStockFields(IHlocStockValueEncodingDefinition valueDefinition)
         {
