@@ -32,13 +32,13 @@ namespace GrapeCity.DataVisualization.Chart {
                     return "";
                 }
                 if (format == null || format == "") {
-                    format = _Utility._isInteger(number) ? "n0" : "n2";
+                    format = _Utility._isInteger(this._scale(number, type)) ? "n0" : "n2";
                 } else {
                     format = _EscapedCharacterStringUtility._normalize(format);
                     format = _EscapedCharacterStringUtility._trim(format);
                 }
-                // The integer test above runs on the unscaled value, so 1500 with "Thousands"
-                // keeps "n0" and prints 1.5 as "2"-style rounded text; scaling happens only after
+                // The integer test above runs on the scaled value, so 1500 with "Thousands"
+                // picks "n2" and prints 1.5 with its decimals; the value itself is scaled after
                 // the format is chosen.
                 number = this._scale(number, type);
                 return _Globalize._format((object)number, format, true);

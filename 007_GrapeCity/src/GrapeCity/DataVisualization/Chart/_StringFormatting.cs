@@ -41,6 +41,9 @@ namespace GrapeCity.DataVisualization.Chart {
                 if (Functions.isNaN(number)) {
                     return "";
                 }
+                // Scaling runs before the default pattern is chosen, so the integer check sees the
+                // scaled value: 1500 with "Thousands" picks "n2" and shows 1.5 as "1.50".
+                number = _this.scale(number, type);
                 if (format == null || format == "") {
                     // Whole numbers get no decimals and others get two, e.g. 3 gives "3" and
                     // 3.14159 gives "3.14".
@@ -49,9 +52,6 @@ namespace GrapeCity.DataVisualization.Chart {
                     format = _EscapedCharacterStringUtility._normalize(format);
                     format = _EscapedCharacterStringUtility._trim(format);
                 }
-                // Scaling runs after the default pattern is chosen, so the integer check sees the
-                // unscaled value: 1500 picks "n0" and, with "Thousands", shows 1.5 rounded to "2".
-                number = _this.scale(number, type);
                 return _Globalize._format((object)number, format, true);
             }
             // Dates are checked only after strings and numbers, so a value that reports as a
