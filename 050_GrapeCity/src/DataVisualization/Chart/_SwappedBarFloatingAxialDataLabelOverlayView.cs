@@ -53,7 +53,7 @@ namespace GrapeCity.DataVisualization.Chart
 					return null;
 				}
 			}
-			IGCESSwappedBarFloatingDataLabelOption option = pointView.text as IGCESSwappedBarFloatingDataLabelOption;
+			IGCESSwappedBarFloatingDataLabelOption option = (pointView.text as IGCESSwappedBarFloatingDataLabelOption) ?? this._definition._option;
 			GeneralPointDataLabelFrame frame = this._createLabelFrame(pointView, option);
 			if (frame == null)
 			{

@@ -51,7 +51,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return null;
             }
 
-            var barFloatingOption = pointView.text as GrapeCity.DataVisualization.Options.IGCESSwappedBarFloatingDataLabelOption;
+            var barFloatingOption = (pointView.text as GrapeCity.DataVisualization.Options.IGCESSwappedBarFloatingDataLabelOption) ?? _definition._option;
 
             GeneralPointDataLabelFrame labelView = _createLabelView(pointView, barFloatingOption);
 
