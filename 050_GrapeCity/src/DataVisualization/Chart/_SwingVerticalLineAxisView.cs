@@ -226,6 +226,8 @@ namespace GrapeCity.DataVisualization.Chart
                         );
                 }
             }
+
+            render.restoreTransform();
         }
 
         /// <summary>

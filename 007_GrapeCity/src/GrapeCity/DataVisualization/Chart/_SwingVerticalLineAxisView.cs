@@ -153,6 +153,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // Layout box is the label size centred on the location point.
                 labelView._layout(render, new Rect(location.x - labelSize.width / 2, location.y - labelSize.height / 2, labelSize.width, labelSize.height), context);
             }
+            render.restoreTransform();
         }
         protected override void _renderContentGroup(IRender groupRender, IRenderContext context)
         {
