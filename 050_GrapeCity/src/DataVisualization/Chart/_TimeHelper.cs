@@ -58,6 +58,8 @@ namespace GrapeCity.DataVisualization.Chart
             // If no candidate is large enough, niceNum returns 0 and the unit moves up one tier.
             // Example: 100 s with a second unit is not below 60, so the unit becomes 60 and the
             // step is 2 × 60 = 120 s.
+            if (unit < _s)
+                unit = _s;
             if (unit < _m)
             {
                 if (expr < _m)

@@ -53,6 +53,10 @@ namespace GrapeCity.DataVisualization.Chart
             if (max == 0)
                 return fromNumber(divider);
 
+            // Sub-second modes step in whole seconds here, so the candidates below stay positive.
+            if (divider < second)
+                divider = second;
+
             if (divider < minute)
             {
                 // TimeRound returns zero when no multiple fits, which is treated as "try the next
