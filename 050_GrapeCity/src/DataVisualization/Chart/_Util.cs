@@ -287,10 +287,10 @@ namespace GrapeCity.DataVisualization.Chart
       for (int i = 0; i < size; i++)
       {
         double x, y;
-        // The angle passed is 360/size·i divided by PI, not converted from degrees to radians, so
-        // the points are spread by that value as it stands.
-        x = TypeScript.Math.sin(360 / size * i / PI) * raidius + center.x;
-        y = TypeScript.Math.cos(360 / size * i / PI) * raidius + center.y;
+        // The angle 360/size·i is in degrees and is converted to radians, so the points are spread
+        // evenly around the circle.
+        x = TypeScript.Math.sin(360 / size * i * PI / 180) * raidius + center.x;
+        y = TypeScript.Math.cos(360 / size * i * PI / 180) * raidius + center.y;
         proPoints.push(x);
         proY.push(y);
       }

@@ -270,7 +270,7 @@ namespace GrapeCity.DataVisualization.Chart {
             {
                 // Produces size points around the centre. Sine drives x and cosine drives y, so
                 // index 0 lies at (center.x, center.y + radius).
-                double angle = 360.0 / size * index / pi;
+                double angle = 360.0 / size * index * pi / 180;
                 double x = GrapeCity.DataVisualization.TypeScript.Math.sin(angle) * raidius + center.x;
                 double y = GrapeCity.DataVisualization.TypeScript.Math.cos(angle) * raidius + center.y;
                 ptx.push(x);
