@@ -25,7 +25,14 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     return value;
                 }
-                strValue = strValue.substr(0, idx + 1 + precision);
+                var expIdx = StringExtension.toLowerCase(strValue).indexOf("e");
+                var exponent = "";
+                if (expIdx > -1)
+                {
+                    exponent = strValue.substr(expIdx, strValue.Length - expIdx);
+                    strValue = strValue.substr(0, expIdx);
+                }
+                strValue = strValue.substr(0, idx + 1 + precision) + exponent;
                 return Functions.parseFloat(strValue);
             } 
             else

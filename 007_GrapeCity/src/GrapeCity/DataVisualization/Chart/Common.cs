@@ -111,8 +111,15 @@ namespace GrapeCity.DataVisualization.Chart
                 if (pointIndex > -1)
                 {
                     // Keeps the digits before the point, the point itself and precision digits
-                    // after it.
-                    strValue = strValue.substr(0, pointIndex + 1 + precision);
+                    // after it, and then any exponent ("1.2345E-20" at precision 2 gives 1.23E-20).
+                    var exponentIndex = strValue.toLowerCase().indexOf("e");
+                    var exponent = "";
+                    if (exponentIndex > -1)
+                    {
+                        exponent = strValue.substr(exponentIndex);
+                        strValue = strValue.substr(0, exponentIndex);
+                    }
+                    strValue = strValue.substr(0, pointIndex + 1 + precision) + exponent;
                     value = Functions.parseFloat(strValue);
                 }
 
