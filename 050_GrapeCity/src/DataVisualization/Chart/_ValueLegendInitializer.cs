@@ -32,6 +32,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // Points with the same legend value share one list in the map, which is the
                     // list used later when sorting by field.
                     var pointViewsOfLegendItem = _legend._dataPointKeysMap._get(value);
+                    var isNewValue = pointViewsOfLegendItem == null;
                     if (pointViewsOfLegendItem == null)
                     {
                         pointViewsOfLegendItem = new List<IPointView>();
@@ -49,11 +50,14 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         legenedValue = valueFormatting.format(_definition._fieldDefinition()._format, value, null);
                     }
-                    // A new item is created for every non-empty point, so repeated values yield
-                    // one item per point while sharing a single map entry.
-                    var item = new _ItemizedValuePointLegendItem(_legend, legenedValue, value, value, valueFormatting);
-                    item._setSymbol(_getLegendSymbol());
-                    valuePointItems.push(item);
+                    // A new item is created only for the first point of each value, so repeated
+                    // values share one item and a single map entry.
+                    if (isNewValue)
+                    {
+                        var item = new _ItemizedValuePointLegendItem(_legend, legenedValue, value, value, valueFormatting);
+                        item._setSymbol(_getLegendSymbol());
+                        valuePointItems.push(item);
+                    }
                 }
             }
             
