@@ -102,9 +102,9 @@ namespace GrapeCity.DataVisualization.Chart
                     var delta = 0.0;
                     if (id != null)
                     {
-                        // The loop stops before index 0, so the bar at x index 0 never adds into
-                        // the offset.
-                        for (var j = id.Value - 1; j > 0; j--)
+                        // The loop runs down to index 0, so every earlier stack adds into the
+                        // offset.
+                        for (var j = id.Value - 1; j >= 0; j--)
                         {
                             var previousBarStackSum = xValuesIndexToBarStackSum._get(j);
                             if (previousBarStackSum != null)

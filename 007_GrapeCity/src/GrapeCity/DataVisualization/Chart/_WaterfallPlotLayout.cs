@@ -104,9 +104,9 @@ namespace GrapeCity.DataVisualization.Chart
                     }
 
                     double delta = 0;
-                    // The loop stops at j > 0, so index 0 never adds to the offset. For example,
-                    // totals 4, 6, 2 at indexes 0..2 give index 2 an offset of 6.
-                    for (var j = i - 1; j > 0; j--)
+                    // The loop runs down to index 0, so every earlier stack adds to the offset. For
+                    // example, totals 4, 6, 2 at indexes 0..2 give index 2 an offset of 10.
+                    for (var j = i - 1; j >= 0; j--)
                     {
                         double? previousValue = previouses._get(j);
                         if (!previousValue.HasValue)
