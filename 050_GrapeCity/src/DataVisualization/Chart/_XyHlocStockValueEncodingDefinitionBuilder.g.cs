@@ -20,7 +20,11 @@ namespace GrapeCity.DataVisualization.Chart
                 foreach (string field in _EscapedCharacterStringUtility._split(fieldsValueEncodingOption.@field, ","))
                 {
                     if (xFieldDefinition == null)
+                    {
                         xFieldDefinition = _StockXDataFieldDefinitionBuilder._stockXDataFieldDefinitionBuilder._buildDataFieldDefinition(field, plotDefinition._dataSchema, null);
+                        if (xFieldDefinition != null)
+                            continue;
+                    }
                     if (highFieldDefinition == null)
                     {
                         highFieldDefinition = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(field, plotDefinition._dataSchema, null);
