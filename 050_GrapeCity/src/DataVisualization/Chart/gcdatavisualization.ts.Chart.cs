@@ -99,7 +99,7 @@ namespace GrapeCity.DataVisualization.Chart {
             get {
                 // Each view that fails the type test maps to null, so the result keeps the source
                 // length and order.
-                return GrapeCity.DataVisualization.TypeScript.ArrayExtension.map<ICategoryValueModel, ICategoryValueView>(this._categoryValues, value => value is IAxisCategoryModel ? value as ICategoryValueModel : null);
+                return GrapeCity.DataVisualization.TypeScript.ArrayExtension.map<ICategoryValueModel, ICategoryValueView>(this._categoryValues, value => value is ICategoryValueModel ? value as ICategoryValueModel : null);
             }
         }
         /// <summary>

@@ -12,12 +12,12 @@ namespace GrapeCity.DataVisualization.Chart {
 
         /// <summary>
         /// Builds a new list on every read; the list keeps the same length as the views, with null
-        /// in each slot where the view is not an IAxisCategoryModel.
+        /// in each slot where the view is not an ICategoryValueModel.
         /// </summary>
         public List<ICategoryValueModel> categoryValues {
             get {
                 return this._categoryValueViews.map<ICategoryValueModel, ICategoryValueView>(value => {
-                    if (value is IAxisCategoryModel) {
+                    if (value is ICategoryValueModel) {
                         return value as ICategoryValueModel;
                     }
 
