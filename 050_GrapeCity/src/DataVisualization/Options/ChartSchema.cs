@@ -165,15 +165,14 @@ namespace GrapeCity.DataVisualization.Options
 		}
 		/// <summary>
 		/// Every element is read with _NumberConverter and no default. A non-number element is
-		/// reported with LegalNumberValueRequired.
+		/// reported with LegalNumberValueRequired, and elements read as null are left out.
 		/// </summary>
 		public override List<double> fromJson(JsonElement json, JsonSerializerSettings option)
 		{
-			return _ArrayConverter._toArrayOption<double>(json, option, null, (x, y) =>
+			return _ArrayConverter._toArrayOption<double?>(json, option, null, (x, y) =>
 			{
-				var result = new _NumberConverter(_strictMode, null, false, ErrorCode.LegalNumberValueRequired).fromJson(x, y);
-				return result.Value;
-			}, true);
+				return new _NumberConverter(_strictMode, null, false, ErrorCode.LegalNumberValueRequired).fromJson(x, y);
+			}, true)?.ConvertAll(x => x.Value);
 		}
 	}
 

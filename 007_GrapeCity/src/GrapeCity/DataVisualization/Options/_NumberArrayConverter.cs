@@ -13,17 +13,15 @@ namespace GrapeCity.DataVisualization.Options
 
         public override List<double> fromJson(JsonElement json, JsonSerializerSettings option)
         {
-            return _ArrayConverter._toArrayOption<double>(
-                json, option, null, (value, settings) => _processNumber(value, settings), true);
+            // Items the number converter gives null for (JSON null or a rejected value) are left
+            // out, like any null item of an array option.
+            return _ArrayConverter._toArrayOption<double?>(
+                json, option, null, (value, settings) => _processNumber(value, settings), true)?.ConvertAll(number => number.Value);
         }
 
-        /// <summary>
-        /// The cast throws if the number converter returns null, which happens for JSON null or a
-        /// rejected value when no default is set.
-        /// </summary>
-        double _processNumber(JsonElement value, JsonSerializerSettings settings)
+        double? _processNumber(JsonElement value, JsonSerializerSettings settings)
         {
-            return (double)(new _NumberConverter(_strictMode, errorCode: ErrorCode.LegalNumberValueRequired).fromJson(value, settings));
+            return new _NumberConverter(_strictMode, errorCode: ErrorCode.LegalNumberValueRequired).fromJson(value, settings);
         }
     }
 }
