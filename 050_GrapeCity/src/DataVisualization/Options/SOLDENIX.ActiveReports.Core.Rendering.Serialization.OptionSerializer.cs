@@ -63,6 +63,7 @@ namespace GrapeCity.DataVisualization.Options
             // A new converter is created for each candidate type, so any state one converter holds
             // never carries into the next attempt.
             JsonConverter<T> converter;
+            List<Type> convTypes;
 
             // Find the type from cache.
             lock (syncLock)
@@ -96,10 +97,11 @@ namespace GrapeCity.DataVisualization.Options
                     // converter has declined or returned null.
                     add(smm, baseOptionType, baseConverterType);
                 }
+                convTypes = smm[baseOptionType];
             }
 
             // Examine every derived type until the conversion is successful.
-            foreach (var convType in smm[baseOptionType])
+            foreach (var convType in convTypes)
             {
                 // Each converter type needs a constructor that takes a single bool, the
                 // strict-mode flag; otherwise the instance cannot be created.

@@ -44,36 +44,33 @@ public class OptionSerializer
 
     public static T _deserializeToDerivedType<T>(JsonElement json, JsonSerializerSettings settings, Type baseConverterType, bool converterStrictMode, Type baseOptionType) where T : IOption
     {
-        // The unlocked check keeps the common path free of locking; the second check under the
-        // lock stops two threads from scanning and registering the same converters twice.
-        if (!_converterMap.ContainsKey(baseOptionType))
+        // The map is read and filled only under the lock, so no thread reads it while another
+        // adds a list or is still filling one.
+        List<Type> list;
+        lock (_locker)
         {
-            lock (_locker)
+            if (!_converterMap.ContainsKey(baseOptionType))
             {
-                if (!_converterMap.ContainsKey(baseOptionType))
+                var types = baseConverterType.Assembly.GetTypes();
+
+                for (int i = 0; i < types.Length; i++)
                 {
-                    var types = baseConverterType.Assembly.GetTypes();
-
-                    for (int i = 0; i < types.Length; i++)
+                    var type = types[i];
+                    // Every converter type in the base converter's assembly that derives from
+                    // it is registered for this option kind, but the base itself is skipped
+                    // here.
+                    if (baseConverterType.IsAssignableFrom(type) && !type.Equals(baseConverterType))
                     {
-                        var type = types[i];
-                        // Every converter type in the base converter's assembly that derives from
-                        // it is registered for this option kind, but the base itself is skipped
-                        // here.
-                        if (baseConverterType.IsAssignableFrom(type) && !type.Equals(baseConverterType))
-                        {
-                            _addConverter(_converterMap, baseOptionType, type);
-                        }
+                        _addConverter(_converterMap, baseOptionType, type);
                     }
-
-                    // The base converter is appended after all derived ones, so derived converters
-                    // are tried first and the base acts as the fallback.
-                    _addConverter(_converterMap, baseOptionType, baseConverterType);
                 }
-            }
-        }
 
-        var list = _converterMap[baseOptionType];
+                // The base converter is appended after all derived ones, so derived converters
+                // are tried first and the base acts as the fallback.
+                _addConverter(_converterMap, baseOptionType, baseConverterType);
+            }
+            list = _converterMap[baseOptionType];
+        }
 
         // A fresh converter is built per attempt with the strict-mode flag; the first one that
         // accepts the JSON and returns a non-null option wins.
