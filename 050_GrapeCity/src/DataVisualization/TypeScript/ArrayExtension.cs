@@ -383,7 +383,7 @@ namespace GrapeCity.DataVisualization.TypeScript
         // When the first element cannot be assigned to A it goes through Convert.ChangeType, which
         // throws if B is not convertible to A; for example an int element 3 seeding a double
         // accumulator becomes 3.0.
-        if (typeof(A).IsAssignableFrom(elements[0].GetType()))
+        if (elements[0] == null || typeof(A).IsAssignableFrom(elements[0].GetType()))
         {
           initialValue = (A)(object)elements[0];
         }
@@ -861,9 +861,9 @@ namespace GrapeCity.DataVisualization.TypeScript
       var t = typeof(U);
       if (count == 0)
         return new U[0];
-      // When T is assignable to U, the same array instance is returned through covariant array
-      // conversion rather than a copy.
-      if (t.IsAssignableFrom(typeof(T)))
+      // When T is a reference type assignable to U, or is U itself, the same array instance is
+      // returned through array conversion rather than a copy.
+      if (t.IsAssignableFrom(typeof(T)) && (!typeof(T).IsValueType || t == typeof(T)))
         return array as U[];
       return array.Cast<U>().ToArray();
     }
