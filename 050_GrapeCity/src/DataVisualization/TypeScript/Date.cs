@@ -108,8 +108,8 @@ namespace GrapeCity.DataVisualization.TypeScript
         {
             this.localTimeZone = localTimeZone ?? TimeZoneInfo.Local;
             // UTC input is converted so the stored value is always local; Local and Unspecified
-            // kinds are kept as given.
-            updateState(dateTime.Kind == DateTimeKind.Utc ? toLocalTime(dateTime) : dateTime);
+            // kinds are taken as local time.
+            updateState(dateTime.Kind == DateTimeKind.Utc ? toLocalTime(dateTime) : DateTime.SpecifyKind(dateTime, DateTimeKind.Local));
         }
 
         public Date(double? jsTime, TimeZoneInfo localTimeZone = null)
@@ -271,9 +271,8 @@ namespace GrapeCity.DataVisualization.TypeScript
 
         public override int GetHashCode()
         {
-            // Hash is per instance, so two Equals-equal dates may hash differently and will not
-            // match as dictionary keys.
-            return base.GetHashCode();
+            // Hash follows the epoch milliseconds, so Equals-equal dates hash alike.
+            return epochMilliseconds.GetHashCode();
         }
 
         public override string ToString()

@@ -137,8 +137,8 @@ namespace GrapeCity.DataVisualization.TypeScript
         {
             this.localTimeZone = localTimeZone ?? TimeZoneInfo.Local;
             // Only Utc values are converted; Local and Unspecified values are taken as local wall
-            // time as they stand.
-            SetLocalDateTime(dateTime.Kind == DateTimeKind.Utc ? ToLocal(dateTime) : dateTime);
+            // time as they stand, and are marked Local so the getters do not shift them.
+            SetLocalDateTime(dateTime.Kind == DateTimeKind.Utc ? ToLocal(dateTime) : DateTime.SpecifyKind(dateTime, DateTimeKind.Local));
         }
 
         [System.Diagnostics.DebuggerStepThrough]
