@@ -294,6 +294,9 @@ namespace GrapeCity.DataVisualization.TypeScript
             if (y == null)
                 y = 0;
 
+            xIsNumber = ObjectUtil.IsNumericValue(x);
+            yIsNumber = ObjectUtil.IsNumericValue(y);
+
             if (xIsNumber && yIsNumber)
             {
                 double xNumber = System.Convert.ToDouble(x);

@@ -350,6 +350,9 @@ namespace GrapeCity.DataVisualization.TypeScript
                 y = 0;
             }
 
+            xIsNumber = ObjectUtil.IsNumberValue(x);
+            yIsNumber = ObjectUtil.IsNumberValue(y);
+
             if (xIsNumber && yIsNumber)
             {
                 var xDouble = ObjectUtil.ToDouble(x);
