@@ -113,15 +113,19 @@ namespace GrapeCity.DataVisualization.TypeScript
 				return false;
 			}
 			offset = this.lastIndex;
-			// The search runs on the tail after lastIndex, so match positions are relative to that
-			// tail. With lastIndex 4 and a match at 2 of length 3, lastIndex becomes 4+2+3 = 9.
-			string str = offset > 0 ? input.Substring(offset) : input;
-			match = this.Match(str);
+			if (offset > input.Length)
+			{
+				this.lastIndex = 0;
+				return false;
+			}
+			// The search starts at lastIndex within the whole input, so match positions are
+			// absolute. With lastIndex 4 and a match at 6 of length 3, lastIndex becomes 6+3 = 9.
+			match = this.Match(input, offset);
 			if (this.@global)
 			{
 				// Only global expressions advance lastIndex. A failed match resets it to 0, so the
 				// next call starts over from the beginning.
-				this.lastIndex = match.Success ? offset + match.Index + match.Length : 0;
+				this.lastIndex = match.Success ? match.Index + match.Length : 0;
 			}
 			return match.Success;
 		}
@@ -138,12 +142,16 @@ namespace GrapeCity.DataVisualization.TypeScript
 				return null;
 			}
 			offset = this.lastIndex;
-			// A lastIndex past the end of a shorter input makes Substring throw.
-			string str = offset > 0 ? input.Substring(offset) : input;
-			match = this.Match(str);
+			// A lastIndex past the end of a shorter input gives no match and resets lastIndex.
+			if (offset > input.Length)
+			{
+				this.lastIndex = 0;
+				return null;
+			}
+			match = this.Match(input, offset);
 			if (this.@global)
 			{
-				this.lastIndex = match.Success ? offset + match.Index + match.Length : 0;
+				this.lastIndex = match.Success ? match.Index + match.Length : 0;
 			}
 			if (!match.Success)
 			{
@@ -164,14 +172,8 @@ namespace GrapeCity.DataVisualization.TypeScript
 				}
 			}
 			results.input = input;
-			var index = match.Index;
-			// Without the global flag, lastIndex is never advanced. The match index is then
-			// already relative to the whole input.
-			if (@global)
-			{
-				index += offset;
-			}
-			results.index = index;
+			// The search runs on the whole input, so the match index is already absolute.
+			results.index = match.Index;
 			return results;
 		}
 	}

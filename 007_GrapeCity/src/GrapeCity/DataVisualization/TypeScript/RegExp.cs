@@ -112,10 +112,16 @@ namespace GrapeCity.DataVisualization.TypeScript
                 if (!string.IsNullOrEmpty(input))
                 {
                     var index = lastIndex;
-                    // Matching runs on the tail after lastIndex, so match.Index is relative to
-                    // that tail and is shifted back by index below.
-                    var s = index > 0 ? input.Substring(index) : input;
-                    var match = Match(s);
+                    // A lastIndex past the end of the input gives no match and starts over, as in
+                    // JavaScript.
+                    if (index > input.Length)
+                    {
+                        lastIndex = 0;
+                        return false;
+                    }
+                    // Matching starts at lastIndex within the whole input, so match.Index is
+                    // absolute and anchors such as ^ still refer to the start of the input.
+                    var match = Match(input, index);
                     // Only global matching moves lastIndex; otherwise every call searches from the
                     // start.
                     if (this.global == true)
@@ -128,9 +134,8 @@ namespace GrapeCity.DataVisualization.TypeScript
                         }
                         else
                         {
-                            // Example: lastIndex 3, match at tail offset 2 with length 4 gives
-                            // lastIndex 9.
-                            lastIndex = index + match.Index + match.Length;
+                            // Example: lastIndex 3, match at 5 with length 4 gives lastIndex 9.
+                            lastIndex = match.Index + match.Length;
                         }
                     }
                     return match.Success;
@@ -147,11 +152,15 @@ namespace GrapeCity.DataVisualization.TypeScript
                 if (!string.IsNullOrEmpty(input))
                 {
                     var index = lastIndex;
-                    var s = index > 0 ? input.Substring(index) : input;
-                    var match = Match(s);
+                    if (index > input.Length)
+                    {
+                        lastIndex = 0;
+                        return null;
+                    }
+                    var match = Match(input, index);
                     if (this.global == true)
                     {
-                        lastIndex = match.Success ? index + match.Index + match.Length : 0;
+                        lastIndex = match.Success ? match.Index + match.Length : 0;
                     }
                     RegExpArray gr;
                     if (match.Success)
@@ -172,9 +181,8 @@ namespace GrapeCity.DataVisualization.TypeScript
                     {
                         return null;
                     }
-                    // Index is reported against the full input; without global, lastIndex is never
-                    // moved, so match.Index is already absolute.
-                    gr.index = this.global ? index + match.Index : match.Index;
+                    // The search runs on the full input, so match.Index is already absolute.
+                    gr.index = match.Index;
                     return gr;
                 }
                 return null;
