@@ -31,7 +31,7 @@ public static class StringExtension {
   }
   public static int indexOf(this string text, string subStr, double fromIndex) {
     if (string.IsNullOrEmpty(subStr)) return -1;
-    int res = text.IndexOf(subStr);
+    int res = text.IndexOf(subStr, (int)Math.Max(0, Math.Min(fromIndex, text.Length)));
     if (res < 0 || res < fromIndex) return -1;
     return res;
   }
@@ -40,7 +40,7 @@ public static class StringExtension {
   }
   public static int lastIndexOf(this string text, string subStr, double fromIndex) {
     if (subStr == null) return -1;
-    int res = text.LastIndexOf(subStr);
+    int res = text.Length == 0 ? text.LastIndexOf(subStr) : text.LastIndexOf(subStr, (int)Math.Max(0, Math.Min(text.Length - 1, Math.Max(0, fromIndex) + subStr.Length - 1)));
     if (fromIndex < 0) fromIndex = 0;
     if (res < 0 || !(fromIndex >= res)) return -1;
     return res;

@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.TypeScript
                     return -1;
             }
 
-            int index = text.IndexOf(subStr);
+            int index = text.IndexOf(subStr, (int)System.Math.Max(0, System.Math.Min(fromIndex, text.Length)));
             switch (index >= fromIndex)
             {
                 case true:
@@ -81,7 +81,8 @@ namespace GrapeCity.DataVisualization.TypeScript
                     return -1;
             }
 
-            int i = text.LastIndexOf(subStr);
+            // The backward search starts where a match beginning at fromIndex would end.
+            int i = text.Length == 0 ? text.LastIndexOf(subStr) : text.LastIndexOf(subStr, (int)System.Math.Max(0, System.Math.Min(text.Length - 1, System.Math.Max(0, fromIndex) + subStr.Length - 1)));
             fromIndex = (fromIndex < 0) ? 0 : fromIndex;
 
             switch (i < 0)
