@@ -149,14 +149,14 @@ namespace GrapeCity.ActiveReports.Serializer
         /// </summary>
         void ICodeDomPackageService.RunInSystemAwareDpiScope(Action action)
         {
+            bool started = false;
             try
             {
-                RunInSystemAwareDpiScopeImpl(action);
+                RunInSystemAwareDpiScopeImpl(() => { started = true; action.Invoke(); });
             }
-            catch
+            catch when (!started)
             {
-                // Because of this fallback, an exception thrown by the action itself causes it to
-                // run a second time.
+                // Only a failure to enter the scope falls back; an exception from the action itself propagates.
                 action.Invoke();
             }
         }

@@ -114,11 +114,12 @@ namespace GrapeCity.ActiveReports.Serializer
         /// </summary>
         void ICodeDomPackageService.RunInSystemAwareDpiScope(Action action)
         {
+            bool started = false;
             try
             {
-                RunInSystemAwareDpiScopeImpl(action);
+                RunInSystemAwareDpiScopeImpl(() => { started = true; action(); });
             }
-            catch
+            catch when (!started)
             {
                 action();
             }

@@ -138,13 +138,14 @@ namespace GrapeCity.ActiveReports.Serializer.Internal
 		/// </summary>
 		void ICodeDomPackageService.RunInSystemAwareDpiScope(Action action)
 		{
+			bool started = false;
 			try
 			{
 				// Reference the method here so 
 				// if it fails, we can call the action directly
-				RunInSystemAwareDpiScopeImpl(action);
+				RunInSystemAwareDpiScopeImpl(() => { started = true; action.Invoke(); });
 			}
-			catch
+			catch when (!started)
 			{
 				action.Invoke();
 			}
