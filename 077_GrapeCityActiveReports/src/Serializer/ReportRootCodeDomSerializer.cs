@@ -737,7 +737,7 @@ namespace GrapeCity.ActiveReports.Serializer
                     var documentPath = GetDocumentPath(docCookie);
                     if (IsDocumentOpen(documentPath) == false && documentPath.EndsWith(".resx") && DTEHelper.IsResxFileEmpty(documentPath))
                     {
-                        DeleteFileFromProject(Path.GetFileName(documentPath));
+                        DeleteFileFromProject(documentPath);
                     }
                 }
 
@@ -792,8 +792,7 @@ namespace GrapeCity.ActiveReports.Serializer
 
             public void DeleteFileFromProject(string resxFileName)
             {
-                var realProjectItem = _project.ProjectItems.OfType<ProjectItem>()
-                    .Select(x => x.FindProjectItem(resxFileName)).FirstOrDefault(x => x != null);
+                var realProjectItem = _project.DTE.Solution.FindProjectItem(resxFileName);
                 if (realProjectItem != null)
                 {
                     realProjectItem.Delete();

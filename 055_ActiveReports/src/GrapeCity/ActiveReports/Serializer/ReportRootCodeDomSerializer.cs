@@ -517,9 +517,8 @@ namespace GrapeCity.ActiveReports.Serializer
                     if (!IsDocumentOpen(path) && path.EndsWith(".resx")
                         && DTEHelper.IsResxFileEmpty(path))
                     {
-                        // Only the file name is passed, so the project is searched by name and
-                        // File.Delete resolves against the current directory.
-                        DeleteFileFromProject(Path.GetFileName(path));
+                        // The full path is passed so the exact project item and file are removed.
+                        DeleteFileFromProject(path);
                     }
                 }
                 return VSConstants.S_OK;
@@ -563,15 +562,7 @@ namespace GrapeCity.ActiveReports.Serializer
             public void DeleteFileFromProject(string resxFileName)
             {
                 ThreadHelper.ThrowIfNotOnUIThread(nameof(DeleteFileFromProject));
-                ProjectItem result = null;
-                foreach (ProjectItem item in _project.ProjectItems)
-                {
-                    result = DTEHelper.FindProjectItem(item, resxFileName);
-                    if (result != null)
-                    {
-                        break;
-                    }
-                }
+                ProjectItem result = _project.DTE.Solution.FindProjectItem(resxFileName);
                 if (result != null)
                 {
                     result.Delete();
