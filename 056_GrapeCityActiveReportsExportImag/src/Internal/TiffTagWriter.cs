@@ -50,9 +50,9 @@ namespace GrapeCity.ActiveReports.Export.Image.Win.Internal
                     propertyItem.Id = shouldUpdateAdditionalTagsManually ? TEMP_T4OPTION : T4OPTION;
                     propertyItem.Type = 4;
                     propertyItem.Len = 4;
-                    // T4Options value 0 goes with G3Fax2D and value 1 with CCITT4, stored as a
+                    // T4Options value 1 (2D coding) goes with G3Fax2D and value 0 with CCITT4, stored as a
                     // little-endian LONG.
-                    byte optionValue = (byte) ((compressionScheme == CompressionScheme.G3Fax2D) ? 0x0 : 0x1);
+                    byte optionValue = (byte) ((compressionScheme == CompressionScheme.G3Fax2D) ? 0x1 : 0x0);
                     propertyItem.Value = new byte[] { optionValue, 0x0, 0x0, 0x0 };
                     image.SetPropertyItem(propertyItem);
                 }
