@@ -121,9 +121,9 @@ namespace GrapeCity.ActiveReports.Export.Image.Win
                     }
                     catch (Exception)
                     {
-                        // A page that fails to draw is skipped and no frame is written for it; its
-                        // bitmap is left undisposed here.
-                        continue;
+                        // A page that fails to draw stops the export and its error reaches the
+                        // caller; its bitmap is left undisposed here.
+                        throw;
                     }
                 }
 
