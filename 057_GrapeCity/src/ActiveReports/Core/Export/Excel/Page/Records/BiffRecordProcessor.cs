@@ -223,6 +223,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             input.ReadInt32(); // unused
             short lenFmla = input.ReadInt16(); // size of formula
             byte[] formulaBytes = input.ReadBytes(lenFmla);  // formula bytes
+            int extra = length - 22 - lenFmla; // trailing data after formula
+            if (extra > 0)
+            {
+                input.ReadBytes(extra);
+            }
 
             FormulaCell fm = new FormulaCell(row, column, xf, grbit, formulaBytes, context.BiffVersion, context.ExternalData);
 
