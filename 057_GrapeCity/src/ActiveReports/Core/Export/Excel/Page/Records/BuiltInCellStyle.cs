@@ -67,14 +67,14 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		//return 0xff if name is not RowLevel or ColLevel
 		byte StringToLevel(string name)
 		{
-			// The digits after the prefix are stored as given and are not shifted down by one, so
-			// "RowLevel_1" parses to level 1, while Name prints level 1 as "RowLevel_2".
+			// The digits after the prefix are one-based and are shifted down by one, so
+			// "RowLevel_1" parses to level 0, matching how Name prints it.
 			if (name.StartsWith(styleNames[(int)GrapeCity.SharpCells.Implementation.BuiltInStyle.RowLevelN]))
-				return Byte.Parse(name.Substring(styleNames[(int)GrapeCity.SharpCells.Implementation.BuiltInStyle.RowLevelN].Length),
-					System.Globalization.CultureInfo.InvariantCulture);
+				return (byte)(Byte.Parse(name.Substring(styleNames[(int)GrapeCity.SharpCells.Implementation.BuiltInStyle.RowLevelN].Length),
+					System.Globalization.CultureInfo.InvariantCulture) - 1);
 			else if (name.StartsWith(styleNames[(int)GrapeCity.SharpCells.Implementation.BuiltInStyle.ColLevelN]))
-				return Byte.Parse(name.Substring(styleNames[(int)GrapeCity.SharpCells.Implementation.BuiltInStyle.ColLevelN].Length),
-					System.Globalization.CultureInfo.InvariantCulture);
+				return (byte)(Byte.Parse(name.Substring(styleNames[(int)GrapeCity.SharpCells.Implementation.BuiltInStyle.ColLevelN].Length),
+					System.Globalization.CultureInfo.InvariantCulture) - 1);
 			else
 				return 0xFF;
 		}
