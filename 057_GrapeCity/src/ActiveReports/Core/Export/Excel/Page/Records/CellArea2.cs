@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                         // on the first non-null value, so boxed 1 and 1.0 count as different.
                         if (rslt == null)
                             rslt = _ws.GetCell(row, col, true).Value;
-                        else if (!rslt.Equals(_ws.GetCell(row, col, true).Value))
+                        else if (_ws.GetCell(row, col, true).Value != null && !rslt.Equals(_ws.GetCell(row, col, true).Value))
                             return null;
                     }
                 }
