@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GrapeCity.ActiveReports.Export.Excel.DDR.Common;
 using GrapeCity.ActiveReports.Rdl.Tools;
 
@@ -72,7 +73,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			var mask = (1 << pow) - 1;
 			var i = 0;
 
-			foreach (var border in Borders.Keys)
+			foreach (var border in Borders.Keys.OrderBy(k => k))
 			{
 				var borderHash = (this[border].GetHashCode() & mask) << pow * i++;
 				hash ^= borderHash;
