@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         {
             // Each flag is shifted into its own 4-bit slot, with 1 for true and 2 for false, so
             // that flag changes change the hash.
-            return (FontFamily ?? string.Empty).GetHashCode() ^ FontSize.GetHashCode() ^ ((Bold ? 1 : 2) << 4) ^ ((Italic ? 1 : 2) << 8) ^ ((Underline ? 1 : 2) << 12) ^ ((Strikethrough ? 1 : 2) << 16) ^ ((DoubleUnderline ? 1 : 2) << 20) ^ Color.GetHashCode();
+            return (FontFamily ?? string.Empty).GetHashCode() ^ FontSize.GetHashCode() ^ ((Bold ? 1 : 2) << 4) ^ ((Italic ? 1 : 2) << 8) ^ ((Underline ? 1 : 2) << 12) ^ ((Strikethrough ? 1 : 2) << 16) ^ ((DoubleUnderline ? 1 : 2) << 20) ^ Color.ToArgb();
         }
 
         public override bool Equals(object obj)
