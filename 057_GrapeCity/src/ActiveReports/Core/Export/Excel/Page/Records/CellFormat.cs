@@ -101,14 +101,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				}
 				set
 				{
-					// Unlike the other setters, this one writes into the array held by the current
-					// impl and does not ask the table for a new style. Index 0 is not written, and
-					// any other cell sharing this impl sees the change.
-					GrapeCity.SharpCells.BorderWeight[] weights = owner.impl.BorderWeights;
-					int i = 1;
+					// Each of the eight entries is set through the table, which returns a new
+					// style, so other cells sharing the old impl keep their weights.
+					int i = 0;
 					while (i < 8)
 					{
-						weights[i] = value;
+						owner.impl = owner.table.WithBorderWeight(owner.impl, (GrapeCity.SharpCells.BordersIndex)i, value);
 						i++;
 					}
 				}
