@@ -665,10 +665,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 						break;
 					case ShiftDirection.Up:
 
-						// Deleting shifts only cells at or past the last deleted row. Cells
-						// strictly inside the deleted block are not touched.
+						// Deleting shifts only cells past the last deleted row. Cells
+						// inside the deleted block are not touched.
 						if (Col.Index >= col1 && Col.Index <= col2 &&
-							Row.Index >= row2)
+							Row.Index > row2)
 						{
 							Row.Index -= row2 - row1 + 1;
 						}
@@ -676,7 +676,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					case ShiftDirection.Left:
 
 						if (Row.Index >= row1 && Row.Index <= row2 &&
-							Col.Index >= col2)
+							Col.Index > col2)
 						{
 							Col.Index -= col2 - col1 + 1;
 						}
