@@ -212,7 +212,7 @@ get
 if(series.LinkedFormat!=null)
 {
 CellRange3 linked=new CellRange3(Range.GetRangeFromFirstSheet(series.ParentGroup.ParentChart.Workbook,series.LinkedFormat.ToString().Substring(1),CellRange4.Cell.TopLeft));
-series.Name=linked.Value.ToString();
+series.Name=global::System.Convert.ToString(linked.Value);
 }
 return series.Name;
 }
