@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
             set
             {
-                this.Grbit &= 0xF1FF;
+                this.Grbit &= 0xF8FF;
                 this.Grbit |= (ushort)(value << 8);
             }
         }
