@@ -54,7 +54,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				EscherWriteRecordHeader(rstream, 0, 0xF006, 0); // Dgg
 				
 				OffsetPatcher dgSize1 = new OffsetPatcher(rstream.BaseStream.Position - 4);
-				EscherWriteDgg(rstream, workbookContext.Workbook, 1, 1);
+				short shapeCount = 0;
+				for (int index = 0; index < workbookContext.Workbook.Worksheets.Count; index++)
+					shapeCount += (short) workbookContext.Workbook.Worksheets[index].Shapes.Count;
+				EscherWriteDgg(rstream, workbookContext.Workbook, shapeCount, (short) workbookContext.Workbook.Worksheets.Count);
 				dgSize1.WriteInt32(rstream);
 				//-------------------------
 				
