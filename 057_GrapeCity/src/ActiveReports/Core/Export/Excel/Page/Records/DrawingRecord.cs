@@ -15,6 +15,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		/// For conversion of points to units
 		/// </summary>
 		private const int unitsPerPoint = 12700;
+		[System.ThreadStatic]
 		private static bool shouldAdd;
 		private static readonly ushort[] containers = {0xF000, 0xF002, 0xF003, 0xF005};
 		
@@ -38,7 +39,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		private static void EscherWriteHeader(BinaryWriter writer, int id, int spId)
 		{
 			uint _id = (uint)id;
-			_id = _id | (uint)spId << 9;
+			_id = _id | (uint)spId << 10;
 			writer.Write(_id);
 		}
 
@@ -61,7 +62,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			OffsetPatcher sizeRecorder = new OffsetPatcher(writer.BaseStream.Position - 4);
 
 			// Dg
-			EscherWriteRecordHeader(writer, 16, 0xF008, 8);
+			EscherWriteRecordHeader(writer, startId << 4, 0xF008, 8);
 			writer.Write(shapes.Count + 1);
 			EscherWriteHeader(writer, shapes.Count, startId);
 
@@ -335,6 +336,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
 				if (isContainer(opt))
 				{
+					if (opt == 0xF002)
+						shouldAdd = false;
 					EscherReadContainer(reader, sheet, ref recordSize);
 				}
 				else if (opt == 0xF004)
