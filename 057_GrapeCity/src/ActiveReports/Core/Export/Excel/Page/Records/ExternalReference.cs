@@ -87,6 +87,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		public ExternalSheet CreateExternalSheet(string externalReference)
 		{
 			ExternalReference part = ExternalReference.Parse(externalReference);
+			ExternalSheet existing = Sheets[part.ToUniformString()];
+			if (existing != null)
+				return existing;
 
 			// add into current SupBook and into ExternalSheets list:
 			int biffSheetIndex = BiffExternalData.CreateExternalSheet(part, _provider);
@@ -100,8 +103,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			// UniformId must be set before Add, because Add rejects a sheet whose id is already
 			// present.
 			extSheet.UniformId = part.ToUniformString();
-			// Throws ArgumentException if a sheet with the same uniform id exists, so callers must
-			// look up first to get the "returns an existing one" behaviour.
+			// Throws ArgumentException if a sheet with the same uniform id exists; the lookup at
+			// the start returns such a sheet before this point.
 			Sheets.Add(extSheet);
 			return extSheet;									
 		}		
@@ -138,9 +141,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
 		private void _provider_NameNameChanged(object sender, NameChangedEventArgs e)
 		{
-			// Throws NullReferenceException if the old name was never registered as an external
-			// name.
-			ExternalName name = GetExternalName(e.OldName);
+			// Names that were never registered as external names are ignored.
+			ExternalSheet sheet = GetExternalSheet(e.OldName);
+			if (sheet == null)
+				return;
+			ExternalName name = sheet.Names[e.OldName.Substring(e.OldName.IndexOf('!')+1)];
+			if (name == null)
+				return;
 			int bangIndex = e.NewName.IndexOf('!');
 			name.Name = e.NewName.Substring(bangIndex+1);
 		}
