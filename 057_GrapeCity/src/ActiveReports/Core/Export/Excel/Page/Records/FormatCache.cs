@@ -40,8 +40,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				}
 				else
 				{
-					// A newly stored format keeps the Count it arrived with; only a repeat hit
-					// raises it.
+					// A newly stored format has its Count raised for the caller, as a repeat hit does.
+					format.Count++;
 					format.Index = formats.Add(format);
 					lookup.Add(format, format);
 				}
