@@ -124,12 +124,20 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                 var newRanges = new ArrayList();
                 foreach (CellRange4 cr in cond.Locations)
                 {
+                    var pieces = new ArrayList();
+                    pieces.Add(cr);
                     foreach (CellRange4 rr in _range)
                     {
-                        foreach (CellRange4 newRange in Minus(rr, cr))
+                        var next = new ArrayList();
+                        foreach (CellRange4 piece in pieces)
                         {
-                            newRanges.Add(newRange);
+                            next.AddRange(Minus(rr, piece));
                         }
+                        pieces = next;
+                    }
+                    foreach (CellRange4 newRange in pieces)
+                    {
+                        newRanges.Add(newRange);
                     }
                 }
                 cond.Locations.Clear();
@@ -212,15 +220,16 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         }
 
         /// <summary>
-        /// Returns the parts of cr outside rr: nothing when they are equal, cr itself when no
-        /// corner of cr lies in rr, and otherwise up to four pieces trimmed to cr.
+        /// Returns the parts of cr outside rr: nothing when they are equal, cr itself when they
+        /// do not overlap, and otherwise up to four pieces trimmed to cr.
         /// </summary>
         private static ArrayList Minus(CellRange4 rr, CellRange4 cr)
         {
             var result = new ArrayList();
             if (!rr.Equals(cr))
             {
-                if (!Contains(rr, cr))
+                if (rr.Cell2.Row.Index < cr.Cell1.Row.Index || rr.Cell1.Row.Index > cr.Cell2.Row.Index
+                    || rr.Cell2.Col.Index < cr.Cell1.Col.Index || rr.Cell1.Col.Index > cr.Cell2.Col.Index)
                 {
                     result.Add(cr);
                 }
