@@ -212,12 +212,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
         /// <summary>
         /// When parsedState is set, a failure while reading tokens is swallowed and the formula is
-        /// kept as raw bytes instead. That fallback reads fullSize bytes from wherever the stream
-        /// stopped, so the reader must not have moved if that result is to be meaningful.
+        /// kept as raw bytes instead. That fallback returns the stream to where the formula started
+        /// and reads fullSize bytes from there.
         /// </summary>
         public Formula2 Read(RecordManager manager, Workbook3 workbook, int formulaSize, int fullSize, bool parsedState)
         {
             BinaryReader br = manager.BinaryReader;
+            long formulaStart = br.BaseStream.Position;
             if (parsedState)
             {
                 try
@@ -231,7 +232,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                     return new Formula2(this.ReadTokens(manager, info, info.Start + formulaSize), workbook);
                 }
                 catch (ApplicationException)
-                { } // а далее обрабатываем Data array, а не Tokens
+                {
+                    br.BaseStream.Seek(formulaStart, SeekOrigin.Begin);
+                } // а далее обрабатываем Data array, а не Tokens
             }
             
             byte[] data = br.ReadBytes(fullSize);
