@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			char[] delimiters = {'.', ':', '\\'};
             foreach (string part in link.ToUpperInvariant().Split(delimiters))
             {
-	            if (part == "WWW" || part == "HTTP" || part == "MAILTO" || part == "FTP")
+	            if (part == "WWW" || part == "HTTP" || part == "HTTPS" || part == "MAILTO" || part == "FTP")
 					    return HyperlinkType.URL;
             }
 
