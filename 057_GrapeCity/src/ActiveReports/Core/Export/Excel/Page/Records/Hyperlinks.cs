@@ -132,7 +132,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         /// </summary>
         internal void RemoveHyperlink(Hyperlink2 v)
         {
-            _worksheetImpl.Hyperlinks.Remove(v);
+            // The list holds HyperlinkInfo entries, not wrappers: the wrapper removes its entry.
+            v.Delete();
             if (_sheet == null)
                 _hyperlinks = _worksheetImpl.Hyperlinks;
             else
