@@ -329,6 +329,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
 			public override Stream PatchFileInaternal(string name, Stream inputStream)
 			{
+				if (name != ContentTypesName)
+					return inputStream;
 				return TransformPart(name, inputStream);
 			}
 
