@@ -350,8 +350,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		public VerticalPageBreak Add(Range location)
 		{
 			Worksheet4 firstSheet = null;
-			// The span is built from location.Row.
-			ColumnSpan item = new ColumnSpan(location.Row);
+			// The span is built from location.Column.
+			ColumnSpan item = new ColumnSpan(location.Column);
 			foreach (Worksheet3 wb in _Sheets) {
 				if (wb is Worksheet4) {
 					Worksheet4 ws = (Worksheet4)wb;
@@ -523,8 +523,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             int index = 0;
             foreach (DictionaryEntry de in names)
             {
-                // This compares by reference against the stored values.
-                if (de.Value == (object)name)
+                // This compares the stored name against the given name.
+                if (new DefinedName2((DefinedName3)de.Value, names, Workbook).TheName == name.TheName)
                 {
                     return index;
                 }
@@ -890,7 +890,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             int index = 0;
             foreach (DictionaryEntry de in this)
             {
-                if (de.Value == (object)name)
+                if (((DefinedName2)de.Value).TheName == name.TheName)
                 {
                     return index;
                 }
