@@ -114,25 +114,29 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
                         // result is null when no name matches on the resolved sheet.
                         return FindNamedRange(sheetName, token, names);
                     }
-                    if (cellRange.Cell1.Row.Index > top) {
-                        top = cellRange.Cell1.Row.Index;
+                    int tokenTop = cellRange.Cell1.Row.Index;
+                    int tokenBottom = cellRange.Cell2.Row.Index;
+                    int tokenLeft = cellRange.Cell1.Col.Index;
+                    int tokenRight = cellRange.Cell2.Col.Index;
+                    // Each token's own bounds are reordered so that bottom >= top and right >=
+                    // left before the token narrows the bounds.
+                    if (tokenBottom < tokenTop) {
+                        Swap(ref tokenBottom, ref tokenTop);
                     }
-                    if (cellRange.Cell2.Row.Index < bottom) {
-                        bottom = cellRange.Cell2.Row.Index;
+                    if (tokenRight < tokenLeft) {
+                        Swap(ref tokenRight, ref tokenLeft);
                     }
-                    if (cellRange.Cell1.Col.Index > left) {
-                        left = cellRange.Cell1.Col.Index;
+                    if (tokenTop > top) {
+                        top = tokenTop;
                     }
-                    if (cellRange.Cell2.Col.Index < right) {
-                        right = cellRange.Cell2.Col.Index;
+                    if (tokenBottom < bottom) {
+                        bottom = tokenBottom;
                     }
-                    // The bounds are reordered after each token so that bottom >= top and right >=
-                    // left before the next token narrows them again.
-                    if (bottom < top) {
-                        Swap(ref bottom, ref top);
+                    if (tokenLeft > left) {
+                        left = tokenLeft;
                     }
-                    if (right < left) {
-                        Swap(ref right, ref left);
+                    if (tokenRight < right) {
+                        right = tokenRight;
                     }
                 }
                 if ((bottom < top) || (right < left)) {
@@ -481,12 +485,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
                 Worksheet4.CellRange merged = entry.Value;
                 switch (direction) {
                     case GrapeCity.SharpCells.ShiftDirection.Down: {
-                            // Down rule: a merged area starting below the inserted block moves
+                            // Down rule: a merged area starting at or below the block's top row moves
                             // down by the block height when it lies within the block's columns. If
                             // it crosses either column edge, it is dropped. For example, with
                             // block B2:C3 (row 1, column 1, height 2, width 2), a merge at B5:C5
                             // becomes B7:C7, while A5:B5 is removed.
-                            if (merged.FirstRow >= area.Row + area.Height) {
+                            if (merged.FirstRow >= area.Row) {
                                 if (merged.FirstColumn >= area.Column && merged.LastColumn < area.Column + area.Width) {
                                     removed.Add(key, merged);
                                     added.Add(key.Shift(area.Height, 0), merged.Shift(area.Height, 0));
@@ -533,12 +537,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
                             break;
                         }
                     case GrapeCity.SharpCells.ShiftDirection.Up: {
-                            // Up rule: the test starts at area.Row itself, so merges beginning
-                            // inside the block also move up by its height.
+                            // Up rule: a merged area starting below the deleted block moves up by
+                            // its height; one starting inside the block is removed.
                             if (merged.FirstRow >= area.Row) {
                                 if (merged.FirstColumn >= area.Column && merged.LastColumn < area.Column + area.Width) {
                                     removed.Add(key, merged);
-                                    added.Add(key.Shift(-area.Height, 0), merged.Shift(-area.Height, 0));
+                                    if (merged.FirstRow >= area.Row + area.Height)
+                                        added.Add(key.Shift(-area.Height, 0), merged.Shift(-area.Height, 0));
                                 }
                                 else if ((merged.FirstColumn < area.Column && merged.LastColumn > area.Column + area.Width - 1)
                                     || (merged.FirstColumn < area.Column && merged.LastColumn <= area.Column + area.Width - 1)
@@ -566,16 +571,18 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
             System.Collections.ArrayList emptyConditions = new System.Collections.ArrayList();
             foreach (ConditionalFormatData data in Worksheet.FormatConditions) {
                 foreach (FormatCondition2 condition in data.Conditions) {
-                    // Deleting rewrites Formula1 and inserting rewrites Formula2 of each
+                    // Deleting or inserting rewrites both Formula1 and Formula2 of each
                     // condition.
                     switch (direction) {
                         case GrapeCity.SharpCells.ShiftDirection.Up:
                         case GrapeCity.SharpCells.ShiftDirection.Left: {
                                 condition.Formula1.Delete(area.CellRangeOfRange, direction);
+                                condition.Formula2.Delete(area.CellRangeOfRange, direction);
                                 continue;
                             }
                         case GrapeCity.SharpCells.ShiftDirection.Down:
                         case GrapeCity.SharpCells.ShiftDirection.Right: {
+                                condition.Formula1.Insert(area.CellRangeOfRange, direction);
                                 condition.Formula2.Insert(area.CellRangeOfRange, direction);
                                 continue;
                             }
@@ -1120,10 +1127,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
                 System.Collections.ArrayList hyperlinks = new System.Collections.ArrayList();
                 foreach (HyperlinkInfo hyperlink in Worksheet.Hyperlinks) {
                     CellRange4 location = hyperlink.Location;
-                    // The far edges are compared with Column + Width and Row + Height rather than
-                    // the last index, so a link ending one column or row past the range still
-                    // counts.
-                    if (location.Cell1.Col.Index >= Column && location.Cell2.Col.Index <= Column + Width && location.Cell1.Row.Index >= Row && location.Cell2.Row.Index <= (Row + Height)) {
+                    // The far edges are compared with the last column and row index, so a link
+                    // must lie wholly inside the range.
+                    if (location.Cell1.Col.Index >= Column && location.Cell2.Col.Index < Column + Width && location.Cell1.Row.Index >= Row && location.Cell2.Row.Index < (Row + Height)) {
                         hyperlinks.Add(hyperlink);
                     }
                 }
