@@ -47,6 +47,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			this.Level = a.Level;
 			this.IsFirst = a.IsFirst;
 			this.IsLast = a.IsLast;
+			this.TemplateArea = a.TemplateArea;
+			this.Info.Height = a.Info.Height;
+			this.Info.Xf = a.Info.Xf;
+			this.Info.Grbit = a.Info.Grbit;
 
 			// Every cell value must implement ICloneable, or the cast throws InvalidCastException;
 			// cells are copied, not shared.
