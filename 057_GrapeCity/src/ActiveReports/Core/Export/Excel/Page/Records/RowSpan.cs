@@ -758,7 +758,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
 			public void Rebind(int index)
 			{
-				foreach (CellFormat cellFormat in _rowRange)
+				foreach (CellFormat cellFormat in _list)
 				{
 					cellFormat.Font.Rebind(index);
 				}
