@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             }
             while (!flag)
             {
-                if (array != null && bytes < array.Length)
+                if (array != null && (bytes < array.Length || array.Length == 0))
                 {
                     if (bytes == 0)
                     {
