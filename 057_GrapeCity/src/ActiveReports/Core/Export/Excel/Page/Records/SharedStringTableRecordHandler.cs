@@ -46,11 +46,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                     sheets.Add(context.Sheets[i]);
                 }
             
-                // Every entry must be a FormulaSheet here; otherwise the cast throws
-                // InvalidCastException.
+                // Only FormulaSheet entries build their contents here; other sheets are skipped.
                 for (int i = 0; i < sheets.Count; i++)
                 {
-                    ((FormulaSheet)sheets[i]).BuildContents(context);
+                    if (sheets[i] is FormulaSheet)
+                        ((FormulaSheet)sheets[i]).BuildContents(context);
                 }
 
                 // Autofit runs only after all contents exist.
