@@ -266,7 +266,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			byte type = br.ReadByte();
 			byte level = br.ReadByte();
-			// Built-in style ids index this table; an id above 9 throws IndexOutOfRangeException.
+			// Built-in style ids index this table; a record with an id above 9 is ignored.
+			if(type > 9) return;
 			string name = new string[] {BuiltInStyleParser.Normal, "RowLevel_", "ColLevel_", BuiltInStyleParser.Comma, BuiltInStyleParser.Currency, BuiltInStyleParser.Percent, BuiltInStyleParser.Comma0, BuiltInStyleParser.Currency0, "Hyperlink", "FollowedHyperlink"}[type]; 
 			// Outline styles take the 1-based level as suffix, so level byte 0 yields RowLevel_1.
 			if(type == 1 || type == 2) name += (level + 1).ToString(manager.Workbook.CultureInfo);
