@@ -34,11 +34,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				{
 					bool sortAsc = true;
 					int columnIndex = sortBy[i];
-					// A negative index flags a descending column, but that negative value is then
-					// passed unchanged to GetValue.
+					// A negative index flags a descending column; its complement is the column read
+					// by GetValue.
 					if (columnIndex < 0)
 					{
 						sortAsc = false;
+						columnIndex = ~columnIndex;
 					}
 					object a = source.GetValue(row, columnIndex);
 					object b = columnValues[i];
@@ -77,6 +78,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					if (columnIndex < 0)
 					{
 						sortAsc = false;
+						columnIndex = ~columnIndex;
 					}
 
 					object value = source.GetValue(row1, columnIndex);
