@@ -224,7 +224,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			lock (syncRoot)
 			{
-				formats.RemoveAt(style.Index);
+				int index = style.Index;
+				formats.RemoveAt(index);
+				while (index < formats.Count)
+				{
+					((FormatBase)formats[index]).Index = index;
+					index += 1;
+				}
 			}
 		}
 
@@ -1172,7 +1178,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				{
 					return false;
 				}
-				return this.Font == other.Font && this.HAlign == other.HAlign && this.VAlign == other.VAlign && this.Indent == other.Indent && this.JustLast == other.JustLast && this.MergeCells == other.MergeCells && this.NumberFormat.Equals(other.NumberFormat) && this.Orientation == other.Orientation && this.Parent.Equals(other.Parent) && this.Protection == other.Protection && this.ShrinkToFit == other.ShrinkToFit && this.UsedAttrib == other.UsedAttrib && this.WrapText == other.WrapText && this.Pattern == other.Pattern && this.PatternBgColorIndex == other.PatternBgColorIndex && this.PatternFgColorIndex == other.PatternFgColorIndex && this.Lotus123 == other.Lotus123 && this.ReadingOrder == other.ReadingOrder && SameColors(BorderColors, other.BorderColors) && SameLineStyles(BorderLineStyles, other.BorderLineStyles) && SameWeights(BorderWeights, other.BorderWeights);
+				return this.Font == other.Font && this.HAlign == other.HAlign && this.VAlign == other.VAlign && this.Indent == other.Indent && this.JustLast == other.JustLast && this.MergeCells == other.MergeCells && this.NumberFormat.Equals(other.NumberFormat) && this.Orientation == other.Orientation && object.Equals(this.Parent, other.Parent) && this.Protection == other.Protection && this.ShrinkToFit == other.ShrinkToFit && this.UsedAttrib == other.UsedAttrib && this.WrapText == other.WrapText && this.Pattern == other.Pattern && this.PatternBgColorIndex == other.PatternBgColorIndex && this.PatternFgColorIndex == other.PatternFgColorIndex && this.Lotus123 == other.Lotus123 && this.ReadingOrder == other.ReadingOrder && SameColors(BorderColors, other.BorderColors) && SameLineStyles(BorderLineStyles, other.BorderLineStyles) && SameWeights(BorderWeights, other.BorderWeights);
 			}
 
 			private void ComputeHashCode()
@@ -1218,9 +1224,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				copy.BorderLineStyles = (BorderLineStyle[])(BorderLineStyles.Clone());
 				copy.BorderWeights = (BorderWeight[])(BorderWeights.Clone());
 				copy.Count = 0;
-				// Copies the cached hash. Setting a Used* flag on the copy afterwards clears it
-				// again through OnChanged.
-				copy.hashComputed = hashComputed;
+				// The copy recomputes its hash on first use, since fields may be changed on it
+				// without going through a flag setter.
+				copy.hashComputed = false;
 				copy.hashCode = hashCode;
 				return copy;
 			}
