@@ -341,10 +341,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     /// <exclude/>
     public void Dispose()
     {
-      // Writable workbooks are always saved on dispose, whatever the Saved flag says. Reset then
+      // Writable workbooks are saved on dispose unless the Saved flag is set. Reset then
       // clears the shared limits flag, which affects every workbook that is still open.
       if (!this.ReadOnly)
-        this.Close(true);
+        this.Close();
       WorksheetLimits.Reset();
     }
   }
@@ -638,9 +638,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
      
     public void RemoveFullRows(int startRowIndex, int count)
     {
-      // The loop uses `<=`, so count + 1 rows are removed, from startRowIndex through
-      // startRowIndex + count. Row infos are then shifted by count only.
-      for (int index = 0; index <= count; ++index)
+      // The loop removes count rows, from startRowIndex through
+      // startRowIndex + count - 1. Row infos are then shifted by count.
+      for (int index = 0; index < count; ++index)
         this.wsImpl.RemoveRow(startRowIndex + index);
       this.ShiftUpRowInfos(startRowIndex, count);
     }
@@ -1147,12 +1147,15 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     public static DataSourceBase Create(string name, object data)
     {
       // The checks run in a fixed order. A DataTable is matched by exact type before the interface
-      // tests. IList wins over IDictionary, and an array is also an IList, so the IsArray branch
-      // is reached only for types that fail the earlier tests. IEnumerable is the last resort. A
-      // null data argument throws NullReferenceException here.
+      // tests. An array whose elements are all string arrays of two or more is read as name/value
+      // pairs before the IList test; other arrays are IList and go to ListSource. IList wins over
+      // IDictionary.
+      // IEnumerable is the last resort. A null data argument throws NullReferenceException here.
       Type type = data.GetType();
       if (type == typeof (System.Data.DataTable))
         return (DataSourceBase) new DataTableSource(data);
+      if (DataSourceFactory.IsArray(type) && DataSourceFactory.IsPairArray(data))
+        return (DataSourceBase) new ArrayDataSource(name, (object[]) data);
       if (DataSourceFactory.IsList(type))
         return (DataSourceBase) new ListSource(name, (System.Collections.IList) data);
       if (DataSourceFactory.IsListSource(type))
@@ -1169,6 +1172,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     private static bool IsArray(Type type)
     {
       return type.IsArray;
+    }
+
+    private static bool IsPairArray(object data)
+    {
+      object[] items = data as object[];
+      return items != null && items.Length > 0 && Array.TrueForAll<object>(items, item => item is string[] pair && pair.Length >= 2);
     }
 
     private static bool IsDictionary(Type type)
