@@ -155,10 +155,9 @@ internal class Worksheet4 : Worksheet3 {
 	}
 
 	internal void ShiftRowsDown(int startRow) {
-		// The loop starts from cellRows.Count - 1, which is the number of stored rows, not the
-		// highest row key. Row keys above that count are not visited. Rows are walked from the
+		// The loop starts from the highest stored row key. Rows are walked from the
 		// bottom up, so each target row is emptied before it receives the row above it.
-		for (int i = this.cellRows.Count - 1; i >= startRow; i--) {
+		for (int i = (this.cellRows.Count > 0 ? this.cellRows.Keys[this.cellRows.Count - 1] : -1); i >= startRow; i--) {
 			SortedList<int, WorksheetCell> rowList;
 			this.cellRows.TryGetValue(i, out rowList);
 			if (rowList != null) {
@@ -185,15 +184,19 @@ internal class Worksheet4 : Worksheet3 {
 
 	internal void ShiftRowsUp(int startRow) {
 		// Rows are walked from the top down, so each row is copied before it is overwritten. The
-		// bound again uses the count of stored rows.
-		for (int i = startRow+1; i < this.cellRows.Count; i++) {
+		// bound is the highest stored row key.
+		for (int i = startRow+1; i <= (this.cellRows.Count > 0 ? this.cellRows.Keys[this.cellRows.Count - 1] : -1); i++) {
 			SortedList<int, WorksheetCell> rowList;
 			this.cellRows.TryGetValue(i, out rowList);
 			if (rowList != null) {
 				int newIndex = i-1;
-				// This indexer throws KeyNotFoundException when row i - 1 has no list, for example
+				// A list is created for row i - 1 when it has none, for example
 				// when rows are not contiguous.
-				SortedList<int, WorksheetCell> shiftToRowList = this.cellRows[newIndex];
+				SortedList<int, WorksheetCell> shiftToRowList;
+				if (!this.cellRows.TryGetValue(newIndex, out shiftToRowList)) {
+					shiftToRowList = new SortedList<int, WorksheetCell>();
+					this.cellRows.Add(newIndex, shiftToRowList);
+				}
 				shiftToRowList.Clear();
 				foreach (KeyValuePair<int, WorksheetCell> pair in rowList) {
 					WorksheetCell value = pair.Value;
@@ -585,28 +588,30 @@ internal class Worksheet4 : Worksheet3 {
 				return;
 			}
 			// Entries move down by count over the removed span, then the list is trimmed at the
-			// end. It throws if startAt + count is beyond Count but count exceeds the number of
-			// items.
+			// end. Only the entries from startAt onward are removed when the span runs past the
+			// end of the list.
 			for (var i = startAt + count; i < this.items.Count; i++) {
 				this.items[i - count] = this.items[i];
 			}
-			this.items.RemoveRange(this.items.Count - count, count);
+			int removeCount = Math.Min(count, Math.Max(0, this.items.Count - startAt));
+			this.items.RemoveRange(this.items.Count - removeCount, removeCount);
 		}
 
 		internal void CopyRange(int source, int destination, int count) {
 			if (source < 0 || destination == source || count < 1) {
 				return;
 			}
-			// Only a forward copy may run past the end, so padding is done only then. The copy
-			// runs from the last entry to the first, which keeps overlapping forward copies
-			// correct. Copied entries are cloned so the source and destination do not share
-			// objects.
+			// Only a forward copy may run past the end, so padding is done only then. A forward
+			// copy runs from the last entry to the first and a backward copy from the first to
+			// the last, which keeps overlapping copies correct. Copied entries are cloned so the
+			// source and destination do not share objects.
 			if (destination > source) {
 				for (int i = this.items.Count; i < destination + count; i++) {
 					this.items.Add(null);
 				}
 			}
-			for (int i = count -1; i >= 0; i--) {
+			for (int k = 0; k < count; k++) {
+				int i = destination > source ? count - 1 - k : k;
 				this.items[destination + i] = this.items[source + i];
 			}
 			this.CloneRange(destination, count);
