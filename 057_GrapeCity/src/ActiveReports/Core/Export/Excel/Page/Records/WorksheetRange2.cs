@@ -128,7 +128,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                     if (!sorted.MoveNext()) return false;
                     unsorted = ((SortedList<int,WorksheetCell>)sorted.Current).Values.GetEnumerator();
                     unsorted.Reset();
-                    return unsorted.MoveNext();
+                    return unsorted.MoveNext() || MoveNext();
                 }
                 else
                 {
