@@ -231,7 +231,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                                                 mCdiagdown) & 0x007F) << 14 |
                                            (BiffIndexMapper.cup(aobXfIn.Borders.GetColorIndex(BordersIndex.DiagonalUp),
                                                 mCdiagup) & 0x007F) << 14 |
-                                           (int)aobXfIn.Borders.GetLineStyle(BordersIndex.DiagonalDown) << 21);
+                                           (int)(aobXfIn.Borders.GetLineStyle(BordersIndex.DiagonalDown) != BorderLineStyle.None
+                                                ? aobXfIn.Borders.GetLineStyle(BordersIndex.DiagonalDown)
+                                                : aobXfIn.Borders.GetLineStyle(BordersIndex.DiagonalUp)) << 21);
             // Try to set the fill pattern to a solid one.
             uint pattern = (uint)aobXfIn.Interior.Pattern;
             if (aobXfIn.Interior.ColorIndex != 0 || aobXfIn.Interior.PatternColorIndex != 0)
