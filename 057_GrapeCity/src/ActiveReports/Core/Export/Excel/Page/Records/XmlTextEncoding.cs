@@ -30,6 +30,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                     continue;
                 }
 
+                if (i + 1 < text.Length && XmlConvert.IsXmlSurrogatePair(text[i + 1], c))
+                {
+                    sb?.Append(c).Append(text[i + 1]);
+                    i++;
+                    continue;
+                }
+
                 if (sb == null)
                 {
                     sb = new StringBuilder(text.Length);
