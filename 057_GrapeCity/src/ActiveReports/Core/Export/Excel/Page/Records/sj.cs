@@ -1039,9 +1039,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			get{ return visibility; }
 			set
 			{
-				// Hiding a sheet is refused unless at least one sheet is currently visible. Making
-				// a sheet visible is always allowed. The check runs against the current states,
-				// including this sheet's own state before the change.
+				// Hiding a sheet is refused unless at least one other sheet is currently visible.
+				// Making a sheet visible is always allowed. The check runs against the current
+				// states of the other sheets.
 				bool hasVisibleSheet = false;
 				if (value != SharpCells.SheetVisibility.SheetVisible)
 				{
@@ -1049,7 +1049,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					// constructor throws here when set to anything other than visible.
 					foreach (Worksheet3 sheet in Workbook.Sheets)
 					{
-						if (sheet.Visibility == SharpCells.SheetVisibility.SheetVisible)
+						if (sheet != this && sheet.Visibility == SharpCells.SheetVisibility.SheetVisible)
 							hasVisibleSheet = true;
 					}
 				}
@@ -1455,12 +1455,14 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 
         /// <summary>
-        /// Resetting means recreating the style from "Normal". Its old format record is removed
-        /// first, so the name can be added again without a duplicate-key error.
+        /// Resetting means recreating the style from "Normal". A named style's old format record
+        /// is removed first, so the name can be added again without a duplicate-key error; a
+        /// built-in style is overwritten in place.
         /// </summary>
         private void ResetStyle(string name)
         {
-            Remove(name);
+            if (stylesByName[name] is NamedStyle)
+                Remove(name);
             Create(name, this["Normal"]);
         }
 
