@@ -422,7 +422,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 						// only to points still at 0, so a point already exploded by 20 keeps 20.
 						if (chartType == GrapeCity.SharpCells.ChartType.Pie3DExploded || chartType == GrapeCity.SharpCells.ChartType.DoughnutExploded || chartType == GrapeCity.SharpCells.ChartType.PieExploded)
 						{
-							foreach (ChartSeries series in seriesCollection)
+							foreach (ChartSeries series in SeriesCollection())
 							{
 								series.Explosion = 50;
 							}
@@ -442,7 +442,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					// This case sets the style on series, not points. A DataPointImpl keeps its
 					// own MarkerStyle, which stays Automatic unless it is set.
 					case GrapeCity.SharpCells.ChartType.XYScatterLinesNoMarkers:
-						foreach (ChartSeries series in seriesCollection)
+						foreach (ChartSeries series in SeriesCollection())
 						{
 							series.MarkerStyle = GrapeCity.SharpCells.Common.MarkerStyle.None;
 						}
@@ -450,13 +450,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					case GrapeCity.SharpCells.ChartType.Line:
 					case GrapeCity.SharpCells.ChartType.LineStacked:
 					case GrapeCity.SharpCells.ChartType.LineStacked100:
-						foreach (ChartSeries series in seriesCollection)
+						foreach (ChartSeries series in SeriesCollection())
 						{
 							series.MarkerStyle = GrapeCity.SharpCells.Common.MarkerStyle.None;
 						}
 						break;
 					case GrapeCity.SharpCells.ChartType.XYScatterSmoothNoMarkers:
-						foreach (ChartSeries series in seriesCollection)
+						foreach (ChartSeries series in SeriesCollection())
 						{
 							series.MarkerStyle = GrapeCity.SharpCells.Common.MarkerStyle.None;
 							series.Smooth = true;
@@ -464,7 +464,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 						break;
 					// Plain scatter shows markers only, so each series border line is set to none.
 					case GrapeCity.SharpCells.ChartType.XYScatter:
-						foreach (ChartSeries series in seriesCollection)
+						foreach (ChartSeries series in SeriesCollection())
 						{
 							series.Border.LineStyle = GrapeCity.SharpCells.BorderLineStyle.None;
 						}
@@ -476,7 +476,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 						break;
 					case GrapeCity.SharpCells.ChartType.Bubble3DEffect:
 						BubbleScaleValue = 100;
-						foreach (ChartSeries series in seriesCollection)
+						foreach (ChartSeries series in SeriesCollection())
 						{
 							series.Has3DEffect = true;
 						}
@@ -533,7 +533,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			{
 				Axes().CreateAxis(GrapeCity.SharpCells.AxisType.SeriesAxis, GrapeCity.SharpCells.AxisGroup.Primary);
 			}
-			foreach (ChartSeries series in seriesCollection)
+			foreach (ChartSeries series in SeriesCollection())
 			{
 				series.BarShape = shape;
 			}
@@ -2026,7 +2026,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			}
 			set
 			{
-				valuesNumbers = new System.Collections.ArrayList();
+				valuesNumbers = value ?? new System.Collections.ArrayList();
 				points = new DataPointCollectionImpl(valuesNumbers, workbook, this);
 			}
 		}
@@ -2189,7 +2189,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		internal void RemoveSeries(ChartSeries series)
 		{
 			seriesList.Remove(series);
-			seriesByName.Remove(series.Name);
+			if (series.Name != null)
+			{
+				seriesByName.Remove(series.Name);
+			}
 		}
 
 		internal void AddSeries(ChartSeries series)
