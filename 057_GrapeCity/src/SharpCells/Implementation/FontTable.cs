@@ -45,6 +45,7 @@ namespace GrapeCity.SharpCells.Implementation
                 }
                 else
                 {
+                    fontData.Count = 1;
                     fontData.Index = this.table.Count;
                     this.table.Add(fontData);
                     this.uniqueFonts.Add(fontData, fontData);
