@@ -67,8 +67,12 @@ namespace GrapeCity.SharpCells.Implementation
 			{
 				var oldName = name;
 				name = value;
-				// The workbook re-keys its name lookups from the event argument. Changing the
+				// The workbook re-keys its name lookups and then raises the event. Changing the
 				// field directly would leave the lookups keyed by the old name.
+				if (oldName != null)
+				{
+					wb.OnSheetNameChanged(oldName, name);
+				}
 				wb.OnSheetNameChanged(new NameChangedEventArgs(oldName, name));
 			}
 		}
@@ -83,14 +87,14 @@ namespace GrapeCity.SharpCells.Implementation
 			set
 			{
 				// The model refuses to hide or very-hide a sheet unless at least one sheet in the
-				// workbook is still visible. The loop also counts this sheet's own current state.
+				// workbook is still visible. The loop skips this sheet's own current state.
 				// Making a sheet visible is always allowed.
 				bool hasVisibleSheet = false;
 				if (value != SheetVisibility.SheetVisible)
 				{
 					foreach (SheetData sheet in Workbook.Sheets)
 					{
-						if (sheet.Visible == SheetVisibility.SheetVisible)
+						if (sheet != this && sheet.Visible == SheetVisibility.SheetVisible)
 						{
 							hasVisibleSheet = true;
 						}

@@ -1015,10 +1015,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			get{ return name; }
 			set
 			{
-				// The old name is captured before assignment so the event carries both names. The
-				// workbook must be set, otherwise raising the event fails.
+				// The old name is captured before assignment so the workbook re-keys its name
+				// lookups and the event carries both names. The workbook must be set.
 				string oldName = name;
 				name = value;
+				if (oldName != null)
+					workbook.OnSheetNameChanged(oldName, name);
 				workbook.RaiseSheetNameChanged(new NameChangedEventArgs(oldName, name));
 			}
 		}
