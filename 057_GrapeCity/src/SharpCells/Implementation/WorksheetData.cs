@@ -197,14 +197,16 @@ namespace GrapeCity.SharpCells.Implementation
             }
         }
         /// <summary>
-        /// Walks row keys from rows.Count - 1 down to rowIndex and moves each row's cells one row
+        /// Walks stored row keys from the highest down to rowIndex and moves each row's cells one row
         /// lower. Going downward means row i moves into i + 1 before row i - 1 moves into i, so no
         /// row is overwritten before it has moved. The list at rowIndex is left empty, not removed.
         /// </summary>
         internal void InsertBlankRow(int rowIndex)
         {
-            for (var i = rows.Count - 1; i >= rowIndex; i--)
+            var keys = new List<int>(rows.Keys);
+            for (var k = keys.Count - 1; k >= 0 && keys[k] >= rowIndex; k--)
             {
+                var i = keys[k];
                 SortedList<int, Cell> row;
                 rows.TryGetValue(i, out row);
                 if (row != null)
@@ -234,19 +236,25 @@ namespace GrapeCity.SharpCells.Implementation
         }
         /// <summary>
         /// Moves the rows after rowIndex up by one, replacing the cells of rowIndex. Going upward
-        /// means each row is read before the next iteration overwrites it. The row key i - 1 must
-        /// already exist; the SortedList indexer throws KeyNotFoundException otherwise.
+        /// means each row is read before the next iteration overwrites it. A missing row key i - 1
+        /// is created before the move.
         /// </summary>
         internal void RemoveRow(int rowIndex)
         {
-            for (var i = rowIndex + 1; i < rows.Count; i++)
+            if (rows.TryGetValue(rowIndex, out var removedRow)) removedRow.Clear();
+            foreach (var i in new List<int>(rows.Keys))
             {
+                if (i <= rowIndex) continue;
                 SortedList<int, Cell> currentRow;
                 rows.TryGetValue(i, out currentRow);
                 if (currentRow != null)
                 {
                     var prevIndex = i - 1;
-                    var prevRow = rows[prevIndex];
+                    if (!rows.TryGetValue(prevIndex, out var prevRow))
+                    {
+                        prevRow = new SortedList<int, Cell>();
+                        rows.Add(prevIndex, prevRow);
+                    }
                     prevRow.Clear();
                     foreach (var kvp in currentRow)
                     {
@@ -706,9 +714,11 @@ namespace GrapeCity.SharpCells.Implementation
             public void ShiftBackward(int startAt, int count)
             {
                 // Overwrites entries startAt to startAt + count - 1 with the ones after them, then
-                // trims count entries from the end. RemoveRange throws if count exceeds the list
-                // length.
+                // trims count entries from the end. A count reaching past the list end is cut at
+                // the end.
                 if (startAt < 0 || count < 1) return;
+                if (startAt >= _values.Count) return;
+                if (startAt + count > _values.Count) count = _values.Count - startAt;
                 for (int i = startAt + count; i < _values.Count; i++)
                 {
                     _values[i - count] = _values[i];
@@ -733,8 +743,9 @@ namespace GrapeCity.SharpCells.Implementation
                     }
                 }
 
-                for (var i = count - 1; i >= 0; i--)
+                for (var n = 0; n < count; n++)
                 {
+                    var i = to > from ? count - 1 - n : n;
                     _values[to + i] = _values[from + i];
                 }
                 ReCloneRange(to, count);

@@ -183,8 +183,10 @@ internal class Worksheet4 : Worksheet3 {
 	}
 
 	internal void ShiftRowsUp(int startRow) {
-		// Rows are walked from the top down, so each row is copied before it is overwritten. The
-		// bound is the highest stored row key.
+		// The removed row is emptied first, in case no row list follows it. Rows are walked from
+		// the top down, so each row is copied before it is overwritten. The bound is the highest
+		// stored row key.
+		this.GetRow(startRow)?.Clear();
 		for (int i = startRow+1; i <= (this.cellRows.Count > 0 ? this.cellRows.Keys[this.cellRows.Count - 1] : -1); i++) {
 			SortedList<int, WorksheetCell> rowList;
 			this.cellRows.TryGetValue(i, out rowList);
