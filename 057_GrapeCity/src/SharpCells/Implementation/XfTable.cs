@@ -133,10 +133,9 @@ namespace GrapeCity.SharpCells.Implementation
 				cloned.BorderWeights = (BorderWeight[]) BorderWeights.Clone();
 
 				cloned.Count = 0;
-				// The clone copies the cached hash state, so a field assigned directly on the
-				// clone afterwards is still hashed with the source's value until a flag setter
-				// invalidates it.
-				cloned.isHashCodeValid = isHashCodeValid;
+				// The clone starts with no cached hash, so fields assigned directly on the
+				// clone afterwards are included when its hash is next computed.
+				cloned.isHashCodeValid = false;
 				cloned.hashCode = hashCode;
 				return cloned;
 			}
@@ -362,9 +361,10 @@ namespace GrapeCity.SharpCells.Implementation
 		{
 			lock (_sync)
 			{
-				// Unlike RemoveAt, this does not renumber the entries that follow the removed
-				// style.
+				// The entries that follow the removed style are renumbered from its old slot.
 				table.RemoveAt(styleXfData.Index);
+				for (int i = styleXfData.Index; i < table.Count; i++)
+					((XfData)table[i]).Index = i;
 			}
 		}
 
