@@ -207,8 +207,16 @@ namespace GrapeCity.SharpCells.MSApi
 				ArrayList newRegions = new ArrayList();
 				foreach( RangeAddress cr1 in fc.Locations )
 				{
+					ArrayList pieces = new ArrayList();
+					pieces.Add( cr1 );
 					foreach ( RangeAddress cr2 in location )
-						newRegions.AddRange( DeleteRange( cr2, cr1 ) );
+					{
+						ArrayList next = new ArrayList();
+						foreach ( RangeAddress piece in pieces )
+							next.AddRange( DeleteRange( cr2, piece ) );
+						pieces = next;
+					}
+					newRegions.AddRange( pieces );
 				}
 				fc.Locations.Clear();
 				fc.Locations.AddRange( newRegions );
