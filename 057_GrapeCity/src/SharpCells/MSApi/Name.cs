@@ -58,9 +58,18 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				// The dictionary key must match TheName, so the entry is re-keyed whenever the
 				// name changes.
-				names.Remove( name.TheName );
+				string oldName = name.TheName;
+				names.Remove( oldName );
+				try
+				{
+					names.Add( value, name );
+				}
+				catch ( ArgumentException )
+				{
+					names.Add( oldName, name );
+					throw;
+				}
 				name.TheName = value;
-				names.Add( value, name );
 			}
 		}
 

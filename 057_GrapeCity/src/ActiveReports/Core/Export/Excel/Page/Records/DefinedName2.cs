@@ -42,13 +42,22 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         public string TheName
         {
             get { return definedName.TheName; }
-            // The entry is removed under the old key and re-added under the new one; Add throws if
-            // the new name already exists, after the old key is already gone.
+            // The entry is removed under the old key and re-added under the new one. If the new
+            // name already exists, the old key is put back and the name is left unchanged.
             set
             {
-                names.Remove(definedName.TheName);
+                string oldName = definedName.TheName;
+                names.Remove(oldName);
+                try
+                {
+                    names.Add(value, definedName);
+                }
+                catch (ArgumentException)
+                {
+                    names.Add(oldName, definedName);
+                    throw;
+                }
                 definedName.TheName = value;
-                names.Add(value, definedName);
             }
         }
 
