@@ -725,11 +725,11 @@ namespace GrapeCity.SharpCells.MSApi
 				switch (shift)
 				{
 					case ShiftDirection.Down:
-						// For a downward insert, a merge lying wholly after the inserted rows and
+						// For a downward insert, a merge starting at or after range.Row and
 						// inside the range's columns is moved down by Height. A merge that only
 						// partly overlaps those columns is removed, because moving it would split
 						// it.
-						if (aa.FirstRow >= range.Row + range.Height)
+						if (aa.FirstRow >= range.Row)
 						{
 							if (aa.FirstColumn >= range.Column && aa.LastColumn < (range.Column + range.Width))
 							{
@@ -794,14 +794,15 @@ namespace GrapeCity.SharpCells.MSApi
 						break;
 					case ShiftDirection.Up:
 						// For an upward delete, a merge starting at or after range.Row and lying
-						// within the columns moves up by Height, even when it starts inside the
-						// deleted band.
+						// within the columns moves up by Height, unless it starts inside the
+						// deleted band, in which case it is removed.
 						if (aa.FirstRow >= range.Row)
 						{
 							if (aa.FirstColumn >= range.Column && aa.LastColumn < range.Column + range.Width)
 							{
 								deleteList.Add(ca, aa);
-								newList.Add(ca.Shift(-range.Height, 0), aa.Shift(-range.Height, 0));
+								if (aa.FirstRow >= range.Row + range.Height)
+									newList.Add(ca.Shift(-range.Height, 0), aa.Shift(-range.Height, 0));
 							}
 							else if ((aa.FirstColumn < range.Column &&
 									  aa.LastColumn > range.Column + range.Width - 1) ||  //o
@@ -857,6 +858,7 @@ namespace GrapeCity.SharpCells.MSApi
 							break;
 						case ShiftDirection.Down:
 						case ShiftDirection.Right:
+							condition.Formula1.Insert(range.CellReference, shift);
 							condition.Formula2.Insert(range.CellReference, shift);
 							break;
 					}
@@ -1624,11 +1626,9 @@ namespace GrapeCity.SharpCells.MSApi
 				foreach (Hyperlink link in this.Worksheet.Hyperlinks)
 				{
 					RangeReference linkRange = link.Location;
-					// A hyperlink is included when its location falls within one row or column
-					// past the range edges, because the bounds use Column + Width and Row + Height
-					// inclusively.
-					if (linkRange.Cell1.Col.Index >= Column && linkRange.Cell2.Col.Index <= (Column + Width) &&
-						linkRange.Cell1.Row.Index >= Row && linkRange.Cell2.Row.Index <= (Row + Height))
+					// A hyperlink is included when its location lies wholly within the range.
+					if (linkRange.Cell1.Col.Index >= Column && linkRange.Cell2.Col.Index < (Column + Width) &&
+						linkRange.Cell1.Row.Index >= Row && linkRange.Cell2.Row.Index < (Row + Height))
 					{
 						hyperlinks.Add(link);
 					}
