@@ -66,9 +66,9 @@ namespace GrapeCity.SharpCells.MSApi
         {
             get
             {
-                // Both bounds use MaxRowNumber, so the column extent here follows the row limit
-                // rather than MaxColumnNumber as Merge uses.
-                return new Internal.CellRange(this.Worksheet, 0, 0, Internal.SheetLimits.MaxRowNumber, Internal.SheetLimits.MaxRowNumber).FormatConditions;
+                // The row extent follows MaxRowNumber and the column extent follows MaxColumnNumber,
+                // as Merge uses.
+                return new Internal.CellRange(this.Worksheet, 0, 0, Internal.SheetLimits.MaxRowNumber, Internal.SheetLimits.MaxColumnNumber).FormatConditions;
             }
         }
 
@@ -172,7 +172,7 @@ namespace GrapeCity.SharpCells.MSApi
                     return false;
                 }
                 // First call: start at the first row and position on its first cell; an empty
-                // first row ends enumeration here instead of falling through to later rows.
+                // first row falls through to the later rows.
                 if (this.columnEnumerator == null)
                 {
                     this.rowEnumerator.Reset();
@@ -182,7 +182,10 @@ namespace GrapeCity.SharpCells.MSApi
                     }
                     this.columnEnumerator = ((SortedList<int, Cell>) this.rowEnumerator.Current).Values.GetEnumerator();
                     this.columnEnumerator.Reset();
-                    return this.columnEnumerator.MoveNext();
+                    if (this.columnEnumerator.MoveNext())
+                    {
+                        return true;
+                    }
                 }
                 if (this.columnEnumerator.MoveNext())
                 {
