@@ -69,11 +69,14 @@ namespace GrapeCity.SharpCells
 
 		/// <summary>
 		/// Replaces the underlying data without calling Initialize again. Cached sheet, worksheet
-		/// and chart wrappers keep pointing at the previous data.
+		/// and chart wrappers are dropped and rebuilt on next read.
 		/// </summary>
 		public void Open(string filename)
 		{
 			impl = WorkbookData.Open(filename, false);
+			sheets = null;
+			worksheets = null;
+			charts = null;
 		}
 
 		public void Close(bool saveChanges)

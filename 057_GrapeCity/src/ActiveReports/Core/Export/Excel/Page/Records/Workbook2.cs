@@ -77,6 +77,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     public void Open(string filename)
     {
       this.impl = Workbook3.Open(filename, false);
+      // The cached wrappers hold the previous data, so they are made again on next read.
+      this.sheetCollection = null;
+      this.worksheets = null;
+      this.chartSheets = null;
     }
 
     
