@@ -261,7 +261,7 @@ namespace GrapeCity.SharpCells
 
 		public void RemoveFullRows(int startRowIndex, int count)
 		{
-			for (int i = 0; i <= count; i++) {
+			for (int i = 0; i < count; i++) {
 				wsImpl.RemoveFullRow(startRowIndex + i);
 			}
 			ShiftUpRowInfos(startRowIndex, count);
