@@ -136,7 +136,9 @@ namespace GrapeCity.ActiveReports.Web.Design
             }
         }
 
-        public string GetNewGlobalAsax(string projectNamespace) => string.Format(_newGlobalAsax, projectNamespace);
+        public string GetNewGlobalAsax(string projectNamespace) => string.IsNullOrEmpty(projectNamespace)
+            ? _newGlobalAsax.Replace("{0}.Global", "Global")
+            : string.Format(_newGlobalAsax, projectNamespace);
 
         /// <summary>
         /// True only when both the markup and its code-behind exist. Either one alone counts as

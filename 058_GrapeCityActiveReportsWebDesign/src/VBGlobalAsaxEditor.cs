@@ -71,7 +71,9 @@ namespace GrapeCity.ActiveReports.Web.Design
 
         public string GetNewGlobalAsax(string projectNamespace)
         {
-            return string.Format(_newGlobalAsax, projectNamespace);
+            return string.IsNullOrEmpty(projectNamespace)
+                ? _newGlobalAsax.Replace("{0}.Global_asax", "Global_asax")
+                : string.Format(_newGlobalAsax, projectNamespace);
         }
 
         /// <summary>
