@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Web.Design
 				return;
 			}
 			var editor = GetAsaxEditor(project, projectDir);
-			if (editor.ExistsGlobalAsax)
+			if (editor.ExistsGlobalAsax || File.Exists(editor.FullPathToGlobalAsax))
 			{
 				ModifyGlobalAsax(dte, project, editor, fs);
 			}
@@ -104,12 +104,11 @@ namespace GrapeCity.ActiveReports.Web.Design
 				var codeBehindItem = project.ProjectItems?.Cast<ProjectItem>().FirstOrDefault(item => GlobalAsax.Equals(item.Name, StringComparison.InvariantCultureIgnoreCase))?.ProjectItems?.Cast<ProjectItem>().FirstOrDefault();
 				if (codeBehindItem == null)
 				{
-					// When no nested item is found the files are added to the project, but
-					// codeBehindItem stays null, so the FileNames read below throws and lands in
-					// the catch.
+					// When no nested item is found the files are added to the project and the
+					// added code-behind item is used below.
 					if (editor.ExistsGlobalAsax)
 					{
-						project.ProjectItems?.AddFromFile(editor.FullPathToGlobalAsaxCodeBehind);
+						codeBehindItem = project.ProjectItems?.AddFromFile(editor.FullPathToGlobalAsaxCodeBehind);
 						project.ProjectItems?.AddFromFile(editor.FullPathToGlobalAsax);
 					}
 					else
