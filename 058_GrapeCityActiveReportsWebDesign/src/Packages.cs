@@ -92,7 +92,8 @@ namespace GrapeCity.ActiveReports.Web.Design
 				LangSuffix = langSuffix;
 				Name = shortName;
 
-				AssemblyVersion = Version.Split('-')[0] + ".0";
+				var baseVersion = Version.Split('-')[0];
+				AssemblyVersion = baseVersion.Split('.').Length < 4 ? baseVersion + ".0" : baseVersion;
 			}
 		}
 	}
