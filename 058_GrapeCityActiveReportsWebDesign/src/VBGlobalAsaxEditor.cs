@@ -116,9 +116,17 @@ namespace GrapeCity.ActiveReports.Web.Design
 
         private static void InjectBackendInitCode(List<string> file)
         {
-            // With no Application_Start line the index is -1, so the code goes in at the top of
-            // the file.
+            // With no Application_Start line an empty one is added before the last End Class.
             var index = file.FindIndex(s => s.Contains("Application_Start"));
+            if (index < 0)
+            {
+                var classEnd = file.FindLastIndex(s => s.Trim().StartsWith("End Class", System.StringComparison.OrdinalIgnoreCase));
+                if (classEnd >= 0)
+                {
+                    file.InsertRange(classEnd, new[] { "	Sub Application_Start(sender As Object, e As EventArgs)", "	End Sub" });
+                    index = classEnd;
+                }
+            }
             file.InsertRange(index + 1, _codeForBackendInit);
         }
     }
