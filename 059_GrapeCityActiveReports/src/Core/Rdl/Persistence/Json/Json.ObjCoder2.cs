@@ -92,7 +92,7 @@ public sealed class JsonObjectCoderBuilder<TObject> where TObject : new()
                     new PropertyDescriptor<TObject>(
                         name + delimeter + subName,
                         Get: _ => Undefined,
-                        Set: (o, prop) => { setterFn.Invoke(getterFn(o), prop); }
+                        Set: (o, prop) => { setterFn?.Invoke(getterFn(o), prop); }
                     ));
             }
         // Optional wraps the nested coder, so the nested value passes through Optional on both
@@ -150,20 +150,19 @@ public sealed class JsonObjectCoderBuilder<TObject> where TObject : new()
             }
             else if (value is JsonObject v)
             {
-                // Reading a nested object takes the instance that the new TObject already holds
-                // and matches the JSON names against that instance's runtime properties. So
+                // Reading a nested object sets values on the instance that the new TObject already
+                // holds and matches the JSON names against the declared sub-property names. So
                 // TObject's constructor must create every object declared with Sub.
-                var props = typeof(TObject).GetProperty(prop.Name)!.GetValue(result)!.GetType().GetProperties();
+                var props = _properties.Where(x => x.Name.StartsWith(prop.Name + ".")).ToList();
                 foreach (var p in props)
                 {
                     foreach (var jProp in v.Properties)
                     {
-                        if (jProp.Name == p.Name)
+                        if (p.Name == prop.Name + "." + jProp.Name)
                         {
-                            // This looks up the flattened "name.sub" descriptor that Sub
-                            // registered. Properties with no such entry are ignored.
-                            _properties.FirstOrDefault(x => x.Name == prop.Name + "." + p.Name)
-                                ?.Set?.Invoke(result, jProp.Value);
+                            // This uses the flattened "name.sub" descriptor that Sub
+                            // registered. JSON properties with no such entry are ignored.
+                            p.Set?.Invoke(result, jProp.Value);
                             break;
                         }
                     }
