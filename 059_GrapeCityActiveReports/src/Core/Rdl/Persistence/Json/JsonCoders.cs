@@ -68,8 +68,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Persistence.Json
     public static JsonCoder<TCollection> CollectionDefEmpty<T, TCollection>(JsonCoder<T> itemCoder)
       where TCollection : Collection<T>, new()
     {
-      return Collection<T, TCollection>(itemCoder)
-        .Default(new TCollection());
+      var coder = Collection<T, TCollection>(itemCoder);
+      return new JsonCoder<TCollection>(
+        x => x.Count != 0 ? coder.Encode(x) : JsonLiteral.Undefined,
+        variant => variant is JsonNullVariant ? new TCollection() : coder.Decode(variant));
     }
 
     public static JsonCoder<TCollection> CollectionDefNull<T, TCollection>(JsonCoder<T> itemCoder)
@@ -102,7 +104,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Persistence.Json
 
     public static JsonCoder<IList<T>> ListDefEmpty<T>(JsonCoder<T> itemCoder)
     {
-      return List<T>(itemCoder).Default(new List<T>());
+      var coder = List<T>(itemCoder);
+      return new JsonCoder<IList<T>>(
+        x => x.Count != 0 ? coder.Encode(x) : JsonLiteral.Undefined,
+        variant => variant is JsonNullVariant ? new List<T>() : coder.Decode(variant));
     }
 
     private static IList<T> CreateList<T>(IEnumerable<T> items)
