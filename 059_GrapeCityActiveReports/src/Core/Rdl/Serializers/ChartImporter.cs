@@ -332,14 +332,18 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
         {
             CustomPaletteColorsCollection result = new CustomPaletteColorsCollection();
             string m = a.LocalName;
+            // An empty ChartCustomPaletteColors yields an empty collection.
+            if (a.IsEmptyElement)
+            {
+                return result;
+            }
+
             while (a.Read())
             {
-                // A self-closing node ends the palette at once, and whatever was collected so far
-                // is returned. An empty ChartCustomPaletteColors therefore yields an empty
-                // collection.
+                // A self-closing colour element holds no text, adds nothing and is passed over.
                 if (a.IsEmptyElement)
                 {
-                    return result;
+                    continue;
                 }
 
                 if (a.NodeType == System.Xml.XmlNodeType.Element)

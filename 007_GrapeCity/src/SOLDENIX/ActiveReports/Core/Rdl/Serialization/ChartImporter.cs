@@ -334,12 +334,14 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             // The container's name is captured before reading moves on, so the loop can tell when
             // the container itself closes.
             string name = reader.LocalName;
+            if (reader.IsEmptyElement)
+                return ccc;
+
             while (reader.Read())
             {
-                // A self-closing child ends the scan early and returns the colours collected so
-                // far.
+                // A self-closing child holds no text, adds nothing and is passed over.
                 if (reader.IsEmptyElement)
-                    return ccc;
+                    continue;
 
                 XmlNodeType nodeType = reader.NodeType;
                 if (nodeType == XmlNodeType.Element)
