@@ -73,7 +73,6 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
 						}
 						if (!TryReadItem(reader, surrogate, out TItemType child))
 						{
-							reader.Skip();
 							continue;
 						}
 						listObject.Add(child);

@@ -113,15 +113,14 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                     // namespace; the last argument tells the lookup whether the namespace was
                     // inherited rather than given.
                     ObjectSerializer surrogate = Manager2.Surrogates.GetSurrogate(localName, reader.GetAttribute("xmlns") ?? NamespaceURI, reader.GetAttribute("xmlns") == null);
-                    // Elements with no registered surrogate, or whose surrogate yields no TItem,
-                    // are skipped as a whole subtree so reading resumes at the next sibling.
+                    // Elements with no registered surrogate are skipped as a whole subtree; an
+                    // element whose surrogate yields no TItem was already read and is dropped.
                     if (surrogate == null) { reader.Skip(); }
                     else
                     {
                         TItem item;
-                        if (!TryReadItem<TItem>(reader, surrogate, out item))
-                        { reader.Skip(); }
-                        else { list.Add(item); }
+                        if (TryReadItem<TItem>(reader, surrogate, out item))
+                        { list.Add(item); }
                     }
                 }
                 else if (reader.NodeType == XmlNodeType.EndElement && ElementName == localName) { break; }
