@@ -293,11 +293,13 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
 
 		/// <summary>
 		/// Expects the reader to be on a DataRow start tag. A self-closing DataRow has no end tag,
-		/// so this loop would read past it.
+		/// so it yields an empty row.
 		/// </summary>
 		private DataRow CustomDataRow(RdlXmlReader r)
 		{
 			DataRow dr = new DataRow();
+			if (r.IsEmptyElement)
+				return dr;
 			// take care of the DataCells sub element
 			while (r.Read())
 			{
@@ -438,13 +440,15 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
 				var xrs = new XmlReaderSettings
 				{
 					DtdProcessing = DtdProcessing.Prohibit,
-					XmlResolver = null
+					XmlResolver = null,
+					ConformanceLevel = ConformanceLevel.Fragment
 				};
 				using (XmlReader reader = XmlReader.Create(new StringReader(e.InnerXml), xrs))
 				{
-					// WriteNode moves the reader forward itself, so the Read in the loop condition
-					// also advances to the next sibling.
-					while (reader.Read())
+					// WriteNode moves the reader forward itself, so the loop only reads once
+					// before the first node.
+					reader.Read();
+					while (!reader.EOF)
 						w.WriteNode(reader, true);
 					reader.Close();
 				}

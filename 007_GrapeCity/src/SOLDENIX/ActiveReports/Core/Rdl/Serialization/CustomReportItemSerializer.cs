@@ -349,6 +349,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		DataRow ReadDataRow(RdlXmlReader reader)
 		{
 			DataRow row = new DataRow();
+			// A self-closing DataRow has no end tag and yields an empty row.
+			if (reader.IsEmptyElement)
+				return row;
 			while (reader.Read())
 			{
 				if (reader.NodeType == XmlNodeType.EndElement && "DataRow" == reader.LocalName)
@@ -527,11 +530,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			// known elements.
 			if (obj.InnerXml != null && obj.InnerXml.Length > 0)
 			{
-				StringReader strReader = new StringReader(obj.InnerXml);
-				XmlTextReader xmlTextReader = new XmlTextReader(strReader);
-				// WriteNode advances the reader itself; the following Read only moves past what
-				// WriteNode leaves behind.
-				while (xmlTextReader.Read())
+				// The kept elements are read as a fragment, since they may be several roots.
+				XmlTextReader xmlTextReader = new XmlTextReader(obj.InnerXml, XmlNodeType.Element, null);
+				// WriteNode advances the reader itself to the next node, so the loop reads only
+				// once, before the first node.
+				xmlTextReader.Read();
+				while (!xmlTextReader.EOF)
 				{
 					writer.WriteNode(xmlTextReader, true);
 				}
