@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
 					var level = lists.Peek().Level;
 					// Closing uses the tracked level, not the stack depth, so going from level 3
 					// to level 1 closes two lists.
-					while (settings.ListLevel < level) //Close lists
+					while (lists.Count > 0 && settings.ListLevel < level) //Close lists
 					{
 						CloseList();
 						level--;

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         {
           // Closes lists until the top level is not deeper than this paragraph; a paragraph at
           // level 0 closes all of them.
-          for (int i = stack.Peek().Level; settings.ListLevel < i; i--)
+          for (int i = stack.Peek().Level; stack.Count > 0 && settings.ListLevel < i; i--)
           {
             CloseList();
           }
