@@ -385,7 +385,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
         }
 
         /// <summary>
-        /// There is no empty-element check, so a self-closing OrderBy would let the loop read past
+        /// A self-closing OrderBy returns the default ordering without reading past
         /// it.
         /// </summary>
         private OrderBy ReadOrderBy(RdlXmlReader reader, int l, int p)
@@ -393,6 +393,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
             var currentName = reader.LocalName;
 
             var orderBy = new OrderBy();
+            if (reader.IsEmptyElement)
+                return orderBy;
 
             while (reader.Read())
             {

@@ -448,6 +448,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		{
 			string localName = reader.LocalName;
 			OrderBy orderBy = new OrderBy();
+			// A self-closing OrderBy has no end tag and keeps the default ordering.
+			if (reader.IsEmptyElement)
+				return orderBy;
 			while (reader.Read())
 			{
 				if (reader.NodeType != XmlNodeType.Element)
