@@ -20,8 +20,14 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
             // The name is captured before reading on so the loop stops at this element's own end
             // tag and not at a nested one.
             string localName = reader.LocalName;
-            while (reader.Read())
+            if (reader.IsEmptyElement)
             {
+                return;
+            }
+            bool skipped = false;
+            while (skipped || reader.Read())
+            {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     if (reader.LocalName == "Default")
@@ -34,6 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
                     // Children other than Default are skipped whole, so unknown markup does not
                     // end the loop early.
                     reader.Skip();
+                    skipped = true;
                     continue;
                 }
                 if ((reader.NodeType == XmlNodeType.EndElement) && (reader.LocalName == localName))
@@ -46,8 +53,14 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
         private void ReadBorderStyle(RdlXmlReader reader, GrapeCity.ActiveReports.PageReportModel.BorderStyle borderStyle)
         {
             string localName = reader.LocalName;
-            while (reader.Read())
+            if (reader.IsEmptyElement)
             {
+                return;
+            }
+            bool skipped = false;
+            while (skipped || reader.Read())
+            {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     if (reader.LocalName == "Default")
@@ -56,6 +69,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
                         continue;
                     }
                     reader.Skip();
+                    skipped = true;
                     continue;
                 }
                 if ((reader.NodeType == XmlNodeType.EndElement) && (reader.LocalName == localName))
@@ -68,8 +82,14 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
         private void ReadBorderColor(RdlXmlReader reader, GrapeCity.ActiveReports.PageReportModel.BorderColor borderColor)
         {
             string localName = reader.LocalName;
-            while (reader.Read())
+            if (reader.IsEmptyElement)
             {
+                return;
+            }
+            bool skipped = false;
+            while (skipped || reader.Read())
+            {
+                skipped = false;
                 if (reader.NodeType == XmlNodeType.Element)
                 {
                     if (reader.LocalName == "Default")
@@ -78,6 +98,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
                         continue;
                     }
                     reader.Skip();
+                    skipped = true;
                     continue;
                 }
                 if ((reader.NodeType == XmlNodeType.EndElement) && (reader.LocalName == localName))
@@ -92,8 +113,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
             // An empty element has no end tag, so reading on would run into the parent's content.
             if (!reader.IsEmptyElement)
             {
-                while (reader.Read())
+                bool skipped = false;
+                while (skipped || reader.Read())
                 {
+                    skipped = false;
                     if (reader.NodeType == XmlNodeType.Element)
                     {
                         string localName;
@@ -119,6 +142,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
                                 else
                                 {
                                     reader.Skip();
+                                    skipped = true;
                                 }
                             }
                             continue;

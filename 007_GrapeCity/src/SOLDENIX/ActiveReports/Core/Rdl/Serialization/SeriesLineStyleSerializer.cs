@@ -22,8 +22,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             // The element's own name is captured so the loop stops at its matching end tag and
             // leaves the reader there for the caller.
             string elementName = reader.LocalName;
-            while (reader.Read())
+            // A self-closing element has no end tag to wait for.
+            if (reader.IsEmptyElement)
             { 
+                return;
+            } 
+
+            // Skip already leaves the reader on the next node, so the loop then does not read.
+            bool skipped = false;
+            while (skipped || reader.Read())
+            { 
+                skipped = false;
                 if (reader.NodeType != XmlNodeType.Element)
                 { 
                     if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == elementName)
@@ -40,6 +49,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 else
                 { 
                     reader.Skip();
+                    skipped = true;
                 } 
             } 
         } 
@@ -47,8 +57,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         private void ReadBorderStyle(RdlXmlReader reader, BorderStyle borderStyle)
         { 
             string elementName = reader.LocalName;
-            while (reader.Read())
+            // A self-closing element has no end tag to wait for.
+            if (reader.IsEmptyElement)
             { 
+                return;
+            } 
+
+            // Skip already leaves the reader on the next node, so the loop then does not read.
+            bool skipped = false;
+            while (skipped || reader.Read())
+            { 
+                skipped = false;
                 if (reader.NodeType != XmlNodeType.Element)
                 { 
                     if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == elementName)
@@ -63,6 +82,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 else
                 { 
                     reader.Skip();
+                    skipped = true;
                 } 
             } 
         } 
@@ -70,8 +90,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         private void ReadBorderColor(RdlXmlReader reader, BorderColor borderColor)
         { 
             string elementName = reader.LocalName;
-            while (reader.Read())
+            // A self-closing element has no end tag to wait for.
+            if (reader.IsEmptyElement)
             { 
+                return;
+            } 
+
+            // Skip already leaves the reader on the next node, so the loop then does not read.
+            bool skipped = false;
+            while (skipped || reader.Read())
+            { 
+                skipped = false;
                 if (reader.NodeType != XmlNodeType.Element)
                 { 
                     if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == elementName)
@@ -86,6 +115,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 else
                 { 
                     reader.Skip();
+                    skipped = true;
                 } 
             } 
         } 
@@ -101,8 +131,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 return;
             } 
 
-            while (reader.Read())
+            bool skipped = false;
+            while (skipped || reader.Read())
             { 
+                skipped = false;
                 if (reader.NodeType != XmlNodeType.Element)
                 { 
                     if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)
@@ -125,6 +157,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                                 break;
             default: 
               reader.Skip();
+              skipped = true;
                                 break;
             // A nested "Style" element is stepped into rather than skipped, so its border children
             // are read by the cases above.
