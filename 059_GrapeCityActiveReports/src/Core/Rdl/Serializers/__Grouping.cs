@@ -117,15 +117,15 @@ class __Grouping : ElementReader<Grouping>
 	}
 
 	/// <summary>
-	/// Turning a flag off only removes that side: StartAndEnd drops to Start, anything else to
-	/// None, even a break set by the other flag.
+	/// Turning a flag off only removes that side: StartAndEnd drops to Start, End to None, and a
+	/// break set by the other flag is kept.
 	/// </summary>
 	protected virtual void ReadPageBreakAtEnd(Grouping output, RdlXmlReader reader)
 	{
 		if (ReaderExtensions.Read(reader, false))
 			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.StartAndEnd : BreakLocation.End;
 		else
-			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.Start : BreakLocation.None;
+			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.Start : output.PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.None : output.PageBreak.BreakLocation;
 	}
 
 	protected virtual void ReadPageBreakAtStart(Grouping output, RdlXmlReader reader)
@@ -133,7 +133,7 @@ class __Grouping : ElementReader<Grouping>
 		if (ReaderExtensions.Read(reader, false))
 			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.End ? BreakLocation.StartAndEnd : BreakLocation.Start;
 		else
-			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : BreakLocation.None;
+			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : output.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.None : output.PageBreak.BreakLocation;
 	}
 
 	protected override void __nad17648709a960734596332d(System.Xml.XmlWriter writer, Grouping output)

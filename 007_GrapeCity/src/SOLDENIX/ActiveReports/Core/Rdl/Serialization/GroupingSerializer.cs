@@ -89,13 +89,13 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				// PageBreakAtEnd merges with any earlier PageBreakAtStart instead of overwriting
 				// it, so either element order yields StartAndEnd when both are true. A false value
-				// removes only the end part: StartAndEnd drops to Start, anything else becomes
-				// None.
+				// removes only the end part: StartAndEnd drops to Start, End to None, and a start
+				// break is kept.
 				grouping.PageBreak.BreakLocation = (grouping.PageBreak.BreakLocation == BreakLocation.Start) ? BreakLocation.StartAndEnd : BreakLocation.End;
 			}
 			else
 			{
-				grouping.PageBreak.BreakLocation = (grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd) ? BreakLocation.Start : BreakLocation.None;
+				grouping.PageBreak.BreakLocation = (grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd) ? BreakLocation.Start : (grouping.PageBreak.BreakLocation == BreakLocation.End) ? BreakLocation.None : grouping.PageBreak.BreakLocation;
 			}
 		}
 
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			}
 			else
 			{
-				grouping.PageBreak.BreakLocation = (grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd) ? BreakLocation.End : BreakLocation.None;
+				grouping.PageBreak.BreakLocation = (grouping.PageBreak.BreakLocation == BreakLocation.StartAndEnd) ? BreakLocation.End : (grouping.PageBreak.BreakLocation == BreakLocation.Start) ? BreakLocation.None : grouping.PageBreak.BreakLocation;
 			}
 		}
 
