@@ -28,7 +28,7 @@ sealed class __TableGrouping : __Grouping
 		if (ReaderExtensions.Read(reader, false))
 			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.StartAndEnd : BreakLocation.Between;
 		else
-			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.Start : BreakLocation.None;
+			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd || output.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.Start : BreakLocation.None;
 	}
 
 	protected override void ReadPageBreakAtStart(Grouping output, RdlXmlReader reader)
@@ -39,7 +39,7 @@ sealed class __TableGrouping : __Grouping
 			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.End || output.PageBreak.BreakLocation == BreakLocation.Between ? 
 				BreakLocation.StartAndEnd : BreakLocation.Start;
 		else
-			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : BreakLocation.None;
+			output.PageBreak.BreakLocation = output.PageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : output.PageBreak.BreakLocation == BreakLocation.End || output.PageBreak.BreakLocation == BreakLocation.Between ? output.PageBreak.BreakLocation : BreakLocation.None;
 	}
 }
 }
