@@ -285,6 +285,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
 
 		private ISite _site;
 
+		[NonSerialized]
+		private ISite _liveSite;
+
 		ISite IComponent.Site
 		{
 			get { return _site; }
@@ -297,9 +300,17 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			// Before serialization the site is replaced by a serializable stub that keeps only its
 			// Name, since a live designer site need not be serializable; services, container and
 			// component are lost.
+			_liveSite = _site;
 			_site = (_site != null)
 				? new SiteStub { Name = _site.Name }
 				: null;
+		}
+
+		[OnSerialized]
+		internal void OnSerialized(StreamingContext context)
+		{
+			_site = _liveSite;
+			_liveSite = null;
 		}
 
 		[OnDeserializing]

@@ -30,6 +30,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
 
 		private ISite _site;
 
+		[NonSerialized]
+		private ISite _liveSite;
+
 		private FieldCollection _fields;
 
 		private Query _query;
@@ -330,8 +333,16 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		internal void OnSerializing(System.Runtime.Serialization.StreamingContext context)
 		{
 			// Replaces the live site with a SiteStub that keeps only its name, so the designer's
-			// site is not serialized. This also changes _site on the object being serialized.
+			// site is not serialized. The live site is put back once serialization is done.
+			this._liveSite = _site;
 			this._site = (_site != null) ? (new SiteStub() { Name = _site.Name }) : null;
+		}
+
+		[System.Runtime.Serialization.OnSerialized]
+		internal void OnSerialized(System.Runtime.Serialization.StreamingContext context)
+		{
+			this._site = _liveSite;
+			this._liveSite = null;
 		}
 
 		[System.Runtime.Serialization.OnDeserializing]
