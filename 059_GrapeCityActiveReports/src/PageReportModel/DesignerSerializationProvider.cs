@@ -47,9 +47,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 return new CustomTypeSerializer<ReportParameter>();
             if (objectType == typeof(ReportSection))
                 return new CustomTypeSerializer<ReportSection>();
-            // The report factory is called here, so a provider built without one throws a
-            // NullReferenceException for types not listed above.
-            return new DesignerSerialization(_report(), objectType);
+            // The report factory is called here; a provider built without one passes no report.
+            return new DesignerSerialization(_report != null ? _report() : null, objectType);
         }
         private sealed class DesignerSerialization : IComponentSerializationService
         {
@@ -66,9 +65,11 @@ namespace GrapeCity.ActiveReports.PageReportModel
 
             void IComponentSerializationService.Serialize(object sourceObject, Stream toStream)
             {
-                // Turns cell processing off process-wide during writing; an exception leaves it
-                // on, since the reset below is not in a finally block.
+                // Turns cell processing off process-wide during writing; the reset below runs in a
+                // finally block.
                 SerializerBase.SkipCellProcessing = true;
+                try
+                {
                 if (sourceObject == null)
                     throw new ArgumentNullException(nameof(sourceObject));
                 if (toStream == null)
@@ -88,8 +89,11 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 {
                     throw new ArgumentException("Can serialize only ReportItems and PageHeaders/Footer", nameof(sourceObject));
                 }
-
+                }
+                finally
+                {
                 SerializerBase.SkipCellProcessing = false;
+                }
             }
 
             private void SerializeReportItem(ReportItem reportItem, Stream toStream)

@@ -51,8 +51,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
 				return new CustomTypeSerializer<ReportSection>();
 
 			// Every type not listed above goes through the report-aware serializer; with the
-			// parameterless constructor _report is null, so this call throws.
-			return new DesignerSerialization(_report(), objectType);
+			// parameterless constructor there is no report factory and no report is passed.
+			return new DesignerSerialization(_report != null ? _report() : null, objectType);
 		}
 
 		private sealed class DesignerSerialization : IComponentSerializationService
@@ -70,10 +70,11 @@ namespace GrapeCity.ActiveReports.PageReportModel
 
 			void IComponentSerializationService.Serialize(object sourceObject, Stream toStream)
 			{
-				// This static flag stays true if an exception is thrown below, because it is reset
-				// only on the success path.
+				// This static flag is reset in the finally block, also when an exception is thrown
+				// below.
 				ObjectSerializer.SkipCellProcessing = true;
-
+				try
+				{
 				if (sourceObject == null)
 					throw new ArgumentNullException(nameof(sourceObject));
 				if (toStream == null)
@@ -93,7 +94,11 @@ namespace GrapeCity.ActiveReports.PageReportModel
 				{
 					throw new ArgumentException("Can serialize only ReportItems and PageHeaders/Footer", nameof(sourceObject));
 				}
+				}
+				finally
+				{
 				ObjectSerializer.SkipCellProcessing = false;
+				}
 			}
 
 			private void SerializeReportItem(ReportItem reportItem, Stream toStream)
