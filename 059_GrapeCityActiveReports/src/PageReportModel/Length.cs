@@ -243,7 +243,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	            case Unit.Unknown:
 	                // Narrowing to float before storing limits precision, so 1441 twips becomes
 	                // 1.00069439...in, not the exact double.
-	                return new Length((float) (twips / TWIPSPERINCH), target);
+	                return new Length((float) (twips / TWIPSPERINCH), Unit.Inches);
                 case Unit.Centimeters:
 	                return new Length((float) (twips / TWIPSPERCENTIMETER), target);
                 case Unit.Millimeters:

@@ -213,7 +213,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
             {
                 case Unit.Inches:
                 case Unit.Unknown:
-                    return new Length(twips / TWIPSPERINCH, target);
+                    return new Length(twips / TWIPSPERINCH, Unit.Inches);
 
                 case Unit.Centimeters:
                     return new Length(twips / TWIPSPERCENTIMETER, target);
