@@ -1032,10 +1032,13 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			try
 			{
 				// Text that is not "true" or "false" makes Convert.ToBoolean throw
-				// FormatException, which this handler does not catch.
+				// FormatException, which is treated as false.
 				return Convert.ToBoolean((string)expression);
 			}
 			catch (InvalidCastException)
+			{
+			}
+			catch (FormatException)
 			{
 			}
 			return false;
