@@ -1168,6 +1168,10 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			this.BackgroundImage.BackgroundRepeat = InheritedValue;
 
 			BackgroundColor = InheritedValue;
+			BackgroundGradientType = InheritedValue;
+			BackgroundGradientEndColor = InheritedValue;
+			BackgroundHatchType = InheritedValue;
+			ShadowOffset = InheritedValue;
 			FontFamily = InheritedValue;
 			FontSize = InheritedValue;
 			FontStyle = InheritedValue;

@@ -1346,6 +1346,10 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			BackgroundImage.MIMEType = InheritedValue;
 			BackgroundImage.BackgroundRepeat = InheritedValue;
 			BackgroundColor = InheritedValue;
+			BackgroundGradientType = InheritedValue;
+			BackgroundGradientEndColor = InheritedValue;
+			BackgroundHatchType = InheritedValue;
+			ShadowOffset = InheritedValue;
 			FontFamily = InheritedValue;
 			FontSize = InheritedValue;
 			FontStyle = InheritedValue;
