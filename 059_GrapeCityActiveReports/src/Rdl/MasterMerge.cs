@@ -265,12 +265,15 @@ namespace GrapeCity.ActiveReports.Rdl
         {
             foreach (IReportComponent component in container.Components)
             {
-                // A ReportItem yields only its own name and is not searched for nested children.
-                // Recursion happens only for components that are containers but not ReportItems.
+                // A ReportItem yields its own name and, if it is also a container, the names of
+                // its nested children.
                 var reportItem = component as ReportItem;
                 if (reportItem != null)
                 {
                     yield return reportItem.Name;
+                    if (reportItem is IReportComponentContainer nestedContainer)
+                        foreach (var nestedName in GetReportItemNames(nestedContainer))
+                            yield return nestedName;
                     continue;
                 }
 

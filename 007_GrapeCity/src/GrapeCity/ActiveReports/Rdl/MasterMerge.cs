@@ -296,8 +296,8 @@ namespace GrapeCity.ActiveReports.Rdl
         }
 
         /// <summary>
-        /// A component that is a ReportItem yields only its own name, so children of a ReportItem
-        /// that is also a container are not listed.
+        /// A component that is a ReportItem yields its own name and, if it is also a container,
+        /// the names of its children.
         /// </summary>
         private static IEnumerable<string> GetReportItemNames(IReportComponentContainer container)
         {
@@ -307,6 +307,9 @@ namespace GrapeCity.ActiveReports.Rdl
                 if (reportItem != null)
                 {
                     yield return reportItem.Name;
+                    if (reportItem is IReportComponentContainer nestedContainer)
+                        foreach (var nestedName in GetReportItemNames(nestedContainer))
+                            yield return nestedName;
                 }
                 else
                 {
