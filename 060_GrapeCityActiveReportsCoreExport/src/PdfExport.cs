@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
 
 				if (settings.Signature.Certificate != null)
 				{
-					using (var stream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write, FileShare.Read))
+					using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read))
 					{
 						Sign(pdf, settings, stream);
 					}
