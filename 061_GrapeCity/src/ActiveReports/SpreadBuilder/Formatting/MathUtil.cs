@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             {
                 long d = a;
                 long e = b;
-                return (int)System.Math.Round((double)(d * e / c));
+                return (int)System.Math.Round((double)(d * e) / c);
             }
             catch (Exception)
             {
