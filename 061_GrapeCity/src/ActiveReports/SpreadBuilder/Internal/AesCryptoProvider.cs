@@ -122,8 +122,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 var r = _impl.ProcessBytes(inputBuffer, inputOffset,
                     inputBuffer.Length - inputOffset, outputBuffer, outputOffset);
                 // DoFinal writes any padded final block after the bytes already produced. The
-                // return value counts only the ProcessBytes output, not what DoFinal wrote.
-                _impl.DoFinal(outputBuffer, r);
+                // return value counts both the ProcessBytes output and what DoFinal wrote.
+                r += _impl.DoFinal(outputBuffer, outputOffset + r);
 
                 return r;
             }
@@ -138,12 +138,13 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             public byte[] TransformFinalBlock(
                                 byte[] inputBuffer, int inputOffset, int inputCount)
             {
-                // The output is sized to the input with no extra room for padding. With
-                // PaddingMode.None and input that is a multiple of 16 bytes, the sizes match. For
-                // example, 4096 input bytes give 4096 output bytes.
-                var output = new byte[inputBuffer.Length - inputOffset];
-                TransformBlock(inputBuffer, inputOffset,
+                // The output is sized by the cipher, with room for any padding, and trimmed to the
+                // bytes written. With PaddingMode.None and input that is a multiple of 16 bytes,
+                // the sizes match. For example, 4096 input bytes give 4096 output bytes.
+                var output = new byte[_impl.GetOutputSize(inputBuffer.Length - inputOffset)];
+                var written = TransformBlock(inputBuffer, inputOffset,
                     inputBuffer.Length - inputOffset, output, 0);
+                Array.Resize(ref output, written);
 
                 return output;
             }
