@@ -2498,7 +2498,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             }
             if (options.fPrint)
             {
-                num |= 0xb00;
+                num |= 0x400;
             }
             else
             {
