@@ -52,9 +52,9 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 
 				data.MiniFatSectors = new List<int>();
 
-				// Loads the whole file as sectors. Index 0 is the header, so raw index N is the
-				// sector at byte N * SectorSize. The header fields already read are the same for
-				// both sector sizes.
+				// Loads the whole file after the header sector as sectors, so raw index N is the
+				// sector at byte (N + 1) * SectorSize. The header fields already read are the same
+				// for both sector sizes.
 				this.ReadSectors(binReader, data);
 			} // binReader dispose.
 
@@ -325,6 +325,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			data.FatSectorsRaw =
 				new System.Collections.Generic.List<byte[]>();
 			System.IO.Stream src = binReader.BaseStream;
+			// The 512-byte header fills a whole sector; skip the rest of that sector.
+			binReader.ReadBytes(data.SectorSize - 512);
 			var rawFatSectors = data.FatSectorsRaw;
 			while (src.Position < src.Length)
 			{
