@@ -149,7 +149,11 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 
       public override void Patch(ZipArchive zip) { PatchEntry(zip: zip, name: ContentTypesName); }
 
-      public override Stream PatchFileInaternal(string name, Stream inputStream) { return TransformContent(name: name, inputStream: inputStream); }
+      public override Stream PatchFileInaternal(string name, Stream inputStream)
+      {
+        if (!string.Equals(name?.TrimStart('/'), ContentTypesName, StringComparison.OrdinalIgnoreCase)) return inputStream;
+        return TransformContent(name: name, inputStream: inputStream);
+      }
 
       #endregion
 
