@@ -166,12 +166,12 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			return result;
 		}
 		/// <summary>
-		/// This is not the exact inverse of ColumnWidthToPixels, because pixels are multiplied by
-		/// 96 and the result is truncated, not rounded.
+		/// This is not the exact inverse of ColumnWidthToPixels, because the result is truncated,
+		/// not rounded.
 		/// </summary>
 		internal static int ColumnWidthFromPixels(float pixels, float pixelsPerChar)
 		{
-			return (int)Math.Truncate((double)(pixels * 96f / pixelsPerChar * 256f));
+			return (int)Math.Truncate((double)(pixels / pixelsPerChar * 256f));
 		}
 		internal static int PointsToWidthUnits(float value)
 		{

@@ -1238,7 +1238,8 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section
 				float cellWidth = layoutColumn.Width;
 				// Column indices are cast to short, so a grid wider than short.MaxValue columns
 				// would overflow.
-				sheet.SetColumnWidth((short)columnsIndex, cellWidth);
+				// The layout is in inches; the sheet takes the width in pixels at 96 per inch.
+				sheet.SetColumnWidth((short)columnsIndex, cellWidth * 96f);
 				columnsIndex++;
 			}
 
