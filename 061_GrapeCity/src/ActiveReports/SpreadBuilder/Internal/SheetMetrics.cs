@@ -11,9 +11,9 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 	{
 		internal const float DefaultXlRowHeightInches = 0.17708f;
 		/// <summary>
-		/// Passes the inches constant straight into a points conversion.
+		/// Converts the inches constant to twips (1440 per inch) before converting to pixels.
 		/// </summary>
-		internal static readonly int DefaultRowHeightInPixel = (int)SheetConversions.TwipsToPixels(SheetConversions.PointsToWidthUnits(0.17708f));
+		internal static readonly int DefaultRowHeightInPixel = (int)SheetConversions.TwipsToPixels((int)Math.Round(DefaultXlRowHeightInches * 1440f));
 
 		private readonly DDSheet sheet;
 		private readonly IDictionary<int, int> rowHeightCache;
