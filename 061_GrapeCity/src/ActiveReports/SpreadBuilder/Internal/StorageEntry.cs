@@ -29,10 +29,13 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 }
                 document.MiniStream.Position = 0L;
             }
-            if (directoryHeaders[(int)header.Child].Type == EntryType.Storage)
-                children.Add((object)new StorageEntry(directoryHeaders[(int)header.Child], directoryHeaders, this, document, br));
-            else if (directoryHeaders[(int)header.Child].Type == EntryType.Stream)
-                children.Add((object)new ch(directoryHeaders[(int)header.Child], directoryHeaders, this, document, br));
+            if (header.Child != uint.MaxValue)
+            {
+                if (directoryHeaders[(int)header.Child].Type == EntryType.Storage)
+                    children.Add((object)new StorageEntry(directoryHeaders[(int)header.Child], directoryHeaders, this, document, br));
+                else if (directoryHeaders[(int)header.Child].Type == EntryType.Stream)
+                    children.Add((object)new ch(directoryHeaders[(int)header.Child], directoryHeaders, this, document, br));
+            }
             if (header.LeftEntry != uint.MaxValue)
             {
                 if (directoryHeaders[(int)header.LeftEntry].Type == EntryType.Storage)
