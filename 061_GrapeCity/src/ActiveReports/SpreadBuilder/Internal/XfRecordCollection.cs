@@ -229,7 +229,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			{
 				record.UsesFont = true;
 			}
-			if (record.HorizontalAlignment.Equals(parentInformation.HorizontalAlignment) && record.WrapText.Equals(parentInformation.WrapText))
+			if (record.HorizontalAlignment.Equals(parentInformation.HorizontalAlignment) && record.WrapText.Equals(parentInformation.WrapText) && record.VerticalAlignment.Equals(parentInformation.VerticalAlignment) && record.Rotation.Equals(parentInformation.Rotation))
 			{
 				record.UsesAlignment = false;
 			}
