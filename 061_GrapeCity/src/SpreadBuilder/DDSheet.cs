@@ -994,10 +994,11 @@ namespace GrapeCity.SpreadBuilder {
 
 		public void Clear()
 		{
-			// The sheet returns to a fresh state here: cells, formats, lines, window settings and
-			// page breaks are all reset.
+			// The sheet returns to a fresh state here: cells, formats, images, lines, window
+			// settings and page breaks are all reset.
 			ColInfos.CleanupFormats(null);
 			BiffRows.Clear();
+			CleanupImages();
 			CleanupLines();
 			ResetWindow2();
 
