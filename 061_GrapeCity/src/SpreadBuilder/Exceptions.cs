@@ -117,14 +117,13 @@ namespace GrapeCity.SpreadBuilder
       }
 
       /// <summary>
-      /// Overriding Message means any message passed to a constructor is never returned by this
-      /// property.
+      /// Message returns the message passed to a constructor, as the base property does.
       /// </summary>
       public override string Message
       {
          get
          {
-            return "There must be at least one sheet in the Workbook.Sheets collection.";
+            return base.Message;
          }
       }
    }
