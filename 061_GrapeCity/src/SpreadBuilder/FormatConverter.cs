@@ -627,7 +627,10 @@ namespace GrapeCity.SpreadBuilder
             // pattern directly.
             if (Regex.IsMatch(excelFormat, @"^[A-Za-z]\d{0,2}$")) // we have a specified dot net numeric format
             {
-                string mappedFormat = MapNumberFormat(excelFormat, GetCultureInfo(currencyCultureId));
+                CultureInfo numberCulture = GetCultureInfo(currencyCultureId);
+                if (numberCulture == null) // CultureInfo is not supported
+                    return false;
+                string mappedFormat = MapNumberFormat(excelFormat, numberCulture);
 
                 // G, R and X give General, and an unchanged string means the letter had no map
                 // entry. Both are reported as unsupported, so the value is written as text.
