@@ -94,7 +94,7 @@ Continue upgrading without backup copies for converted files?";
 
         public async Task RunConverterAsync(CancellationToken ct = default)
         {
-            var projects = _solution.GetProjects();
+            var projects = _solution.GetProjects() != null ? GetAllProjects(_solution) : null;
 
             // A null or empty project list shows a message and returns before any scan or UI is
             // started.
@@ -333,7 +333,7 @@ Continue upgrading without backup copies for converted files?";
             var childFilePaths = new List<string>();
             // Child paths that throw when read are left out, so the returned list can be shorter
             // than the item's children.
-            foreach (var i in item.GetChildren())
+            foreach (var i in item.GetChildren() ?? Enumerable.Empty<IProjectItemAdapter>())
             {
                 try
                 {
