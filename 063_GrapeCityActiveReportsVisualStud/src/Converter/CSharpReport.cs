@@ -328,7 +328,9 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
       // [2.0] replace all ActiveReport string, no other (semantic) change, do it before locate class method
       if (sectionReportStartIndex != -1)
       {
-        int activeReportIndex = code.IndexOf("ActiveReport", sectionReportStartIndex);
+        int activeReportIndex = classNameMatch.Groups["BaseClass"].Value.Length == "ActiveReport".Length
+            ? code.IndexOf("ActiveReport", sectionReportStartIndex)
+            : -1;
         if (activeReportIndex == -1)
         {
           activeReportIndex = code.IndexOf("CalroRenamics.ActiveReports.ActiveReport", sectionReportStartIndex);

@@ -226,7 +226,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			StringBuilder builder = new StringBuilder(code);
 			if (iBaseBegin != -1)
 			{
-				int iBase = code.IndexOf("ActiveReport", iBaseBegin);
+				int iBase = namespaceMatch.Groups["BaseClass"].Value.Length == "ActiveReport".Length ? code.IndexOf("ActiveReport", iBaseBegin) : -1;
 				if (iBase == -1)
 				{
 					iBase = code.IndexOf("CalroRenamics.ActiveReports.ActiveReport", iBaseBegin);

@@ -179,10 +179,12 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			StringBuilder oldCode = new StringBuilder(code);
 			if (indexOfBaseStart != -1)
 			{
-				// An "ActiveReport" hit is tried first. Because
-				// "CalroRenamics.ActiveReports.ActiveReport" also contains "ActiveReports", this
-				// search usually finds a match inside the qualified name too.
-				int activeReportStartIndex = code.IndexOf("ActiveReport", indexOfBaseStart);
+				// An "ActiveReport" hit is tried only for the short base name: the qualified
+				// "CalroRenamics.ActiveReports.ActiveReport" also contains "ActiveReports", whose
+				// rewrite would break the name, so it takes the full-name branch.
+				int activeReportStartIndex = matchNameSpace.Groups["BaseClass"].Value.Length == "ActiveReport".Length
+					? code.IndexOf("ActiveReport", indexOfBaseStart)
+					: -1;
 
 				if (activeReportStartIndex == -1)
 				{
