@@ -69,6 +69,12 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 				_errors.Add(exc.Message);
 			}
 
+			if (rootComponent == null)
+			{
+				host.EndLoad(null, false, _errors);
+				return;
+			}
+
 			string rootComponentName = rootComponent.Site.Name;
 
 			SectionReport report = host.RootComponent as SectionReport;
