@@ -831,7 +831,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 
 					// Web projects keep resources in the global resources folder, so the candidate
 					// is looked up there by file name only.
-					resxCandidate = Path.Combine(resourcesFolder, Path.GetFileName(resxCandidate));
+					if (resxCandidate != null)
+						resxCandidate = Path.Combine(resourcesFolder, Path.GetFileName(resxCandidate));
 				}
 				if (!string.IsNullOrEmpty(resxCandidate) && _fileSystem.Exists(resxCandidate))
 				{
