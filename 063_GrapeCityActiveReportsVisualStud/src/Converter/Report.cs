@@ -386,7 +386,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                 // The resource is attached even when no main code was produced.
                 if (resource != null)
                 {
-                    this.AddResourcesFile(resource, resxFile);
+                    this.AddResourcesFile(resource, codeFile);
                 }
             }
         }
