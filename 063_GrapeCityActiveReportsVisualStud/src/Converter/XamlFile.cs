@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 							// The "ssembly=" key, without its leading letter, limits the
 							// replacement to the assembly part, so a namespace that contains the
 							// same text is not changed.
-							var result = original.Replace(XamlFile.OldNamespace, XamlFile.NewNamespace).Replace("ssembly="+originalAssemblyName, "ssembly="+outputAssemblyName);
+							var result = original.Replace("ssembly="+originalAssemblyName, "ssembly="+outputAssemblyName).Replace(XamlFile.OldNamespace, XamlFile.NewNamespace);
 							// Replacing by text changes every identical occurrence, so repeated
 							// matches of the same mapping do no further work.
 							content = content.Replace(original, result);
