@@ -323,7 +323,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Converter
             if (lastDotIndex > 0)
             {
                 var ns = type.Substring(0, lastDotIndex);
-                if (CodeProcessor.NamespacesMap.TryGetValue(ns, out var mappedNamespaces))
+                if (CodeProcessor.NamespacesMap.TryGetValue(ns, out var mappedNamespaces) && mappedNamespaces.Count > 0)
                 {
                     var typeName = type.Substring(lastDotIndex + 1);
                     // With several candidate namespaces, a full-name replacement is tried first;
