@@ -68,7 +68,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Designer
 			};
 			foreach (var fqn in optionalTypes)
 			{
-				var type = Type.GetType(fqn);
+				var type = Type.GetType(fqn) ?? AppDomain.CurrentDomain.GetAssemblies()
+					.Select(a => a.GetType(fqn, false)).FirstOrDefault(t => t != null);
 				if (type?.Assembly is { } asm)
 					yield return asm;
 			}
@@ -122,13 +123,15 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Designer
 		}
 
 		/// <summary>
-		/// Unlike the other overloads, there is no Type.GetType fallback here, and the name is
-		/// passed unstripped.
+		/// Unlike the other overloads, there is no Type.GetType fallback here; the assembly part
+		/// after the last ']' is dropped as well.
 		/// </summary>
 		public Type GetType(string name, bool throwOnError, bool ignoreCase)
 		{
+			var assemblyName = name.IndexOf(',', Math.Max(0, name.LastIndexOf(']')));
+			var typeName = assemblyName > 0 ? name.Substring(0, assemblyName) : name;
 			Type type = _assemblies.Values
-				.Select(a => a.GetType(name, false, ignoreCase)).FirstOrDefault(t => t != null);
+				.Select(a => a.GetType(typeName, false, ignoreCase)).FirstOrDefault(t => t != null);
 
 			if (type == null && throwOnError)
 			{
