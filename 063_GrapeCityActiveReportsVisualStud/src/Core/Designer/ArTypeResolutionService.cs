@@ -79,9 +79,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Designer
 			};
 			foreach (var typeName in legacyTypes)
 			{
-				// With no assembly name, Type.GetType searches only the calling assembly and
-				// mscorlib and returns null instead of throwing, so an unmatched name is skipped.
-				var type = System.Type.GetType(typeName);
+				// The assemblies already loaded in the AppDomain are searched without throwing,
+				// so an unmatched name is skipped.
+				var type = AppDomain.CurrentDomain.GetAssemblies()
+					.Select(a => a.GetType(typeName, false))
+					.FirstOrDefault(t => t != null);
 				if (type?.Assembly != null)
 					yield return type.Assembly;
 			}
@@ -128,13 +130,16 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Designer
 		}
 
 		/// <summary>
-		/// This overload passes name unchanged and has no Type.GetType fallback, so only the held
+		/// This overload drops any assembly part of name and has no Type.GetType fallback, so only the held
 		/// assemblies are searched.
 		/// </summary>
 		public Type GetType(string name, bool throwOnError, bool ignoreCase)
 		{
+			// The assembly part follows the last ']', so commas inside generic arguments stay.
+			int comma = name.IndexOf(',', Math.Max(0, name.LastIndexOf(']')));
+			string simpleName = comma > 0 ? name.Substring(0, comma) : name;
 			var type = _assemblies.Values
-				.Select(a => a.GetType(name, false, ignoreCase))
+				.Select(a => a.GetType(simpleName, false, ignoreCase))
 				.FirstOrDefault(t => t != null);
 			if (type == null && throwOnError)
 				throw new TypeLoadException("Type '" + name + "' not found.");
