@@ -62,6 +62,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Preview
 			};
 
 			var p = Process.Start(psi);
+			var errorsTask = p.StandardError.ReadToEndAsync();
 
 			MemoryStream ms = new MemoryStream();
 			// Stdout is read fully before WaitForExit. Waiting first could deadlock once the pipe
@@ -92,10 +93,10 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Preview
 			p.WaitForExit();
 
 			// A nonzero exit code takes precedence over any output already parsed. Stderr is read
-			// only after the process has exited.
+			// alongside stdout and collected after the process has exited.
 			if (p.ExitCode != 0)
 			{
-				var errors = p.StandardError.ReadToEnd();
+				var errors = errorsTask.Result;
 				return Result.Error(ResultType.RenderingFailed, errors);
 			}
 
