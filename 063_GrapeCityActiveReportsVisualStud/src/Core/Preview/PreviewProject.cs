@@ -80,14 +80,15 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Preview
 			var process = Process.Start(startInfo);
 
 			var rdfStream = new MemoryStream();
+			var stdErrText = process.StandardError.ReadToEndAsync();
 			// Binary output is read from BaseStream, which bypasses StandardOutputEncoding;
 			// decoding it as text would corrupt the RDF bytes.
 			process.StandardOutput.BaseStream.CopyTo(rdfStream);
 			var output = rdfStream.ToArray(); // Read bytes in to memory before we run WaitForExit() to avoid deadlocks.
 
-			// stderr is only read later, by Parse, and only when the exit code is non-zero.
+			// stderr is drained alongside stdout; Parse only uses it when the exit code is non-zero.
 			process.WaitForExit(); // We expect the application to close itself, otherwise we'll know about the problem in bug reports.
-			return Parse(output, process.ExitCode, () => process.StandardError.ReadToEnd());
+			return Parse(output, process.ExitCode, () => stdErrText.Result);
 		}
 
 		/// <summary>
