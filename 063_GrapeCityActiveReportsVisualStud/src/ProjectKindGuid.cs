@@ -19,11 +19,11 @@ namespace GrapeCity.ActiveReports.VisualStudio
     }
 
     /// <summary>
-    /// Language GUIDs; the two values differ only in their last digit.
+    /// Language GUIDs; the two values differ only in their first group.
     /// </summary>
     public static class ProjectLanguage
     {
         public const string VB = "{B5E9BD33-6D3E-4B5D-925E-8A43B79820B4}";
-        public const string CSharp = "{B5E9BD33-6D3E-4B5D-925E-8A43B79820B5}";
+        public const string CSharp = "{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}";
     }
 }
