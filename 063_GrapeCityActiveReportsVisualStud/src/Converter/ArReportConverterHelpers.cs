@@ -227,12 +227,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 
       if (preamble.Length >= 4)
       {
-        // The second test is the reversed (big-endian) UTF-32 mark, but Encoding.UTF32 is
-        // little-endian.
+        // The second test is the reversed (big-endian) UTF-32 mark, reported as big-endian UTF-32.
         if ((preamble[0] == utf32BOM[0] && preamble[1] == utf32BOM[1] && preamble[2] == utf32BOM[2] && preamble[3] == utf32BOM[3]) ||
             (preamble[0] == utf32BOM[3] && preamble[1] == utf32BOM[2] && preamble[2] == utf32BOM[1] && preamble[3] == utf32BOM[0]))
         {
-          encoding = Encoding.UTF32;
+          encoding = preamble[0] == utf32BOM[0] ? Encoding.UTF32 : new UTF32Encoding(true, true);
           ret = true;
         }
       }

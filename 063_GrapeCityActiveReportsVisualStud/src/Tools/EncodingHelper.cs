@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Tools
                     preamble[2] == utf32Preamble[1] &&
                     preamble[3] == utf32Preamble[0])))
             {
-                encoding = Encoding.UTF32;
+                encoding = preamble[0] == utf32Preamble[0] ? Encoding.UTF32 : new UTF32Encoding(true, true);
                 return true;
             }
 
