@@ -473,7 +473,7 @@ namespace GrapeCity.ActiveReports.Export.Xml.Page
             try
             {
                 // The primary stream has to be created before GetPrimaryStream can return it.
-                streams.CreatePrimaryStream("text/plain", extension);
+                streams.CreatePrimaryStream("text/xml", extension);
                 using (Stream stream = streams.GetPrimaryStream().OpenStream())
                 {
                     // The writer is disposed before the stream, which flushes the encoded text.
