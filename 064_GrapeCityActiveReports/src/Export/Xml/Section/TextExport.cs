@@ -144,9 +144,9 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
             set
             {
                 _quotationSymbol = value;
-                // The quote is escaped with a backslash before it, not by doubling it; with '"'
-                // the escaped form is \".
-                _escapedQuotationSymbol = @"\" + value;
+                // The quote is escaped by doubling it; with '"'
+                // the escaped form is "".
+                _escapedQuotationSymbol = new string(value, 2);
             }
         }
 
