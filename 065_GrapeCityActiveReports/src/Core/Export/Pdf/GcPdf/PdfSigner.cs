@@ -118,13 +118,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.GcPdf
 
 		private static SignatureProperties CreateSignatureProperties(SigningInfo signingInfo)
 		{
-			// An empty hash algorithm OID falls back to SHA1.
+			// An empty hash algorithm OID falls back to SHA256.
 			var builder = new Pkcs7SignatureBuilder(signingInfo.Certificate,
 				Pkcs7SignatureBuilder.SignatureFormat.Advanced)
 			{
 				Format = signingInfo.Pkcs7SignatureFormat,
 				HashAlgorithm = string.IsNullOrEmpty(signingInfo.HashAlgorithms)
-					? OID.HashAlgorithms.SHA1
+					? OID.HashAlgorithms.SHA256
 					: ConvertHashAlgorithm(new OID(signingInfo.HashAlgorithms))
 			};
 			// Any setting other than SHA1, including an empty one, gets a separate signature
@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.GcPdf
 
 		/// <summary>
 		/// Maps a parsed OID onto the library's predefined instance; any unknown algorithm becomes
-		/// SHA1.
+		/// SHA256.
 		/// </summary>
 		private static OID ConvertHashAlgorithm(OID hashAlgorithm)
 		{
@@ -228,7 +228,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.GcPdf
 				return OID.HashAlgorithms.GOST3411;
 			}
 
-			return OID.HashAlgorithms.SHA1;
+			return OID.HashAlgorithms.SHA256;
 		}
 
 		/// <summary>
