@@ -113,7 +113,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
         // In this mode pages have been streaming to the output since StartDoc in Init, and EndDoc
         // only finishes that stream. Never-embed font overrides, the before and after merges, and
         // signing are all skipped here.
-        if (_renderingInfo.OptimizeLargeDocument)
+        if (_renderingInfo.OptimizeLargeDocument && !Signed)
         {
           _doc.EndDoc();
         }
