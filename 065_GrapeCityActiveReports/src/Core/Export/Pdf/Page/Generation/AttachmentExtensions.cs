@@ -60,8 +60,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
 		private static string ToDateString(this DateTime value)
 		{
 			if (value.Kind == DateTimeKind.Utc)
-				return "D:" + value.ToString("yyyyMMddHHmmssZ");
-			return "D:" + value.ToString("yyyyMMddHHmmsszzz").Replace(':', '\'') + "'";
+				return "D:" + value.ToString("yyyyMMddHHmmssZ", CultureInfo.InvariantCulture);
+			return "D:" + value.ToString("yyyyMMddHHmmsszzz", CultureInfo.InvariantCulture).Replace(':', '\'') + "'";
 		}
 
 		public static void SetSettings(this NameValueCollection settings, ICollection<AttachmentInfo> collection)

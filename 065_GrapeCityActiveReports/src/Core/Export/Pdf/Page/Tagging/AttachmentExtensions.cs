@@ -51,13 +51,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 		{
 			if (d.Kind == DateTimeKind.Utc)
 			{
-				return "D:" + d.ToString("yyyyMMddHHmmssZ");
+				return "D:" + d.ToString("yyyyMMddHHmmssZ", CultureInfo.InvariantCulture);
 			}
 			else
 			{
 				// "zzz" yields "+05:30"; the colon becomes an apostrophe and a closing apostrophe
 				// is added.
-				return "D:" + d.ToString("yyyyMMddHHmmsszzz").Replace(':', '\'') + '\'';
+				return "D:" + d.ToString("yyyyMMddHHmmsszzz", CultureInfo.InvariantCulture).Replace(':', '\'') + '\'';
 			}
 		}
 
