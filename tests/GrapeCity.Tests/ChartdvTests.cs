@@ -255,5 +255,46 @@ namespace GrapeCity.Tests
 
             Assert.StartsWith("linear-gradient(" + 300d.ToString("f3") + "deg,", css);
         }
+
+        public sealed class NamedHolder
+        {
+            public string Name { get; set; }
+            public Dictionary<string, string> Map { get; } = new Dictionary<string, string> { ["k"] = "v" };
+        }
+
+        /// <summary>
+        /// The DV option path writes a number to a text member as its text, and reads a keyed member such as "Map[k]"
+        /// through the member's string indexer.
+        /// </summary>
+        [Fact]
+        public void DvNativeExtension_WritesANumberToATextMemberAndReadsAKeyedMember()
+        {
+            var holder = new NamedHolder();
+
+            Dv._NativeExtension.setPropertyValue(holder, "Name", 5d);
+
+            Assert.Equal("5", holder.Name);
+            Assert.Equal("v", Dv._NativeExtension.getPropertyValue(holder, "Map[k]"));
+        }
+
+        /// <summary>
+        /// A path turned into a polyline of 9 points for morphing: an arc that takes the whole budget gives all 9.
+        /// </summary>
+        [Fact]
+        public void DvPathToPolyline_AnArcGivesItsWholeShareOfPoints()
+        {
+            var weights = new Dv._Map<Dv.PathCommandType, double>();
+            weights._set(Dv.PathCommandType.MoveTo, 0);
+            weights._set(Dv.PathCommandType.Arc, 1);
+            var path = new Dv._Path(new List<Dv.IPathCommand>
+            {
+                new Dv._MoveToPathCommand(0, 0),
+                new Dv._CanvasArcPathCommand(10, 10, 0, 0, 0, 0, Math.PI, 0),
+            });
+
+            var polyline = Dv._PathUtility._createPtsFromPath(path, 9, weights);
+
+            Assert.Equal(9, polyline.InterpolatedXs.Count);
+        }
     }
 }
