@@ -296,5 +296,32 @@ namespace GrapeCity.Tests
 
             Assert.Equal(9, polyline.InterpolatedXs.Count);
         }
+
+        /// <summary>
+        /// A DV number with no format shown in thousands keeps the decimals of the scaled value: 1500 is 1.5 thousand.
+        /// </summary>
+        [Fact]
+        public void DvStringFormatting_InThousands_KeepsTheScaledDecimals()
+        {
+            Assert.Equal(1.5.ToString("n2"), new Dv._StringFormatting().format(null, 1500d, "Thousands"));
+        }
+
+        /// <summary>
+        /// Cutting a DV number to a precision keeps its exponent: 1.2345E-20 cut to two decimals is 1.23E-20.
+        /// </summary>
+        [Fact]
+        public void DvToFixed_Truncating_KeepsTheExponent()
+        {
+            Assert.Equal(1.23E-20, Dv._Utility._toFixed(1.2345E-20, 2, true));
+        }
+
+        /// <summary>
+        /// A DV comparison of a null with a number counts the null as zero.
+        /// </summary>
+        [Fact]
+        public void DvCompare_NullAgainstANumber_CountsAsZero()
+        {
+            Assert.Equal(-1, GrapeCity.DataVisualization.TypeScript.ObjectUtil.Compare(null, 5d));
+        }
     }
 }
