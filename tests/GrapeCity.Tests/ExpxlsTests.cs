@@ -137,6 +137,16 @@ namespace GrapeCity.Tests
             Assert.Contains(rows, r => r.SequenceEqual(new object[] { "Car2", 20.0 }));
         }
 
+        [Fact]
+        public void ExcelRenderingExtension_GivesXlsxColumnsTheTableColumnsWidths()
+        {
+            var sheet = Export(Process(2), new NameValueCollection { ["FileFormat"] = "Xlsx" }, out _).GetSheetAt(0);
+
+            // pages.rdlx's columns are 2in and 1in: 192 and 96 pixels at 7.4 pixels a character, in 1/256 of a character.
+            Assert.InRange(sheet.GetColumnWidth(0), 6500, 6800);
+            Assert.InRange(sheet.GetColumnWidth(1), 3250, 3400);
+        }
+
         [Theory]
         [InlineData("", "cannot be empty")]
         [InlineData("Cars[1]", "should not contain")]

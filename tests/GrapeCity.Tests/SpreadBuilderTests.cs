@@ -118,5 +118,27 @@ namespace GrapeCity.Tests
             cell.FillColor = Color.Transparent;
             Assert.Equal(0, cell.FillColor.A);
         }
+
+        [Fact]
+        public void ClearRemovesTheSheetsImages()
+        {
+            var sheet = new Workbook().Sheets.AddNew();
+            var png = new MemoryStream();
+            using (var bitmap = new Bitmap(2, 2))
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            sheet.AddImage(png.ToArray(), new GrapeCity.SpreadBuilder.Imaging.ImageInfo(), Color.Black, Color.White, 0, 0, 0, 0, 1, 0, 1, 0, null);
+            Assert.Equal(1, sheet.ImagesCount);
+            sheet.Clear();
+            Assert.Equal(0, sheet.ImagesCount);
+        }
+
+        [Fact]
+        public void AnUnknownCurrencyCultureLeavesTheValueAsText()
+        {
+            // 12345 names no culture: the standard currency format cannot be mapped, so the cell keeps its text.
+            FormatConverter.GetExcelFormatAndValue("C2", 1033, 12345, 3.5, "3.50", out string format, out object value);
+            Assert.Equal("@", format);
+            Assert.Equal("3.50", value);
+        }
     }
 }
