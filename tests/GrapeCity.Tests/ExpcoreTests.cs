@@ -70,5 +70,18 @@ namespace GrapeCity.Tests
             Assert.Equal(1234.5, cell.NumericCellValue);
             Assert.Equal("0.00", cell.CellStyle.GetDataFormatString());
         }
+
+        // An https address (no "www." part) was taken for a file path and written with a file moniker.
+        [Fact]
+        public void ExcelWorkbook_WritesAnHttpsAddressAsAWebLink()
+        {
+            var workbook = NewWorkbook();
+            var sheet = Call(workbook, "AddWorksheet", "Links", 0);
+            Call(Call(sheet, "AddRange", 1, 1, 1, 1), "AddHyperlink", "https://example.org/cars", "Cars");
+
+            var link = SaveAndRead(workbook, "Links").GetRow(0).GetCell(0).Hyperlink;
+            Assert.Equal(HyperlinkType.Url, link.Type);
+            Assert.Equal("https://example.org/cars", link.Address);
+        }
     }
 }
