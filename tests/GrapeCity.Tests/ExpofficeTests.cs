@@ -123,13 +123,23 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "Car list", "", "", "Total 60", "Car1" + new string(' ', 30) + "10", "Car2" + new string(' ', 30) + "20", "" }, lines);
         }
 
-        private static SectionReport RunSectionReport()
+        [Fact]
+        public void SectionText_AQuoteInAValueIsDoubledInsideTheValuesQuotes()
+        {
+            var output = new MemoryStream();
+
+            new GrapeCity.ActiveReports.Export.Xml.Section.TextExport().Export(RunSectionReport("Car \"used\"").Document, output);
+
+            Assert.Equal("\"Car \"\"used\"\"\",20", Encoding.ASCII.GetString(output.ToArray()).Split(new[] { "\r\n" }, StringSplitOptions.None)[1]);
+        }
+
+        private static SectionReport RunSectionReport(string secondName = "Car, used")
         {
             var table = new DataTable();
             table.Columns.Add("Name");
             table.Columns.Add("Price");
             table.Rows.Add("Car1", "10");
-            table.Rows.Add("Car, used", "20");
+            table.Rows.Add(secondName, "20");
             var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform, DataSource = table };
             var detail = (GrapeCity.ActiveReports.SectionReportModel.Detail)report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
             detail.Height = 0.3f;

@@ -281,6 +281,31 @@ namespace GrapeCity.Tests
             }
         }
 
+        // The same with the base class written by its full old name: the whole name becomes the current base class.
+        [Theory]
+        [InlineData(CSharp, "Invoice.cs",
+            "using CalroRenamics.ActiveReports;\r\n\r\nnamespace Shop\r\n{\r\n\tpublic class Invoice : CalroRenamics.ActiveReports.ActiveReport\r\n\t{\r\n" +
+            "\t\tpublic Invoice()\r\n\t\t{\r\n\t\t\tInitializeReport();\r\n\t\t}\r\n\r\n" +
+            "\t\tprivate void InitializeReport()\r\n\t\t{\r\n\t\t\tthis.LoadLayout(this.GetType(), \"Shop.Invoice.rpx\");\r\n\t\t}\r\n\t}\r\n}\r\n")]
+        [InlineData(VisualBasic, "Invoice.vb",
+            "Imports CalroRenamics.ActiveReports\r\n\r\nPublic Class Invoice\r\n\tInherits CalroRenamics.ActiveReports.ActiveReport\r\n\r\n" +
+            "\tPublic Sub New()\r\n\t\tMyBase.New()\r\n\t\tInitializeReport()\r\n\tEnd Sub\r\n\r\n" +
+            "#Region \"ActiveReports Designer generated code\"\r\n\tPublic Sub InitializeReport()\r\n\t\tMe.LoadLayout(Me.GetType, \"Shop.Invoice.rpx\")\r\n\tEnd Sub\r\n#End Region\r\n\r\nEnd Class\r\n")]
+        public Task CodeBehindWithTheFullOldBaseClassNameIsConvertedToCodeThatCompiles(string language, string name, string oldCode) =>
+            CodeBehindThatDeclaresNoControlsIsConvertedToCodeThatCompiles(language, name, oldCode);
+
+        // A preview runner that fails with more error text than a pipe holds: its stderr is read beside its output, so
+        // the preview ends with the error instead of both processes waiting on each other.
+        [Fact]
+        public void PreviewRunnerThatFailsWithALongErrorEndsWithTheError()
+        {
+            var script = Write("preview.sh", "head -c 200000 /dev/zero | tr '\\0' e >&2\nexit 1\n");
+            var run = Task.Run(() => GrapeCity.ActiveReports.VisualStudio.Core.Preview.PreviewProject.RunAndGetRdf("/bin/sh", script, "Shop.Invoice"));
+            Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the preview did not end");
+            Assert.Equal(GrapeCity.ActiveReports.VisualStudio.Core.Preview.PreviewProject.ResultType.RenderingFailed, run.Result.Type);
+            Assert.Equal(200000, run.Result.ErrorMessage.Length);
+        }
+
         // A layout that the integration's serializer cannot write falls back to the converter's designer host, whose section
         // root designer stands behind the designer's licence (the test begins behind it, as SecdesTests): the item fails, the
         // converter shows it, raises OnFail and goes on, the code file left as it was and the project untouched.
