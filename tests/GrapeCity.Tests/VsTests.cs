@@ -371,5 +371,91 @@ namespace GrapeCity.Tests
             Assert.Contains("<add assembly=\"System.Data\" />", converted);
             Assert.Contains("path=\"*.aspx\"", converted);
         }
+
+        // The web viewer's designer readies the project's Global.asax (WebViewerDesigner.Initialize ->
+        // GlobalAsaxEditor.AddBackendInitialization) in a project at _dir that lists no Global.asax among its items; Visual
+        // Studio's automation object reports errors without UI (SuppressUI, read once an error), counted here.
+        private sealed class Dte : RealProxy, System.Runtime.Remoting.IRemotingTypeInfo
+        {
+            public int Errors;
+            public Dte() : base(typeof(EnvDTE.DTE)) { }
+            public string TypeName { get; set; }
+            public bool CanCastTo(Type type, object o) => type == typeof(EnvDTE.DTE) || type == typeof(EnvDTE._DTE);
+            public override IMessage Invoke(IMessage msg)
+            {
+                Errors++;
+                return new ReturnMessage(true, null, 0, ((IMethodCallMessage)msg).LogicalCallContext, (IMethodCallMessage)msg);
+            }
+        }
+
+        private int AddBackendInitialization(string language, string rootNamespace)
+        {
+            EnvDTE.ProjectItem Item(string path) => Vs<EnvDTE.ProjectItem>.Of(new Dictionary<string, Func<object[], object>>
+                { ["FileNames"] = _ => path, ["IsOpen"] = _ => false, ["Open"] = _ => null });
+            var items = Vs<EnvDTE.ProjectItems>.Of(new Dictionary<string, Func<object[], object>>
+                { ["GetEnumerator"] = _ => new object[0].GetEnumerator(), ["AddFromFile"] = a => Item((string)a[0]) });
+            EnvDTE.Property Property(string name, object value) => Vs<EnvDTE.Property>.Of(new Dictionary<string, Func<object[], object>>
+                { ["Name"] = _ => name, ["Value"] = _ => value });
+            var properties = new[] { Property("FullPath", _dir), Property("RootNamespace", rootNamespace) };
+            var project = Vs<EnvDTE.Project>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["Kind"] = _ => Kind, ["Saved"] = _ => true, ["ProjectItems"] = _ => items,
+                ["CodeModel"] = _ => Vs<EnvDTE.CodeModel>.Of(new Dictionary<string, Func<object[], object>> { ["Language"] = _ => language }),
+                ["Properties"] = _ => Vs<EnvDTE.Properties>.Of(new Dictionary<string, Func<object[], object>>
+                    { ["Item"] = a => properties.First(p => p.Name == (string)a[0]), ["GetEnumerator"] = _ => properties.GetEnumerator() }),
+            });
+            var dte = new Dte();
+            GrapeCity.ActiveReports.Web.Design.GlobalAsaxEditor.AddBackendInitialization((EnvDTE._DTE)dte.GetTransparentProxy(), project,
+                new GrapeCity.ActiveReports.Web.Design.FileSystem());
+            return dte.Errors;
+        }
+
+        // A C# project with an empty root namespace: the new pair's markup inherits the code-behind's Global; a lone markup
+        // file (its code inline) is left as it was, with an error; a pair on disk gets the reporting backend set up.
+        [Fact]
+        public void GlobalAsaxIsMadeOrEditedAndALoneMarkupFileIsKept()
+        {
+            const string CSharp = "{B5E9BD34-6D3E-4B5D-925E-8A43B79820B4}";
+            var markup = Path.Combine(_dir, "Global.asax");
+            var codeBehind = Path.Combine(_dir, "Global.asax.cs");
+            Assert.Equal(0, AddBackendInitialization(CSharp, ""));
+            Assert.Contains("Inherits=\"Global\"", File.ReadAllText(markup));
+            Assert.Contains("public class Global : HttpApplication", File.ReadAllText(codeBehind));
+
+            File.Delete(codeBehind);
+            const string inline = "<%@ Application Language=\"C#\" %>\r\n<script runat=\"server\">void Application_Start() { }</script>\r\n";
+            Write("Global.asax", inline);
+            Assert.Equal(1, AddBackendInitialization(CSharp, ""));
+            Assert.Equal(inline, File.ReadAllText(markup));
+            Assert.False(File.Exists(codeBehind));
+
+            Write("Global.asax.cs", "using System;\r\nusing System.Web;\r\n\r\npublic class Global : HttpApplication\r\n{\r\n" +
+                "\tvoid Application_Start(object sender, EventArgs e)\r\n\t{\r\n\t}\r\n}\r\n");
+            Assert.Equal(0, AddBackendInitialization(CSharp, ""));
+            Assert.Contains("this.UseReporting(", File.ReadAllText(codeBehind));
+        }
+
+        // A VB code-behind without Application_Start gets one, inside its class, holding the backend set-up.
+        [Fact]
+        public void VbCodeBehindWithoutApplicationStartGetsTheBackendInsideItsClass()
+        {
+            Write("Global.asax", "<%@ Application Codebehind=\"Global.asax.vb\" Inherits=\"Shop.Global_asax\" Language=\"vb\" %>\r\n");
+            var codeBehind = Write("Global.asax.vb", "Public Class Global_asax\r\n\tInherits HttpApplication\r\nEnd Class\r\n");
+            Assert.Equal(0, AddBackendInitialization("{B5E9BD33-6D3E-4B5D-925E-8A43B79820B4}", "Shop"));
+            var lines = File.ReadAllLines(codeBehind).Select(s => s.Trim()).ToList();
+            Assert.True(lines.IndexOf("Public Class Global_asax") < lines.IndexOf("Sub Application_Start(sender As Object, e As EventArgs)"));
+            Assert.True(lines.IndexOf("Sub Application_Start(sender As Object, e As EventArgs)") < lines.IndexOf("Me.UseReporting(Sub(settings)"));
+            Assert.True(lines.IndexOf("End Sub)") < lines.IndexOf("End Sub"));
+            Assert.Equal("End Class", lines.Last(s => s.Length > 0));
+        }
+
+        // The web packages (Packages.PackageInfo, from a .nupkg name): the assembly version written to licenses.licx has
+        // four parts, whether the package version has three or four.
+        [Fact]
+        public void PackageAssemblyVersionHasFourParts()
+        {
+            Assert.Equal("18.0.1.0", new GrapeCity.ActiveReports.Web.Design.Packages.PackageInfo("SOLDENIX.ActiveReports.Web.18.0.1.nupkg").AssemblyVersion);
+            Assert.Equal("18.0.1.2", new GrapeCity.ActiveReports.Web.Design.Packages.PackageInfo("SOLDENIX.ActiveReports.Web.18.0.1.2.nupkg").AssemblyVersion);
+        }
     }
 }
