@@ -342,5 +342,22 @@ namespace GrapeCity.Tests
             new SectionReport().SaveLayout(rpx);
             Assert.Contains("This source cannot be converted to the requested target format.", Import("-in:" + rpx, "-out:" + _dir, "-format:rpx"));
         }
+
+        [Fact]
+        public void RdlImportTurnsAListThatStepsBackTwoLevelsIntoFormattedText()
+        {
+            string Item(string text, int level) => "<Paragraph><TextRuns><TextRun><Value>" + text + "</Value></TextRun></TextRuns>"
+                + "<ListStyle>Bulleted</ListStyle><ListLevel>" + level + "</ListLevel></Paragraph>";
+            var options = new GrapeCity.ActiveReports.Rdl.Import.ImportOptions();
+            options.TextBoxOptions.ConversionType = GrapeCity.ActiveReports.Rdl.Import.TextBoxConversionType.ConvertAll;
+            var report = new GrapeCity.ActiveReports.Rdl.Import.ReportImporter().ImportRdl(new StringReader(
+                "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2008/01/reportdefinition\"><Body><ReportItems>"
+                + "<Textbox Name=\"List\"><Paragraphs>" + Item("deep", 3) + Item("top", 1) + "</Paragraphs></Textbox>"
+                + "</ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>"), options);
+
+            var item = Assert.IsType<rdl.CustomReportItem>(report.Body.ReportItems.Cast<rdl.ReportItem>().Single());
+            Assert.Equal("FormattedText", item.Type);
+            Assert.Contains("top", item.CustomProperties.Cast<rdl.CustomPropertyDefinition>().Single(p => p.Name == "Html").Value.ToString());
+        }
     }
 }

@@ -93,6 +93,34 @@ namespace GrapeCity.Tests
             }
         }
 
+        private const string Rdl2005 = "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\">";
+
+        [Fact]
+        public void SelfClosingOrderByKeepsTheRestOfTheReport()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<ReportParameters>"
+                + "<ReportParameter Name=\"A\"><DataType>String</DataType><ValidValues><ParameterValues><ParameterValue><Value>x</Value></ParameterValue>"
+                + "</ParameterValues><OrderBy /></ValidValues></ReportParameter>"
+                + "<ReportParameter Name=\"B\"><DataType>String</DataType></ReportParameter>"
+                + "</ReportParameters><Body><Height>1in</Height></Body><Width>6.5in</Width></Report>"), null);
+            Assert.Equal(new[] { "A", "B" }, report.ReportParameters.Cast<ReportParameter>().Select(p => p.Name));
+            Assert.Equal("6.5in", report.Width.ToString());
+        }
+
+        [Fact]
+        public void CustomReportItemKeepsEveryUnknownElementOnSave()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<Body><ReportItems>"
+                + "<CustomReportItem Name=\"C\"><Type>Sample</Type><Foo>1</Foo><Bar>2</Bar><Baz>3</Baz></CustomReportItem>"
+                + "</ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>"), null);
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+                Filter(DataFile("cars.rdlx")).SerializeRoot(report, writer);
+            Assert.Contains(">1</Foo>", text.ToString());
+            Assert.Contains(">2</Bar>", text.ToString());
+            Assert.Contains(">3</Baz>", text.ToString());
+        }
+
         [Fact]
         public void FileThatIsNoReportEndsInPersistenceException()
         {
