@@ -206,7 +206,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
                         return "Page" + area.Page.PageNumber.ToString();
                     }
                 }
-                ITocItem tocItem = area.ContentRange.Owner as ITocItem;
+                ITocItem tocItem = area.ContentRange?.Owner as ITocItem;
                 if (tocItem != null)
                 {
                     return tocItem.Text;
