@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 		/// <summary>
 		/// Writes entries under keys suffixed by index, with the first unsuffixed:
 		/// AdditionalMetadataKey, AdditionalMetadataKey1, AdditionalMetadataKey2. Keys from a
-		/// longer earlier list are not removed.
+		/// longer earlier list are removed.
 		/// </summary>
 		public static void UpdateSettings(this NameValueCollection collection, IEnumerable<AdditionalMetadataInfo> settings)
 		{
@@ -74,6 +74,18 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 				collection["AdditionalMetadataValue" + postFix] = additionalMetadataInfo.Value;
 
 				++i;
+			}
+			for (; ; ++i)
+			{
+				string postFix = i > 0 ? i.ToString() : string.Empty;
+				var keys = collection.AllKeys;
+				if (!keys.Contains("AdditionalMetadataNamespace" + postFix) &&
+					!keys.Contains("AdditionalMetadataKey" + postFix) &&
+					!keys.Contains("AdditionalMetadataValue" + postFix))
+					break;
+				collection.Remove("AdditionalMetadataNamespace" + postFix);
+				collection.Remove("AdditionalMetadataKey" + postFix);
+				collection.Remove("AdditionalMetadataValue" + postFix);
 			}
 		}
 
