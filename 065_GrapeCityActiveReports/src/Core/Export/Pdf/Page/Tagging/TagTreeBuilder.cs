@@ -58,6 +58,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 				// gets no new tag.
 				if (Equals(previousArea?.ContentRange.Owner, layoutArea.ContentRange.Owner))
 				{
+					_taggers.Push(null!);
 					return;
 				}
 			}
@@ -75,8 +76,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 				return;
 			}
 			// PostRender expects the matching tagger on top of the stack; a PreRender that
-			// returned early for the same owner pushed nothing, yet this still pops.
-			_taggers.Peek().PostRender(layoutArea, page);
+			// returned early for the same owner pushed an empty placeholder, which is only popped.
+			_taggers.Peek()?.PostRender(layoutArea, page);
 			_taggers.Pop();
 		}
 
@@ -205,6 +206,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 			// Inside a marked tag no artifact is opened, as marked content would nest.
 			if (pageContent.Contents.Peek().IsMarked)
 			{
+				pageContent.Contents.Push(new ContentEntry() { IsArtifact = false, IsMarked = false, StructElement = pageContent.Contents.Peek().StructElement });
 				return;
 			}
 
