@@ -16,15 +16,15 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Settings
 
 			try
 			{
-				// Machine store first; PersistKeySet keeps the imported private key on disk after
-				// disposal, and Exportable lets it be exported again.
-				return new X509Certificate2(rawData, password, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet);
+				// Machine store first; the imported private key is removed when the certificate
+				// is disposed, and Exportable lets it be exported again.
+				return new X509Certificate2(rawData, password, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.MachineKeySet);
 			}
 			catch (System.Security.Cryptography.CryptographicException)
 			{
 				// Without MachineKeySet the key goes to the user store, used when the
 				// machine-store import throws.
-				return new X509Certificate2(rawData, password, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+				return new X509Certificate2(rawData, password, X509KeyStorageFlags.Exportable);
 			}
 		}
 	}
