@@ -360,8 +360,8 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
                 }
                 else
                 {
-                    groupHeader.Name = groupHeader.Name + "_" + RemoveUnderScores(crSection.Name);
                     ConvertControls(groupHeader, crSection, lines, groupHeader.Height);
+                    groupHeader.Name = groupHeader.Name + "_" + RemoveUnderScores(crSection.Name);
                     groupHeader.Height += (float)crSection.Height / TwipsPerInch;
                     // Summary groups in a merged header get the same name suffix as the header, so
                     // they keep pointing at this header's current name.
@@ -1140,7 +1140,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
                         if (sectionStartNotFound || sectionEndNotFound)
                         {
                             int foundIndex = GetLineSectionIndex(rpxReport, lineCrList[iteration]);
-                            if (foundIndex >= 0)
+                            if (foundIndex >= 0 && foundIndex < rpxReport.Sections.Count)
                             {
                                 index = foundIndex;
                             }
@@ -1277,8 +1277,8 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
                     throw new ApplicationException("Error in Creating Lines");
                 }
                 foundIndex = 0;
-                // Returns the section count if no name matches exactly. The caller only checks for
-                // a negative result.
+                // Returns the section count if no name matches exactly. The caller treats that
+                // result as not found.
                 for (; foundIndex < rpxReport.Sections.Count; foundIndex++)
                 {
                     if (sectionName.Equals(rpxReport.Sections[foundIndex].Name))
@@ -1668,8 +1668,8 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
                     case SummaryOperation.PopStandardDeviation:
                         return ActiveReports.SectionReportModel.SummaryFunc.StdDevP;
                     case SummaryOperation.PopVariance:
-                        // Population and sample variance both map to Var.
-                        return ActiveReports.SectionReportModel.SummaryFunc.Var;
+                        // Population variance maps to VarP.
+                        return ActiveReports.SectionReportModel.SummaryFunc.VarP;
                     case SummaryOperation.SampleStandardDeviation:
                         return ActiveReports.SectionReportModel.SummaryFunc.StdDev;
                     case SummaryOperation.SampleVariance:
