@@ -65,8 +65,10 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 			else
 			{
 				// With several tables the query path lists the source tables of the links in link
-				// order, so a table that is never a link source is left out.
-				crystalPageReport.Query += "/" + string.Join("/", crystalTableLinks.Cast<TableLink>().Select(x => x.SourceTable.Name));
+				// order, followed by the destination table of the last link.
+				var lastLink = crystalTableLinks.Cast<TableLink>().LastOrDefault();
+				crystalPageReport.Query += "/" + string.Join("/", crystalTableLinks.Cast<TableLink>().Select(x => x.SourceTable.Name)
+					.Concat(lastLink != null ? new[] { lastLink.DestinationTable.Name } : new string[0]));
 			}
 
 			return crystalPageReport;
