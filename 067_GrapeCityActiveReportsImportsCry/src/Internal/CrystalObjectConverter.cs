@@ -202,8 +202,8 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
             line.Style.BorderStyle.Default = GetBorderStyle(lineObject.LineStyle);
             line.Style.Color = GetHtmlColor(lineObject.LineColor);
 
-            var minLineThicknessInPageReport = new Length(CrystalObjectConverter.MinLineThicknessInPageReport.ToString() + PointUnit);
-            var maxLineThicknessInPageReport = new Length(CrystalObjectConverter.MaxLineThicknessInPageReport.ToString() + PointUnit);
+            var minLineThicknessInPageReport = new Length(CrystalObjectConverter.MinLineThicknessInPageReport.ToString(CultureInfo.InvariantCulture) + PointUnit);
+            var maxLineThicknessInPageReport = new Length(CrystalObjectConverter.MaxLineThicknessInPageReport.ToString(CultureInfo.InvariantCulture) + PointUnit);
 
             // Crystal stores thickness in twips (20 per point), so 10 twips becomes 0.5pt before
             // clamping into 0.25pt to 20pt.
