@@ -31,8 +31,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 		private readonly bool _allowCompleteConversion;
 		/// <summary>
 		/// Page geometry captured by GetReportSection or PlacePageSizeOnDetail; ConvertDocument
-		/// copies it back onto the output, so it stays at default values unless one of those ran
-		/// earlier on this instance.
+		/// copies it back onto the output.
 		/// </summary>
 		private GrapeCity.ActiveReports.PageReportModel.Length _bottomMarginInTwips, _topMarginInTwips, _leftMarginInTwips, _rightMarginInTwips;
 		private GrapeCity.ActiveReports.PageReportModel.PaperOrientation _paperOrientationInTwips;
@@ -136,13 +135,17 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 				_fplReport.Report.Name = x.Name;
 				_crystalReport = x;
 
-				// No page settings are read from the document here; the margins, orientation and
+				// Page settings are read from the document here; the margins, orientation and
 				// width applied below come from the captured fields.
 				var isReportFpl = !_allowCompleteConversion || CrystalConverter.IsFpl(_crystalReport);
 
-				if (!isReportFpl) {
+				if (isReportFpl) {
+					GetReportSection(_crystalReport);
+				} else {
 					// build report section
 					BuildReportSection(_crystalReport);
+					// set the detail size equal to the page size
+					PlacePageSizeOnDetail(_crystalReport);
 				}
 				ParseDataConnection(_crystalReport);
 				ParseParameters(_crystalReport);
