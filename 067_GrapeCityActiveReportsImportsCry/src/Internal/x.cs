@@ -88,6 +88,8 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
         private static byte[] GetPictureBytesFromPrintEngine(string reportPath, ISCRReportObject reportObject, short index)
         {
             short jobId = PrintEngineNative.OpenPrintJob(reportPath);
+            try
+            {
             short objectId = PrintEngineNative.GetNthObjectInSection(jobId, (short)reportObject.SectionCode, index);
 
             PrintEngineNative.PictureObjectStruct info = new PrintEngineNative.PictureObjectStruct();
@@ -107,6 +109,11 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
             Marshal.Copy(info.Handle, bytes, 14, info.Length);
             WriteBitmapHeader(bytes, 14);
             return bytes;
+            }
+            finally
+            {
+                PrintEngineNative.ClosePrintJob(jobId);
+            }
         }
 
         /// <summary>
@@ -151,6 +158,8 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
         {
 			[DllImport("crpe32.dll", EntryPoint = "PEOpenPrintJob")]
             public static extern short OpenPrintJob(string name);
+			[DllImport("crpe32.dll", EntryPoint = "PEClosePrintJob")]
+            public static extern bool ClosePrintJob(short printJob);
 			[DllImport("crpe32.dll", EntryPoint = "PEGetNthObjectInSection")]
             public static extern short GetNthObjectInSection(short reportId, short sectionCode, short elementIndex);
 			[DllImport("crpe32.dll", EntryPoint = "PEGetPictureObjectInfo", CharSet = CharSet.Unicode)]
