@@ -74,9 +74,7 @@ public class DataProcessor
         if (report == null) throw new ArgumentNullException(nameof(report));
 
         var result = ReportProcessor2.Process(report, null);
-        // This path supplies a generator that always returns 1, so every scope created without an
-        // explicit id shares id 1.
-        var dataProcessor = new DataProcessor(null, () => 1);
+        var dataProcessor = new DataProcessor(null);
         var aggregateFn = dataProcessor.MakeSimpleRegionFn(null, result.Aggregate);
 
         var data = dataset.ToDictionary(t => t.Key, t => new RecordSet(t.Value));
@@ -89,7 +87,7 @@ public class DataProcessor
             CreateLookupStore(report, recordSetProvider, ctx));
         // Takes the first record set as the root data; an empty dictionary makes First throw.
         var aggregateScope = aggregateFn(QueryContext.CreateInstance(root, data.Values.First(), ctx, null));
-        var dataRegion = RegionCompiler.Generate(result.Result, report, aggregateScope);
+        var dataRegion = RegionCompiler.Generate(result.Result, result.Aggregate, aggregateScope);
         return dataRegion;
     }
 

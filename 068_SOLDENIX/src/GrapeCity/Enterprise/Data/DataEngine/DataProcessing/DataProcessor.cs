@@ -103,7 +103,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
             var definition = DataPipeline.Process(report, null);
 
             // Initialize context
-            var context = new DataProcessor(null, () => 1);
+            var context = new DataProcessor(null);
 
             // Create the region function
             var reportRegionFn = context.MakeSimpleRegionFn(null, definition.Aggregate);
@@ -129,7 +129,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
             // Process the inflated tree
             return DataTreeGenerator.Generate(
                 definition.Result,
-                report,
+                definition.Aggregate,
                 aggregateTree,
                 null,
                 null,
