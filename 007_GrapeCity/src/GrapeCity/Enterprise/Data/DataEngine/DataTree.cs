@@ -150,7 +150,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine
             {
                 get
                 {
-                    if (_members == null)
+                    if (_members == null && _makeMembers != null)
                     {
                         _members = _makeMembers();
                         _makeMembers = null;
@@ -208,7 +208,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine
             [EditorBrowsable(EditorBrowsableState.Never)]
             public bool ShouldSerializeMembers()
             {
-                return Members.Count > 0;
+                return Members?.Count > 0;
             }
 
             internal static readonly TablixMember[] EmptyMembers = Array.Empty<TablixMember>();

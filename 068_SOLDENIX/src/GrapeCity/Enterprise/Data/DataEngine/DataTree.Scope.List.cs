@@ -58,7 +58,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine
             {
                 get
                 {
-                    if (_members == null)
+                    if (_members == null && _makeMembers != null)
                     {
                         // Not locked; concurrent first reads may each run the factory. A null
                         // result is kept as null and stays null.
@@ -89,7 +89,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine
             public bool ShouldSerializeHeader() => !Header.IsNull;
 
             [ComponentModel.EditorBrowsable(ComponentModel.EditorBrowsableState.Never)]
-            public bool ShouldSerializeMembers() => Members.Count > 0;
+            public bool ShouldSerializeMembers() => Members?.Count > 0;
         }
     }
 }
