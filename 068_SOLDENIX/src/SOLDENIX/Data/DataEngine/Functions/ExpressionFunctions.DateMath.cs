@@ -357,15 +357,19 @@ namespace GrapeCity.Data.DataEngine.Functions
                     default: return new Variant(Math.Truncate((Double)v0));
                 }
             }
+            private static bool IsWiderThanInt32(Variant v)
+            {
+                return v.Type == VariantType.Int64 || v.Type == VariantType.Single || v.Type == VariantType.Double || v.Type == VariantType.Decimal;
+            }
             /// <summary>
             /// The checks run in priority order. If either operand is Int32, both are cast to int,
-            /// even when the other is Double or Decimal, so Max of 2 and 2.7 gives 2 when the first
-            /// is Int32. Int64 comes next, then Boolean, which compares as UInt64, then Single,
+            /// unless the other is Int64, Single, Double or Decimal, which is then compared in its own type.
+            /// Int64 comes next, then Boolean, which compares as UInt64, then Single,
             /// Double and Decimal.
             /// </summary>
             public static Variant Max(Variant v0, Variant v1)
             {
-                if (v0.Type == VariantType.Int32 || v1.Type == VariantType.Int32)
+                if ((v0.Type == VariantType.Int32 || v1.Type == VariantType.Int32) && !IsWiderThanInt32(v0) && !IsWiderThanInt32(v1))
                     return new Variant(Math.Max((int)v0, (int)v1));
                 if (v0.Type == VariantType.Int64 || v1.Type == VariantType.Int64)
                     return new Variant(Math.Max((Int64)v0, (Int64)v1));
@@ -381,12 +385,12 @@ namespace GrapeCity.Data.DataEngine.Functions
                     return new Variant(Math.Max((Double)v0, (Double)v1));
             }
             /// <summary>
-            /// Same type priority as Max: an Int32 operand forces both values to int, so any
-            /// fraction on the other operand is lost before the comparison.
+            /// Same type priority as Max: an Int32 operand forces both values to int unless the
+            /// other operand is Int64, Single, Double or Decimal.
             /// </summary>
             public static Variant Min(Variant v0, Variant v1)
             {
-                if (v0.Type == VariantType.Int32 || v1.Type == VariantType.Int32)
+                if ((v0.Type == VariantType.Int32 || v1.Type == VariantType.Int32) && !IsWiderThanInt32(v0) && !IsWiderThanInt32(v1))
                     return new Variant(Math.Min((int)v0, (int)v1));
                 if (v0.Type == VariantType.Int64 || v1.Type == VariantType.Int64)
                     return new Variant(Math.Min((Int64)v0, (Int64)v1));
