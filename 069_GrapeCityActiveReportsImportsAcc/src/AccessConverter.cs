@@ -372,10 +372,10 @@ namespace GrapeCity.ActiveReports.Imports.Access
         /// <returns>Has report subreports or not.</returns>
         private bool HasSubreports(string reportName, string[] reportNames)
         {
-            // A report that is itself a subreport counts as having subreports only when its parent
+            // A report that is itself a subreport counts as having subreports when its parent
             // is in the list. In that case its own children are never checked.
-            if (ReportsTree.ContainsKey(reportName))
-                return reportNames.Contains(ReportsTree[reportName]);
+            if (ReportsTree.ContainsKey(reportName) && reportNames.Contains(ReportsTree[reportName]))
+                return true;
             var result = false;
             // Otherwise the check looks for any child of this report among the requested names.
             // One match is enough.
