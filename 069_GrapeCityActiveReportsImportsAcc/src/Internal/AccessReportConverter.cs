@@ -98,6 +98,10 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 				ConvertSection();
 				SetPrinter();
 			}
+			catch (AccessImportException)
+			{
+				throw;
+			}
 			catch (Exception)
 			{
 				//スクリプト取得に失敗してもページ生成は継続
@@ -643,7 +647,7 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 				{
 					// Progress is a percentage of the controls processed so far; for example, the
 					// 3rd of 12 reports 25. When the callback returns false the import stops with
-					// AccessImportException, which ConvertReport catches.
+					// AccessImportException, which ConvertReport passes on to its caller.
 					if (!progress(count++ * 100 / controls.Count))
 						throw new AccessImportException(Strings.ImportAbortedException);
 				}
@@ -1095,9 +1099,9 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 
 		private Document.Drawing.Font SetFont(string fontName, short fontSize, short fontWeight, bool fontItalic, bool fontUnderline)
 		{
-			// A weight of exactly 0 gives a regular font and any other weight gives bold; size is
-			// in points.
-			if (fontWeight == 0)
+			// A weight below 700 (bold) gives a regular font and any heavier weight gives bold;
+			// size is in points.
+			if (fontWeight < 700)
 			{
 				if (fontItalic)
 				{
