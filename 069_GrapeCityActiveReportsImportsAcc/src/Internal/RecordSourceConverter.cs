@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
         {
             if (string.IsNullOrWhiteSpace(recordSource)) return string.Empty;
 
-            if (System.Text.RegularExpressions.Regex.IsMatch(recordSource, "[\\t\\s\\r\\n]*SELECT.*",
+            if (System.Text.RegularExpressions.Regex.IsMatch(recordSource, "^[\\t\\s\\r\\n]*SELECT.*",
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase))
                 return recordSource;
             else return string.Format("Select * From [{0}]", recordSource.Replace("]", "]]")); //Is a table name
