@@ -235,10 +235,10 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 				Trace.WriteLine(Strings.ReportFooterCopiedMessage);
 			}
 
-			// Fixed-page width is the report width minus left and right margins; e.g. 8.5in with
-			// 1in margins gives 6.5in.
+			// Fixed-page width is the report width, which already excludes the left and right
+			// margins.
 			_groupMain.Width = _isFpl ?
-				_currentPageReport.Report.Width - _currentPageReport.Report.RightMargin - _currentPageReport.Report.LeftMargin
+				_currentPageReport.Report.Width
 				: _currentPageReport.Report.ReportSections[0].Width;
 
 			if (_isFpl)
@@ -1395,12 +1395,15 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 				};
 
 				// The data source name is set again before the first query parameter is added.
-				// DataSets[0] must exist, so this path needs a non-empty record source.
-				if (_currentPageReport.Report.DataSets[0].Query.QueryParameters.Count == 0)
+				// Without a dataset only the report parameter is added.
+				if (_currentPageReport.Report.DataSets.Count > 0)
 				{
-					_currentPageReport.Report.DataSets[0].Query.DataSourceName = DATASOURCE_NAME;
+					if (_currentPageReport.Report.DataSets[0].Query.QueryParameters.Count == 0)
+					{
+						_currentPageReport.Report.DataSets[0].Query.DataSourceName = DATASOURCE_NAME;
+					}
+					_currentPageReport.Report.DataSets[0].Query.QueryParameters.Add(newParmReport);
 				}
-				_currentPageReport.Report.DataSets[0].Query.QueryParameters.Add(newParmReport);
 				_namesHtableParametersReportSource.Add(strMatch, NameHTableParameter);
 			}
 
