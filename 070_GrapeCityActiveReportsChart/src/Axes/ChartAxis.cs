@@ -25,8 +25,8 @@ namespace GrapeCity.ActiveReports.Chart.Axes
 		private bool mAxisInside;
 		private bool mLabelsAtBottom;
 		private readonly ChartAxis mPlacementAxis;
-		private double mPlacementLocation;
-		private double mPlacementLength;
+		private double mPlacementLocation = double.NaN;
+		private double mPlacementLength = double.NaN;
 		internal AxisList ChildAxes;
 		internal float AxisExtent;
 		internal Margins LabelMargins;
