@@ -764,6 +764,11 @@ namespace GrapeCity.ActiveReports.Chart.Axes
                 {
                     double minvalue, maxvalue;
                     ChartLayer owner = values.ProxyIndexToLayerMap[i];
+
+                    if (!dicMinValues.ContainsKey(owner))
+                    {
+                        continue;
+                    }
                     
                     IMinMaxCalculator calculator = owner.Renderer as IMinMaxCalculator;
 

@@ -509,6 +509,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 						double proxyMin;
 						double proxyMax;
 						SeriesView axisLayer = dataInfo.ProxyIndexToLayerMap[i] as SeriesView;
+						if (!minByLayer.ContainsKey(axisLayer)) {
+							continue;
+						}
 						IMinMaxCalculator minMaxCalculator = axisLayer.Renderer as IMinMaxCalculator;
 						if (minMaxCalculator != null) {
 							minMaxCalculator.CalcMinMaxValue(dataInfo.DataProxies[i], out proxyMin, out proxyMax);
