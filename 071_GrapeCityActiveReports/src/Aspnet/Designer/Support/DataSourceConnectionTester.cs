@@ -46,9 +46,9 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Support
             public static ConnectionTestResult ConnectionPropertiesNotSpecified() =>
                 new ConnectionTestResult { Code = ResultCodes.ConnectionPropertiesNotSpecified, Error = "Invalid connection properties." };
             public static ConnectionTestResult OpenError(string errorMessage) =>
-                new ConnectionTestResult { Code = ResultCodes.OpenError, Error = null };
+                new ConnectionTestResult { Code = ResultCodes.OpenError, Error = errorMessage };
             public static ConnectionTestResult ConnectionStringError(string errorMessage) =>
-                new ConnectionTestResult { Code = ResultCodes.ConnectionStringError, Error = null };
+                new ConnectionTestResult { Code = ResultCodes.ConnectionStringError, Error = errorMessage };
             public static ConnectionTestResult SharedDataSourceNotFound(string dataSource) =>
                 new ConnectionTestResult { Code = ResultCodes.SharedDataSourceNotFound, Error = "Shared data source not found (" + dataSource + ")." };
         }
