@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Support
 
             // MakeRelativeUri returns '/' separators and percent-escapes; both are turned back
             // into a plain path.
-            return Uri.UnescapeDataString(fromUri.MakeRelativeUri(toUri).ToString().Replace('/', '\\'));
+            return Uri.UnescapeDataString(fromUri.MakeRelativeUri(toUri).ToString().Replace('/', Path.DirectorySeparatorChar));
         }
     }
 
