@@ -568,7 +568,8 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 
       if (_outputContext.IsClipActive)
       {
-        ClipBorderItem(border, _outputContext.ClipRect);
+        if (!ClipBorderItem(border, _outputContext.ClipRect))
+          return;
       }
 
       // previous filled rect item
