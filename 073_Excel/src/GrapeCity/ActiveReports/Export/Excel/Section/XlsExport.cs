@@ -1127,9 +1127,9 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section
 
 		private static int InchesToExcelHeight(float inches)
 		{
-			// Inches are converted to points and then multiplied by 21. For example, 0.17708 inch
-			// becomes 12.75 points and then 268, rounded up.
-			return (int)Math.Ceiling(inches * 72 * 21);
+			// Inches are converted to points and then multiplied by 20. For example, 0.17708 inch
+			// becomes 12.75 points and then 255, rounded up.
+			return (int)Math.Ceiling(inches * 72 * 20);
 		}
 
 		private int ExportPageInternal(GrapeCity.ActiveReports.Core.Document.ITextLayoutService textService, LayoutPage layoutPage, SpreadBuilder.DDSheet sheet, int startingRow)
@@ -1253,7 +1253,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section
 			{
 				startingWorksheetRow = rowsIndex + startingRow;
 				layoutRow = layoutRows[rowsIndex];
-				// Row heights go through the 21-per-point scale and are cast to short.
+				// Row heights go through the 20-per-point scale and are cast to short.
 				sheet.SetRowHeight(startingWorksheetRow, (short)InchesToExcelHeight(layoutRow.Height));
 				sheet.SetRowAutoSize(startingWorksheetRow, autoRowHeight);
 
