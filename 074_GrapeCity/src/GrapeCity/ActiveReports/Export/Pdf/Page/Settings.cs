@@ -706,16 +706,16 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Page
 			{
 				// Colors are stored as their signed ARGB integer; ParseColor reads that number
 				// back first. Color.Gray, for example, becomes -8355712.
-				if (pi.PropertyType == typeof(Color))
+				if (pi.PropertyType == typeof(Color) || pi.PropertyType == typeof(Color?))
 				{
-					var color = (Color)pi.GetValue(this, null);
+					var color = (Color?)pi.GetValue(this, null);
 					// Convert.ToString without a culture uses the current culture here. The float
 					// writes further down pass InvariantCulture explicitly.
-					_settings.Set(pi.Name, Convert.ToString(color.ToArgb()));
+					_settings.Set(pi.Name, color.HasValue ? Convert.ToString(color.Value.ToArgb()) : string.Empty);
 				}
 				else
 				{
-					_settings.Set(pi.Name, Convert.ToString(pi.GetValue(this, null)));
+					_settings.Set(pi.Name, Convert.ToString(pi.GetValue(this, null), CultureInfo.InvariantCulture));
 				}
 			}
 
@@ -835,10 +835,9 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Page
 					}
 					else if (pi.PropertyType == typeof(float))
 					{
-						// Convert.ToSingle without a culture uses the current culture. A value
-						// written with invariant formatting, such as "300.5", can parse
-						// differently under a culture that uses a comma as the decimal separator.
-						pi.SetValue(this, Convert.ToSingle(value), null);
+						// Parsed with the invariant culture, matching the invariant formatting
+						// used when the value is written, such as "300.5".
+						pi.SetValue(this, Convert.ToSingle(value, CultureInfo.InvariantCulture), null);
 					}
 					else if (pi.PropertyType == typeof(PdfVersion))
 					{
