@@ -63,6 +63,8 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Section
 
 		private PdfSignature _signature;
 
+		private readonly List<AdditionalMetadataInfo> _customMetadata = new List<AdditionalMetadataInfo>();
+
 		/// <summary>
 		/// Compression is on by default. Any failure while injecting resources or reading
 		/// configuration is swallowed, so the type still loads and keeps these defaults.
@@ -124,7 +126,11 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Section
 
 		private void AddCustomProperties()
 		{
-			// With no custom properties, Options.AdditionalMetadata is left unchanged.
+			foreach (var added in _customMetadata)
+				Options.AdditionalMetadata.Remove(added);
+			_customMetadata.Clear();
+
+			// With no custom properties, nothing further is added to Options.AdditionalMetadata.
 			if (CustomProperties.Count <= 0) return;
 
 			// If user defines CustomProperties with names that conflict with standard Pdf Standard Properties,
@@ -154,6 +160,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Section
 				// Adding to Options lets both the GDI path and ExportCore pick the properties up
 				// from the same list.
 				Options.AdditionalMetadata.Add(info);
+				_customMetadata.Add(info);
 			}
 		}
 
