@@ -469,14 +469,14 @@ namespace GrapeCity.ActiveReports.Imports
 			string fullPath = _parameters.InPath.Substring(0, indexOfLastSeparator);
 			string wildCardFileName = _parameters.InPath.Remove(0, indexOfLastSeparator + 1);
 
-			// Directory.GetFiles already returns paths that include fullPath, and Path.Combine
-			// keeps a rooted second part unchanged.
+			// Directory.GetFiles already returns paths that include fullPath, so they are used as
+			// they are.
 			return new List<ConvertionItems>(
 				Directory.GetFiles(fullPath, wildCardFileName)
 				.Select(fileName => new
 				{
 					fileName,
-					fullName = Path.Combine(fullPath, fileName),
+					fullName = fileName,
 				})
 				.Select(s => new ConvertionItems(
 					s.fullName,
