@@ -604,6 +604,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
             this.scrolledPanel.Controls.Add(this.separator2);
             this.scrolledPanel.Controls.Add(this.copyBtn);
             this.scrolledPanel.Controls.Add(this.findBtn);
+            this.scrolledPanel.Controls.Add(this.sortAndFilterBtn);
             this.scrolledPanel.Controls.Add(this.sidePanelBtn);
             resources.ApplyResources(this.scrolledPanel, "scrolledPanel");
             this.scrolledPanel.Name = "scrolledPanel";
