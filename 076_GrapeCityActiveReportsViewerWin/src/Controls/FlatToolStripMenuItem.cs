@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 			SizeF size = e.Graphics.MeasureString(Text, Font);
 			// Text always starts at 10 * 2 + 24 = 44 px from the left, whether or not there is an
 			// image.
-			var textLocation = new Point((int)(padding * 2) + imageSize.Width, Height / 2);
+			var textLocation = new Point((int)(padding * 2) + imageSize.Width, Height / 2 - (int)(size.Height / 2));
 			TextRenderer.DrawText(e.Graphics, Text, Font, textLocation, ForeColor, flags);
 		}
 	}

@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 			var textSize = e.Graphics.MeasureString(this.Text, Font);
 			// Text always starts past the icon slot, at 10 + 24 + 10 = 44 px, even when there is
 			// no image.
-			var startPoint = new Point(leftIntend * 2 + size.Width, Height / 2);
+			var startPoint = new Point(leftIntend * 2 + size.Width, Height / 2 - (int)(textSize.Height / 2));
 			TextRenderer.DrawText(e.Graphics, Text, Font, startPoint, ForeColor, flags);
 		}
 	}
