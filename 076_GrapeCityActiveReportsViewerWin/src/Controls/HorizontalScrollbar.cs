@@ -287,7 +287,6 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 					else if (left > max)
 					{
 						_moThumbLeft = left = max;
-						return;
 					}
 					else
 					{

@@ -362,7 +362,6 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 					{
 						//it needs to end right before the scroll bar ends
 						_moThumbLeft = startFrom = goAroundWidth;
-						return;
 					}
 					else
 					{
