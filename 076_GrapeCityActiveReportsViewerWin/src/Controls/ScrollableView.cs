@@ -438,9 +438,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
       }
     }
 
-    internal bool HorizontalBouncingTimerEnabled => this._timerHorizontalBouncing.Enabled;
+    internal bool HorizontalBouncingTimerEnabled => this._timerHorizontalBouncing != null && this._timerHorizontalBouncing.Enabled;
 
-    internal bool VerticalBouncingTimerEnabled => this._timerVerticalBouncing.Enabled;
+    internal bool VerticalBouncingTimerEnabled => this._timerVerticalBouncing != null && this._timerVerticalBouncing.Enabled;
 
     internal ScrollBar HScrollbar => (ScrollBar) this._hscroll;
 
@@ -748,8 +748,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
         this._vscroll.SmallChange = 1;
       }
       int num = Math.Max(0, this._vscroll.Maximum - this._vscroll.LargeChange);
-      if (this._vscroll.Value > num)
-        this._vscroll.Value = num;
+      int limit = this.IsPagedScrolling ? this._vscroll.Maximum : num;
+      if (this._vscroll.Value > limit)
+        this._vscroll.Value = limit;
       this.SetOriginMaxScroll(ScrollableView.ScrollBarDirection.Vertical, num);
       this._vscroll.BringToFront();
     }

@@ -856,12 +856,13 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 				_vscroll.SmallChange = 1;
 			}
 
-			// In paged mode LargeChange is 1, so this is one less than the last page index.
-			// SetScrollPosition itself allows up to Maximum.
+			// In paged mode the value is kept up to Maximum, the last page index, as
+			// SetScrollPosition allows; maxScroll stays the origin for overscroll.
 			int maxScroll = Math.Max(0, _vscroll.Maximum - _vscroll.LargeChange);
-			if (_vscroll.Value > maxScroll)
+			int limit = IsPagedScrolling ? _vscroll.Maximum : maxScroll;
+			if (_vscroll.Value > limit)
 			{
-				_vscroll.Value = maxScroll;
+				_vscroll.Value = limit;
 			}
 
 			SetOriginMaxScroll(ScrollBarDirection.Vertical, maxScroll);

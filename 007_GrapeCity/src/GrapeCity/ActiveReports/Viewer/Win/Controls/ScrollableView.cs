@@ -752,8 +752,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 			}
 
 			int scrollTreshold = Math.Max(0, _vscroll.Maximum - _vscroll.LargeChange);
-			if (_vscroll.Value > scrollTreshold)
-				_vscroll.Value = scrollTreshold;
+			int limit = IsPagedScrolling ? _vscroll.Maximum : scrollTreshold;
+			if (_vscroll.Value > limit)
+				_vscroll.Value = limit;
 			SetOriginMaxScroll(ScrollBarDirection.Vertical, scrollTreshold);
 
 			_vscroll.BringToFront();
