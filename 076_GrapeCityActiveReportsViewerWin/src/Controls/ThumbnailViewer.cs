@@ -372,7 +372,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 						{
 							newSelectedIndex = 0;
 						}
-						SelectedIndex = newSelectedIndex;
+						if (_pageCount > 0) SelectedIndex = newSelectedIndex;
 						return true;
 					}
 				case Keys.Right:
@@ -394,7 +394,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 				case Keys.End:
 					{ if (_pageCount > 0) SelectedIndex = _pageCount - 1; return true; }
 				case Keys.Home:
-					{ SelectedIndex = 0; return true; }
+					{ if (_pageCount > 0) SelectedIndex = 0; return true; }
 			}
 			return base.ProcessCmdKey(ref msg, keyData);
 		}

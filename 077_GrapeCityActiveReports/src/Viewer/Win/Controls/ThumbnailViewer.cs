@@ -385,7 +385,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 					{
 						index = 0;
 					}
-					SelectedIndex = index;
+					if (_pageCount > 0)
+					{
+						SelectedIndex = index;
+					}
 					return true;
 				case Keys.Right:
 					// Right and Left step across row boundaries, because selection follows page
@@ -408,7 +411,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 					}
 					return true;
 				case Keys.Home:
-					SelectedIndex = 0;
+					if (_pageCount > 0)
+					{
+						SelectedIndex = 0;
+					}
 					return true;
 			}
 			return base.ProcessCmdKey(ref msg, keyData);

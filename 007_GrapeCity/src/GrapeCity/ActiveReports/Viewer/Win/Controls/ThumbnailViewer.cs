@@ -321,7 +321,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
                     newX -= _colCount;
                     if (newX < 0)
                         newX = 0;
-                    SelectedIndex = newX;
+                    if (_pageCount > 0)
+                        SelectedIndex = newX;
                     break;
                 case Keys.Right:
                     if (newX < _pageCount - 1)
@@ -336,9 +337,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
                         SelectedIndex = _pageCount - 1;
                     break;
                 case Keys.Home:
-                    // Home selects page 0 even when there are no pages, unlike End, which checks
-                    // the count.
-                    SelectedIndex = 0;
+                    // Home, like End, checks the count, so no page is selected when there are none.
+                    if (_pageCount > 0)
+                        SelectedIndex = 0;
                     break;
                 // Keys not handled here go to the base class; the handled ones return true so they
                 // are not processed again.
