@@ -234,7 +234,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
           // through the list.
           for (var t = 0; t < _bindings.Count; t++)
           {
-            _bindings[t].Dispose();
+            _bindings[t]?.Dispose();
             _bindings[t] = null;
           }
         }
