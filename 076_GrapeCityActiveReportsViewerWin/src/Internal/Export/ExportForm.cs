@@ -123,7 +123,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
                     break;
             }
 
-            btnOK.Enabled = exports.Any();
+            btnOK.Enabled = exports.Any() && viewer.CanExport;
 
             pgOptions.ReportType = reportType;
             // The previous selection is read before Clear resets it, so the same position is

@@ -121,7 +121,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 					break;
 
 			}
-			btnOK.Enabled = availableOptions.Length > 0;
+			btnOK.Enabled = availableOptions.Length > 0 && viewer.CanExport;
 			pgOptions.ReportType = reportType;
 			// Keeps the previous selection, clamped into the new list. For example, index 5 with 3
 			// items gives 2, and -1 (nothing selected) gives 0.

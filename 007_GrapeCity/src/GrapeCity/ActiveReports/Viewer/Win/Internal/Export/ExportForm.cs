@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 					break;
 			}
 
-			btnOK.Enabled = items.Length != 0;
+			btnOK.Enabled = items.Length != 0 && viewer.CanExport;
 			pgOptions.ReportType = reportType;
 			// The previous selection carries over, clamped to the new list: index 5 with 3 items
 			// gives 2, and -1 gives 0.
