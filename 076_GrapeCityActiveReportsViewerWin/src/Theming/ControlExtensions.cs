@@ -410,9 +410,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
                 var gb = (GroupBox)sender;
                 args.Graphics.Clear(groupBox.BackColor);
                 args.Graphics.DrawString(gb.Text, gb.Font, new SolidBrush(groupBox.ForeColor), 0, 0);
-                // The border follows the clip rectangle, so a partial repaint draws it around the
-                // invalidated area only, not the whole group box.
-                ControlPaint.DrawBorder(args.Graphics, args.ClipRectangle, borderColor, ButtonBorderStyle.Solid);
+                // The border follows the client rectangle, so it always frames the whole group
+                // box, even on a partial repaint.
+                ControlPaint.DrawBorder(args.Graphics, gb.ClientRectangle, borderColor, ButtonBorderStyle.Solid);
             };
 
             return new[]

@@ -443,7 +443,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
                 var grb = (GroupBox)sender;
                 pea.Graphics.Clear(groupBox.BackColor);
                 pea.Graphics.DrawString(grb.Text, grb.Font, new SolidBrush(groupBox.ForeColor), 0, 0);
-                ControlPaint.DrawBorder(pea.Graphics, pea.ClipRectangle, borderColor, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(pea.Graphics, grb.ClientRectangle, borderColor, ButtonBorderStyle.Solid);
             };
             ColorableElement[] elements =
             {
