@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
                                 // contain them.
                                 if (iValue != 0)
                                 {
-                                    lb.Items.Add(names[i], (intValue & iValue) != 0);
+                                    lb.Items.Add(names[i], (intValue & iValue) == iValue);
                                 }
                             }
                         }

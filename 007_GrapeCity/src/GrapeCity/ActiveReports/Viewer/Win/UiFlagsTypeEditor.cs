@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
                         // Zero-valued members get no check box, because "none" is shown by leaving
                         // every box unchecked.
                         if (compareval != 0)
-                            checkBox.Items.Add(names[i], (val & compareval) != 0);
+                            checkBox.Items.Add(names[i], (val & compareval) == compareval);
                     }
                 }
 				checkBox.CheckOnClick = true;
