@@ -133,6 +133,12 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			}
 			else
 			{
+				var oldBinding = checkBoxSelectAll.DataBindings["Checked"];
+				if (oldBinding != null)
+				{
+					checkBoxSelectAll.DataBindings.Remove(oldBinding);
+				}
+
 				checkBoxSelectAll.Checked = false;
 			}
 
@@ -160,7 +166,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 				// ItemCheck fires before the list applies the new state, so the model update is
 				// deferred; setting IsSelected right here would make SyncItemCheck call
 				// SetItemChecked again from inside the same check event.
-				BeginInvoke(new Action(() => value.IsSelected = e.NewValue == CheckState.Checked));
+				if (IsHandleCreated)
+					BeginInvoke(new Action(() => value.IsSelected = e.NewValue == CheckState.Checked));
+				else
+					value.IsSelected = e.NewValue == CheckState.Checked;
 			}
 		}
 
