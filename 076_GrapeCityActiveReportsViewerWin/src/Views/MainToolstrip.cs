@@ -966,6 +966,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
             this.Items.AddRange(new ToolStripItem[]
             {
                 this.tsbToogleSidebar,
+                this.tsbSortAndFilter,
                 this.tsSep1,
                 this.tsbPrint,
                 this.tsbGalleyMode,

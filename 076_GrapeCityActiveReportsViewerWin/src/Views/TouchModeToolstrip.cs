@@ -820,6 +820,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			// 
 			Items.AddRange(new ToolStripItem[] {
             tsbToogleSidebar,
+            tsbSortAndFilter,
             tsSep1,
             tsbPrint,
             tsbGalleyMode,
