@@ -205,7 +205,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
                 if (c != panelCommands) panelParameters.Controls.Remove(c);
 
 
-            foreach (var control in newControls)
+            foreach (var control in Enumerable.Reverse(newControls))
             {
                 control.Dock = DockStyle.Top;
                 this.panelParameters.Controls.Add(control);
