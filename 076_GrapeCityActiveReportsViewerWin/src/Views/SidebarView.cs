@@ -65,6 +65,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         public SidebarView(SidebarViewModel model)
         {
             InitializeComponent();
@@ -560,15 +563,23 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
             const uint flags = (uint)(NativeMethods.DeviceContextValues.Cache |
                               NativeMethods.DeviceContextValues.Window |
                               NativeMethods.DeviceContextValues.LockWindowUpdate);
-            // The Graphics is built from a DC fetched with the Cache flag, and only the Graphics
-            // is disposed here.
-            using (Graphics g = Graphics.FromHdc(GetDCEx(wHandle, hrgnClip, (int)flags)))
+            // The Graphics is built from a DC fetched with the Cache flag. The Graphics is
+            // disposed first and the DC is then returned to the cache.
+            IntPtr hdc = GetDCEx(wHandle, hrgnClip, (int)flags);
+            try
             {
-                using (Pen dpen = new Pen(dcolor, 1))
+                using (Graphics g = Graphics.FromHdc(hdc))
                 {
-                    g.DrawLine(dpen, new Point(flatToolsPanel.Left + 4, flatToolsPanel.Top + 1),
-                    new Point(flatToolsPanel.Right - 2, flatToolsPanel.Top + 1));
+                    using (Pen dpen = new Pen(dcolor, 1))
+                    {
+                        g.DrawLine(dpen, new Point(flatToolsPanel.Left + 4, flatToolsPanel.Top + 1),
+                        new Point(flatToolsPanel.Right - 2, flatToolsPanel.Top + 1));
+                    }
                 }
+            }
+            finally
+            {
+                ReleaseDC(wHandle, hdc);
             }
         }
 

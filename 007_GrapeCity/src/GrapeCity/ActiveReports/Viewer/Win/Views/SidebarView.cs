@@ -575,17 +575,28 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
             var w = this.Handle;
             var _hdc = IntPtr.Zero;
             var flags = NativeMethods.DeviceContextValues.Window | NativeMethods.DeviceContextValues.Cache | NativeMethods.DeviceContextValues.LockWindowUpdate;
-            using (var g = Graphics.FromHdc(GetDCEx(w, _hdc, (int)flags)))
+            var hdc = GetDCEx(w, _hdc, (int)flags);
+            try
             {
-                using (Pen p = new Pen(borderColor))
+                using (var g = Graphics.FromHdc(hdc))
                 {
-                    g.DrawLine(p, new Point(flatToolsPanel.Left + 4, flatToolsPanel.Top + 1), new Point(flatToolsPanel.Right - 2, flatToolsPanel.Top + 1));
+                    using (Pen p = new Pen(borderColor))
+                    {
+                        g.DrawLine(p, new Point(flatToolsPanel.Left + 4, flatToolsPanel.Top + 1), new Point(flatToolsPanel.Right - 2, flatToolsPanel.Top + 1));
+                    }
                 }
+            }
+            finally
+            {
+                ReleaseDC(w, hdc);
             }
         }
 
         [DllImport("User32.dll")]
         internal static extern nint GetDCEx(nint hWnd, nint hRgn, int flags);
+
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(nint hWnd, nint hDC);
 
         #region For Tests
 
