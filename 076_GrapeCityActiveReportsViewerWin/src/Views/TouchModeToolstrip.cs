@@ -296,6 +296,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 		/// <param name="model"> View model with which to synchronize data. </param>
 		public void SetMode(UITheme mode, ToolbarViewModel model)
 		{
+			if (CurrentZoomComboBox is ModernZoomComboBox cb)
+			{
+				cb.UITheme = mode;
+			}
 			SwitchStyles(mode);
 			SwitchIcons(mode);
 		}
