@@ -828,11 +828,12 @@ namespace GrapeCity.ActiveReports.Chart
         }
 
         /// <summary>
-        /// RemoveAt does not mark the collection dirty, unlike Remove and Clear.
+        /// RemoveAt marks the collection dirty, like Remove and Clear.
         /// </summary>
         public void RemoveAt(int index)
         {
             List.RemoveAt(index);
+            ((IGraphItem)this).IsDirty = true;
         }
 
 

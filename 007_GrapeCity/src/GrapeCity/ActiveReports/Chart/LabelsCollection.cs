@@ -153,9 +153,10 @@ namespace GrapeCity.ActiveReports.Chart
 		/// </summary>
 		public void RemoveAt(int index)
 		{
-			// Unlike the other mutators, this does not set IsDirty, so the parent is not told
-			// about the removal.
+			// Like the other mutators, this sets IsDirty, so the parent is told about the
+			// removal.
 			List.RemoveAt(index);
+			( (IGraphItem)this ).IsDirty = true;
 		}
 		
 		void ICollection.CopyTo(Array array, int index)
