@@ -64,9 +64,9 @@ namespace GrapeCity.ActiveReports.Chart
                 doc.Load(reader);
             }
 
-            // The document's first child is taken as the root; a leading declaration or comment
-            // node would be read instead of the element.
-            FromXmlImpl(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            // The document element is taken as the root; a leading declaration or comment
+            // node is skipped.
+            FromXmlImpl(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
         public int GetPropertiesCount()
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Chart
             // is not linked to this instance's.
             clone._pdc = new PropertyDescriptorCollection(new PropertyDescriptor[0]);
             // Clone PropertyDescriptors
-            foreach (object pd in _pdc)
+            foreach (object pd in GetAllProperties())
             {
                 CustomPropertyDescriptor clonedPd = (CustomPropertyDescriptor)((CustomPropertyDescriptor)pd).Clone();
                 clone._pdc.Add(clonedPd);
@@ -241,9 +241,8 @@ namespace GrapeCity.ActiveReports.Chart
             {
                 if (_pdc == null)
                 {
-                    // Returns boxed 0, not null, when no descriptors exist, unlike the null
-                    // returned for an unknown name.
-                    return 0;
+                    // Returns null when no descriptors exist, as for an unknown name.
+                    return null;
                 }
                 FixUpPropertyName(ref propertyName);
                 PropertyDescriptor pd = _pdc[propertyName];

@@ -78,9 +78,10 @@ namespace GrapeCity.ActiveReports.Chart
             // string.
             doc.XmlResolver = null;
             doc.Load(new System.IO.StringReader(xml));
-            // Only the first child of the document is read as the property container; when no
-            // context is given, a new FromXml context bound to this document is created.
-            FromXmlInternal(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+            // The document element is read as the property container, so a leading declaration
+            // or comment is skipped; when no context is given, a new FromXml context bound to
+            // this document is created.
+            FromXmlInternal(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
         }
 
         /// <summary>
@@ -103,7 +104,7 @@ namespace GrapeCity.ActiveReports.Chart
             // below; otherwise setting a value on the copy would change the original.
             var retVal = (CustomProperties)base.Clone();
             retVal._descriptors = new PropertyDescriptorCollection(new PropertyDescriptor[0]);
-            foreach (var pd in _descriptors)
+            foreach (var pd in PropertyDescriptors)
             {
                 // Each descriptor holds its own value, so each must be cloned and re-parented to
                 // the copy for the two instances to stay independent.
