@@ -44,8 +44,8 @@ namespace GrapeCity.ActiveReports.Chart
             // since a wall range points at axes owned elsewhere.
             res.Backdrop = (GrapeCity.ActiveReports.Chart.Graphics.Backdrop)this.backdrop.Clone();
             res.Border = (Border)this.border.Clone();
-            // Unlike the constructor, this uses the parameterless AxesCollection constructor.
-            res.adjacentAxes = new AxesCollection();
+            // Like the constructor, this creates the AxesCollection with the false argument.
+            res.adjacentAxes = new AxesCollection(false);
             ((IGraphItem)res.adjacentAxes).AttachParent(res);
             foreach (AxisBase ax in adjacentAxes)
             {

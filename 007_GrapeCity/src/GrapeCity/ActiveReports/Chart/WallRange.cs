@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Chart
             clone.Border = (Border)this.Border.Clone();
             // A new collection attached to the clone lets changes to the clone's axes mark the
             // clone dirty, not the original.
-            clone.adjacentAxes = new AxesCollection();
+            clone.adjacentAxes = new AxesCollection(false);
             ((IGraphItem)clone.adjacentAxes).AttachParent(clone);
             // The axis objects themselves are shared; only the collection that holds them is new.
             foreach (var axis in this.adjacentAxes)
