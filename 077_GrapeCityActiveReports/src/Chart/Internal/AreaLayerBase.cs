@@ -96,8 +96,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 								{
 								}
 								newSegment = true;
-								// linePoints is never cleared, so later segments of the series
-								// also include earlier points.
+								// Both point lists are cleared, so later segments of the series
+								// include only their own points.
+								linePoints.Clear();
 								areaPoints.Clear();
 							}
 						}
