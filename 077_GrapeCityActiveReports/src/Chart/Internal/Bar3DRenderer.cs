@@ -26,8 +26,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			Backdrop backdrop = null;
 			if (barStyle != null && barStyle.Backdrop != null && bounds.Height > 0)
 			{
-				// This uses the style's shared backdrop, so each bar refits the same object.
-				backdrop = barStyle.Backdrop.GraphicsBackdrop;
+				// Each bar gets its own copy of the style's backdrop, fitted to that bar.
+				backdrop = (Backdrop)barStyle.Backdrop.GraphicsBackdrop.Clone();
 				backdrop.IsInvertedY = true;
 				backdrop.FitToRectangle(bounds);
 			}
