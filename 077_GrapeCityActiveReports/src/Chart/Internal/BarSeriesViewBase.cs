@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			this.PrepareLayout(device);
 			// An empty series set or a degenerate X axis draws nothing, but FinishDraw still runs.
-			if (VisibleCount == 0 || Layer.AxisX.Max <= Layer.AxisX.Min || SeriesCount == 0)
+			if (VisibleCount <= 0 || Layer.AxisX.Max <= Layer.AxisX.Min || SeriesCount == 0)
 			{
 				this.FinishDraw();
 				return;
