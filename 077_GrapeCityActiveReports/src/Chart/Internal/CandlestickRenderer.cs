@@ -50,8 +50,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			ArrayList    itemList = new ArrayList();
 			float        high, low;
 
-			// The running range is seeded from series[0], not from series[CategoryIndex].
-			low = high = (float)series[0];
+			// The running range is seeded from series[CategoryIndex], the first visible point.
+			low = high = (float)series[CategoryIndex];
 			for(int index = 1; index < ValueCount; ++ index)
 			{
 				float val = (float)series[CategoryIndex + index];

@@ -41,9 +41,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			ArrayList shapes = new ArrayList();
 			float low;
-			// The first value is read at index 0, not at start, so when start is above zero the
-			// first step compares against column 0.
-			float high = low = (float)source[0];
+			// The first value is read at start, the first visible column, so the first step
+			// compares against it.
+			float high = low = (float)source[start];
 			for (int i = 1; i < count; i++)
 			{
 				float value = (float)source[start + i];
