@@ -1371,18 +1371,21 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					break;
 			}
 
-			// Normalizes the angle. Math.IEEERemainder can return a negative remainder, so a value
-			// at or above 360 is not guaranteed to land in [0, 360). For example, 530 gives -190.
-			if (angle >= 360)
+			// Normalizes the angle into [0, 360). Math.IEEERemainder can return a negative
+			// remainder, so it is shifted up by 360 when needed. For example, 530 gives -190,
+			// which becomes 170.
+			if (angle >= 360 || angle < 0)
+			{
 				angle = (float)Math.IEEERemainder(angle, 360f);
-			else
 				if (angle < 0)
-				angle = (float)(360 - Math.IEEERemainder(-angle, 360f));
+					angle += 360f;
+				if (angle >= 360)
+					angle = 0f;
+			}
 
-			// Angle is now in [0, 360]: each 45-degree sector maps to two rows, the even row for
+			// Angle is now in [0, 360): each 45-degree sector maps to two rows, the even row for
 			// an exact multiple of 45 and the odd row for angles between multiples. For example 90
-			// gives row 4, 100 gives row 5 and 315 gives row 14. An angle of exactly 360 would
-			// give row 16, which is outside the 16-row table.
+			// gives row 4, 100 gives row 5 and 315 gives row 14.
 			int i = (int)Math.Floor(angle / 45d);
 			i = i * 2 + ((Math.IEEERemainder(angle, 45d) != 0) ? 1 : 0);
 
