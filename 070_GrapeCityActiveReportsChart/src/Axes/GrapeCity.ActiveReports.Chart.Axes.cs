@@ -358,7 +358,8 @@ namespace GrapeCity.ActiveReports.Chart.Axes
 			if (obj != null && idAttribute != null && context.RegisteredComponents != null)
 			{
 				context.RegisteredComponents.Add(obj, idAttribute.Value);
-				context.SharpGraph.RegisteredComponents.Add(obj, idAttribute.Value);
+				if (context.SharpGraph != null)
+					context.SharpGraph.RegisteredComponents.Add(obj, idAttribute.Value);
 			}
 		}
 

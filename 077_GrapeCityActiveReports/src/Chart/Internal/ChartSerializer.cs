@@ -414,7 +414,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             if (obj != null && idAttr != null && context.RegisteredComponents != null)
             {
                 context.RegisteredComponents.Add(obj, idAttr.Value);
-                context.SharpGraph.RegisteredComponents.Add(obj, idAttr.Value);
+                if (context.SharpGraph != null)
+                    context.SharpGraph.RegisteredComponents.Add(obj, idAttr.Value);
             }
         }
 

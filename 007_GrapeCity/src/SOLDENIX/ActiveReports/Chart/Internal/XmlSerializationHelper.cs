@@ -368,7 +368,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			if (value != null && idAttribute != null && context.RegisteredComponents != null)
 			{
 				context.RegisteredComponents.Add(value, idAttribute.Value);
-				context.SharpGraph.RegisteredComponents.Add(value, idAttribute.Value);
+				if (context.SharpGraph != null)
+					context.SharpGraph.RegisteredComponents.Add(value, idAttribute.Value);
 			}
 		}
 
