@@ -36,14 +36,17 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 		}
 
 		/// <summary>
-		/// The connection is closed in every case, even when it was already open before the call,
+		/// The connection is closed only when this method opened it,
 		/// and a failure while closing is swallowed so it cannot hide an earlier exception.
 		/// </summary>
 		private static System.Data.DataView ReadCommand(System.Data.IDbCommand command) {
       System.Data.IDataReader reader = default;
+			bool opened = false;
 			try {
-				if (command.Connection.State != System.Data.ConnectionState.Open)
-				command.Connection.Open();
+				if (command.Connection.State != System.Data.ConnectionState.Open) {
+					opened = true;
+					command.Connection.Open();
+				}
         // The plain ExecuteReader is used here because closing is left to the outer finally block.
         reader = command.ExecuteReader();
 				try {
@@ -58,7 +61,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 				}
 			} finally {
 				try {
-					command.Connection.Close();
+					if (opened) command.Connection.Close();
 				} catch {
 				}
 			}

@@ -41,8 +41,10 @@ internal sealed class DataViewProvider : IItemCollection2 {
     }
 
     private static DataView ExecuteCommand(System.Data.IDbCommand command) {
+        bool opened = false;
         try {
             if (command.Connection.State != ConnectionState.Open) {
+                opened = true;
                 command.Connection.Open();
             }
 
@@ -55,7 +57,7 @@ internal sealed class DataViewProvider : IItemCollection2 {
             }
         } finally {
             try {
-                command.Connection.Close();
+                if (opened) command.Connection.Close();
             } catch {
                 // consume exception here.
             }
