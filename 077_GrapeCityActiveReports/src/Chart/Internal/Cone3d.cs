@@ -166,14 +166,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             {
               renderer.SetPlane(origin, axisX, axisZ);
               // The side's outline pen is null, so only the caps take the line style.
-              renderer.FillArc(null, backdrop, new PointF(0f, 0f), bottomRectangle, height, 0f, 6.2831855f, topScale);
+              renderer.FillArc(null, backdrop, new PointF(0f, 0f), bottomRectangle, height, 0f, 6.2831855f, topScale / bottomScale);
             }
             else
             {
               // The side is drawn from the top plane with a mirrored X axis, so the lateral
               // surface still runs from the wide end to the narrow end.
               renderer.SetPlane(origin + axisY * height, -axisX, axisZ);
-              renderer.FillArc(null, backdrop, new PointF(0f, 0f), topRectangle, height, 0f, 6.2831855f, bottomScale);
+              renderer.FillArc(null, backdrop, new PointF(0f, 0f), topRectangle, height, 0f, 6.2831855f, bottomScale / topScale);
             }
           }
         }

@@ -160,17 +160,17 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					{
 						Backdrop sideBackdrop = GetElementBackdrop(ConeElements.Side);
 						sideBackdrop.FitToRectangle(bounds);
-						// The side starts at the full-size end and tapers by the scale of the
-						// other end.
+						// The side starts at the end it is drawn from and tapers to the other
+						// end, by the ratio of the two scales.
 						if (SpikeDirection == SpikeDirections.Up)
 						{
 							state.SetVectors(origin, axisX, axisZ);
-							state.DrawBackdropGradientFill(null, sideBackdrop, new PointF(0f, 0f), rect, height, 0f, 2f * (float)Math.PI, topScale);
+							state.DrawBackdropGradientFill(null, sideBackdrop, new PointF(0f, 0f), rect, height, 0f, 2f * (float)Math.PI, topScale / bottomScale);
 						}
 						else
 						{
 							state.SetVectors(origin + axisY * height, -axisX, axisZ);
-							state.DrawBackdropGradientFill(null, sideBackdrop, new PointF(0f, 0f), rect2, height, 0f, 2f * (float)Math.PI, bottomScale);
+							state.DrawBackdropGradientFill(null, sideBackdrop, new PointF(0f, 0f), rect2, height, 0f, 2f * (float)Math.PI, bottomScale / topScale);
 						}
 					}
 				}
