@@ -1128,7 +1128,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       if(formatMask==null || formatMask.Length==0)
         return string.Empty;
       
-      if(Renderer == null && pointNo >= seriesView.PointCount && seriesView.SeriesSet.Count < Renderer.SeriesIndex(SeriesIndexes.Count))
+      if(Renderer == null || pointNo >= seriesView.PointCount || seriesView.SeriesSet.Count < Renderer.SeriesIndex(SeriesIndexes.Count))
         return string.Empty;
 
       ChartUtilities.StringList argumentNames= new ChartUtilities.StringList();
