@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			// offset 18.
 			reader.ReadBytes(16);
 			double width = reader.ReadInt32();
-			double height = reader.ReadInt32();
+			double height = Math.Abs((double)reader.ReadInt32());
 
 			// skip planes, bitsPerPixel, compression, imageSize
 			reader.ReadBytes(12);
