@@ -26,9 +26,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		protected override void DrawArea( ProjectionRenderer device, ArrayList points, ChartSeries2 seriesView )
 		{
 			LineStyle2 style = seriesView.Style as LineStyle2;
-			// This tests BorderLine for a zero weight yet draws Line, so a null BorderLine fails
-			// here.
-			if( style == null || style.Line == null || points.Count < 2 || style.BorderLine.Weight == 0 )
+			// This tests Line for a zero weight, the same line that it draws.
+			if( style == null || style.Line == null || points.Count < 2 || style.Line.Weight == 0 )
 				return;
 			device.AddItem( new Polyline( style.Line, (PointF[])points.ToArray( typeof( PointF ) ), style.LineJoin ) );
 		}
