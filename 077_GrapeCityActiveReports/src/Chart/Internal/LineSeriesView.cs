@@ -53,8 +53,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				{
 					if (!dataProvider.IsEmpty(i))
 					{
-						// Empty entries stay at (0,0) in the array and still feed the curve.
-						curvePoints[i] = new PointF(i, (float)dataProvider[i]);
+						// Empty entries are skipped; only values are packed at the front of the array,
+						// which is then cut to their count, so no unused (0,0) entry shapes the curve.
+						curvePoints[valueCount] = new PointF(i, (float)dataProvider[i]);
 						valueCount++;
 					}
 				}
@@ -62,6 +63,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				// path.
 				if (valueCount > 1)
 				{
+					Array.Resize(ref curvePoints, valueCount);
 					path.AddCurve(curvePoints, 0.5f);
 				}
 				RectangleF bounds = path.GetBounds();

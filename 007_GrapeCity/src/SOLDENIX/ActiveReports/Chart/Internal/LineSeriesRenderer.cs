@@ -55,15 +55,16 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 PointF[] pt = new PointF[src.Count];
                 int count = 0;
                 for (int j = 0; j < pt.Length; j ++) {
-                    // Hidden rows stay at (0,0) in the array and still enter the curve.
+                    // Hidden rows are skipped; visible ones are packed at the front.
                     if (!src.IsRowHidden(j)) {
-                        pt[j] = new PointF(j, (float)(src[j]));
+                        pt[count] = new PointF(j, (float)(src[j]));
                         count ++;
                     }
                 }
                 // With fewer than two visible points no curve is added and the path bounds are
                 // empty.
                 if (count > 1) {
+                    Array.Resize(ref pt, count);
                     path.AddCurve(pt, 0.5f);
                 }
                 RectangleF bounds = path.GetBounds();
