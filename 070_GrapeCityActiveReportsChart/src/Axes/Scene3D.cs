@@ -976,8 +976,8 @@ namespace GrapeCity.ActiveReports.Chart.Axes
                     rt2.Inflate(0, -(rt2.Height - yScaled) / 2);
                 }
 
-                plotRect.X += xScale * (rt2.X - rect.X);
-                plotRect.Y += yScale * (rt2.Y - rect.Y);
+                plotRect.X = rt2.X - Math.Min(xScale, yScale) * (rect.X - plotRect.X);
+                plotRect.Y = rt2.Y - Math.Min(xScale, yScale) * (rect.Y - plotRect.Y);
                 plotRect.Width *= Math.Min(xScale, yScale);
                 plotRect.Height *= Math.Min(xScale, yScale);
             }

@@ -257,7 +257,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 					&& ChartUtilities.IsValueBetween(this.axisY.Position, this.axisX.Min, this.axisX.Max)
 					&& this.axisY.Position != this.axisX.Min;
 				this.axisX2.hasOuterLabels = !double.IsNaN(this.axisX2.Position)
-					&& this.IsBetween(this.axisX2.Position, this.axisY2.Min, this.axisY2.Max);
+					&& this.IsBetween(this.axisX2.Position, this.axisY2.Min, this.axisY2.Max)
+					&& this.axisX2.Position != this.axisY2.Max;
 				this.axisY2.hasOuterLabels = !double.IsNaN(this.axisY2.Position)
 					&& this.IsBetween(this.axisY2.Position, this.axisX2.Min, this.axisX2.Max)
 					&& this.axisY2.Position != this.axisX2.Max;
@@ -666,10 +667,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 				}
 
 				// Shifts the output rectangle so the projected box's top-left corner lands on the
-				// fitted rectangle's corner. The shift is scaled per axis because the projection
-				// is scaled by s and t.
-				this.plotRect.X += s * (fitted.X - projected.X);
-				this.plotRect.Y += t * (fitted.Y - projected.Y);
+				// fitted rectangle's corner. The projection is scaled uniformly by the smaller of
+				// s and t about the rectangle's corner, so the box's offset from it scales too.
+				this.plotRect.X = fitted.X - Math.Min(s, t) * (projected.X - this.plotRect.X);
+				this.plotRect.Y = fitted.Y - Math.Min(s, t) * (projected.Y - this.plotRect.Y);
 				this.plotRect.Width *= Math.Min(s, t);
 				this.plotRect.Height *= Math.Min(s, t);
 			}

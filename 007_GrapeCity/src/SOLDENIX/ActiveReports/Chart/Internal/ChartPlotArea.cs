@@ -867,8 +867,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					dx.Inflate(0, -(dx.Height - height) / PAS);
 				}
 
-				this.plotBounds.X += ksw * (dx.X - newSize.X);
-				this.plotBounds.Y += ksh * (dx.Y - newSize.Y);
+				this.plotBounds.X = dx.X - Math.Min(ksw, ksh) * (newSize.X - this.plotBounds.X);
+				this.plotBounds.Y = dx.Y - Math.Min(ksw, ksh) * (newSize.Y - this.plotBounds.Y);
 				this.plotBounds.Width *= Math.Min(ksw, ksh);
 				this.plotBounds.Height *= Math.Min(ksw, ksh);
 			}

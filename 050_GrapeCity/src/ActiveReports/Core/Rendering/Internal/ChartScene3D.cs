@@ -731,9 +731,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						float inflateY = temp2.Height * xScale / yScale;
 						temp2.Inflate(0, -(temp2.Height - inflateY) / 2);
 					}
-					plotBounds.X += xScale * (temp2.X - temp1.X);
-					plotBounds.Y += yScale * (temp2.Y - temp1.Y);
 					float f = System.Math.Min(xScale, yScale);
+					plotBounds.X = temp2.X - f * (temp1.X - plotBounds.X);
+					plotBounds.Y = temp2.Y - f * (temp1.Y - plotBounds.Y);
 					plotBounds.Width *= f;
 					plotBounds.Height *= f;
 					sampleSize = plotBounds.Width;
