@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Chart.Axes {
         /// start 0, end 10, step 3 gives 1 + (int)3.33 = 4 values: 0, 3, 6, 9.
         /// </summary>
         public int Count {
-            get { return 1 + (int)((endPoint - startPoint) / stepPoint); }
+            get { return 1 + (int)Math.Round((endPoint - startPoint) / stepPoint, 10); }
         }
 
         public object this[int index] {

@@ -20,8 +20,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			rangeMax = maxValue;
 			step = delta;
 
-			// Truncates toward zero. Example: 0 to 10 with step 3 gives 4 points (0, 3, 6, 9).
-			count = (int)((rangeMax - rangeMin) / step) + 1;
+			// Truncates toward zero after rounding away floating-point noise. Example: 0 to 10 with step 3 gives 4 points (0, 3, 6, 9).
+			count = (int)Math.Round((rangeMax - rangeMin) / step, 10) + 1;
 		}
 
 		public RangeSeriesData(double minValue, double maxValue) : this(minValue, maxValue, 1)

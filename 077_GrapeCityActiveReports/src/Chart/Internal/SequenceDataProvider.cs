@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			get
 			{
-				return 1 + (int)((this.end - this.start) / this.step);
+				return 1 + (int)Math.Round((this.end - this.start) / this.step, 10);
 			}
 		}
 

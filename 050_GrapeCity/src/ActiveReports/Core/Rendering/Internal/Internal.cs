@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             // The cast truncates, so the last point never passes maxValue: min 0, max 10, delta 3
             // gives 4 points, ending at 9.
-            get { return 1 + (int)((_maxValue - _minValue) / _delta); }
+            get { return 1 + (int)Math.Round((_maxValue - _minValue) / _delta, 10); }
         }
 
         public double this[int index]

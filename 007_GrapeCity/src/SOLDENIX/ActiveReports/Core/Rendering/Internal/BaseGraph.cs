@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             get
             {
                 // Truncates towards zero, e.g. 0 to 10 step 3 gives 1 + 3 = 4 points: 0, 3, 6, 9.
-                return 1 + (int)((_finish - _start) / _delta);
+                return 1 + (int)Math.Round((_finish - _start) / _delta, 10);
             }
         }
         public double this[int index]
