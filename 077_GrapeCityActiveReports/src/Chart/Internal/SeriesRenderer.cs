@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			ArrayList items = new ArrayList();
 			if (sv.LegendPerPoints)
 			{
-				if ( sv.Layer != null && sv.Point.HasPerPointStyles )
+				if ( sv.Layer != null )
 				{
 					for ( int i = 0; i < sv.PointCount; i++ )
 					{
