@@ -222,7 +222,6 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 			if (!(GetChar(out nextChar)))
 			{
-				UngetChar();
 				return false;
 			}
 
@@ -329,7 +328,6 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 			if (!(GetChar(out nextChar)))
 			{
-				UngetChar();
 				return false;
 			}
 

@@ -228,12 +228,6 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
                     Unread();
                 }
             }
-            else
-            {
-                // On end of input nothing was read, so this step moves the position one before the
-                // end.
-                Unread();
-            }
 
             return false;
         }
@@ -311,10 +305,6 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
                 {
                     Unread();
                 }
-            }
-            else
-            {
-                Unread();
             }
 
             return false;
