@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					rc = 1;
 					break;
 				case SeriesIndexes.YValue:
-					rc = 1;
+					rc = 0;
 					break;
 			}
 			return rc;

@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					result = 1;
 					break;
 				case SeriesIndexes.YValue:
-					result = 1;
+					result = 0;
 					break;
 			}
 			return result;
