@@ -262,10 +262,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         public bool detachStickyPoint(StickyPoint stickyPoint, int anchorPointIndex)
         {
             // This overload does not check for a null slot, so a slot that never had a point
-            // attached throws; Target may also be null once collected.
+            // attached throws; a Target collected to null is skipped.
             foreach (System.WeakReference wr in stickyPoints[anchorPointIndex])
             {
-                if (wr.Target.Equals(stickyPoint))
+                object target = wr.Target;
+                if (target != null && target.Equals(stickyPoint))
                 {
                     stickyPoints[anchorPointIndex].Remove(wr);
                     stickyPoint.IsSticked = false;
@@ -286,7 +287,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 {
                     foreach (System.WeakReference wr in stickyPoints[i])
                     {
-                        if (wr.Target.Equals(stickyPoint))
+                        object target = wr.Target;
+                        if (target != null && target.Equals(stickyPoint))
                         {
                             stickyPoints[i].Remove(wr);
                             stickyPoint.IsSticked = false;
