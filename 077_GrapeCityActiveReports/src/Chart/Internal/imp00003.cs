@@ -102,6 +102,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             PointF[] points = new PointF[count];
             for (int i = 0; i < count; ++i)
                 points[i] = (PointF)pointList[i + begin];
+            foreach (PointF p in pointList)
+            {
+                minY = Math.Min(minY, p.Y);
+                maxY = Math.Max(maxY, p.Y);
+            }
 
             Backdrop backdrop = null;
             if (st.LineBackdrop != null)
@@ -185,10 +190,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 // to run along the depth; the state scope restores the plane afterwards.
                 r.SetPlane(r.PlaneOrigin + r.PlaneAxisX * end.X + r.PlaneAxisY * p1.Y, -r.PlaneNormal, r.PlaneAxisY);
 
-                // The height uses the extremes gathered by the base fill, so this must run after
-                // base.DrawAreaFill on an earlier step for this instance.
+                // The height uses the extremes gathered from the point list before the steps are
+                // drawn.
                 RectangleF rect = new RectangleF(0f, 0f, this.ScaleFactor * st.Width, maxY - minY);
-                Backdrop bdr = st.Backdrop.GraphicsBackdrop;
+                Backdrop bdr = st.Backdrop != null ? st.Backdrop.GraphicsBackdrop : st.LineBackdrop.GraphicsBackdrop;
 
                 // adapt to the shifted epipicture shape, it should be shifted with entire backdrop rectangle, not with a shape
                 if (bdr.GraphicsBackdropStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && bdr.Gradient == GradientType.Horizontal)
@@ -217,7 +222,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 // The absolute width keeps the fit rectangle positive when the end lies left of
                 // the first point, while the shape keeps the signed width.
                 RectangleF rect = new RectangleF(0f, 0f, Math.Abs(end.X - p1.X), this.ScaleFactor * st.Width);
-                Backdrop bdr = st.Backdrop.GraphicsBackdrop;
+                Backdrop bdr = st.Backdrop != null ? st.Backdrop.GraphicsBackdrop : st.LineBackdrop.GraphicsBackdrop;
 
                 // adapt to the shifted epipicture shape, it should be shifted with entire backdrop rectangle, not with a shape
                 if (bdr.GraphicsBackdropStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && bdr.Gradient == GradientType.Horizontal)

@@ -388,6 +388,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       {
         steps[i] = (System.Drawing.PointF)points[i + first];
       }
+      foreach (System.Drawing.PointF p in points)
+      {
+        this.minY = Math.Min(this.minY, p.Y);
+        this.maxY = Math.Max(this.maxY, p.Y);
+      }
       GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop = null;
       if (style.Highlight != null)
       {
@@ -470,7 +475,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         float width = this.BarWidth * style.Gap;
         float height = this.maxY - this.minY;
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
-        GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop = style.Fill.BackdropSource;
+        GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop = style.Fill != null ? style.Fill.BackdropSource : style.Highlight.BackdropSource;
         // A gradient with Gradient == 0 is replaced by a solid backdrop in its second colour
         // instead of being fitted to the wall.
         if (backdrop.GraphicsStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && backdrop.Gradient == 0)
@@ -503,7 +508,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         float width = Math.Abs(end.X - start.X);
         float height = this.BarWidth * style.Gap;
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
-        GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop = style.Fill.BackdropSource;
+        GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop = style.Fill != null ? style.Fill.BackdropSource : style.Highlight.BackdropSource;
         if (backdrop.GraphicsStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && backdrop.Gradient == 0)
         {
           backdrop = new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(backdrop.GraphicsColor2);
