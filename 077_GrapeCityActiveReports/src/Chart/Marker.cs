@@ -170,9 +170,9 @@ namespace GrapeCity.ActiveReports.Chart
 			// them.
 			new_obj.Backdrop = (Backdrop)backdrop.Clone();
 			new_obj.Line = (Line)line.Clone();
-			// The label is assigned to the field directly, so the cloned label is not attached to
-			// the copy.
-			new_obj.label = (LabelInfo)label.Clone();
+			// The label is cloned and attached through its setter as well, so the copy owns
+			// it.
+			new_obj.Label = (LabelInfo)label.Clone();
 
 			// Clearing the cache forces the copy to build its own core marker on first use instead
 			// of sharing this one's.

@@ -332,9 +332,9 @@ namespace GrapeCity.ActiveReports.Chart
 
 			marker.Backdrop = (Backdrop)backdrop.Clone();
 			marker.Line = (Line)line.Clone();
-			// Assigned to the field, not through the Label property, so the cloned label is not
-			// attached to the new marker as its parent, unlike Backdrop and Line.
-			marker.label = (LabelInfo)label.Clone();
+			// Assigned through the Label property, so the cloned label is attached to the new
+			// marker as its parent, like Backdrop and Line.
+			marker.Label = (LabelInfo)label.Clone();
 			// Resets the render cache copied by the member-wise clone, so the copy rebuilds on its
 			// first draw instead of sharing the original's native object.
 			marker.markerNativeObject = null;
