@@ -2203,6 +2203,7 @@ namespace GrapeCity.ActiveReports.Chart
 			public string processLabelFormat(string formatString, Object dataSource, SeriesCollection series)
 			{
 				string res = formatString;
+				int shift = 0;
 				foreach(System.Text.RegularExpressions.Match m in regex.Matches(formatString))
 				{
 					string s = m.Groups[1].Value;
@@ -2231,7 +2232,9 @@ namespace GrapeCity.ActiveReports.Chart
 					// Rewrites the matched placeholder name to "DataBind<id>": keeps the opening
 					// brace (Index + 1) and the closing ':' or '}' (Length - 1). For example,
 					// "{Price:C}" at index 0 becomes "{DataBind0:C}".
-					res = res.Substring(0, m.Index + 1) + "DataBind" + id.ToString() + res.Substring(m.Length+m.Index-1);
+					string name = "DataBind" + id.ToString();
+					res = res.Substring(0, m.Index + shift + 1) + name + res.Substring(m.Length + m.Index + shift - 1);
+					shift += name.Length - s.Length;
 				}
 				return res;
 			}
