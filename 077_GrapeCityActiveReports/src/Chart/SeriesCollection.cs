@@ -384,6 +384,13 @@ namespace GrapeCity.ActiveReports.Chart
 		protected override void OnClearComplete()
 		{
 			// Clear old array.
+			if (deleteList != null)
+			{
+				foreach (Series s in deleteList)
+				{
+					s.ValueChangedEvent -= OnSeriesXChange;
+				}
+			}
 			deleteList = null;
 
 			((IGraphItem)this).IsDirty = true;

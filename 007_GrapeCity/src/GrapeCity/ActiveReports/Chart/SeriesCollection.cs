@@ -305,6 +305,11 @@ namespace GrapeCity.ActiveReports.Chart
 
         protected override void OnClearComplete()
         {
+            if (this.deleteList != null)
+            {
+                foreach (Series s in this.deleteList)
+                    s.ValueChanged -= new XYValueChangedEventHandler(OnSeriesValueChanged);
+            }
             this.deleteList = null;
             ((IGraphItem)this).IsDirty = true;
             base.OnClearComplete();
