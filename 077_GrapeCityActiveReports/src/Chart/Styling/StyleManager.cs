@@ -161,8 +161,8 @@ namespace GrapeCity.ActiveReports.Chart.Styling
                             // create reversed dictionaries
                             IDictionaryEnumerator dicEnum = dictionaries.GetEnumerator();
                             // Builds the name-by-value table for each type from the name-by-value
-                            // dictionaries just read. A value stored under two names makes Add
-                            // throw, which drops back to an empty store.
+                            // dictionaries just read. A value stored under two names keeps the
+                            // last name read.
                             while (dicEnum.MoveNext())
                             {
                                 PHashtable newHashtable = new PHashtable();
@@ -171,11 +171,11 @@ namespace GrapeCity.ActiveReports.Chart.Styling
                                 IDictionaryEnumerator nameEnum = ((Hashtable)dicEnum.Value).GetEnumerator();
                                 while (nameEnum.MoveNext())
                                 {
-                                    newHashtable.Add(nameEnum.Value, nameEnum.Key);
+                                    newHashtable[nameEnum.Value] = nameEnum.Key;
                                 }
                             }
                         }
-                        catch { dictionaries = null; }
+                        catch { dictionaries = null; reverseDictionaries.Clear(); }
                         finally { stream.Close(); }
                     }
 
@@ -323,7 +323,7 @@ namespace GrapeCity.ActiveReports.Chart.Styling
             // Add to Dictionaries
             ht.Add(name, obj);
             // Add objects into reverse Dictionaries as well
-            reverseHT.Add(obj, name);
+            reverseHT[obj] = name;
 
             // The whole store is rewritten on every save.
             Save();

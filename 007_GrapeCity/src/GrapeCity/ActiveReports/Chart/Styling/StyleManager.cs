@@ -107,13 +107,14 @@ namespace GrapeCity.ActiveReports.Chart.Styling
                                 IDictionaryEnumerator enumerator2 = ((Hashtable)enumerator.Value).GetEnumerator();
                                 while (enumerator2.MoveNext())
                                 {
-                                    reverse.Add(enumerator2.Value, enumerator2.Key);
+                                    reverse[enumerator2.Value] = enumerator2.Key;
                                 }
                             }
                         }
                         catch
                         {
                             dictionaries = null;
+                            reverseDictionaries.Clear();
                         }
                         finally
                         {
@@ -234,7 +235,7 @@ namespace GrapeCity.ActiveReports.Chart.Styling
             }
 
             typeValues.Add(name, obj);
-            reverse.Add(obj, name);
+            reverse[obj] = name;
             Save();
         }
 
