@@ -1185,8 +1185,15 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.graphControl.DoCommand(UICommand.OpenXml);
 
 			// refresh display
-			this.currentStep--;
-			this.SwitchStep(this.currentStep + 1);
+			int step = this.currentStep;
+			IDesignerItemHost shownPage = step >= 0 ? this.stepData[step].Form as IDesignerItemHost : null;
+			if (shownPage != null)
+			{
+				this.collectionEditor.ItemAdd -= new CollectionEditor.ItemAddEvent(shownPage.OnItemAddEvent);
+				this.collectionEditor.SelectionChange -= new CollectionEditor.SelectionChangeEvent(shownPage.OnSelectionChange);
+			}
+			this.currentStep = -1;
+			this.SwitchStep(step);
 		}
 
 		private void ToolBarButtonSave_Click(object sender, EventArgs e)

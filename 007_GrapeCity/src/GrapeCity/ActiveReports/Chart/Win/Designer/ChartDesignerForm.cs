@@ -935,13 +935,18 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 		{
 			graphControl.DoCommand(UICommand.LoadXml);
 
-			// Decrementing first makes currentStep differ from the target, so SwitchStep rebuilds
-			// the current step for the reloaded chart instead of returning early. With currentStep
-			// at 2, it becomes 1 and SwitchStep(2) runs in full. If the step was 0 it becomes -1,
-			// which also skips the unsubscribe block for the old page.
-			currentStep--;
+			// The shown page is unhooked here and currentStep reset to -1, so SwitchStep rebuilds
+			// the current step for the reloaded chart without cleaning up another step.
+			int step = currentStep;
+			if (step >= 0 && stepData[step].Control is IDesignerHost2)
+			{
+				IDesignerHost2 shown = (IDesignerHost2)stepData[step].Control;
+				collectionEditor.ItemAdd -= shown.OnItemAddEvent;
+				collectionEditor.SelectionChange -= shown.OnSelectionChange;
+			}
+			currentStep = -1;
 
-			SwitchStep(currentStep + 1);
+			SwitchStep(step);
 		}
 
 		private void ToolBarButtonSave_Click(object sender, EventArgs e)
