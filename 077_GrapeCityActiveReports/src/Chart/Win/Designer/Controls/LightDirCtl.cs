@@ -56,6 +56,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
         internal void SetCanvasFactory(Func<System.Drawing.Graphics, GrapeCity.ActiveReports.Chart.Graphics.Canvas> canvasFactory)
         {
             _canvasFactory = canvasFactory;
+            if (this.sgrph != null)
+            {
+                this.sgrph.SetCanvasFactory(canvasFactory);
+            }
         }
         #endregion //Declarations
 

@@ -20,6 +20,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 		internal void SetCanvasFactory(System.Func<System.Drawing.Graphics, GrapeCity.ActiveReports.Chart.Graphics.Canvas> canvasFactory)
 		{
 			_canvasFactory = canvasFactory;
+			sgrph.SetCanvasFactory(_canvasFactory);
 		}
 
 		private const int MINMAX_XYZ_VALUE = 10000;
