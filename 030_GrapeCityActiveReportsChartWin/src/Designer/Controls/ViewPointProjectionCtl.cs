@@ -504,6 +504,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			nudDY.Value = (decimal)_projection.ProjectionDY;
 			nudZDepth.Value = (decimal)area.ZDepthRatio;
 			nudPerspRatio.Value = trackBarPerspRatio.Value = (int)_projection.PerspectiveRatioPct;
+			this.checkBoxOrtogonal.Checked = (_projection.ProjectionType == ProjectionType.Orthogonal);
 			this.panelPerspective.Visible = (_projection.ProjectionType == ProjectionType.Perspective);
 			this.panelOrtho.Visible = (_projection.ProjectionType == ProjectionType.Orthogonal);
 			// Running the scroll handlers pushes the trackbar values into nudHR and nudVR and back

@@ -60,6 +60,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 		internal void SetCanvasFactory(Func<Graphics, GrapeCity.ActiveReports.Chart.Graphics.Canvas> canvasFactory)
 		{
 			_canvasFactory = canvasFactory;
+			sgrph.SetCanvasFactory(_canvasFactory);
 		}
 
 		public ViewPointProjectionCtl()
@@ -525,6 +526,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			// show the same whole percentage.
 			nudPerspRatio.Value = (trackBarPerspRatio.Value = (int)_projection.PerspectiveRatioPct);
 
+			checkBoxOrtogonal.Checked = _projection.ProjectionType == ProjectionType.Orthogonal;
 			panelPerspective.Visible = _projection.ProjectionType == ProjectionType.Perspective;
 			panelOrtho.Visible = _projection.ProjectionType == ProjectionType.Orthogonal;
 			// Setting Value from code raises no Scroll event, so the handler is called directly to

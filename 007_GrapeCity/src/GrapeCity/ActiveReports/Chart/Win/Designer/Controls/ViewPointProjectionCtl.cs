@@ -22,6 +22,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 		internal void SetCanvasFactory(System.Func<System.Drawing.Graphics, GrapeCity.ActiveReports.Chart.Graphics.Canvas> canvasFactory)
 		{
 			_canvasFactory = canvasFactory;
+			sgrph.SetCanvasFactory(_canvasFactory);
 		}
 
 		private System.Drawing.Point _lastMousePos = System.Drawing.Point.Empty;
@@ -101,6 +102,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			nudDY.Value = (decimal)_projection.ProjectionDY;
 			nudZDepth.Value = (decimal)area.ZDepthRatio;
 			nudPerspRatio.Value = (trackBarPerspRatio.Value = (int)_projection.PerspectiveRatioPct);
+			checkBoxOrtogonal.Checked = _projection.ProjectionType == GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Orthogonal;
 			panelPerspective.Visible = _projection.ProjectionType == GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Perspective;
 			panelOrtho.Visible = _projection.ProjectionType == GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Orthogonal;
 			// Pushes the loaded slider values into the rotation boxes and projection, keeping the
