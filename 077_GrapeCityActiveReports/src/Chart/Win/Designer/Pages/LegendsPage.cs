@@ -723,6 +723,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
         /// </summary>
         private void rbStyleColumn_CheckedChanged(object sender, System.EventArgs e)
         {
+            if (!rbStyleColumn.Checked)
+                return;
             // Column layout
             nudColumns.Minimum = 1;
             nudRows.Minimum = 0;
@@ -738,6 +740,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
         private void rbStyleRow_CheckedChanged(object sender, System.EventArgs e)
         {
+            if (!rbStyleRow.Checked)
+                return;
             // Row layout
             nudColumns.Minimum = 0;
             nudRows.Minimum = 1;

@@ -706,6 +706,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 		private void rbStyleColumn_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleColumn.Checked)
+				return;
 			// Minimum is lowered before Value is set to 0, because setting Value below Minimum
 			// would throw. Columns is raised to at least 1; for example, 0 becomes 1.
 			nudColumns.Minimum = 1;
@@ -720,6 +722,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 		private void rbStyleRow_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (!rbStyleRow.Checked)
+				return;
 			// This mirrors the column style: Columns is fixed at 0 and Rows is at least 1.
 			nudColumns.Minimum = 0;
 			nudRows.Minimum = 1;
