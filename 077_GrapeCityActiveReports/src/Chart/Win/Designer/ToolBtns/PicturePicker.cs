@@ -143,7 +143,20 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             // drop-down still closes.
             if (openFileDialog.ShowDialog() == DialogResult.OK)
             {
-                Image = System.Drawing.Image.FromFile(openFileDialog.FileName);
+                // A file that cannot be read as an image keeps the current Image.
+                try
+                {
+                    Image = System.Drawing.Image.FromFile(openFileDialog.FileName);
+                }
+                catch (OutOfMemoryException)
+                {
+                }
+                catch (ArgumentException)
+                {
+                }
+                catch (System.IO.IOException)
+                {
+                }
             }
             if (Picked != null)
 

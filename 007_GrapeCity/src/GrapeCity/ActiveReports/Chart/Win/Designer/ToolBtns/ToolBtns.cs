@@ -560,11 +560,24 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			// Process we have to picked something.
 			if ( result == DialogResult.OK )
 			{
-				// Image.FromFile keeps the file open while the image is alive.
-				Image image = Image.FromFile( openFileDialog.FileName );	
+				// Image.FromFile keeps the file open while the image is alive. A file that cannot
+				// be read as an image keeps the current Image.
+				try
+				{
+					Image image = Image.FromFile( openFileDialog.FileName );	
 			
-				// Set the property
-				Image = image; 
+					// Set the property
+					Image = image; 
+				}
+				catch ( OutOfMemoryException )
+				{
+				}
+				catch ( ArgumentException )
+				{
+				}
+				catch ( System.IO.IOException )
+				{
+				}
 			}
 			// Raise the event.
 			if ( Picked != null )
