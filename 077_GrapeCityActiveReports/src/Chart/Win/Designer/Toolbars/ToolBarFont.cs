@@ -150,14 +150,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			
 			// Visibility changes only when it actually differs. Layout is suspended around it so
 			// the strip is laid out once.
-			if (textAlignDropDownButton.Visible != show) 
+			if (textAlignDropDownButton.Available != show) 
 			{
 				SuspendLayout();
 				textAlignDropDownButton.Visible = show;
 				ResumeLayout(true);
 			}
 
-			if (textAlignDropDownButton.Visible)
+			if (show)
 			{
 				this.textObject = textObject;
 				textAlignmentProperty = textAlignProperty;
@@ -231,8 +231,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 		/// </summary>
 		private void copyStyleFrom(FontInfo template)
 		{
-			// A null template changes nothing but still refreshes the display.
-			if (template != null)
+			// A null template, or no attached FontInfo, changes nothing but still refreshes the
+			// display.
+			if (template != null && font != null)
 			{
 				font.Color = template.Color;
 				font.Angle = template.Angle;
@@ -451,8 +452,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void TbFontSize_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			// Every tool handler needs a FontInfo attached through InitFrom, because font is used
-			// without a null check.
+			// Every tool handler needs a FontInfo attached through InitFrom, and does nothing
+			// without one.
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -475,6 +478,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void TbFontFace_SelectedIndexChanged(object sender, EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -493,6 +498,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void	TbFontUnderline_CheckedChanged(object sender, EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -511,6 +518,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void	TbFontItalic_CheckedChanged(object sender, EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -529,6 +538,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void	TbFontBold_CheckedChanged(object sender, EventArgs e)
 		{
+			if (font == null)
+				return;
 			Font f = font.Font;
 			try
 			{
@@ -578,6 +589,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void TextColor_Picked(object sender, ColorChangedEventArgs e)
 		{
+			if (font == null)
+				return;
 			font.Color = dropDownChooseTextColor.Color;
 			dropDownChooseStyle.OnObjectChanged();
 			toolBarFontStyle.Invalidate();
@@ -587,6 +600,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 		#region Angle
 		private void Angle_Picked(object sender, EventArgs e)
 		{
+			if (font == null)
+				return;
 			font.Angle = dropDownChooseAngle.Angle;
 			dropDownChooseStyle.OnObjectChanged();
 			toolBarFontStyle.Invalidate();

@@ -150,14 +150,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 			// Layout is suspended only when visibility actually flips, which avoids a relayout on
 			// every InitFrom call for the same kind of object.
-			if (textAlignDropDownButton.Visible != fontVisible)
+			if (textAlignDropDownButton.Available != fontVisible)
 			{
 				SuspendLayout();
 				textAlignDropDownButton.Visible = fontVisible;
 				ResumeLayout(true);
 			}
 
-			if (textAlignDropDownButton.Visible)
+			if (fontVisible)
 			{
 				this.textObject = textObject;
 				this.textAlignmentProperty = textAlignProperty;
@@ -210,11 +210,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 		/// <summary>
 		/// Applies a preset's colour, angle and font to the edited object. Colour and angle are set
 		/// before the font, so if the font cannot be built they stay changed while the font goes
-		/// back to its backup. A null template changes nothing but the toolbar is still redrawn.
+		/// back to its backup. A null template, or no attached FontInfo, changes nothing but the
+		/// toolbar is still redrawn.
 		/// </summary>
 		private void copyStyleFrom(FontInfo template)
 		{
-			if (template != null)
+			if (template != null && font != null)
 			{
 				font.Color = template.Color;
 				font.Angle = template.Angle;
@@ -431,11 +432,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 		/// <summary>
 		/// Rebuilds the font at the new size and keeps the face, the three style flags, the unit,
 		/// the charset and the vertical flag. If construction throws, the previous font is restored
-		/// and a message is shown. This handler, like the others that change the font, assumes the
-		/// font field is non-null.
+		/// and a message is shown. This handler, like the others that change the font, does nothing
+		/// while no FontInfo is attached.
 		/// </summary>
 		private void TbFontSize_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			if (font == null) return;
 			Font backup = font.Font;
 			try
 			{
@@ -459,6 +461,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void TbFontFace_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			if (font == null) return;
 			Font backup = font.Font;
 			try 
 			{
@@ -489,6 +492,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 		/// </summary>
 		private void TbFontUnderline_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (font == null) return;
 			Font backup = font.Font;
 			try
 			{
@@ -512,6 +516,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void TbFontItalic_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (font == null) return;
 			Font backup = font.Font;
 			try 
 			{
@@ -535,6 +540,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void TbFontBold_CheckedChanged(object sender, System.EventArgs e)
 		{
+			if (font == null) return;
 			Font backup = font.Font;
 			try 
 			{
@@ -582,6 +588,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void TextColor_Picked(object sender, ColorPickedEventArgs e)
 		{
+			if (font == null) return;
 			font.Color = dropDownChooseTextColor.Color;
 			dropDownChooseStyle.OnObjectChanged();
 			toolBarFontStyle.Invalidate();
@@ -589,6 +596,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
 		private void Angle_Picked(object sender, System.EventArgs e)
 		{
+			if (font == null) return;
 			font.Angle = dropDownChooseAngle.Angle;
 			dropDownChooseStyle.OnObjectChanged();
 			toolBarFontStyle.Invalidate();
