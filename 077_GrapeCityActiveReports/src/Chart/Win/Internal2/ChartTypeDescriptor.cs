@@ -261,17 +261,17 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 				if (ChartType.Doughnut3D == series.Type)
 				{
 					// Throws if HoleSize is missing or not a boxed float; the catch below turns
-					// that into Empty. Mapping: exactly 0 gives Pie, above 0.5 gives Doughnut, and
-					// anything else gives Ring. With the defaults here, 0f reads back as Pie and
-					// 0.3 as Ring, while 0.9 reads back as Doughnut.
+					// that into Empty. Mapping: exactly 0 gives Pie, above 0.5 gives Ring, and
+					// anything else gives Doughnut. With the defaults here, 0f reads back as Pie,
+					// 0.3 as Doughnut, and 0.9 as Ring.
 					float holeSize = (float)series.Properties[CustomPropertyType.HoleSize.ToString()];
-					WizardChartType wcType=WizardChartType.Ring;
+					WizardChartType wcType=WizardChartType.Doughnut;
 
 					// The thresholds must agree with the hole sizes ApplyToSeries writes. Changing
 					// CHOLESIZE_DOUGHNUT or CHOLESIZE_RING without moving them changes which
 					// wizard type an existing series is recognised as.
 					if (holeSize == 0) wcType = WizardChartType.Pie;
-					else if (holeSize > 0.5) wcType = WizardChartType.Doughnut;
+					else if (holeSize > 0.5) wcType = WizardChartType.Ring;
 
 					return (ChartTypeDescriptor)wizardTypeToDescMap[wcType];
 				}
