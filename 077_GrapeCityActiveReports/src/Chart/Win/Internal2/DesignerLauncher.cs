@@ -167,8 +167,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 		{
 			try
 			{
-				// Stays None whenever a host exists, because the host path discards the ShowDialog
-				// result.
+				// Stays None whenever a host exists but supplies no IUIService.
 				DialogResult result = DialogResult.None;
 				using(GrapeCity.ActiveReports.Chart.Win.Wizard.WizardForm cdf
 						  = new GrapeCity.ActiveReports.Chart.Win.Wizard.WizardForm())
@@ -184,7 +183,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 						IUIService uiService = host.GetService(typeof(IUIService)) as IUIService;
 						if (uiService != null)
 						{
-							uiService.ShowDialog(cdf); 
+							result = uiService.ShowDialog(cdf); 
 						}
 					}
 					else
