@@ -447,9 +447,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       Rectangle rectangle = this.RectangleToScreen(this.ClientRectangle);
       // Free space is measured from the form edge toward the growth direction and turned into a
       // number of whole cells.
-      int num1 = this.expandRight ? Math.Abs(screen.WorkingArea.Width - rectangle.Left) : Math.Abs(rectangle.Left + rectangle.Width - screen.WorkingArea.X);
+      int num1 = this.expandRight ? Math.Abs(screen.WorkingArea.Right - rectangle.Left) : Math.Abs(rectangle.Left + rectangle.Width - screen.WorkingArea.X);
       this.maxDisplaySize.Width = (num1 - this.CellSpacing) / (this.DisplayCellSize + this.CellSpacing);
-      int num2 = this.expandDown ? Math.Abs(screen.WorkingArea.Height - rectangle.Top) : Math.Abs(rectangle.Bottom - screen.WorkingArea.Y);
+      int num2 = this.expandDown ? Math.Abs(screen.WorkingArea.Bottom - rectangle.Top) : Math.Abs(rectangle.Bottom - screen.WorkingArea.Y);
       this.maxDisplaySize.Height = (num2 - this.titleHeight) / (this.DisplayCellSize + this.CellSpacing);
       // An empty MaxGridSize means no limit beyond the screen.
       if (this.maxGridSize.IsEmpty)

@@ -631,14 +631,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 				}
 				else
 				{
-					width = System.Math.Abs(curScreen.WorkingArea.Width - screenRect.Left);
+					width = System.Math.Abs(curScreen.WorkingArea.Right - screenRect.Left);
 				}
 
 				// Example: 500 pixels of room with gap 4 and cell 20 gives 496 / 24 = 20 columns.
 				this.screenMaxCells.Width = (width - this.CellGap) / (this.CellSize + this.CellGap);
 				#endregion
 				#region Set Max Height
-				int height = this.growDown ? System.Math.Abs(curScreen.WorkingArea.Height - screenRect.Top) :
+				int height = this.growDown ? System.Math.Abs(curScreen.WorkingArea.Bottom - screenRect.Top) :
 					System.Math.Abs(screenRect.Bottom - curScreen.WorkingArea.Y);
 
 				this.screenMaxCells.Height = (height - this.labelHeight) / (this.CellSize + this.CellGap);
