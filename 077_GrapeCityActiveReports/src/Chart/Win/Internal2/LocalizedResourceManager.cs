@@ -50,6 +50,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 			{
 				culture = Thread.CurrentThread.CurrentUICulture ?? new CultureInfo("en-US");
 			}
+			if (string.IsNullOrEmpty(culture.Name))
+			{
+				return null;
+			}
 
 			// The cache holds only successful lookups. A neutral culture that has no resources is
 			// searched again on every call.
