@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
                 case WM_MOUSEMOVE:
                     // The low word of LParam holds x and the high word holds y, both in client
                     // coordinates.
-                    this.OnMouseMove(m.LParam.ToInt32() & 0xFFFF, m.LParam.ToInt32() >> 0x10);
+                    this.OnMouseMove(unchecked((short)(m.LParam.ToInt64() & 0xFFFF)), unchecked((short)((m.LParam.ToInt64() >> 0x10) & 0xFFFF)));
                     break;
                 case WM_MOUSELEAVE:
                     this.OnMouseLeave();

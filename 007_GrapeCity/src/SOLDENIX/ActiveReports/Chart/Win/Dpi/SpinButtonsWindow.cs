@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 				case 0x0200:		// WM_MOUSEMOVE
 					// The low word of LParam is x and the high word is y, in client coordinates of
 					// the spin-button window.
-					UpDownHover(m.LParam.ToInt32() & 0xffff, m.LParam.ToInt32() >> 16);
+					UpDownHover(unchecked((short)(m.LParam.ToInt64() & 0xffff)), unchecked((short)((m.LParam.ToInt64() >> 16) & 0xffff)));
 					break;
 				case 0x02A3:		// WM_MOUSELEAVE
 					OnMouseLeave();
