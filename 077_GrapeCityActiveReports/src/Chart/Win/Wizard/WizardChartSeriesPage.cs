@@ -648,6 +648,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 			if (lastChartType == typeDesc.Type)
 				return;
 
+			this.cboSeriesChartType.Items.Clear();
 			foreach (ChartTypeDescriptor theType in ChartTypeDescriptor.GetTypes(typeDesc.CatgAxis, typeDesc.IsAxisRequired, typeDesc.Is3D))
 				this.cboSeriesChartType.Items.Add(theType);
 
@@ -695,7 +696,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 				if (this.seriesConfig.IsXY)
 					dp.XValue = proposVal;
 				else
-					dp.XValue = (string)args.ProposedValue;
+					dp.XValue = Convert.ToString(args.ProposedValue);
 			}
 			else
 			{

@@ -578,7 +578,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 				}
 				else
 				{
-					point.XValue = (string)args.ProposedValue;
+					point.XValue = Convert.ToString(args.ProposedValue);
 				}
 				return;
 			}
