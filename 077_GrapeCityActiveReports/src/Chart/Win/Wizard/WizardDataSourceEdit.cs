@@ -139,9 +139,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 			
 			if (designer != null)
 			{
-				// Verb 5 is assumed to exist whenever any verbs are present. A designer with one
-				// to five verbs would throw here.
-				if (designer.Verbs.Count > 0)
+				// Verb 5 is invoked only when the designer offers at least six verbs.
+				if (designer.Verbs.Count > 5)
 				{
 					// Invoke designer for current adapter
 					// adapter verbs are: 0-Generate Dataset, 1-Generate InsertCommand,

@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 		{
 			IDesigner designer = wizardForm.DesignerHost.GetDesigner(currentDataSource);
 			if(designer != null)
-				if(designer.Verbs.Count > 0)
+				if(designer.Verbs.Count > 5)
 				{
 					designer.Verbs[5].Invoke();
 					wizardForm.OnDataSourceChanged(this);
