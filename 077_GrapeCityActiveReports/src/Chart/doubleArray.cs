@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.Chart
 				string str = value as string;
 				if (str != null)
 				{
-					return new DoubleArray(str, culture);
+					return new DoubleArray(str, CultureInfo.InvariantCulture);
 				}
 				return base.ConvertFrom(context, culture, value);
 			}

@@ -634,10 +634,10 @@ namespace GrapeCity.ActiveReports.Chart
 			/// <returns>An <see cref="T:System.Object"></see> that represents the converted value.</returns>
 			public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 			{
-				// String input is parsed in the culture the designer passes. This always uses the
-				// semicolon list and never tries XML.
+				// String input is parsed in the invariant culture, the culture ConvertTo writes
+				// it in. This always uses the semicolon list and never tries XML.
 				if (value is string)
-					return new DoubleArray((string)value, culture);
+					return new DoubleArray((string)value, CultureInfo.InvariantCulture);
 				return base.ConvertFrom (context, culture, value);
 			}
 
