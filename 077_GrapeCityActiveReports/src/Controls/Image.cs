@@ -129,9 +129,10 @@ namespace GrapeCity.ActiveReports.Controls
 				return;
 
 			_imageConverterService = imageConverter;
-			// Only Jpeg input is passed through the converter here; other formats are kept as
-			// given.
-			if (convert && image.RawFormat.Guid == ImageFormat.Jpeg.Guid)
+			// Jpeg input and formats outside the allowed set are passed through the converter
+			// here; other formats are kept as given.
+			if (convert && (image.RawFormat.Guid == ImageFormat.Jpeg.Guid
+			                || !Array.Exists(_allowedFormats, f => f.Guid == image.RawFormat.Guid)))
 			{
                 image = Document.Drawing.Image.FromStream(
 					imageConverter.Convert(new MemoryStream(image.Data), _allowedFormats, true).MemoryStream);

@@ -91,6 +91,9 @@ namespace GrapeCity.ActiveReports.Controls
 			}
 
 			_imageConverterService = imageConverterService;
+			// Formats outside the allowed set are converted, so the saved tag matches the bytes.
+			if (!Array.Exists(_allowedFormats, f => f.Guid == image.RawFormat.Guid))
+				image = DI.Drawing.Image.FromStream(imageConverterService.Convert(new MemoryStream(image.Data), _allowedFormats, true).MemoryStream);
 
 			Value = image;
 
