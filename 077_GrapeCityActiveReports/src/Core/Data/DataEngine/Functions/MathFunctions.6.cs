@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 						}
 					case VariantType.Float :
 						{
-							result = v0;
+							result = new Variant(Convert.ToDouble((float)(float)v0));
 							return result;
 						}
 					case VariantType.Double :
@@ -304,9 +304,9 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 					result = (v0.Type == VariantType.Error ? v0 : v1);
 					return result;
 				}
-				// If either argument is Int32, the value is read as int; otherwise it is formatted
-				// as a 64-bit value.
-				if (v0.Type == VariantType.Int32 || v1.Type == VariantType.Int32)
+				// An Int64 value is formatted as a 64-bit value. Otherwise, if either argument is
+				// Int32, the value is read as int; else it is formatted as a 64-bit value.
+				if (v0.Type != VariantType.Int64 && (v0.Type == VariantType.Int32 || v1.Type == VariantType.Int32))
 				{
 					result = new Variant(Convert.ToString((int)v0, (int)v1));
 					return result;
