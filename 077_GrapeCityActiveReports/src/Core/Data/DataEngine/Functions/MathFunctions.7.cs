@@ -73,11 +73,25 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 				// its exact value here.
 				if (v0.Type == VariantType.Double && v1.Type == VariantType.Int32)
 				{
-					return new Variant(System.Math.Round(v0.GetDoubleUnchecked(), v1.GetInt32Unchecked()));
+					try
+					{
+						return new Variant(System.Math.Round(v0.GetDoubleUnchecked(), v1.GetInt32Unchecked()));
+					}
+					catch (ArgumentOutOfRangeException)
+					{
+						return CreateCannotConvertError("Math.Round");
+					}
 				}
 				else if (v0.Type == VariantType.Decimal && v1.Type == VariantType.Int32)
 				{
-					return new Variant(System.Math.Round(v0.GetDecimalUnchecked(), v1.GetInt32Unchecked()));
+					try
+					{
+						return new Variant(System.Math.Round(v0.GetDecimalUnchecked(), v1.GetInt32Unchecked()));
+					}
+					catch (ArgumentOutOfRangeException)
+					{
+						return CreateCannotConvertError("Math.Round");
+					}
 				}
 				// Every other pair is converted to double and int, so a Decimal with a non-Int32
 				// digit count loses decimal precision. v0 is checked first, so its error wins when
@@ -89,8 +103,15 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 				if (_v1_1.IsError)
 					return _v1_1;
 				// System.Math.Round throws when the digit count is outside 0 to 15 for double (0
-				// to 28 for decimal); that exception is not turned into an error value.
-				return new Variant(System.Math.Round(_v0_1.GetDoubleUnchecked(), _v1_1.GetInt32Unchecked()));
+				// to 28 for decimal); here that exception is turned into a cannot-convert error.
+				try
+				{
+					return new Variant(System.Math.Round(_v0_1.GetDoubleUnchecked(), _v1_1.GetInt32Unchecked()));
+				}
+				catch (ArgumentOutOfRangeException)
+				{
+					return CreateCannotConvertError("Math.Round");
+				}
 			}
 
 			/// <summary>
@@ -140,11 +161,25 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 							case VariantType.UInt64:
 								return new Variant(System.Math.Max(v0.GetDecimalUnchecked(), (decimal)v1.GetUInt64Unchecked()));
 							case VariantType.Float:
-								return new Variant(System.Math.Max(v0.GetDecimalUnchecked(), (decimal)v1.GetFloatUnchecked()));
+								try
+								{
+									return new Variant(System.Math.Max(v0.GetDecimalUnchecked(), (decimal)v1.GetFloatUnchecked()));
+								}
+								catch (OverflowException)
+								{
+									return CreateCannotConvertError("Math.Max");
+								}
 							case VariantType.Double:
 								// The cast to decimal throws OverflowException for NaN, infinity
 								// or magnitudes beyond decimal range, for example 1e30.
-								return new Variant(System.Math.Max(v0.GetDecimalUnchecked(), (decimal)v1.GetDoubleUnchecked()));
+								try
+								{
+									return new Variant(System.Math.Max(v0.GetDecimalUnchecked(), (decimal)v1.GetDoubleUnchecked()));
+								}
+								catch (OverflowException)
+								{
+									return CreateCannotConvertError("Math.Max");
+								}
 							case VariantType.Decimal:
 								return new Variant(System.Math.Max(v0.GetDecimalUnchecked(), v1.GetDecimalUnchecked()));
 							default:
@@ -224,7 +259,14 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 							case VariantType.Double:
 								return new Variant(System.Math.Max((double)v0.GetFloatUnchecked(), v1.GetDoubleUnchecked()));
 							case VariantType.Decimal:
-								return new Variant(System.Math.Max((decimal)v0.GetFloatUnchecked(), v1.GetDecimalUnchecked()));
+								try
+								{
+									return new Variant(System.Math.Max((decimal)v0.GetFloatUnchecked(), v1.GetDecimalUnchecked()));
+								}
+								catch (OverflowException)
+								{
+									return CreateCannotConvertError("Math.Max");
+								}
 							default:
 								return CreateCannotConvertError("Math.Max");
 						}
@@ -242,7 +284,14 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 							case VariantType.Double:
 								return new Variant(System.Math.Max(v0.GetDoubleUnchecked(), v1.GetDoubleUnchecked()));
 							case VariantType.Decimal:
-								return new Variant(System.Math.Max((decimal)v0.GetDoubleUnchecked(), v1.GetDecimalUnchecked()));
+								try
+								{
+									return new Variant(System.Math.Max((decimal)v0.GetDoubleUnchecked(), v1.GetDecimalUnchecked()));
+								}
+								catch (OverflowException)
+								{
+									return CreateCannotConvertError("Math.Max");
+								}
 							default:
 								return CreateCannotConvertError("Math.Max");
 						}
