@@ -112,13 +112,13 @@ internal partial class FunctionLookup
 
         public static Variant Sign(Variant v0)
         {
-            // Each numeric type keeps its own Math.Sign overload. UInt64 has no overload call and
-            // always yields 1.
+            // Each numeric type keeps its own Math.Sign overload. UInt64 is never negative, so it
+            // yields 0 for zero and 1 otherwise.
             return v0.Type switch
             {
                 VariantType.Int32 => new Variant(Math.Sign((int)v0)),
                 VariantType.Int64 => new Variant(Math.Sign((long)v0)),
-                VariantType.UInt64 => new Variant(1),
+                VariantType.UInt64 => new Variant((ulong)v0 == 0 ? 0 : 1),
                 VariantType.Float => new Variant(Math.Sign((float)v0)),
                 VariantType.Double => new Variant(Math.Sign((double)v0)),
                 VariantType.Decimal => new Variant(Math.Sign((decimal)v0)),

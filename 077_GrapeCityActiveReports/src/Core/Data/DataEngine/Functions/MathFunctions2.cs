@@ -114,10 +114,10 @@ namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
                         return new Variant(Math.Sign(v0.GetInt32Unchecked()));
                     case VariantType.Int64:
                         return new Variant(Math.Sign(v0.GetInt64Unchecked()));
-                    // An unsigned value is treated as positive, so this returns 1 even when the
-                    // value is 0.
+                    // An unsigned value is never negative, so this returns 0 for zero and 1
+                    // otherwise.
                     case VariantType.UInt64:
-                        return new Variant(1);
+                        return new Variant(v0.GetUInt64Unchecked() == 0 ? 0 : 1);
                     case VariantType.Float:
                         return new Variant(Math.Sign(v0.GetFloatUnchecked()));
                     // Math.Sign throws ArithmeticException for NaN, for both Float and Double
