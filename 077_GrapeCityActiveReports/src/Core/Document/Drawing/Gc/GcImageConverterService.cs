@@ -127,8 +127,10 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
                 // Any other raster image is re-encoded to the first allowed format, so the order
                 // of allowedFormats sets the preference; an empty array throws here.
                 var format = allowedFormats[0];
-                var bitmap = BitmapExtensions.LoadBitmap(imageStream);
-                BitmapExtensions.SaveToStream(bitmap, resultStream, format);
+                using (var bitmap = BitmapExtensions.LoadBitmap(imageStream))
+                {
+                    BitmapExtensions.SaveToStream(bitmap, resultStream, format);
+                }
                 resultStream.Position = 0;
                 return new ImageData(resultStream, format);
             }

@@ -117,7 +117,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
             // The first allowed format is the target; an empty array throws here for non-metafile
             // input.
             var imageFormat = allowedFormats[0];
-            ImageHelpers.SaveInFormat(ImageHelpers.LoadBitmap(imageStream), resultStream, imageFormat);
+            using var bitmap = ImageHelpers.LoadBitmap(imageStream);
+            ImageHelpers.SaveInFormat(bitmap, resultStream, imageFormat);
             resultStream.Position = 0;
             return new ImageData(resultStream, imageFormat);
         }
