@@ -362,8 +362,14 @@ namespace GrapeCity.ActiveReports.Core.Document
 							_fileVersion = reader.ReadInt16();
 							if (_fileVersion > 13)
 								return false;
-							else
-								theLoadState = AsynchronousLoadStates.PagesCount;
+							// Read rendering information
+							if (_fileVersion > 12)
+							{
+								var renderingInformation = reader.ReadInt32();
+								if (_document != null)
+									_document.RenderingInformation = renderingInformation;
+							}
+							theLoadState = AsynchronousLoadStates.PagesCount;
 							break;
 						// Read the number of pages
 						case AsynchronousLoadStates.PagesCount:

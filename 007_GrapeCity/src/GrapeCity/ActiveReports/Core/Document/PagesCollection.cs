@@ -431,6 +431,12 @@ namespace GrapeCity.ActiveReports.Core.Document
 							{
 								return false;
 							}
+							if (_fileVersion > 12)
+							{
+								int renderingInfo = reader.ReadInt32();
+								if (_document != null)
+									_document.RenderingInformation = renderingInfo;
+							}
 							theLoadState = AsynchronousLoadStates.PagesCount;
 							break;
 						case AsynchronousLoadStates.PagesCount:
