@@ -87,9 +87,9 @@ namespace GrapeCity.ActiveReports.Core.Document.Utilities
 			if (_keyPool.TryGetValue(key, out wr))
 			{
 				// Weak reference holds the node until it is reclaimed by the GC
-				if (wr.IsAlive)
+				obj = (T)wr.Target;
+				if (obj != null)
 				{
-					obj = (T)wr.Target;
 					return;
 				}
 			}

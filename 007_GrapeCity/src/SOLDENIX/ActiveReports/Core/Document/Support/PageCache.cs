@@ -69,10 +69,13 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 			WeakReference weakReference;
 			// A page that has not been collected yet is reused in place of a fresh disk read, so
 			// callers keep getting the same instance.
-			if (this.weakReferences.TryGetValue(key, out weakReference) && weakReference.IsAlive)
+			if (this.weakReferences.TryGetValue(key, out weakReference))
 			{
 				page = (T)((object)weakReference.Target);
-				return;
+				if (page != null)
+				{
+					return;
+				}
 			}
 			if (this.diskCache == null)
 			{
