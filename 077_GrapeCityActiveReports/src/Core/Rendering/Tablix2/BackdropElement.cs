@@ -44,8 +44,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
       System.Drawing.RectangleF rc)
     {
       base.SetBoundRect(device, rc);
-      // The backdrop is resized on every layout; a null backdrop here throws, unlike in Draw.
-      m_backdrop.FitToRectangle(this.BoundRect);
+      // The backdrop is resized on every layout; a null backdrop is skipped, as in Draw.
+      if (m_backdrop != null)
+        m_backdrop.FitToRectangle(this.BoundRect);
     }
   }
 }

@@ -55,12 +55,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             viewport.Draw(new RectangleShape(null, backdrop, by.X, by.Y, by.Width, by.Height));
         }
         /// <summary>
-        /// The fill is refitted to every new bounds, so Backdrop must be non-null before layout.
+        /// The fill is refitted to every new bounds; a null fill is skipped, as in Draw.
         /// </summary>
         public override void SetBoundRect(IRenderContext2 context, global::System.Drawing.RectangleF rect)
         {
             base.SetBoundRect(context, rect);
-            backdrop.FitToRectangle(BoundRect);
+            if (backdrop != null)
+                backdrop.FitToRectangle(BoundRect);
         }
     }
 
