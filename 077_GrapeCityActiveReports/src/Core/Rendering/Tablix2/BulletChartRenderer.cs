@@ -179,7 +179,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
             // The rest of the axis after the last range is filled; with no ranges it is the plain
             // background color.
             var remainingFill = new FillStyle(
-                    (scale.Ranges.Count > 0) ? baseColor.LightenColor(0.25f) : scale.BackgroundColor);
+                    (scale.Ranges.Count > 0) ? baseColor.LightenColor(Math.Min(1f, scale.Ranges.Count * 0.25f)) : scale.BackgroundColor);
             DrawRange(rangeStart, (scale.Direction == Direction.Forward) ? scale.Max : scale.Min, remainingFill);
         }
 
@@ -235,8 +235,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
                 RectangleF barRect;
                 double barEnd = (scale.Direction == Direction.Forward) ? origin : value;
                 double barStart = (scale.Direction == Direction.Forward) ? value : origin;
-                // Keeps start <= end for forward scales so the rectangle width is never negative.
-                if (barEnd < barStart && scale.Direction == Direction.Forward)
+                // Keeps start and end in axis direction order so the rectangle size is never negative.
+                if ((scale.Direction == Direction.Forward) ? barEnd < barStart : barEnd > barStart)
                 {
                     double temp = barEnd;
                     barEnd = barStart;

@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         prevBoundValue = currBoundValue;
       }
       // background color = rest of bullet
-      FillStyle fillStyle = new FillStyle(this._bullet.Ranges.Count > 0 ? baseColor.LightenColor(0.25f) : this._bullet.BackgroundColor);
+      FillStyle fillStyle = new FillStyle(this._bullet.Ranges.Count > 0 ? baseColor.LightenColor(Math.Min(1f, this._bullet.Ranges.Count * 0.25f)) : this._bullet.BackgroundColor);
       // The last range bound is filled to the far end of the axis.
       this.DrawRange(prevBoundValue, this._bullet.Direction == Direction.Forward ? this._bullet.Max : this._bullet.Min, fillStyle);
     }
@@ -198,9 +198,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         double min = this._bulletChart.Min.HasValue ? this._bulletChart.Min.Value : this._bullet.Min;
         double start = (this._bullet.Direction == Direction.Forward) ? min : v;
         double finish = (this._bullet.Direction == Direction.Forward) ? v : min;
-        // For Vertical direction the ends are swapped so the larger value comes first. The
+        // The ends are ordered in axis direction so the rectangle size is never negative. The
         // rectangle helpers are then called with (finish, start).
-        if (start < finish && this._bullet.Direction == Direction.Forward)
+        if ((this._bullet.Direction == Direction.Forward) ? start < finish : start > finish)
         {
           double temp = start;
           start = finish;
