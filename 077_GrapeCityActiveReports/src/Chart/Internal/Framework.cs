@@ -1320,9 +1320,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
   	    if(l1 == null) return -1;
   	    if(l2 == null) return 1;
   
-        // Views are ordered only by the sign of the Z difference. Equal Z gives 0, and the sign is
-        // flipped for descending order.
-        return direction * Math.Sign(l1.Z - l2.Z);
+        // Views are ordered only by the sign of the Z difference. Equal Z or a NaN difference gives
+        // 0, and the sign is flipped for descending order.
+        float diff = l1.Z - l2.Z;
+        return float.IsNaN(diff) ? 0 : direction * Math.Sign(diff);
       }
   	}
 	#endregion

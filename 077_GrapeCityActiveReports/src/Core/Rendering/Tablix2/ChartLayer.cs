@@ -61,7 +61,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
           return 1;
         // Sign of the difference keeps the result in -1..1, and a NaN difference gives 0 rather
         // than an arbitrary order.
-        return ascending * System.Math.Sign(l_x.Z - l_y.Z);
+        float diff = l_x.Z - l_y.Z;
+        return float.IsNaN(diff) ? 0 : ascending * System.Math.Sign(diff);
       }
     }
     private bool m_bVisible = true;

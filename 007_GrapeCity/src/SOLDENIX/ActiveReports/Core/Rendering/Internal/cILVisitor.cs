@@ -417,7 +417,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     return -1;
                 if(rgh == null)
                     return 1;
-                return sign * global::System.Math.Sign(lft.Z - rgh.Z);
+                var diff = lft.Z - rgh.Z;
+                return float.IsNaN(diff) ? 0 : sign * global::System.Math.Sign(diff);
             }
         }
     }
