@@ -314,6 +314,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
                 // measured size, aligned Near, Center or Far.
                 if (oelastics[i] > 0f)
                 {
+                    area.Y = 0f;
                     area.Height = avSize;
                 }
                 else

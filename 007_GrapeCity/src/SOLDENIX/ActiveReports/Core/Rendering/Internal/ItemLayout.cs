@@ -289,6 +289,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 pos.Width = sizes[i];
                 if (perpweights[i] > 0)
                 {
+                    pos.Y = 0;
                     pos.Height = whole;
                 }
                 else
