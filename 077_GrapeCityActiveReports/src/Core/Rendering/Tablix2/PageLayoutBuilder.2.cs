@@ -110,9 +110,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
                 // null continuation completes the result.
                 if (!incomplete)
                 {
-                    // With no continuation the end section is reported as None, dropping any
-                    // combined value.
-                    if (makeContinuation == null) return LayoutResults.Complete(h, heightMarkup, EndSection.None);
+                    // With no continuation the result completes with the combined end section.
+                    if (makeContinuation == null) return LayoutResults.Complete(h, heightMarkup, endSection);
                     var o = makeContinuation();
                     return o == null
                         ? LayoutResults.Complete(h, heightMarkup, endSection)

@@ -269,7 +269,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 // completes here.
                 if (!too) {
                     if (makeContinuation == null)
-                        return SectionResults.Complete(combined, body2, EndSection.None);
+                        return SectionResults.Complete(combined, body2, endSection);
                     var content = makeContinuation();
                     return content == null
                         ? SectionResults.Complete(combined, body2, endSection)
