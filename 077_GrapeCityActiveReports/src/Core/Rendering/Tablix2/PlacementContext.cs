@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
                     for (int n = 0; !intersection.IsEmpty && n < this.placedRects.Count; intersection = this.FindIntersection(rect))
                     {
                         n++;
-                        rect = new RectangleF(intersection.Left + rect.Width,
+                        rect = new RectangleF(intersection.Left + intersection.Width,
                                               rect.Top,
                                               rect.Width,
                                               rect.Height);
