@@ -57,7 +57,7 @@ internal sealed class ReportBuilder2 {
                       reportStore,
                       ReportEval.MakeEvaluator(evalContext), 
                       ReportItemFactory,
-                      (eval, rpt, p, d) => BuildReport(rpt, d, null, reportStore, null, eval, null, customContext),
+                      (eval, rpt, p, d) => BuildReport(rpt, d, p?.ToArray(), reportStore, null, eval, null, customContext),
                       subreports,
                       null
                     );
