@@ -360,8 +360,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2 {
       float height = -ChartRect.Height;
       float top = ChartRect.Height;
       // Each value takes a share of the width in proportion to the sum. A zero sum gives a
-      // non-finite factor.
+      // non-finite factor, and then nothing is drawn.
       float scaleFactor = (float) (ChartRect.Width / model.Series.Statistics.Sum);
+      if (float.IsInfinity(scaleFactor) || float.IsNaN(scaleFactor)) {
+        return;
+      }
       Color fillColor = model.FillStyle.FillColor;
       const float lightStep = 0.125f; // To limit the number of gradations to MaxColorSteps
 

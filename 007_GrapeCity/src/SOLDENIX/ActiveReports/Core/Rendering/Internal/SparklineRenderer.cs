@@ -346,8 +346,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             float y = -Bounds.Height;
             float height = Bounds.Height;
             // Each value's width is its share of the series sum. Example: sum 50 over 200px gives
-            // 4px per unit. A zero sum yields an infinite ratio.
+            // 4px per unit. A zero sum yields a non-finite ratio, and then nothing is drawn.
             float ratio = (float)(Bounds.Width / _sparklineChart.Series.Statistics.Sum);
+            if (float.IsInfinity(ratio) || float.IsNaN(ratio))
+                return;
 
             Color baseColor = _sparklineChart.FillStyle.FillColor;
             const float step = 1.0f/(float)MaxColorSteps;
