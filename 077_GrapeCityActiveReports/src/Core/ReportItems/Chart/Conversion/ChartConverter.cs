@@ -288,7 +288,8 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Conversion
                         d2dGroup.Grouping.Name = d2dGroup.Grouping.GroupExpressions?.FirstOrDefault()?.GetBindingFieldName(true) ?? plot.Name + "_SeriesGrouping0";
                         d2dGroup.Grouping.Label = ChartTextHelpers.CheckShortenedText((ExpressionInfo)group?.DynamicSeries.Grouping.Label?.ToString());
                         d2dGroup.Sorting.AddRange(sorting);
-                        d2dGroup.StaticGroups.AddRange(group?.StaticSeries);
+                        if (group != null)
+                            d2dGroup.StaticGroups.AddRange(group.StaticSeries);
 
                         plot.SeriesGroupings.Add(d2dGroup);
                     }
