@@ -60,15 +60,15 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Conversion
             switch (borderStyle)
             {
                 case BorderDrawingStyle.Dotted:
-                    // string.Format uses the current culture, so fractional scales may print with
-                    // a comma decimal separator next to the list commas.
-                    return string.Format("{0}, {1}", scale, scale);
+                    // The invariant culture keeps a period decimal separator, so fractional scales
+                    // never print a comma next to the list commas.
+                    return string.Format(CultureInfo.InvariantCulture, "{0}, {1}", scale, scale);
                 case BorderDrawingStyle.Dashed:
-                    return string.Format("{0}, {1}", s, scale);
+                    return string.Format(CultureInfo.InvariantCulture, "{0}, {1}", s, scale);
                 case BorderDrawingStyle.DashDot:
-                    return string.Format("{0}, {1}, {2}, {3}", s, scale, scale, scale);
+                    return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}", s, scale, scale, scale);
                 case BorderDrawingStyle.DashDotDot:
-                    return string.Format("{0}, {1}, {2}, {3}, {4}, {5}", s, scale, scale, scale, scale, scale);
+                    return string.Format(CultureInfo.InvariantCulture, "{0}, {1}, {2}, {3}, {4}, {5}", s, scale, scale, scale, scale, scale);
                 default:
                     // Solid and any other style map to "0", which draws an unbroken line.
                     return "0";
