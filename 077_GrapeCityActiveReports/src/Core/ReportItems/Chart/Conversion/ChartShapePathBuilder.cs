@@ -193,7 +193,7 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Conversion
                     // positive range the delta is negative. The counter-clockwise flag follows the
                     // sign of the delta so the arc sweeps the short way between the two rounded
                     // corners.
-                    var innerAngleDiff = topRightAngle - bottomRightAngle;
+                    var innerAngleDiff = bottomRightAngle - topRightAngle;
                     var isInnerCounterClock = innerAngleDiff < 0 ? 1 : 0;
                     CollectionHelper.push(commands, pathCommandBuilder._buildCanvasArcToPathCommand(innerArcRadius, innerArcRadius, 0, cx, cy, topRightAngle, innerAngleDiff, isInnerCounterClock));
                 }
@@ -228,7 +228,7 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Conversion
                 {
                     // The outer arc runs from bottomLeftAngle forward to topLeftAngle, which is
                     // the opposite sweep to the inner arc, so the outline stays one closed loop.
-                    var outerAngleDiff = bottomLeftAngle - topLeftAngle;
+                    var outerAngleDiff = topLeftAngle - bottomLeftAngle;
                     var isOuterCounterClock = outerAngleDiff < 0 ? 1 : 0;
                     CollectionHelper.push(commands, pathCommandBuilder._buildCanvasArcToPathCommand(outerArcRadius, outerArcRadius, 0, cx, cy, bottomLeftAngle, outerAngleDiff, isOuterCounterClock));
                 }
