@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Core.Scripting
 			CompilerResults results = enableDebug
 				? CompileDebuggable(provider, sourceCode, references)
 				: Compile(provider, sourceCode, references);
-			if (results.Errors.Count > 0)
+			if (results.Errors.HasErrors)
 			{
 				var cr = new List<CompilationResult>();
 				foreach (CompilerError error in results.Errors)
