@@ -191,7 +191,8 @@ namespace GrapeCity.ActiveReports.Core.Scripting.I
 			};
 
 			string key = GetMD5Hash(customCode.Code);
-			return customCodeDictionary.GetOrAdd(key, _ => creationFunction());
+			object cachedCode = customCodeDictionary.GetOrAdd(key, _ => creationFunction());
+			return cachedCode == null ? null : CreateInstance(cachedCode.GetType(), false);
 		}
 
 		private object BuildCodeModule(string vbasicSourceCode, string[] references)

@@ -203,7 +203,8 @@ namespace GrapeCity.ActiveReports.Core.Scripting.Bridge
             };
 
             var codeKey = GetKey(customCode.Code);
-            return customCodeDictionary.GetOrAdd(codeKey, createCodeInstance());
+            var cachedCode = customCodeDictionary.GetOrAdd(codeKey, createCodeInstance());
+            return cachedCode == null ? null : this.CreateInstance(cachedCode.GetType(), false);
         }
 
         private object BuildCodeObject(string code, string[] references)
