@@ -1046,7 +1046,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
                         // The glyph is registered with the default adorner once, when first
                         // created.
                         this.Designer.BehaviorService.AddToDefaultAdorner(this._controlGlyph);
-                        return null;
+                        return this._controlGlyph;
                     }
                     return this._controlGlyph;
                 }
@@ -1407,6 +1407,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
                     int selectedIndex;
                     var labels = ChartUI.Designer.GetGroupingLabels(out selectedIndex);
                     Rectangle textRect = r;
+                    labelWidths = new int[0];
                     if (labels != null && labels.Length > 0)
                     {
                         labelWidths = ChartUI.GetItemWidths(r.Width, labels);

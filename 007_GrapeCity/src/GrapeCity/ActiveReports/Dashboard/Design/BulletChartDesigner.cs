@@ -855,13 +855,11 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 				get
 				{
 					// On the first call the glyph is created and registered with the default
-					// adorner, and this call returns null. Only later calls return the cached
-					// glyph.
+					// adorner; every call returns the cached glyph.
 					if (_controlGlyph == null)
 					{
 						_controlGlyph = new ChartControlGlyph(this);
 						this.Designer.BehaviorService.AddToDefaultAdorner(_controlGlyph);
-						return null;
 					}
 					return _controlGlyph;
 				}

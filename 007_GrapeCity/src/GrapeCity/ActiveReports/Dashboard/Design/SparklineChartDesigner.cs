@@ -1105,14 +1105,12 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
             {
                 get
                 {
-                    // The first read creates the control glyph, registers it with the default
-                    // adorner and returns null. Only later reads return the glyph, so a caller
-                    // must tolerate null once.
+                    // The first read creates the control glyph and registers it with the default
+                    // adorner; every read returns the glyph.
                     if (_controlGlyph == null)
                     {
                         _controlGlyph = new ChartControlGlyph(this);
                         Designer.BehaviorService.AddToDefaultAdorner(_controlGlyph);
-                        return null;
                     }
                     return _controlGlyph;
                 }
@@ -1461,6 +1459,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
                     string?[] labelValues = ChartUI.Designer.GetGroupingLabels(out selectedIndex);
 
                     Rectangle descriptionRect = r;
+                    labelWidths = new int[0];
 
                     if (labelValues != null && labelValues.Length > 0)
                     {
