@@ -349,7 +349,7 @@ namespace GrapeCity.ActiveReports.Data
 
                 case OracleProvider:
                     return CheckIfNoCredentials(connectionBuilder, new[] { "User Id", "UID" },
-                        new[] { "PWD" });
+                        new[] { "Password", "PWD" });
 
                 case PostgreSqlProvider:
                     return CheckIfNoCredentials(connectionBuilder, new[] { "User Id", "Username" },

@@ -207,7 +207,7 @@ namespace GrapeCity.ActiveReports.Data
     /// <param name="node">The parent XML element.</param>
     public void XmlWrite(XmlDocument layoutDoc, XmlElement node)
     {
-      XmlNode dswNode = ProviderSerializer.Serialize(layoutDoc, this, this._tagName, this._provider.InvariantName);
+      XmlNode dswNode = ProviderSerializer.Serialize(layoutDoc, this, this._tagName, this.ProviderName);
       node.AppendChild(dswNode);
     }
 
@@ -347,7 +347,7 @@ namespace GrapeCity.ActiveReports.Data
           return CheckIfNoCredentials(builder, usernames, passwords);
         case OracleProvider:
           usernames = new[] { "User Id", "UID" };
-          passwords = new[] { "PWD" };
+          passwords = new[] { "Password", "PWD" };
           return CheckIfNoCredentials(builder, usernames, passwords);
         case PostgreSqlProvider:
           usernames = new[] { "User Id", "Username" };
