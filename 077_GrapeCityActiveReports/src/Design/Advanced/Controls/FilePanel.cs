@@ -218,10 +218,10 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 				MessageBox.Show(this, string.Format(AdvancedResources.ReportIsNotValid, fileName),
 					MainForm.DesignerTitle ?? string.Format(AdvancedResources.DesignerFormTitle, version.Major, version.Minor), 
 					MessageBoxButtons.OK, MessageBoxIcon.Error);
-				// If the failed load replaced an existing file name, that file is reloaded.
-				// Otherwise a blank report of the current type is created and marked dirty so the
-				// user is asked before losing it.
-				if (string.IsNullOrEmpty(_reportName) || !new FileInfo(_reportName).Exists)
+				// If a different existing file was open before the failed load, that file is
+				// reloaded. Otherwise a blank report of the current type is created and marked dirty
+				// so the user is asked before losing it.
+				if (string.IsNullOrEmpty(_reportName) || string.Equals(_reportName, fileName, StringComparison.OrdinalIgnoreCase) || !new FileInfo(_reportName).Exists)
 				{
 					ReportDesigner.NewReport(ReportType);
 					_isDirty = true;
