@@ -268,8 +268,8 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
         }
 
         /// <summary>
-        /// Clamps the thumb to the range 0 to Height minus the thumb height. At the bottom limit it
-        /// returns without scrolling or repainting.
+        /// Clamps the thumb to the range 0 to Height minus the thumb height, then scrolls and
+        /// repaints.
         /// </summary>
         private void MoveThumb(int y)
         {
@@ -287,7 +287,6 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
                 {
                     diff = hgt;
                     _moThumbTop = diff;
-                    return;
                 }
                 else
                 {

@@ -271,9 +271,11 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 						if (t > maxTop)
 						{
 							t = _moThumbTop = maxTop;
-							return;
 						}
-						_moThumbTop = pnY - nClickOffset;
+						else
+						{
+							_moThumbTop = pnY - nClickOffset;
+						}
 					}
 					// Thumb top maps to a scroll offset by content/Height. Example: top 50,
 					// content 800, Height 200 gives 200.

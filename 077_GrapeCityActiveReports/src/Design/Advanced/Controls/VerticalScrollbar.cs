@@ -343,7 +343,6 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 					else if (point > height)
 					{
 						point = _moThumbTop = height;
-						return;
 					}
 					else
 					{

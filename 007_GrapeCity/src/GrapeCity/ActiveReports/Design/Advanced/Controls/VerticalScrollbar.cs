@@ -375,7 +375,6 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                 else if( scrollHeightTo > scrollHeight )
                 {
                     _moThumbTop = scrollHeightTo = scrollHeight;
-                    return;
                 }
                 else
                 {
