@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             // Labels such as "150 %" become 150; a label that does not parse gives 0, which never
             // matches a real zoom. Zoom is a fraction, so 1.5 is compared as 150.
             int.TryParse(name.Trim(new []{'%',' '}), out var tmp);
-            return tmp == _reportDesigner.Zoom * 100;
+            return _reportDesigner != null && tmp == _reportDesigner.Zoom * 100;
         }
 
         protected override void Dispose(bool disposing)

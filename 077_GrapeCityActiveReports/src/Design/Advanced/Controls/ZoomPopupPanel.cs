@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             // A label that does not parse leaves 0, which never matches. "125%" becomes 125 and
             // matches a Zoom of 1.25.
             int.TryParse(zoom.Trim('%', ' '), out int newZoom);
-            return newZoom == _reportDesigner.Zoom * 100f;
+            return _reportDesigner != null && newZoom == _reportDesigner.Zoom * 100f;
         }
 
         public void SetZoomButtons(List<string> zooms)

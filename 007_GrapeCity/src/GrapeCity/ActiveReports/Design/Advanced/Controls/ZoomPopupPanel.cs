@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             // zoom of 0.5 or above.
             int.TryParse( zoomValue.Trim( '%', ' ' ), out int intZoomValue );
             // The designer's zoom is a factor, so 1.25 compares as 125.
-            return intZoomValue == _reportDesigner.Zoom * 100;
+            return _reportDesigner != null && intZoomValue == _reportDesigner.Zoom * 100;
         }
 
         public void SetZoomButtons( List<string> dynamicButtons )
