@@ -78,7 +78,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 					// Controls expose Alignment as one of three enum types, so each control is
 					// written with the type its own descriptor declares.
 					if (descriptor.PropertyType.Equals(typeof(global::GrapeCity.ActiveReports.Document.Section.TextAlignment)))
-						descriptor.SetValue(control, (global::GrapeCity.ActiveReports.Document.Section.TextAlignment)value.Value);
+					{
+						if (value.HasValue)
+							descriptor.SetValue(control, (global::GrapeCity.ActiveReports.Document.Section.TextAlignment)value.Value);
+					}
 					else if (descriptor.PropertyType.Equals(typeof(SectionReportModel.StringAlignment)))
 					{
 						// With no value there is no StringAlignment to map, so this control is
@@ -148,7 +151,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 				{
 					var descriptor = TypeDescriptor.GetProperties(control)[VerticalAlignmentPropertyName];
 					if (descriptor.PropertyType.Equals(typeof(global::GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment)))
-						descriptor.SetValue(control, (global::GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment)value.Value);
+					{
+						if (value.HasValue)
+							descriptor.SetValue(control, (global::GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment)value.Value);
+					}
 					else if (descriptor.PropertyType.Equals(typeof(SectionReportModel.StringAlignment)) && value.HasValue)
 					{
 						switch (value.GetValueOrDefault())

@@ -123,10 +123,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 					PropertyDescriptor prop = TypeDescriptor.GetProperties(control)[AlignmentPropertyName];
 					if (prop.PropertyType.Equals(typeof(GrapeCity.ActiveReports.Document.Section.TextAlignment)))
 					{
-						// This branch reads value.Value without first checking HasValue, unlike
-						// the StringAlignment and InputTextAlign branches below, which skip the
-						// control when the value is null.
-						prop.SetValue(control, (GrapeCity.ActiveReports.Document.Section.TextAlignment)value.Value);
+						// Like the StringAlignment and InputTextAlign branches below, a null value
+						// leaves the control unchanged.
+						if (value.HasValue)
+							prop.SetValue(control, (GrapeCity.ActiveReports.Document.Section.TextAlignment)value.Value);
 					}
 					else if (prop.PropertyType.Equals(typeof(StringAlignment)))
 					{
@@ -231,9 +231,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 					PropertyDescriptor properties = TypeDescriptor.GetProperties(control)[VerticalAlignmentPropertyName];
 					if (properties.PropertyType.Equals(typeof(GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment)))
 					{
-						// Like the horizontal setter, this branch reads value.Value without a
-						// HasValue check, while the StringAlignment branch requires a value.
-						properties.SetValue(control, (GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment)value.Value);
+						// Like the StringAlignment branch, a null value leaves the control unchanged.
+						if (value.HasValue)
+							properties.SetValue(control, (GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment)value.Value);
 					}
 					else if (properties.PropertyType.Equals(typeof(StringAlignment)) && value.HasValue)
 					{
