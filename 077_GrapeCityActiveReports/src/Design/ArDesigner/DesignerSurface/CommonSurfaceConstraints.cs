@@ -330,7 +330,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface
 
 			if (outside.Top < BoundsTopConstraint)
 			{
-				delta.Height -= BoundsTopConstraint - outside.Top;
+				delta.Height += BoundsTopConstraint - outside.Top;
 			}
 			if (outside.Bottom > BoundsBottomConstraint)
 			{

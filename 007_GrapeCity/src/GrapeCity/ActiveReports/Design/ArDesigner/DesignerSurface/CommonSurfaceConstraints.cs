@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface
 			// down to 10000. Only the height delta is clamped.
 			if (viewBoundariesSection.Top < BoundsTopConstraint)
 			{
-				delta.Height -= BoundsTopConstraint - viewBoundariesSection.Top;
+				delta.Height += BoundsTopConstraint - viewBoundariesSection.Top;
 			}
 			if (viewBoundariesSection.Bottom > BoundsBottomConstraint)
 			{
