@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				// different format.
 				if (richTextType == RichTextType.Html || (richTextType != RichTextType.Html && __richTextDesignTime.IsHtml))
 				{
-					__richTextDesignTime.Deactivate();
+					((ISupportsActivation)this).CloseDesigner();
 				}
 			}
 

@@ -145,7 +145,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
                     // session open.
                     if (type == RichTextType.Html || (type != RichTextType.Html && __richTextDesignTime.IsHtml))
                     {
-                        __richTextDesignTime.Deactivate();
+                        ((ISupportsActivation)this).CloseDesigner();
                     }
                 }
                 if (IsEditMode)

@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 					(rtfType != GrapeCity.ActiveReports.SectionReportModel.RichTextType.Html &&
 					__richTextDesignTime.IsHtml)))
 				{
-					__richTextDesignTime.Deactivate();
+					((ISupportsActivation)this).CloseDesigner();
 				}
 			}
 			if (IsEditMode)
