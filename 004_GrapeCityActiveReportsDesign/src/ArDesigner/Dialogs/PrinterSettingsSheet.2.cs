@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 				else
 				{
 					m_cbPaperSize.SelectedIndex = 0;
-					report.PageSettings.DefaultPaperSize = true;
+					curDefaultPaperSize = true;
 				}
 			}
 

@@ -169,9 +169,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 					// set default paper size to make to ensure selected paper size 
 					// is set to an actual value from paper sizes collection determined by printer.
 					this.m_cbPaperSize.SelectedIndex = 0;
-					// Falls back to the first list entry and marks the report as using the default
-					// size, so the saved kind always names an entry the printer lists.
-					report.PageSettings.DefaultPaperSize = true;
+					// Falls back to the first list entry and marks the sheet as using the default
+					// size; the report takes it only when Apply is called.
+					this.curDefaultPaperSize = true;
 				}
 			}
 

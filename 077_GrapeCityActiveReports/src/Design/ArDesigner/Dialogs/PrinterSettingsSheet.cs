@@ -427,9 +427,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
         else
         {
           this.m_cbPaperSize.SelectedIndex = 0;
-          // This writes to the report itself before Apply is called, so an unmatched paper
-          // silently turns the report to the default size.
-          this.report.PageSettings.DefaultPaperSize = true;
+          // An unmatched paper falls back to the default size in the sheet only; the report is
+          // changed when Apply is called.
+          this.curDefaultPaperSize = true;
         }
       }
       

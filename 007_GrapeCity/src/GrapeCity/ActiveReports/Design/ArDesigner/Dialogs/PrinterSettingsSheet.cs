@@ -393,7 +393,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 				else
 				{
 					m_cbPaperSize.SelectedIndex = 0;
-					report.PageSettings.DefaultPaperSize = true;
+					curDefaultPaperSize = true;
 				}
 			}
 
