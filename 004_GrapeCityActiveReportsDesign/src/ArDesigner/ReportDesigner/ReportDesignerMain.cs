@@ -547,15 +547,15 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                     {
                         return;
                     }
-
-                    // Must clear the document for OnBuildProgress to work if PreviewDocument is same as before.
-                    _viewer.Document = null;
-                    // The build is cancelled before the document and report are disposed.
-                    _previewReport.Cancel();
-                    doc.Dispose();
-                    _previewReport.Dispose();
-                    _previewReport = null;
                 }
+
+                // Must clear the document for OnBuildProgress to work if PreviewDocument is same as before.
+                _viewer.Document = null;
+                // The build is cancelled before the document and report are disposed.
+                _previewReport.Cancel();
+                doc.Dispose();
+                _previewReport.Dispose();
+                _previewReport = null;
             }
             if (_previewDocument != null)
             {

@@ -550,20 +550,17 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 				{
 					return;
 				}
-				if (!document.InProgress)
+				if (!document.InProgress && !_report.IsDirty && !_newReportLoaded && !_invalidateViewer)
 				{
-					if (!_report.IsDirty && !_newReportLoaded && !_invalidateViewer)
-					{
-						return;
-					}
-					// Detach the document from the viewer before disposing it, so the viewer never
-					// holds a disposed document.
-					_viewer.Document = null;
-					_previewReport.Cancel();
-					document.Dispose();
-					_previewReport.Dispose();
-					_previewReport = null;
+					return;
 				}
+				// Detach the document from the viewer before disposing it, so the viewer never
+				// holds a disposed document.
+				_viewer.Document = null;
+				_previewReport.Cancel();
+				document.Dispose();
+				_previewReport.Dispose();
+				_previewReport = null;
 			}
 			if (_previewDocument != null)
 			{

@@ -638,14 +638,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                     {
                         return;
                     }
-                    // The viewer is detached from the document before the old report and document
-                    // are disposed, so the viewer does not keep a disposed document.
-                    _viewer.Document = null;
-                    _previewReport.Cancel();
-                    pd.Dispose();
-                    _previewReport.Dispose();
-                    _previewReport = null;
                 }
+                // The viewer is detached from the document before the old report and document
+                // are disposed, so the viewer does not keep a disposed document.
+                _viewer.Document = null;
+                _previewReport.Cancel();
+                pd.Dispose();
+                _previewReport.Dispose();
+                _previewReport = null;
             }
 
             if (_previewDocument != null)
