@@ -285,7 +285,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
           rc.Offset(0, -m_fScrollAmount);
 
           // Bottom of the handle marks the top of this band's ruler area.
-          prevY = rc.Bottom;
+          prevY = y + ci.Thickness;
           if (rc.Contains(p))
           {
             theBandIndex = i;
@@ -314,7 +314,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
           {
             theBandIndex = i;
             extendsTop = prevY;
-            extendsBottom = rc.Bottom;
+            extendsBottom = my;
             return HitArea.Inside;
           }
         }
