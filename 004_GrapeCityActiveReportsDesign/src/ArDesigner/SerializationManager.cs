@@ -189,17 +189,19 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
 		{
 			bool isPrimarySelectionExist = !string.IsNullOrEmpty(primarySelectionName);
 			XmlNodeList children = xmlDoc.DocumentElement.ChildNodes;
-			// The result has one slot per child node, in document order, so Clone can take index 0
-			// as the copy of its single input.
-			ARControl[] controls = new ARControl[children.Count];
+			// The result holds one control per child node that has a Type attribute, in document
+			// order, so Clone can take index 0 as the copy of its single input.
+			var controls = new List<ARControl>(children.Count);
 			
 			for (int index = 0; index < children.Count; index++)
 			{
 				XmlNode node = children[index];
-				// Every child of the root must carry a Type attribute; a node without one throws
-				// here, so only snapshots written by SerializeToXmlDocument fit this path. Tray
-				// items written through the library manager carry a lowercase "type" instead.
-				string type = node.Attributes[TypeAttributeName].Value;
+				// Tray items written through the library manager carry a lowercase "type" instead
+				// of the Type attribute; they are skipped here.
+				XmlAttribute typeAttribute = node.Attributes?[TypeAttributeName];
+				if (typeAttribute == null)
+					continue;
+				string type = typeAttribute.Value;
                 string modifiers = SafeGetAttributeValue(node.Attributes[ModifiersAttributeName]);
                 string controlName = SafeGetAttributeValue(node.Attributes["Name"]);
                 if (adjustName != null)
@@ -220,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
 
                 ((IPersistControl) control).ReadXml(node);
 
-				controls[index] = control;
+				controls.Add(control);
 
 				// The match is made against the adjusted name, not the final site name, so a
 				// primary selection whose name was taken still maps to the new control built from

@@ -191,14 +191,17 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
 			bool findPrimaryControl = !string.IsNullOrEmpty(primaryName);
 
 			XmlNodeList nodeList = doc.DocumentElement.ChildNodes;
-			// The result has one slot for each child node of the root, in document order.
-			var controls = new ARControl[nodeList.Count];
+			// The result holds one control for each child node of the root that has a Type
+			// attribute, in document order.
+			var controls = new List<ARControl>(nodeList.Count);
 			for (int i = 0; i < nodeList.Count; i++)
 			{
 				XmlNode node = nodeList[i];
-				// The Type attribute is required here; a node without it throws instead of being
-				// skipped.
-				string type = node.Attributes[TypeAttributeName].Value;
+				// Nodes without the Type attribute, such as tray components, are skipped.
+				XmlAttribute typeAttribute = node.Attributes?[TypeAttributeName];
+				if (typeAttribute == null)
+					continue;
+				string type = typeAttribute.Value;
 				string modifiers = SafeGetAttributeValue(node.Attributes[ModifiersAttributeName]);
 				string name = SafeGetAttributeValue(node.Attributes["Name"]);
 				if (nameFilter != null)
@@ -217,7 +220,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
 					nameNode.Value = control.Name;//we reassign the name in CreateControl
 
 				persistControl.ReadXml(node);
-				controls[i] = control;
+				controls.Add(control);
 
 				// The primary control is matched by the name before CreateControl possibly renamed
 				// it, which is the name stored with primarySelectionName.

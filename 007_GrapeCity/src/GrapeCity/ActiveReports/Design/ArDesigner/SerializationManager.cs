@@ -156,14 +156,17 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
         {
             bool checkForPrimaryItem = !string.IsNullOrEmpty(primarySelectionName);
 
-            // Every child of the root must carry a Type attribute, or this throws. The result
+            // Children without a Type attribute, such as tray components, are skipped. The result
             // keeps the same order as the nodes.
             XmlNodeList controlNodes = doc.DocumentElement.ChildNodes;
-            var newControls = new SectionReportModel.ARControl[controlNodes.Count];
+            var newControls = new List<SectionReportModel.ARControl>(controlNodes.Count);
             for (int i = 0; i < controlNodes.Count; i++)
             {
                 XmlNode node = controlNodes[i];
-                string type = node.Attributes[TypeAttributeName].Value;
+                XmlAttribute typeAttribute = node.Attributes?[TypeAttributeName];
+                if (typeAttribute == null)
+                    continue;
+                string type = typeAttribute.Value;
                 string modifiers = SafeGetAttributeValue(node.Attributes[ModifiersAttributeName]);
                 string name = SafeGetAttributeValue(node.Attributes["Name"]);
                 if (nameConflictResolve != null)
@@ -176,7 +179,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
                 XmlNode name1 = node.Attributes["Name"];
                 if (name1 != null) name1.Value = ctrl.Name;
                 ((IPersistControl)ctrl).ReadXml(node);
-                newControls[i] = ctrl;
+                newControls.Add(ctrl);
                 if (checkForPrimaryItem)
                 {
                     // When several pasted controls share the selected name, the last one becomes
