@@ -97,9 +97,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			{
 				if (_displayDataSourceIcon != value)
 				{
-					// Only repaints. Icon bounds are recomputed only when Bounds is set again, so
-					// set this before Bounds.
+					// The icon and text bounds are recomputed for the current size, then repainted.
 					_displayDataSourceIcon = value;
+					LayoutItems(new Rectangle(Point.Empty, Bounds.Size));
 					DesignSurfaceView.Invalidate(this);
 				}
 			}

@@ -88,8 +88,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 				if(_displayDataSourceIcon != value)
 				{
 					_displayDataSourceIcon = value;
-					// Only a repaint happens; the icon bounds are recomputed the next time Bounds
-					// is set.
+					// The icon and text bounds are recomputed for the current size, then repainted.
+					LayoutItems(new Rectangle(Point.Empty, Bounds.Size));
 					DesignSurfaceView.Invalidate(this);
 				}
 			}
