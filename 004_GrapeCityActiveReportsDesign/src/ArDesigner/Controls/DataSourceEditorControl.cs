@@ -445,13 +445,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 						// The left-button lParam packs the click point: the low 16 bits are x,
 						// read as a signed short, and the high 16 bits are y. For example, an
 						// lParam of 0x00320014 gives x = 20 and y = 50.
-						SetSelectedItem(GetNodeAtXAndY(((short)((long)m.LParam)), (((int)((long)m.LParam)) >> 0x10)));
+						TreeNode hitNode = GetNodeAtXAndY(((short)((long)m.LParam)), (((int)((long)m.LParam)) >> 0x10));
 						// A click on a node's plus or minus sign raises the Before/After expand
 						// and collapse handlers, which set ExpansionSignClicked. In that case the
-						// drop-down stays open, so expanding a group does not count as choosing
-						// it.
-						if (_selectedItem != null && !ExpansionSignClicked)
+						// drop-down stays open and the current value is kept, so expanding a group
+						// does not count as choosing it.
+						if (hitNode != null && hitNode.Tag != null && !ExpansionSignClicked)
 						{
+							SetSelectedItem(hitNode);
 							_edSvc.CloseDropDown();
 						}
 						// Reset after each click so a stale expand or collapse cannot stop the

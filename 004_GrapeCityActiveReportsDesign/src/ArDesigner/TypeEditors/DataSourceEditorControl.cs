@@ -477,9 +477,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
                 if (!_allowSelection) return;
                 // LParam packs the client point: the low 16 bits are x, the high 16 bits are y;
                 // the short cast keeps negative x.
-                SetSelectedItem(GetNodeAtXAndY((short)m.LParam, (int)m.LParam >> 16 ));
-                if ((_selectedItem != null) && (!ExpansionSignClicked))
+                TreeNode hitNode = GetNodeAtXAndY((short)m.LParam, (int)m.LParam >> 16 );
+                if ((hitNode != null) && (hitNode.Tag != null) && (!ExpansionSignClicked))
                 {
+                    SetSelectedItem(hitNode);
                     _edSvc.CloseDropDown();
                 }
                 // Cleared after every click so a later plain click is not treated as an expansion

@@ -417,9 +417,12 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
                 int xPos = (short)(int)m.LParam;
                 int yPos = (int)m.LParam >> 16;
 
-                SetSelectedItem(GetNodeAtXAndY(xPos, yPos));
-                if (this._selectedItem != null && !ExpansionSignClicked)
-                  this._edSvc.CloseDropDown();
+                TreeNode hitNode = GetNodeAtXAndY(xPos, yPos);
+                if (hitNode != null && hitNode.Tag != null && !ExpansionSignClicked)
+                {
+                    SetSelectedItem(hitNode);
+                    this._edSvc.CloseDropDown();
+                }
                 // Reset after each click so an earlier click on an expander sign cannot block the
                 // next one.
                 ExpansionSignClicked = false;

@@ -504,9 +504,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 					// order.
 					int xPos = (short)(int)m.LParam;
 					int yPos = ((int)m.LParam) >> 16;
-					SetSelectedItem(GetNodeAtXAndY(xPos, yPos));
-					if ((_selectedItem != null) && (!ExpansionSignClicked))
+					TreeNode hitNode = GetNodeAtXAndY(xPos, yPos);
+					if ((hitNode != null) && (hitNode.Tag != null) && (!ExpansionSignClicked))
 					{
+						SetSelectedItem(hitNode);
 						_edSvc.CloseDropDown();
 					}
 					// The flag is reset after every click, so a toggle only suppresses closing for
