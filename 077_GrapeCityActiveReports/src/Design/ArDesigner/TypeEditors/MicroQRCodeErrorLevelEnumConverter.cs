@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 
 			if (microQROptions != null)
 			{
-				none = Enum.Parse(typeof(SR.Barcode.MicroQRErrorLevel), "None");
+				none = Enum.Parse(typeof(MicroQRCodeErrorLevel), "None");
 				L = Enum.Parse(typeof(MicroQRCodeErrorLevel), "L");
 				M = Enum.Parse(typeof(MicroQRCodeErrorLevel), "M");
 				Q = Enum.Parse(typeof(MicroQRCodeErrorLevel), "Q");

@@ -64,9 +64,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 
 			if (microQRCodeOptions != null)
 			{
-				// "None" is parsed from the designer enum, not the barcode enum, so this entry
-				// differs in type from L, M and Q.
-				none = Enum.Parse(typeof(MicroQRErrorLevel), "None");
+				none = Enum.Parse(typeof(Barcodes.MicroQRCodeErrorLevel), Barcodes.MicroQRCodeErrorLevel.None.ToString());
 				l = Enum.Parse(typeof(Barcodes.MicroQRCodeErrorLevel), Barcodes.MicroQRCodeErrorLevel.L.ToString());
 				m = Enum.Parse(typeof(Barcodes.MicroQRCodeErrorLevel), Barcodes.MicroQRCodeErrorLevel.M.ToString());
 				q = Enum.Parse(typeof(Barcodes.MicroQRCodeErrorLevel), Barcodes.MicroQRCodeErrorLevel.Q.ToString());
