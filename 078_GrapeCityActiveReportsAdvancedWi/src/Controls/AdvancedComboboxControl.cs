@@ -137,7 +137,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
             {
                 // Repaints only the row losing hover and the row gaining it, not the whole list.
                 if (prevIndex >= 0) listBox.Invalidate(listBox.GetItemRectangle(prevIndex));
-                listBox.Invalidate(listBox.GetItemRectangle(ind));
+                if (ind >= 0) listBox.Invalidate(listBox.GetItemRectangle(ind));
                 prevIndex = ind;
             }
         }

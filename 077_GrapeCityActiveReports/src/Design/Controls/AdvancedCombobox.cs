@@ -149,7 +149,10 @@ namespace GrapeCity.ActiveReports.Design.Controls
 				{
 					listBox.Invalidate(listBox.GetItemRectangle(prevIndex));
 				}
-				listBox.Invalidate(listBox.GetItemRectangle(index));
+				if (index >= 0)
+				{
+					listBox.Invalidate(listBox.GetItemRectangle(index));
+				}
 				prevIndex = index;
 			}
 		}
