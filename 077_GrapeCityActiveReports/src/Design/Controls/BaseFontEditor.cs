@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 				listbox.Height = listbox.Height.ScaleToCurrentDpiY();
 				listbox.Items.AddRange(DropDownObjects);
 				// The value is matched by its string form. If no item matches, nothing is selected
-				// and the editor returns null.
+				// and the original value is kept unless an item is picked.
 				listbox.SelectedItem = value == null ? string.Empty : value.ToString();
 				listbox.Click += delegate (object sender, EventArgs e) { edSvc.CloseDropDown(); };
 				listbox.KeyDown += delegate (object sender, KeyEventArgs e)
@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 				// Blocks until CloseDropDown is called by a click, by Return, or when the
 				// drop-down loses focus.
 				edSvc.DropDownControl(listbox);
-				return listbox.SelectedItem;
+				return listbox.SelectedItem ?? value;
 			}
 
 			return value;

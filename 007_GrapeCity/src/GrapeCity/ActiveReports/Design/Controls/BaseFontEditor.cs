@@ -69,9 +69,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
                 // drop-down is dismissed.
                 edSvc.DropDownControl(listBox);
 
-                // Returns the list selection, which can be null if no item matched the current
-                // value.
-                return listBox.SelectedItem;
+                // Returns the list selection, or the current value if no item matched it and none
+                // was picked.
+                return listBox.SelectedItem ?? value;
             }
 			return value;
 
