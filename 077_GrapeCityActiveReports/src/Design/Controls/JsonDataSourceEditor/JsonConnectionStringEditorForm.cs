@@ -161,6 +161,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
                 // rewrite the stored headers on the way out.
                 if (!ReferenceEquals(ActiveControl, CancelButton))
                 {
+                    _viewModel.HttpHeaders.RaiseListChangedEvents = true;
                     if (e.ColumnIndex == 0)
                     {
                         // Only the name column is checked, and cancelling keeps the cell in edit
