@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
                     // A null dispatcher is passed because this thread is blocked in Wait().
                     // Invoking onto its own dispatcher would never run, so callbacks are called
                     // directly on whichever thread finishes the request.
-                    ValidateWebQueryAsync(uri, parameters, null, onError, onSuccess).Wait();
+                    Task.Run(() => ValidateWebQueryAsync(uri, parameters, null, onError, onSuccess)).Wait();
                 }
             }
             else
@@ -255,7 +255,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
             // file system.
             if (resourceLocator != null)
             {
-                var stream = resourceLocator.GetResource(new ResourceInfo(resourceName, ResourceType.Other)).Value;
+                using var stream = resourceLocator.GetResource(new ResourceInfo(resourceName, ResourceType.Other)).Value;
                 if (stream is null)
                 {
                     return new ValidationDescriptor(ResultType.InvalidPath, false);

@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
 					return;
 				}
 				// With no dispatcher, callbacks run on whichever thread finishes the request.
-				ValidateWebQueryAsync(url, parameters, null, onError, onSuccess).Wait();
+				Task.Run(() => ValidateWebQueryAsync(url, parameters, null, onError, onSuccess)).Wait();
 				return;
 			}
 			onError(CommonResources.JsonDataPathInvalid);
@@ -239,7 +239,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
 			{
 				// The locator resolves the path, relative ones included. A missing resource counts
 				// as a bad path, unreadable JSON as bad content.
-				Stream stream = resourceLocator.GetResource(new ResourceInfo(path, ResourceType.DataFile)).Value;
+				using Stream stream = resourceLocator.GetResource(new ResourceInfo(path, ResourceType.DataFile)).Value;
 				if (stream == null)
 				{
 					return new ValidationDescriptor(ResultType.InvalidPath, IsValid: false);

@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
                 if (runAsync)
                     _uriValidator.Execute(() => ValidateWebQueryAsync(uri, parameters, dispatcher, onError, onSuccess));
                 else
-                    ValidateWebQueryAsync(uri, parameters, null, onError, onSuccess).Wait();
+                    Task.Run(() => ValidateWebQueryAsync(uri, parameters, null, onError, onSuccess)).Wait();
             }
             else
                 onError(CommonResources.JsonDataPathInvalid);
@@ -200,7 +200,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
             // system. Without one, only a file on disk is accepted.
             if (resourceLocator != null)
             {
-                var resource = resourceLocator.GetResource(new ResourceInfo(path, ResourceType.DataFile)).Value;
+                using var resource = resourceLocator.GetResource(new ResourceInfo(path, ResourceType.DataFile)).Value;
                 if (resource == null)
                 {
                     message = CommonResources.JsonDataPathInvalid;
