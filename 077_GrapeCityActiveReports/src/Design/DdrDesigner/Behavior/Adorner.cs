@@ -72,7 +72,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			{
 				throw new ArgumentNullException("region");
 			}
-			// Unlike the rectangle overload, this one has no null check on BehaviorService and
+			if (this.BehaviorService == null)
+			{
+				return;
+			}
+			// Like the rectangle overload, this one does nothing without a BehaviorService, and it
 			// reads its graphics before delegating.
 			RectangleF bounds = region.GetBounds(this.BehaviorService.AdornerWindowGraphics);
 			// Bounds are truncated toward zero, not rounded; a region spanning 10.7 to 20.9

@@ -109,8 +109,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                 throw new ArgumentNullException("region");
             }
 
-            // This overload relies on BehaviorService being set; it lacks the null check of the
-            // rectangle overload.
+            // Like the rectangle overload, this one does nothing without a BehaviorService.
+            if (BehaviorService == null)
+            {
+                return;
+            }
             RectangleF boundf = region.GetBounds(BehaviorService.AdornerWindowGraphics);
             // The casts truncate toward zero, so fractional bounds such as X 10.7 and width 20.9
             // become X 10 and width 20, and the rectangle can end up slightly smaller than the
