@@ -492,6 +492,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             {
                 // A selected control is visible if any part of its frame is, even with the body
                 // out of view.
+                _selectionFrame.CalculateInternalRectangle();
                 return g.IsVisible(_selectionFrame.OutsideRect);
             }
             Rectangle rect = Bounds;

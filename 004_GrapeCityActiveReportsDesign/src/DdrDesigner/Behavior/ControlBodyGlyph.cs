@@ -339,7 +339,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			if (ComponentDesigner is ReportComponentDesigner reportItemDesigner && reportItemDesigner.IsComponentSelected)
 			{
 				// A selected item counts as visible if any part of its frame, handles included, is
-				// visible. OutsideRect holds the values from the last calculation.
+				// visible. The frame is recalculated first so OutsideRect follows the current bounds.
+				_selectionFrame.CalculateInternalRectangle();
 				return g.IsVisible(_selectionFrame.OutsideRect);
 			}
 			// Widening by one makes a border on the right and bottom edges count, since a

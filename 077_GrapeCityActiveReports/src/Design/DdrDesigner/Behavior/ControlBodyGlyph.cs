@@ -204,7 +204,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			// A selected component counts as visible when any part of its frame is visible, not
 			// just its body.
 			if ((this.ComponentDesigner as ReportComponentDesigner)?.IsComponentSelected == true)
+			{
+				_selectionFrame.CalculateInternalRectangle();
 				return graphics.IsVisible(_selectionFrame.OutsideRect);
+			}
 
 			var bounds = Bounds;
 			// Widened by one pixel so the right and bottom edges of an outline drawn on these

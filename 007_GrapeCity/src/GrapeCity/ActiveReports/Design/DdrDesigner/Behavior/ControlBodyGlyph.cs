@@ -224,6 +224,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			var reportComponentDesigner = ComponentDesigner as ReportComponentDesigner;
 			if (reportComponentDesigner != null && reportComponentDesigner.IsComponentSelected)
 			{
+				_selectionFrame.CalculateInternalRectangle();
 				return g.IsVisible(_selectionFrame.OutsideRect);
 			}
 			Rectangle bounds = Bounds;
