@@ -192,7 +192,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                 if (!_fixedSizeGlyph.IsFPL)
                     return HitResult.Nothing;
 
-                if (ControlIsBound)
+                if (ControlIsBound || !DesignerHelpers.IsFixedSizeApplicable(_designer.ReportItem))
                 {
                     return HitResult.Nothing;
                 }
