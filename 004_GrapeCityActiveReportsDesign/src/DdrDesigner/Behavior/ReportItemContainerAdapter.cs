@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 					if (reportItem != null)
 						Host.DestroyComponent(reportItem);
 
-					BehaviorService.SelectedToolboxItemUsed();
+					BehaviorService?.SelectedToolboxItemUsed();
 					return null;
 				}
 			}

@@ -210,10 +210,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 					{
 						this.Host?.DestroyComponent(rpi);
 					}
-					// This uses the field directly rather than the BehaviorService property, so it
-					// assumes the service was already resolved by the property read inside
-					// TryGetItemWizardAction.
-					this._behaviorService.SelectedToolboxItemUsed();
+					// This uses the BehaviorService property, which is null when the service is not
+					// registered at the site.
+					this.BehaviorService?.SelectedToolboxItemUsed();
 					return null;
 				}
 			}
