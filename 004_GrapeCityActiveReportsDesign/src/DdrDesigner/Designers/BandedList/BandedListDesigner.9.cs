@@ -306,9 +306,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 
 			ReportItemDesigner itemDesigner = host.GetDesigner(reportItem) as ReportItemDesigner;
 
-			// An item is refused only when neither its own type nor its designer's type is
-			// accepted; a null item is refused before the designer is used.
-			if (reportItem == null || (!CanAccept(reportItem.GetType()) && (itemDesigner == null || !CanAccept(itemDesigner.GetType()))))
+			// An item is refused when its own type or its designer's type is not accepted; a null
+			// item is refused before the designer is used.
+			if (reportItem == null || !CanAccept(reportItem.GetType()) || (itemDesigner != null && !CanAccept(itemDesigner.GetType())))
 			{
 				return false;
 			}

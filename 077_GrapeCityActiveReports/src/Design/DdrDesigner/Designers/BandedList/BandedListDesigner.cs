@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 			var host = _bandedListComponent.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
 			var itemDesigner = host.GetDesigner(item) as ReportItemDesigner;
 			if ((item == null ||
-				 (!CanAccept((item.GetType()))) && (itemDesigner == null || !CanAccept(itemDesigner.GetType()))))
+				 (!CanAccept((item.GetType()))) || (itemDesigner == null || !CanAccept(itemDesigner.GetType()))))
 				return false;
 			var container = item as IRdlContainer;
 			if (container != null)
@@ -323,8 +323,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 						return false;
 				}
 			}
-			// itemDesigner is used here without a null check. Only an item whose type passed
-			// CanAccept reaches this point.
+			// An item without a designer was refused above, so itemDesigner is set here.
 			var itemSize = new DesignSize(itemDesigner.ComponentWidth, itemDesigner.ComponentHeight);
 			var parentBandedList = host.GetDesigner(this.Component) as BandedListDesigner;
 			if (parentBandedList != null)
@@ -1351,7 +1350,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 				var display = ConversionService.ToGridSize(new DesignSize(default(Length), newTopAreaSize)).Height;
 				var display1 = ConversionService.ToGridSize(new DesignSize(newLeftAreaSize, default(Length))).Width;
 
-				if (ComponentLeft + ComponentWidth < display1)
+				if (ComponentWidth < display1)
 				{
 					ComponentSize = new DesignSize(display1, ComponentHeight);
 					needToProcceedParent = true;
@@ -2009,8 +2008,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 		{
 			foreach (var group in groupsToDelete)
 			{
-				// Assumes every group being deleted has both a header and a footer.
-				foreach (var item in group.Header.ReportItems.Concat(group.Footer.ReportItems).ToList())
+				// A group may lack a header or a footer, so only the bands present are scanned.
+				foreach (var item in new Band[] { group.Header, group.Footer }.Where(b => b != null).SelectMany(b => b.ReportItems.Cast<ReportItem>()).ToList())
 				{
 					DesignerHelpers.RemoveLocalizedResources(item);
 				}
@@ -3148,9 +3147,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 						_designer.SetShadowProperty("DataSetName", dataSet.Name);
 					}
 					designer.SetShadowProperty("Value", expressionInfo);
-					// schemaField is read here without a null check, so this path expects a field
-					// node.
-					designer.SetShadowProperty("DataElementName", schemaField.Name);
+					// DataElementName is set only when the navigator yields a schema field.
+					if (schemaField != null)
+						designer.SetShadowProperty("DataElementName", schemaField.Name);
 					if (designer is ImageDesigner)
 					{
 						ImageSource source = (schemaField != null && !schemaField.DataType.IsArray) ? ImageSource.External : ImageSource.Database;
@@ -3805,7 +3804,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 
 				//Reset LocalizeResourcesKey for banded list child controls
 				var itemsToDelete =
-					groupsToDelete.SelectMany(c => c.Header.ReportItems).Concat(groupsToDelete.SelectMany(f=>f.Footer.ReportItems)).ToList();
+					groupsToDelete.Where(c => c.Header != null).SelectMany(c => c.Header.ReportItems).Concat(groupsToDelete.Where(f => f.Footer != null).SelectMany(f=>f.Footer.ReportItems)).ToList();
 
 				using (new ComponentUpdate(_designer.Component))
 				{
