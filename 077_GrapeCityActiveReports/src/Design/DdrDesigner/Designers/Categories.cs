@@ -10,6 +10,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	/// </summary>
 	static class Categories
 	{
+		// Declared first so that CommonResources is registered before the initializers below read it.
+		private static readonly bool resourcesInjected = InjectResources();
+
 		public static CategoryAttribute Appearance = new CategoryAttribute(Resources.CommonResources.CategoryAppearance);
 		public static CategoryAttribute Behavior = new CategoryAttribute(Resources.CommonResources.CategoryBehavior);
 		public static CategoryAttribute Layout = new CategoryAttribute(Resources.CommonResources.CategoryLayout);
@@ -39,9 +42,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// </summary>
 		static Categories()
 		{
-			// Registers CommonResources with EmbeddedResourceManager. Per C#, this body runs after
-			// all the field initializers above.
+			// Per C#, this body runs after all the field initializers above; CommonResources is
+			// registered by the first of them.
+		}
+
+		private static bool InjectResources()
+		{
+			// Registers CommonResources with EmbeddedResourceManager.
 			EmbeddedResourceManager.InjectTo(typeof(CommonResources));
+			return true;
 		}
 	}
 }

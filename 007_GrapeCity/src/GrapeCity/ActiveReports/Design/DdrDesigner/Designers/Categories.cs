@@ -38,6 +38,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	    /// </summary>
 	    static Categories()
 		{
+			// Resources are injected first, so the names below come from the injected manager.
+			EmbeddedResourceManager.InjectTo(typeof(CommonResources));
 			Appearance = new CategoryAttribute(CommonResources.CategoryAppearance);
 			Behavior = new CategoryAttribute(CommonResources.CategoryBehavior);
 			Layout = new CategoryAttribute(CommonResources.CategoryLayout);
@@ -60,9 +62,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			Scale = new CategoryAttribute(CommonResources.CategoryScale);
 			Symbols = new CategoryAttribute(CommonResources.CategorySymbols);
 			Title = new CategoryAttribute(CommonResources.CategoryTitle);
-			// Resource injection runs after all categories are created, so the names above come
-			// from the resources as they were before the injection.
-			EmbeddedResourceManager.InjectTo(typeof(CommonResources));
 		}
 	}
 }
