@@ -137,6 +137,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
                 throw new ArgumentOutOfRangeException("newIndex");
             }
 
+            if (newIndex == Count)
+            {
+                newIndex = Count - 1;
+            }
+
             var item = InnerList[currentIndex];
             if (item == null)
             {
