@@ -133,6 +133,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
             {
                 throw new ArgumentOutOfRangeException("newIndex");
             }
+            if (newIndex == Count)
+            {
+                newIndex = Count - 1;
+            }
             object item = InnerList[currentIndex];
             if (item == null) return;
 
