@@ -16,6 +16,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
     {
         private readonly ChartDesigner designer;
         private readonly IComponentChangeService componentChangeService;
+        private readonly bool createMoreGroupings;
 
         public DesignSeriesGroupings(ChartDesigner designer)
             : this(designer, false)
@@ -31,6 +32,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
             : base(designer.ReportItem, "SeriesGroupings", designer.ReportItem)
         {
             this.designer = designer;
+            this.createMoreGroupings = createMoreGroupings;
             var chart = designer.ReportItem;
             foreach (PageModel.SeriesGrouping grouping in chart.SeriesGroupings)
             {
@@ -88,15 +90,37 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
         }
 
         /// <summary>
-        /// Rebuilds the model collection from scratch, so the model ends up in exactly the order of
-        /// this list, dropping any groupings that were filtered out.
+        /// Rebuilds the model collection from scratch, so the model ends up in the order of this
+        /// list, keeping any groupings that were filtered out at their positions.
         /// </summary>
         protected override void CommitAll()
         {
-            designer.ReportItem.SeriesGroupings.Clear();
+            var model = designer.ReportItem.SeriesGroupings;
+            var listItems = new List<PageModel.SeriesGrouping>();
             foreach (DesignSeriesGrouping designSeriesGrouping in this)
             {
-                designer.ReportItem.SeriesGroupings.Add((PageModel.SeriesGrouping)designSeriesGrouping);
+                listItems.Add((PageModel.SeriesGrouping)designSeriesGrouping);
+            }
+            var merged = new List<PageModel.SeriesGrouping>();
+            int next = 0;
+            if (createMoreGroupings)
+            {
+                foreach (PageModel.SeriesGrouping grouping in model)
+                {
+                    if (grouping.StaticSeries != null && grouping.StaticSeries.Count > 0 && !listItems.Contains(grouping))
+                        merged.Add(grouping);
+                    else if (next < listItems.Count)
+                        merged.Add(listItems[next++]);
+                }
+            }
+            for (; next < listItems.Count; next++)
+            {
+                merged.Add(listItems[next]);
+            }
+            model.Clear();
+            foreach (var grouping in merged)
+            {
+                model.Add(grouping);
             }
         }
 
@@ -147,6 +171,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
             if (newIndex < 0 || newIndex > Count)
             {
                 throw new ArgumentOutOfRangeException("newIndex");
+            }
+
+            if (newIndex == Count)
+            {
+                newIndex = Count - 1;
             }
 
             var item = InnerList[currentIndex];

@@ -18,6 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 
 		private readonly ChartDesigner designer;
 		private readonly IComponentChangeService componentChangeService;
+		private readonly bool emptyOnly;
 		private ListChangedEventHandler _bindingListListChangedStorage;
 		private int supressBindingListNotifications;
 		#endregion
@@ -29,13 +30,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		}
 		/// <summary>
 		/// When emptyOnly is set, only groupings with no static series are wrapped, so indexes here
-		/// can differ from the chart's list; CommitAll would then drop the groupings that were left
-		/// out.
+		/// can differ from the chart's list; CommitAll keeps the groupings that were left out in
+		/// their places.
 		/// </summary>
 		public DesignSeriesGroupings(ChartDesigner designer, bool emptyOnly)
 			: base(designer.ReportItem, "SeriesGroupings", designer.ReportItem)
 		{
 			this.designer = designer;
+			this.emptyOnly = emptyOnly;
 			PageReportModel.Chart chart = designer.ReportItem;
 			foreach (PageReportModel.SeriesGrouping grouping in chart.SeriesGroupings)
 			{
@@ -97,11 +99,32 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 
 		protected override void CommitAll()
 		{
-			designer.ReportItem.SeriesGroupings.Clear();
-
+			var wrapped = new System.Collections.Generic.List<PageReportModel.SeriesGrouping>();
 			foreach (DesignSeriesGrouping wrapper in this)
 			{
-				designer.ReportItem.SeriesGroupings.Add((PageReportModel.SeriesGrouping)wrapper);
+				wrapped.Add((PageReportModel.SeriesGrouping)wrapper);
+			}
+			var merged = new System.Collections.Generic.List<PageReportModel.SeriesGrouping>();
+			int next = 0;
+			if (emptyOnly)
+			{
+				foreach (PageReportModel.SeriesGrouping grouping in designer.ReportItem.SeriesGroupings)
+				{
+					if (grouping.StaticSeries != null && grouping.StaticSeries.Count > 0 && !wrapped.Contains(grouping))
+						merged.Add(grouping);
+					else if (next < wrapped.Count)
+						merged.Add(wrapped[next++]);
+				}
+			}
+			for (; next < wrapped.Count; next++)
+			{
+				merged.Add(wrapped[next]);
+			}
+			designer.ReportItem.SeriesGroupings.Clear();
+
+			foreach (PageReportModel.SeriesGrouping grouping in merged)
+			{
+				designer.ReportItem.SeriesGroupings.Add(grouping);
 			}
 		}
 
