@@ -72,39 +72,42 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls
                     Dock = DockStyle.Top
                 };
 
-                Control optionLabelCnt;
-                // HelpMessage is read only here, during construction, so a value set after the
-                // constructor never adds or removes the help button.
-                if (!string.IsNullOrEmpty(HelpMessage))
-                {
-                    _label = new LabelEx(ServiceProvider)
-                    {
-                        Dock = DockStyle.Left,
-                        AutoSize = true,
-                        Margin = Padding.Empty,
-                    };
-                    var helpPanel = GetHelpPanel();
-                    var helpButton = GetHelpButton();
-                    helpPanel.Controls.Add(_label, 0, 0);
-                    helpPanel.Controls.Add(helpButton, 1, 0);
-
-                    optionLabelCnt = helpPanel;
-                }
-                else
-                {
-                    _label = new LabelEx(ServiceProvider)
-                    {
-                        Dock = DockStyle.Top,
-                        AutoSize = true,
-                    };
-                    optionLabelCnt = _label;
-                }
+                Control optionLabelCnt = CreateLabel();
 
                 // Docked controls lay out from the last one added toward the first, so the label
                 // comes out on top, the selector below it and the switcher at the bottom.
                 Controls.AddRange(new Control[] { _swither, _typeSelector, optionLabelCnt });
                 AutoSize = true;
             }
+        }
+
+        /// <summary>
+        /// Creates the title label, in a panel with the help button when HelpMessage is set. A
+        /// HelpMessage set later replaces it when the help button must be added or removed.
+        /// </summary>
+        private Control CreateLabel()
+        {
+            if (!string.IsNullOrEmpty(HelpMessage))
+            {
+                _label = new LabelEx(ServiceProvider)
+                {
+                    Dock = DockStyle.Left,
+                    AutoSize = true,
+                    Margin = Padding.Empty,
+                };
+                var helpPanel = GetHelpPanel();
+                var helpButton = GetHelpButton();
+                helpPanel.Controls.Add(_label, 0, 0);
+                helpPanel.Controls.Add(helpButton, 1, 0);
+
+                return helpPanel;
+            }
+            _label = new LabelEx(ServiceProvider)
+            {
+                Dock = DockStyle.Top,
+                AutoSize = true,
+            };
+            return _label;
         }
 
         private void OnTypeChanged(T type)
@@ -186,7 +189,27 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls
             return helpButton;
         }
 
-        public string HelpMessage { get; set; }
+        private string _helpMessage;
+
+        public string HelpMessage
+        {
+            get => _helpMessage;
+            set
+            {
+                bool rebuild = string.IsNullOrEmpty(_helpMessage) != string.IsNullOrEmpty(value);
+                _helpMessage = value;
+                if (rebuild)
+                {
+                    // Only the title row is replaced, so the selected page and its controls stay.
+                    var title = _label.Text;
+                    var oldLabel = _label.Parent == this ? _label : _label.Parent;
+                    Controls.Add(CreateLabel());
+                    Controls.Remove(oldLabel);
+                    oldLabel.Dispose();
+                    _label.Text = title;
+                }
+            }
+        }
 
         TableLayoutPanel GetHelpPanel()
         {

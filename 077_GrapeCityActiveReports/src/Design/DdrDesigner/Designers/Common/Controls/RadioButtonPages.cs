@@ -103,23 +103,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls
                     })
                 { Dock = DockStyle.Top };
 
-                Control label;
-                // The layout is chosen once, from HelpMessage's value when InitializeComponents
-                // runs. Changing HelpMessage later does not add or remove the help button.
-                if (!string.IsNullOrEmpty(HelpMessage))
-                {
-                    _label = new LabelEx(ServiceProvider) { Dock = DockStyle.Left, AutoSize = true, Margin = Padding.Empty };
-                    TableLayoutPanel panel = GetHelpPanel();
-                    Button button = GetHelpButton();
-                    panel.Controls.Add(_label, 0, 0);
-                    panel.Controls.Add(button, 1, 0);
-                    label = panel;
-                }
-                else
-                {
-                    _label = new LabelEx(ServiceProvider) { Dock = DockStyle.Top, AutoSize = true };
-                    label = _label;
-                }
+                Control label = CreateLabel();
 
                 // Dock = Top is applied in reverse collection order, so the label ends up topmost,
                 // then the selector, then the page. Reordering this array reorders the layout.
@@ -142,6 +126,25 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls
             // Listeners are notified before the displayed page is replaced.
             ActivePageChagned?.Invoke(obj);
             _swither?.Select(obj);
+        }
+
+        /// <summary>
+        ///     Creates the title label, in a panel with the help button when HelpMessage is set.
+        ///     Setting HelpMessage later replaces it when the help button must be added or removed.
+        /// </summary>
+        private Control CreateLabel()
+        {
+            if (!string.IsNullOrEmpty(HelpMessage))
+            {
+                _label = new LabelEx(ServiceProvider) { Dock = DockStyle.Left, AutoSize = true, Margin = Padding.Empty };
+                TableLayoutPanel panel = GetHelpPanel();
+                Button button = GetHelpButton();
+                panel.Controls.Add(_label, 0, 0);
+                panel.Controls.Add(button, 1, 0);
+                return panel;
+            }
+            _label = new LabelEx(ServiceProvider) { Dock = DockStyle.Top, AutoSize = true };
+            return _label;
         }
 
         #endregion Controls initialization
@@ -204,7 +207,27 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls
             return button;
         }
 
-        public string HelpMessage { get; set; }
+        private string _helpMessage;
+
+        public string HelpMessage
+        {
+            get { return _helpMessage; }
+            set
+            {
+                bool rebuild = string.IsNullOrEmpty(_helpMessage) != string.IsNullOrEmpty(value);
+                _helpMessage = value;
+                if (rebuild)
+                {
+                    // Only the title row is replaced, so the selected page and its controls stay.
+                    string title = _label.Text;
+                    Control oldLabel = _label.Parent == this ? _label : _label.Parent;
+                    Controls.Add(CreateLabel());
+                    Controls.Remove(oldLabel);
+                    oldLabel.Dispose();
+                    _label.Text = title;
+                }
+            }
+        }
 
         private TableLayoutPanel GetHelpPanel() => new TableLayoutPanel
         {
