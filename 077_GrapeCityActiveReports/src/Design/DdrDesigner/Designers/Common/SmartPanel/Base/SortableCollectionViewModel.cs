@@ -147,14 +147,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 
 			internal void RefreshList()
 			{
+				// The flag stops the list's selection events from writing back to the view model
+				// while the list is cleared and rebuilt.
+				Guard[0] = true;
 				List.Items.Clear();
 				foreach (var item in ViewModel.Items)
 				{
 					List.Items.Add(item);
 				}
-				// The flag stops the list's selection event from writing back to the view model
-				// while the list is rebuilt.
-				Guard[0] = true;
 				List.SelectedItem = ViewModel.SelectedItem;
 				Guard[0] = false;
 				List.Refresh();
@@ -169,8 +169,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 			{
 				if (!Guard[0])
 				{
-					// SelectedIndex -1, for example after the list is cleared outside the guard,
-					// would make this indexer throw.
+					// SelectedIndex -1 would make this indexer throw; RefreshList clears the list
+					// inside the guard.
 					ViewModel.SelectedItem = (TD)List.Items[List.SelectedIndex];
 				}
 			}

@@ -97,10 +97,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
             // selection from being written back to the model.
             void ViewModelChanged(object sender, ListChangedEventArgs args)
             {
+                guard = true;
                 list.Items.Clear();
                 foreach (var item in viewModel.Items)
                     list.Items.Add(item);
-                guard = true;
                 list.SelectedItem = viewModel.SelectedItem;
                 guard = false;
                 list.Refresh();
@@ -113,7 +113,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
             {
                 if (guard)
                     return;
-                // Assumes a valid selected index; an index of -1 would throw here.
+                // An index of -1 would throw here; the list is cleared inside the guard.
                 viewModel.SelectedItem = (TD)list.Items[list.SelectedIndex];
             }
             list.SelectedIndexChanged += ListSelectedIndexChanged;
