@@ -159,10 +159,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
             var parts = dataSetNameParts.Select(UppercaseFirst);            
             var defaultDataSetName = string.Join("", parts).Replace('-', '_').Replace('.', '_');
             // Runs before the filter below, so a name that starts with a digit or underscore gets
-            // the "ds" prefix; e.g. "2024 sales.csv" becomes "ds2024Sales". Indexing [0] assumes
-            // the joined name is not empty.
-            if (Char.IsDigit(defaultDataSetName[0])
-                || defaultDataSetName[0] == '_')
+            // the "ds" prefix; e.g. "2024 sales.csv" becomes "ds2024Sales". An empty joined name
+            // is left empty and gives null below.
+            if (defaultDataSetName.Length > 0 && (Char.IsDigit(defaultDataSetName[0])
+                || defaultDataSetName[0] == '_'))
             {
                 defaultDataSetName = "ds" + defaultDataSetName;
             }
@@ -289,8 +289,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 
 		public static void CreateChildDataSets(DataSetCollection dataSets, IDataSet parentDataSet, IEnumerable<ISchemaField> fields, List<Field> dbFields)
 		{
-            // Names added in this call are tracked here, so sibling and descendant data sets
-            // created in one pass do not clash.
+            // The names are read again before each new data set, so sibling and descendant data
+            // sets created in one pass do not clash.
             var existingDataSetNames = dataSets.Select(x => x.Name).ToList();
 			foreach (var field in fields.OfType<NestedSchemaField>())
 			{
@@ -302,6 +302,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 				if (parentDataSetFieldName == null)
 					continue;
 
+				existingDataSetNames = dataSets.Select(x => x.Name).ToList();
 				string uniqueNestedDataSetName = GetUniqueNestedDataSetName(fieldPath, existingDataSetNames);
 
 				var dataSet = CreateChildDataSet(parentDataSet, field.Fields, parentDataSetFieldName, uniqueNestedDataSetName);

@@ -191,7 +191,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
                 .Replace('.', '_');
             // Prefixing before invalid characters are stripped keeps a leading digit or underscore
             // from starting the name.
-            if (char.IsDigit(name[0]) || name[0] == '_')
+            if (name.Length > 0 && (char.IsDigit(name[0]) || name[0] == '_'))
                 name = "ds" + name;
             // Removing invalid chars
             name = new string(name.Where(c => char.IsLetterOrDigit(c) || c == '_').ToArray());
@@ -327,6 +327,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
                 var field = fields.FirstOrDefault(l => l.DataField == fieldPath);
                 if (field?.Name == null)
                     continue;
+                dataSetNames = dataSets.Select(h => h.Name).ToList();
                 var dataSetName = GetUniqueNestedDataSetName(fieldPath, dataSetNames);
                 var newDataSet = CreateChildDataSet(parentDataSet, schemaField.Fields, field.Name, dataSetName);
                 dataSets.Add(newDataSet);

@@ -197,9 +197,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 			// Each space-separated word gets an upper-case first letter before the words are
 			// joined, and hyphens and dots turn into underscores.
 			var name = string.Join("", fileName.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(UppercaseFirst)).Replace('-', '_').Replace('.', '_');
-			// The empty-string check after filtering does not cover this index; a file name whose
-			// words are all spaces would fail here.
-			if (char.IsDigit(name[0]) || name[0] == '_')
+			// An empty name, such as from a file name whose words are all spaces, is left empty
+			// and gives null after filtering.
+			if (name.Length > 0 && (char.IsDigit(name[0]) || name[0] == '_'))
 			{
 				name = string.Concat("ds", name);
 			}
@@ -347,6 +347,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 				var parentFieldName = fields.FirstOrDefault(ci => ci.DataField == fieldPath)?.Name;
 				if (parentFieldName != null)
 				{
+					names = dataSetCollection.Select(ds => ds.Name).ToList();
 					var dataSetName = GetUniqueNestedDataSetName(fieldPath, names);
 					var childDataSet = CreateChildDataSet(parentDataSet, childField.Fields, parentFieldName, dataSetName);
 					dataSetCollection.Add(childDataSet);
