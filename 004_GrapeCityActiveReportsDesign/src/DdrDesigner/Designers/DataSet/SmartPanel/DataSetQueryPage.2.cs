@@ -384,7 +384,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 				var paramUpdater = new ParameterEnsurer(_report, AddParameterToReportMethod);
 				// Only parameters whose names are not already on the report are passed on. Name
 				// matching ignores case, so "@Id" and "@ID" count as one parameter.
-				var parametersToAdd = new List<QueryParameterInfo>(queryDialog.Parameters.Length);
+				var parametersToAdd = new List<QueryParameterInfo>(queryDialog.Parameters?.Length ?? 0);
 				//add parameters
 				if ((queryDialog.Parameters != null) && queryDialog.Parameters.Any())
 				{
@@ -855,9 +855,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 			var property = TypeDescriptor.GetProperties(_report)["DataSets"];
 			using (new ComponentUpdate(_report, property))
 			{
-				// schema.Fields is used directly here, so a null schema from the provider throws
-				// at this point even though the null case above was guarded.
-				DataSetUtils.CreateChildDataSets(_report.DataSets, dataSetForEdit, schema.Fields, dbFields);
+				// Child data sets are built only when the provider returned a schema.
+				if (schema != null)
+					DataSetUtils.CreateChildDataSets(_report.DataSets, dataSetForEdit, schema.Fields, dbFields);
 				dataSetTree?.RebuildDataSourcesSubtree();
 			}
 

@@ -798,9 +798,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             // change for the child data set rebuild and the data sources tree refresh.
             using (new ComponentUpdate(_report, TypeDescriptor.GetProperties(_report)["DataSets"]))
             {
-                // schema.Fields is read without the null guard used above, so this line relies on
-                // GetSchema returning a schema here.
-                _report.DataSets.CreateChildDataSets(dataSet, schema.Fields, dbFields);
+                // Child data sets are built only when GetSchema returned a schema.
+                if (schema != null)
+                    _report.DataSets.CreateChildDataSets(dataSet, schema.Fields, dbFields);
                 dataWizard?.RebuildDataSourcesSubtree();
             }
 

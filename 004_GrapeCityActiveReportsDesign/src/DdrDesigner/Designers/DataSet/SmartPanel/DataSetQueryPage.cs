@@ -490,9 +490,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             if (qdialog.ShowDialog(owner, true) == DialogResult.OK)
             {
                 var parametersUpdateService = new Win.Internal.PageReportParameterSync(_report, AddParameterToReportMethod);
-                // The list capacity comes from qdialog.Parameters before its null check below, so
-                // it is read even when that check would reject it.
-                var parameters = new List<QueryParameterInfo>(qdialog.Parameters.Length); // convert missing report parameters
+                // A null qdialog.Parameters gives a list capacity of zero.
+                var parameters = new List<QueryParameterInfo>(qdialog.Parameters?.Length ?? 0); // convert missing report parameters
                 //Remove parameters that are already in the report
                 if (qdialog.Parameters != null && qdialog.Parameters.Any())
                 {
@@ -914,7 +913,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             // ComponentUpdate on the report's DataSets property.
             using (var action = new ComponentUpdate(_report, dataSetPropertyDescriptor))
             {
-                DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
+                if (schema != null)
+                    DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
                 dataSourcesService?.RebuildDataSourcesSubtree();
             }
 

@@ -486,9 +486,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             if (queryDesigner.ShowDialog(owner, true) == DialogResult.OK)
             {
                 var parametersHelper = new BuilderParametersHelper(_report, AddParameterToReportMethod);
-                // Parameters is read for the list capacity before the null check on the next line,
-                // so a null array throws here.
-                var parametersToAdd = new List<QueryParameterInfo>(queryDesigner.Parameters.Length);
+                // Parameters is read for the list capacity; a null array gives a capacity of zero.
+                var parametersToAdd = new List<QueryParameterInfo>(queryDesigner.Parameters?.Length ?? 0);
                 if (queryDesigner.Parameters != null && queryDesigner.Parameters.Any())
                 {
                     foreach (var parameter in queryDesigner.Parameters)
@@ -949,9 +948,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             using (new ComponentUpdate(_report, reportDataSets))
             {
                 // Runs inside a DataSets component update so adding child data sets counts as one
-                // report change; schema.Fields is read with no null check, unlike the fields line
-                // above.
-                DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
+                // report change; child data sets are built only when a schema was found.
+                if (schema != null)
+                    DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
 
                 ds?.RebuildDataSourcesSubtree();
             }

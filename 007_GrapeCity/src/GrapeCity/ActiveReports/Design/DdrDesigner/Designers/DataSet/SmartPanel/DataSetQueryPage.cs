@@ -945,8 +945,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             var reportDataSetsDescriptor = TypeDescriptor.GetProperties(_report)["DataSets"];
             using (new Tools.ComponentUpdate.ComponentUpdate(_report, reportDataSetsDescriptor))
             {
-                // schema is dereferenced without a null check here, unlike the line above.
-                DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
+                // Child data sets are built only when a schema was found.
+                if (schema != null)
+                    DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
                 uiPushBinding?.RebuildDataSourcesSubtree();
             }
             return schema;
