@@ -61,8 +61,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             }
 
             string oldValue = _currentCsBuilder[key];
-            // Case-insensitive match counts as no change: returns false and raises no events.
-            if (string.Compare(newValue, oldValue, true, System.Globalization.CultureInfo.InvariantCulture) == 0)
+            // An exact match counts as no change: returns false and raises no events.
+            if (string.Compare(newValue, oldValue, StringComparison.Ordinal) == 0)
             {
                 return false;
             }

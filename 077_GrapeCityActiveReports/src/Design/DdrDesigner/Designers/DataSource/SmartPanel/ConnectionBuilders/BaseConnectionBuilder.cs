@@ -77,12 +77,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 SetConnectionString(string.Empty);
             }
 
-            // The comparison ignores case, so changing only the casing of a value is not stored
-            // and raises no event.
+            // The comparison is case-sensitive, so changing only the casing of a value is stored
+            // and raises the event.
             var currentValue = _currentCsBuilder[key];
             
             // do not update values if no changes were made
-            if (string.Compare(value, currentValue, true, CultureInfo.InvariantCulture) == 0)
+            if (string.Compare(value, currentValue, StringComparison.Ordinal) == 0)
                 return false;
 
             var defaultValue = GetKeyDefaultValue(key);
