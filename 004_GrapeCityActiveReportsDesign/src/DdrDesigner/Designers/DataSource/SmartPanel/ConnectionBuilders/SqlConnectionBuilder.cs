@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 case "Integrated Security":
                     return "False";
                 case "Persist Security Info":
-                    return "True";
+                    return "False";
                 case "Trusted_Connection":
                     return "False";
                 case "Application Name":

@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				case "Workstation ID":
 					return string.Empty;
 				case "Persist Security Info":
-					return bool.TrueString;
+					return bool.FalseString;
 				case "Integrated Security":
 					return false.ToString();
 				case "Trusted_Connection":
