@@ -732,6 +732,9 @@ namespace GrapeCity.Tests
                 Application.DoEvents();
                 var buttons = touch.Items.Cast<ToolStripItem>().Where(i => i.Available && i.Placement == ToolStripItemPlacement.Main && (i is ToolStripButton || i is ToolStripDropDownButton)).ToList();
                 Assert.True(buttons.Count > 10, buttons.Count + " buttons");
+                // The sort-and-filter button stands in both toolbars.
+                Assert.Contains(buttons, b => b.Name == "tsbSortAndFilter");
+                Assert.NotNull(viewer.Item("tsbSortAndFilter"));
                 Assert.All(buttons, b => Assert.True(b.Width >= 48 && !string.IsNullOrEmpty(b.ToolTipText), b.Name + " " + b.Bounds + " '" + b.ToolTipText + "'"));
                 foreach (var a in buttons)
                     foreach (var b in buttons.Where(b => b != a))
