@@ -75,6 +75,17 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void DoubleArrayTextReadsBackTheSameValuesUnderACommaDecimalCulture()
+        {
+            // The property grid writes and reads the values in the user's culture.
+            var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(DoubleArray));
+            var german = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+            var text = converter.ConvertToString(null, german, new DoubleArray(new[] { 1.5, 2 }));
+            var back = (DoubleArray)converter.ConvertFromString(null, german, text);
+            Assert.Equal(new[] { 1.5, 2 }, new[] { back[0], back[1] });
+        }
+
+        [Fact]
         public void RpxSaveLayoutLoadLayoutKeepsTheBarSeriesOnItsCategoricalAxis()
         {
             var report = new SectionReport();
