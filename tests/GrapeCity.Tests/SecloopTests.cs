@@ -104,6 +104,30 @@ namespace GrapeCity.Tests
                 Assert.Equal(Texts(pages[i]), Texts(again[i]));
         }
 
+        [Fact]
+        public void SectionDocumentSavedToRdfLoadsFromAUrlWithTheSamePages()
+        {
+            // Cross-platform mode saves file version 13, which carries the rendering information after the version.
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
+            var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Height = 0.5f;
+            detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
+            report.DataSource = Sales(40);
+            var pages = RunBehindLicence(report);
+            var file = Path.Combine(Path.GetTempPath(), "secloop-url.rdf");
+            report.Document.Save(file);
+
+            var loaded = new GrapeCity.ActiveReports.Document.SectionDocument();
+            var completed = new System.Threading.ManualResetEventSlim();
+            loaded.LoadCompleted += (s, e) => completed.Set();
+            loaded.LoadFromUrl(new System.Uri(file).AbsoluteUri, loaded.ImageConverterService, null);
+
+            Assert.True(completed.Wait(60000));
+            var again = loaded.Pages.Cast<CorePage>().ToList();
+            Assert.Equal(pages.Count, again.Count);
+            Assert.Equal(Texts(pages[pages.Count - 1]), Texts(again[again.Count - 1]));
+        }
+
         private static int PreviewGenerator(string arguments, MemoryStream output, StringWriter error = null)
         {
             var dir = Path.GetDirectoryName(typeof(SecloopTests).Assembly.Location);
