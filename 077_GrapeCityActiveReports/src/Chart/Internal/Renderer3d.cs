@@ -1948,10 +1948,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                     {
                         Vector3d start = renderer.origin + renderer.axisX * source[0].X + renderer.axisY * source[0].Y;
                         Vector3d direction = renderer.axisX * (source[source.Length - 1].X - source[0].X) + renderer.axisY * (source[source.Length - 1].Y - source[0].Y);
-                        direction /= direction.Length;
+                        float length = direction.Length;
+                        direction /= length;
                         Backdrop fitted = fill.Clone() as Backdrop;
-                        // direction was normalised just above, so the bounds width is 1.
-                        bounds = new RectangleF(0f, 0f, direction.Length, width);
+                        // The bounds width is the segment's length taken before normalising.
+                        bounds = new RectangleF(0f, 0f, length, width);
                         fitted.FitToRectangle(bounds);
                         device.SetPlane(start, direction, -renderer.normal);
                         transform = device.GetFillTransform(fitted);
