@@ -120,11 +120,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 							scale = System.Math.Min(scale, axisY.Max / positiveSum);
 						}
 
-						// When neither sign's scale was narrowed by the axis, the result is 0, and
+						// When neither sign's scale was narrowed by the axis, the result is unbounded, and
 						// the limit-based scale below takes effect.
 						if (scale == 100)
 						{
-							scale = 0;
+							scale = double.MaxValue;
 						}
 
 						// For example, with a limit of 100 and sums of +30 and -20, the scale is
@@ -151,8 +151,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			min = max = 0;
 			foreach (ChartSeries2 series in layer.Renderer.GetFilteredSeriesColl())
 			{
-				// The check uses >= Count, so pointIndex equal to Count still reaches IsEmpty.
-				if (series.Series.Count >= pointIndex && !series.Series.IsEmpty(pointIndex))
+				// The check uses > pointIndex, so only indexes below Count reach IsEmpty.
+				if (series.Series.Count > pointIndex && !series.Series.IsEmpty(pointIndex))
 				{
 					double value = series.Series[pointIndex];
 					if (axisY.IsLogarithmic)

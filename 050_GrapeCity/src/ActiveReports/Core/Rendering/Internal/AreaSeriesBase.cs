@@ -109,10 +109,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							scale = Math.Min(scale, (double)axisY.Max / positiveSum);
 						}
 						// A scale still at 100 means neither side fitted an axis limit; it is
-						// zeroed, and the final Min keeps it zero.
+						// unbounded, and the final Min takes the limit-based scale.
 						if (scale == 100.0)
 						{
-							scale = 0.0;
+							scale = double.MaxValue;
 						}
 						// Caps the whole stack span at the largest limit. Example: sums +30 and
 						// -10 with limit 100 give 100 / 40 = 2.5.
