@@ -66,6 +66,18 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void PercentStackedBarWithASmallSumStillFillsTheAxis()
+        {
+            var chart = BarChart(Color.Red, 0.2, 0.3);
+            var series = chart.Series[0];
+            series.Type = ChartType.StackedBar100Pct;
+            series.AxisY.Min = 0;
+            series.AxisY.Max = 100;
+            int bars = CountPixels(chart, Color.Red);
+            Assert.True(bars > 1000, $"{bars} bar pixels");
+        }
+
+        [Fact]
         public void XYTypeOnACategoricalAxisIsRefused()
         {
             var series = BarChart(Color.Red, 1, 3, 2).Series[0];
