@@ -359,5 +359,17 @@ namespace GrapeCity.Tests
             Assert.Equal("FormattedText", item.Type);
             Assert.Contains("top", item.CustomProperties.Cast<rdl.CustomPropertyDefinition>().Single(p => p.Name == "Html").Value.ToString());
         }
+
+        /// <summary>
+        /// The Access importer keeps a record source that begins with SELECT and reads any other one as a table
+        /// name, also a name with "select" inside it.
+        /// </summary>
+        [Fact]
+        public void AccessRecordSourceNamingATableWithSelectInsideReadsTheTable()
+        {
+            var convert = typeof(SectionReport).Assembly.GetType("GrapeCity.ActiveReports.Imports.Access.Internal.RecordSourceConverter", true).GetMethod("ConvertRecordSource");
+
+            Assert.Equal("Select * From [PreselectedOrders]", convert.Invoke(null, new object[] { "PreselectedOrders" }));
+        }
     }
 }
