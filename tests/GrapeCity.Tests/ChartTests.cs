@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Graphics.Devices;
 using Xunit;
 using ChartBackdrop = GrapeCity.ActiveReports.Chart.Graphics.Backdrop;
+using ChartLine = GrapeCity.ActiveReports.Chart.Graphics.Line;
 using ChartControl = GrapeCity.ActiveReports.SectionReportModel.ChartControl;
 
 namespace GrapeCity.Tests
@@ -17,7 +18,7 @@ namespace GrapeCity.Tests
     /// </summary>
     public class ChartTests
     {
-        private static int CountPixels(SharpGraphCore chart, Color color)
+        private static int CountPixels(SharpGraphCore chart, Color color, int fromX = 0, int toX = 300)
         {
             using (var bitmap = new Bitmap(300, 200))
             {
@@ -27,7 +28,7 @@ namespace GrapeCity.Tests
                     chart.DrawContent(new CanvasGdi(graphics), new Rectangle(0, 0, 300, 200));
                 }
                 int count = 0;
-                for (int x = 0; x < bitmap.Width; x++)
+                for (int x = fromX; x < toX; x++)
                     for (int y = 0; y < bitmap.Height; y++)
                         if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
                             count++;
@@ -95,6 +96,35 @@ namespace GrapeCity.Tests
             var text = converter.ConvertToString(null, german, new DoubleArray(new[] { 1.5, 2 }));
             var back = (DoubleArray)converter.ConvertFromString(null, german, text);
             Assert.Equal(new[] { 1.5, 2 }, new[] { back[0], back[1] });
+        }
+
+        [Fact]
+        public void LineSeriesLeavesTheGapOfAnEmptyPointOpen()
+        {
+            var chart = BarChart(null, 1, 2, 2, 2, 1);
+            chart.Series[0].Type = ChartType.Line;
+            chart.Series[0].Properties["Line"] = new ChartLine(Color.Red, 3);
+            // The middle point lies in the middle of the plot; with it empty, the lines on either
+            // side end a category away from it.
+            Assert.True(CountPixels(chart, Color.Red, 140, 160) > 0);
+
+            chart.Series[0].Points[2].IsEmpty = true;
+
+            Assert.Equal(0, CountPixels(chart, Color.Red, 140, 160));
+        }
+
+        [Fact]
+        public void ChartAreaWithAWallRangeBetweenItsYAxesIsCloned()
+        {
+            var area = new ChartArea(true);
+            var range = new WallRange();
+            range.AdjacentAxes.Add(area.Axes["AxisY"]);
+            range.AdjacentAxes.Add(area.Axes["AxisY2"]);
+            area.WallRanges.Add(range);
+
+            var copy = (ChartArea)area.Clone();
+
+            Assert.Equal(new[] { "AxisY", "AxisY2" }, new[] { copy.WallRanges[0].AdjacentAxes[0].Name, copy.WallRanges[0].AdjacentAxes[1].Name });
         }
 
         [Fact]
