@@ -22,6 +22,8 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 
         [DllImport("User32.dll")]
         public static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
         /// <summary>
         /// Image button for one chart template. IsSelected marks the applied template with a gray
@@ -265,7 +267,8 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
             IntPtr NULLREGION = new IntPtr(0);
             DeviceContextValues flags = DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate;
 
-            using (var g = System.Drawing.Graphics.FromHdc(PlotTemplatesGroupControl.GetDCEx(handle, NULLREGION, (int)flags)))
+            IntPtr hdc = PlotTemplatesGroupControl.GetDCEx(handle, NULLREGION, (int)flags);
+            using (var g = System.Drawing.Graphics.FromHdc(hdc))
             {
                 // Zero-height rectangle, used only to hold the line's y at the vertical middle of
                 // the separator, beside the header text.
@@ -277,6 +280,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
                     g.DrawLine(pen, elementsBounds.Left, elementsBounds.Top, elementsBounds.Right - 5, elementsBounds.Top);
                 }
             }
+            ReleaseDC(handle, hdc);
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]

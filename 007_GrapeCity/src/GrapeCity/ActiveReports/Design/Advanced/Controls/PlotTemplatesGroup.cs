@@ -18,6 +18,9 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 
         [DllImport("User32.dll")]
         public static extern IntPtr GetDCEx(IntPtr a, IntPtr b, int c);
+
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         
         private string _label;
         private Timer _timer;
@@ -137,6 +140,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                     g.DrawLine(pen, (rect.Left), rect.Top, rect.Right - 5, rect.Top);
                 }
             }
+            ReleaseDC(this.Handle, dcHandle);
         }
 
         public string Label
