@@ -257,6 +257,24 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The printer sheet opened on a report whose paper the printer does not list leaves the report's paper as it was until Apply.</summary>
+        [Fact]
+        public void PrinterSheetLeavesAnUnlistedPaperUntilApply() => OnUiThread(() =>
+        {
+            using (var form = new Form { Size = new Size(600, 400) })
+            {
+                var report = new SectionReport();
+                report.PageSettings.DefaultPaperSize = false;
+                report.PageSettings.PaperKind = GrapeCity.ActiveReports.Printing.PaperKind.Custom;
+                report.PageSettings.PaperName = "Shelf label";
+                form.Controls.Add((Control)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.PrinterSettingsSheet", true),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { report }, null));
+                form.Show();
+                Pump(() => true);
+                Assert.False(report.PageSettings.DefaultPaperSize);
+            }
+        });
+
         /// <summary>Unticking a style's underline override when its parent sets no underline shows the style as not underlined.</summary>
         [Fact]
         public void StyleOverrideUntickedUnderAParentWithoutTheValue() => OnUiThread(() =>
