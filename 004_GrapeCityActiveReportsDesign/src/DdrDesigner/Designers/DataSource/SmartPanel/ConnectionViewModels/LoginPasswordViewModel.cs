@@ -145,12 +145,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				}
 				if (value)
 				{
-					// Switching to SQL login restores the kept user and password into the builder,
+					// Switching to SQL login restores the kept user, and the password only if it is saved,
 					// along with the persist-security flag taken from SavePassword.
 					_builder.IntegratedSecurity = false;
 					_builder.PersistenceSecurityInfo = SavePassword;
 					_builder.UserId = _userId;
-					UpdatePassword(Password);
+					UpdatePassword(SavePassword ? Password : string.Empty);
 				}
 				RaisePropertyChanged(nameof(UseSqlAuthentication));
 				RaisePropertyChanged(nameof(UseWindowsAuthentication));

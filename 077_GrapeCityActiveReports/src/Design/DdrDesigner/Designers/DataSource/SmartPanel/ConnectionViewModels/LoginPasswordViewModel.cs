@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                     // Save Password is on.
                     _builder.PersistenceSecurityInfo = SavePassword;
                     _builder.UserId = _userId;
-                    UpdatePassword(Password);
+                    UpdatePassword(SavePassword ? Password : string.Empty);
                 }
                 RaisePropertyChanged(nameof(UseSqlAuthentication));
                 RaisePropertyChanged(nameof(UseWindowsAuthentication));
