@@ -117,9 +117,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 {
                     return;
                 }
-                // Integrated Security must parse as "true" or "false"; values such as "SSPI" fail
-                // to parse and fall through to user/password mode.
-                if (bool.TryParse(intSec, out var isIntSec) && isIntSec != false)
+                // Integrated Security "true" or "SSPI" selects trusted mode; other values fall
+                // through to user/password mode.
+                if ((bool.TryParse(intSec, out var isIntSec) && isIntSec != false)
+                    || string.Equals(intSec, "SSPI", System.StringComparison.OrdinalIgnoreCase))
                 {
                     authMode = SqlServerBrowser.AuthenticationMode.TrustedAuthentication;
                 }

@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 		private async Task InvalidateDatabaseList()
 		{
-			// Read as text; anything not parsing as "true" falls back to user and password
+			// Read as text; anything but "true" or "SSPI" falls back to user and password
 			// authentication.
 			var useIntegratedSecurity = _builder["Integrated Security"];
 			var server = _connectionViewModel.Server;
@@ -178,7 +178,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			}
 
 			SqlServerBrowser.AuthenticationMode mode;
-			if (bool.TryParse(useIntegratedSecurity, out var useWindowsAuthentication) && useWindowsAuthentication)
+			if ((bool.TryParse(useIntegratedSecurity, out var useWindowsAuthentication) && useWindowsAuthentication)
+				|| string.Equals(useIntegratedSecurity, "SSPI", StringComparison.OrdinalIgnoreCase))
 			{
 				mode = SqlServerBrowser.AuthenticationMode.TrustedAuthentication;
 			}

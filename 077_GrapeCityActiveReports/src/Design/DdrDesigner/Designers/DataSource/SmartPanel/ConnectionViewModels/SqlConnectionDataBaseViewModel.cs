@@ -157,8 +157,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		/// </summary>
 		private async Task InvalidateDatabaseList()
 		{
-			// Only a value parsing as boolean true selects trusted authentication; any other
-			// value, including "SSPI", falls back to user and password.
+			// A value parsing as boolean true, or "SSPI", selects trusted authentication; any
+			// other value falls back to user and password.
 			var integratedSecurity = _builder["Integrated Security"];
 			var server = _connectionViewModel.Server;
 			var user = _connectionViewModel.LoginPassword.UserId;
@@ -173,7 +173,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				return;
 			}
 
-			if (bool.TryParse(integratedSecurity, out var useIntegratedSecurity) && useIntegratedSecurity)
+			if ((bool.TryParse(integratedSecurity, out var useIntegratedSecurity) && useIntegratedSecurity)
+				|| string.Equals(integratedSecurity, "SSPI", StringComparison.OrdinalIgnoreCase))
 			{
 				mode = SqlServerBrowser.AuthenticationMode.TrustedAuthentication;
 			}

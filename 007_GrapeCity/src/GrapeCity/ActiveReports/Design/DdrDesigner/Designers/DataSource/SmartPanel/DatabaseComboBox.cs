@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 		/// <summary>
 		/// Clears the list first. It only queries the server when a Data Source is set, and either
-		/// Integrated Security parses as true or a User Id is given. Otherwise the list stays
+		/// Integrated Security is true or "SSPI", or a User Id is given. Otherwise the list stays
 		/// empty.
 		/// </summary>
 		public void InvalidateDatabaseList()
@@ -94,9 +94,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				}
 
 				bool result;
-				// Values such as "SSPI" or "yes" do not parse as a bool, so they fall through to
-				// user/password mode and need a User Id.
-				if (bool.TryParse(integratedSecurity, out result) && result)
+				// "SSPI" also selects trusted mode; other values that do not parse as a bool, such
+				// as "yes", fall through to user/password mode and need a User Id.
+				if ((bool.TryParse(integratedSecurity, out result) && result)
+					|| string.Equals(integratedSecurity, "SSPI", StringComparison.OrdinalIgnoreCase))
 				{
 					mode = SqlServerBrowser.AuthenticationMode.TrustedAuthentication;
 				}
