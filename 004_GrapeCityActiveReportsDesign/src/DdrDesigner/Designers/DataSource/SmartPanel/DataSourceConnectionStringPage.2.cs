@@ -113,6 +113,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             IDesignerActionStateControl? stateControl = ServiceProvider.GetService(typeof(IDesignerActionStateControl)) as IDesignerActionStateControl;
             try
             {
+                DataSchemaProvider.ValidateDataSourceCompleted -= OnDataSourceValidationCompleted;
                 if (_connectionChangesSinceValidationStarted)
                 {
                     return;

@@ -199,6 +199,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			{
 				// A stale result is dropped, but the finally block still restores the toolbar,
 				// Accept button and cursor.
+				DataSchemaProvider.ValidateDataSourceCompleted -= OnDataSourceValidationCompleted;
 				if (_connectionChangesSinceValidationStarted)
 				{
 					return;

@@ -306,6 +306,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
             try
             {
+                DataSchemaProvider.ValidateDataSourceCompleted -= OnDataSourceValidationCompleted;
                 if (_connectionChangesSinceValidationStarted)
                 {
                     // connection changed since validation has started and new validation started:

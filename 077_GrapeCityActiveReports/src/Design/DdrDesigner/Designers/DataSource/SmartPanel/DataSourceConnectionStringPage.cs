@@ -76,7 +76,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			MouseMove += OnDataSourceConnectionStringPageMouseMove;
 			MouseLeave += OnDataSourceConnectionStringPageMouseLeave;
 			_resourceLocator = serviceProvider.GetService<ResourceLocator>();
-			UpdateValidationButtonState();
+			if (_connectionStringToolbar != null)
+				UpdateValidationButtonState();
 		}
 
 		private void UpdateValidationButtonState()
@@ -250,6 +251,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			{
 				// Edits made after validation started make this result stale, so it is dropped.
 				// The finally block still restores the toolbar and cursor.
+				DataSchemaProvider.ValidateDataSourceCompleted -= OnDataSourceValidationCompleted;
 				if (_connectionChangesSinceValidationStarted)
 				{
 					return;

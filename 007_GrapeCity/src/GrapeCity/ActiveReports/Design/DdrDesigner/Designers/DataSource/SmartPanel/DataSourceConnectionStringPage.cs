@@ -294,6 +294,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
       bool stayInvalid = true;
       try
       {
+        DataSchemaProvider.ValidateDataSourceCompleted -= OnDataSourceValidationCompleted;
         if (_connectionChangesSinceValidationStarted)
         {
           return;
