@@ -39,7 +39,7 @@ internal sealed class SmartPanelDataProviderManager
   private SmartPanelDataProviderManager(DataProviderInfo[] dataProviderInfos)
   {
     this._dataProviderInfos = dataProviderInfos;
-    this._providerTypeMap = new HybridDictionary(5);
+    this._providerTypeMap = new HybridDictionary(5, true);
     this.PopulateProviderList();
   }
 
@@ -51,8 +51,8 @@ internal sealed class SmartPanelDataProviderManager
   }
 
   /// <summary>
-  /// Matching ignores case, but the key is stored exactly as configured, so the kind sits under the
-  /// original spelling. Names matching none of the constants map to Other.
+  /// Matching ignores case, and so does the map, so the kind is found under any spelling. Names
+  /// matching none of the constants map to Other.
   /// </summary>
   private void AddDictionaryEntry(string providerType)
   {
@@ -86,8 +86,7 @@ internal sealed class SmartPanelDataProviderManager
 
   public SmartPanelProviderType GetSmartPanelProviderType(string dataProvider)
   {
-    // The map lookup is case-sensitive on the uppercased name. Only providers whose invariant name
-    // was configured in upper case are found; any other spelling yields Other.
+    // The map lookup ignores case, so a provider is found whatever the case of its invariant name.
     dataProvider = dataProvider?.ToUpper();
     if (string.IsNullOrEmpty(dataProvider))
       dataProvider = "SQL";

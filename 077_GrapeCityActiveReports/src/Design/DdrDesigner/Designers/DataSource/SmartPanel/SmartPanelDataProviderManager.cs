@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         private SmartPanelDataProviderManager(Win.Internal.IDataSourceService schemaProvider)
         {
             _schemaProvider = schemaProvider;
-            _providerTypeMap = new HybridDictionary(ProviderTypeCount);
+            _providerTypeMap = new HybridDictionary(ProviderTypeCount, true);
             PopulateProviderList();
         }
 
@@ -86,8 +86,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             if (string.IsNullOrEmpty(providerName))
                 providerName = DefaultProviderTypeName;
 
-            // The map is keyed by each provider's name as reported, while the lookup key is
-            // upper-cased; a name not found this way yields Other.
+            // The map is keyed by each provider's name as reported and compares keys without
+            // regard to case; a name not found this way yields Other.
             return _providerTypeMap.Contains(providerName)
                 ? (SmartPanelProviderType)_providerTypeMap[providerName]
                 : SmartPanelProviderType.Other;

@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		private SmartPanelDataProviderManager(SchemaProvider schemaProvider)
 		{
 			_schemaProvider = schemaProvider;
-			_providerTypeMap = new HybridDictionary(ProviderTypeCount);
+			_providerTypeMap = new HybridDictionary(ProviderTypeCount, true);
 			PopulateProviderList();
 		}
 
