@@ -292,7 +292,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
         private SchemaItemViewModel CreateSubtree(SchemaItemViewModel rootNode, TreeNodeInfo[] path, int index)
         {
             var nodePath = new System.Text.StringBuilder(rootNode.Path);
-            nodePath = nodePath.Append(".");
+            if (!path[index].Name.StartsWith("["))
+                nodePath = nodePath.Append(".");
             nodePath.Append(path[index].Name);
 
             // The search covers the whole tree, not just rootNode's children.

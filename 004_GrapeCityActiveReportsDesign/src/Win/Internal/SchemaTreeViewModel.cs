@@ -242,7 +242,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private JsonSchemaItemViewModel CreateSubtree(JsonSchemaItemViewModel rootNode, TreeNodeInfo[] path, int index)
         {
             var nodePath = new System.Text.StringBuilder(rootNode.Path);
-            nodePath = nodePath.Append(".");
+            if (!path[index].Name.StartsWith("["))
+                nodePath = nodePath.Append(".");
             nodePath.Append(path[index].Name);
             // Searches the whole tree, not just this parent's children, so a path built twice from
             // different fields maps to one node.

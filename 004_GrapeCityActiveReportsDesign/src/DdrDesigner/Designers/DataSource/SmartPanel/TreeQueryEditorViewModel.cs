@@ -203,12 +203,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         }
 
         /// <summary>
-        /// Appends "." and each segment name from index to the end of tree, and returns the node
-        /// for the last segment. tree must be non-empty and index in range.
+        /// Appends each segment name from index to the end of tree, after a "." unless the segment
+        /// starts with "[", and returns the node for the last segment. tree must be non-empty and
+        /// index in range.
         /// </summary>
         private SchemaItemViewModel CreateSubtree(SchemaItemViewModel parent, TreeNodeInfo[] tree, int index)
         {
-            var path = new StringBuilder(parent.Path).Append(".");
+            var path = new StringBuilder(parent.Path);
+            if (!tree[index].Name.StartsWith("["))
+                path.Append(".");
             path.Append(tree[index].Name);
 
             // The lookup covers the whole tree, not only parent's children, so names sharing

@@ -188,7 +188,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		private SchemaItemViewModel CreateSubtree(SchemaItemViewModel parent, TreeNodeInfo[] path, int depth)
 		{
 			var sb = new System.Text.StringBuilder(parent.Path);
-			sb = sb.Append(".");
+			if (!path[depth].Name.StartsWith("["))
+				sb = sb.Append(".");
 			sb.Append(path[depth].Name);
 
 			// The search covers the whole tree, not just the parent's children, so reuse depends
