@@ -85,6 +85,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         if (_fileToEmbed == value || String.IsNullOrEmpty(value))
           return;
 
+        var previousFile = _fileToEmbed;
+        var previousEnabled = _tbData.Enabled;
         _fileToEmbed = value;
         try
         {
@@ -143,19 +145,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             }
           }
 
-          // The source path is stored only after the content has loaded; an I/O or web failure
-          // clears both the text and the stored path.
+          // The source path is stored only after the content has loaded; on a failure the text
+          // and the stored path stay as they were.
           _fileProperty.SetValue(value);
         }
-        catch (IOException)
+        catch (Exception ex) when (ex is IOException || ex is WebException || ex is XmlException || ex is UnauthorizedAccessException)
         {
-          _tbData.Text = string.Empty;
-          _fileProperty.SetValue(string.Empty);
-        }
-        catch (WebException)
-        {
-          _tbData.Text = string.Empty;
-          _fileProperty.SetValue(string.Empty);
+          // The path is forgotten, so the file can be picked again.
+          _fileToEmbed = previousFile;
+          _tbData.Enabled = previousEnabled;
+          MessageBox.Show(this, ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
       }
     }

@@ -84,11 +84,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				// data.
 				if (_fileToEmbed == value || string.IsNullOrEmpty(value))
 					return;
+				string data = TryLoadData(value);
+				// When loading fails the existing data and path stay, so the file can be picked again.
+				if (data == null)
+					return;
 				_fileToEmbed = value;
-				string data = TryLoadData(_fileToEmbed);
 				SetData(data);
-				// Raised here because SetData suppresses DataChanged; a failed load still reports
-				// empty data as a change.
+				// Raised here because SetData suppresses DataChanged.
 				DataChanged?.Invoke(this, EventArgs.Empty);
 			}
 		}
@@ -113,13 +115,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				string path = storedUri?.LocalPath ?? DesignerHelper.GetAbsolutePath(ServiceProvider, value);
 				return path.EndsWith(".xml") ? ReadXmlFile(path) : File.ReadAllText(path);
 			}
-			catch (IOException)
+			catch (Exception ex) when (ex is IOException || ex is WebException || ex is XmlException || ex is UnauthorizedAccessException)
 			{
-				return string.Empty;
-			}
-			catch (WebException)
-			{
-				return string.Empty;
+				MessageBox.Show(this, ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return null;
 			}
 		}
 

@@ -166,10 +166,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                     return;
                 }
 
+                var data = TryLoadData(value);
+                // When loading fails the existing data and path stay, so the file can be picked again.
+                if (data == null)
+                {
+                    return;
+                }
+
                 _fileToEmbed = value;
-                var data = TryLoadData(_fileToEmbed);
                 SetData(data);
-                // Raised even when loading failed and the data became empty.
+                // Raised only after the data has loaded.
                 DataChanged?.Invoke(this, EventArgs.Empty);
             }
             get { return _fileToEmbed; }
@@ -207,13 +213,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                     }
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is WebException || ex is XmlException || ex is UnauthorizedAccessException)
             {
-                result = string.Empty;
-            }
-            catch (WebException)
-            {
-                result = string.Empty;
+                MessageBox.Show(this, ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                result = null;
             }
             return result;
         }

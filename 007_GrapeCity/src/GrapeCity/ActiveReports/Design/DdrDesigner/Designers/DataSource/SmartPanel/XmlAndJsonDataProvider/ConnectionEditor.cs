@@ -269,6 +269,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                     return;
                 }
 
+                var previousFile = _fileToEmbed;
+                var previousEnabled = _tbData.Enabled;
                 _fileToEmbed = value;
 
                 try
@@ -333,15 +335,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
                     _fileProperty.SetValue(value);
                 }
-                catch (IOException)
+                catch (Exception ex) when (ex is IOException || ex is WebException || ex is XmlException || ex is UnauthorizedAccessException)
                 {
-                    _tbData.Text = string.Empty;
-                    _fileProperty.SetValue(string.Empty);
-                }
-                catch (WebException)
-                {
-                    _tbData.Text = string.Empty;
-                    _fileProperty.SetValue(string.Empty);
+                    // The embedded data and path stay as they were, so the file can be picked again.
+                    _fileToEmbed = previousFile;
+                    _tbData.Enabled = previousEnabled;
+                    MessageBox.Show(this, ex.Message, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
         }
