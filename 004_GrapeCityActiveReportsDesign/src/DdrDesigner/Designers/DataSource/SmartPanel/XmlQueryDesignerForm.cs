@@ -78,10 +78,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			{
 				if (newNode.FullPath.Replace(@"\", @"/") == string.Join("/", querySplit))
 					return newNode;
-				// The last segment was reached without an exact full-path match, so this branch
-				// fails.
+				// The last segment was reached without an exact full-path match, so the next
+				// sibling is tried.
 				if (querySplit.Count() - 1 == index)
-					return null;
+					continue;
 				TreeNode node = null;
 				if (newNode.Text.StartsWith(querySplit.ElementAt(index) + "/"))
 				{

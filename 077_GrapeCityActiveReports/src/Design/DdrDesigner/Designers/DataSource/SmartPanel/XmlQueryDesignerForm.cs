@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 				if (querySplit.Count() - 1 == index)
 				{
-					return null;
+					continue;
 				}
 
 				TreeNode treeNode = null;
