@@ -257,6 +257,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             var designer = _designers[index];
             _designers.RemoveAt(index);
             _designers.Insert(index + 1, designer);
+            _designers[index].Site.Name = index.ToString(CultureInfo.InvariantCulture);
+            _designers[index + 1].Site.Name = (index + 1).ToString(CultureInfo.InvariantCulture);
             var item = designer.Component;
             _collection.RemoveAt(index);
             _collection.Insert(index + 1, item);
@@ -286,6 +288,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             var designer = _designers[index];
             _designers.RemoveAt(index);
             _designers.Insert(index - 1, designer);
+            _designers[index - 1].Site.Name = (index - 1).ToString(CultureInfo.InvariantCulture);
+            _designers[index].Site.Name = index.ToString(CultureInfo.InvariantCulture);
             var item = designer.Component;
             _collection.RemoveAt(index);
             _collection.Insert(index - 1, item);

@@ -265,10 +265,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 			_designers.RemoveAt(index);
 			_designers.Insert(index + 1, designer);
+			_designers[index].Site.Name = index.ToString(CultureInfo.InvariantCulture);
+			_designers[index + 1].Site.Name = (index + 1).ToString(CultureInfo.InvariantCulture);
 
 			var item = designer.Component;
 			// The item list is reordered the same way as the designers to keep the two lists
-			// paired by index. Site names are not rewritten here.
+			// paired by index. Site names were rewritten above.
 			_collection.RemoveAt(index);
 			_collection.Insert(index + 1, item);
 
@@ -297,6 +299,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 			_designers.RemoveAt(index);
 			_designers.Insert(index - 1, designer);
+			_designers[index - 1].Site.Name = (index - 1).ToString(CultureInfo.InvariantCulture);
+			_designers[index].Site.Name = index.ToString(CultureInfo.InvariantCulture);
 
 			var item = designer.Component;
 			_collection.RemoveAt(index);
