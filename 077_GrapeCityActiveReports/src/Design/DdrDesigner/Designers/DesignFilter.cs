@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// </summary>
 		public DesignFilter()
 		{
-			_inValues = null;
+			_inValues = new ExpressionInfoCollection();
 		}
 
 		/// <summary>

@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         /// <remarks> Exists for the compatibility with Designer Serializer </remarks>
         public DesignFilter()
         {
-            _inValues = null;
+            _inValues = new ExpressionInfoCollection();
         }
 
         /// <summary>
