@@ -317,12 +317,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				{
 					return;
 				}
+				// Source pixels computed at screen DPI are rescaled to the metafile's resolution.
+				rectangleF2 = rectangleF2.Scale((float)this.Image.HorizontalResolution / graphics.DpiX, (float)this.Image.VerticalResolution / graphics.DpiY);
 				if (rectangleF2.IsEmpty)
 				{
 					rectangleF2 = new System.Drawing.RectangleF(0f, 0f, (float)this.Image.Size.Width, (float)this.Image.Size.Height);
 				}
-				// Source pixels computed at screen DPI are rescaled to the metafile's resolution.
-				rectangleF2 = rectangleF2.Scale((float)this.Image.HorizontalResolution / graphics.DpiX, (float)this.Image.VerticalResolution / graphics.DpiY);
 				// When the source covers the whole image within a pixel, it is drawn without
 				// cropping.
 				if (System.Math.Abs(rectangleF2.Width - (float)this.Image.Width) <= 1f && System.Math.Abs(rectangleF2.Height - (float)this.Image.Height) <= 1f)

@@ -149,8 +149,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             float imH = Size.Height > 0 ? Size.Height : heightTwips;
 
             int numRows;
-            // In this code NoRepeat and RepeatY tile rows, and any other value gives a single row.
-            if (repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.NoRepeat || repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.RepeatY)
+            // In this code Repeat and RepeatY tile rows, and any other value gives a single row.
+            if (repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.Repeat || repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.RepeatY)
             {
                 numRows = (int)(heightTwips / imH);
                 // The row count is rounded up so that the last partial row is still drawn.
@@ -165,9 +165,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             }
 
             int numCols;
-            // In this code NoRepeat and RepeatX tile columns, and any other value gives a single
+            // In this code Repeat and RepeatX tile columns, and any other value gives a single
             // column.
-            if (repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.NoRepeat || repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.RepeatX)
+            if (repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.Repeat || repeat == global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat.RepeatX)
             {
                 numCols = (int)(widthTwips / imW);
                 if (numCols * imW < widthTwips)
@@ -488,11 +488,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 if (pixelBounds.Width <= 1f || pixelBounds.Height <= 1f)
                     return;
 
-                if (pixelSourceBounds.IsEmpty)
-                    pixelSourceBounds = new RectangleF(0, 0, Image.Size.Width, Image.Size.Height);
-
                 pixelSourceBounds = pixelSourceBounds.Scale(Image.HorizontalResolution / graphics.DpiX,
                     Image.VerticalResolution / graphics.DpiY);
+
+                if (pixelSourceBounds.IsEmpty)
+                    pixelSourceBounds = new RectangleF(0, 0, Image.Size.Width, Image.Size.Height);
                 // A source that covers the whole image, within one pixel, is drawn with the simple
                 // overload, without cropping.
                 if (Math.Abs(pixelSourceBounds.Width - Image.Width) <= 1f && Math.Abs(pixelSourceBounds.Height - Image.Height) <= 1)

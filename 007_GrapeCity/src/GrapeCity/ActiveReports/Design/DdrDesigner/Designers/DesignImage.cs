@@ -291,14 +291,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				if (r.Width <= 1 || r.Height <= 1)
 					return;
 
+				// Source pixels are computed at device dpi and rescaled to the metafile's own
+				// resolution.
+				sr = sr.Scale(Image.HorizontalResolution / g.DpiX, Image.VerticalResolution / g.DpiY);
+
 				if (sr.IsEmpty)
 				{
 					sr = new RectangleF(0, 0, Image.Size.Width, Image.Size.Height);
 				}
-
-				// Source pixels are computed at device dpi and rescaled to the metafile's own
-				// resolution.
-				sr = sr.Scale(Image.HorizontalResolution / g.DpiX, Image.VerticalResolution / g.DpiY);
 
 				//fix for zoom 100% of large-size metafiles
 				if (Math.Abs(sr.Width - Image.Width) <= 1 && Math.Abs(sr.Height - Image.Height) <= 1)
