@@ -57,7 +57,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					Resource resource = this.ResourceLocator.GetResource(new ResourceInfo(text, ResourceType.Image));
 					if (resource.Value != null)
 					{
-						return this.GetDesignImage(resource.Value, mimeType);
+						using (resource.Value)
+						{
+							return this.GetDesignImage(resource.Value, mimeType);
+						}
 					}
 				}
 				return File.Exists(text) ? DesignImage.FromFile(text, mimeType, this._fontsFactory) : null;

@@ -85,7 +85,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     // it gives no stream.
                     if (resource.Value != null)
                     {
-                        return GetDesignImage(resource.Value, mimeType);
+                        using (resource.Value)
+                        {
+                            return GetDesignImage(resource.Value, mimeType);
+                        }
                     }
                 }
                 return File.Exists(path) ? DesignImage.FromFile(path, mimeType, _fontsFactory) : null;

@@ -74,7 +74,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					var resource = ResourceLocator.GetResource(new ResourceInfo(fileName, ResourceType.Image));
 					if (resource.Value != null)
 					{
-						return GetDesignImage(resource.Value, mimeType);
+						using (resource.Value)
+						{
+							return GetDesignImage(resource.Value, mimeType);
+						}
 					}
 				}
 
