@@ -78,9 +78,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             if (!IsCustomColorFieldAllowed())
             {
                 Rectangle colorGlyphBounds = _designer.DataAdorner.LegendsGlyph.Bounds;
-                // The location is read from the previously stored DragDrop, not the new dragDrop,
+                // The location is read from the new dragDrop, not the previously stored DragDrop,
                 // because the field is only reassigned after this test.
-                if (colorGlyphBounds.Contains(DragDrop.Location))
+                if (colorGlyphBounds.Contains(dragDrop.Location))
                 {
                     e.Effect = DragDropEffects.None;
                     return;
