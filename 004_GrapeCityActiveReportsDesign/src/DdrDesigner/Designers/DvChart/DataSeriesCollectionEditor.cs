@@ -10,9 +10,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		public DataSeriesCollectionEditor(Type type) : base(type) { }
 		protected override string GetDisplayText(object value)
 		{
-			// Every row shows the name of the series that owns the collection, not a name taken
-			// from the item itself.
-			return ((DataSeriesDesigner)Context.Instance).Component.Name;
+			// Every row shows the name of its own series.
+			return value is DataSeriesDesigner designer ? designer.Component.Name : base.GetDisplayText(value);
 		}
 	}
 }

@@ -13,9 +13,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
 		protected override string GetDisplayText(object a)
 		{
-			// Shows the name of the series being edited in the context, not the name of the item
-			// passed in.
-			return ((DataSeriesDesigner)base.Context.Instance).Component.Name;
+			// Shows the name of the series item passed in.
+			DataSeriesDesigner designer = a as DataSeriesDesigner;
+			return designer != null ? designer.Component.Name : base.GetDisplayText(a);
 		}
 	}
 }
