@@ -39,6 +39,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		protected override void OnCollectionFormClosing(object sender, System.EventArgs e)
 		{
 			base.OnCollectionFormClosing(sender, e);
+			_okClicked = false;
 
 			if (_chartDesigner != null)
 				_chartDesigner.SelectedItem = _chartDesigner.Component;

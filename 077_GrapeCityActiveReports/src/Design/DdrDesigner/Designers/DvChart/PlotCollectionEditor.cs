@@ -49,6 +49,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             // After the dialog closes, selection goes back to the chart itself rather than a plot
             // that may no longer exist.
             base.OnCollectionFormClosing(sender, e);
+            _okClicked = false;
             if (_chartDesigner != null)
                 _chartDesigner.SelectedItem = _chartDesigner.Component;
         }
