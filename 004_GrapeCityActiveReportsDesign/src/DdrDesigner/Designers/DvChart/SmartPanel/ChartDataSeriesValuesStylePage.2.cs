@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 				case PlotType.Bubble:
 				case PlotType.Pie:
 				case PlotType.Funnel:
-					Controls.Add(Stack(true, seriesHeader, Category(ChartDataSmartPanel.CommonGroup, commonOpacityEditor), commonOpacityEditor, borderEditor));
+					Controls.Add(Stack(true, seriesHeader, Category(ChartDataSmartPanel.CommonGroup, commonOpacityEditor), borderEditor));
 					break;
 				default:
 					Controls.Add(Stack(true, seriesHeader, Category(ChartDataSmartPanel.CommonGroup, commonOpacityEditor, backgroundColorEditor), borderEditor, connectingLine));

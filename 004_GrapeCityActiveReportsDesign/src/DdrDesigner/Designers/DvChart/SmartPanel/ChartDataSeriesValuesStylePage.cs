@@ -73,7 +73,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 						sectionHeader,
 						Category(ChartData.CommonGroup,
 							opacity),
-						opacity,
 						borderEditor));
 					break;
 				default:

@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			case PlotType.Candlestick:
 			case PlotType.HighLowClose:
 			case PlotType.HighLowOpenClose:
-				((Control)(object)this).Controls.Add(Stack(performLayout: true, header, Category(ChartDataSmartPanel.CommonGroup, opacity), opacity, borderStyle));
+				((Control)(object)this).Controls.Add(Stack(performLayout: true, header, Category(ChartDataSmartPanel.CommonGroup, opacity), borderStyle));
 				break;
 			default:
 				((Control)(object)this).Controls.Add(Stack(performLayout: true, header, Category(ChartDataSmartPanel.CommonGroup, opacity, backgroundColorEditor), borderStyle, connectingLineStyle));
