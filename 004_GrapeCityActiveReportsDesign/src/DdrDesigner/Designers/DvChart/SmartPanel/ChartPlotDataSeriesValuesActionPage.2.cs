@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     {
       var selectedSeries = _ownerList.SelectedChartSeries;
       bool hasSeries = selectedSeries != null;
-      this._actionEditor.SetAction( selectedSeries != null
+      this._actionEditor.SetAction( selectedSeries?.Component?.Action != null
                                         ? new DesignAction( this.Chart, selectedSeries.Component.Action )
                                         : CreateDefautlDesignAction() );
       this._actionEditor.Enabled = hasSeries;

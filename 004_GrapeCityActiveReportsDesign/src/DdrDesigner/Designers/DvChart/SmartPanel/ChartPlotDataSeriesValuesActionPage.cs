@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             var series = _ownerList.SelectedChartSeries;
             var hasSeries = series != null;
 
-            _actionEditor.SetAction(series != null ? new DesignAction(Chart, series.Component.Action) : CreateDefautlDesignAction());
+            _actionEditor.SetAction(series?.Component?.Action != null ? new DesignAction(Chart, series.Component.Action) : CreateDefautlDesignAction());
             _actionEditor.Enabled = hasSeries;
         }
 

@@ -67,9 +67,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			var selectedChartSeriesDesigner = _ownerList.SelectedChartSeries;
 			bool isEnabled = selectedChartSeriesDesigner != null;
 
-			// This dereferences Component.Action without the null check used at construction.
+			// This applies the same null check on Component.Action as used at construction.
 			_actionEditor.SetAction(
-				selectedChartSeriesDesigner != null
+				selectedChartSeriesDesigner?.Component?.Action != null
 					? new DesignAction(Chart, selectedChartSeriesDesigner.Component.Action)
 					: CreateDefautlDesignAction());
 
