@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             get
             {
                 int selectedIndex = _ranges.SelectedIndex;
-                if (_rangeValues == null || _rangeValues.Count == 0 || selectedIndex > _rangeValues.Count)
+                if (_rangeValues == null || _rangeValues.Count == 0 || selectedIndex >= _rangeValues.Count)
                 {
                     return null;
                 }

@@ -238,7 +238,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			{
 				int selectedIndex = _ranges.SelectedIndex;
 
-				if (_rangeValues == null || _rangeValues.Count == 0 || selectedIndex > _rangeValues.Count)
+				if (_rangeValues == null || _rangeValues.Count == 0 || selectedIndex >= _rangeValues.Count)
 				{
 					return null;
 				}

@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 // A SelectedIndex of -1 with a non-empty list falls back to the first range, so an
                 // unselected list still has a current range.
                 int idx = _ranges.SelectedIndex;
-                if (_rangeValues == null || _rangeValues.Count == 0 || idx > _rangeValues.Count)
+                if (_rangeValues == null || _rangeValues.Count == 0 || idx >= _rangeValues.Count)
                 {
                     return null;
                 }
