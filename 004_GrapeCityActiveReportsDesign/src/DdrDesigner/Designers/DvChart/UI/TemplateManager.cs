@@ -205,9 +205,8 @@ internal static class TemplateManager
         PlotType type,
         DvChartDesigner designer = null)
     {
-        var context = CreateTemplateContext(chart, plot, axisX, axisY);
-        // The original plot argument is read here rather than context.Plot, so plot must not be
-        // null on this path even though CreateTemplateContext accepts null.
+        // The original plot argument is read here, before CreateTemplateContext resets it, so plot
+        // must not be null on this path even though CreateTemplateContext accepts null.
         var swapAxes = plot.Config.SwapAxes;
         var stacked = plot.Config.SeriesArrangement == Arrangement.Stacked;
         // Percent is true when any value axis bound to this plot by name uses a percent scale.
@@ -215,6 +214,8 @@ internal static class TemplateManager
         var percent = chart.PlotArea.Axes
             .Any(axis => axis.Type == AxisType.Y && axis.Plots.Contains(plot.Name) &&
                          axis.Scale == ValueScaleType.Percent);
+        var innerRadius = plot.Config.InnerRadius;
+        var context = CreateTemplateContext(chart, plot, axisX, axisY);
 
         // The plot type name serves as the prefix. For example, Area with stacked=true and
         // percent=false builds "AreaStacked". Some cases below rebuild templateType because their
@@ -238,7 +239,7 @@ internal static class TemplateManager
                 // A pie with any inner radius above float.Epsilon is treated as a doughnut.
                 // Percent is always passed as false, so pie-family templates resolve only to the
                 // plain or Stacked form.
-                if (plot.Config.InnerRadius > float.Epsilon)
+                if (innerRadius > float.Epsilon)
                 {
                     // The prefix already ends in "Stacked", so BuildAppropriateTemplateType
                     // appends nothing. The stacked flag has no effect on the name here;

@@ -412,11 +412,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		public static ChartTemplateContext ApplyDefaultTemplate(Chart chart, Plot existingPlot, Axis axisX, Axis axisY, Core.ReportItems.Chart.Definition.PlotType plotType, DvChartDesigner designer = null)
 		{
 			var bodyPlot = existingPlot;
-			ChartTemplateContext ctx = CreateTemplateContext(chart, bodyPlot, axisX, axisY, designer);
 			// isSwapped is computed but not read in this method.
 			var isSwapped = bodyPlot.Config.SwapAxes;
 			var isStacked = bodyPlot.Config.SeriesArrangement == Arrangement.Stack;
 			var isScaled = chart.PlotArea.Axes.Any(a => a.Type == AxisType.Y && a.Plots.Contains(bodyPlot.Name) && a.Scale == ValueScaleType.Percentage);
+			var innerRadius = bodyPlot.Config.InnerRadius;
+			ChartTemplateContext ctx = CreateTemplateContext(chart, bodyPlot, axisX, axisY, designer);
 			var appropriateTemplateType = BuildAppropriateTemplateType(plotType.ToString(), isStacked, isScaled);
 			// The color legend is cleared for every plot type before the switch, so each template
 			// below starts with no color legend.
@@ -433,7 +434,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 					break;
 				case Core.ReportItems.Chart.Definition.PlotType.Pie:
 					//Appropriate template type for Pie should be re-assigned based on Config.InnerRadius value:
-					if (bodyPlot.Config.InnerRadius > Single.Epsilon)
+					if (innerRadius > Single.Epsilon)
 					{
 						appropriateTemplateType = BuildAppropriateTemplateType(DvChartTemplateType.DoughnutStacked.ToString(), isStacked, false);
 					}
