@@ -124,9 +124,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 if (dataSourceCount > 1)
                 {
                     // More than one source: each data source becomes a submenu of its data sets.
-                    // Shared data sets are not grouped under any data source here.
+                    // Shared data sets are not grouped under any data source; they follow at the root.
                     PopulateDataSources(report, ctx.Items, d => PopulateFields(report.DataSets,
                         fieldSelectorDesigner.DataSourceSchemaCacheService?.GetSchema(d), d, itemClickCallback, fieldSelectorDesigner));
+                    ctx.Items.AddRange(PopulateDataSets(report.DataSets, null, d => PopulateFields(report.DataSets,
+                        fieldSelectorDesigner.DataSourceSchemaCacheService?.GetSchema(d), d, itemClickCallback, fieldSelectorDesigner)).ToArray());
                 }
                 else if (nonNestedDataSetCount > 1 && dataSourceCount == 1)
                 {

@@ -127,8 +127,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 // branches match and the menu stays empty.
                 if (dataSourcesCount > 1)
                 {
-                    //for all data sets to be combined
+                    //for all data sets to be combined; shared data sets follow at the root
                     PopulateDataSources(report, contextMenu.Items, PopulateFields);
+                    contextMenu.Items.AddRange(PopulateDataSets(report.DataSets, null, PopulateFields).ToArray());
                 }
                 else if (rootDataSetsCount > 1 && dataSourcesCount == 1)
                 {
