@@ -625,9 +625,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
                 var dataset = navigator.GetObject() as IDataSet;
                 ISchemaField dataSetField = null;
-                // The first navigator node is used as the field. When there is neither a data set
-                // nor a node, the value expression stays empty.
-                if( dataset != null || navigator.Nodes.Count > 0 )
+                // The first navigator node is used as the field. When there is no node, the value
+                // expression stays empty.
+                if( navigator.Nodes.Count > 0 )
                     dataSetField = navigator.Nodes[ 0 ].GetObject() as ISchemaField;
 
                 if( dataSetField != null )
@@ -868,18 +868,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                             containerReportItem = ri;
                             containerReportItemIndex = rItemCount;
                         }
-                        // A rejection is checked only after the next item is deserialized, so the
-                        // first item is always added before it can be rejected.
+                        if( ri != null )
+                        {
+                            glyph.Container.Add( ri );
+                            lstReportItems.Add( ri );
+                        }
+                        // A rejection is checked right after each item is added, so a refused item
+                        // rolls back the whole paste.
                         if( !allowAddreportItems )
                         {
                             lstReportItems.Clear();
                             up.Rollback();
                             break;
-                        }
-                        if( ri != null )
-                        {
-                            glyph.Container.Add( ri );
-                            lstReportItems.Add( ri );
                         }
                     }
                 }
@@ -1437,8 +1437,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                     Delete( container, oldItem );
                 else DefaultGlyph.Container.Delete( oldItem );
                 bool currentResourceSetting = RemoveAllResources;
-                // Resources are kept when the type or name changes, so shared resources survive
-                // the swap. The previous setting is restored afterwards.
+                // Resources are removed only when the type or name changes, so a replacement of the
+                // same type and name keeps them. The previous setting is restored afterwards.
                 var preventResourceRemoval = oldItem.GetType() != newItem.GetType() || oldItem.Name != newItem.Name;
                 RemoveAllResources = preventResourceRemoval;
                 try

@@ -341,9 +341,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
 				global::GrapeCity.ActiveReports.PageReportModel.IDataSet dataSet = c.GetObject() as global::GrapeCity.ActiveReports.PageReportModel.IDataSet;
 				global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField schemaField = null;
-				// The first child node is read as the field. This assumes the navigator has at
-				// least one node when the object is a data set.
-				if (dataSet != null || c.Nodes.Count > 0)
+				// The first child node, if any, is read as the field.
+				if (c.Nodes.Count > 0)
 				{
 					schemaField = c.Nodes[0].GetObject() as global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField;
 				}

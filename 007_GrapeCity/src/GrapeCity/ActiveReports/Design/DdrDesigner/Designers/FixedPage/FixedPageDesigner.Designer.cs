@@ -1845,7 +1845,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
 				var dataSet = dataObjectNavigator.GetObject() as IDataSet;
 				SchemaField field = null;
-				if (dataSet != null || dataObjectNavigator.Nodes.Count > 0)
+				if (dataObjectNavigator.Nodes.Count > 0)
 				{
 					field = dataObjectNavigator.Nodes[0].GetObject() as SchemaField;
 				}
@@ -2074,17 +2074,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 							primarySelectionIdx = i;
 						}
 
+						if (reportItem != null)
+						{
+							container.Container.Add(reportItem);
+							deserializedItems.Add(reportItem);
+						}
+
 						if (!allowAddreportItems)
 						{
 							deserializedItems.Clear();
 							componentUpdate.Rollback();
 							break;
-						}
-
-						if (reportItem != null)
-						{
-							container.Container.Add(reportItem);
-							deserializedItems.Add(reportItem);
 						}
 					}
 				}
