@@ -371,7 +371,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
                     if (ReportComponentDesigner.IsDesignerProperty(pd, typeof(CustomReportItem)))
                     {
                         // if the property is belongs to Item's ShadowProperty, then route to its DesignerProperty.
-                        actionItemList.Add(new PropertyActionItem(pd, pd.ComponentType.IsAssignableFrom(typeof(CustomReportItemDesigner)) ? _designer : (IComponent)_designer.ReportItem));
+                        actionItemList.Add(new PropertyActionItem(pd, typeof(CustomReportItemDesigner).IsAssignableFrom(pd.ComponentType) ? _designer : (IComponent)_designer.ReportItem));
                     }
                 }
 

@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 					// Properties declared for the designer type are bound to the designer, all
 					// others to the report item, so each descriptor gets an object of the type it
 					// expects.
-					items.Add(new DesignerActionPropertyItem(pd, pd.ComponentType.IsAssignableFrom(typeof(CustomReportItemDesigner)) ? _designer : (IComponent)_designer.ReportItem));
+					items.Add(new DesignerActionPropertyItem(pd, typeof(CustomReportItemDesigner).IsAssignableFrom(pd.ComponentType) ? _designer : (IComponent)_designer.ReportItem));
 				}
 
 				foreach (DesignerActionItem item in _designer.GetGeneralActionList(this))
