@@ -240,6 +240,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 		{
 			var item = matrix[i, j];
 			var rowSpan = 1;
+			var spannedHeight = grid.Rows[i].Height;
 
 			for (int k = i + 1; k < grid.Rows.Count; k++)
 			{
@@ -248,10 +249,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 
 				if (nextItem == null)
 				{
-					// Growth continues only while the item is taller than its starting row and the
+					// Growth continues only while the item is taller than the rows spanned so far and the
 					// empty cell below is not blocked, meaning the nearest filled cell to its left
 					// ends before this item begins.
-					if (item.Height > grid.Rows[i].Height && rowSpan < grid.Rows.Count)
+					if (item.Height > spannedHeight && rowSpan < grid.Rows.Count)
 					{
 						if (j == 0)
 						{
@@ -280,6 +281,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 
 				if (!flag)
 					break;
+
+				spannedHeight += grid.Rows[k].Height;
 			}
 
 			return rowSpan;
@@ -297,16 +300,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 		{
 			var item = matrix[i, j];
 			var columnSpan = 1;
+			var spannedWidth = grid.Columns[j].Width;
 			for (int k = j + 1; k < grid.Columns.Count; k++)
 			{
 				var nextItem = matrix[i, k];
 				var flag = false;
 				if (nextItem == null)
 				{
-					// Same rule as the row span, applied across: the item must be wider than its
-					// column, and the nearest filled cell above the next column must end before
+					// Same rule as the row span, applied across: the item must be wider than the
+					// columns spanned so far, and the nearest filled cell above the next column must end before
 					// this item starts.
-					if (item.Width > grid.Columns[j].Width && columnSpan < grid.Columns.Count)
+					if (item.Width > spannedWidth && columnSpan < grid.Columns.Count)
 					{
 						if (i == 0)
 						{
@@ -334,6 +338,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 				}
 				if (!flag)
 					break;
+
+				spannedWidth += grid.Columns[k].Width;
 			}
 
 			return columnSpan;

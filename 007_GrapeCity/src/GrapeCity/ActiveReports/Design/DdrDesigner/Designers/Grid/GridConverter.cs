@@ -244,19 +244,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
         }
 
         /// <summary>
-        /// Extends the span down while the cell below is empty and the item is taller than its own
-        /// row's height. For columns other than the first, it also needs the nearest filled cell to
+        /// Extends the span down while the cell below is empty and the item is taller than the rows
+        /// spanned so far. For columns other than the first, it also needs the nearest filled cell to
         /// the left in that row to end within MaxOverlay of the item's Left edge.
         /// </summary>
         private static int GetRowSpan(DAL.ReportItem[,] matrix, int rowIndex, int columnIndex, DAL.Grid grid)
         {
             var item = matrix[rowIndex, columnIndex];
             var rowSpan = 1;
+            var spannedHeight = grid.Rows[rowIndex].Height;
             for (var i = rowIndex + 1; i < grid.Rows.Count; i++)
             {
                 var nextItem = matrix[i, columnIndex];
                 var ok = false;
-                if (nextItem != null || !(item.Height > grid.Rows[rowIndex].Height) || rowSpan >= grid.Rows.Count) break;
+                if (nextItem != null || !(item.Height > spannedHeight) || rowSpan >= grid.Rows.Count) break;
                 if (columnIndex == 0)
                 {
                     rowSpan++;
@@ -276,6 +277,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
                 }
 
                 if (!ok) break;
+                spannedHeight += grid.Rows[i].Height;
             }
 
             return rowSpan;
@@ -283,18 +285,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 
         /// <summary>
         /// The horizontal counterpart of GetRowSpan. It extends right while the next cell is empty
-        /// and the item is wider than its column. Below the first row, it also needs the nearest
+        /// and the item is wider than the columns spanned so far. Below the first row, it also needs the nearest
         /// filled cell above in that column to end within MaxOverlay of the item's Top.
         /// </summary>
         private static int GetColSpan(DAL.ReportItem[,] matrix, int rowIndex, int columnIndex, DAL.Grid grid)
         {
             var item = matrix[rowIndex, columnIndex];
             var colSpan = 1;
+            var spannedWidth = grid.Columns[columnIndex].Width;
             for (var j = columnIndex + 1; j < grid.Columns.Count; j++)
             {
                 var nextItem = matrix[rowIndex, j];
                 var ok = false;
-                if (nextItem != null || !(item.Width > grid.Columns[columnIndex].Width) || colSpan >= grid.Columns.Count)
+                if (nextItem != null || !(item.Width > spannedWidth) || colSpan >= grid.Columns.Count)
                     break;
                 if (rowIndex == 0)
                 {
@@ -315,6 +318,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
                 }
 
                 if (!ok) break;
+                spannedWidth += grid.Columns[j].Width;
             }
 
             return colSpan;
