@@ -39,10 +39,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Operations
 
             foreach (var cell in model.GetCellsPlasedInColumn(adjustedIndex))
             {
-                // A cell that spans past this column on either side grows by one instead of
-                // receiving a new neighbour; only a cell whose edge is this column gets a new
-                // one-column cell.
-                if (cell.EndColumnIndex > adjustedIndex || cell.StartColumnIndex < adjustedIndex)
+                // A cell that spans across the insertion point grows by one instead of
+                // receiving a new neighbour; a cell whose edge is at the insertion point gets a
+                // new one-column cell.
+                if ((index > 0 && cell.EndColumnIndex > adjustedIndex) || (index == 0 && cell.StartColumnIndex < adjustedIndex))
                 {
                     cell.ColSpan++;
                 }

@@ -20,9 +20,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Operations
             foreach (var cell in viewModel.GetCellsPlasedInColumn(columnIndex))
             {
                 // A cell that spans across the insertion point grows to cover the new column. Any
-                // other cell gets a new one-column cell with the same row span placed next to it.
-                if (cell.EndColumnIndex > columnIndex ||
-                    cell.StartColumnIndex < columnIndex)
+                // other cell, including one whose edge is at the insertion point, gets a new
+                // one-column cell with the same row span placed next to it.
+                if ((index > 0 && cell.EndColumnIndex > columnIndex) ||
+                    (index == 0 && cell.StartColumnIndex < columnIndex))
                 {
                     cell.ColSpan++;
                     continue;
