@@ -223,7 +223,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
         internal void ChangeViewportCenter(MoveDirection direction)
         {
             // Panning applies only to a scalable view, because the center is moved only there.
-            if (_designer.Viewport.View.ViewType != Designers.Map.ViewType.Scalable)
+            if (_designer.Viewport.View?.ViewType != Designers.Map.ViewType.Scalable)
                 return;
 
             var view = _designer.Viewport.View;

@@ -284,7 +284,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		internal void ChangeViewportCenter(MoveDirection moveDirection)
 		{
 			// Panning only applies to center-point views. Other view types keep their position.
-			if (_designer.Viewport.View.ViewType != MapViewType.CenterPoint)
+			if (_designer.Viewport.View?.ViewType != MapViewType.CenterPoint)
 			{
 				return;
 			}

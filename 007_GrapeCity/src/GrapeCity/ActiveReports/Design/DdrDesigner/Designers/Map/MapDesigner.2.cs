@@ -1677,7 +1677,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		{
 			// Panning only applies to the custom (coordinate-centred) view; other view types have no CenterX
 			// or CenterY to shift.
-			if(_designer.Viewport.View.ViewType != ViewType.Custom)
+			if(_designer.Viewport.View?.ViewType != ViewType.Custom)
 			{
 				return;
 			}
