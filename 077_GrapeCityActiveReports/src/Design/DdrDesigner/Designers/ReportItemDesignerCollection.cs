@@ -1061,7 +1061,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         {
             if (_isDisposed)
                 return;
-            foreach (Control tmpControl in this._layoutContainer.Controls)
+            foreach (Control tmpControl in this._layoutContainer.Controls.Cast<Control>().ToArray())
             {
                 tmpControl.Dispose();
             }

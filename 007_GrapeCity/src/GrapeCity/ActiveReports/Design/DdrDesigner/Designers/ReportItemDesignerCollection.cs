@@ -1191,7 +1191,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				return;
 			// Child designers are disposed before the list is cleared, because Clear alone does
 			// not dispose controls.
-			foreach (var c in _layoutContainer.Controls)
+			foreach (var c in _layoutContainer.Controls.Cast<Control>().ToArray())
 				((Control)c).Dispose();
 			_layoutContainer.Controls.Clear();
 			DetachEvents();
