@@ -16,10 +16,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
     {
         private readonly ReportDesigner _reportDesigner;
         /// <summary>
-        /// Static, so every page instance shares it and the most recently constructed page decides
-        /// which report Report returns for all pages.
+        /// Held per page instance, so Report returns the report of the designer that constructed
+        /// this page.
         /// </summary>
-        private static Report _report;
+        private readonly Report _report;
         private readonly PropertyItemProvider _properties;
         private readonly IMasterContentService _masterContentService;
 
