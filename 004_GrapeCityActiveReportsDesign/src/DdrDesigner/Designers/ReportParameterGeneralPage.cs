@@ -171,10 +171,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				messageKind = MessageKind.Error;
 				message = Resources.CommonSmartPanel.EmptyParameterPromptMessage;
 			}
-			// Unlike the name check, this path does not test _userMessageProvider for null before
-			// using it.
 			UserMessage msg = new UserMessage(messageKind, message, _typedValuePrompt);
-			_userMessageProvider.SetMessage(msg);
+			_userMessageProvider?.SetMessage(msg);
 		}
 
 		private void OnSelectedReportParameterChanged(object sender, EventArgs e)

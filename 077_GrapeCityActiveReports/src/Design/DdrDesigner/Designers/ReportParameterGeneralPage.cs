@@ -154,9 +154,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			}
 
 			var userMessage = new UserMessage(messageKind, message, _typedValuePrompt);
-			// Unlike the name handler, this does not check the message provider for null before
+			// Like the name handler, this checks the message provider for null before
 			// use.
-			_userMessageProvider.SetMessage(userMessage);
+			_userMessageProvider?.SetMessage(userMessage);
 		}
 
 		void OnSelectedReportParameterChanged(object sender, EventArgs e)

@@ -159,9 +159,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 message = CommonSmartPanel.EmptyParameterPromptMessage;
             }
             var userMessage = new UserMessage(messageKind, message, _typedValuePrompt);
-            // Unlike the name check, this call assumes the message provider was found; the
-            // constructor lookup can yield null.
-            _userMessageProvider.SetMessage(userMessage);
+            // As in the name check, the constructor lookup can yield no message provider.
+            _userMessageProvider?.SetMessage(userMessage);
         }
 
         private void OnSelectedReportParameterChanged(object sender, EventArgs e)
