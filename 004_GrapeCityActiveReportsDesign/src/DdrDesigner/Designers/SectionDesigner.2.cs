@@ -656,7 +656,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 						bool isInMasterReport = panel.section.MasterContentService != null && panel.section.MasterContentService.IsInMasterReport();
 						// A protected section keeps the normal cursor on its bottom edge, so it
 						// cannot be resized there.
-						bool isSectionDisabled = panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent);
+						bool isSectionDisabled = panel.section.MasterContentService != null && panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent);
 
 						// A 2 px strip straddling the bottom edge resizes the height. Between
 						// bands it shows a split cursor, which GetSizeMoveCapabilities limits to
@@ -709,7 +709,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					{
 						return;
 					}
-					Color bkColor = panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent) ? DesignerUtilities.DefaultDisabledBackgroundColor : panel.section.BackgroundBrush?.Color ?? SystemColors.Window;
+					Color bkColor = panel.section.MasterContentService != null && panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent) ? DesignerUtilities.DefaultDisabledBackgroundColor : panel.section.BackgroundBrush?.Color ?? SystemColors.Window;
 					SolidBrush solidBrush = new SolidBrush(bkColor);
 					RectangleF clipBounds = pe.Graphics.ClipBounds;
 					try

@@ -397,7 +397,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     if (panel.section != null && !panel.section.Component.IsFplReport())
                     {
                         var inMasterReport = panel.section.MasterContentService != null && panel.section.MasterContentService.IsInMasterReport();
-                        var isProtected = panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent);
+                        var isProtected = panel.section.MasterContentService != null && panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent);
 
                         // Protected sections show the normal cursor on the bottom edge, so they
                         // cannot be resized.
@@ -457,7 +457,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
                     // Protected sections paint with the disabled color instead of their own
                     // background.
-                    sd.Color backColor = panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent) ? DesignerHelpers.DefaultDisabledBackgroundColor : (panel.section.BackgroundBrush?.Color ?? SystemColors.Window);
+                    sd.Color backColor = panel.section.MasterContentService != null && panel.section.MasterContentService.IsItemProtected(panel.section.Component as IReportComponent) ? DesignerHelpers.DefaultDisabledBackgroundColor : (panel.section.BackgroundBrush?.Color ?? SystemColors.Window);
                     using (var backBrush = new SolidBrush(backColor))
                     {
                         sd.RectangleF clipArea = a.Graphics.ClipBounds;
