@@ -38,9 +38,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			    (ReportItem.TableGroups[groupNumber].Header.TableRows.Count == 0 &&
 			     groupDefinition.Header.TableRows.Count > 0))
 			{
-				// The height always comes from the current group's rows. When the header is added,
-				// the current rows are empty, so the amount added is zero.
-				tableHeaderOrFooterHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Header.TableRows);
+				// A removed header is measured from the current rows, an added one from the new
+				// definition's rows.
+				tableHeaderOrFooterHeight = GetRowCollectionHeight(groupDefinition.Header.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Header.TableRows : groupDefinition.Header.TableRows);
 				if (groupDefinition.Header.TableRows.Count == 0)
 				{
 					newHeight -= tableHeaderOrFooterHeight;
@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			    (ReportItem.TableGroups[groupNumber].Footer.TableRows.Count == 0 &&
 			     groupDefinition.Footer.TableRows.Count > 0))
 			{
-				tableHeaderOrFooterHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Footer.TableRows);
+				tableHeaderOrFooterHeight = GetRowCollectionHeight(groupDefinition.Footer.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Footer.TableRows : groupDefinition.Footer.TableRows);
 				if (groupDefinition.Footer.TableRows.Count == 0)
 				{
 					newHeight -= tableHeaderOrFooterHeight;

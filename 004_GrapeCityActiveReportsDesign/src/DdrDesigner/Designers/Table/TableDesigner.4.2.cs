@@ -342,10 +342,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				(ReportItem.TableGroups[groupNumber].Header.TableRows.Count == 0 &&
 				 groupDefinition.Header.TableRows.Count > 0))
 			{
-				// The height change is measured from the header rows being replaced, not from the
+				// A removed header is measured from the rows being replaced, an added one from the
 				// incoming definition.
 				Length groupHeaderRowHeight =
-					GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Header.TableRows);
+					GetRowCollectionHeight(groupDefinition.Header.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Header.TableRows : groupDefinition.Header.TableRows);
 				if (groupDefinition.Header.TableRows.Count == 0)
 				{
 					deltaGroupHeight -= groupHeaderRowHeight;
@@ -364,7 +364,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				 groupDefinition.Footer.TableRows.Count > 0))
 			{
 				Length groupFooterRowHeight =
-					GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Footer.TableRows);
+					GetRowCollectionHeight(groupDefinition.Footer.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Footer.TableRows : groupDefinition.Footer.TableRows);
 				if (groupDefinition.Footer.TableRows.Count == 0)
 				{
 					deltaGroupHeight -= groupFooterRowHeight;

@@ -264,9 +264,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
             if (ReportItem.TableGroups[groupNumber].Header.TableRows.Count > 0 && groupDefinition.Header.TableRows.Count == 0 ||
                 ReportItem.TableGroups[groupNumber].Header.TableRows.Count == 0 && groupDefinition.Header.TableRows.Count > 0)
             {
-                // The heights come from the group currently in the model, so they must be read
-                // before the group is replaced below.
-                var rowsHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Header.TableRows);
+                // Removed heights come from the group currently in the model, so they must be read
+                // before the group is replaced below. Added heights come from the new definition.
+                var rowsHeight = GetRowCollectionHeight(groupDefinition.Header.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Header.TableRows : groupDefinition.Header.TableRows);
                 if (groupDefinition.Header.TableRows.Count == 0)
                 {
                     sizeDiff -= rowsHeight;
@@ -280,7 +280,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 
             if (ReportItem.TableGroups[groupNumber].Footer.TableRows.Count > 0 && groupDefinition.Footer.TableRows.Count == 0 || ReportItem.TableGroups[groupNumber].Footer.TableRows.Count == 0 && groupDefinition.Footer.TableRows.Count > 0)
             {
-                var rowsHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Footer.TableRows);
+                var rowsHeight = GetRowCollectionHeight(groupDefinition.Footer.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Footer.TableRows : groupDefinition.Footer.TableRows);
 
                 if (groupDefinition.Footer.TableRows.Count == 0)
                 {

@@ -333,9 +333,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
             if(ReportItem.TableGroups[groupNumber].Header.TableRows.Count > 0 && groupDefinition.Header.TableRows.Count == 0 ||
                 ReportItem.TableGroups[groupNumber].Header.TableRows.Count == 0 && groupDefinition.Header.TableRows.Count > 0)
             {
-                // Uses the height of the current rows. When the header is being added, the current
-                // rows are empty, so the height is zero and moveY does not change.
-                var headerHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Header.TableRows);
+                // A removed header is measured from the current rows, an added one from the new
+                // definition's rows.
+                var headerHeight = GetRowCollectionHeight(groupDefinition.Header.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Header.TableRows : groupDefinition.Header.TableRows);
                 if (groupDefinition.Header.TableRows.Count == 0)
                     moveY -= headerHeight;
                 else
@@ -347,7 +347,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
             if (ReportItem.TableGroups[groupNumber].Footer.TableRows.Count > 0 && groupDefinition.Footer.TableRows.Count == 0 ||
                     ReportItem.TableGroups[groupNumber].Footer.TableRows.Count == 0 && groupDefinition.Footer.TableRows.Count > 0)
             {
-                var footerHeight = GetRowCollectionHeight(ReportItem.TableGroups[groupNumber].Footer.TableRows);
+                var footerHeight = GetRowCollectionHeight(groupDefinition.Footer.TableRows.Count == 0 ? ReportItem.TableGroups[groupNumber].Footer.TableRows : groupDefinition.Footer.TableRows);
                 if (groupDefinition.Footer.TableRows.Count == 0)
                     moveY -= footerHeight;
                 else
