@@ -463,7 +463,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 						rowOffset += reportItem.Details.TableRows.Count;
 					}
 
-					foreach (PageReportModel.TableGroup item in reportItem.TableGroups)
+					foreach (PageReportModel.TableGroup item in reportItem.TableGroups.Cast<PageReportModel.TableGroup>().Reverse())
 					{
 						ApplyBorderStyles(item.Footer.TableRows, selectionShape, rowOffset, selectedStyle, validatedWidth);
 						rowOffset += item.Footer.TableRows.Count;

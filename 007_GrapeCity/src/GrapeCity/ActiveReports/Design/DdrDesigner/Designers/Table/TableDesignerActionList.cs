@@ -112,7 +112,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				{
 					GrapeCity.ActiveReports.PageReportModel.Table table = this.designer.ReportItem;
 					// Rows are walked in display order: table header, each group header, details,
-					// each group footer, then the table footer. The running row number must match
+					// each group footer inner-first, then the table footer. The running row number must match
 					// grid row indexes, so reordering these calls would put borders on the wrong
 					// rows.
 					int rowNumber = 0;
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 						rowNumber += table.Details.TableRows.Count;
 					}
 
-					foreach (TableGroup group in table.TableGroups)
+					foreach (TableGroup group in table.TableGroups.Cast<TableGroup>().Reverse())
 					{
 						ApplyBorderStyles(group.Footer.TableRows, selectionShape, rowNumber, borderStyles, borderWidth);
 						rowNumber += group.Footer.TableRows.Count;
