@@ -49,6 +49,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				// Cells are grouped by the section and group number of their first row, so a
 				// selection crossing header, details or footer boundaries is checked one band at a
 				// time. A band with a single selected cell makes the whole result false.
+				if (selection.Cells == null || selection.Cells.Length == 0)
+					return new CommandState(false, false);
 				return new CommandState(selection.Cells
 					.GroupBy(c =>
 					{
@@ -191,6 +193,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				if (rows.Count == 0)
 					return;
 				var propertyDescriptor = TypeDescriptor.GetProperties(typeof(box.ReportItem))[@"Style"];
+				var covered = new HashSet<int>[rows.Count];
 				for (var i = 0; i < rows.Count; i++)
 				{
 					var row = rows[i];
@@ -198,9 +201,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					for (var j = 0; j < row.TableCells.Count; j++)
 					{
 						var cell = row.TableCells[j];
+						while (covered[i] != null && covered[i].Contains(j + skippedMasterCellsCount))
+							skippedMasterCellsCount++;
 						// TableCells holds only master cells, so the grid column is the position
-						// in the list plus the columns taken by earlier spans. Example: if cell 0
-						// spans 3 columns, list position 1 is grid column 3 (1 + 2).
+						// in the list plus the columns taken by earlier spans, including spans
+						// coming down from rows above. Example: if cell 0 spans 3 columns, list
+						// position 1 is grid column 3 (1 + 2).
+						for (var r = i + 1; r < i + cell.RowSpan && r < rows.Count; r++)
+						{
+							if (covered[r] == null)
+								covered[r] = new HashSet<int>();
+							for (var c = 0; c < cell.ColSpan; c++)
+								covered[r].Add(j + skippedMasterCellsCount + c);
+						}
 						if (selection.ContainsCell(originRow + i, j + skippedMasterCellsCount))
 						{
 							var borderFlags = CalculateBorderFlags(selection, originRow + i, j + skippedMasterCellsCount, cell.ColSpan, originRow, originRow + rows.Count - 1);

@@ -55,6 +55,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
                 // checked on its own. Every group must hold at least two cells whose bounding
                 // range passes the shape check, so a merge never crosses a section or group
                 // boundary.
+                if (selection.Cells == null || selection.Cells.Length == 0)
+                    return new CommandState(false, false);
                 return new CommandState(selection.Cells.Select(ce => new
                 {
                     cell = ce,
@@ -243,16 +245,27 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 
                 PropertyDescriptor pd = TypeDescriptor.GetProperties(typeof(GrapeCity.ActiveReports.PageReportModel.ReportItem))["Style"];
 
+                var covered = new HashSet<int>[rows.Count];
                 for (int r = 0; r < rows.Count; r++)
                 {
                     GrapeCity.ActiveReports.PageReportModel.TableRow rowModel = rows[r];
-                    // The column index is shifted by each cell's ColSpan minus one, so that c plus
-                    // this offset gives the grid column. For example, after a cell with ColSpan 3
-                    // at c = 0, the next cell (c = 1) maps to grid column 3.
+                    // The column index is shifted by each cell's ColSpan minus one, and by the
+                    // columns taken by cells spanning down from rows above, so that c plus this
+                    // offset gives the grid column. For example, after a cell with ColSpan 3 at
+                    // c = 0, the next cell (c = 1) maps to grid column 3.
                     int actualColumnIndex = 0;
                     for (int c = 0; c < rowModel.TableCells.Count; c++)
                     {
                         GrapeCity.ActiveReports.PageReportModel.TableCell cellModel = rowModel.TableCells[c];
+                        while (covered[r] != null && covered[r].Contains(c + actualColumnIndex))
+                            actualColumnIndex++;
+                        for (var below = r + 1; below < r + cellModel.RowSpan && below < rows.Count; below++)
+                        {
+                            if (covered[below] == null)
+                                covered[below] = new HashSet<int>();
+                            for (var k = 0; k < cellModel.ColSpan; k++)
+                                covered[below].Add(c + actualColumnIndex + k);
+                        }
                         if (selectedGrid.ContainsCell(selectionRow + r, c + actualColumnIndex))
                         {
                             // The last row passed in is the last row of this collection, so rows
