@@ -560,7 +560,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 			{
 				return null;
 			}
-			ViewModel.AssignReportItemToCell(reportItem, cell);
+			if (!ViewModel.AssignReportItemToCell(reportItem, cell))
+				return null;
 			return reportItem;
 		}
 

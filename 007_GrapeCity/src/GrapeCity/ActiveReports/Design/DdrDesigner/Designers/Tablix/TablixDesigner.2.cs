@@ -537,7 +537,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
       GrapeCity.ActiveReports.PageReportModel.ReportItem cellItem = ViewModel.CreateCellItem(aReportItemType, cellForItemAdding);
       if (cellItem == null)
         return (GrapeCity.ActiveReports.PageReportModel.ReportItem) null;
-      ViewModel.AssignReportItemToCell(cellItem, cellForItemAdding);
+      if (!ViewModel.AssignReportItemToCell(cellItem, cellForItemAdding))
+        return (GrapeCity.ActiveReports.PageReportModel.ReportItem) null;
       return cellItem;
     }
 
