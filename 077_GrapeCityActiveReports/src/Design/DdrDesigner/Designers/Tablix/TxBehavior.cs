@@ -587,14 +587,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                     else if (isImage)
                         reportItem = ViewModel.CreateCellItem(typeof(Image), cell);
                     else if (isExtractedText)
-                        reportItem = ViewModel.CreateCellItem(typeof(System.Windows.Forms.TextBox), cell);
+                        reportItem = ViewModel.CreateCellItem(typeof(GrapeCity.ActiveReports.PageReportModel.TextBox), cell);
                     else if (isDataSet)
                         reportItem = conductedItem;
                 }
                 else if (isImage)
                     reportItem = ViewModel.CreateCellItem(typeof(Image), cell);
                 else if (isExtractedText)
-                    reportItem = ViewModel.CreateCellItem(typeof(System.Windows.Forms.TextBox), cell);
+                    reportItem = ViewModel.CreateCellItem(typeof(GrapeCity.ActiveReports.PageReportModel.TextBox), cell);
                 else if (isDataSet)
                     reportItem = conductedItem;
             }

@@ -193,7 +193,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 				}
 				else if (isTextData)
 				{
-					droppedItem = this._viewModel.CreateCellItem(typeof(System.Windows.Forms.TextBox), cell);
+					droppedItem = this._viewModel.CreateCellItem(typeof(GrapeCity.ActiveReports.PageReportModel.TextBox), cell);
 				}
 			}
 
