@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
 			}
 		}
 
-		private Rectangle GetItemRectangle(int index) => Items[index].Bounds;
+		private Rectangle GetItemRectangle(int index) => index < Items.Count ? Items[index].Bounds : Rectangle.Empty;
 
 		/// <summary>
 		/// Repaints only the item that lost hover and the item that gained it, instead of the whole
