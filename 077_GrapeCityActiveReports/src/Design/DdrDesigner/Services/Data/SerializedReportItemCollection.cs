@@ -188,6 +188,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
             }
 
             var newReportItem = this.DeserializeWithoutSiting(host);
+            if (newReportItem == null)
+            {
+                return null;
+            }
             // The method returns true when the item is accepted. A rejected item is destroyed so
             // that it leaves no parts behind in the host.
             if (!CheckIfCompositeDesignerCantAcceptItem(newReportItem, compositeDesigner))

@@ -1025,6 +1025,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
       }
 
       var instance = DeserializeWithoutSiting(designerHost);
+      if (instance == null)
+      {
+        return null;
+      }
 
       // The helper returns true when the target accepts the item and all of its nested components.
       if(!CheckIfCompositeDdesignerCantAcceptItem(instance, compositeDesigner))
