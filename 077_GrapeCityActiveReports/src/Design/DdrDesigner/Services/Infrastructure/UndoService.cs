@@ -327,7 +327,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 				this.list.RemoveAt(index);
 				// Keeps Position pointing at the same logical unit. For example, with [a,b,c] and
 				// Position 2, discarding b (index 1) gives [a,c] and Position 1.
-				if (this.position >= index)
+				if (this.position > index)
 					this.position = Math.Max(0, this.position - 1);
 				this.undoService.OnUndoListChanged(EventArgs.Empty);
 			}

@@ -257,9 +257,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                 int parsedLocation = list.IndexOf(unit);
                 unit.Close();
                 list.RemoveAt(parsedLocation);
-                // Removing an entry at or before Position shifts Position down by one to keep
+                // Removing an entry before Position shifts Position down by one to keep
                 // pointing at the same logical unit. The value is clamped at 0.
-                if (position >= parsedLocation)
+                if (position > parsedLocation)
                 {
                     position = Math.Max(0, position - 1);
                 }
