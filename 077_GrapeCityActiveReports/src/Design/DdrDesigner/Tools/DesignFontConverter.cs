@@ -70,6 +70,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				// Indexes 0 to 3 must follow the order ConvertTo writes: style, family, size,
 				// weight.
 				string[] txtValues = GetValuesFromList(val, culture);
+				// Parts missing from the end take the designer defaults, as blank text does.
+				int partCount = txtValues.Length;
+				if (partCount < 4)
+				{
+					var defaults = new[] { DesignerDefaults.FontStyle, DesignerDefaults.FontFamily, DesignerDefaults.FontSize, DesignerDefaults.FontWeight };
+					Array.Resize(ref txtValues, 4);
+					for (int i = partCount; i < 4; i++)
+					{
+						txtValues[i] = defaults[i].ToString();
+					}
+				}
 				var fontStyle = EnumExpressionInfoConverter.CreateForEnum(typeof(Enums.FontStyle)).ConvertFrom(context, culture, txtValues[0]) 
 					as ExpressionInfo;
 				var fontWeight = EnumExpressionInfoConverter.CreateForEnum(typeof(Enums.FontWeight)).ConvertFrom(context, culture, txtValues[3]) 

@@ -81,6 +81,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				}
 				// Parts are read by index: 0 style, 1 family, 2 size, 3 weight.
 				string[] strs = GetValuesFromList(trimedValue, culture);
+				// Parts missing from the end take the designer defaults, as blank text does.
+				int partCount = strs.Length;
+				if (partCount < 4)
+				{
+					var defaults = new[] { DesignerDefaults.FontStyle, DesignerDefaults.FontFamily, DesignerDefaults.FontSize, DesignerDefaults.FontWeight };
+					Array.Resize(ref strs, 4);
+					for (int i = partCount; i < 4; i++)
+					{
+						strs[i] = defaults[i].ToString();
+					}
+				}
 				// Style and weight are checked against their enums, and size goes through
 				// FontSizeExpressionInfoConverter. The family text is wrapped as an expression
 				// unchecked.
