@@ -35,9 +35,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{			
 			// context.Instance must be a PlotDesigner, or a PlotConfigDesigner with a Plot. Any
-			// other instance makes the cast return null, and reading Plot then throws.
-			if (((context.Instance as PlotDesigner)?.Type ?? 
-				(context.Instance as PlotConfigDesigner).Plot.Type) == PlotType.Pie)
+			// other instance gets the list without Reposition.
+			if (((context?.Instance as PlotDesigner)?.Type ?? 
+				(context?.Instance as PlotConfigDesigner)?.Plot.Type) == PlotType.Pie)
 			{				
 				// Only pie plots get Reposition.
 				return new StandardValuesCollection(AllModes);
