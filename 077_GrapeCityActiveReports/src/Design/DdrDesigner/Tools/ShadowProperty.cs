@@ -206,6 +206,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			}
 			catch (Exception ex)
 			{
+				designerTransaction?.Cancel();
 				string errorMessage = GetLocalizedErrorMessage(component, ex);
 				// Rethrows unchanged when localization gives nothing new, and wraps the exception
 				// only when it gives a different, non-empty text.
@@ -219,8 +220,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				}
 				throw;
 			}
-			// Commits only after a successful set; if the set throws, the transaction is never
-			// committed.
+			// Commits only after a successful set; if the set throws, the transaction is cancelled.
 			designerTransaction?.Commit();
 		}
 

@@ -219,6 +219,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			}
 			catch (Exception ex)
 			{
+				designerTransaction?.Cancel();
 				string localizedErrorMessage = GetLocalizedErrorMessage(component, ex);
 				// When the provider returns the same text or nothing, the original exception is
 				// rethrown unchanged. Only a different, non-empty message is wrapped around it.
@@ -232,8 +233,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				}
 				throw;
 			}
-			// Commit runs only on success. When the setter throws, the transaction is left
-			// uncommitted.
+			// Commit runs only on success. When the setter throws, the transaction is cancelled.
 			designerTransaction?.Commit();
 		}
 
