@@ -44,9 +44,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters
 			if (list == null)
 				return base.IsValid(context, value);
 
-			// Only ExpressionInfo entries are compared; a non-ExpressionInfo value throws on the
-			// cast.
-			return list.OfType<ExpressionInfo>().Contains((ExpressionInfo)value);
+			// The value's text is compared with the listed field names.
+			return list.OfType<string>().Contains(value?.ToString());
 		}
 	}
 }

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters
             // An empty list is still non-null, so then every value fails the check.
             return standardValues == null
                 ? base.IsValid(context, value)
-                : standardValues.OfType<ExpressionInfo>().Contains((ExpressionInfo)value);
+                : standardValues.OfType<string>().Contains(value?.ToString());
         }
     }
 }
