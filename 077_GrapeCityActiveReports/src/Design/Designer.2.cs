@@ -581,6 +581,7 @@ namespace GrapeCity.ActiveReports.Design
 				// control is itself being designed.
 				if (!DesignMode)
 				{
+					_hostingServiceContainer.RemoveService(typeof(PropertyGrid));
 					_hostingServiceContainer.AddService(typeof(PropertyGrid), _propertyGrid);
 				}
 				_propertyGrid.ToolbarVisible = true;
