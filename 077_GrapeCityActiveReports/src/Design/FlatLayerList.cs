@@ -28,21 +28,31 @@ namespace GrapeCity.ActiveReports.Design
 
 		[DllImport("User32.dll", EntryPoint = "GetDCEx")]
 		internal static extern IntPtr GetDCEx(IntPtr wnd, IntPtr rgntUpdate, Int32 flags);
+		[DllImport("User32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseDC(IntPtr wnd, IntPtr dc);
 		private static bool IsProLicensed => DesignExtensions.IsProfessionalOrTrial(LicenseInfo.LicenseLevel);
 
 		private void separatorPaint(object sender, PaintEventArgs e)
 		{
 			var separatorColor = Color.FromArgb(224, 224, 224);
 			// Draws through a window DC from GetDCEx rather than e.Graphics, so the line is not
-			// limited to the panel's clip region. The DC is never released here; only the Graphics
-			// wrapper is disposed.
-			using (var g = Graphics.FromHdc(GetDCEx(this.Handle, IntPtr.Zero,
-				(int)(DeviceContextValues.Cache | DeviceContextValues.Window | DeviceContextValues.ClipSiblings))))
-			using (var p = new Pen(separatorColor, 1))
+			// limited to the panel's clip region. The DC is released once the Graphics wrapper
+			// is disposed.
+			var hdc = GetDCEx(this.Handle, IntPtr.Zero,
+				(int)(DeviceContextValues.Cache | DeviceContextValues.Window | DeviceContextValues.ClipSiblings));
+			try
 			{
-				// The line runs along the bottom edge of the button row, inset 4 pixels from each
-				// side of the panel.
-				g.DrawLine(p, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
+				using (var g = Graphics.FromHdc(hdc))
+				using (var p = new Pen(separatorColor, 1))
+				{
+					// The line runs along the bottom edge of the button row, inset 4 pixels from each
+					// side of the panel.
+					g.DrawLine(p, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
+				}
+			}
+			finally
+			{
+				ReleaseDC(this.Handle, hdc);
 			}
 		}
 

@@ -31,6 +31,8 @@ namespace GrapeCity.ActiveReports.Design
 
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hrgnClip, int flags);
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         private static bool IsProLicensed => GrapeCity.ActiveReports.Design.Win.Internal.DesignExtensions.IsProfessionalOrTrial(GrapeCity.ActiveReports.Design.Win.Internal.LicenseInfo.LicenseLevel);
 
         private void separatorPaint(object sender, PaintEventArgs e)
@@ -45,6 +47,7 @@ namespace GrapeCity.ActiveReports.Design
                 // Line sits at the bottom of the 40-pixel buttons, inset 4 pixels from each side.
                 g.DrawLine(border, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
             }
+            ReleaseDC(Handle, hdc);
         }
 
 
