@@ -40,6 +40,9 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 		[DllImport("User32.dll", EntryPoint = "GetDCEx")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hrgnClip, int flags);
 
+		[DllImport("User32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		/// <summary>
 		/// Runs once before any instance is built, so the embedded FlatGroupEditorResources are
 		/// available when the constructor reads icons and strings.
@@ -58,6 +61,8 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// the toggle button is drawn with the same 224,224,224 grey as the caption panels.
 			IntPtr hdc = GetDCEx(this.Handle, IntPtr.Zero, (int)flags);
 
+			try
+			{
 			using (var g = Graphics.FromHdc(hdc))
 			{
 				using (var pen = new Pen(color, 1))
@@ -66,6 +71,11 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 					// sits at the bottom edge of modeToggleButton.
 					g.DrawLine(pen, new Point(toolPanel.Left + 4, modeToggleButton.Bottom), new Point(toolPanel.Right - 2, modeToggleButton.Bottom));
 				}
+			}
+			}
+			finally
+			{
+				ReleaseDC(this.Handle, hdc);
 			}
 		}
 
