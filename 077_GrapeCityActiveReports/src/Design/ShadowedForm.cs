@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Design
 		protected override void OnMove(EventArgs e)
 		{
 			base.OnMove(e);
-			_shadowForm.FollowMainWindow();
+			_shadowForm?.FollowMainWindow();
 		}
 		#endregion fOnMove
 
@@ -132,11 +132,12 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			// Prepare the rectangle defining the form's maximized size and position. 
 			// Height and width is determined by the current screen working area,
-			// while position is always at top left corner of screen (in desktop coordinates).
-			Rectangle screenRect = Screen.FromControl(this).WorkingArea;
-			// The origin stays at 0,0 whatever the work area's offset, so on a secondary monitor
-			// the form is placed again by the region logic.
-			Rectangle maxRect = new Rectangle(0, 0, screenRect.Width, screenRect.Height);
+			// while position is the working area's top left corner relative to the screen.
+			Screen screen = Screen.FromControl(this);
+			Rectangle screenRect = screen.WorkingArea;
+			// The origin follows the work area's offset within the monitor, so a taskbar at the
+			// top or left of the screen is not overlapped.
+			Rectangle maxRect = new Rectangle(screenRect.X - screen.Bounds.X, screenRect.Y - screen.Bounds.Y, screenRect.Width, screenRect.Height);
 			this.MaximizedBounds = maxRect;
 		}
 

@@ -73,9 +73,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Forms
         protected override void OnMove(EventArgs e)
         {
             base.OnMove(e);
-            // The shadow window is created on WM_CREATE. So a move must not arrive before the
-            // handle exists.
-            _shadowForm.FollowMainWindow();
+            // The shadow window is created on WM_CREATE. A move before the handle exists has no
+            // shadow to move.
+            _shadowForm?.FollowMainWindow();
         }
 
         private void DrawThinFrame(Color color)
@@ -88,10 +88,11 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Forms
 
         private void UpdateMaximizedBounds()
         {
-            var workingArea = Screen.FromControl(this).WorkingArea;
-            var rect = new Rectangle(0, 0, workingArea.Width, workingArea.Height);
-            // The origin is 0,0, not the working area's own location. Maximizing then fills the
-            // working area of the current screen.
+            var screen = Screen.FromControl(this);
+            var workingArea = screen.WorkingArea;
+            var rect = new Rectangle(workingArea.X - screen.Bounds.X, workingArea.Y - screen.Bounds.Y, workingArea.Width, workingArea.Height);
+            // The origin is the working area's offset within the monitor. Maximizing then fills
+            // the working area of the current screen.
             MaximizedBounds = rect;
         }
 

@@ -60,8 +60,8 @@ namespace GrapeCity.ActiveReports.Design
     protected override void OnMove(EventArgs e)
     {
       base.OnMove(e);
-      // The shadow window is created on WM_CREATE, so a move before then throws.
-      _shadowForm.FollowMainWindow();
+      // The shadow window is created on WM_CREATE, so a move before then has no shadow to move.
+      _shadowForm?.FollowMainWindow();
     }
 
     private void DrawThinFrame( Color color )
@@ -74,10 +74,11 @@ namespace GrapeCity.ActiveReports.Design
 
     private void UpdateMaximizedBounds()
     {
-      var workingArea = Screen.FromControl( this ).WorkingArea;
-      // Origin 0,0 is relative to the monitor, so the maximized window fills the working area and
-      // leaves the taskbar uncovered.
-      Rectangle maximized = new Rectangle( 0, 0, workingArea.Width, workingArea.Height );
+      var screen = Screen.FromControl( this );
+      var workingArea = screen.WorkingArea;
+      // The origin is the working area's offset within the monitor, so the maximized window fills
+      // the working area and leaves a taskbar at the top or left uncovered.
+      Rectangle maximized = new Rectangle( workingArea.X - screen.Bounds.X, workingArea.Y - screen.Bounds.Y, workingArea.Width, workingArea.Height );
       this.MaximizedBounds = maximized;
     }
 
