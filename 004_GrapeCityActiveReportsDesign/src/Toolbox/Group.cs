@@ -589,8 +589,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		internal void Save( BinaryWriter writer )
 		{
 			writer.Write( _text );
-			// Colors are stored as raw ARGB, so an unset (Empty) color is written as its ARGB
-			// value and reads back as a plain color, not Color.Empty.
+			// Colors are stored as raw ARGB; an unset (Empty) color is written as zero, which
+			// Load reads back as Color.Empty.
 			writer.Write( _foreColor.ToArgb() );
 			writer.Write( _backColor.ToArgb() );
 			writer.Write( _isEnabled );
@@ -637,8 +637,10 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			// enabled, visible, two Int16 paddings, small images, reorder, alignment as Int32, a
 			// font flag and optional font, then the tool count and tagged tools.
 			_text = reader.ReadString();
-			_foreColor = Color.FromArgb( reader.ReadInt32() );
-			_backColor = Color.FromArgb( reader.ReadInt32() );
+			int foreArgb = reader.ReadInt32();
+			_foreColor = foreArgb == 0 ? Color.Empty : Color.FromArgb( foreArgb );
+			int backArgb = reader.ReadInt32();
+			_backColor = backArgb == 0 ? Color.Empty : Color.FromArgb( backArgb );
 			_isEnabled = reader.ReadBoolean();
 			_isVisible = reader.ReadBoolean();
 			_verticalPadding = reader.ReadInt16();

@@ -465,7 +465,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		{
 			set
 			{
-				foreach (Tool tool in _tools)
+				foreach (Tool tool in this.Tools)
 				{
 					tool.FlatLook = value;
 				}
@@ -475,8 +475,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		internal void Save(BinaryWriter writer)
 		{
 			writer.Write(_text);
-			// Empty colors are saved as their ARGB value, so after loading they are no longer
-			// Color.Empty and stop inheriting the parent's colors.
+			// Empty colors are saved as their ARGB value of zero, which Load maps back to
+			// Color.Empty so they keep inheriting the parent's colors.
 			writer.Write(_foreColor.ToArgb());
 			writer.Write(_backColor.ToArgb());
 			writer.Write(_isEnabled);
@@ -528,8 +528,10 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		internal void Load(BinaryReader reader)
 		{
 			_text = reader.ReadString();
-			_foreColor = Color.FromArgb(reader.ReadInt32());
-			_backColor = Color.FromArgb(reader.ReadInt32());
+			int foreArgb = reader.ReadInt32();
+			_foreColor = foreArgb == 0 ? Color.Empty : Color.FromArgb(foreArgb);
+			int backArgb = reader.ReadInt32();
+			_backColor = backArgb == 0 ? Color.Empty : Color.FromArgb(backArgb);
 			_isEnabled = reader.ReadBoolean();
 			_isVisible = reader.ReadBoolean();
 			_verticalPadding = reader.ReadInt16();

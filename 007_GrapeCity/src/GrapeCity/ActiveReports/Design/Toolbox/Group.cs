@@ -559,8 +559,9 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
         internal void Save(System.IO.BinaryWriter writer)
         {
             writer.Write(_text);
-            // The raw field values are written, not the inherited ones, so "inherit" (Empty)
-            // round-trips. The write order must match Load field for field.
+            // The raw field values are written, not the inherited ones; "inherit" (Empty) is
+            // written as ARGB zero, which Load maps back to Empty. The write order must match
+            // Load field for field.
             writer.Write(_foreColor.ToArgb());
             writer.Write(_backColor.ToArgb());
             writer.Write(_isEnabled);
@@ -603,8 +604,10 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
             // The fields are read in exactly the order Save wrote them. Loaded tools are appended
             // to any tools already present.
             _text = reader.ReadString();
-            _foreColor = Color.FromArgb(reader.ReadInt32());
-            _backColor = Color.FromArgb(reader.ReadInt32());
+            int foreArgb = reader.ReadInt32();
+            _foreColor = foreArgb == 0 ? Color.Empty : Color.FromArgb(foreArgb);
+            int backArgb = reader.ReadInt32();
+            _backColor = backArgb == 0 ? Color.Empty : Color.FromArgb(backArgb);
             _isEnabled = reader.ReadBoolean();
             _isVisible = reader.ReadBoolean();
             _verticalPadding = (Int16)reader.ReadInt16();
