@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				// Abstract and virtual modifiers are removed from the qualifier because the
 				// inserted member overrides the base one.
-				code = RemoveStrings(Qualifier, new string[]{VbLexerToken.MustInherit.ToString(), VbLexerToken.MustInherit.ToString(), VbLexerToken.Overridable.ToString(), "virtual"}, false).Trim();
+				code = RemoveStrings(Qualifier, new string[]{VbLexerToken.MustInherit.ToString(), VbLexerToken.MustOverride.ToString(), VbLexerToken.Overridable.ToString(), "virtual"}, false).Trim();
 				string overridable = VbLexerToken.Overrides.ToString().ToLower();
 				// Overrides is appended only when the qualifier lacks it, so it never appears
 				// twice.

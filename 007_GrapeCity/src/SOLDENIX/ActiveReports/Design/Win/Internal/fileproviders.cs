@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			string strQualif=string.Empty;
 			if (!useMyBase)
 			{				
-				strQualif = RemoveStrings(this.Qualifier, new string[] {VbLexerToken.MustInherit.ToString(),VbLexerToken.MustInherit.ToString() ,VbLexerToken.Overridable.ToString(),"virtual"},false).Trim();
+				strQualif = RemoveStrings(this.Qualifier, new string[] {VbLexerToken.MustInherit.ToString(),VbLexerToken.MustOverride.ToString() ,VbLexerToken.Overridable.ToString(),"virtual"},false).Trim();
 				string lower = VbLexerToken.Overrides.ToString().ToLower();
 				if (strQualif.IndexOf(lower)<0)
 					strQualif=CompletionListItem.JoinWithSpace(strQualif,lower);
