@@ -135,8 +135,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
 					if (!isValid || !keyVM.IsValidName)
 					{
-						// A key with a null name is listed by its value.
-						var key = keyVM.Name ?? keyVM.Value;
+						// A key with a null or empty name is listed by its value.
+						var key = string.IsNullOrEmpty(keyVM.Name) ? keyVM.Value : keyVM.Name;
 						invalidKeys = string.IsNullOrEmpty(invalidKeys) ? key : invalidKeys + ", " + key;
 					}
 				}

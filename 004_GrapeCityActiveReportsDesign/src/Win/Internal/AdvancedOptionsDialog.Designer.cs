@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			foreach (var p in _viewModel.Keys)
 			{
 				if (String.IsNullOrEmpty(p.Name) && String.IsNullOrEmpty(p.Value) || _viewModel.Validate(p.Name, p.Value) && p.IsValidName) continue;
-				var paramName = p.Name ?? p.Value;
+				var paramName = String.IsNullOrEmpty(p.Name) ? p.Value : p.Name;
 				wrongParams = String.IsNullOrEmpty(wrongParams) ? paramName : $"{wrongParams}, {paramName}";
 			}
 			if (!String.IsNullOrEmpty(wrongParams))

@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 				// Rows with no name are listed by their value; two bad rows "a" and "b" are
 				// reported as "a, b".
-				var name = item.Name ?? item.Value;
+				var name = string.IsNullOrEmpty(item.Name) ? item.Value : item.Name;
 				invalids = string.IsNullOrEmpty(invalids) ? name : invalids + ", " + name;
 			}
 

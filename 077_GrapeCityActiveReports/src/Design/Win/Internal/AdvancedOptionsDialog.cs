@@ -106,8 +106,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         // rejects it or its name is flagged invalid.
         if (!(string.IsNullOrEmpty(key.Name) && string.IsNullOrEmpty(key.Value) || this._viewModel.Validate(key.Name, key.Value) && key.IsValidName))
         {
-          // The error text uses the name, and falls back to the value only when the name is null.
-          string paramValue = key.Name ?? key.Value;
+          // The error text uses the name, and falls back to the value only when the name is null or empty.
+          string paramValue = string.IsNullOrEmpty(key.Name) ? key.Value : key.Name;
           str = string.IsNullOrEmpty(str) ? paramValue : str + ", " + paramValue;
         }
       }

@@ -30,9 +30,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 {
                     continue;
                 }
-                // Falls back to the value only when the name is null; an empty name is reported as
-                // it stands.
-                var keyOrValue = item.Name ?? item.Value;
+                // Falls back to the value when the name is null or empty.
+                var keyOrValue = string.IsNullOrEmpty(item.Name) ? item.Value : item.Name;
                 invalidKeys = string.IsNullOrEmpty(invalidKeys) ? keyOrValue : invalidKeys + ", " + keyOrValue;
             }
             if (!string.IsNullOrEmpty(invalidKeys))

@@ -131,9 +131,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         break;
                     }
 
-                    // A null name falls back to the value. For example, failing names "a" and "b"
+                    // A null or empty name falls back to the value. For example, failing names "a" and "b"
                     // give "a, b".
-                    var currentKey = advancedKeyValue.Name ?? advancedKeyValue.Value;
+                    var currentKey = string.IsNullOrEmpty(advancedKeyValue.Name) ? advancedKeyValue.Value : advancedKeyValue.Name;
                     notValidFieldsList = string.IsNullOrEmpty(notValidFieldsList)
                         ? currentKey
                         : $@"{notValidFieldsList}, {currentKey}";
