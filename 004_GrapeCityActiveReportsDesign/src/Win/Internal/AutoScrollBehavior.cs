@@ -49,6 +49,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_captured = false;
 			_parentDesigner = null;
 			StopTimer();
+			if (_glyph != null)
+			{
+				EnableParentsAutoScrolling(_glyph);
+			}
 			return false;
 		}
 
@@ -74,6 +78,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			_captured = false;
 			StopTimer();
+			if (_glyph != null)
+			{
+				EnableParentsAutoScrolling(_glyph);
+			}
 		}
 
 		public override void OnDragOver(Behavior.Glyph glyph, DragEventArgs e)

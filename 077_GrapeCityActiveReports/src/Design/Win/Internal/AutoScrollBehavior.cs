@@ -9,8 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Scrolls the host surface while a drag stays outside the visible bounds, turning auto
-	/// scrolling of enclosing section designers off during the drag and back on when the timer
-	/// stops.
+	/// scrolling of enclosing section designers off during the drag and back on when it ends.
 	/// </summary>
 	internal sealed class AutoScrollBehavior : Behavior
 	{
@@ -59,6 +58,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this._captured = false;
 			this._parentDesigner = null;
 			this.StopTimer();
+			if (this._glyph != null)
+			{
+				this.EnableParentsAutoScrolling(this._glyph);
+			}
 			return false;
 		}
 
@@ -86,6 +89,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			this._captured = false;
 			this.StopTimer();
+			if (this._glyph != null)
+			{
+				this.EnableParentsAutoScrolling(this._glyph);
+			}
 		}
 
 		public override void OnDragOver(Glyph glyph, DragEventArgs eventArgs)
