@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 
 		public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
-			=> new BorderStyleDesigner((ExpressionInfo)propertyValues["Default"]);
+			=> new BorderColorDesigner((ExpressionInfo)propertyValues["Default"]);
 
 		public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)
 		{

@@ -433,7 +433,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         public override object CreateInstance(ITypeDescriptorContext context, System.Collections.IDictionary propertyValues)
         {
-            return new BorderStyleDesigner((ExpressionInfo)propertyValues["Default"]);
+            return new BorderColorDesigner((ExpressionInfo)propertyValues["Default"]);
         }
 
         public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)
