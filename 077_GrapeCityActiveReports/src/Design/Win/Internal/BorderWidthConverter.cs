@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 
 		public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
-			=> LocalizeException(() => new BorderStyleDesigner((ExpressionInfo)propertyValues["Default"]), context);
+			=> LocalizeException(() => new BorderWidthDesigner((ExpressionInfo)propertyValues["Default"]), context);
 
 		public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)
 		{

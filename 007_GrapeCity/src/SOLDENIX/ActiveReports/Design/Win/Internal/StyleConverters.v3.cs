@@ -376,7 +376,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         public override object CreateInstance(ITypeDescriptorContext context, System.Collections.IDictionary propertyValues)
         {
             // Construction failures are reported through LocalizeException as readable messages.
-            return LocalizeException(() => new BorderStyleDesigner((ExpressionInfo)propertyValues["Default"]), context);
+            return LocalizeException(() => new BorderWidthDesigner((ExpressionInfo)propertyValues["Default"]), context);
         }
 
         public override string ConvertToString(ITypeDescriptorContext context, object instance, CultureInfo culture, object value)
