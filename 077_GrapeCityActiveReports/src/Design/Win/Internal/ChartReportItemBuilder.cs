@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void ApplyCustomSettings(ChartTemplateContext context)
 		{
 			ChartTemplateResolver resolver = new ChartTemplateResolver(this.chartSettings, context);
-			((ChartTemplateBuilder)resolver).Build();
+			resolver.Build();
 		}
 
 		/// <summary>

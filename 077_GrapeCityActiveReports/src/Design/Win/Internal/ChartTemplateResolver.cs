@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public ChartTemplateContext Build()
 		{
-			ChartTemplateBuilder builder = null;
+			System.Func<ChartTemplateContext> build = null;
 			// A null settings object gives a null plot type, and the context is returned
 			// unchanged.
 			var plotType = _settings?.PlotType;
@@ -30,15 +30,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				case DdrDesigner.Designers.DvChart.DvChartTemplateType.Doughnut:
 				case DdrDesigner.Designers.DvChart.DvChartTemplateType.Pyramid:
 				case DdrDesigner.Designers.DvChart.DvChartTemplateType.Funnel:
-					builder = new AxisYHiddenTemplateBuilder(_context);
+					build = new AxisYHiddenTemplateBuilder(_context).Build;
 					break;
 				case DdrDesigner.Designers.DvChart.DvChartTemplateType.Gauge:
-					builder = new GaugeTemplateBuilder(_settings, _context);
+					build = new GaugeTemplateBuilder(_settings, _context).Build;
 					break;
 				}
 			}
 			// Chart types without a special builder keep the given context as it is.
-			return builder == null ? _context : builder.Build();
+			return build == null ? _context : build();
 		}
 	}
 }
