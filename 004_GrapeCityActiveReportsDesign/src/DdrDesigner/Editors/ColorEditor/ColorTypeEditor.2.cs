@@ -111,7 +111,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
                     var str = Convert.ToString(es.Evaluate(exInfo));
                     if (!string.IsNullOrEmpty(str))
                     {
-                        startColor = ColorTranslator.FromHtml(str);
+                        try
+                        {
+                            startColor = ColorTranslator.FromHtml(str);
+                        }
+                        catch
+                        {
+                            startColor = Color.Empty;
+                        }
                         startColor = startColor.CheckKnownColors();
                     }
                 }

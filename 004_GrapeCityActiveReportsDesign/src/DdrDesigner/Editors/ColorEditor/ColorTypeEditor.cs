@@ -104,7 +104,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 					var colorStr = Convert.ToString(service.Evaluate(_EInfo));
 					if (!string.IsNullOrEmpty(colorStr))
 					{
-						color = ColorTranslator.FromHtml(colorStr);
+						try
+						{
+							color = ColorTranslator.FromHtml(colorStr);
+						}
+						catch
+						{
+							color = Color.Empty;
+						}
 						color = color.CheckKnownColors();
 					}
 				}

@@ -64,7 +64,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					var colorStr = Convert.ToString(evaluatorService.Evaluate(expressionInfo));
 					if (!string.IsNullOrEmpty(colorStr))
 					{
-						origColor = ColorTranslator.FromHtml(colorStr);
+						try
+						{
+							origColor = ColorTranslator.FromHtml(colorStr);
+						}
+						catch
+						{
+							origColor = Color.Empty;
+						}
+
 						//All known colors have own names so we should use name instead of RGB value.
 						origColor = origColor.CheckKnownColors();
 					}

@@ -70,7 +70,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     if (!string.IsNullOrEmpty(html))
                     {
                         // FromHtml throws on text it cannot parse.
-                        currentColor = ColorTranslator.FromHtml(html);
+                        try
+                        {
+                            currentColor = ColorTranslator.FromHtml(html);
+                        }
+                        catch
+                        {
+                            currentColor = Color.Empty;
+                        }
                         currentColor = ReportDesignHelpers.CheckKnownColors(currentColor);
                     }
                 }

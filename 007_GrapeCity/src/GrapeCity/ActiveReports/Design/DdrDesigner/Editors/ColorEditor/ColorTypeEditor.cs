@@ -96,7 +96,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 					string value2 = Convert.ToString(evaluator.Evaluate(expression));
 					if (!string.IsNullOrEmpty(value2))
 					{
-						knownColor = ColorTranslator.FromHtml(value2);
+						try
+						{
+							knownColor = ColorTranslator.FromHtml(value2);
+						}
+						catch
+						{
+							knownColor = Color.Empty;
+						}
 						knownColor = ReportDesignHelpers.CheckKnownColors(knownColor);
 					}
 				}
