@@ -85,6 +85,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 			if (_builder.ContainsKey(name))
 			{
 				_builder.Remove(name);
+				_needBuild = true;
 			}
 		}
 

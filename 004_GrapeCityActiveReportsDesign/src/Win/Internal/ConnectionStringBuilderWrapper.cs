@@ -74,7 +74,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public void Remove(string name)
 		{
 			if (_builder.ContainsKey(name))
+			{
 				_builder.Remove(name);
+				_needBuild = true;
+			}
 		}
 
 		private ExpressionInfo BuildExpression()

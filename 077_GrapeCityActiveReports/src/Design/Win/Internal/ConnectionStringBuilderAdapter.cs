@@ -109,6 +109,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (_builder.ContainsKey(option))
 			{
 				_builder.Remove(option);
+				_needBuild = true;
 			}
 		}
 
