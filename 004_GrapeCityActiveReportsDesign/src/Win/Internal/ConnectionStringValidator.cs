@@ -53,6 +53,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // Drops the ';' that follows a quoted value, which index does not step over.
                 string key = connectionString.Substring(index, equalsIndex - index).Trim().TrimStart(';').Trim();
                 index = equalsIndex + 1;
+                while (index < connectionString.Length && char.IsWhiteSpace(connectionString[index])) index++;
 
                 // Handle quoted values
                 string value;

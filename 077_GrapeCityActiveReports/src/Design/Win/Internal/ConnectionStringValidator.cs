@@ -62,6 +62,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				string key = connectionString.Substring(i, equalIndex - i).Trim().TrimStart(';').Trim();
 				i = equalIndex + 1;
 
+				while (i < connectionString.Length && char.IsWhiteSpace(connectionString[i])) i++;
+
 				string value;
 
 				if (i < connectionString.Length && connectionString[i] == '\'') 
