@@ -164,10 +164,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 
 		/// <summary>
-		/// The caller's ConnectionProperties are swapped for evaluated ones only while the task is
-		/// being created, then put back. The task may read dataSource after the restore, so it can
-		/// see either set; the restore only keeps the caller's expressions from being overwritten
-		/// permanently.
+		/// The caller's ConnectionProperties are swapped for evaluated ones while the schema load
+		/// runs, then put back when it finishes. The restore keeps the caller's expressions from
+		/// being overwritten permanently.
 		/// </summary>
 		public Task<DataSchema> GetSchemaAsync(DataSource dataSource, Credentials2 credentials, IEnumerable<ParameterViewModel2> parameters)
 		{
@@ -176,10 +175,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var connectionPropertiesOriginal = dataSource.ConnectionProperties;
 			var dsh = new DataSourceManager(_providersFactory, eval, resourceLocator);
 			dataSource.ConnectionProperties = dsh.EvaluateConnectionProperties(dataSource.ConnectionProperties);
-			var task = Task.Run(() => SchemaProvider.GetSchema(dataSource, credentials));
-			// The original properties are put back right after Task.Run returns, without waiting
-			// for the schema load to finish.
-			dataSource.ConnectionProperties = connectionPropertiesOriginal;
+			var task = Task.Run(() =>
+			{
+				try
+				{
+					return SchemaProvider.GetSchema(dataSource, credentials);
+				}
+				finally
+				{
+					// The original properties are put back once the schema load has finished.
+					dataSource.ConnectionProperties = connectionPropertiesOriginal;
+				}
+			});
 			return task;
 		}
 
