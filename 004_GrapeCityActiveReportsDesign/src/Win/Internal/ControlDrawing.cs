@@ -1342,7 +1342,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // and is later drawn back at (0,0), so device coordinates line up one to one.
                 RectangleF inRect = new RectangleF(0, 0, devRect.X + devRect.Width, devRect.Y + devRect.Height);
                 IntPtr hdc = g.GetHdc();
-                Metafile gdImage = new Metafile(hdc, inRect, MetafileFrameUnit.Pixel);
+                using Metafile gdImage = new Metafile(hdc, inRect, MetafileFrameUnit.Pixel);
                 g.ReleaseHdc(hdc);
                 Graphics gcImage = Graphics.FromImage(gdImage);
                 if (oleObject.BackColor != Color.Empty && oleObject.BackColor != Color.Transparent)

@@ -1265,7 +1265,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					controlBounds.Location.X + controlBounds.Width,
 					controlBounds.Y + controlBounds.Height);
 				IntPtr hDC = graph.GetHdc();
-				Metafile MF = new Metafile(hDC, metaBounds, MetafileFrameUnit.Pixel);
+				using Metafile MF = new Metafile(hDC, metaBounds, MetafileFrameUnit.Pixel);
 				// The HDC is released right after the metafile is created. Drawing on graph while
 				// the HDC is held would fail.
 				graph.ReleaseHdc(hDC);

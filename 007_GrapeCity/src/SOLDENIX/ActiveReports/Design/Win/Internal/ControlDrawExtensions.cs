@@ -1112,7 +1112,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// drawn back at (0, 0).
 				var bounds = new RectangleF(0, 0, devBox.Location.X + devBox.Width, devBox.Y + devBox.Height);
 				IntPtr hdc = graphics.GetHdc();
-				Metafile image = new Metafile(hdc, bounds, MetafileFrameUnit.Pixel);
+				using Metafile image = new Metafile(hdc, bounds, MetafileFrameUnit.Pixel);
 				graphics.ReleaseHdc(hdc);
 				Graphics gr = Graphics.FromImage(image);
 				if(!(control.BackColor == Color.Empty || control.BackColor == Color.Transparent))
