@@ -41,8 +41,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       }
 
       int hashName = obj.Name == null ? 0 : obj.Name.GetHashCode();
-      int hashCommandText = obj.Query.CommandText.GetHashCode();
-      int hashDataSourceName = obj.Query.DataSourceName.GetHashCode();
+      int hashCommandText = obj.Query.CommandText == null ? 0 : obj.Query.CommandText.GetHashCode();
+      int hashDataSourceName = obj.Query.DataSourceName == null ? 0 : obj.Query.DataSourceName.GetHashCode();
 
       // Uses the same fields as Equals, so data sets that compare equal produce equal hashes.
       return hashName ^ hashCommandText ^ hashDataSourceName;
