@@ -41,8 +41,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       }
 
       int hashName = obj.Name == null ? 0 : obj.Name.GetHashCode();
-      int hashReference = obj.DataSourceReference.GetHashCode();
-      int hashConnection = obj.ConnectionProperties.ConnectString.GetHashCode();
+      int hashReference = obj.DataSourceReference == null ? 0 : obj.DataSourceReference.GetHashCode();
+      int hashConnection = obj.ConnectionProperties.ConnectString == null ? 0 : obj.ConnectionProperties.ConnectString.GetHashCode();
 
       // Combines the same three fields that Equals compares, so equal data sources always hash
       // equally.
