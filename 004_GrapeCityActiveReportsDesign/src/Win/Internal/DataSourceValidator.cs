@@ -781,12 +781,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 }
             }
 
-            // The XSLT check runs only when both XsltUri and XsltData are set, and it builds the
-            // Uri from XsltData. new Uri throws UriFormatException on a relative or malformed
-            // value, and the caller turns that into an error message.
-            if (!string.IsNullOrWhiteSpace(connectionString.XsltUri) && !string.IsNullOrWhiteSpace(connectionString.XsltData))
+            // The XSLT check runs only when XsltUri is an absolute location.
+            if (Uri.TryCreate(connectionString.XsltUri, UriKind.Absolute, out var xsltUri))
             {
-                var xsltUri = new Uri(connectionString.XsltData);
 
                 if (xsltUri.IsFile)
                 {
@@ -795,7 +792,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         throw new FileNotFoundException(DataBindingWizardResources.XsltFileNotFound);
                     }
                 }
-                else if (!isValidUrl(connectionString.XsltData))
+                else if (!isValidUrl(connectionString.XsltUri))
                 {
                     throw new FileNotFoundException(DataBindingWizardResources.XsltFileNotFound);
                 }

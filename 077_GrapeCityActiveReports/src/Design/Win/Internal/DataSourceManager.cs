@@ -311,17 +311,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
               throw new FileNotFoundException(DataBindingWizardResources.XmlFileNotFound);
           }
         }
-        // The XSLT check runs only when both XsltUri and XsltData are set, and it is the XsltData
-        // value that is parsed as a Uri.
-        if (!string.IsNullOrWhiteSpace(connectionString.XsltUri) && !string.IsNullOrWhiteSpace(connectionString.XsltData))
+        // The XSLT check runs only when XsltUri is an absolute location; a relative one is left
+        // unchecked, as the data connection resolves it itself.
+        if (Uri.TryCreate(connectionString.XsltUri, UriKind.Absolute, out var xsltUri))
         {
-          var xsltUri = new Uri(connectionString.XsltData);
           if (xsltUri.IsFile)
           {
             if (!File.Exists(xsltUri.LocalPath))
               throw new FileNotFoundException(DataBindingWizardResources.XsltFileNotFound);
           }
-          else if (!validate(connectionString.XsltData))
+          else if (!validate(connectionString.XsltUri))
             throw new FileNotFoundException(DataBindingWizardResources.XsltFileNotFound);
         }
       }

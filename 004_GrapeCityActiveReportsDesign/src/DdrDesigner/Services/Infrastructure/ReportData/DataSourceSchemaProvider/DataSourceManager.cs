@@ -815,11 +815,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 				}
 			}
 
-			// The XSLT reference is checked only when both XSLT fields are set.
-			if (!string.IsNullOrWhiteSpace(connectionString.XsltUri) &&
-				!string.IsNullOrWhiteSpace(connectionString.XsltData))
+			// The XSLT reference is checked only when it is an absolute location.
+			if (Uri.TryCreate(connectionString.XsltUri, UriKind.Absolute, out var xsltUri))
 			{
-				var xsltUri = new Uri(connectionString.XsltData);
 				if (xsltUri.IsFile)
 				{
 					if (!File.Exists(xsltUri.LocalPath))
@@ -827,7 +825,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 						throw new FileNotFoundException(DataBindingWizard.DataBindingWizardResources.XsltFileNotFound);
 					}
 				}
-				else if (!checkStatusCodes(connectionString.XsltData))
+				else if (!checkStatusCodes(connectionString.XsltUri))
 				{
 					throw new FileNotFoundException(DataBindingWizard.DataBindingWizardResources.XsltFileNotFound);
 				}

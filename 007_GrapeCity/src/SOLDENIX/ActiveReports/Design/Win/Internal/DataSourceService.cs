@@ -373,14 +373,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					throw new FileNotFoundException(DataBindingWizardResources.XmlFileNotFound);
 				}
 			}
-			// The XSLT location is checked only when both XsltUri and XsltData are set, and
-			// XsltData is what gets opened.
-			if (string.IsNullOrWhiteSpace(connectionString.XsltUri) || string.IsNullOrWhiteSpace(connectionString.XsltData))
+			// The XSLT location is checked only when XsltUri is an absolute location.
+			if (!Uri.TryCreate(connectionString.XsltUri, UriKind.Absolute, out var uri))
 			{
 				return;
 			}
-			// XsltData must be an absolute URI here, otherwise the Uri constructor throws.
-			Uri uri = new Uri(connectionString.XsltData);
 			if (uri.IsFile)
 			{
 				if (!File.Exists(uri.LocalPath))
@@ -388,7 +385,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					throw new FileNotFoundException(DataBindingWizardResources.XsltFileNotFound);
 				}
 			}
-			else if (!func(connectionString.XsltData))
+			else if (!func(connectionString.XsltUri))
 			{
 				throw new FileNotFoundException(DataBindingWizardResources.XsltFileNotFound);
 			}
