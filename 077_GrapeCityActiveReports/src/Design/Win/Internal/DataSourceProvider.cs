@@ -174,7 +174,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // handlers that touch controls must marshal themselves.
             await Task.Run(() =>
             {
-                var schema = GetSchema(dataSource, dataSet.Query, credentials);
+                ISchemaModel schema = null;
+                try
+                {
+                    schema = GetSchema(dataSource, dataSet.Query, credentials);
+                }
+                catch (Exception)
+                {
+                    // A failed fetch is reported to Completed handlers as a null schema.
+                }
                 OnGetSchemaCompleted(schema, dataSource, dataSet);
             });
         }

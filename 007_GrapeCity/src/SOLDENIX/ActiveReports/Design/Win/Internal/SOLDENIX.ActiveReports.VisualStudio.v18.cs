@@ -168,7 +168,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			OnGetSchemaStarted(dataSource, dataSet);
 			await System.Threading.Tasks.Task.Run(() =>
 			{
-				GrapeCity.ActiveReports.Design.Win.Internal.DataSchemaResult schema = GetSchema(dataSource, dataSet.Query, credentials);
+				GrapeCity.ActiveReports.Design.Win.Internal.DataSchemaResult schema = null;
+				try
+				{
+					schema = GetSchema(dataSource, dataSet.Query, credentials);
+				}
+				catch (System.Exception)
+				{
+					// A failed fetch is reported to Completed handlers as a null schema.
+				}
 				// Completed is raised directly on the thread-pool thread, so handlers that touch
 				// controls must marshal the call themselves.
 				OnGetSchemaCompleted(schema, dataSource, dataSet);
