@@ -30,8 +30,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             this.ownerInstance = ownerInstance;
 
-            // Runs the setters at transaction level zero. Since pendingChanges is still false,
-            // Commit returns without touching the owner.
+            // Loads the fields directly, so nothing is committed to the owner.
             SynchronizeWithFilter(wrappedInstance);
 
             // Subscribes after synchronizing, because wrappedInstance is assigned there.
@@ -123,10 +122,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private void UpdateProperty()
         {
+            pendingChanges = true;
             if (!AutoCommitChanges)
             {
-                // The pending flag is set only inside a BeginUpdate/EndUpdate batch.
-                pendingChanges = true;
                 return;
             }
 
@@ -142,8 +140,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             wrappedInstance = newFilter;
 
-            FilterExpression = wrappedInstance.FilterExpression;
-            Operator = wrappedInstance.Operator;
+            filterExpression = wrappedInstance.FilterExpression;
+            filterOperator = wrappedInstance.Operator;
         }
 
         private void SynchronizeValues()

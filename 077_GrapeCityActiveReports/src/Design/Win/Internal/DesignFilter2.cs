@@ -28,8 +28,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             : this()
         {
             this.ownerInstance = ownerInstance;
-            // Loads the values before hooking events; the setters may commit into an owner that is
-            // still being built.
+            // Loads the values before hooking events.
             SynchronizeWithFilter(filter);
             ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemAdded += FilterValuesItemsChangedHandler;
             ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemRemoved += FilterValuesItemsChangedHandler;
@@ -117,8 +116,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private void Commit()
         {
-            // Auto-commit outside a batch does not set this flag, so a single property change
-            // without BeginUpdate does not reach this point with a pending change.
+            // Every property change sets this flag, so a batch with no changes commits nothing.
             if (!pendingChanges)
             {
                 return;
@@ -130,10 +128,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private void UpdateProperty()
         {
 
+            pendingChanges = true;
             // Inside a batch, the change is only remembered until EndUpdate.
             if (!AutoCommitChanges)
             {
-                pendingChanges = true;
                 return;
             }
             Commit();
@@ -147,9 +145,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private void SynchronizeWithFilter(PageReportModel.Filter value)
         {
             wrappedInstance = value;
-            // These setters run UpdateProperty. No change is pending, so Commit returns early.
-            FilterExpression = wrappedInstance.FilterExpression;
-            Operator = wrappedInstance.Operator;
+            // The fields are loaded directly, so nothing is committed to the owner here.
+            filterExpression = wrappedInstance.FilterExpression;
+            filterOperator = wrappedInstance.Operator;
         }
 
         private void SynchronizeValues()
