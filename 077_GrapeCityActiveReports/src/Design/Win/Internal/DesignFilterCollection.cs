@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         protected override void CommitRemove(object RemovedObject)
         {
-            wrappedCollection.Remove((PageReportModel.Filter)RemovedObject);
+            wrappedCollection.Remove((PageReportModel.Filter)(DesignFilter2)RemovedObject);
         }
 
         protected override void CommitSet(int index)

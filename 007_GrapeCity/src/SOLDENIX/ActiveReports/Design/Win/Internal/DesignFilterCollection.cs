@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		protected override void CommitRemove(object item)
 		{
-			wrappedCollection.Remove((Filter)item);
+			wrappedCollection.Remove((Filter)(DesignFilter2)item);
 		}
 
 		protected override void CommitSet(int index)
