@@ -306,7 +306,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             wrappedInstance.Custom = Custom;
             wrappedInstance.Label = Label;
-            wrappedInstance.PageBreak.BreakLocation = BreakLocation.Start | BreakLocation.End;
+            // The break location is written from PageBreakAtStart and PageBreakAtEnd; with neither
+            // set, a Between break is kept.
+            var breakLocation = PageBreakAtStart || PageBreakAtEnd ? BreakLocation.None : wrappedInstance.PageBreak.BreakLocation & ~BreakLocation.StartAndEnd;
+            if (PageBreakAtStart)
+                breakLocation |= BreakLocation.Start;
+            if (PageBreakAtEnd)
+                breakLocation |= BreakLocation.End;
+            wrappedInstance.PageBreak.BreakLocation = breakLocation;
             wrappedInstance.Name = Name;
             wrappedInstance.Parent = Parent;
             wrappedInstance.DataCollectionName = DataCollectionName;

@@ -329,9 +329,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             wrappedInstance.Custom = Custom;
             wrappedInstance.Label = Label;
-            // The break location is always written as StartAndEnd, whatever PageBreakAtStart and
-            // PageBreakAtEnd hold.
-            wrappedInstance.PageBreak.BreakLocation = PageReportModel.BreakLocation.StartAndEnd;
+            // The break location is written from PageBreakAtStart and PageBreakAtEnd; with neither
+            // set, a Between break is kept.
+            var breakLocation = PageBreakAtStart || PageBreakAtEnd ? PageReportModel.BreakLocation.None : wrappedInstance.PageBreak.BreakLocation & ~PageReportModel.BreakLocation.StartAndEnd;
+            if (PageBreakAtStart)
+                breakLocation |= PageReportModel.BreakLocation.Start;
+            if (PageBreakAtEnd)
+                breakLocation |= PageReportModel.BreakLocation.End;
+            wrappedInstance.PageBreak.BreakLocation = breakLocation;
             wrappedInstance.Name = Name;
             wrappedInstance.Parent = Parent;
             wrappedInstance.DataCollectionName = DataCollectionName;
