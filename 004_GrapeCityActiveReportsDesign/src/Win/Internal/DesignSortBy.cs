@@ -28,8 +28,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             this.ownerInstance = ownerInstance;
 
-            // The setters run at transaction level zero with no pending changes, so loading never
-            // calls the owner.
+            // Loads the fields directly, so loading never calls the owner.
             SynchronizeWithSortBy(wrappedInstance);
         }
 
@@ -110,10 +109,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private void UpdateProperty()
         {
+            pendingChanges = true;
             if (!AutoCommitChanges)
             {
-                // The pending flag is set only inside a BeginUpdate/EndUpdate batch.
-                pendingChanges = true;
                 return;
             }
 
@@ -124,8 +122,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             wrappedInstance = newSortBy;
 
-            SortExpression = wrappedInstance.SortExpression;
-            Direction = wrappedInstance.Direction;
+            sortExpression = wrappedInstance.SortExpression;
+            direction = wrappedInstance.Direction;
         }
 
         private void SynchronizeValues()

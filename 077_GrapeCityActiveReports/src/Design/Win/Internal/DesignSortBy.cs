@@ -117,11 +117,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private void UpdateProperty()
         {
 
-            // Outside a batch Commit runs with the flag unset, so it returns without copying; the
-            // value is written to the SortBy only at the end of a batch.
+            // Outside a batch the change is committed at once; inside a batch it is written to the
+            // SortBy at the end of the batch.
+            pendingChanges = true;
             if (!AutoCommitChanges)
             {
-                pendingChanges = true;
                 return;
             }
             Commit();
@@ -130,10 +130,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private void SynchronizeWithSortBy(PageReportModel.SortBy value)
         {
             wrappedInstance = value;
-            // Loads the model's values through the setters; no change is pending, so nothing is
+            // Loads the model's values into the fields directly, so nothing is
             // committed.
-            SortExpression = wrappedInstance.SortExpression;
-            Direction = wrappedInstance.Direction;
+            sortExpression = wrappedInstance.SortExpression;
+            direction = wrappedInstance.Direction;
         }
 
         private void SynchronizeValues()
