@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         protected override void CommitRemove(object RemovedObject)
         {
-            wrappedCollection.Remove((PageReportModel.SortBy)RemovedObject);
+            wrappedCollection.Remove((PageReportModel.SortBy)(DesignSortBy)RemovedObject);
         }
 
         protected override void CommitSet(int index)

@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		protected override void CommitRemove(object item)
 		{
-			wrappedCollection.Remove((SortBy)item);
+			wrappedCollection.Remove((SortBy)(DesignSortBy)item);
 		}
 
 		protected override void CommitSet(int index)
