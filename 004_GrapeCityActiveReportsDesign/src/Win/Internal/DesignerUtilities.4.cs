@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
                 // A field whose type is an array, or a node that is not a schema field, is bound
                 // as database image data; any other field is treated as holding an embedded image
                 // name.
-                source = (schemaField == null || schemaField.DataType.IsArray) ? ImageSource.Database : ImageSource.Embedded;
+                source = (schemaField == null || (schemaField.DataType != null && schemaField.DataType.IsArray)) ? ImageSource.Database : ImageSource.Embedded;
             }
             // All property changes run in one transaction so they apply and undo as a single step;
             // EndTransaction runs even if a setter throws.

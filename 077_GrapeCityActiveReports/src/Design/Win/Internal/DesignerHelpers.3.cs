@@ -587,7 +587,7 @@ internal static partial class DesignerHelpers
 			value = GetFieldValue(parentDataRegion ?? component.ReportItem, dataNavigator, aggregate: false, countDataRows: false, out var _, out dataSetName, out dataElementName);
 			// A byte-array field is used as image data (Database), while other fields are given
 			// the Embedded source. The image branch below relies on this value.
-			if (!(dataNavigator.Nodes[0].GetObject() is ISchemaField schemaField) || schemaField.DataType.IsArray)
+			if (!(dataNavigator.Nodes[0].GetObject() is ISchemaField schemaField) || (schemaField.DataType != null && schemaField.DataType.IsArray))
 			{
 				imageSource = GrapeCity.ActiveReports.PageReportModel.ImageSource.Database;
 			}
