@@ -295,7 +295,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return value + "1";
 			}
 
-			var all = designerHost.Container.Components.OfType<CustomReportItem>().Where(c => c.Type == "InputField").ToList();
+			var all = designerHost.Container.Components.OfType<CustomReportItem>().Where(c => !string.IsNullOrEmpty(c.Type) && c.Type.Split(',')[0].Trim().Split('.').Last() == "InputField").ToList();
 			var newFieldName = fieldName;
 			while (ExistsFieldName(all, newFieldName))
 			{

@@ -415,7 +415,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 string newFieldName = designItemName;
                 var allCustomItems = design.Container
                                            .Components.OfType<PageReportModel.CustomReportItem>()
-                                           .Where(item => item.Type == "InputField")
+                                           .Where(item => !string.IsNullOrEmpty(item.Type) &&
+                                                          item.Type.Split(',')[0].Trim().Split('.').Last() == "InputField")
                                            .ToList();
                 while (ExistsFieldName(allCustomItems, newFieldName))
                 {   
