@@ -143,7 +143,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					return;
 				}
 
-				availableFonts = new StringCollection();
+				var fonts = new StringCollection();
 
 				var cm = GlobalServices.Instance.EnsureConfigurationManager(null);
 				if (cm.FontFactory != null)
@@ -153,14 +153,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						foreach (var font in userFonts)
 						{
-							availableFonts.Add(font);
+							fonts.Add(font);
 						}
+						System.Threading.Volatile.Write(ref availableFonts, fonts);
 						return;
 					}
 				}
 
 				foreach (var family in System.Drawing.FontFamily.Families)
-					availableFonts.Add(family.Name);
+					fonts.Add(family.Name);
+				System.Threading.Volatile.Write(ref availableFonts, fonts);
 			}
 		}
 

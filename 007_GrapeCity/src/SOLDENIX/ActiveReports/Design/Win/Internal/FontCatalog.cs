@@ -132,13 +132,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 if (_availableFonts != null)
                     return;
-                // The field is assigned before it is filled, so a thread taking the unlocked path
-                // can see a list that is still being populated.
-                _availableFonts = new StringCollection();
+                // The list is filled before it is published, so a thread taking the unlocked path
+                // sees it whole.
+                var fonts = new StringCollection();
                 foreach (FontFamily family in FontFamily.Families)
                 {
-                    _availableFonts.Add(family.Name);
+                    fonts.Add(family.Name);
                 }
+                System.Threading.Volatile.Write(ref _availableFonts, fonts);
             }
         }
     }

@@ -149,9 +149,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     return;
                 }
 
-                // Assigned before filling, so another thread passing the unlocked check can read a
-                // partial list.
-                availableFonts = new StringCollection();
+                // Filled before it is published, so another thread passing the unlocked check
+                // reads the whole list.
+                var fonts = new StringCollection();
 
                 var config = GlobalServices.Instance.EnsureConfigurationManager();
                 if (config.FontFactory != null)
@@ -160,16 +160,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     if (customFonts?.Any() == true)
                     {
                         foreach (var font in customFonts)
-                            availableFonts.Add(font);
+                            fonts.Add(font);
                         // Custom fonts, when any are found, replace the system list completely.
+                        System.Threading.Volatile.Write(ref availableFonts, fonts);
                         return;
                     }
                 }
 
                 foreach (FontFamily fontFamily in FontFamily.Families)
                 {
-                    availableFonts.Add(fontFamily.Name);
+                    fonts.Add(fontFamily.Name);
                 }
+                System.Threading.Volatile.Write(ref availableFonts, fonts);
             }
         }
 
