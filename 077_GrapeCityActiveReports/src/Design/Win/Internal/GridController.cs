@@ -2842,10 +2842,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     mouseOldLoc = mouseLoc;
                     bool shiftDown = Control.ModifierKeys == Keys.Shift;
                     bool ctrlDown = Control.ModifierKeys == Keys.Control;
-                    // With Shift and an existing anchor, startCell becomes null, so
-                    // GetIntermediateCells below gives only the previous selection and the drag
-                    // code does not extend from it.
-                    startCell = shiftDown && startCell != null ? null : currentCell;
+                    // With Shift and an existing anchor, startCell is kept, so
+                    // GetIntermediateCells below selects the range from the anchor to the clicked
+                    // cell.
+                    startCell = shiftDown && startCell != null ? startCell : currentCell;
                     startColumn = CanChangeStartColumnRow(startColumn) ? col : NullRowColumnIndex;
                     startRow = CanChangeStartColumnRow(startRow) ? row : NullRowColumnIndex;
                     if (shiftDown)

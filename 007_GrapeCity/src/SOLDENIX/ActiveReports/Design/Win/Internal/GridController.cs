@@ -3184,10 +3184,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     bool isShapPressed = Control.ModifierKeys == Keys.Shift;
                     bool isctrlPressed = Control.ModifierKeys == Keys.Control;
                     // The anchor becomes the clicked cell, except when Shift is held and an anchor
-                    // exists. In that case _startCell is set to null here, before the Shift
-                    // selection below, so GetIntermediateCells gets a null begin and selects
-                    // nothing from the range.
-                    _startCell = ((isShapPressed && _startCell != null) == false) ? filter.cell : null;
+                    // exists. In that case _startCell is kept, so the Shift selection below
+                    // selects the range from the anchor to the clicked cell.
+                    _startCell = ((isShapPressed && _startCell != null) == false) ? filter.cell : _startCell;
                     _startColumn = this.CanChangeStartColumnRow(_startColumn) ? columnIndex : -1;
                     _startRow = this.CanChangeStartColumnRow(_startRow) ? rowIndex : -1;
                     if (isShapPressed)
