@@ -306,9 +306,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         public static SizeF PixelStep
         {
-            // One screen pixel in twips: dpi times twips per point divided by 72; at 96 dpi with
-            // 20 twips per point this is about 26.7.
-            get { return new SizeF(DesignSettings.dpiX * TwipsPerPoint / PointsPerInch, DesignSettings.dpiY * TwipsPerPoint / PointsPerInch); }
+            // One screen pixel in twips: 72 times twips per point divided by dpi; at 96 dpi with
+            // 20 twips per point this is 15.
+            get { return new SizeF(PointsPerInch * TwipsPerPoint / DesignSettings.dpiX, PointsPerInch * TwipsPerPoint / DesignSettings.dpiY); }
         }
     }
 }

@@ -95,10 +95,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         }
 
         /// <summary>
-        /// Size of one screen pixel in twips, e.g. at 96 dpi with 20 twips per point: 96 * 20 / 72
-        /// = 26.67.
+        /// Size of one screen pixel in twips, e.g. at 96 dpi with 20 twips per point: 72 * 20 / 96
+        /// = 15.
         /// </summary>
-        public static SizeF PixelStep => new SizeF(GridSettings2.dpiX * TwipsPerPoint / 72f, GridSettings2.dpiY * TwipsPerPoint / 72f);
+        public static SizeF PixelStep => new SizeF(72f * TwipsPerPoint / GridSettings2.dpiX, 72f * TwipsPerPoint / GridSettings2.dpiY);
 
         private static readonly float TwipsPerPoint = new Length("1pt").ToTwips();
         private const int PointsPerInch = 72;
