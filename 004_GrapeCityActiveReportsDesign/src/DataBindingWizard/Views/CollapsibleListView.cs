@@ -152,6 +152,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 					CbSize = Marshal.SizeOf(typeof(LvGroup)),
 					Mask = GroupInfoMask.State,
 					IGroupId = groupIndex,
+					StateMask = (GroupStateMask)(GroupState.Collapsed | GroupState.Collapsible),
 					State = state
 				};
 				return group;

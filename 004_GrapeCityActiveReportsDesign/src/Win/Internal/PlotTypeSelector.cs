@@ -120,6 +120,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					CbSize = Marshal.SizeOf(typeof(ListViewGroupInfo)),
 					Mask = GroupInfoMask.State,
 					IGroupId = groupIndex,
+					StateMask = (GroupStateMask)(GroupState.Collapsed | GroupState.Collapsible),
 					State = state,
 				};
 			}

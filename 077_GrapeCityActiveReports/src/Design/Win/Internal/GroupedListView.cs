@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       public IntPtr CchSubsetTitle;
 
       /// <summary>
-      /// Only the size, mask, group id and state are set. Every other field stays zero or null.
+      /// Only the size, mask, group id, state mask and state are set. Every other field stays zero or null.
       /// </summary>
       public static GroupedListView.GroupInfo CreateStateGroup(int groupId, GroupedListView.GroupState groupState)
       {
@@ -141,6 +141,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
           CbSize = Marshal.SizeOf(typeof (GroupedListView.GroupInfo)),
           Mask = GroupedListView.GroupInfoMask.State,
           IGroupId = groupId,
+          StateMask = (GroupedListView.GroupStateMask) (GroupedListView.GroupState.Collapsed | GroupedListView.GroupState.Collapsible),
           State = groupState
         };
       }
