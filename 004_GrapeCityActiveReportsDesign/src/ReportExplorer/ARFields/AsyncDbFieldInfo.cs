@@ -28,6 +28,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
     {
       return () =>
       {
+        if (report.Component == null)
+          return null;
         lock (report.Component)
         {
           if (report.Component == null)

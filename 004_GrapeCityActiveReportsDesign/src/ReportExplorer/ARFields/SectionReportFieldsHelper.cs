@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
         case DataTable dataTable:
           return SectionReportFieldsHelper.GetTableColumns(dataTable);
         case DataSet dataSet:
-          return SectionReportFieldsHelper.GetTableColumns(dataSet.Tables[report.DataMember]);
+          return dataSet.Tables[report.DataMember] is DataTable table ? SectionReportFieldsHelper.GetTableColumns(table) : (IList<string>) new List<string>();
         case DataView dataView:
           return SectionReportFieldsHelper.GetTableColumns(dataView.Table);
         default:
@@ -74,6 +74,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
       string commandText = dataSource.CommandText;
       if (report.Parameters.Any<ParameterWrapper>((Func<ParameterWrapper, bool>) (p => p.QueryCreated)))
         commandText = SectionReportFieldsHelper.ProcessQueryString(dataSource.DbSql, report.Parameters, report.Culture);
+      if (dbConnection == null)
+        return (IDataReader) null;
       IDbCommand command = dbConnection.CreateCommand();
       command.CommandText = commandText;
       return command.ExecuteReader();

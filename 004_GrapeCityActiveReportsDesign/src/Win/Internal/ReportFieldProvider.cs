@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					case DataTable dataTable:
 						return GetTableColumns(dataTable);
 					case DataSet dataSet:
-						return GetTableColumns(dataSet.Tables[report.DataMember]);
+						return dataSet.Tables[report.DataMember] is DataTable table ? GetTableColumns(table) : new List<string>();
 					case DataView dataView:
 						return GetTableColumns(dataView.Table);
 					default:
@@ -86,6 +86,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		    if (report.Parameters.Any(p => p.QueryCreated))
 		        cmd = ProcessQueryString(ds.DbSql, report.Parameters, report.Culture);
 
+			if (con == null)
+				return null;
 			var command = con.CreateCommand();
 			{
 				command.CommandText = cmd;

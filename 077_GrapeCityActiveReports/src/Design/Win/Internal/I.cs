@@ -48,6 +48,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         public static FieldExplorerPanel CreateInstance(SectionReportWrapper2 report, Control owner, CredentialsService credentialsService) => new FieldExplorerPanel(owner, GetFieldsFn(report, owner, credentialsService));
         static Func<List<FieldItem>> GetFieldsFn(SectionReportWrapper2 report, Control owner, CredentialsService credentialsService) => () =>
         {
+            if (report.Component == null)
+                return null;
             lock (report.Component)
             {
                 if (report.Component == null)
@@ -146,7 +148,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     {
                         System.Data.IDataReader j => GetReaderFields(j),
                         System.Data.DataTable d => GetTableColumns(d),
-                        System.Data.DataSet f => GetTableColumns(f.Tables[report.DataMember]),
+                        System.Data.DataSet f => f.Tables[report.DataMember] is System.Data.DataTable t ? GetTableColumns(t) : new List<string>(),
                         System.Data.DataView k => GetTableColumns(k.Table),
                         _ => new List<string>()
                     };
@@ -179,6 +181,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 string statement = dataSource.CommandText;
                 if (report.Parameters.Any(d => d.QueryCreated))
                     statement = ProcessQueryString(dataSource.DbSql, report.Parameters);
+                if (conn == null)
+                    return null;
                 System.Data.IDbCommand cmd = conn.CreateCommand();
                 cmd.CommandText = statement;
                 return cmd.ExecuteReader();
