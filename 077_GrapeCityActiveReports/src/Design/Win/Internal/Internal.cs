@@ -260,6 +260,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			NamedPositionItem result = new NamedPositionItem();
 			result.Name  = name;
 			result.Value = Value;
+			result.Position = position;
 			return result;
 		}
 	}
