@@ -131,9 +131,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common
             if (!expressionInfo.Expression.Contains(QuoteConst))
                 return expressionInfo;
             var result = "=";
-            // Each piece between ampersands is encoded on its own, so ampersands inside literal
-            // text also split pieces.
-            var workingStrings = expressionInfo.Expression.Split(AmpersandConst);
+            // Each piece between the " & " joins the builder inserts is encoded on its own, so an
+            // ampersand inside literal text stays as typed.
+            var workingStrings = expressionInfo.Expression.Split(new[] { " " + AmpersandConst + " " }, StringSplitOptions.None);
             for (var i = 0; i < workingStrings.Length; i++)
             {
                 var currentValue = workingStrings[i].Trim();

@@ -113,7 +113,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 
 		/// <summary>
-		/// Splits on "&amp;", keeps each piece's outer quotes and doubles the quotes inside it,
+		/// Splits on " &amp; ", keeps each piece's outer quotes and doubles the quotes inside it,
 		/// e.g. "say "hi"" becomes "say ""hi""".
 		/// </summary>
 		private ExpressionInfo EncodeQuotes(ExpressionInfo expr)
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return expr;
 			}
 			string text = "=";
-			string[] array = expr.Expression.Split('&');
+			string[] array = expr.Expression.Split(new[] { $" {'&'} " }, StringSplitOptions.None);
 			for (int i = 0; i < array.Length; i++)
 			{
 				string text2 = array[i].Trim();

@@ -123,8 +123,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
 
             var result = "=";
-            // An ampersand inside a literal is also treated as a separator here.
-            var items = expression.Expression.Split(AmpersandConst);
+            // Only the " & " joins split the expression, so an ampersand inside a literal stays as
+            // typed.
+            var items = expression.Expression.Split(new[] { $@" {AmpersandConst} " }, StringSplitOptions.None);
 
             for (var i = 0; i < items.Length; i++)
             {
