@@ -54,9 +54,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// quotes doubled; in plain text it is inserted as is.
 					var substituteValue = expression.IsExpression ? "\"" + parameter.TestingValue.Replace("\"", "\"\"") + "\"" : parameter.TestingValue;
 					newExpression = (ExpressionInfo)newExpression.Expression.Remove(startParameterIndex, parameterValue.Length).Insert(startParameterIndex, substituteValue);
-					// The search restarts from the beginning, so a test value containing its own
-					// reference would loop forever.
-					startParameterIndex = GetStartParameterIndex(newExpression, parameterValue);
+					// The search continues after the inserted value, so a test value containing its
+					// own reference is not matched again.
+					startParameterIndex = newExpression.Expression.IndexOf(parameterValue, Math.Min(startParameterIndex + substituteValue.Length, newExpression.Expression.Length));
 				}
 			}
 

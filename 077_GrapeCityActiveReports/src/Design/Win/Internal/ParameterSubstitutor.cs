@@ -56,9 +56,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// quotes doubled; in plain text it is inserted as is.
 					string newValue = (expr.IsExpression ? ("\"" + item.TestingValue.Replace("\"", "\"\"") + "\"") : item.TestingValue);
 					expressionInfo = (ExpressionInfo)expressionInfo.Expression.Remove(num, text.Length).Insert(num, newValue);
-					// The search restarts from the beginning after each replacement; a testing
-					// value that contains the reference text would keep matching.
-					num = GetStartParameterIndex(expressionInfo, text);
+					// The search continues after the inserted value, so a testing value that
+					// contains the reference text is not matched again.
+					num = expressionInfo.Expression.IndexOf(text, System.Math.Min(num + newValue.Length, expressionInfo.Expression.Length));
 				}
 			}
 			
