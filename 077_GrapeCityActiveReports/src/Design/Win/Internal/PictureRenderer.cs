@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var oldClip = g.Clip.Clone();
 			g.IntersectClip(clipRect);
 			var outRect = clipRect;
-			var img = GetImage(pict, clipRect);
+			using var img = GetImage(pict, clipRect);
 			var size = GetImageSize(pict, img, g);
 			switch (pict.SizeMode)
 			{

@@ -134,7 +134,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             RectangleF imgBounds = bounds;
             // The inner bounds are passed so that SVG images are rasterised for the area actually
             // left after the border.
-            System.Drawing.Image image = PictureRenderer.GetImage(pic, bounds);
+            using System.Drawing.Image image = PictureRenderer.GetImage(pic, bounds);
             SizeF imgSize = PictureRenderer.GetImageSize(pic, image, graphics);
             switch (pic.SizeMode)
             {
