@@ -101,9 +101,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         // XML queries refer to parameters by name with a "$" prefix, e.g.
                         // "$Region" for a parameter named Region.
                         var text = _xmlParameterChar + parameter.Name;
-                        // Unlike the other branch, this throws if Query is null, and Insert throws
-                        // if position is past the end.
-                        Query = Query.Insert(position, text);
+                        // A null query becomes just the parameter text; Insert throws if position
+                        // is past the end.
+                        Query = Query?.Insert(position, text) ?? text;
                     }, DefaultParameterName));
             }
             else 
