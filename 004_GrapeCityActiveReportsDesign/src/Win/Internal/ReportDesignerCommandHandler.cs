@@ -580,6 +580,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							break;
 						}
 						commandAction = GetCommandItemForComponent(designer.CurrentReportSection, command);
+						if (commandAction == null)
+						{
+							break;
+						}
 						status = commandAction.Execute(command, paramsIn, out paramsOut);
 						executed = true;
 						break;

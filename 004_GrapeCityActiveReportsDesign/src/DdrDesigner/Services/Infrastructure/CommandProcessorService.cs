@@ -568,8 +568,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                             if (designer?.CurrentReportSection == null)
                                 break;
                             var commandItem = GetCommandItemForComponent(designer.CurrentReportSection, command);
-                            // The command item is used without a null check; every command in this
-                            // range must have a handler on the report section.
+                            if (commandItem == null)
+                                break;
                             status = commandItem.Execute(command, paramsIn, out paramsOut);
                             handled = true;
                             break;

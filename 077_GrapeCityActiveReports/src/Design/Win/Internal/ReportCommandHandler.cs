@@ -719,6 +719,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         if (designer?.CurrentReportSection == null)
                             return false;
                         var commandItem = GetCommandItemForComponent(designer.CurrentReportSection, commandId);
+                        if (commandItem == null)
+                            return false;
                         // Section commands run on the section the root designer currently shows.
                         cmdStatus = commandItem.Execute(commandId, cmdParameters, out cmdReturn);
                         result = true;

@@ -554,8 +554,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							if (rptDesigner?.CurrentReportSection != null)
 							{
 								CommandActionItem cmd = GetCommandItemForComponent(rptDesigner.CurrentReportSection, commandId);
-								// Assumes the section exposes an action item for each of these
-								// IDs; a missing one would fail on the null item.
+								if (cmd == null)
+									break;
 								result = cmd.Execute(commandId, inputParams, out outputParams);
 								executed = true;
 							}
