@@ -429,7 +429,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
             catch (Exception)
             {
-                // Can't show anything right now
+                // The caller reports the error when the load ends.
+                throw;
             }
             finally
             {
@@ -556,7 +557,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             ArrayList errors = new ArrayList();
             // The full type name is passed to EndLoad as the base component class name.
             string compName = this._pageReport.GetType().FullName;
-            this.LoadDesignerFromDocData();
+            try
+            {
+                this.LoadDesignerFromDocData();
+            }
+            catch (Exception ex)
+            {
+                errors.Add(ex);
+                this._host.EndLoad(compName, false, errors);
+                return;
+            }
 
             this._designer = _host.GetDesigner(_pageReport) as ReportDefinitionDesigner;
             if (this._designer == null)

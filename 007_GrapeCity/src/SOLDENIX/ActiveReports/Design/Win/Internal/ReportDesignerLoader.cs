@@ -349,6 +349,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			catch (Exception)
 			{
+				// The caller reports the error when the load ends.
+				throw;
 			}
 			finally
 			{
@@ -466,7 +468,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			ArrayList errors = new ArrayList();
 			var rootComponentClassName = _pageReport.GetType().FullName;
 
-			LoadDesignerFromDocData();
+			try
+			{
+				LoadDesignerFromDocData();
+			}
+			catch (Exception ex)
+			{
+				errors.Add(ex);
+				_host.EndLoad(rootComponentClassName, false, errors);
+				return;
+			}
 
 			_designer = _host.GetDesigner(_pageReport) as GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
 
