@@ -209,6 +209,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		private void EnqueueGenericAdd(object sender, ReportItem component)
 		{
+			if (component == null)
+				return;
 			EnqueueUpdateAction(sender.ToString() + component.ToString(),
 				() => GenericAdd(sender, component));
 		}
