@@ -61,10 +61,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// shown as a child node, and its parent field is removed from the flat field list
 			// below, so it does not appear twice.
 			var datasetItems = Report.DataSets.Cast<IDataSet>()
-				.Where(d => schema.Fields.Any(f => f?.Name == d.Name))
+				.Where(d => schema != null && schema.Fields.Any(f => f?.Name == d.Name))
 				.Select(f =>
 					CreateNestedItem(dataSource, f));
-			var nestedItemsParentFields = Report.DataSets.Where(d => schema.Fields.Any(f => f?.Name == d.Name))
+			var nestedItemsParentFields = Report.DataSets.Where(d => schema != null && schema.Fields.Any(f => f?.Name == d.Name))
 				.Select(f => f.GetParentFieldName()).ToArray();
 			// For CSV sources, fields are matched to schema fields by DataField rather than by
 			// Name; see FindSchemaField.
