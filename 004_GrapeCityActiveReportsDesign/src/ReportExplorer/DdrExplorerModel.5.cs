@@ -425,7 +425,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
                 Report.DataSets.Add(dataSet);
                 // Child data sets are created from the schema fields of the new set, next to it in
                 // Report.DataSets.
-                DataSetUtils.CreateChildDataSets(Report.DataSets, dataSet, schema.Fields, newFields);
+                if (schema != null)
+                    DataSetUtils.CreateChildDataSets(Report.DataSets, dataSet, schema.Fields, newFields);
 
                 RebuildDataSourcesSubtree();
             }

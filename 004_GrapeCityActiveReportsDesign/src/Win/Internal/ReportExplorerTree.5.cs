@@ -175,7 +175,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // Child data sets are built from the schema fields after the parent is in
                 // Report.DataSets, so each nested set lands in the same collection and the tree
                 // rebuild shows them all.
-                DataSetUtils.CreateChildDataSets(Report.DataSets, newDataset, schema.Fields, fields);
+                if (schema != null)
+                    DataSetUtils.CreateChildDataSets(Report.DataSets, newDataset, schema.Fields, fields);
                 RebuildDataSourcesSubtree();
             }
             finally

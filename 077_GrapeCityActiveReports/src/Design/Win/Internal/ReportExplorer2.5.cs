@@ -85,9 +85,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// The data set has to be in Report.DataSets before child data sets are created
 				// from it, so nested sets can be linked to a parent that already exists.
 				Report.DataSets.Add(dataSet);
-				// schema is dereferenced here without a null check, so a missing SchemaProvider or
-				// a null schema throws; the finally block still commits or rolls back.
-				Design.DdrDesigner.Designers.DataSet.DataSetUtils.CreateChildDataSets(Report.DataSets, dataSet, schema.Fields, fields);
+				// Child data sets are created only when a schema is available; the finally block
+				// still commits or rolls back.
+				if (schema != null)
+					Design.DdrDesigner.Designers.DataSet.DataSetUtils.CreateChildDataSets(Report.DataSets, dataSet, schema.Fields, fields);
 				RebuildDataSourcesSubtree();
 			}
 			finally

@@ -113,13 +113,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             try
             {
                 // SchemaProvider may be null, giving a null schema. GenerateFields accepts that,
-                // but the CreateChildDataSets call reads schema.Fields.
+                // and child data sets are created only when a schema is available.
                 DataSchemaResult schema = SchemaProvider?.GetSchema(dataSource, dataSet, credentials);
                 var fields = GenerateFields(dataSet, schema);
                 Report.DataSets.Add(dataSet);
                 // The parent data set must already be in the collection before the child data sets
                 // for nested schema fields are created from it.
-                DataSetUtils.CreateChildDataSets(Report.DataSets, dataSet, schema.Fields, fields);
+                if (schema != null)
+                    DataSetUtils.CreateChildDataSets(Report.DataSets, dataSet, schema.Fields, fields);
                 RebuildDataSourcesSubtree();
             }
             finally
