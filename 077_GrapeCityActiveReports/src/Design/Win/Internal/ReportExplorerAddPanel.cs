@@ -26,6 +26,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		[System.Runtime.InteropServices.DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hwnd, IntPtr hrgnclip, int flags);
 
+		[System.Runtime.InteropServices.DllImport("User32.dll")]
+		private static extern int ReleaseDC(IntPtr hwnd, IntPtr hdc);
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -38,7 +41,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// Drawing goes through a window device context from GetDCEx rather than e.Graphics, so
 			// the one-pixel border is drawn in window coordinates starting at 0,0.
-			using (var graphics = Graphics.FromHdc(GetDCEx(hWnd, hrgnClip, (int)flags)))
+			IntPtr hdc = GetDCEx(hWnd, hrgnClip, (int)flags);
+			using (var graphics = Graphics.FromHdc(hdc))
 			{
 				// Width and Height are reduced by 1 because DrawRectangle draws the right and
 				// bottom edges at X + width and Y + height; the full size would put those edges
@@ -49,6 +53,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					graphics.DrawRectangle(pen, rect);
 				}
 			}
+			ReleaseDC(hWnd, hdc);
 		}
 
 		internal ReportExplorerAddPanel(ReportExplorerBase model = null)
