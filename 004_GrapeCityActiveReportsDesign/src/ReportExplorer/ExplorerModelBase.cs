@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 				EnqueueUpdateAction("SelectedItemChanged", () =>
 				{
 					RaiseSelectionChangedEvent();
-				}, false, false);
+				}, true, false);
 			}
 			else
 			{
@@ -268,8 +268,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 				{
 					selectedTag = SelectionService.PrimarySelection;
 				}
-				var newSelectedItem = FindElementByTag(selectedTag);
-				if (newSelectedItem == null)
+				var newSelectedItem = selectedTag == null ? null : FindElementByTag(selectedTag);
+				if (newSelectedItem == null && _selectedItem != null)
 				{
 					_selectedItem = null;
 					OnSelectedItemChanged();

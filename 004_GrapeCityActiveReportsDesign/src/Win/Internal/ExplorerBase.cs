@@ -278,14 +278,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			if (_batchMode)
 			{
-				// With uniqueKey false the key takes the transaction description, so DesignerHost
-				// must be set. A later change in the same transaction replaces the queued notice,
-				// and only one is raised.
+				// With uniqueKey true the key is taken as given, so a later change replaces the
+				// queued notice, and only one is raised.
 				EnqueueUpdateAction("SelectedItemChanged", () =>
 					{
 						RaiseSelectionChangedEvent();
 					},
-					uniqueKey: false, checkTransactionRunning: false);
+					uniqueKey: true, checkTransactionRunning: false);
 			}
 			else
 			{
@@ -363,10 +362,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					deletedCachedObj = SelectionService.PrimarySelection;
 				}
-				var objFoundBySelection = FindElementByTag(deletedCachedObj);
+				var objFoundBySelection = deletedCachedObj == null ? null : FindElementByTag(deletedCachedObj);
 				if (objFoundBySelection == null)
 				{
-					// The notice is raised even if _selectedItem was already null.
+					if (_selectedItem == null)
+						return;
 					_selectedItem = null;
 					OnSelectedItemChanged();
 					return;

@@ -232,7 +232,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				EnqueueUpdateAction("SelectedItemChanged", () =>
 				{
 					RaiseSelectionChangedEvent();
-				}, false, false);
+				}, true, false);
 			}
 			else
 			{
@@ -305,8 +305,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					b = SelectionService.PrimarySelection;
 				}
-				var c = FindElementByTag(b);
-				if (c == null)
+				var c = b == null ? null : FindElementByTag(b);
+				if (c == null && _selectedItem != null)
 				{
 					_selectedItem = null;
 					OnSelectedItemChanged();

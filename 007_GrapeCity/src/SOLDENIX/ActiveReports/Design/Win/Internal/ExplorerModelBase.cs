@@ -186,8 +186,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             if (_batchMode)
             {
                 // Passing false for the last argument queues this even outside a transaction; with
-                // the third argument false the key includes the transaction description.
-                EnqueueUpdateAction("SelectedItemChanged", () => RaiseSelectionChangedEvent(), false, false);
+                // the third argument true the key is taken as given.
+                EnqueueUpdateAction("SelectedItemChanged", () => RaiseSelectionChangedEvent(), true, false);
             }
             else
             {
@@ -335,8 +335,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     selectedTag = SelectionService.PrimarySelection;
                 }
 
-                ExplorerNode item = FindElementByTag(selectedTag);
-                if (item is null)
+                ExplorerNode item = selectedTag is null ? null : FindElementByTag(selectedTag);
+                if (item is null && _selectedItem != null)
                 {
                     _selectedItem = null;
                     OnSelectedItemChanged();
