@@ -89,11 +89,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					pe.Graphics.TranslateTransform(Bounds.Left, Bounds.Top);
 					// The translation puts this glyph's top-left corner at the origin, so the grid
-					// rectangle starts at 0,0. Its size comes from the clip rectangle, not from
-					// Bounds.
+					// rectangle starts at 0,0. Its size comes from Bounds.
 					ReportHelper.DrawGrid(
 						pe.Graphics,
-						new Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height),
+						new Rectangle(0, 0, Bounds.Width, Bounds.Height),
 						_designer.ReportDesigner,
 						ReportHelper.GetBackgroundColor(_designer),
 						_designer.ConversionService,

@@ -74,9 +74,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				try
 				{
 					paintEvent.Graphics.TranslateTransform(Bounds.Left, Bounds.Top);
-					// After the translation the grid origin is the item's top-left corner, while
-					// its size is taken from the clip rectangle rather than from Bounds.
-					DesignerHelpers.DrawGrid(paintEvent.Graphics, new Rectangle(0, 0, paintEvent.ClipRectangle.Width, paintEvent.ClipRectangle.Height), _designer.ReportDesigner, DesignerHelpers.GetBackgroundColor(_designer), _designer.ConversionService, DesignerHelpers.NeedsMajorLines(_designer.Component));
+					// After the translation the grid origin is the item's top-left corner, and
+					// its size is taken from Bounds.
+					DesignerHelpers.DrawGrid(paintEvent.Graphics, new Rectangle(0, 0, Bounds.Width, Bounds.Height), _designer.ReportDesigner, DesignerHelpers.GetBackgroundColor(_designer), _designer.ConversionService, DesignerHelpers.NeedsMajorLines(_designer.Component));
 				}
 				finally
 				{
