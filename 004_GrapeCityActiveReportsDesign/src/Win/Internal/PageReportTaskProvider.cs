@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void LoadCompleted(object sender, EventArgs e)
 		{
 			PerformContextualValidation();
-			_parentTaskList.RefreshTasks(_id);
+			_parentTaskList?.RefreshTasks(_id);
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void Saving(object sender, EventArgs e)
 		{
 			PerformContextualValidation();
-			_parentTaskList.RefreshTasks(_id);
+			_parentTaskList?.RefreshTasks(_id);
 		}
 	}
 }

@@ -142,14 +142,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
             PerformContextualValidation();
 
-            _parentTaskList.RefreshTasks(_id);
+            _parentTaskList?.RefreshTasks(_id);
 		}
 
 		void Saving(object sender, EventArgs e)
 		{
             PerformContextualValidation();
 
-            _parentTaskList.RefreshTasks(_id);
+            _parentTaskList?.RefreshTasks(_id);
         }
 
         static readonly string[] _subCategoryList = { "Error", "Warning", "Info", "Unknown" };
