@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         helpButton.TabIndex = 105;
         Button button = helpButton;
         Padding margin = helpButton.Margin;
-        margin.Right = this.Right + 6;
+        margin.Right = margin.Right + 6;
         button.Margin = margin;
         helpButton.Dock = DockStyle.Left;
       }));

@@ -86,7 +86,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				};
 				button.TabIndex = 105;
 				Padding margin = button.Margin;
-				margin.Right = Right + 6;
+				margin.Right = margin.Right + 6;
 				button.Margin = margin;
 				button.Dock = DockStyle.Left;
 			});
