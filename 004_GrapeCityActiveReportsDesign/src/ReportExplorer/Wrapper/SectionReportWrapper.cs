@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.Wrapper
 				parameters.SubscribeEvent(this, "Cleared", OnParametersChanged);
 			}
 			// The fallback applies when the report's locator is not the runtime ResourceLocator
-			// type. It builds a DefaultResourceLocator whose BaseUri is the AbsolutePath of the
+			// type. It builds a DefaultResourceLocator whose BaseUri is the AbsoluteUri of the
 			// report locator's BaseUri.
 			_resourceLocator = component.GetPropertyValue<GrapeCity.ActiveReports.SectionReport, object>(_ => _.ResourceLocator) as GrapeCity.ActiveReports.ResourceLocator;
 			try
@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.Wrapper
 
 					// Any failure along this reflection chain, such as a missing property or a
 					// null BaseUri, goes to the catch below.
-					var strContainingDir = new Uri(baseUri.GetType().GetProperty("AbsolutePath").GetValue(baseUri).ToString());
+					var strContainingDir = new Uri(baseUri.GetType().GetProperty("AbsoluteUri").GetValue(baseUri).ToString());
 					// we need to ensure that ActiveReports.ResourceLocator is used and not ActiveReports.Design.ResourceLocator
 					_resourceLocator = new GrapeCity.ActiveReports.DefaultResourceLocator();
 					_resourceLocator.BaseUri = strContainingDir;

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				ReflectionHelper.SubscribeEvent(parameters, this, "Cleared", OnParametersChanged);
 			}
 			// If the report's locator is not of the expected type, a default locator is built from
-			// the report locator's base URI path. If that fails, a default locator with no base
+			// the report locator's absolute base URI. If that fails, a default locator with no base
 			// URI is used.
 			_resourceLocator = ReflectionHelper.GetPropertyValue<SectionReport, object>(Component, _ => report.ResourceLocator) as ResourceLocator;
 			try
@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					var locator = Component.GetType().GetProperty("ResourceLocator").GetValue(Component);
 					var baseUri = locator.GetType().GetProperty("BaseUri").GetValue(locator);
-					var uri = new Uri(baseUri.GetType().GetProperty("AbsolutePath").GetValue(baseUri).ToString());
+					var uri = new Uri(baseUri.GetType().GetProperty("AbsoluteUri").GetValue(baseUri).ToString());
 					_resourceLocator = new DefaultResourceLocator();
 					_resourceLocator.BaseUri = uri;
 				}

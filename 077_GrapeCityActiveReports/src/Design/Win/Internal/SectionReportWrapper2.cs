@@ -62,8 +62,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					var resourceLocator =
 						Component.GetType().GetProperty("ResourceLocator").GetValue(Component);
 					var baseUri = resourceLocator.GetType().GetProperty("BaseUri").GetValue(resourceLocator);
-					// Only the path part of the base URI is carried over into the new locator.
-					var absoluteUri = new Uri(baseUri.GetType().GetProperty("AbsolutePath").GetValue(baseUri).ToString());
+					// The absolute form of the base URI is carried over into the new locator.
+					var absoluteUri = new Uri(baseUri.GetType().GetProperty("AbsoluteUri").GetValue(baseUri).ToString());
 					_resourceLocator = new DefaultResourceLocator();
 					_resourceLocator.BaseUri = absoluteUri;
 				}

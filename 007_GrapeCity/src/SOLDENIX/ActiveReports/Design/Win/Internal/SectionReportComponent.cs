@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			try
 			{
 				// When the report's locator is not of the expected type, a default one is built
-				// from the base URI's path; an empty or invalid path makes the Uri constructor
+				// from the absolute base URI; an empty or invalid URI makes the Uri constructor
 				// throw, and the catch then leaves the locator null.
 				if (_resourceLocator == null)
 				{
@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					var baseUri = locator?.GetType().GetProperty("BaseUri")?.GetValue(locator);
 
 					var uri = new Uri(
-						baseUri?.GetType().GetProperty("AbsolutePath")?.GetValue(baseUri)?.ToString() ?? string.Empty);
+						baseUri?.GetType().GetProperty("AbsoluteUri")?.GetValue(baseUri)?.ToString() ?? string.Empty);
 					_resourceLocator = new DefaultResourceLocator();
 					_resourceLocator.BaseUri = uri;
 				}
