@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public virtual ICodeSnippetMember InsertSnippetMember(int _index_)
 		{
-			ICodeSnippetMember member = new SnippetMember();
+			ICodeSnippetMember member = new SnippetMember(this);
 			Insert(_index_, member);
 			return member;
 		}
