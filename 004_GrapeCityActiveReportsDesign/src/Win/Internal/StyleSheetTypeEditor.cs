@@ -98,8 +98,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// Source is set before Value, so the value is stored under the source the dialog
 			// chose.
-			styleDesigner.SourceProperty.SetValue(styleDesigner.Source, dlg.Source);
-			styleDesigner.SourceProperty.SetValue(styleDesigner.Value, dlg.Value);
+			styleDesigner.SourceProperty.SetValue(styleDesigner, dlg.Source);
 			// File sources are stored as paths relative to the report; other sources keep the
 			// dialog value as is.
 			value = ExpressionInfo.FromString(dlg.Source == StyleSheetSource.File

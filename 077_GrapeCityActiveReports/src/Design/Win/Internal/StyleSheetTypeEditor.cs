@@ -59,8 +59,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 return value;
             // Source is written before Value so the value is stored under the newly chosen source
             // kind.
-            designer.SourceProperty.SetValue(designer.Source, form.Source);
-            designer.SourceProperty.SetValue(designer.Value, form.Value);
+            designer.SourceProperty.SetValue(designer, form.Source);
             // External sheets are stored relative to the report folder when the report has a path;
             // embedded values are kept as they are.
             value = ExpressionInfo.FromString(form.Source == StyleSheetSource.External ? EditorServiceHelper.GetRelativePath(form.Value, context) : form.Value);

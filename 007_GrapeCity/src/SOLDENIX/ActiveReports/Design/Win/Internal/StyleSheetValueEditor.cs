@@ -71,8 +71,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// Source is written before Value so the value is stored under the source the dialog
 			// chose.
-			styleSheetDesigner.SourceProperty.SetValue(styleSheetDesigner.Source, dialog.Source);
-			styleSheetDesigner.SourceProperty.SetValue(styleSheetDesigner.Value, dialog.Value);
+			styleSheetDesigner.SourceProperty.SetValue(styleSheetDesigner, dialog.Source);
 			// External sheets are stored relative to the report file's folder when the report has
 			// a path; other sources keep the dialog value unchanged.
 			value = ExpressionInfo.FromString(dialog.Source == StyleSheetSource.External
