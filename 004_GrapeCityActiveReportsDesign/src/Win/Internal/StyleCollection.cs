@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public int MinCondenseRate => GetValueOrDefault<int>();
 
-		public float Angle => GetValueOrDefault<float>();
+		public float Angle => Convert.ToSingle(GetValueOrDefault<object>());
 
 		public int HeadingLevel => GetValueOrDefault<int>();
 

@@ -406,7 +406,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public float Angle
 		{
-			get { return GetValueOrDefault<float>(); }
+			get { return Convert.ToSingle(GetValueOrDefault<object>()); }
 		}
 
 		public int HeadingLevel
