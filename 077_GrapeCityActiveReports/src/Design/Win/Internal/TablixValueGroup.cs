@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void InitializeDefaultValues()
 		{
 			FormatType = FormatNameConverter.GetFormatName(FormatTypes.General);
-			DisplayType = DisplayTypeNames.GetDisplayName(DisplayTypes.Default);
+			DisplayType = Internal.DisplayTypeNames.GetDisplayName(DisplayTypes.Default);
 		}
 
 		/// <summary>
@@ -115,12 +115,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			get
 			{
-				return DisplayTypeNames.GetDisplayName(_displayType);
+				return Internal.DisplayTypeNames.GetDisplayName(_displayType);
 			}
 
 			set
 			{
-				_displayType = DisplayTypeNames.GetDisplayType(value);
+				_displayType = Internal.DisplayTypeNames.GetDisplayType(value);
 				// The format is updated before DisplayType is announced, so bindings see a
 				// matching percent format when the display change arrives.
 				UpdateFormatType();
