@@ -6,8 +6,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
-	/// Checks only the root element: MoveToContent reads up to the first element, so schema errors
-	/// further into the document are not seen.
+	/// Reads the whole document, so schema errors anywhere in it are seen.
 	/// </summary>
 	internal static class ThemeValidator
 	{
@@ -17,7 +16,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			XmlReader xmlReader = XmlReader.Create(content, ReaderSettings);
 			try
 			{
-				xmlReader.MoveToContent();
+				while(xmlReader.Read())
+				{
+				}
 			}
 			catch(XmlException)
 			{

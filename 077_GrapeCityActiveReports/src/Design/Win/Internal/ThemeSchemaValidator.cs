@@ -12,12 +12,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public static bool IsThemeValid(Stream stream)
 		{
 			// The reader validates against the Themes schema. A schema error thrown from the
-			// handler comes out as InvalidOperationException. Only content up to the root element
+			// handler comes out as InvalidOperationException. The whole document
 			// is read.
 			var reader = XmlReader.Create(stream, ReaderSettings);
 			try
 			{
-				reader.MoveToContent();
+				while (reader.Read())
+				{
+				}
 			}
 			catch (XmlException)
 			{

@@ -17,12 +17,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         public static bool IsThemeValid(Stream themeStream)
         {
             // A schema error is raised as InvalidOperationException from the validation handler.
-            // Only the root element is read, so errors after it are not seen. The reader is not
+            // The whole document is read, so errors anywhere in it are seen. The reader is not
             // disposed.
             XmlReader reader = XmlReader.Create(themeStream, ReaderSettings);
             try
             {
-                reader.MoveToContent();
+                while (reader.Read())
+                {
+                }
             }
             catch (XmlException)
             {
