@@ -150,7 +150,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			// The name is tried unchanged against every known assembly before any legacy mapping.
 			// The first non-null match wins, in dictionary enumeration order.
-			var type = _assemblies?.Values.Select(a => a.GetType(name, throwOnError, ignoreCase)).FirstOrDefault(x => x != null);
+			var type = _assemblies?.Values.Select(a => a.GetType(name, false, ignoreCase)).FirstOrDefault(x => x != null);
 			if (type != null) return type;
 
 			// Legacy type names are mapped to current ones before the second round of lookups.
@@ -158,9 +158,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// Type.GetType is tried first so that assembly-qualified names can resolve outside the
 			// known set.
-			t = Type.GetType(name, throwOnError, ignoreCase);
+			t = Type.GetType(name, false, ignoreCase);
 			if (t == null && _assemblies != null)
-				t = _assemblies.Values.Select(a => a.GetType(name, throwOnError, ignoreCase)).FirstOrDefault(x => x != null);
+				t = _assemblies.Values.Select(a => a.GetType(name, false, ignoreCase)).FirstOrDefault(x => x != null);
 			if (t == null && throwOnError)
 				throw new Exception($"The type {name} could not be found. If it is an unqualified name, then its assembly has not been referenced.");
 			// Misses are cached as null too, so repeated failing lookups stay cheap.

@@ -81,13 +81,12 @@ namespace GrapeCity.ActiveReports {
 			// The name is rewritten before any lookup, and the rewritten name is what appears in
 			// the error message.
 			nameToResolve = ScriptUpdater.ReplaceCalroRenamicsNames(nameToResolve);
-			Type ot = Type.GetType(nameToResolve, throwOnError, ignoreCase);
+			Type ot = Type.GetType(nameToResolve, false, ignoreCase);
 			if (ot == null && _assemblies != null)
 			{
 				// Falls back to each referenced assembly in dictionary order and takes the first
-				// hit; with throwOnError set, an assembly lacking the type can throw before later
-				// ones are tried.
-				ot = _assemblies.Values.Select(_ => _.GetType(nameToResolve, throwOnError, ignoreCase)).FirstOrDefault(_ => _ != null);
+				// hit.
+				ot = _assemblies.Values.Select(_ => _.GetType(nameToResolve, false, ignoreCase)).FirstOrDefault(_ => _ != null);
 			}
 			if (ot == null & throwOnError)
 				throw new Exception("The type " + nameToResolve + " could not be found. If it is an unqualified name, then its assembly has not been referenced.");

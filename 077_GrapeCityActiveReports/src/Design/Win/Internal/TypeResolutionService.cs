@@ -114,11 +114,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// The name is rewritten before lookup, and the result is cached under the rewritten
 			// name.
 			name = ScriptUpdater.ReplaceCalroRenamicsNames(name);
-			value = Type.GetType(name, throwOnError, ignoreCase);
+			value = Type.GetType(name, false, ignoreCase);
 			if (value == null && _assemblies != null)
 			{
 				// Assemblies are tried in dictionary order, and the first match wins.
-				value = _assemblies.Values.Select((Assembly d) => d.GetType(name, throwOnError, ignoreCase)).FirstOrDefault((Type f) => f != null);
+				value = _assemblies.Values.Select((Assembly d) => d.GetType(name, false, ignoreCase)).FirstOrDefault((Type f) => f != null);
 			}
 			if (value == null && throwOnError)
 			{

@@ -124,13 +124,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 			name = ScriptUpdater.ReplaceCalroRenamicsNames(name);
 
 			// Fall back to strategies that may be configured in the service container.
-			retType = Type.GetType(name, throwOnError, ignoreCase);
+			retType = Type.GetType(name, false, ignoreCase);
 
 			// But wait, that didn't work! The type name must be just a class name and
 			// they may expect us to look in some other assemblies.
 			if (retType == null && _assemblies != null) {
 				// The assemblies are searched in dictionary order, and the first hit wins.
-				retType = _assemblies.Values.Select(assembly => assembly.GetType(name, throwOnError, ignoreCase)).FirstOrDefault(type => type != null);
+				retType = _assemblies.Values.Select(assembly => assembly.GetType(name, false, ignoreCase)).FirstOrDefault(type => type != null);
 			}
 
 			// Make sure we throw only if we were asked to throw, and only if we didn't
