@@ -1173,7 +1173,7 @@ namespace GrapeCity.ActiveReports.Document
                         if (getService is DefaultConfigurationProvider)
                             return _fontsFactory = GlobalFonts.Fonts;
 
-                        var fontsConfig = _configurationManager?.FontFactory;
+                        var fontsConfig = ((IConfigurationManager)GetService(typeof(IConfigurationManager)))?.FontFactory;
                         return _fontsFactory = fontsConfig != null
                             ? GlobalFonts.CreateConfigFactory(fontsConfig)
                             : GlobalFonts.Fonts;

@@ -395,10 +395,10 @@ namespace GrapeCity.ActiveReports.Document
                             return _fontsFactory = GlobalFonts.Fonts;
                         }
 
-                        // This reads only the cached field and does not resolve the manager. The
-                        // font factory is found only if IConfigurationManager was requested
-                        // earlier; otherwise the global fonts are used.
-                        var fc = _configurationManager?.FontFactory;
+                        // The configuration manager is resolved through GetService, so the
+                        // configured font factory is found even if it was not requested earlier;
+                        // otherwise the global fonts are used.
+                        var fc = ((IConfigurationManager)GetService(typeof(IConfigurationManager)))?.FontFactory;
                         return _fontsFactory = fc != null
                             ? GlobalFonts.CreateConfigFactory(fc)
                             : GlobalFonts.Fonts;

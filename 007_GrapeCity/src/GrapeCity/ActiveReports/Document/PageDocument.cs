@@ -666,10 +666,9 @@ namespace GrapeCity.ActiveReports.Document
                         // any font configuration.
                         if (GetService(typeof(IConfigurationProvider)) is DefaultConfigurationProvider)
                             return _fontsFactory = GlobalFonts.Fonts;
-                        // This reads the cached manager field, which stays null until
-                        // IConfigurationManager has been requested, and in that case the global
-                        // fonts are used.
-                        var fontsConfiguration = _configurationManager?.FontFactory;
+                        // The manager is resolved through GetService, so the configured font
+                        // factory is found even if IConfigurationManager was not requested before.
+                        var fontsConfiguration = ((IConfigurationManager)GetService(typeof(IConfigurationManager)))?.FontFactory;
                         return _fontsFactory = fontsConfiguration == null ? GlobalFonts.Fonts : GlobalFonts.CreateConfigFactory(fontsConfiguration);
                     }
                     else
