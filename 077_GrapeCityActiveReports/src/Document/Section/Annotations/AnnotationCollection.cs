@@ -215,7 +215,8 @@ namespace GrapeCity.ActiveReports.Document.Section.Annotations
 				}
 				catch (Exception)
 				{
-					// so nothing here
+					// The body length is not stored, so the reader cannot skip to the next record.
+					throw;
 				}
 			}
 		}

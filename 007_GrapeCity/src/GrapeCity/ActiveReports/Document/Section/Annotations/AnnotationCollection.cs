@@ -173,9 +173,8 @@ public class AnnotationCollection : System.Collections.CollectionBase
             // throws outside the try.
             string s2 = s.Substring(s.LastIndexOf('.'));
             string sNew = AnnotationsNamespace + s2;
-            // Any failure to resolve, create or read an entry is swallowed and the entry is
-            // skipped, but the stream position is not restored, so later entries read from
-            // wherever that entry stopped.
+            // A failure to resolve, create or read an entry is passed on: the body length is not
+            // stored, so the reader cannot skip to the next entry.
             try
             {
                 a = (Annotation)Activator.CreateInstance(Type.GetType(sNew));
@@ -184,6 +183,7 @@ public class AnnotationCollection : System.Collections.CollectionBase
             }
             catch( Exception )
             {
+                throw;
             }
         }
     }
