@@ -138,9 +138,8 @@ namespace GrapeCity.ActiveReports.Document.Section.Document.Filters
             // other item, so the list must contain at least one.
             var barcodeRect = ToDisplayBounds(canvasItems.OfType<ControlInfo>().First().Bounds, dpi);
 
-            // Bounds are multiplied by dpi and then again by dpi / 96. At 96 dpi, a bounds width
-            // of 1 gives 96 pixels.
-            var bitmap = new GcBitmap((int) (barcodeRect.Width * dpiScale), (int) (barcodeRect.Height * dpiScale),
+            // Bounds are multiplied by dpi. At 96 dpi, a bounds width of 1 gives 96 pixels.
+            var bitmap = new GcBitmap((int) barcodeRect.Width, (int) barcodeRect.Height,
                 false, dpi, dpi);
             bitmap.ApplyLicenseKey("YOUR_LICENSE_KEY");
 

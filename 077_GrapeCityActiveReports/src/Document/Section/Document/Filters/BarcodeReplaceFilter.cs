@@ -124,9 +124,8 @@ namespace GrapeCity.ActiveReports.Document.Section.Document.Filters
             // The first ControlInfo gives the barcode's bounds, and all other drawing is offset so
             // that its top-left corner lands at the origin of the bitmap.
             var displayBounds = ToDisplayBounds(canvasItems.OfType<ControlInfo>().First().Bounds, dpi);
-            // The size in pixels is multiplied by the dpi ratio on top of the dpi scaling in
-            // ToDisplayBounds.
-            var bitmap = new GcBitmap((int)(displayBounds.Width * dpiRatio), (int)(displayBounds.Height * dpiRatio), false, dpi, dpi);
+            // The size in pixels comes from the dpi scaling in ToDisplayBounds alone.
+            var bitmap = new GcBitmap((int)displayBounds.Width, (int)displayBounds.Height, false, dpi, dpi);
             bitmap.ApplyLicenseKey("LICENSE-KEY-PLACEHOLDER");
             using (var graphics = bitmap.CreateGraphics(Color.Transparent))
             {

@@ -140,10 +140,9 @@ namespace GrapeCity.ActiveReports.Document.Section.Document.Filters
             // The first ControlInfo fixes the image area; every item is drawn relative to its
             // top-left corner.
             RectangleF bounds = ToDisplayBounds(controlGroup.OfType<ControlInfo>().First().Bounds, dpi);
-            int width = (int)(bounds.Width * dpiMultiplier);
-            int height = (int)(bounds.Height * dpiMultiplier);
-            // Bounds are already scaled by dpi and then by dpi/96 again; the result is truncated
-            // to whole pixels.
+            int width = (int)bounds.Width;
+            int height = (int)bounds.Height;
+            // Bounds are already scaled by dpi; the result is truncated to whole pixels.
             GcBitmap image = new GcBitmap(width, height, false, dpi, dpi);
             image.ApplyLicenseKey("LICENSE_KEY_PLACEHOLDER");
             using (GcBitmapGraphics graphics = image.CreateGraphics(Color.Transparent))
