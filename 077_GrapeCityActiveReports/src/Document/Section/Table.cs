@@ -149,8 +149,8 @@ namespace GrapeCity.ActiveReports.Document.Section
 				// on load.
 				bounds.X = Globals.TwipsToInchesX(reader.ReadInt32());
 				bounds.Y = Globals.TwipsToInchesY(reader.ReadInt32());
-				bounds.Width = Globals.TwipsToInchesX(reader.ReadInt32());
-				bounds.Height = Globals.TwipsToInchesY(reader.ReadInt32());
+				bounds.Width = Globals.TwipsToInchesX(reader.ReadInt32()) - bounds.X;
+				bounds.Height = Globals.TwipsToInchesY(reader.ReadInt32()) - bounds.Y;
 			}
 			else
 			{
@@ -159,6 +159,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 				bounds.Width = reader.ReadSingle();
 				bounds.Height = reader.ReadSingle();
 			}
+			Bounds = bounds;
 
 			// The border lines are cleared first, so reading into an existing table replaces its
 			// lines instead of adding to them.
@@ -205,8 +206,8 @@ namespace GrapeCity.ActiveReports.Document.Section
 			{
 				writer.Write(Globals.InchesToTwipsX(bounds.X));
 				writer.Write(Globals.InchesToTwipsY(bounds.Y));
-				// Old formats store Right and Bottom where newer ones store Width and Height, but
-				// Read loads these two values into Width and Height.
+				// Old formats store Right and Bottom where newer ones store Width and Height, and
+				// Read converts these two values back into Width and Height.
 				writer.Write(Globals.InchesToTwipsX(bounds.Right));
 				writer.Write(Globals.InchesToTwipsY(bounds.Bottom));
 			}

@@ -166,10 +166,10 @@ namespace GrapeCity.ActiveReports.Document.Section
 				// Old versions store positions as Int32 twips, current ones as Single inches.
 				this.bounds.X = Globals.TwipsToInchesX( reader.ReadInt32() );
 				this.bounds.Y = Globals.TwipsToInchesY( reader.ReadInt32() );
-				// Old files hold Right and Bottom in these two slots, as Write emits them, yet
-				// they are read back as Width and Height.
-				this.bounds.Width = Globals.TwipsToInchesX( reader.ReadInt32() );
-				this.bounds.Height = Globals.TwipsToInchesY( reader.ReadInt32() );
+				// Old files hold Right and Bottom in these two slots, as Write emits them, and
+				// they are turned back into Width and Height.
+				this.bounds.Width = Globals.TwipsToInchesX( reader.ReadInt32() ) - this.bounds.X;
+				this.bounds.Height = Globals.TwipsToInchesY( reader.ReadInt32() ) - this.bounds.Y;
 			}
 			else
 			{
@@ -178,6 +178,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 				this.bounds.Width = reader.ReadSingle();
 				this.bounds.Height = reader.ReadSingle();
 			}
+			this.Bounds = this.bounds;
 
 			// Existing border lines are cleared first, so reading into a reused table never
 			// appends duplicates.
