@@ -179,6 +179,11 @@ namespace GrapeCity.ActiveReports.Internal
                         pageList = null;
                         return false;
                     }
+                    catch (OverflowException)
+                    {
+                        pageList = null;
+                        return false;
+                    }
                     arrayList.Add(page);
                 }
                 else if (dash != 0)
@@ -192,6 +197,11 @@ namespace GrapeCity.ActiveReports.Internal
                         highPage = Convert.ToInt32(strHigh, CultureInfo.InvariantCulture);
                     }
                     catch (FormatException)
+                    {
+                        pageList = null;
+                        return false;
+                    }
+                    catch (OverflowException)
                     {
                         pageList = null;
                         return false;

@@ -153,6 +153,11 @@ namespace GrapeCity.ActiveReports.Internal
                         pages = null;
                         return false;
                     }
+                    catch (System.OverflowException)
+                    {
+                        pages = null;
+                        return false;
+                    }
 
                     numbers.Add(pageNo);
                 }
@@ -168,6 +173,11 @@ namespace GrapeCity.ActiveReports.Internal
                         num2 = Convert.ToInt32(s2, CultureInfo.InvariantCulture);
                     }
                     catch (System.FormatException)
+                    {
+                        pages = null;
+                        return false;
+                    }
+                    catch (System.OverflowException)
                     {
                         pages = null;
                         return false;

@@ -284,11 +284,14 @@ namespace GrapeCity.ActiveReports.Internal
                     int number;
                     try
                     {
-                        // A number too large for int raises OverflowException, which is not caught
-                        // here.
                         number = System.Convert.ToInt32(tempRangeStr, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (System.FormatException)
+                    {
+                        pageNumbers = null;
+                        return false;
+                    }
+                    catch (System.OverflowException)
                     {
                         pageNumbers = null;
                         return false;
@@ -312,6 +315,11 @@ namespace GrapeCity.ActiveReports.Internal
                         end = System.Convert.ToInt32(storeEnd, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     catch (System.FormatException)
+                    {
+                        pageNumbers = null;
+                        return false;
+                    }
+                    catch (System.OverflowException)
                     {
                         pageNumbers = null;
                         return false;
