@@ -91,21 +91,18 @@ namespace GrapeCity.ActiveReports.Internal
 			Tuple<string, string> credentials)
 		{
 			// Disposing the command does not dispose the returned reader; the connection is closed
-			// in finally before the caller reads from it.
+			// when the caller closes the reader.
 			using (var command = CreateCommand(connectionProperties, query, credentials))
 			{
 				command.Connection.Open();
 				try
 				{
-					return command.ExecuteReader(CommandBehavior.SingleResult);
+					return command.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
 				}
 				catch (Exception ex)
 				{
-					throw new DataSourceException(DataSourceException.Codes.ExecuteQueryError, ex);
-				}
-				finally
-				{
 					command.Connection.Close();
+					throw new DataSourceException(DataSourceException.Codes.ExecuteQueryError, ex);
 				}
 			}
 		}

@@ -88,16 +88,15 @@ namespace GrapeCity.ActiveReports.Internal {
 		}
 
 		public IDataReader GetReader(ConnectionProperties cn, Query query, Tuple<string, string> credentials) {
-			// The command is disposed when this block exits, and the finally closes its connection
-			// before the caller reads from the returned reader.
+			// The command is disposed when this block exits; its connection is closed when the
+			// caller closes the returned reader.
 			using (var cmd = CreateCommand(cn, query, credentials)) {
 				cmd.Connection.Open();
 				try {
-					return cmd.ExecuteReader(CommandBehavior.SingleResult);
+					return cmd.ExecuteReader(CommandBehavior.SingleResult | CommandBehavior.CloseConnection);
 				} catch (Exception e) {
-					throw new DataSourceException(DataSourceException.Codes.ExecuteQueryError, e);
-				} finally {
 					cmd.Connection.Close();
+					throw new DataSourceException(DataSourceException.Codes.ExecuteQueryError, e);
 				}
 			}
 		}
