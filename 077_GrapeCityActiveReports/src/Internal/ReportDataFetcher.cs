@@ -22,9 +22,19 @@ namespace GrapeCity.ActiveReports.Internal
 	{
 		public static ReportDataSnapshot FetchData(PageReport pageReport, bool ignoreUnusedParamsAndFilters = true, IDataProvidersFactory pr = null)
 		{
-			// Passes no context factory, so a subreport query would call a null delegate; only the
-			// main report's context is usable here.
-			return FetchData(pageReport, MakeContext(pageReport), new ReportStore(pageReport.Report, pageReport.ResourceLocator), null, CancellationToken.None, ignoreUnusedParamsAndFilters, pr);
+			// Subreports get a context built from their own definition in the report store, with
+			// the parameter values the parent passes them.
+			var reportStore = new ReportStore(pageReport.Report, pageReport.ResourceLocator);
+			return FetchData(pageReport, MakeContext(pageReport), reportStore,
+				(p, userParameters, reportName) => MakeSubreportContext(reportStore.GetReport(reportName), p, userParameters),
+				CancellationToken.None, ignoreUnusedParamsAndFilters, pr);
+		}
+
+		private static IEvaluationContext MakeSubreportContext(PageReportModel.Report report, PageReport pageReport, DataParameter[] userParameters)
+		{
+			return Rendering.RenderingTree.ExpressionContextBuilder.Build(report,
+				new Lazy<Expressions.Remote.GlobalDataTypes.Parameters>(() => Rendering.RenderingTree.ExpressionContextBuilder.CreateParameters(report.ReportParameters.OfType<PageReportModel.ReportParameter>(), userParameters)),
+				pageReport.ResourceLocator, new ReportInformationService(pageReport.ReportFolder, report.Name));
 		}
 
 		public static IEvaluationContext MakeContext(PageReport pageReport)

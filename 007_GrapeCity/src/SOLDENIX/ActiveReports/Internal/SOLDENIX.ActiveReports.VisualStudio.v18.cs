@@ -20,9 +20,16 @@ namespace GrapeCity.ActiveReports.Internal {
     using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     internal static class ReportDataLoader {
         public static ReportDataSnapshot FetchData(PageReport pageReport, bool mergeSingleDataSetColumns = true) {
-            // Single-report convenience overload: a fresh context and report store, no context
-            // factory and no cancellation, so a nested report would reach the null factory.
-            return FetchData(pageReport, MakeContext(pageReport), new ReportStore(pageReport.Report, pageReport.ResourceLocator), null, CancellationToken.None, null, mergeSingleDataSetColumns);
+            // Single-report convenience overload: a fresh context and report store and no
+            // cancellation; a nested report gets a context built from its own definition in the
+            // store, with the parameter values the parent passes it.
+            var reportStore = new ReportStore(pageReport.Report, pageReport.ResourceLocator);
+            return FetchData(pageReport, MakeContext(pageReport), reportStore, (p, paramValues, reportName) => MakeSubreportContext(reportStore.GetReport(reportName), p, paramValues), CancellationToken.None, null, mergeSingleDataSetColumns);
+        }
+        static IEvaluationContext MakeSubreportContext(GrapeCity.ActiveReports.PageReportModel.Report report, PageReport pageReport, DataParameter[] paramValues) {
+            return GrapeCity.ActiveReports.Rendering.RenderingTree.ExpressionContextBuilder.Build(report,
+                new Lazy<Parameters>(() => GrapeCity.ActiveReports.Rendering.RenderingTree.ExpressionContextBuilder.CreateParameters(report.ReportParameters.OfType<GrapeCity.ActiveReports.PageReportModel.ReportParameter>(), paramValues)),
+                pageReport.ResourceLocator, new ReportInformationService(pageReport.ReportFolder, report.Name));
         }
         public static IEvaluationContext MakeContext(PageReport pageReport) {
             return ReportEval.MakeContext(pageReport.Report, pageReport.ThemeService, new ReportInformationService(pageReport.ReportFolder, pageReport.ReportName), pageReport.ResourceLocator, null, 0, null);
