@@ -868,14 +868,23 @@ namespace GrapeCity.ActiveReports.Internal
 						}
 						catch (Exception)
 						{
+							OnClose();
 							throw;
 						}
 					}
 					else
 					{
 						_parametersProvider.ClearQueryCreated();
-						var cmd = ((ICommandDataSource)_dataSource).CreateCommand(null, conn);
-						_dataReader = cmd.ExecuteReader();
+						try
+						{
+							var cmd = ((ICommandDataSource)_dataSource).CreateCommand(null, conn);
+							_dataReader = cmd.ExecuteReader();
+						}
+						catch (Exception)
+						{
+							OnClose();
+							throw;
+						}
 					}
 
 					List<string> fieldNames = GetFields(_dataReader);

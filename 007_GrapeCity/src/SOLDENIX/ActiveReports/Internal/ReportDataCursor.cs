@@ -454,6 +454,8 @@ namespace GrapeCity.ActiveReports.Internal
                           }
                           catch (Exception e)
                           {
+                            // The cursor is not open yet, so Close would skip this connection.
+                            conn?.Close();
                             throw e;
                           }
                         }
@@ -461,7 +463,15 @@ namespace GrapeCity.ActiveReports.Internal
                         {
                           //Якщо результуючий QUERY порожній, чи навіть нема параметрів з ValidValuesQuery
                           _report.Parameters.ClearQueryCreated();
-                          _dataReader = ((IDbConnectionFactory)dataSource).CreateCommand(null, conn).ExecuteReader();
+                          try
+                          {
+                            _dataReader = ((IDbConnectionFactory)dataSource).CreateCommand(null, conn).ExecuteReader();
+                          }
+                          catch (Exception)
+                          {
+                            conn?.Close();
+                            throw;
+                          }
                           this._disposeReader = true;
                         }
                       }
