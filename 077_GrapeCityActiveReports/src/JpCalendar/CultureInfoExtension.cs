@@ -19,9 +19,12 @@ namespace GrapeCity.ActiveReports.JpCalendar
 					DateTimeFormat.CustomJpCalendar = new JapaneseCalendarEx(ex);
 				}
 			}
-			// This assignment always replaces the calendar set above, so the exception-based
-			// calendar lasts only until this line, and invalid settings leave null.
-			DateTimeFormat.CustomJpCalendar = config.IsValid ? JpCalendarConfigurator.ConfigureJpCalendar(config) : null;
+			else
+			{
+				// This assignment runs only when the settings were read and are valid, so the
+				// exception-based calendar set above is kept otherwise.
+				DateTimeFormat.CustomJpCalendar = config.IsValid ? JpCalendarConfigurator.ConfigureJpCalendar(config) : null;
+			}
 		}
 
 		/// <summary>

@@ -20,6 +20,7 @@ namespace GrapeCity.ActiveReports.JpCalendar
                 if (ex != null)
                 {
                     DateTimeFormat.CustomJpCalendar = new JapaneseCalendarEx(ex);
+                    return;
                 }
             }
             DateTimeFormat.CustomJpCalendar = (rule.IsValid) ? GrapeCity.ActiveReports.Internal.JapaneseCalendarExtensions.ConfigureJpCalendar(rule) : null;
