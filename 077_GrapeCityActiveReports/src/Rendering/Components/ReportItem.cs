@@ -571,10 +571,10 @@ namespace GrapeCity.ActiveReports.Rendering.Components
         #endregion IEquatable implementation
 
         /// <summary>
-        /// Static only when both the program and its style program are static; this reads
-        /// Program.Style without a null check.
+        /// Static only when both the program and its style program are static; without a
+        /// prepared style program one is built from the definition, as Style does.
         /// </summary>
-        public bool IsStatic => Program.IsStatic && Program.Style.IsStatic;
+        public bool IsStatic => Program.IsStatic && (Program.Style ?? RenderingContext.GetProgram(ReportItemDefinition.Style, this, ExpressionEvaluator)).IsStatic;
 
         ReportItemKey IReportItemRenderInfo.Key => ReportItemKey;
 
