@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
                 new DataTypeMapping("nvarchar", typeof(string), MaxNCharSize) { IsLargeType = true },
                 new DataTypeMapping("binary", typeof(byte[]), MaxBinarySize),
                 new DataTypeMapping("varbinary", typeof(byte[]), MaxBinarySize) { IsLargeType = true },
-                new DataTypeMapping("float", typeof(float), MaxPrecision, false),
+                new DataTypeMapping("float", typeof(double), MaxPrecision, false),
 				new DataTypeMapping("decimal", typeof(decimal), MaxPrecision, true),
 				new DataTypeMapping("numeric", typeof(decimal), MaxPrecision, true)
 			};

@@ -392,7 +392,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
                 new NativeDataType("nvarchar", typeof (string), MaxNCharSize) { IsLargeType = true },
                 new NativeDataType("binary", typeof (byte[]), MaxBinarySize),
                 new NativeDataType("varbinary", typeof (byte[]), MaxBinarySize) { IsLargeType = true },
-                new NativeDataType("float", typeof (float), MaxPrecision, false),
+                new NativeDataType("float", typeof (double), MaxPrecision, false),
                 new NativeDataType("decimal", typeof (decimal), MaxPrecision, true),
                 new NativeDataType("numeric", typeof (decimal), MaxPrecision, true)
             };
