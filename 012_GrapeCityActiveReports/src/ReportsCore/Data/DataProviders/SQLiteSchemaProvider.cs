@@ -46,8 +46,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 			public const string ColumnName = "column_name";
 			public const string DataType = "type";
 			/// <summary>
-			/// SQLite reports pk as the column's position in the primary key, so only the first key
-			/// column reads as "1"; later columns of a composite key come out as not primary.
+			/// SQLite reports pk as the column's position in the primary key, so any value other
+			/// than "0" marks a key column, later columns of a composite key included.
 			/// </summary>
 			public const string ConstraintType = "pk";
 		}
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 					Type: (TableType)Enum.Parse(typeof(TableType), record.GetString(TableInfo.Type), true), 
 					Name: record.GetString(TableInfo.Name),
 					Column: record.GetString(TableInfo.ColumnName),
-					IsPrimary: record.GetString(TableInfo.ConstraintType) == "1",
+					IsPrimary: record.GetString(TableInfo.ConstraintType) != "0",
 					DataType: MapDataType(record.GetString(TableInfo.DataType))
 				)).ToList();
 				var tables = columns.GroupBy(i => i.Name).Select(g => new Table(new DbName(g.First().Name, ""), g.First().Type, g.Select(gg => new Column(gg.Column, gg.DataType, gg.IsPrimary)).ToList())).ToList();
@@ -110,8 +110,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 		{
 			{ "NULL", typeof(object) },
 			{ "BLOB", typeof(byte[]) },
-			{ "INTEGER", typeof(int) },
-			{ "REAL", typeof(float) },
+			{ "INTEGER", typeof(long) },
+			{ "REAL", typeof(double) },
 			{ "TEXT", typeof(string) }
 		};
 		private static Type MapDataType(string dataType)

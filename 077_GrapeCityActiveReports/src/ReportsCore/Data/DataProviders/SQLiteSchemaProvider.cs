@@ -46,8 +46,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 		{
 			{"NULL", typeof(object) },
 			{"BLOB", typeof(byte[]) },
-			{"INTEGER", typeof(int) },
-			{"REAL", typeof(float) },
+			{"INTEGER", typeof(long) },
+			{"REAL", typeof(double) },
 			{"TEXT", typeof(string) },
 		};
 		/// <summary>
@@ -73,13 +73,13 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 				{
 					// Enum.Parse throws if the sqlite_master type is not a TableType name; the
 					// query only returns rows typed 'table' or 'view'. pk is read as a string, so
-					// only a value of exactly "1" marks a primary column.
+					// any value other than "0" marks a primary column.
 					var set = reader.ReadAll().Select(a => new
 					{
 						TableType = (TableType)Enum.Parse(typeof(TableType), a.GetString(TableInfo.Type), true),
 						Name = a.GetString(TableInfo.Name),
 						Column = a.GetString(TableInfo.ColumnName),
-						IsPrimary = a.GetString(TableInfo.ConstraintType) == "1",
+						IsPrimary = a.GetString(TableInfo.ConstraintType) != "0",
 						DataType = MapDataType(a.GetString(TableInfo.DataType))
 					}).ToList();
 

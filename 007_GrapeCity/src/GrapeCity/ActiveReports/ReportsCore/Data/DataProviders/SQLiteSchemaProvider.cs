@@ -21,8 +21,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 		{
 			{ "NULL", typeof(object) },
 			{ "BLOB", typeof(byte[]) },
-			{ "INTEGER", typeof(int) },
-			{ "REAL", typeof(float) },
+			{ "INTEGER", typeof(long) },
+			{ "REAL", typeof(double) },
 			{ "TEXT", typeof(string) }
 		};
 
@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 					TableType = (TableType)Enum.Parse(typeof(TableType), a.GetString(SchemaTableQuery.Type), ignoreCase: true),
 					Name = a.GetString(SchemaTableQuery.Name),
 					Column = a.GetString(SchemaTableQuery.ColumnName),
-					IsPrimary = a.GetString(SchemaTableQuery.ConstraintType) == "1",
+					IsPrimary = a.GetString(SchemaTableQuery.ConstraintType) != "0",
 					DataType = MapDataType(a.GetString(SchemaTableQuery.DataType))
 				}).ToList();
 
