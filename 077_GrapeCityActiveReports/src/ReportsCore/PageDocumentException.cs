@@ -235,7 +235,7 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			switch (e.ErrorCode)
 			{
 				case GrapeCity.ActiveReports.Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
-					return new ReportException(CommonResources.CommandTextIsEmpty, e)
+					return new ReportException(e.Message, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
