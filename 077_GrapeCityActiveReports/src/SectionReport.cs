@@ -1355,7 +1355,7 @@ namespace GrapeCity.ActiveReports
 			// resource locator keeps its previous base.
 			if(!string.IsNullOrEmpty(reader.BaseURI) && Uri.TryCreate(reader.BaseURI, UriKind.RelativeOrAbsolute, out uri) && uri.Scheme == "file")
 			{
-				string directory = new FileInfo(uri.AbsolutePath).Directory?.FullName;
+				string directory = new FileInfo(uri.LocalPath).Directory?.FullName;
 
 				SetResourceLocatorUri(directory);
 			}

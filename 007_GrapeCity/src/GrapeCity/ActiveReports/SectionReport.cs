@@ -1815,7 +1815,7 @@ namespace GrapeCity.ActiveReports
 					// resources resolve next to the layout.
 					if (uri.Scheme == "file")
 					{
-						var fileDirPath = new FileInfo(uri.AbsolutePath).Directory?.FullName;
+						var fileDirPath = new FileInfo(uri.LocalPath).Directory?.FullName;
 						if (!string.IsNullOrEmpty(fileDirPath))
 						{
 							fileDirPath += Path.DirectorySeparatorChar;
