@@ -417,9 +417,11 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// </summary>
 		public void Clear()
 		{
-			// Removal events are raised before the lock check, so listeners are notified even when
-			// CheckLock then throws.
-			int num = this.Count;
+			// The lock is checked before any removal event goes out. Under a designer host OnClear
+			// reports the removals, so they are not reported here as well.
+			CheckLock();
+			bool hosted = _parent != null && _parent.Site != null && _parent.Site.GetService(typeof(IDesignerHost)) is IDesignerHost;
+			int num = hosted ? 0 : this.Count;
 			for (int i = 0; i < num; ++i)
 			{
 				ARControl control = this.List[i] as ARControl;
@@ -427,7 +429,6 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					_parent.OnControlRemoved(new ARControlEventArgs(control, i));
 			}
 
-			CheckLock();
 			List.Clear();
 			RaiseChanged();
 		}
@@ -552,8 +553,8 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			}
 			else
 			{
-				// Removal events here fire only when the section is sited in a designer; Clear has
-				// already raised them for each control, so in a designer they are raised twice.
+				// Removal events here fire only when the section is sited in a designer; Clear then
+				// leaves them to this method.
 				System.ComponentModel.IComponent report = _parent;
 				if (report == null || report.Site == null)
 				{

@@ -430,15 +430,16 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		[DescriptionResource("Desc_ControlCollection_Clear")]
 		public void Clear()
 		{
-			// Removal events go out for each control before the lock check, so listeners hear of
-			// removals even when Clear then throws.
-			for (int i = 0; i < Count; i++)
+			// The lock is checked before any removal event goes out. Under a designer host OnClear
+			// reports the removals, so they are not reported here as well.
+			CheckLock();
+			bool hosted = _parent != null && _parent.Site != null && _parent.Site.GetService(typeof(IDesignerHost)) is IDesignerHost;
+			for (int i = 0; !hosted && i < Count; i++)
 			{
 				var current = List[i] as ARControl;
 				_parent?.OnControlRemoved(new ARControlEventArgs(current, i));
 			}
 
-			CheckLock();
 			List.Clear();
 			RaiseChanged();
 		}

@@ -414,8 +414,11 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		[LocalizedDescription("Desc_ControlCollection_Clear")]
 		public void Clear()
 		{
-			// D1620
-			for (int i = 0; i < this.Count; i++)
+			// D1620. Under a designer host OnClear reports the removals, so they are not reported
+			// here as well.
+			CheckLock();
+			bool hosted = this._parent != null && this._parent.Site != null && this._parent.Site.GetService(typeof(IDesignerHost)) is IDesignerHost;
+			for (int i = 0; !hosted && i < this.Count; i++)
 			{
 				ARControl control = this.List[i] as ARControl;
 				if (this._parent != null)
@@ -424,7 +427,6 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				}
 			}
 
-			CheckLock();
 			this.List.Clear();
 			RaiseChanged();
 		}
