@@ -781,7 +781,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			writer.Write((short)0);
 			writer.Write((ushort)twipsWidth);
 			writer.Write((ushort)twipsHeight);
-			writer.Write((short)576); // 1440/2.5, looks like a good default value
+			writer.Write((short)1440); // twips per inch, the unit of the extents
 			writer.Write((short)0);
 			writer.Write((short)0);
 			// Seeks back and XORs the ten 16-bit words just written. The reader then sits at the

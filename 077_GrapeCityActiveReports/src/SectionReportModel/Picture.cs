@@ -503,7 +503,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 								// The rest of the payload is written after a generated placeable
 								// header whose extent comes from the control size. The header must
 								// go first so the image loader sees one complete metafile.
-								WriteAldusWMFHeader(memoryStream, (int)(m_size.Width * 1440d), (int)(m_size.Height * 1440d));
+								WriteAldusWMFHeader(memoryStream, (int)(m_size.Width * 576d), (int)(m_size.Height * 576d));
 								memoryStream.Write(buf, 0, length);
 								memoryStream.Seek(0, SeekOrigin.Begin);
 								createdImage = new Image(memoryStream, ImageConverterService, true);

@@ -662,7 +662,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
             // right and bottom are written as unsigned 16-bit values, so sizes above 65535 wrap.
             wrt.Write((ushort)right);
             wrt.Write((ushort)bottom);
-            wrt.Write((short)576);
+            wrt.Write((short)1440);
             wrt.Write((short)0);
             wrt.Write((short)0);
 
