@@ -219,7 +219,10 @@ namespace GrapeCity.ActiveReports.Serializer
             {
                 container.RemoveService(typeof(IResourceService));
                 service1.Dispose();
-                container.AddService(typeof(IResourceService), oldService);
+                if (oldService != null)
+                {
+                    container.AddService(typeof(IResourceService), oldService);
+                }
             }
 
             return result;
@@ -496,6 +499,7 @@ namespace GrapeCity.ActiveReports.Serializer
                 catch
                 {
                     result = null;
+                    throw;
                 }
                 finally
                 {

@@ -175,7 +175,8 @@ namespace GrapeCity.ActiveReports.Serializer
 				{
 					serviceContainer.RemoveService(typeof(IResourceService));
 					resourceService.Dispose();
-					serviceContainer.AddService(typeof(IResourceService), designerResourceService);
+					if (designerResourceService != null)
+						serviceContainer.AddService(typeof(IResourceService), designerResourceService);
 				}
 			}
 			else

@@ -290,9 +290,10 @@ namespace GrapeCity.ActiveReports.Serializer
                 }
                 catch
                 {
-                    // Any serialization failure in a web project yields null rather than an
-                    // exception.
+                    // A serialization failure in a web project is passed on to the caller, as in
+                    // other projects.
                     output = null;
+                    throw;
                 }
                 finally
                 {
