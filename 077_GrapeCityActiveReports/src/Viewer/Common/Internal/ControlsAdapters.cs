@@ -19,6 +19,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
     private readonly LazyAction _lazyUpdater;
     private readonly TextBox _textBox;
     private readonly DisposablesCollection _disposables = new DisposablesCollection();
+    private volatile bool _disposed;
     private static readonly TimeSpan DefaultDelay = TimeSpan.FromMilliseconds(500);
 
     public LazyTextBoxAdapter(TextBox textBox)
@@ -68,10 +69,22 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
       // Invoke because the text box must be read on its UI thread.
       _lazyUpdater.Execute(() =>
       {
-        _textBox.Invoke((Action)(() =>
+        if (_disposed || _textBox.IsDisposed || !_textBox.IsHandleCreated)
+          return;
+        try
         {
-          OnContentChanged(_textBox.Text);
-        }));
+          _textBox.Invoke((Action)(() =>
+          {
+            if (!_disposed && !_textBox.IsDisposed)
+              OnContentChanged(_textBox.Text);
+          }));
+        }
+        catch (ObjectDisposedException)
+        {
+        }
+        catch (InvalidOperationException)
+        {
+        }
       });
     }
 
@@ -83,7 +96,11 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         _textBox.Text = value;
     }
 
-    public override void Dispose() => _disposables.Dispose();
+    public override void Dispose()
+    {
+      _disposed = true;
+      _disposables.Dispose();
+    }
   }
 
   [EditorBrowsable(EditorBrowsableState.Never)]
@@ -571,8 +588,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
     private void ValueChanged(object a, EventArgs __)
     {
-      // The cast throws if SelectedItem is null or not a T, for example when a value type T has no
-      // selection.
+      // The cast throws if SelectedItem is not a T. When a value type T has no selection, nothing
+      // is reported.
+      if (_cb.SelectedItem == null && default(T) != null)
+        return;
       OnContentChanged((T)_cb.SelectedItem);
     }
 

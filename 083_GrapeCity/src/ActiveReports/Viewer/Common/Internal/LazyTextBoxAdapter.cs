@@ -11,6 +11,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
     {
         private readonly GrapeCity.ActiveReports.Win.Tools.LazyAction _lazyUpdater;
         private readonly TextBox _textBox;
+        private volatile bool _disposed;
 
         public LazyTextBoxAdapter(TextBox textBox)
             : this(textBox, true, DefaultDelay)
@@ -55,11 +56,28 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             _lazyUpdater.Execute(() =>
             {
                 // The delayed action may run off the UI thread, so the text is read and reported
-                // through the control's Invoke.
-                _textBox.Invoke(new Action(() =>
+                // through the control's Invoke. Nothing is reported once the adapter or the box is
+                // disposed.
+                if(_disposed || _textBox.IsDisposed || !_textBox.IsHandleCreated)
                 {
-                    OnContentChanged(_textBox.Text);
-                }));
+                    return;
+                }
+                try
+                {
+                    _textBox.Invoke(new Action(() =>
+                    {
+                        if(!_disposed && !_textBox.IsDisposed)
+                        {
+                            OnContentChanged(_textBox.Text);
+                        }
+                    }));
+                }
+                catch(ObjectDisposedException)
+                {
+                }
+                catch(InvalidOperationException)
+                {
+                }
             });
         }
 
@@ -75,6 +93,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
         public override void Dispose()
         {
+            _disposed = true;
             _disposables.Dispose();
         }
 

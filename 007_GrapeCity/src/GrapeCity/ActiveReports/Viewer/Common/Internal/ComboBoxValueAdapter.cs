@@ -23,7 +23,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
 		private void ValueChanged(object by, EventArgs __)
 		{
-			// A direct cast: SelectedItem must be a T, and null fails for value types.
+			// A direct cast: SelectedItem must be a T. With no selection a value type T reports
+			// nothing.
+			if (_cb.SelectedItem == null && default(T) != null)
+				return;
 			OnContentChanged((T)_cb.SelectedItem);
 		}
 
