@@ -114,7 +114,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                 : _printer.PrinterSettings.FromPage - 1;
             // The loop stops when IsPageInRange returns true, which happens once the index reaches
             // the end of the range; the name reads the other way round. For any range other than
-            // all pages or some pages, it returns false and the loop has no end here.
+            // all pages or some pages, the loop ends at the last page of the document.
             while (!IsPageInRange(currentPrintingPage))
             {
                 var pageView = _documentRenderer.RenderPage(currentPrintingPage);
@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                 // ToPage is 1-based and inclusive, so it is used directly as the exclusive 0-based
                 // end.
                 case PrintRange.SomePages: return pageIndex >= _printer.PrinterSettings.ToPage;
-                default: return false;
+                default: return pageIndex >= _printer.PrinterSettings.MaximumPage;
             }
         }
         private void OnPrintPage(object sender, PrintPageEventArgs ppea)

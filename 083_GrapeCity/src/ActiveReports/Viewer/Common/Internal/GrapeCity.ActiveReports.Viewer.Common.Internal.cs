@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
     /// <summary>
     /// Returns true once pageIndex is past the last page to print: MaximumPage for all pages,
     /// ToPage for some pages (ToPage 3 stops at index 3, after indices up to 2). Any other range
-    /// stops at once... returns false, so the loop never ends by this test.
+    /// ends at MaximumPage, the last page of the document.
     /// </summary>
     private bool IsPageInRange(int pageIndex)
     {
@@ -133,7 +133,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         case PrintRange.SomePages:
           return pageIndex >= this._printer.PrinterSettings.ToPage;
         default:
-          return false;
+          return pageIndex >= this._printer.PrinterSettings.MaximumPage;
       }
     }
 

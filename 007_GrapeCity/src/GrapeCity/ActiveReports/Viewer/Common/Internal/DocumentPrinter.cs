@@ -116,8 +116,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             // index is 2.
             int start = _printer.PrinterSettings.PrintRange == PrintRange.AllPages ? 0 : _printer.PrinterSettings.FromPage - 1;
             // The loop stops when IsPageInRange returns true, meaning the index is past the end of
-            // the range. Any other PrintRange returns false and never stops it, so RenderPage
-            // decides the end.
+            // the range. Any other PrintRange ends at the last page of the document.
             for (int i = start; !IsPageInRange(i); i++)
                 yield return _documentRenderer.RenderPage(i);
         }
@@ -149,7 +148,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                 case PrintRange.SomePages:
                     return pageIndex >= _printer.PrinterSettings.ToPage;
                 default:
-                    return false;
+                    return pageIndex >= _printer.PrinterSettings.MaximumPage;
             }
         }
 
