@@ -323,10 +323,9 @@ internal class GraphicsRenderingExtension : IImageRenderingExtension
         taskQueue.CompleteAdding();
         if (count > 0 && !cancellationToken.IsCancellationRequested && !cancel)
         {
-            // Waits at most 60 seconds for the chain to finish; after a timeout, rendering of the
-            // remaining pages may continue after Render returns, and ApplyPatches may run before
-            // those pages exist.
-            completedRendering.WaitOne(60000);
+            // Waits until the chain finishes or cancellation is requested, so ApplyPatches runs
+            // only after all pages exist.
+            WaitHandle.WaitAny(new[] { completedRendering, cancellationToken.WaitHandle });
         }
     }
 

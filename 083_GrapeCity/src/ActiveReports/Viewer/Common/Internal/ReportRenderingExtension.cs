@@ -345,10 +345,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			// Completing the queue lets the last running task see that no page follows and signal
 			// completion.
 			taskQueue.CompleteAdding();
-			// The wait is capped at 60000 ms, so Render can return while pages are still rendering
-			// if the chain has not finished by then.
+			// Waits until the chain finishes or cancellation is requested, so Render returns only
+			// after all pages exist.
 			if (renderingCount > 0 && !cancellationToken.IsCancellationRequested && !cancel)
-				completedRendering.WaitOne(60000);
+				WaitHandle.WaitAny(new[] { completedRendering, cancellationToken.WaitHandle });
 		}
 
 		private IEnumerable<ILayoutPage> GetLayoutPages(IReportLayout layoutTree, CancellationToken cancel, bool awaitFullLayout)

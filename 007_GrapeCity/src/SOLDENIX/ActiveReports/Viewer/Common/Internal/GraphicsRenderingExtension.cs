@@ -406,9 +406,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			// which lets it signal completedRendering.
 			taskQueue.CompleteAdding();
 
-			// wait for rendering of the last page
+			// wait for rendering of the last page, or for cancellation, so the patches are applied
+			// only after all pages exist
 			if (tasksRunCount > 0 && !cancellationToken.IsCancellationRequested && !cancel)
-				completedRendering.WaitOne(60 * 1000);
+				WaitHandle.WaitAny(new[] { completedRendering, cancellationToken.WaitHandle });
 		}
 
 		private IEnumerable<ILayoutPage> GetLayoutPages(CancellationToken cancel, bool awaitFullLayout)
