@@ -286,9 +286,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Rdlx
 
 					// Bookmarks on pages past the preview limit produce no action. The page number
 					// is 1-based and pageIndex is 0-based, so with a limit of 3 only indices 0 to
-					// 2 pass. When the limit is 0 or there is no renderer, the lifted comparison
-					// is false and no page is cut off. No warning is raised in this case.
-					if (pageIndex >= this._renderer?.PreviewPagesLimit)
+					// 2 pass. When the limit is 0 or there is no renderer, no page is cut off.
+					// No warning is raised in this case.
+					if (this._renderer != null && this._renderer.PreviewPagesLimit > 0 &&
+						pageIndex >= this._renderer.PreviewPagesLimit)
 					{
 						return null;
 					}

@@ -296,9 +296,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 				map[bookmarkLink] is var entry && entry?.LayoutArea != null)
 			{
 				// Convert to a 0-based index; with a limit of 3, page 4 gives index 3 and is
-				// rejected, matching IsActionEnabled.
+				// rejected, matching IsActionEnabled. A limit of 0 cuts off no page.
 				var pageIndex = entry.LayoutArea.Page.PageNumber - 1;
-				if (pageIndex >= _renderer?.PreviewPagesLimit)
+				if (_renderer.PreviewPagesLimit > 0 && pageIndex >= _renderer.PreviewPagesLimit)
 					return null;
 
 				var normalizedUnits = new GrapeCity.Viewer.Common.Rect(entry.LayoutArea.Left, entry.LayoutArea.Top, entry.LayoutArea.Width, entry.LayoutArea.Height);

@@ -322,12 +322,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                     // check below keeps the same cut-off as IsActionEnabled: index 3 (page 4) with
                     // a limit of 3 is rejected.
                     int pageIndex = layoutArea.Page.PageNumber - 1;
-                    // With a null renderer, or a limit of 0, the lifted comparison lets the
-                    // bookmark through. In the first case the comparison with null is false. In
-                    // the second, a non-negative index is at least 0, so the bookmark would be
-                    // rejected. The earlier check in IsActionEnabled normally prevents a limit of
-                    // 0 from reaching this point.
-                    if (pageIndex >= this._renderer?.PreviewPagesLimit)
+                    // With a null renderer, or a limit of 0, no page is cut off.
+                    if (this._renderer != null && this._renderer.PreviewPagesLimit > 0 &&
+                        pageIndex >= this._renderer.PreviewPagesLimit)
                     {
                         return null;
                     }
