@@ -26,6 +26,8 @@ namespace GrapeCity.ActiveReports.Internal
             // A report is trying to get a subreport resource inside it.
             foreach (var fileReport in _reports.Values)
             {
+                if (fileReport.ResourceLocator == null)
+                    continue;
                 var reportResource2 = fileReport.ResourceLocator.GetResource(resourceInfo);
                 if (reportResource2.Value != null)
                 {
