@@ -280,6 +280,17 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void SectionTiffExport_TakesARangeWithANumberPastIntAsNoRangeAndWritesEveryPage()
+        {
+            var report = SectionRun(60);
+            var stream = new MemoryStream();
+            new GrapeCity.ActiveReports.Export.Image.Tiff.Section.TiffExport { DpiX = 20, DpiY = 20 }.Export(report.Document, stream, "1,99999999999");
+
+            using (var image = System.Drawing.Image.FromStream(new MemoryStream(stream.ToArray())))
+                Assert.Equal(report.Document.Pages.Count, image.GetFrameCount(FrameDimension.Page));
+        }
+
+        [Fact]
         public void SectionPdfExport_RefusesUnlicensedAndBehindTheCheckWritesThePagesTextsWithAPassword()
         {
             var report = SectionRun(60);
