@@ -216,6 +216,16 @@ namespace GrapeCity.Tests
             });
         }
 
+        /// <summary>
+        /// The code loader asks the designer's type service for a control type by its full name, throwing on a miss: a type of
+        /// a library the report library references (WinForms here) is found there, not refused by the first lookup.
+        /// </summary>
+        [Fact]
+        public void TypeServiceFindsATypeOfAReferencedLibraryWhenAskedToThrowOnAMiss()
+        {
+            Assert.Equal(typeof(System.Windows.Forms.Form), ((ITypeResolutionService)new TypeResolutionService()).GetType("System.Windows.Forms.Form", true));
+        }
+
         [Fact]
         public void SaveWritesTheRpxAndLoadingItAgainGivesTheSameSectionsAndControls()
         {
