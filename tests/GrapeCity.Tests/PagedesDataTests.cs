@@ -457,5 +457,27 @@ namespace GrapeCity.Tests
                 Assert.Empty(((PageReport)designer.Report).Report.ReportSections[0].Body.ReportItems);
             }
         }
+
+        /// <summary>
+        /// The field selector's menu of a text box on the body of a report with one data source and a shared data set (two
+        /// sources, so the menu groups the data sets by source): the shared data set is listed beside the data source.
+        /// </summary>
+        [Fact]
+        public void FieldSelectorListsASharedDataSetBesideTheDataSource() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = PagedesTests.Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = PagedesTests.Host(designer);
+                var report = ((PageReport)designer.Report).Report;
+                report.DataSets.Add(new GrapeCity.ActiveReports.PageReportModel.DataSet { Name = "Shared", SharedDataSet = new GrapeCity.ActiveReports.PageReportModel.SharedDataSet { SharedDataSetReference = "Shared.rsdx" } });
+                var box = report.ReportSections[0].Body.ReportItems.OfType<GrapeCity.ActiveReports.PageReportModel.TextBox>().Single(t => t.Name == "MakeBox");
+
+                var populate = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FieldSelectorHelper", true)
+                    .GetMethods(BindingFlags.Static | BindingFlags.NonPublic).Single(m => m.Name == "PopulateMenu" && m.GetParameters().Length == 2);
+                using (var menu = (ContextMenuStrip)populate.Invoke(null, new object[] { host.GetDesigner(box), (EventHandler)((s, e) => { }) }))
+                    Assert.Equal(new[] { "Cars", "Shared" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
+            }
+        });
     }
 }
