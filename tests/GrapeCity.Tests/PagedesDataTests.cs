@@ -309,6 +309,34 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// The XML query designer given a query selects the node it names, also where an earlier sibling's name only
+        /// contains the query's last segment.
+        /// </summary>
+        [Fact]
+        public void XmlQueryDesignerSelectsTheNodeItsQueryNames() => OnUiThread(() =>
+        {
+            var library = typeof(PageReport).Assembly;
+            var schemaModel = "GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.";
+            var columnType = library.GetType(schemaModel + "Column", true);
+            var columns = Array.CreateInstance(columnType, 2);
+            columns.SetValue(Activator.CreateInstance(columnType, "bb", typeof(string), false), 0);
+            columns.SetValue(Activator.CreateInstance(columnType, "b", typeof(string), false), 1);
+            var table = Activator.CreateInstance(library.GetType(schemaModel + "Table", true),
+                Activator.CreateInstance(library.GetType(schemaModel + "DbName", true), "root", null), Enum.Parse(library.GetType(schemaModel + "TableType", true), "Table"), columns);
+            var tables = Array.CreateInstance(table.GetType(), 1);
+            tables.SetValue(table, 0);
+            var schema = Activator.CreateInstance(library.GetType(schemaModel + "DataSchema", true), tables, Array.CreateInstance(library.GetType(schemaModel + "ForeignKey", true), 0));
+            using (var designer = (Form)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlQueryDesignerForm", true), schema))
+            {
+                designer.Show();
+                Pump(() => designer.Visible);
+                var query = designer.GetType().GetProperty("Query");
+                query.SetValue(designer, "root/b");
+                Assert.Equal("root/b", query.GetValue(designer));
+            }
+        });
+
+        /// <summary>
         /// The JSON and XML data set step's query tree, bound to another model that has loaded the same schema, holds that
         /// schema's nodes once.
         /// </summary>
