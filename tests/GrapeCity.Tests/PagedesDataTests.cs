@@ -337,6 +337,25 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// A filter as the filters page adds it (the designer filter's parameterless constructor), set to the In operator and
+        /// given a value, converts to the report's filter and shows its text.
+        /// </summary>
+        [Fact]
+        public void NewFilterSetToInTakesValuesAndConverts()
+        {
+            var filter = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DesignFilter
+            {
+                FilterExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Fields!Name.Value"),
+                FilterOperator = GrapeCity.ActiveReports.PageReportModel.FilterOperator.In,
+            };
+            filter.InValues.Add(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("A"));
+            var converted = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DesignFilter.ToFilter(filter);
+            Assert.Equal(GrapeCity.ActiveReports.PageReportModel.FilterOperator.In, converted.Operator);
+            Assert.Equal(new[] { "A" }, converted.FilterValues.Select(v => (string)v));
+            Assert.Contains("(A)", filter.ToString());
+        }
+
+        /// <summary>
         /// The JSON and XML data set step's query tree, bound to another model that has loaded the same schema, holds that
         /// schema's nodes once.
         /// </summary>
