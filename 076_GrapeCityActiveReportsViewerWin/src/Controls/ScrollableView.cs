@@ -339,7 +339,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
       ScrollBar scrollBar = (ScrollBar) (scrollbarDirection == ScrollableView.ScrollBarDirection.Vertical ? (ScrollBar) this._vscroll : (ScrollBar) this._hscroll);
       int num1 = Math.Max(0, scrollBar.Maximum - scrollBar.LargeChange);
       if (scrollbarDirection == ScrollableView.ScrollBarDirection.Horizontal && this.RightToLeft == RightToLeft.Yes)
-        value = num1 - Math.Abs(value);
+        value = -(num1 + value);
       int num2 = -value;
       // num1 comes from the current Maximum, which may already be enlarged by an earlier
       // overscroll. The damping below is measured from the origin max instead.

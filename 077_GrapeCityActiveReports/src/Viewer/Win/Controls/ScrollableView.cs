@@ -344,7 +344,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 			var maxScroll = Math.Max(0, sb.Maximum - sb.LargeChange);
 			if (direction == ScrollBarDirection.Horizontal && RightToLeft == RightToLeft.Yes)
 			{
-				value = maxScroll - Math.Abs(value);
+				value = -(maxScroll + value);
 			}
 			var positionValue = -value;
 

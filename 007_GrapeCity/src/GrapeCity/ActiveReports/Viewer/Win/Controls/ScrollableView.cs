@@ -303,9 +303,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 			var shift = Math.Max(0, scroll.Maximum - scroll.LargeChange); // Modifies shift from 1 to 0 in order to calculate inverse coordinate.
 
 			// In right-to-left layout the horizontal coordinate is mirrored against the shift
-			// before range checks. With a shift of 700, a coordinate of 100 becomes 600.
+			// before range checks. With a shift of 700, a coordinate of -100 becomes -600.
 			if (direction == ScrollBarDirection.Horizontal && RightToLeft == RightToLeft.Yes)
-				coordinate = shift - Math.Abs(coordinate);
+				coordinate = -(shift + coordinate);
 			int inverseCoordinate = -coordinate;
 
 			if (inverseCoordinate > shift)
