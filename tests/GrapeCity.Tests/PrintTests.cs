@@ -345,6 +345,42 @@ namespace GrapeCity.Tests
             }
         });
 
+        private sealed class BlankPage : PageView
+        {
+            public override GrapeCity.Viewer.Common.Size Size => new GrapeCity.Viewer.Common.Size(1, 1);
+            public override CachedPageView AsCachable(GrapeCity.Viewer.Common.Implementation.CacheFormat format) => null;
+        }
+
+        private sealed class CountingRenderer : IDocumentRenderer
+        {
+            public readonly List<int> Indexes = new List<int>();
+
+            public PageView RenderPage(int index)
+            {
+                Indexes.Add(index);
+                return new BlankPage();
+            }
+        }
+
+        /// <summary>Printing the selection (a range other than all or some pages) ends at the document's last page
+        /// instead of asking for pages past it without end.</summary>
+        [Fact]
+        public void PrintingTheSelectionEndsAtTheLastPage()
+        {
+            var renderer = new CountingRenderer();
+            var printer = new GrapeCity.ActiveReports.Win.Printing.Printer();
+            printer.PrinterSettings.MinimumPage = 1;
+            printer.PrinterSettings.MaximumPage = 3;
+            printer.PrinterSettings.FromPage = 2;
+            printer.PrinterSettings.ToPage = 2;
+            printer.PrinterSettings.PrintRange = PrintRange.Selection;
+            var pages = (IEnumerable<object>)typeof(DocumentPrinter).GetMethod("GetPrintPages", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new DocumentPrinter(renderer, printer), null);
+
+            Assert.InRange(pages.Take(10).Count(), 1, 2);
+            Assert.All(renderer.Indexes, index => Assert.InRange(index, 1, 2));
+        }
+
         /// <summary>Margins converted to the GDI margins and back keep each side (both take left, right, top, bottom).</summary>
         [Fact]
         public void MarginsKeepEachSideThroughTheGdiMargins()
