@@ -108,6 +108,40 @@ namespace GrapeCity.Tests
             PagesAndFinds(viewer, "Car97");
         }
 
+        private sealed class NoErrors : IErrorHandler
+        {
+            public void HandleError(Exception exception) => throw exception;
+            public void HandleError(ErrorInfo error) => throw new InvalidOperationException(error.ToString());
+        }
+
+        /// <summary>In a page report run with no preview page limit (0), clicking a bookmark link goes to the
+        /// bookmark's page.</summary>
+        [Fact]
+        public void BookmarkLinkWithoutAPreviewPageLimitGoesToTheBookmarksPage()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "viewer-bookmark.rdlx");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>" +
+                "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\"><Body><Height>5in</Height><ReportItems>" +
+                "<Textbox Name=\"Link\"><Value>To the end</Value><Width>2in</Width><Height>0.25in</Height><Action><BookmarkLink>end</BookmarkLink></Action></Textbox>" +
+                "<Textbox Name=\"Target\"><Value>End</Value><Top>4.5in</Top><Width>2in</Width><Height>0.25in</Height><Bookmark>end</Bookmark></Textbox>" +
+                "</ReportItems></Body><Width>3in</Width><PageWidth>3in</PageWidth><PageHeight>3in</PageHeight>" +
+                "<LeftMargin>0in</LeftMargin><RightMargin>0in</RightMargin><TopMargin>0in</TopMargin><BottomMargin>0in</BottomMargin></Report>");
+            var document = new PageDocument(new PageReport(new FileInfo(file)));
+            var library = typeof(PageReport).Assembly;
+            var renderer = (GrapeCity.ActiveReports.Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.GraphicsRenderingExtension", true), null, 0);
+            var processed = typeof(PageDocument).GetMethod("GetRenderableReport", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool), typeof(bool) }, null).Invoke(document, new object[] { false, false });
+            renderer.Render((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport)processed, null,
+                new System.Collections.Specialized.NameValueCollection { { "Target", "Screen" }, { "Interactivity", "true" }, { "Pagination", "true" } });
+            var model = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.InteractiveDocumentModel", true), document, renderer, null);
+            model.GetType().GetMethod("SetInteractiveOn").Invoke(model, null);
+            var interactive = (GrapeCity.Viewer.Common.Model.Interactivity.IInteractiveDocument)model;
+
+            var click = interactive.ProcessOnClick(interactive.HitTest(0, 0.5f, 0.1f), new NoErrors());
+
+            var bookmark = Assert.IsType<GrapeCity.Viewer.Common.Model.Interactivity.BookmarkAction>(click.Action);
+            Assert.Equal(1, bookmark.TargetPage);
+        }
+
         [Fact]
         public void SectionDocumentOpensInTheViewerModelAndPagesAndFinds()
         {
