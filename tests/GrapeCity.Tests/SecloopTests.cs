@@ -211,6 +211,31 @@ namespace Sample {
             Assert.Equal(new[] { "<ITEM1>", "<ITEM2>" }, texts);
         }
 
+        /// <summary>While the run locks the sections, clearing a section's controls in its Format event is refused
+        /// before any removal is reported, and the controls stay.</summary>
+        [Fact]
+        public void ClearingLockedControlsInTheFormatEventReportsNoRemoval()
+        {
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
+            var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
+            var refused = 0;
+            var removed = 0;
+            detail.ControlRemoved += (s, e) => removed++;
+            detail.Format += (s, e) =>
+            {
+                try { detail.Controls.Clear(); }
+                catch (ReportException) { refused++; }
+            };
+            report.DataSource = Sales(2);
+
+            var texts = RunBehindLicence(report).SelectMany(Texts).ToList();
+
+            Assert.Equal(2, refused);
+            Assert.Equal(0, removed);
+            Assert.Equal(new[] { "Item1", "Item2" }, texts);
+        }
+
         [Fact]
         public void LayoutWithACustomControlThatHasNoTypeYetSaves()
         {
