@@ -686,5 +686,25 @@ namespace GrapeCity.Tests
             styleTree.GetMethod("RestoreStyles", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { saved });
             Assert.Equal(new[] { "Blue", "Red" }, row.TablixCells.Select(c => c.CellContents.ReportItem.Style.Color.ToString()));
         }
+
+        /// <summary>
+        /// The wizard builds a data source's connection string with a parameter as an expression: an ampersand inside the
+        /// typed text (a query string) stays as typed.
+        /// </summary>
+        [Fact]
+        public void ConnectionStringWithAParameterKeepsItsAmpersands()
+        {
+            var library = typeof(ActiveReports.PageReportModel.Tablix).Assembly;
+            var parameterType = library.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ParameterViewModel", true);
+            var parameters = Array.CreateInstance(parameterType, 1);
+            parameters.SetValue(Activator.CreateInstance(parameterType, true), 0);
+            parameterType.GetProperty("Name").SetValue(parameters.GetValue(0), "Id");
+            var builder = library.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common.ParametersExpressionBuilder", true);
+            var instance = Activator.CreateInstance(builder, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { parameters }, null);
+            var build = builder.GetMethod("BuildExpressionValue", new[] { typeof(string), builder.Assembly.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common.EncodingParameters", true) });
+            var quotes = Enum.Parse(build.GetParameters()[1].ParameterType, "Quotes");
+            var value = build.Invoke(instance, new[] { "jsondoc=http://host/api?a=1&b={Id}", quotes });
+            Assert.Equal("=\"jsondoc=http://host/api?a=1&b=\" & Parameters!Id.Value", value.ToString());
+        }
     }
 }
