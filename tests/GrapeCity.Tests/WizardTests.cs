@@ -706,5 +706,26 @@ namespace GrapeCity.Tests
             var value = build.Invoke(instance, new[] { "jsondoc=http://host/api?a=1&b={Id}", quotes });
             Assert.Equal("=\"jsondoc=http://host/api?a=1&b=\" & Parameters!Id.Value", value.ToString());
         }
+
+        /// <summary>
+        /// A data source's connection string takes each parameter's testing value in place of its reference: a testing
+        /// value that holds its own reference is put in once (the search began again at the start and found it forever).
+        /// </summary>
+        [Fact]
+        public void TestingValueHoldingItsOwnReferenceIsPutInOnce()
+        {
+            var library = typeof(ActiveReports.PageReportModel.Tablix).Assembly;
+            var itemType = library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ParameterItem", true);
+            var item = Activator.CreateInstance(itemType);
+            itemType.GetProperty("Name").SetValue(item, "P");
+            itemType.GetProperty("TestingValue").SetValue(item, "Parameters!P.Value");
+            var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+            items.Add(item);
+            var substitute = library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ParameterSubstitutor", true).GetMethod("SubstituteParameters",
+                BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(Enterprise.Data.Expressions.ExpressionInfo), typeof(IEnumerable<>).MakeGenericType(itemType) }, null);
+            var run = System.Threading.Tasks.Task.Run(() => substitute.Invoke(null, new object[] { Enterprise.Data.Expressions.ExpressionInfo.FromString("=Parameters!P.Value & \"x\""), items }));
+            Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "the substitution does not end");
+            Assert.Equal("=\"Parameters!P.Value\" & \"x\"", run.Result.ToString());
+        }
     }
 }
