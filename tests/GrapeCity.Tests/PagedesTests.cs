@@ -723,6 +723,24 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// A report file cut short is refused on open with its parse error (it had opened as an empty report, which the
+        /// designer wrote back as the document's text).
+        /// </summary>
+        [Fact]
+        public void CutShortRdlxIsRefusedOnOpen() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var file = Copy("cars.rdlx");
+                var text = File.ReadAllText(file);
+                File.WriteAllText(file, text.Substring(0, text.Length / 2));
+                var designer = Open(form, null);
+                var error = Assert.ThrowsAny<Exception>(() => designer.LoadReport(new FileInfo(file)));
+                Assert.IsType<System.Xml.XmlException>(error.InnerException);
+            }
+        });
+
         [Fact]
         public void RejectedQueryShowsTheDesignersMessage() => OnUiThread(() =>
         {
