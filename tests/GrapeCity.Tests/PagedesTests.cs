@@ -741,6 +741,23 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// A second property grid joined to the designer in place of the first: the designer's services hand out the new
+        /// grid (the first one's entry was never taken out, so the join threw).
+        /// </summary>
+        [Fact]
+        public void SecondPropertyGridTakesTheFirstsPlace() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), new PropertyGrid());
+                var second = new PropertyGrid { Dock = DockStyle.Left, Width = 300 };
+                form.Controls.Add(second);
+                designer.PropertyGrid = second;
+                Assert.Same(second, ((IServiceProvider)Get(designer, "_hostingServiceContainer")).GetService(typeof(PropertyGrid)));
+            }
+        });
+
         [Fact]
         public void RejectedQueryShowsTheDesignersMessage() => OnUiThread(() =>
         {
