@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 				{
           // Web projects are configured through web.config. If no config file can be found or
           // added, the target framework is left untouched.
-          ProjectItem webConfigFile = ProjectHelper.GetOrAddNewWebConfig(project);
+          ProjectItem webConfigFile = ProjectHelper.GetOrAddNewWebConfig(foundProject);
           if (webConfigFile == null) { return; }
           string path = webConfigFile.FileNames[0];
 					ConvertProjectTask.SetWebConfigFramework(path, encodingToWrite, requiredFrameworkVersion.ToString());

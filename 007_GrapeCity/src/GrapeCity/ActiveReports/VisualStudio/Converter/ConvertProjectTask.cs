@@ -328,11 +328,10 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                 bool needToUpdateTargetFramework = ProjectHelper.NeedUpdateTargetFramework(foundProject);
                 if (isWeb || WebProjectHelper.IsWebSiteProject(foundProject))
                 {
-                    // The web.config is looked up on the outer project passed in, not on
-                    // foundProject; the two can differ when the project is a solution folder. If
-                    // there is no web.config, the project's own target framework is left alone
-                    // too.
-                    var webConfig = ProjectHelper.GetOrAddNewWebConfig(project);
+                    // The web.config is looked up on foundProject, the web project itself, which
+                    // can differ from the outer project when that is a solution folder. If there is
+                    // no web.config, the project's own target framework is left alone too.
+                    var webConfig = ProjectHelper.GetOrAddNewWebConfig(foundProject);
                     if (webConfig == null)
                     {
                         return;
