@@ -230,8 +230,9 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 					referencesisted[item.Key] = item.Value;
 				}
 				// Added with an empty version so its reference is removed along with the others.
-				// Add throws if package.config already supplied this key.
-				referencesisted.Add("BouncyCastle.Crypto", string.Empty);
+				// Skipped if package.config already supplied this key.
+				if (!referencesisted.ContainsKey("BouncyCastle.Crypto"))
+					referencesisted.Add("BouncyCastle.Crypto", string.Empty);
 				RefManager.UpdateBindingRedirects(Project, packagesToUpdate);
 				RefManager.RemoveReferenceMSBuild(Project, referencesisted);
 				// Removes the ".Win" companion references derived from the main references removed

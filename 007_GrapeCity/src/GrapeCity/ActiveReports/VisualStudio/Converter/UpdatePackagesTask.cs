@@ -217,8 +217,10 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 					toInstall[deletedPackage.Key] = deletedPackage.Value;
 				}
 				// BouncyCastle.Crypto is added with an empty version only so that its MSBuild
-				// reference is removed along with the others.
-				toInstall.Add("BouncyCastle.Crypto", string.Empty);
+				// reference is removed along with the others; skipped if packages.config already
+				// supplied it.
+				if (!toInstall.ContainsKey("BouncyCastle.Crypto"))
+					toInstall.Add("BouncyCastle.Crypto", string.Empty);
 				RefManager.UpdateBindingRedirects(Project, packagesToUpdate);
 				RefManager.RemoveReferenceMSBuild(Project, toInstall);
 				// The .Win companion references are derived from the removed packages and removed
