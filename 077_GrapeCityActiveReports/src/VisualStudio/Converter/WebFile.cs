@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 
 			// Items with child project items take those as related files; otherwise related files
 			// come from the web site item.
-			if (_projectItem != null && _projectItem.ProjectItems != null)
+			if (_projectItem != null && _projectItem.ProjectItems != null && _projectItem.ProjectItems.Count > 0)
 			{
 				foreach (ProjectItem childItem in _projectItem.ProjectItems)
 				{

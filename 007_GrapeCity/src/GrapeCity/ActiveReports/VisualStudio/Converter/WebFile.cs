@@ -50,7 +50,7 @@ internal abstract class WebFile : IConvertableProjectItem, IDisposable
         // Project systems that expose nested items give the code-behind as children; otherwise the
         // related files are asked for through the web-project object, and a missing file there
         // just leaves the child lists empty.
-        if (_projectItem.ProjectItems != null)
+        if (_projectItem.ProjectItems != null && _projectItem.ProjectItems.Count > 0)
         {
             foreach (ProjectItem child in _projectItem.ProjectItems)
             {
