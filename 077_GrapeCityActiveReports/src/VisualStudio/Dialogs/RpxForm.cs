@@ -435,9 +435,9 @@ namespace GrapeCity.ActiveReports.VisualStudio.Dialogs
 			_btnOK.Enabled = false;
 			this.ResumeLayout();
 			var filter = filtereditem.OfType<ConvertProjectTask>().Select(x => x.MainFile).ToList();
-			// Run blocks the UI thread until conversion and package updates finish, so the form
-			// does not repaint between log entries written through Invoke.
-			ThreadHelper.JoinableTaskFactory.Run(async () =>
+			// RunAsync is awaited so the UI thread keeps pumping messages while conversion and
+			// package updates run, and the form repaints between log entries written through Invoke.
+			await ThreadHelper.JoinableTaskFactory.RunAsync(async () =>
 			{
 				if (await convertItems(filtereditem))
 				{

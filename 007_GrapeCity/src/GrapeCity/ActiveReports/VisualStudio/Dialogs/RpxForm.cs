@@ -420,10 +420,10 @@ namespace GrapeCity.ActiveReports.VisualStudio.Dialogs
 			// are converted but add nothing here.
 			var filter = filtereditem.OfType<ConvertProjectTask>().Select(x => x.MainFile).ToList();
 
-			// Runs conversion and package update to completion before this handler returns.
-			// Progress events arriving in that window must reach the UI through the Invoke calls
-			// in the Log handlers.
-			ThreadHelper.JoinableTaskFactory.Run(async () =>
+			// RunAsync is awaited so the UI thread keeps pumping messages while conversion and
+			// package updates run, and progress events written through the Invoke calls in the Log
+			// handlers reach the form.
+			await ThreadHelper.JoinableTaskFactory.RunAsync(async () =>
 			{
 				if (await convertItems(filtereditem))
 				{
