@@ -304,7 +304,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
         /// Chooses how to retarget the project. A classic project without TargetFrameworks gets its
         /// moniker set through DTE. A single listed target is replaced as a whole, either by net6.0
         /// for .NET Core or by a mapped .NET Framework moniker. Multiple targets are mapped one by
-        /// one. SDK-style projects also get TargetFramework set to net6.0.
+        /// one. SDK-style projects also get TargetFramework set, chosen the same way.
         /// </summary>
         internal static void SetTargetFramework(Project project, Version netFrameworkVersion, ConvertationContext context)
         {
@@ -342,7 +342,16 @@ namespace GrapeCity.ActiveReports.VisualStudio
             // project gets both properties written.
             if (isNewSdk)
             {
-                UpdateTargetFramework(project, "TargetFramework", "net6.0", context);
+                string singleValue;
+                if (IsNetcoreApp(project))
+                {
+                    singleValue = "net6.0";
+                }
+                else if (!versionMapper.TryGetValue(netFrameworkVersion.ToString(), out singleValue))
+                {
+                    singleValue = "net472";
+                }
+                UpdateTargetFramework(project, "TargetFramework", singleValue, context);
             }
         }
 

@@ -276,7 +276,16 @@ namespace GrapeCity.ActiveReports.VisualStudio
             // both TargetFrameworks and TargetFramework written.
             if (newStyle)
             {
-                UpdateTargetFramework(project, "TargetFramework", "net6.0");
+                string singleVersion;
+                if (IsNetcoreApp(project))
+                {
+                    singleVersion = "net6.0";
+                }
+                else if (!versionMapper.TryGetValue(netFrameworkVersion.ToString(), out singleVersion))
+                {
+                    singleVersion = "net462";
+                }
+                UpdateTargetFramework(project, "TargetFramework", singleVersion);
             }
 
         }
