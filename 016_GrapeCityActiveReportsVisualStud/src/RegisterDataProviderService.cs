@@ -70,8 +70,9 @@ namespace GrapeCity.ActiveReports.VisualStudio
 			ProjectItem configItem = null;
 			foreach (var item in projectItems)
 			{
-				// Only the first item whose file name equals ActiveReports.config exactly is used.
-				if (Path.GetFileName(item.Name) == "ActiveReports.config")
+				// Only the first item whose file name equals ActiveReports.config, in any letter case,
+				// is used.
+				if (string.Equals(Path.GetFileName(item.Name), "ActiveReports.config", System.StringComparison.OrdinalIgnoreCase))
 				{
 					configItem = item;
 					break;

@@ -64,9 +64,9 @@ namespace GrapeCity.ActiveReports.VisualStudio
 
         private string EnsureActiveReportsConfig(Project vsProject, IEnumerable<ProjectItem> projectItems)
         {
-            // The comparison is ordinal and case-sensitive, so "activereports.config" is not found
-            // and a new file is created instead.
-            var activeReports = projectItems.FirstOrDefault(item => string.Equals(Path.GetFileName(item.Name), "ActiveReports.config"));
+            // The comparison is ordinal and case-insensitive, so "activereports.config" is found
+            // as well.
+            var activeReports = projectItems.FirstOrDefault(item => string.Equals(Path.GetFileName(item.Name), "ActiveReports.config", System.StringComparison.OrdinalIgnoreCase));
 
             if (activeReports != null)
             {
@@ -151,8 +151,14 @@ namespace GrapeCity.ActiveReports.VisualStudio
                 new XAttribute("DisplayName", displayName),
                 new XAttribute("Type", type));
 
-            // This throws if an existing Extensions element has no Data child.
-            extensionsElement.Element("Data").Add(newExtension);
+            // A Data child is created if an existing Extensions element has none.
+            var dataElement = extensionsElement.Element("Data");
+            if (dataElement == null)
+            {
+                dataElement = new XElement("Data");
+                extensionsElement.Add(dataElement);
+            }
+            dataElement.Add(newExtension);
         }
 
         private string AddActiveReportsConfig(Project activeProject)
