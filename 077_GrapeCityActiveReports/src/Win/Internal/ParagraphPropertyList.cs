@@ -248,14 +248,18 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		
 
 		/// <summary>
-		/// The insert goes at the searched index, so the entry there and all later ones move up by
-		/// one slot.
+		/// The insert goes at the searched index, or after the last entry when cp lies past them
+		/// all, so the entry there and all later ones move up by one slot.
 		/// </summary>
 		public void InsertParagraph(int cp, int styleIndex, SprmBuffer pap)
 		{
 			ParagraphEntry newEntry = new ParagraphEntry(cp, styleIndex, pap);
 
 			int index = GetPapIndex(cp);
+			if (index < Count && _list[index].CharPosition < cp)
+			{
+				index++;
+			}
 			_list.Insert(index, newEntry);
 		}
 
@@ -474,6 +478,14 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						delCountIndex + m*2 + 1);
 				}
 				Array.Copy(deletedTabDescriptors, 0, obyte, delCountIndex + 1 + deletedTabCounter * 2, deletedTabCounter);
+			}
+			if (aEntry == null)
+			{
+				return;
+			}
+			if (aEntry.m_papmod == null)
+			{
+				aEntry.m_papmod = new SprmBuffer();
 			}
 			aEntry.m_papmod.SetTabChanges(obyte);
 		}

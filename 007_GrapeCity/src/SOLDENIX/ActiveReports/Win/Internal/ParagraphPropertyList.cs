@@ -189,6 +189,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		{
 			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = new GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry(position, styleIndex, sprms);
 			int index = GetPapIndex(position);
+			if (index < Count && _list[index].CharPosition < position)
+			{
+				index++;
+			}
 			_list.Insert(index, entry);
 		}
 		public void DeleteParagraph(int position)
@@ -252,9 +256,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		}
 		public void SetTabChange(GrapeCity.ActiveReports.Win.Internal.ParagraphProperties props, int position, System.Collections.Generic.IList<int> tabPositions, System.Collections.Generic.IList<byte> tabTypes)
 		{
-			// GetPap returns null on an empty list, and the entry's m_papmod may be null, so the
-			// final SetTabChanges call needs a paragraph at this position that already has a
-			// modifier buffer.
+			// GetPap returns null on an empty list, and then nothing is changed; an entry without a
+			// modifier buffer gets one before the final SetTabChanges call.
 			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = GetPap(position);
 			int i;
 			int j;
@@ -349,6 +352,14 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					System.BitConverter.GetBytes(addPositions[k]).CopyTo(data, addOffset + 1 + k * 2);
 				}
 				System.Array.Copy(addTypes, 0, data, addOffset + 1 + addCount * 2, addCount);
+			}
+			if (entry == null)
+			{
+				return;
+			}
+			if (entry.m_papmod == null)
+			{
+				entry.m_papmod = new GrapeCity.ActiveReports.Win.Internal.SprmBuffer();
 			}
 			entry.m_papmod.SetTabChanges(data);
 		}
