@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				// Rotated text is tracked by rotating the rectangle about p by the style angle.
 				if (textStyle.Angle != 0)
 				{
-					var mx = new Matrix3x2().RotateAt(textStyle.Angle.ToRadians(), p.ToVector(), MatrixOrderEx.Prepend);
+					var mx = Matrix3x2.Identity.RotateAt(textStyle.Angle.ToRadians(), p.ToVector(), MatrixOrderEx.Prepend);
 					path.Transform(mx);
 				}
 				_drawingRegion?.Union(path);

@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				path.AddRectangle(textRect);
 				if (textStyle.Angle != 0)
 				{
-					Matrix3x2 transform = new Matrix3x2();
+					Matrix3x2 transform = Matrix3x2.Identity;
 					transform = ArDrawing.MatrixEx.RotateAt(
 						transform, RadianExtensions.ToRadians(textStyle.Angle), ArDrawing.PathExtensions.ToVector(location), ArDrawing.MatrixOrderEx.Prepend);
 					path.Transform(transform);
