@@ -556,16 +556,16 @@ namespace GrapeCity.ActiveReports.Win.Internal
                             ExternalInsertString(s);
                             break;
                         }
+                        bool crBreak = s[i] == '\r';
                         ExternalInsertString(s.Substring(0, i));
                         s = s.Substring(i + 1);
                         ExternalEndParagraph();
                         if (s.Length == 0)
                             break;
                         // Handles "\r\n" as a pair only when the first break found was '\r'.
-                        if (s[0] == '\n')
+                        if (crBreak && s[0] == '\n')
                         {
                             s = s.Substring(1);
-                            ExternalEndParagraph();
                         }
                         i = s.IndexOf('\r');
                         if (i == -1) i = s.IndexOf('\n');
@@ -1349,7 +1349,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
             while (i < len - 1)
             {
                 int cp = m_text.FindNext('[', i);
-                if (cp == -1)
+                if (cp == -1 || cp >= len - 1)
                     break;
                 i = cp;
                 if (m_text.GetChar(i) == '[' && m_text.GetChar(i + 1) == '!')
@@ -1829,10 +1829,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
                 font.fontfamily = 0;
                 font.m_faceName = "Symbol";
                 font.pitch = 0;
-                // Added directly to the table; this assumes the table already exists, since
-                // ExternalMergeFont is not used here to create it.
-                m_fontTable.Add(font);
-                fe = m_fontTable.Count - 1;
+                // Added through ExternalMergeFont, which creates the table when it does not exist.
+                ExternalMergeFont(font, out fe);
             }
             charFormat.iFontIndex = (short)fe;
 

@@ -1168,6 +1168,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
 				while( pos != -1 )
 				{
+					bool crBreak = remaining[pos] == '\r';
 					ExternalInsertString( remaining.Substring( 0, pos ) );
 
 					// skip past eol
@@ -1175,11 +1176,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
 					ExternalEndParagraph();
 
-					// a '\n' right after the eol starts another paragraph
-					if( remaining.Length > 0 && remaining[0] == '\n' )
+					// a '\n' right after a '\r' belongs to the same eol
+					if( crBreak && remaining.Length > 0 && remaining[0] == '\n' )
 					{
 						remaining = remaining.Substring( 1 );
-						ExternalEndParagraph();
 					}
 
 					// find next eol
@@ -2139,7 +2139,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			while( i < cch - 1 )
 			{
 				int ichFoundStart = m_text.FindNext( '[', i );
-				if( ichFoundStart == -1 )
+				if( ichFoundStart == -1 || ichFoundStart >= cch - 1 )
 				{
 					break;
 				}
@@ -2632,8 +2632,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				fontInfo.fontfamily = 0;
 				fontInfo.m_faceName = "Symbol";
 				fontInfo.pitch = 0;
-				m_fontTable.Add( fontInfo );
-				iFontIndex = m_fontTable.Count - 1;
+				ExternalMergeFont( fontInfo, out iFontIndex );
 
 			}
 
