@@ -1389,7 +1389,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 								{
 								//complex format
 								byte ch_delLen = m_data[p_I + 3];
-								byte ch_addLen = m_data[3 + 4 * ch_delLen];
+								byte ch_addLen = m_data[p_I + 4 + 4 * ch_delLen];
 								tab = 2 + ch_delLen * 4 + ch_addLen * 3; 
 								}
 							// The tab entry size is the code, the length byte and the payload.
@@ -1634,6 +1634,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 							{
 							p_Format.dxTab.RemoveAt(i);
 							p_Format.tabDesc.RemoveAt(i);
+							--i;
+							break;
 							}
 						}
 					}

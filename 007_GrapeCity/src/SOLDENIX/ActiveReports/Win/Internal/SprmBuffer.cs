@@ -1185,7 +1185,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                 {
                                     // variable length - need to cound
                                     byte delc = m_data[a+3];
-                                    byte ndxc = m_data[3 + (delc * 4)];
+                                    byte ndxc = m_data[a + 4 + (delc * 4)];
 
                                     count = 2 + (delc * 4) + (ndxc * 3);
 
