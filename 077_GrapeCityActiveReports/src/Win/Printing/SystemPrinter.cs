@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 
                     // The structure is written back into the same buffer, so SetPrinter receives
                     // every other level 2 field unchanged along with the new port.
-                    Marshal.StructureToPtr(_printerInfo, _data, true);
+                    Marshal.StructureToPtr(_printerInfo, _data, false);
 
                     if (NativePrintApi.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0) == 0)
                     {
@@ -411,8 +411,10 @@ namespace GrapeCity.ActiveReports.Win.Printing
 
                 Marshal.StructureToPtr(dm, ptr, true);
 
-                // Without an open device context the edited copy is freed in the finally block, so
-                // the change does not reach the printer settings.
+                // The edited copy is stored back into the printer settings before it is freed in
+                // the finally block.
+                PrinterSettings.SetHdevmode(handle);
+                PrinterSettings.DefaultPageSettings.SetHdevmode(handle);
                 if (_hdc != IntPtr.Zero)
                 {
                     NativeDeviceApi.ResetDC(_hdc, ptr);

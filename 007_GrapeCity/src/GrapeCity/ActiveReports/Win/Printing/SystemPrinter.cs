@@ -156,8 +156,8 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		/// <summary>
 		/// Edits the printer's devmode in place through a caller action. Any live Graphics is
 		/// disposed before ResetDC and rebuilt from the same HDC afterwards, so drawing picks up
-		/// the new mode. With no open DC, only the locked devmode structure is edited and no DC is
-		/// reset.
+		/// the new mode. The edited devmode is stored back into the printer settings; with no open
+		/// DC, no DC is reset.
 		/// </summary>
 		private void SetDevmode(Action<Win32Printing.DeviceMode> a)
 		{
@@ -174,6 +174,10 @@ namespace GrapeCity.ActiveReports.Win.Printing
 				// Writes the edited copy back; the action only changes the marshalled struct, not
 				// native memory.
 				Marshal.StructureToPtr(dm, p, true);
+				// The edited copy is stored back into the printer settings before it is freed in
+				// the finally block.
+				PrinterSettings.SetHdevmode(hdevmode);
+				PrinterSettings.DefaultPageSettings.SetHdevmode(hdevmode);
 				if (_hdc != IntPtr.Zero)
 				{
 					GdiNative.ResetDC(_hdc, p);
@@ -511,7 +515,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 					// the previous value.
 					var old = Port;
 					_printerInfo.pPortName = value;
-					Marshal.StructureToPtr(_printerInfo, _data, true);
+					Marshal.StructureToPtr(_printerInfo, _data, false);
 					if (Win32Printing.SetPrinter(new HandleRef(null, _handle), 2, new HandleRef(null, _data), 0) == 0)
 					{
 						_printerInfo.pPortName = old;

@@ -178,6 +178,10 @@ namespace GrapeCity.ActiveReports.Win.Printing
 				SpoolerNative.DEVMODE devmode = (SpoolerNative.DEVMODE)Marshal.PtrToStructure(p, typeof(SpoolerNative.DEVMODE))!;
 				update(devmode);
 				Marshal.StructureToPtr(devmode, p, true);
+				// The edited copy is stored back into the printer settings before it is freed in
+				// the finally block.
+				PrinterSettings.SetHdevmode(hdevmode);
+				PrinterSettings.DefaultPageSettings.SetHdevmode(hdevmode);
 				// update the graphics object if we already have an hdc
 				if (_hdc != IntPtr.Zero)
 					GdiNative.ResetDC(_hdc, p);
@@ -185,8 +189,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 			finally
 			{
 				SpoolerNative.GlobalUnlock(hdevmode);
-				// GetHdevmode returns a fresh copy each call, so this method frees it; the edited
-				// mode reaches the printer only through ResetDC on an open DC.
+				// GetHdevmode returns a fresh copy each call, so this method frees it.
 				SpoolerNative.GlobalFree(hdevmode);
 			}
 			// update the graphics object if we already have an hdc
