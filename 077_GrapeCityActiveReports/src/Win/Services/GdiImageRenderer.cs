@@ -25,6 +25,9 @@ namespace GrapeCity.ActiveReports.Win.Services
         [System.Runtime.InteropServices.DllImport("gdi32", EntryPoint = "GetEnhMetaFileBits")]
         private static extern int GetEnhMetaFileBits(int hemf, int cbBuffer, byte[] lpbBuffer);
 
+        [System.Runtime.InteropServices.DllImport("gdi32", EntryPoint = "DeleteEnhMetaFile")]
+        private static extern bool DeleteEnhMetaFile(int hemf);
+
         public GdiImageRenderer(Extensibility.Rendering.IRenderersFactory renderersFactory, IFontsFactory fonts, Extensibility.Rendering.IImageRenderer svgRenderer)
         {
             //Loading the assemblies at an early stage (BEFORE using "ImageRendererFactory.CreateRenderer(mimeType)" in an external assembly module and AFTER giving the library to the developer)
@@ -166,12 +169,19 @@ namespace GrapeCity.ActiveReports.Win.Services
         private static Extensibility.Rendering.ImageInfo SaveMetafile(string mimeType, System.Drawing.Image nonScaledImage, MemoryStream output)
         {
             var handle = ((Metafile)nonScaledImage).GetHenhmetafile().ToInt32();
-            var size = GetEnhMetaFileBits(handle, 0, null);
-            var buffer = new byte[size];
-            if (GetEnhMetaFileBits(handle, size, buffer) > 0)
+            try
             {
-                output.Write(buffer, 0, size);
-                output.Flush();
+                var size = GetEnhMetaFileBits(handle, 0, null);
+                var buffer = new byte[size];
+                if (GetEnhMetaFileBits(handle, size, buffer) > 0)
+                {
+                    output.Write(buffer, 0, size);
+                    output.Flush();
+                }
+            }
+            finally
+            {
+                DeleteEnhMetaFile(handle);
             }
             output.Position = 0;
             return new Extensibility.Rendering.ImageInfo(output, mimeType);
