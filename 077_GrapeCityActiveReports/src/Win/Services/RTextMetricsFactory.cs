@@ -207,10 +207,10 @@ namespace GrapeCity.ActiveReports.Win.Services
 				}
 
 				int textLength = string.IsNullOrEmpty(text) ? 0 : text.Length;
-				resultSplitPosition = Math.Min(textLength, resultCharsFitted);
+				resultSplitPosition = Math.Min(textLength, resultSplitPosition);
 				// With NoWrap and no shrink, more than one filled line comes only from explicit
 				// breaks, so the whole text is reported as fitted.
-				int count = resultLinesFilled > 1 && stringFormat.WrapMode == WrapMode.NoWrap && !stringFormat.ShrinkToFit ? textLength : resultSplitPosition;
+				int count = resultLinesFilled > 1 && stringFormat.WrapMode == WrapMode.NoWrap && !stringFormat.ShrinkToFit ? textLength : Math.Min(textLength, resultCharsFitted);
 				var filledAll = count >= text.TrimEnd(' ', '\t', '\n', '\r').Length;
 				return new TextMetrics(boundWidth, boundHeight, resultLinesFilled, count, filledAll, resultSplitPosition);
 			}

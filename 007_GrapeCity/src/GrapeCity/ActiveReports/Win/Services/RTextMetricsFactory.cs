@@ -275,9 +275,9 @@ namespace GrapeCity.ActiveReports.Win.Services
 				// Null text counts as length 0, but the TrimEnd below still needs a non-null text.
 				var textLength = string.IsNullOrEmpty(text) ? 0 : text.Length;
 				//related to UNBOUNDED
-				firstSplitPosition = Math.Min(textLength, charsFitted);
+				firstSplitPosition = Math.Min(textLength, firstSplitPosition);
 				//related to TABLEOBJ-9
-				var lastSplitPosition = linesFilled > 1 && stringFormat.WrapMode == GrapeCity.ActiveReports.Drawing.WrapMode.WordWrap && !stringFormat.ShrinkToFit ? textLength : firstSplitPosition;
+				var lastSplitPosition = linesFilled > 1 && stringFormat.WrapMode == GrapeCity.ActiveReports.Drawing.WrapMode.WordWrap && !stringFormat.ShrinkToFit ? textLength : Math.Min(textLength, charsFitted);
 				// The text counts as complete when the split reaches past its trailing whitespace,
 				// so unfitted blanks and newlines don't mark it as cut.
 				var fullText = lastSplitPosition >= text.TrimEnd(' ', '\t', '\n', '\r').Length;
