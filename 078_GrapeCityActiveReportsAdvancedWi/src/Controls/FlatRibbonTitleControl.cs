@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
             // The selection service is reached through the report's site and its designer host; if
             // either is missing, the chart tab keeps its previous visibility.
             var selectionService = (((IComponent)_ribbonContainer.ReportDesigner.Report).Site
-                                        .GetService(typeof(IDesignerHost)) as IDesignerHost)?
+                                        ?.GetService(typeof(IDesignerHost)) as IDesignerHost)?
                                         .GetService(typeof(SelectionService)) as SelectionService;
             if (selectionService == null)
                 return;

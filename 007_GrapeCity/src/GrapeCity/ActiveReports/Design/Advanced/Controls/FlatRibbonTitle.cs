@@ -128,7 +128,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 
       // Resolves the selection through the report's site, then the designer host. A missing host
       // or selection service skips the chart check, so chartBtn keeps its previous visibility.
-      var selectionService = (((IComponent)_ribbonContainer.ReportDesigner.Report).Site.GetService(typeof(IDesignerHost)) as IDesignerHost)?.GetService(typeof(ISelectionService)) as ISelectionService;
+      var selectionService = (((IComponent)_ribbonContainer.ReportDesigner.Report).Site?.GetService(typeof(IDesignerHost)) as IDesignerHost)?.GetService(typeof(ISelectionService)) as ISelectionService;
       if (selectionService == null) return;
       // Starts true, so an empty selection counts as a chart selection and leaves chartBtn
       // visible. Any one selected component that is not chart-related hides it.
