@@ -31,10 +31,11 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
                 FormatFlags = StringFormatFlags.NoWrap
             })
             using (var source = new Font(Font.FontFamily, 11, Font.Style))
+            using (var itemFont = GetFont(item, source.Size))
             {
-                // GetFont returns a new Font that is never disposed here; when it returns null the
+                // GetFont returns a new Font that is disposed after drawing; when it returns null the
                 // fallback in the control's family is drawn instead.
-                e.Graphics.DrawString(item, GetFont(item, source.Size) ?? source, textBrush, e.Bounds,
+                e.Graphics.DrawString(item, itemFont ?? source, textBrush, e.Bounds,
                     format);
             }
         }
