@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 				xRate = defaultDpi;
 				yRate = defaultDpi;
 			}
-			return new Point(Convert.ToInt32(25 * xRate), Convert.ToInt32(8 * yRate));
+			return new Point(Convert.ToInt32(25 * xRate / defaultDpi), Convert.ToInt32(8 * yRate / defaultDpi));
 		}
 
 		public void EnablePanel(bool enable)
