@@ -792,15 +792,15 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 			{
 				reportDesigner.ExecuteAction(DesignerAction.EditRedo);
 			}
-			else if (keyData == (Keys.Control | Keys.C))
+			else if (keyData == (Keys.Control | Keys.C) && !flatScriptEditor.ContainsFocus && !tabsControl.ContainsFocus)
 			{
 				reportDesigner.ExecuteAction(DesignerAction.EditCopy);
 			}
-			else if (keyData == (Keys.Control | Keys.V))
+			else if (keyData == (Keys.Control | Keys.V) && !flatScriptEditor.ContainsFocus && !tabsControl.ContainsFocus)
 			{
 				reportDesigner.ExecuteAction(DesignerAction.EditPaste);
 			}
-			else if (keyData == (Keys.Control | Keys.X))
+			else if (keyData == (Keys.Control | Keys.X) && !flatScriptEditor.ContainsFocus && !tabsControl.ContainsFocus)
 			{
 				reportDesigner.ExecuteAction(DesignerAction.EditCut);
 			}

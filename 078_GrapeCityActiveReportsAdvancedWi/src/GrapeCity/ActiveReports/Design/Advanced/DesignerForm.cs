@@ -73,6 +73,9 @@ namespace GrapeCity.ActiveReports.Design.Advanced
         /// <returns>The IntPtr.</returns>
         [DllImport("User32.dll")]
         public static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
+
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         #endregion
 
         #region Properties
@@ -149,13 +152,21 @@ namespace GrapeCity.ActiveReports.Design.Advanced
             var graphicsHRGN = IntPtr.Zero;
             var dwFlags = DeviceContextValues.Window | DeviceContextValues.Cache
                 | DeviceContextValues.LockWindowUpdate;
-            using Graphics g = Graphics.FromHdc(GetDCEx(graphicsHWND, graphicsHRGN, (int)dwFlags));
-            using Pen pen = new Pen(SeparatorColor, 1);
-            // Converts the ribbon panel position to form client coordinates so the line is drawn
-            // below the ribbon's bottom edge, starting 4 pixels in from its left.
-            Point titlePoint = ribbonPanel.FindForm().PointToClient(ribbonPanel.PointToScreen(ribbonPanel.Location));
-            var titleRect = new Rectangle(titlePoint, ribbonContainer.Size);
-            g.DrawLine(pen, titleRect.Left + 4, titleRect.Bottom, titleRect.Right, titleRect.Bottom);
+            var hdc = GetDCEx(graphicsHWND, graphicsHRGN, (int)dwFlags);
+            try
+            {
+                using Graphics g = Graphics.FromHdc(hdc);
+                using Pen pen = new Pen(SeparatorColor, 1);
+                // Converts the ribbon panel position to form client coordinates so the line is drawn
+                // below the ribbon's bottom edge, starting 4 pixels in from its left.
+                Point titlePoint = ribbonPanel.FindForm().PointToClient(ribbonPanel.PointToScreen(ribbonPanel.Location));
+                var titleRect = new Rectangle(titlePoint, ribbonContainer.Size);
+                g.DrawLine(pen, titleRect.Left + 4, titleRect.Bottom, titleRect.Right, titleRect.Bottom);
+            }
+            finally
+            {
+                ReleaseDC(graphicsHWND, hdc);
+            }
         }
         #endregion //Properties
 
@@ -818,11 +829,11 @@ namespace GrapeCity.ActiveReports.Design.Advanced
                 reportDesigner.ExecuteAction(DesignerAction.Undo);
             else if (keyData == (Keys.Control | Keys.Y) && reportDesigner.Visible)
                 reportDesigner.ExecuteAction(DesignerAction.Redo);
-            else if (keyData == (Keys.Control | Keys.C))
+            else if (keyData == (Keys.Control | Keys.C) && !flatScriptEditor.ContainsFocus && !tabsControl.ContainsFocus)
                 reportDesigner.ExecuteAction(DesignerAction.Copy);
-            else if (keyData == (Keys.Control | Keys.X))
+            else if (keyData == (Keys.Control | Keys.X) && !flatScriptEditor.ContainsFocus && !tabsControl.ContainsFocus)
                 reportDesigner.ExecuteAction(DesignerAction.Cut);
-            else if (keyData == (Keys.Control | Keys.V))
+            else if (keyData == (Keys.Control | Keys.V) && !flatScriptEditor.ContainsFocus && !tabsControl.ContainsFocus)
                 reportDesigner.ExecuteAction(DesignerAction.Paste);
             else return base.ProcessCmdKey(ref msg, keyData);
 
