@@ -29,8 +29,11 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
                 // this font is only the fallback when the item's family cannot be loaded.
                 using (var font = new Font(this.Font.FontFamily, 11, this.Font.Style))
                 {
-                    // The font returned by GetFont is not disposed here.
-                    e.Graphics.DrawString(item, GetFont(item, font.Size) ?? font, brush, e.Bounds, stringFormat);
+                    // The font returned by GetFont is disposed after drawing.
+                    using (var itemFont = GetFont(item, font.Size))
+                    {
+                        e.Graphics.DrawString(item, itemFont ?? font, brush, e.Bounds, stringFormat);
+                    }
                 }
             }
         }
