@@ -52,8 +52,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
             // The image is centered in the button. It is drawn in full color only while hovered,
             // and a greyed copy is made on every paint otherwise.
             if (Image != null)
-                e.Graphics.DrawImage(_isHover? Image: ToolStripRenderer.CreateDisabledImage(Image),
-                    new Rectangle((Width - Image.Width)/2, (Height - Image.Height)/2, Image.Width, Image.Height));
+                using (var disabledImage = _isHover? null: ToolStripRenderer.CreateDisabledImage(Image))
+                    e.Graphics.DrawImage(disabledImage ?? Image,
+                        new Rectangle((Width - Image.Width)/2, (Height - Image.Height)/2, Image.Width, Image.Height));
         }
     }
 }

@@ -39,9 +39,12 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
             {
                 // The image is centered; when not hovered a disabled (greyed) copy is drawn, so
                 // the icon lights up only under the mouse.
-                e.Graphics.DrawImage(_isHover? Image : ToolStripRenderer.CreateDisabledImage(Image), new Rectangle((Width - Image.Width) / 2,
+                var image = _isHover? Image : ToolStripRenderer.CreateDisabledImage(Image);
+                e.Graphics.DrawImage(image, new Rectangle((Width - Image.Width) / 2,
                 (Height - Image.Height) / 2,
                 Image.Width, Image.Height));
+                if (!ReferenceEquals(image, Image))
+                    image.Dispose();
             }
         }
     }

@@ -39,8 +39,9 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 			{
 				// Outside hover the image is drawn greyed, centred in the button; text is never
 				// painted.
-				e.Graphics.DrawImage(_isHover ? Image : ToolStripRenderer.CreateDisabledImage(Image),
-					new Rectangle((Width - Image.Width) / 2, (Height - Image.Height) / 2, Image.Width, Image.Height));
+				using (var disabledImage = _isHover ? null : ToolStripRenderer.CreateDisabledImage(Image))
+					e.Graphics.DrawImage(disabledImage ?? Image,
+						new Rectangle((Width - Image.Width) / 2, (Height - Image.Height) / 2, Image.Width, Image.Height));
 			}
 		}
 	}
