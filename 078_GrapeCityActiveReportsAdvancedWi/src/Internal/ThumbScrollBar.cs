@@ -267,16 +267,16 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
                     else if (newPos > TrackBottom)
                     {
                         _moThumbTop = newPos = TrackBottom;
-                        return;
                     }
                     else
                     {
                         _moThumbTop = y - clickpoint;
                     }
                     // Maps thumb top back to a scroll offset, e.g. 75 * 800 / 200 = 300. The
-                    // offset is only applied while the view still ends before the content end.
+                    // offset is applied while the view still ends before the content end, or
+                    // when the thumb sits at the bottom of the track.
                     var pos = (_moThumbTop * _moMaximum) / Height;
-                    if (pos + _scrolledControl.Height < _moMaximum)
+                    if (pos + _scrolledControl.Height < _moMaximum || newPos == TrackBottom)
                     {
                         _scrolledControl.AutoScrollPosition = new Point(_scrolledControl.AutoScrollPosition.X, pos);
                     }
