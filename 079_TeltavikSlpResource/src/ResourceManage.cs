@@ -229,7 +229,7 @@ namespace Teltavik.Slp.Resource
 		public static void ChangeResource(string resourceFilePath)
 		{
 			string baseResource = GetBaseResource();
-			rm = ResourceManager.CreateFileBasedResourceManager(baseResource, resourceFilePath, null);
+			rm = ResourceManager.CreateFileBasedResourceManager(baseResource, Path.GetDirectoryName(resourceFilePath), null);
 
 			// For "slp.ja-JP.resources" with base "slp" this gives "ja-JPs"? No: removing
 			// ".resources", "slp" and "." gives "ja-JP".

@@ -88,7 +88,7 @@ namespace Teltavik.Slp.Resource
         //得到资源文件的目录
         private string GetResourceFilePath()
         {
-            return sResourceDirectory + sResourceFileName;
+            return Path.GetDirectoryName(sResourceDirectory + sResourceFileName);
         }
 
         //Get string resource according to the input string. 
