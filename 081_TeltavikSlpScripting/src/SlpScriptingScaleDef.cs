@@ -367,7 +367,7 @@ namespace Teltavik.Slp.Scripting
             }
             // If the master cannot be found, the scale falls back to standalone instead of
             // failing.
-            if (aScale.sMasterList != null && m_Scale.m_nScaleType == (int)SlpScaleLink.Master)
+            if (aScale.sMasterList != null && aScale.sMasterList != "" && m_Scale.m_nScaleType == (int)SlpScaleLink.Master)
             {
                 if (!GetScaleId(aScale.sMasterList, out m_Scale.m_nScaleLinkId))
                 {
