@@ -45,6 +45,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 		private readonly Button _propertiesButton = new Button();
 		public readonly PrintDialogState CustomPrinterSettings = new PrintDialogState();
 		private IntPtr _defaultControlHwnd;
+		private EventHandler _propertiesButtonClick;
+		private EventHandler _advancedButtonClick;
 
 		static CustomPrintDialog()
 		{
@@ -94,7 +96,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 			_propertiesButton.Visible = true;
 			_propertiesButton.Text = propertiesButtonText;
 			_propertiesButton.Font = SystemFonts.DialogFont;
-			_propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+			_propertiesButton.Click -= _propertiesButtonClick;
+			_propertiesButtonClick = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+			_propertiesButton.Click += _propertiesButtonClick;
 
 			IntPtr okButtonHwnd = GetDlgItem(hdlg, IDOK);
 			Rectangle okButtonRect = GetWindowRect(hdlg, okButtonHwnd);
@@ -115,7 +119,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 			_advancedButton.Visible = AdvancedButtonAction != null;
 			_advancedButton.Text = Properties.Resources.CustomPrintDialog_AdvancedButtonText;
 			_advancedButton.Font = SystemFonts.DialogFont;
-			_advancedButton.Click += (sender, args) => AdvancedButtonAction.Invoke(CustomPrinterSettings.PrinterSettingsTemp);
+			_advancedButton.Click -= _advancedButtonClick;
+			_advancedButtonClick = (sender, args) => AdvancedButtonAction.Invoke(CustomPrinterSettings.PrinterSettingsTemp);
+			_advancedButton.Click += _advancedButtonClick;
 
 			MoveToScreenCenter(hdlg);
 			// Remembered so WM_RESTORE_FOCUS can return focus here.
