@@ -80,10 +80,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
         public Rect GetBoundingRect()
         {
-            float x = 0;
-            float y = 0;
-            float right = 0;
-            float bottom = 0;
+            float x = _points.Count > 0 ? _points[0].X : 0;
+            float y = _points.Count > 0 ? _points[0].Y : 0;
+            float right = x;
+            float bottom = y;
             foreach (var currentPoint in _points)
             {
                 x = System.Math.Min(x, currentPoint.X);

@@ -60,9 +60,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
 		public Rect GetBoundingRect()
 		{
-			// Starting at 0 keeps the origin inside the box; points at (5,5) and (10,10) give
-			// (0,0,10,10), not (5,5,5,5).
-			float left = 0, top = 0, right = 0, bottom = 0;
+			// Starting at the first point keeps the origin out of the box; points at (5,5) and
+			// (10,10) give (5,5,5,5).
+			float left = _points.Count > 0 ? _points[0].X : 0, top = _points.Count > 0 ? _points[0].Y : 0, right = left, bottom = top;
 			foreach (PointF point in _points)
 			{
 				left = Math.Min(left, point.X);
