@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         {
             watermarkModel.Text = watermark.Title;
 
-            if (!string.IsNullOrEmpty(watermark.Font.Name) && Math.Abs(watermark.Font.SizeInPoints - 0) > 0.1)
+            if (watermark.Font != null && !string.IsNullOrEmpty(watermark.Font.Name) && Math.Abs(watermark.Font.SizeInPoints - 0) > 0.1)
             {
                 watermarkModel.FontFamily = watermark.Font.Name;
                 watermarkModel.FontSize = watermark.Font.SizeInPoints;
