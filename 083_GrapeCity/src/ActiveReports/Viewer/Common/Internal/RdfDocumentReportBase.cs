@@ -262,9 +262,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         private void OnLoadFinished(bool cancelled, SectionDocumentModel model, PagesCollection pages, ChangedEventHandler h, bool isFirstPageReady)
         {
             _consumer.ShowWaitMessage = false;
-            // A load counts as Cancelled only when it was cancelled and more pages arrived than
-            // the expected count; every other end is Completed.
-            LoadState = cancelled && pages.Count > NumberOfPages && NumberOfPages != 0? LoadState.Cancelled : LoadState.Completed;
+            // A load counts as Cancelled only when it was cancelled before the expected page count
+            // was reached, or with no expected count set; every other end is Completed.
+            LoadState = cancelled && (pages.Count < NumberOfPages || NumberOfPages == 0) ? LoadState.Cancelled : LoadState.Completed;
 
             ExtractBookmarksAction();
             model.PageCount = model.TotalPageCount = pages.Count;
