@@ -192,7 +192,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
 
         private TocTreeNode TranslateBookmark(TocTreeNode bookmark)
         {
-            int page = bookmark.Page;
+            // Bookmark pages are 1-based; a root node has page 0 and stays on the first page.
+            int page = Math.Max(bookmark.Page - 1, 0);
             var target = MapFromSource(page, 0);
             var transform = _layout.GetTransform(page);
             var left = transform.Translate(new Point(bookmark.Area.Left, bookmark.Area.Top));
@@ -693,6 +694,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
                  // degrees counter-clockwise.
                  transform.RotateAt(360 - watermarkOptions.Angle, center, MatrixOrder.Prepend);
                  // Clips to the sheet so a long rotated title does not spill past the page edge.
+                 var savedState = graphics.Save();
                  graphics.SetClip(new RectangleF(System.Drawing.Point.Empty, pageSize.ToSystem()));
                  graphics.Transform = transform;
                
@@ -704,6 +706,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
                         new RectangleF(PointF.Empty, pageSize.ToSystem()),
                         format);
                 }
+
+                 graphics.Restore(savedState);
 
                  graphics.Transform = oldTransform;
 

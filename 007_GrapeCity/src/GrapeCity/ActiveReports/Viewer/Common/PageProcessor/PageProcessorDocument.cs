@@ -179,7 +179,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
 
 		private TocTreeNode TranslateBookmark(TocTreeNode bookmark)
 		{
-			var originalPage = bookmark.Page;
+			// TocTreeNode pages are 1-based, the source page index is 0-based; a root node has
+			// page 0 and stays on the first page.
+			var originalPage = Math.Max(bookmark.Page - 1, 0);
 			var pageIndex = MapFromSource(originalPage, 0);
 			var transform = _layout.GetTransform(originalPage);
 			var topLeft = transform.Translate(new Point(bookmark.Area.Left, bookmark.Area.Top));
@@ -596,8 +598,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
 				// counts counter-clockwise. The rotation is centred on the sheet so the text stays
 				// centred.
 				matrix.RotateAt(360F - watermarkOptions.Angle, rotCenter, MatrixOrder.Prepend);
-				// The clip limits the rotated text to the sheet and is left set after the
-				// watermark is drawn.
+				// The clip limits the rotated text to the sheet; the caller's clip is restored
+				// after the watermark is drawn.
+				var savedState = graphics.Save();
 				graphics.SetClip(new RectangleF(System.Drawing.Point.Empty, pageSize.ToSystem()));
 				graphics.Transform = matrix;
 				using (var brush = new SolidBrush(watermarkOptions.Color))
@@ -605,6 +608,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
 						brush,
 						new RectangleF(PointF.Empty, pageSize.ToSystem()), strFormat);
 
+				graphics.Restore(savedState);
 				graphics.Transform = graphicsTransform;
 			}
 			/// <summary>
