@@ -82,6 +82,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.ViewModel.Interactivity
 
             _isDisposed = true;
             _disposables.Dispose();
+            _selectedFilterEditor?.Dispose();
+            _selectedFilterEditor = null;
         }
 
         /// <summary>
@@ -234,9 +236,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.ViewModel.Interactivity
         /// </summary>
         public void RefreshFromDocument()
         {
-            // Rebuilds from scratch; the previous SelectedNode is left in place until a node with
-            // filters is found.
+            // Rebuilds from scratch; the previous selection is cleared before the new nodes are built.
             RootNodes.Clear();
+            SelectedFilter = null;
+            SelectedNode = null;
 
             if (_model.Children.Count == 0)
             {
