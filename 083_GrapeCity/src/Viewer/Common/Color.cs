@@ -125,7 +125,7 @@ namespace GrapeCity.Viewer.Common {
 		/// </summary>
 		/// <returns>The color.</returns>
 		/// <param name="value">ARGB value.</param>
-		public static Color FromArgb(int value) => new Color(value);
+		public static Color FromArgb(int value) => new Color((uint)value);
 		/// <summary>
 		/// The value of this color as an integer.
 		/// </summary>
@@ -180,7 +180,7 @@ namespace GrapeCity.Viewer.Common {
 		/// </summary>
 		/// <returns>The equals.</returns>
 		/// <param name="obj">Object.</param>
-		public bool Equals(Color obj) => obj._empty.Equals(_empty) && (obj._value & 0xFFFFFF) == (_value & 0xFFFFFF);
+		public bool Equals(Color obj) => obj._empty.Equals(_empty) && obj._value == _value;
 
 		/// <summary>
 		/// Determines whether the specified <see cref="object"/> is equal to the current <see cref="Color"/>.
