@@ -31,7 +31,7 @@ namespace GrapeCity.Viewer.Common {
 			// and the handler is still called.
 			var result = searchableDocument != null ? searchableDocument.Find(findOptions, startFrom) : Array.Empty<SearchResult>();
 			// The handler runs synchronously on the caller's thread, before Find returns.
-			handler(document, result);
+			handler(document, result.Take(maxCount));
 		}
 	}
 }
