@@ -86,7 +86,8 @@ namespace GrapeCity.Viewer.Common.ViewModel
                         // builds a fresh layer next time.
                         itemHelp.Add(() =>
                         {
-                            _cachedViews.Remove(i);
+                            if (_cachedViews.Remove(i))
+                                view.Dispose();
                         });
 
                         return itemHelp;
