@@ -48,7 +48,11 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 // the whole item list.
                 _disposables.Add(
                     book.Listen(b => b.Selection, () => CreateAdorners(book, pageIndex, isViewActive())),
-                    _page.ListenCollection(p => p.Items, args => Items = _page.Items.Select(item => new AnnotationItemViewModel(item)).ToList().AsReadOnly()));
+                    _page.ListenCollection(p => p.Items, args =>
+                    {
+                        Items.ForEach(i => i.Dispose());
+                        Items = _page.Items.Select(item => new AnnotationItemViewModel(item)).ToList().AsReadOnly();
+                    }));
 
                 // When the pane's activity changes, adorners appear or vanish without any change
                 // to the selection.
@@ -156,6 +160,8 @@ namespace GrapeCity.Viewer.Common.ViewModel
         public void Dispose()
         {
             _disposables.Dispose();
+            _items.ForEach(i => i.Dispose());
+            _adorners.ForEach(a => a.Dispose());
         }
     }
 }
