@@ -880,12 +880,16 @@ namespace TORLARA
                 RichTextBox msgBox = rtbMessage;
                 wmEx.OutputErrInfo(ref msgBox, true);
                 rtbMessage = msgBox;
+                this.Cursor = Cursors.Default;
+                btnUpdate.Enabled = true;
             }
             catch (Exception ex)
             {
                 RichTextBox msgBox = rtbMessage;
                 new Publics.Share.WM.Util.WMException(ex, "").OutputErrInfo(ref msgBox, true);
                 rtbMessage = msgBox;
+                this.Cursor = Cursors.Default;
+                btnUpdate.Enabled = true;
             }
         }
     }
