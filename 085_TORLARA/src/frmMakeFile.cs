@@ -767,7 +767,14 @@ namespace TORLARA
 		{
 			WMCommon.total_seikyu_object goukei = new WMCommon.total_seikyu_object();
 			// The screen totals and the output rows come from one pass over the same input file.
-			goukei = getGoukei(WMCommon.getRezeptFilePath());
+			try {
+				goukei = getGoukei(WMCommon.getRezeptFilePath());
+			} catch (Exception) {
+				seikyuFileOutputDataList.Clear();
+				btnHozon.Enabled = false;
+				btnFolder.Enabled = false;
+				throw;
+			}
 			// The format adds thousands separators and no decimals, e.g. 2100000 shows as
 			// 2,100,000.
 			lblKensu.Text = Strings.Format(goukei.totalKensu, "#,0.");
@@ -1009,8 +1016,8 @@ namespace TORLARA
 							// Field 15 is summed as the birth count and field 29 as the
 							// proxy-received amount. A blank field counts as 0. Non-numeric text
 							// makes double.Parse throw, and a row with fewer than 30 fields throws
-							// on indexing. Both are reported by the caller's handlers, and the
-							// output list keeps whatever rows were added before the failing one.
+							// on indexing. Both are reported by the caller's handlers, the
+							// output list is emptied and saving is disabled.
 							if (Common.isEmpty(wkData[Conversions.ToInteger("15")])) {
 								totalObject.totalSyusanSu = totalObject.totalSyusanSu + double.Parse(Conversions.ToString(0));
 							} else {
