@@ -101,7 +101,7 @@ namespace Teltavik.Slp.SlpClientTools
 			// The first body row always starts the first page, so it is subtracted before the
 			// loop. With a page height of 1000 and rows of 400, 400 and 400, the third row drives
 			// the remainder below zero and opens a new page.
-			localHeight = pageHeight - System.Convert.ToInt32( tdHeight[0] );
+			localHeight = tdHeight.Count == 0 ? pageHeight : pageHeight - System.Convert.ToInt32( tdHeight[0] );
 			for( int i = 1; i < tdHeight.Count; i++ )
 			{
 				localHeight -= System.Convert.ToInt32( tdHeight[i] );
