@@ -641,8 +641,9 @@ namespace Teltavik.Slp.SlpClientTools
 
                 #endregion
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
             finally
             {
