@@ -523,8 +523,8 @@ namespace Teltavik.Slp.SlpClientTools
 					}
 					szLine += fieldNames[i].ToString() + ",";
 				}
-				// Drops the trailing comma. With no field names Substring throws, and the empty
-				// catch leaves the file empty.
+				// Drops the trailing comma. With no field names Substring throws, the user is
+				// shown the error, and the file is left empty.
 				strw.WriteLine(szLine.Substring(0, szLine.Length - 1));
 
 				foreach(ArrayList rec in records)
@@ -545,8 +545,9 @@ namespace Teltavik.Slp.SlpClientTools
 					strw.WriteLine(szRecord.Substring(0, szRecord.Length - 1));
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 			finally
 			{
