@@ -148,7 +148,7 @@ namespace Teltavik.Slp.SlpClientTools
                     // reports. Both are wrapped so a status dialog shows while pages are produced.
                     if (printerSetting.PaperSources.Count <= 2)
                     {
-                        System.Drawing.Printing.PreviewPrintController controller = new System.Drawing.Printing.PreviewPrintController();
+                        System.Drawing.Printing.StandardPrintController controller = new System.Drawing.Printing.StandardPrintController();
                         this.printDocument.PrintController = new System.Windows.Forms.PrintControllerWithStatusDialog(controller);
                     }
                     else
