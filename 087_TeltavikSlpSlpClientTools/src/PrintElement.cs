@@ -180,10 +180,11 @@ namespace Teltavik.Slp.SlpClientTools
 		{
 			xmlNode = xml_node;
 
-            // paper_size is in hundredths of an inch. The integer division truncates before
-            // scaling, so 850 becomes 8 * 25.4 = 203.2, rounded to 203 mm, not 216.
+            // paper_size is in hundredths of an inch, so a width of 850 becomes 8.5 * 25.4 = 215.9,
+            // rounded to 216 mm. The height is taken in whole inches, as the footer that PrintControl,
+            // PreviewControl and PaidInOutPreControl draw 5 mm above it is: the rows stay above the footer.
             paperSize = new Size(
-                Convert.ToInt32(paper_size.Width / 100 * INCH_MM),
+                Convert.ToInt32(paper_size.Width / 100.0 * INCH_MM),
 				Convert.ToInt32(paper_size.Height / 100 * INCH_MM));
 		}
 
@@ -201,13 +202,15 @@ namespace Teltavik.Slp.SlpClientTools
 		protected Image GetImageFromBytes(byte[] bytes)
 		{
 			// Returns null instead of throwing when the bytes are not a readable image. The memory
-			// stream is closed before returning.
+			// stream stays open for the life of the returned image.
 			MemoryStream ms = null;
 
 			try
 			{
 				ms = new MemoryStream(bytes);
-				return Image.FromStream(ms);
+				Image image = Image.FromStream(ms);
+				ms = null;
+				return image;
 			}
 			catch (Exception)
 			{
