@@ -3,8 +3,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 namespace GrapeCity.ActiveReports.Export.Word
 {
 	/// <summary>
-	/// Pairs a page width and height parsed from strings; validity is judged by the width alone, so
-	/// a bad height can still pass IsValid.
+	/// Pairs a page width and height parsed from strings; the pair is valid only when
+	/// both the width and the height are valid.
 	/// </summary>
 	internal struct LengthPair
 	{
@@ -19,6 +19,6 @@ namespace GrapeCity.ActiveReports.Export.Word
 
 		public Length Width => _width;
 		public Length Height => _height;
-		public bool IsValid => _width.IsValid;
+		public bool IsValid => _width.IsValid && _height.IsValid;
 	}
 }
