@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Page
                         // The report name becomes the archive base name; an empty name falls back
                         // to "MhtReport" so the parts still have a file name.
                         var fileName = Path.GetFileNameWithoutExtension(report.Name);
-                        if (fileName.Length == 0)
+                        if (string.IsNullOrEmpty(fileName))
                             fileName = "MhtReport";
 
                         var streamProvider = new MhtStreamProvider(fileName);
@@ -225,6 +225,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Page
             {
                 // The encrypted package is built in memory first because the source stream is also
                 // the destination.
+                stream.Position = 0;
                 GrapeCity.SpreadBuilder.EncryptedOpenXmlTools.Export(stream, memoryStream, securitySettings.Password);
                 stream.Position = 0;
                 memoryStream.WriteTo(stream);
