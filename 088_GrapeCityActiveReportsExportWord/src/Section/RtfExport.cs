@@ -1438,6 +1438,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 							    if (!rtfContext.IsInTable)
 							    {
 							        rtfGen.SetRTL(pageObject.rtl);
+							        isRTL = pageObject.rtl;
 							    }
 							}
 							rtfGen.OutputText(text);
