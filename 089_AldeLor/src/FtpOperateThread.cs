@@ -293,6 +293,14 @@ namespace AldeLor
                     }
                     answerFileSize = ftpWebResponse.ContentLength;
                 }
+                if (isRetry && sw.ElapsedMilliseconds > 180000)
+                {
+                    sw.Stop();
+                    isScaleSuccess = false;
+                    isRetry = false;
+                    this.LogMsg(9, setupDef, "CheckAnswerFile:answer file size did not settle in time.", para);
+                    result = 9;
+                }
             }
             catch (Exception ex)
             {
@@ -306,8 +314,8 @@ namespace AldeLor
                         isScaleSuccess = false;
                     }
                 }
-                // The 180-second limit applies to errors only. A file whose size keeps changing
-                // does not reach this check.
+                // The 180-second limit applies to errors here and to unsettled sizes in the try
+                // block above.
                 if (sw.ElapsedMilliseconds > 180000)
                 {
                     isScaleSuccess = false;
