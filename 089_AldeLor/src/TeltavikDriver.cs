@@ -635,8 +635,8 @@ namespace AldeLor
                     // name or password that contains that text.
                     if (setupParts[setupPartsCnt].Split('=')[0].Contains(AldeLor.Properties.Settings.Default.SETUP_DEF[settuDefCount]) && !(setupParts[setupPartsCnt].ToUpper().Contains("SOCKET")))
                     {
-                        // Index 5 has no case, so a port entry is ignored and Port keeps the
-                        // default from settings.
+                        // Index 5 sets the port. A non-numeric port entry keeps the default
+                        // from settings.
                         switch (settuDefCount)
                         {
                             case 0:
@@ -660,6 +660,16 @@ namespace AldeLor
 								// An unparsable address throws in the same way and aborts the
 								// setup read.
 								setupDef.Ip = IPAddress.Parse(setupParts[setupPartsCnt].Replace(AldeLor.Properties.Settings.Default.SETUP_DEF[settuDefCount] + "=", string.Empty));
+                                break;
+                            case 5:
+                                try
+                                {
+                                    setupDef.Port = int.Parse(setupParts[setupPartsCnt].Replace(AldeLor.Properties.Settings.Default.SETUP_DEF[settuDefCount] + "=", string.Empty));
+                                }
+                                catch
+                                {
+                                    //なにもしない(デフォルト値を使用する)
+                                }
                                 break;
                             case 6:
 								setupDef.User = setupParts[setupPartsCnt].Replace(AldeLor.Properties.Settings.Default.SETUP_DEF[settuDefCount] + "=", string.Empty);
