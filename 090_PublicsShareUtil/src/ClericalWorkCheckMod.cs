@@ -416,12 +416,12 @@ namespace Publics.Share.Util
         /// </summary>
         public static List<CommErr.err_object> sokanCheck04(List<CommErr.err_object> errObjectList, List<FormatCheckMod.err_check_object> checkObjectList)
         {
-            // Rule 4: a value of zero is an error. There is no catch, so an empty or non-numeric
-            // value throws to the caller instead of adding an error.
+            // Rule 4: a value of zero is an error. An empty or non-numeric value reads as zero
+            // and is reported the same way.
             FormatCheckMod.err_check_object checkObj1 = checkObjectList[0];
             List<string> itemIds = new List<string>();
             itemIds.Add(checkObj1.CheckId);
-            if (Conversions.ToInteger(checkObj1.CheckValue) == 0)
+            if (Conversion.Val(checkObj1.CheckValue) == 0d)
             {
                 string[] msgParams = new string[0];
                 errObjectList.Add(commErr.setErrorObjects("MWMA0204E", checkObj1, msgParams, itemIds));
@@ -963,13 +963,13 @@ namespace Publics.Share.Util
             {
                 // An empty field is replaced with "0". This changes the shared object that later
                 // checks receive.
-                if (Common.isEmpty(checkObj2))
-                {
-                    checkObj2.CheckValue = "0";
-                }
                 if (Operators.CompareString(checkObj1.CheckValue, "1", false) == 0 & Common.isEmpty(checkObj2.CheckValue))
                 {
                     errObjectList.Add(commErr.setErrorObjects("MWMA0218E", checkObj1, msgParams, itemIds));
+                }
+                if (Common.isEmpty(checkObj2))
+                {
+                    checkObj2.CheckValue = "0";
                 }
             }
             catch (Exception ex)
@@ -1129,14 +1129,14 @@ namespace Publics.Share.Util
             // fail when checkObj4 reaches rate times checkObj3 but checkObj5 stays below it.
             // Example: rate 150 and checkObj3 = 2 give a limit of 300. checkObj4 = 300 with
             // checkObj5 = 299 fails.
-            if (Conversions.ToDouble(checkObj1.CheckValue) == 1d & Conversions.ToDouble(checkObj2.CheckValue) >= (double)intKakekin * Conversion.Val(checkObj3.CheckValue))
+            if (Conversion.Val(checkObj1.CheckValue) == 1d & Conversions.ToDouble(checkObj2.CheckValue) >= (double)intKakekin * Conversion.Val(checkObj3.CheckValue))
             {
-                if (Conversions.ToDouble(checkObj4.CheckValue) >= (double)(intKakekin + intIchijikin) * Conversions.ToDouble(checkObj3.CheckValue) && Conversion.Val(checkObj5.CheckValue) < (double)(intKakekin + intIchijikin) * Conversions.ToDouble(checkObj3.CheckValue))
+                if (Conversions.ToDouble(checkObj4.CheckValue) >= (double)(intKakekin + intIchijikin) * Conversion.Val(checkObj3.CheckValue) && Conversion.Val(checkObj5.CheckValue) < (double)(intKakekin + intIchijikin) * Conversion.Val(checkObj3.CheckValue))
                 {
                     errObjectList.Add(commErr.setErrorObjects("MWMA0223E", checkObj1, totalParams, itemIds));
                 }
             }
-            else if (Conversions.ToDouble(checkObj4.CheckValue) >= (double)intIchijikin * Conversion.Val(checkObj3.CheckValue) && Conversion.Val(checkObj5.CheckValue) < (double)intIchijikin * Conversions.ToDouble(checkObj3.CheckValue))
+            else if (Conversions.ToDouble(checkObj4.CheckValue) >= (double)intIchijikin * Conversion.Val(checkObj3.CheckValue) && Conversion.Val(checkObj5.CheckValue) < (double)intIchijikin * Conversion.Val(checkObj3.CheckValue))
             {
                 errObjectList.Add(commErr.setErrorObjects("MWMA0224E", checkObj1, ichijikinParams, itemIds));
             }
