@@ -993,7 +993,7 @@ namespace Publics.Share.Util
 
                     int iWillAge = int.Parse(sAge);
 
-                    sRtn = Conversions.ToString(iBirthYear + iWillAge) + Conversions.ToString(iBirthMonth) + Conversions.ToString(iBirthDay);
+                    sRtn = Conversions.ToString(iBirthYear + iWillAge) + ZERO_SUPRESS(Conversions.ToString(iBirthMonth), 2) + ZERO_SUPRESS(Conversions.ToString(iBirthDay), 2);
                 }
             }
             catch (Exception ex)
@@ -1210,7 +1210,7 @@ namespace Publics.Share.Util
 
                 string buf = enc.GetString(bytes);
 
-                iMin = Encoding.GetEncoding("Shift-Jis").GetByteCount(buf) - Start + 1;
+                iMin = Encoding.GetEncoding("Shift-Jis").GetByteCount(buf);
 
                 // When the byte cut splits a double-byte character, the decoded text comes out one
                 // byte longer, and its trailing partial character is removed.
