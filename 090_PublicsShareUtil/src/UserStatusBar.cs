@@ -230,8 +230,8 @@ namespace Publics.Share.Util
             System.Drawing.Font fontNormal = new System.Drawing.Font("ＭＳ ゴシック",9.75f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, Convert.ToByte(128));
             System.Drawing.Font fontEach = fontBold;
             System.Drawing.StringFormat StringFormat;
-            System.Drawing.Color sForeColor = new System.Drawing.Color();
-            System.Drawing.Color sBackColor = new System.Drawing.Color();
+            System.Drawing.Color sForeColor = _FontColor.IsEmpty ? this.ForeColor : _FontColor;
+            System.Drawing.Color sBackColor = _BackGroundColor;
             try
             {
                 //左寄せ、行の中央にして、１行で表示させるための書式設定
