@@ -432,6 +432,7 @@ namespace Publics.Share.Util
             {
                 // The original exception is replaced by a fixed message, so the file path and
                 // cause are not carried to the caller.
+                htMsg = null;
                 throw new Exception("メッセージファイルの読込に失敗しました。");
             }
         }
