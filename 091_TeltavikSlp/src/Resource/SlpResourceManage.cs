@@ -281,10 +281,9 @@ namespace Teltavik.Slp.Resource
             //Remember the selected language
             foreach (SlpResourceManageLanguage language in Enum.GetValues(typeof(SlpResourceManageLanguage)))
             {
-                // Matching is case-insensitive against enum names. A stored "zh-CN" never equals a
-                // name with an underscore, so hyphenated cultures leave eSelectedLanguage and
-                // sResourceFileName unchanged here.
-                if (language.ToString().ToUpper() == sLanguage.ToUpper())
+                // Matching is case-insensitive against enum names, with underscores read as
+                // hyphens, so a stored "zh-CN" matches a value named zh_CN.
+                if (language.ToString().Replace("_", "-").ToUpper() == sLanguage.ToUpper())
                 {
                     eSelectedLanguage = language;
 
@@ -295,7 +294,7 @@ namespace Teltavik.Slp.Resource
                     }
                     else
                     {
-                        sResourceFileName = sBaseName + "." + language.ToString() + ".resources";
+                        sResourceFileName = sBaseName + "." + language.ToString().Replace("_", "-") + ".resources";
                         break;
                     }
                 }
