@@ -61,7 +61,7 @@ namespace Teltavik.Slp.ScaleDb
         public void ZipFileCreate()
         {
             // The zip file is created before the file list is checked, so with no CSV files an
-            // empty file is left and the stream is never closed.
+            // empty file is briefly created, then closed and removed.
             ZipOutputStream zipStream = new ZipOutputStream(File.Create(zipfilecreatename));
 
             zipStream.SetLevel(ziplevel);//0-9  
@@ -72,6 +72,8 @@ namespace Teltavik.Slp.ScaleDb
 
             if (fileList.Count < 1)
             {
+                zipStream.Close();
+                File.Delete(zipfilecreatename);
                 return;
             }
 
@@ -376,6 +378,11 @@ namespace Teltavik.Slp.ScaleDb
 
             Hashtable FilesList = new Hashtable();
 
+            if (!dir.Exists)
+            {
+                return false;
+            }
+
             getAllZipFiles(dir, FilesList);
 
             if (FilesList.Count < 1)
@@ -383,7 +390,7 @@ namespace Teltavik.Slp.ScaleDb
                 return false;
             }
 
-            DateTime dt = DateTime.Now;
+            DateTime dt = DateTime.Today;
 
             //The day to press zip confirm
             DateTime dtPressDT = DateTime.Now; ;
@@ -397,7 +404,7 @@ namespace Teltavik.Slp.ScaleDb
             if (today > dayOfWeek)
             {
                 // For example, today Friday (5) and dayOfWeek Monday (1): difference 4, so this
-                // Monday at the current time of day.
+                // Monday at midnight.
                 nDifference = today - dayOfWeek;
 
                 //Backtrack to the last day of the week
