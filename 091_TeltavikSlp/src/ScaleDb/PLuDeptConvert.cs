@@ -201,7 +201,11 @@ namespace Teltavik.Slp.ScaleDb
                 {
                     SlpDb db = GetDatabase(cmd);
                     if (db == null)
+                    {
                         bFinished = true;
+                        UpdateCommandStatus();
+                        continue;
+                    }
                     FileStream outStream;
                     // FileMode.Create truncates any earlier PLUSEND.GEN. FileShare.None keeps
                     // other readers out until the file is closed.
