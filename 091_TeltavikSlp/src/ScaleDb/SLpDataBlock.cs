@@ -583,10 +583,12 @@ namespace Teltavik.Slp.ScaleDb
                 object oValue = GetObjectValue(nFieldId);
 
                 // Convert the object to a byte[] for serialization.
+                byte[] aValue = new byte[nSize];
                 if (oValue is byte[])
                 {
-                    ar.WriteBinValue((byte[])oValue);
+                    Array.Copy((byte[])oValue, aValue, Math.Min(((byte[])oValue).Length, nSize));
                 }
+                ar.WriteBinValue(aValue);
             }
             else
             {
