@@ -535,13 +535,14 @@ namespace Teltavik.Slp.ScaleDb
                                         }
                                         if (Cmd != null)
                                         {
-                                            if ((Cmd.m_nTableId == 113) || 
-                                                (Cmd.IsBackupCmd && nMsgNo == 2018 && IsSr2000Comms))
+                                            if (((Cmd.m_nTableId == 113) || 
+                                                (Cmd.IsBackupCmd && nMsgNo == 2018 && IsSr2000Comms)) &&
+                                                string.IsNullOrEmpty(sNextKeyValues) == false)
                                             {
                                                 // For these tables the key in the block is the last
                                                 // record returned, so the next request starts one
-                                                // past it; int.Parse throws if the key is empty or
-                                                // not numeric.
+                                                // past it; an empty key is left as is, and int.Parse
+                                                // throws if the key is not numeric.
                                                 sNextKeyValues = (int.Parse(sNextKeyValues) + 1).ToString();
                                             }
                                         }
@@ -1481,20 +1482,18 @@ namespace Teltavik.Slp.ScaleDb
             }
 
             // With an end record set, no key is returned once that record is reached, which ends
-            // the loop; otherwise the next request starts one past the last record.
+            // the loop; otherwise the last record key is returned as it is.
             if (cmd.IsReceiveCmd && cmd.m_nEndRecNo > 0)
             {
-                if (int.Parse(sNextKeys) >= cmd.m_nEndRecNo)
+                // For the 2086 error log on Uni-7 or European IP-EMZ the end-record check is
+                // skipped, since its key is "type,id".
+                if ((!(m_nModel == SlpScaleModel.UNI7 || (m_nModel == SlpScaleModel.IPEMZ && SlpUtils.IsEuropeCountry(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion))) || 
+                    nMsgNo != 2086) &&
+                    int.Parse(sNextKeys) >= cmd.m_nEndRecNo)
                 {
-                    // For the 2086 error log on Uni-7 or European IP-EMZ the end-record check is
-                    // skipped, but int.Parse fails on its "type,id" key.
-                    if( !(m_nModel == SlpScaleModel.UNI7 || (m_nModel == SlpScaleModel.IPEMZ && SlpUtils.IsEuropeCountry(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion))) || 
-                        nMsgNo != 2086)
-                    {
-                        return "";
-                    }
+                    return "";
                 }
-                return (int.Parse(sNextKeys) + 1).ToString();
+                return sNextKeys;
             }
             return sNextKeys;
         }
