@@ -1065,6 +1065,11 @@ namespace Teltavik.Slp.ScaleDb
 
 			try
 			{
+				// Load-on-demand tables have to be in m_dataSet before the old tables are dropped
+				// and recreated. Otherwise GetOldDataTable finds no data for them and their rows
+				// are lost.
+				LoadNonResidentTables();
+
 				connJet.Open();
 
 				// Everything is dropped and recreated, so the data in this file after the save is
@@ -1137,11 +1142,6 @@ namespace Teltavik.Slp.ScaleDb
 				row[0] = nNewVersion;
 				dataTable.Rows.Add(row);
 				da.Update(dataTable);
-
-				// Load-on-demand tables have to be in m_dataSet before the old tables are dropped
-				// and recreated. Otherwise GetOldDataTable finds no data for them and their rows
-				// are lost.
-				LoadNonResidentTables();
 
 				foreach(SlpDbServerTable sdbTable in m_aTables)
 				{
@@ -1394,6 +1394,7 @@ namespace Teltavik.Slp.ScaleDb
 			catch(Exception e)
 			{
 				SlpApp.theApp.m_EventLog.LogException(e);
+				return SlpErrCode.DbOpenError;
 			}
 
 			return SlpErrCode.OK;
@@ -1414,6 +1415,8 @@ namespace Teltavik.Slp.ScaleDb
 
 			try
 			{
+				LoadNonResidentTables();
+
 				m_connSql.Open();
 
 				oleCmd = new SqlCommand("DROP TABLE VERSION;", m_connSql);
@@ -1546,6 +1549,17 @@ namespace Teltavik.Slp.ScaleDb
 				SlpApp.theApp.m_EventLog.LogException(e);
 				err = SlpErrCode.DbOpenError;
 			}
+			finally
+			{
+				if(m_connJet != null && m_connJet.State == ConnectionState.Open)
+				{
+					m_connJet.Close();
+				}
+				if(m_connSql != null && m_connSql.State == ConnectionState.Open)
+				{
+					m_connSql.Close();
+				}
+			}
 
 			return err;
 		}
@@ -1651,6 +1665,7 @@ namespace Teltavik.Slp.ScaleDb
 				}
 
 
+				err = SlpErrCode.OK;
 				SlpApp.theApp.m_EventLog.LogMessage("finished table convert:Plus/WM-Tray/Cassette Settings.");
 			}
 			catch(Exception e)
