@@ -425,8 +425,10 @@ namespace Teltavik.Slp.ScaleDb
 
                     nErrCode = theTable.Get(theBatch, out newDataTable);
 
-                    if (nErrCode == SlpErrCode.OK)
-                        theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
+                    if (nErrCode != SlpErrCode.OK)
+                        return nErrCode;
+
+                    theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
                 }
                 catch (Exception e)
                 {
@@ -467,8 +469,10 @@ namespace Teltavik.Slp.ScaleDb
 
                     nErrCode = theTable.Get(nStartRecNo, nEndRecNo, theBatch, out newDataTable);
 
-                    if (nErrCode == SlpErrCode.OK)
-                        theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
+                    if (nErrCode != SlpErrCode.OK)
+                        return nErrCode;
+
+                    theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
                 }
                 catch (Exception e)
                 {
@@ -509,8 +513,10 @@ namespace Teltavik.Slp.ScaleDb
 
                     nErrCode = theTable.Get(sStartCode, sEndCode, theBatch, out newDataTable);
 
-                    if (nErrCode == SlpErrCode.OK)
-                        theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
+                    if (nErrCode != SlpErrCode.OK)
+                        return nErrCode;
+
+                    theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
                 }
                 catch (Exception e)
                 {
@@ -552,8 +558,10 @@ namespace Teltavik.Slp.ScaleDb
 
                     nErrCode = theTable.Get(aStartKeyValues, aEndKeyValues, theBatch, out newDataTable);
 
-                    if (nErrCode == SlpErrCode.OK)
-                        theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
+                    if (nErrCode != SlpErrCode.OK)
+                        return nErrCode;
+
+                    theTable.m_clientTable.RemoveExcludedRows(newDataTable, theUser);
                 }
                 catch (Exception e)
                 {
@@ -592,6 +600,9 @@ namespace Teltavik.Slp.ScaleDb
                         return SlpErrCode.InvalidTableName;
 
                     nErrCode = theTable.GetChildRows(nRecNo, theBatch, out newDataTable);
+
+                    if (nErrCode != SlpErrCode.OK)
+                        return nErrCode;
                 }
                 catch (Exception e)
                 {
@@ -1064,7 +1075,7 @@ namespace Teltavik.Slp.ScaleDb
             SlpUser theUser;
             SlpErrCode nErrCode;
 
-            lock (theApp.theSTranDbs)
+            lock (theApp.theProdDbs)
             {
                 try
                 {
@@ -1569,6 +1580,8 @@ namespace Teltavik.Slp.ScaleDb
                                                                     aOps,
                                                                     out aModifiedRecords,
                                                                     out aDeletedRecords);
+
+                        theApp.RemoveRefForProdDbId(theDb.m_dbDef.m_nId);
                     }
                     else
                     {
@@ -1618,7 +1631,7 @@ namespace Teltavik.Slp.ScaleDb
                     }
                     else
                     {
-                        nErrCode = SlpErrCode.DbOpenError;
+                        return SlpErrCode.DbOpenError;
                     }
                 }
                 catch (Exception e)
@@ -1662,7 +1675,7 @@ namespace Teltavik.Slp.ScaleDb
                     }
                     else
                     {
-                        nErrCode = SlpErrCode.DbOpenError;
+                        return SlpErrCode.DbOpenError;
                     }
                 }
                 catch (Exception e)
@@ -1712,7 +1725,7 @@ namespace Teltavik.Slp.ScaleDb
                     }
                     else
                     {
-                        nErrCode = SlpErrCode.DbOpenError;
+                        return SlpErrCode.DbOpenError;
                     }
                 }
                 catch (Exception e)
@@ -1762,7 +1775,7 @@ namespace Teltavik.Slp.ScaleDb
                     }
                     else
                     {
-                        nErrCode = SlpErrCode.DbOpenError;
+                        return SlpErrCode.DbOpenError;
                     }
                 }
                 catch (Exception e)
@@ -2125,7 +2138,9 @@ namespace Teltavik.Slp.ScaleDb
                         theApp.m_EventLog.LogMessage(sMsg);
                     }
 
-                    nErrCode = theDb.Open();
+                    SlpErrCode nOpenErrCode = theDb.Open();
+                    if (nErrCode == SlpErrCode.OK)
+                        nErrCode = nOpenErrCode;
                     theDb.ConvertTableByRestore();
 
                     theApp.RemoveRefForDbId(theDbDef.m_nId);
@@ -2187,7 +2202,9 @@ namespace Teltavik.Slp.ScaleDb
                         theApp.m_EventLog.LogMessage(sMsg);
                     }
 
-                    nErrCode = theDb.Open();
+                    SlpErrCode nOpenErrCode = theDb.Open();
+                    if (nErrCode == SlpErrCode.OK)
+                        nErrCode = nOpenErrCode;
 
                     theApp.RemoveRefForProdDbId(theDbDef.m_nId);
                 }
@@ -2236,8 +2253,15 @@ namespace Teltavik.Slp.ScaleDb
                     if (theDb == null)
                         return SlpErrCode.DbSetupError;
 
-                    nErrCode = theDb.Open();
-                    theDb.DropSalesTranTable();
+                    try
+                    {
+                        nErrCode = theDb.Open();
+                        theDb.DropSalesTranTable();
+                    }
+                    finally
+                    {
+                        theApp.RemoveRefForDbId(theDbDef.m_nId);
+                    }
                 }
             }
 
@@ -2292,7 +2316,9 @@ namespace Teltavik.Slp.ScaleDb
                         theApp.m_EventLog.LogMessage(sMsg);
                     }
 
-                    nErrCode = theDb.Open();
+                    SlpErrCode nOpenErrCode = theDb.Open();
+                    if (nErrCode == SlpErrCode.OK)
+                        nErrCode = nOpenErrCode;
                     theApp.RemoveRefForSTranDbId(theDbDef.m_nId);
                 }
             }
