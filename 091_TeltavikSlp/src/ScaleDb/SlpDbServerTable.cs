@@ -944,7 +944,7 @@ namespace Teltavik.Slp.ScaleDb
                                     m_aFields1.Add(field);
                                 }
                             }
-                            if (field.m_nFieldId == 0)
+                            if (field != null && field.m_nFieldId == 0)
                             {
                                 m_sWhereClause = string.Format(" WHERE ( ({0} = ", field.m_sName);
                             }
@@ -2936,7 +2936,7 @@ namespace Teltavik.Slp.ScaleDb
 	                    SlpDbField field = null;
 						for (int i = 0; i < aKeyFieldIds.Count; i++)
 						{
-							field = (SlpDbField) m_clientTable.m_aFields[i];
+							field = (SlpDbField) m_clientTable.m_aFields[(int)aKeyFieldIds[i]];
 	                        if (i > 0)
 	                        {
 	                            sFormat += " and ";
@@ -4437,7 +4437,7 @@ namespace Teltavik.Slp.ScaleDb
 														foreach (Object child in m_aChildTables)
 														{
 															((SlpDbServerTable)child).DeleteChildRows(nRecNo, ref bNeedsUpdate);
-															bIsMasterTableModified = bNeedsUpdate;
+															bIsMasterTableModified = bIsMasterTableModified || bNeedsUpdate;
 														}
 													}
                                                 }
@@ -4464,7 +4464,7 @@ namespace Teltavik.Slp.ScaleDb
 														}
                                                         if (aRecordFieldIds.Contains(2))
                                                         {
-														    tmpEslSendData.SaleMode = (byte)aRow[aRecordFieldIds.IndexOf(2)];
+														    tmpEslSendData.SaleMode = Convert.ToByte(aRow[aRecordFieldIds.IndexOf(2)]);
                                                         } else
                                                         {
 														    tmpEslSendData.SaleMode = (byte)row[2];          // Sale Mode
