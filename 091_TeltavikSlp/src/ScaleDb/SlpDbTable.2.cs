@@ -1191,7 +1191,7 @@ abstract public class SlpDbTable
 	        {
 	            // The string is cut by characters, not bytes. A string full of double-byte
 	            // characters can still encode to more than nMaxLen bytes.
-	            sValue = sValue.Substring(0, nMaxLen);
+	            sValue = sValue.Substring(0, Math.Min(nMaxLen, sValue.Length));
 	        }
 	        else
 	        {
@@ -1814,8 +1814,7 @@ abstract public class SlpDbTable
 	    if (ar.IsWriting)
 	    {
 	        ar.WriteUTF8Value("\"");
-	        // This writes the value of the empty local string, not the row's field, so only an
-	        // empty quoted value is sent.
+	        sUTFValue = GetStringValue(dataRow, nFieldId);
 	        sUTFValue = sUTFValue.Replace("\"", "\"\"");
 	        ar.WriteUTF8Value(sUTFValue, nMaxLen);
 	        ar.WriteUTF8Value("\",");
@@ -4065,15 +4064,14 @@ abstract public class SlpDbTable
 	                        {
 	                            if (nColIdx == 44 && scale.m_nModel != SlpScaleModel.WPL5000)
 	                            {
-	                                // The same scale value is read into both sides here, so only
-	                                // the scaleRow value takes part in the test.
+	                                // A database value of 0 is accepted when the scale holds 1.
 	                                long nScaleShelfLife = Convert.ToInt64(scaleRow[nColIdx].ToString());
 
-	                                if (Convert.ToInt64(scaleRow[nColIdx].ToString()) == 0 && nScaleShelfLife == 1)
+	                                if (Convert.ToInt64(dbRow[nColIdx].ToString()) == 0 && nScaleShelfLife == 1)
 	                                {
 	                                    continue;
 	                                }
-	                                else if (Convert.ToInt64(scaleRow[nColIdx].ToString()) == 0 && nScaleShelfLife != 1)
+	                                else if (Convert.ToInt64(dbRow[nColIdx].ToString()) == 0 && nScaleShelfLife != 1)
 	                                {
 	                                    // A mismatch is recorded here directly, and continue skips
 	                                    // the general CompareFieldValue call for this column.
@@ -4112,10 +4110,10 @@ abstract public class SlpDbTable
 	                                    case SlpScaleModel.SR2000:
 	                                    case SlpScaleModel.BC4000:
 	                                    case SlpScaleModel.WPL5000:
-	                                        // Both shelf-life values are read from scaleRow, so
-	                                        // the database value does not enter this test.
+	                                        // The scale value is read from scaleRow and the
+	                                        // database value from dbRow.
 	                                        long nShelfLife = Convert.ToInt64(scaleRow[nColIdx].ToString());
-	                                        long nDbShelfLife = Convert.ToInt64(scaleRow[nColIdx].ToString());
+	                                        long nDbShelfLife = Convert.ToInt64(dbRow[nColIdx].ToString());
 	                                        if (0 < nDbShelfLife &&
 	                                            nDbShelfLife < 999 &&
 	                                            (nDbShelfLife == nShelfLife+1))
@@ -4135,7 +4133,7 @@ abstract public class SlpDbTable
 	                                    case SlpScaleModel.BC4000:
 	                                    case SlpScaleModel.WPL5000:
 	                                        long nSk = Convert.ToInt64(scaleRow[nColIdx].ToString());
-	                                        long nDbSk = Convert.ToInt64(scaleRow[nColIdx].ToString());
+	                                        long nDbSk = Convert.ToInt64(dbRow[nColIdx].ToString());
 	                                        if (nDbSk > 0 &&
 	                                            nDbSk == nSk+1)
 	                                        {
@@ -4309,7 +4307,7 @@ abstract public class SlpDbTable
 	                                {
 	                                    case SlpScaleModel.IPEMZ:
 	                                        long nScaleSk = Convert.ToInt64(scaleRow[nColIdx].ToString());
-	                                        long nDbSk = Convert.ToInt64(scaleRow[nColIdx].ToString());
+	                                        long nDbSk = Convert.ToInt64(dbRow[nColIdx].ToString());
 	                                        if (nDbSk > 0 &&
 	                                            nDbSk == nScaleSk + 1 )
 	                                        {
@@ -4360,11 +4358,11 @@ abstract public class SlpDbTable
 	                                switch (scale.m_nModel)
 	                                {
 	                                    case SlpScaleModel.IPEMZ: // 5 day issue - Db had 1 more than scale
-	                                        long nDbSh = Convert.ToInt64(scaleRow[nColIdx].ToString());
+	                                        long nDbSh = Convert.ToInt64(dbRow[nColIdx].ToString());
 	                                        long nScaleSh = Convert.ToInt64(scaleRow[nColIdx].ToString());
-	                                        if (nScaleSh > 0 &&
-	                                            nScaleSh < 999 &&
-	                                            nScaleSh == nDbSh + 1)
+	                                        if (nDbSh > 0 &&
+	                                            nDbSh < 999 &&
+	                                            nDbSh == nScaleSh + 1)
 	                                        {
 	                                            continue;
 	                                        }
@@ -4718,7 +4716,7 @@ abstract public class SlpDbTable
 	    // Compare the 2 rows
 	    if (res == SlpErrCode.OK)
 	    {
-	        CompareRowData(scale, recvRow, ar);
+	        CompareRowData(scale, ar, recvRow);
 	    }
 	    return res;
 	}
