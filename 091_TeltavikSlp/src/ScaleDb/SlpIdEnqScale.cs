@@ -549,9 +549,10 @@ namespace Teltavik.Slp.ScaleDb
 			int sendResult;
 			int offset;
 			int retryCount = 0;
+			bool bLastWasEtb = false;
 
 			offset = 0;
-			while(offset < nDataSize)
+			while(offset < nDataSize || bLastWasEtb)
 			{
 				sendResult = SendPacket(aSendData,offset,nDataSize);
 				if(m_nCmdResult != SlpScaleCmdResult.slpScaleCmdResultOK)
@@ -567,6 +568,7 @@ namespace Teltavik.Slp.ScaleDb
 				{
 					offset += sendResult;
 					retryCount = 0;
+					bLastWasEtb = (sendResult == cIdEnqPacketSize);
 				}
 				else
 				{
