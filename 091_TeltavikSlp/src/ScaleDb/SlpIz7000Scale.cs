@@ -357,11 +357,13 @@ namespace Teltavik.Slp.ScaleDb
 				nSameCmdsCount += cmd.m_aSameCmds.Length;
 			}
 
+			var nOrgEndRecNo = cmd.m_nEndRecNo;
+
 			for (int nSameCmdIdx = 0; nSameCmdIdx < nSameCmdsCount; nSameCmdIdx++)
 			{
 				// For each merged command, the record range is switched to that command's own
-				// range. Its m_nEndRecNo is written into cmd itself, so after this loop
-				// cmd.m_nEndRecNo holds the last merged command's end, not its original value.
+				// range. Its m_nEndRecNo is written into cmd itself while sending, and the
+				// original value is restored after the end check below.
 				if (nSameCmdIdx > 0)
 				{
 					m_nSendRecNo = cmd.m_aSameCmds[nSameCmdIdx - 1].m_nStartRecNo;
@@ -412,6 +414,8 @@ namespace Teltavik.Slp.ScaleDb
 			{
 				m_nSendRecNo = -1;
 			}
+
+			cmd.m_nEndRecNo = nOrgEndRecNo;
 
 			// If no text was added in this call, the command is finished, because there is nothing
 			// left to hand to the driver.
@@ -1006,6 +1010,14 @@ namespace Teltavik.Slp.ScaleDb
                                                 LogEvent(SlpScaleLog.LogError, importTran.GetDbHeaderString());
                                                 LogEvent(SlpScaleLog.LogError, importTran.GetDbDataString());
                                             }
+                                        }
+
+                                        if (ret != SlpErrCode.slpErrOK)
+                                        {
+                                            bStopWhenError = true;
+                                            this.m_nCmdResult = SlpScaleCmdResult.slpScaleCmdResultErrorOnSlp;
+                                            LogEvent(SlpScaleLog.LogError, "Iz-7000 transaction data save error : " + ret.ToString());
+                                            return;
                                         }
                                     }
 
