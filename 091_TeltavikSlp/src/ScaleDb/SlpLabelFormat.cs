@@ -341,10 +341,10 @@ namespace Teltavik.Slp.ScaleDb
                         // For UNI-7, the product name item has to be in part of the array
                         // This differs from the Tiger 9 scale, where the header has its own place in the array
                         // Include the product name if required
-                        if (m_nModel == SlpScaleModel.UNI7 || ar.Model == SlpScaleModel.UNI9 || ar.Model == SlpScaleModel.WMAI
-                            || ar.Model == SlpScaleModel.UNI8 || ar.Model == SlpScaleModel.UNI10 || ar.Model == SlpScaleModel.WMMICRO)
+                        if (bAddNameItem && (m_nModel == SlpScaleModel.UNI7 || ar.Model == SlpScaleModel.UNI9 || ar.Model == SlpScaleModel.WMAI
+                            || ar.Model == SlpScaleModel.UNI8 || ar.Model == SlpScaleModel.UNI10 || ar.Model == SlpScaleModel.WMMICRO))
                         {
-                            // For these models the name item is always written first, before any
+                            // For these models the name item, when a free slot was found, is written first, before any
                             // unit. UTF-8 is used only when the setting is on and the label model
                             // is UNI7; every other case uses ASCII.
                             ar.WriteByteValue(0xFF);
@@ -1498,7 +1498,7 @@ namespace Teltavik.Slp.ScaleDb
                 {
                     case SlpPrintIdMeaning.ProductName:
                         newUnit.m_Rect = new Rectangle(1, m_Header.m_nHeight - 10 - nDefFontSize
-                              , m_Header.m_nWidth - 1, m_Header.m_nHeight - 10);
+                              , m_Header.m_nWidth - 1, nDefFontSize);
                         break;
                     case SlpPrintIdMeaning.StoreName:
                         newUnit.m_Rect = new Rectangle(1, 0,
