@@ -311,6 +311,7 @@ namespace Teltavik.Slp.ScaleDb
         public bool AddCommands(ArrayList aScaleCmds)
         {
             ArrayList aNewScaleCmds = new ArrayList();
+            ArrayList aDupScaleCmds = new ArrayList();
 
             // A disabled scale reports success without queueing anything or taking any database
             // reference.
@@ -385,6 +386,7 @@ namespace Teltavik.Slp.ScaleDb
                                     // Removing at i and stepping i back keeps the index on the
                                     // next unchecked command. The break stops the scan of the
                                     // queue for the removed command.
+                                    aDupScaleCmds.Add(NewCmd);
                                     aNewScaleCmds.RemoveAt(i);
                                     i--;
                                     break;
@@ -403,6 +405,7 @@ namespace Teltavik.Slp.ScaleDb
                                 {
                                     //@@@UIS4668 - Copy the request id otherwise the command will not be associated with the command.
                                     OldCmd.m_RequestSts = NewCmd.m_RequestSts;
+                                    aDupScaleCmds.Add(NewCmd);
                                     aNewScaleCmds.RemoveAt(i);
                                     i--;
                                     break;
@@ -420,6 +423,7 @@ namespace Teltavik.Slp.ScaleDb
                                     {
                                         //@@@UIS4668 - Copy the request id otherwise the command will not be associated with the command.
                                         OldCmd.m_RequestSts = NewCmd.m_RequestSts;
+                                        aDupScaleCmds.Add(NewCmd);
                                         aNewScaleCmds.RemoveAt(i);
                                         i--;
                                         break;
@@ -430,12 +434,18 @@ namespace Teltavik.Slp.ScaleDb
                     }
                 }
 
-                // Commands rejected here still hold the database reference taken above. Only
-                // commands that reach the queue are released later by RemoveCommand.
+                // Commands rejected here have their database reference released below, once the
+                // queue lock is left. Commands that reach the queue are released later by
+                // RemoveCommand.
                 if (aNewScaleCmds.Count > 0)
                 {
                     m_aCmdQueue.AddRange(aNewScaleCmds);
                 }
+            }
+
+            foreach (SlpScaleCmd DupCmd in aDupScaleCmds)
+            {
+                ReleaseDbRef(DupCmd);
             }
 
             return aNewScaleCmds.Count > 0;
@@ -559,6 +569,23 @@ namespace Teltavik.Slp.ScaleDb
             lock (m_aCmdQueue)
             {
                 m_aCmdQueue.Remove(cmd);
+            }
+        }
+
+        // Releases the database reference taken in AddCommands for a command that is not queued.
+        private void ReleaseDbRef(SlpScaleCmd cmd)
+        {
+            if (cmd.IsProdDataCmd)
+            {
+                SlpApp.theApp.RemoveRefForProdDbId(cmd.m_nDbId);
+            }
+            else if (cmd.IsTransDataCmd)
+            {
+                SlpApp.theApp.RemoveRefForSTranDbId(cmd.m_nDbId);
+            }
+            else
+            {
+                SlpApp.theApp.RemoveRefForDbId(cmd.m_nDbId);
             }
         }
 
