@@ -342,9 +342,8 @@ namespace Teltavik.Slp.ScaleDb
 					if (table.m_clientTable.IsActive(aSelRows[i]) == false)
 						continue;
 
-					// This replaces only the local reference, so the caller's list keeps its old
-					// values. The found key is not passed back.
-					aSendKeyValues = new ArrayList();
+					// The caller's list is refilled in place, so the found key is passed back.
+					aSendKeyValues.Clear();
 					aSendKeyValues.Add(aSelRows[i][table.m_sIndexName]);
 					foreach (string additionalIndexName in table.m_sAdditionalIndexNames)
 					{
