@@ -426,10 +426,9 @@ namespace Teltavik.Slp.ScaleDb {
 							aNextKeyValues.Add(dr[0][1].ToString());
 							aNextKeyValues.Add(Convert.ToInt32(dr[0][2]));
 						}
-						// The comparison is reversed compared with the single-code version: a
-						// result above zero means the current key is greater than the found row,
-						// not less.
-						if (CompareKeyArrayItem(cmd.m_nTableId, aSendKeyValues, aNextKeyValues) > 0) {
+						// A result below zero means the current key is less than the found row,
+						// as in the single-code version.
+						if (CompareKeyArrayItem(cmd.m_nTableId, aSendKeyValues, aNextKeyValues) < 0) {
 							aSendKeyValues = aNextKeyValues;
 							return;
 						}
