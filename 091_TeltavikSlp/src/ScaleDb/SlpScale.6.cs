@@ -100,9 +100,17 @@ namespace Teltavik.Slp.ScaleDb
                                 error = table.m_clientTable.GetReceiveRow(this, table, TableId, out Dbpos, out dr, out bAdd);
                                 if (error != SlpErrCode.OK)
                                 {
+                                    errorPreset = error;
+                                    error = SlpErrCode.OK;
                                     continue;
                                 }
                                 error = table.m_clientTable.ProcessReceivedRecordNet4(cSerialize, dr, Dbpos, Values, ref bOverwite);
+                                if (error != SlpErrCode.OK)
+                                {
+                                    errorPreset = error;
+                                    error = SlpErrCode.OK;
+                                    continue;
+                                }
                                 // An existing row is changed in place and is already in dt. Only a
                                 // newly created row has to be added to the table.
                                 if (!bAdd)
@@ -158,6 +166,7 @@ namespace Teltavik.Slp.ScaleDb
                                    
                                     if (error != SlpErrCode.OK)
                                     {
+                                        errorPreset = error;
                                         table.m_clientTable.m_sNet4RequestDesc = "";
                                     }
                                     else
