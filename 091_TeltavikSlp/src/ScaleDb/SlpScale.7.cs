@@ -79,7 +79,7 @@ namespace Teltavik.Slp.ScaleDb
                         // fPrice at 0, and the export line is still written.
                         decLen = ((SlpField)SlpApp.theApp.theSetup.m_aPluFields.m_aFields[62]).m_nDecPtDigits;
 
-                        fPrice = (sMeatCutBuyExp.ProdCose / sMeatCutBuyExp.ProdWeight);
+                        fPrice = (double)((decimal)sMeatCutBuyExp.ProdCose / sMeatCutBuyExp.ProdWeight);
                         // Rounding to decLen digits and then scaling by 10^decLen turns the price
                         // into an integer in its smallest unit. For example, with decLen 2, 1.25
                         // becomes 125.
