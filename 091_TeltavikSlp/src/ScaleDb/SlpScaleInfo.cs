@@ -376,7 +376,7 @@ namespace Teltavik.Slp.ScaleDb
 		{
 			SlpErrCode nRet = SlpErrCode.OK;
 			
-			// This stays true once set, including for later heads in the same call.
+			// This is reset for each head before its bytes are checked.
 			bool bDataPresent = false;
 			int  i;
 			byte nNewValue;
@@ -494,18 +494,18 @@ namespace Teltavik.Slp.ScaleDb
 						    string sTemp = string.Empty;						    
 						    SlpConvert.ReadEmzStringField(theEncoder2, aRcvData, ref nPos, ref sTemp, true);
 						    int j = 0;
-						    // Two hex characters make one byte. The decoded bytes overwrite
-						    // aRcvData from index 0, and every head's entry refers to that same
-						    // array.
+						    // Two hex characters make one byte. The decoded bytes are written
+						    // from index 0 into a new array for this head.
+						    byte[] aHeadData = new byte[aRcvData.Length];
 						    for(i=0; i<sTemp.Length; i+=2)
 						    {
-							    aRcvData[j] = Convert.ToByte(sTemp.Substring(i,2),16);
+							    aHeadData[j] = Convert.ToByte(sTemp.Substring(i,2),16);
 							    j++;
 						    }
 						    
 						    m_aHeadStatusSizeList[nHeadNo-1] = nCopySize;
 						    
-						    aHeadStsList[nHeadNo-1] = aRcvData;
+						    aHeadStsList[nHeadNo-1] = aHeadData;
 					     }
 					}
 					else if(nModel == SlpScaleModel.SR2000)
@@ -535,7 +535,7 @@ namespace Teltavik.Slp.ScaleDb
 					if (nCopySize != 0) 
 					{
 							aRcvData = (byte[])aHeadStsList[i2];
-							
+							bDataPresent = false;
 							
 							aTargetHeadSts = new SlpArrayList();
 							aTargetOldHeadSts = new SlpArrayList();
