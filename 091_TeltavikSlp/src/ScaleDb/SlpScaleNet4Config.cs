@@ -276,8 +276,8 @@ namespace Teltavik.Slp.ScaleDb
 		{
 			SlpCommsSerialize ar = new SlpCommsSerialize((byte[])aScaleData, nDataSize, true, scale, null, SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
 
-			// Only the first nDataSize bytes are cached, but the line scan below covers the whole
-			// array.
+			// Only the first nDataSize bytes are cached, and the line scan below covers the same
+			// bytes.
 			m_aAllDataCache = new byte[nDataSize];
 			for (int i = 0; i < nDataSize; i++)
 			{
@@ -288,7 +288,7 @@ namespace Teltavik.Slp.ScaleDb
 			int nFirstLine = 1;
 			m_aFieldList = new ArrayList();
 			m_aValueList = new ArrayList();
-			for (int nIndex = 0; nIndex < aScaleData.Length; nIndex++)
+			for (int nIndex = 0; nIndex + 1 < nDataSize; nIndex++)
 			{
 				// A line ends at CR LF. The chunk taken includes that CR LF, and the next chunk
 				// starts at the CR, so every line after the first begins with CR LF. GetValueList
@@ -333,7 +333,7 @@ namespace Teltavik.Slp.ScaleDb
 			int nFirstLine = 1;
 			m_aFieldListAdjust = new ArrayList();
 			m_aValueListAdjust = new ArrayList();
-			for (int nIndex = 0; nIndex < aScaleData.Length; nIndex++)
+			for (int nIndex = 0; nIndex + 1 < nDataSize; nIndex++)
 			{
 				if ((aScaleData[nIndex] == 13) && (aScaleData[nIndex + 1] == 10))
 				{
