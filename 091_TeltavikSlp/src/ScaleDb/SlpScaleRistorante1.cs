@@ -746,11 +746,12 @@ namespace Teltavik.Slp.ScaleDb
                                 continue; //skip column
                             }
 
-                            // A line of just CR LF marks the end of the data. The method returns
-                            // at once, so nothing further from this or later records is processed.
-                            if (dataLine.Length < 3) //0D0A is the end point. after it is lock data.
+                            // A line of just CR LF (copied with the preceding CR LF as four bytes)
+                            // marks the end of the data. Parsing of this record stops there, and
+                            // the rows already read are still written.
+                            if (dataLine.Length < 5) //0D0A is the end point. after it is lock data.
                             {
-                                return errRet; // empty
+                                break; // empty
                             }
 
                             int sValuePos;
