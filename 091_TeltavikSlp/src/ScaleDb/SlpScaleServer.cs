@@ -2509,6 +2509,7 @@ namespace Teltavik.Slp.ScaleDb
 			string sWorkDir = Path.Combine(SlpApp.theApp.m_sWorkDirectory, @"Transfer\" + "Work_" + sExpNowDateTime);
 
             bNotUnsentData = false;
+            bool bTriggerCreated = false;
 
             try
             {
@@ -2518,9 +2519,10 @@ namespace Teltavik.Slp.ScaleDb
                     return nErrCode;
                 }
 
-                if(!CreateTrigger())
+                bTriggerCreated = CreateTrigger();
+                if(!bTriggerCreated)
                 {
-                    return nErrCode;
+                    return SlpErrCode.DataIsLocked;
                 }
 
                 FileInfo fi = new System.IO.FileInfo(SlpApp.theApp.m_sNowExportFile);
@@ -2627,7 +2629,10 @@ namespace Teltavik.Slp.ScaleDb
 				SlpUtils.DeleteDirectory(sWorkDir);
 
                 // delete the export lock file
-                SlpUtils.DeleteFile(SlpApp.theApp.m_sNowExportFile);
+                if (bTriggerCreated)
+                {
+                    SlpUtils.DeleteFile(SlpApp.theApp.m_sNowExportFile);
+                }
             }
 
 			return nErrCode;
@@ -2812,6 +2817,26 @@ namespace Teltavik.Slp.ScaleDb
 				throw new ArgumentException("File name is outside the picture directory.", "sFileName");
 			}
 			return sPath;
+		}
+
+		private static bool IsInImageDirectory(string sFilePath)
+		{
+			foreach (string sDir in new string[] { SlpApp.theApp.m_sNet4ImageDirectory, SlpApp.theApp.m_sUni8ImageDirectory, SlpApp.theApp.m_sUni10ImageDirectory })
+			{
+				if (string.IsNullOrEmpty(sDir))
+				{
+					continue;
+				}
+				try
+				{
+					CombineInDirectory(sDir, Path.GetFullPath(sFilePath));
+					return true;
+				}
+				catch (ArgumentException)
+				{
+				}
+			}
+			return false;
 		}
 
 
@@ -3961,6 +3986,10 @@ namespace Teltavik.Slp.ScaleDb
                 if (nErrCode != SlpErrCode.OK)
                 {
                     return nErrCode;
+                }
+                if (!IsInImageDirectory(sFilePath))
+                {
+                    return SlpErrCode.FileNotExist;
                 }
                 // File existence check
                 if (System.IO.File.Exists(sFilePath))
