@@ -105,6 +105,7 @@ namespace Teltavik.Slp.ScaleDb
             m_nSubStatusId = scale.m_nStatus2;
             m_ScaleInfo = scale.m_ScaleInfo;
             m_nCassettePresetId = scale.m_nCassettePresetId;
+            m_nLabSpecPresetId = scale.m_nLabSpecPresetId;
             m_bUNI_3 = scale.m_bUNI_3;
             m_bUNI_5 = scale.m_bUNI_5;
             m_bWM_NANO = scale.m_bWM_NANO;
