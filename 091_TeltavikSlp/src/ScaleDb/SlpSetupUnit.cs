@@ -156,7 +156,7 @@ namespace Teltavik.Slp.ScaleDb
 						break;
 					case BarcodeType.ITF:
 						// With a check digit, an even count gains 2 and an odd count gains 1, so
-						// 12 becomes 14 and 11 becomes 12. Without one, only an even count gains
+						// 12 becomes 14 and 11 becomes 12. Without one, only an odd count gains
 						// 1.
 						if (m_nCD > 0)
 						{
@@ -167,7 +167,7 @@ namespace Teltavik.Slp.ScaleDb
 						}
 						else
 						{
-							if ((nDigi % 0x0002) == 0)
+							if ((nDigi % 0x0002) != 0)
 								nDigi++;
 						}
 						// The start code is 4 narrow units. Each digit is 3 narrow and 2 wide. The
