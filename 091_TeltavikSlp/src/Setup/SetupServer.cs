@@ -323,9 +323,11 @@ namespace Teltavik.Slp.Setup
 				{
 					File.Copy( SlpApp.theApp.m_sSetupFileName, sOldSetup, true ) ;
 				}
-				FileStream fs = new FileStream(SlpApp.theApp.m_sSetupFileName, FileMode.Create, FileAccess.Write);
-				fs.Write(aSetupImage, 0, aSetupImage.Length);
-				fs.Close();
+				using( FileStream fs = new FileStream(SlpApp.theApp.m_sSetupFileName, FileMode.Create, FileAccess.Write) )
+				{
+					fs.Write(aSetupImage, 0, aSetupImage.Length);
+					fs.Close();
+				}
 			}
 			catch(Exception x)
 			{
