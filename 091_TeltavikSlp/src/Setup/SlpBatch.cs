@@ -143,6 +143,7 @@ namespace Teltavik.Slp.Setup
 					{
 						// Follow Db record number orders
 						ArrayList aPresortRecords = new ArrayList();
+						nScaleCmdPresort = aPresortRecords.Count;
 
 						foreach( DataRow row in batchTable.Rows )
 						{
