@@ -563,7 +563,7 @@ namespace Teltavik.Slp.Setup
             }
 
             // This is reached only when the lookup returned null.
-            LogError(string.Format(sTmpResource, (int)nErrorId, nErrorId));
+            LogError(string.Format("{0} {1}", (int)nErrorId, nErrorId));
         }
 
         public void LogError(string sMsg)
@@ -585,7 +585,7 @@ namespace Teltavik.Slp.Setup
                 return;
             }
 
-            LogMessage(string.Format(sTmpResource, (int)nEventId, nEventId));
+            LogMessage(string.Format("{0} {1}", (int)nEventId, nEventId));
         }
 
         public void LogMessage(SlpErrCode nEventId, string sData1, string sData2, string sData3)
@@ -597,7 +597,7 @@ namespace Teltavik.Slp.Setup
                 return;
             }
 
-            LogMessage(string.Format(sTmpResource, (int)nEventId, nEventId));
+            LogMessage(string.Format("{0} {1}", (int)nEventId, nEventId));
         }
 
         public void LogMessage(string sMsg, string sData1, string sData2, string sData3)
