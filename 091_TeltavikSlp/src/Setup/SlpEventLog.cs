@@ -401,9 +401,9 @@ namespace Teltavik.Slp.Setup
                 }
                 catch (System.Exception e)
                 {
-                    // If writing fails, the exception text goes to a file with the same name under
-                    // the work directory's Logs folder. The queued messages that were not yet
-                    // written are still in the queue.
+                    // If writing fails, the exception text and the queued messages that were not
+                    // yet written go to a file with the same name under the work directory's Logs
+                    // folder.
                     string strTmpFileName = SlpApp.theApp.m_sWorkDirectory + "\\Logs\\" + Path.GetFileName(m_sLogFileName);
                     lock (strTmpFileName)
                     {
@@ -412,6 +412,8 @@ namespace Teltavik.Slp.Setup
                             using (SWriter = new StreamWriter(FStream, Encoding.UTF8))
                             {
                                 SWriter.WriteLine(e.ToString());
+                                while (m_MessageQueue.Count > 0)
+                                    SWriter.WriteLine((string)m_MessageQueue.Dequeue());
                             }
                         }
                     }

@@ -421,6 +421,8 @@ public class SlpEventLogForCompareSync
 									fsDest, System.Text.Encoding.UTF8))
 								{
 									destFile.WriteLine(excep.ToString());
+									while (m_MessageQueue.Count > 0)
+										destFile.WriteLine((string)m_MessageQueue.Dequeue());
 								}
 							}
 						}
@@ -538,7 +540,7 @@ public class SlpEventLogForCompareSync
 
 			// The timestamp prefix is exactly 19 characters plus a space, matching what
 			// CompactLogFile parses.
-			InsertMsg(System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss ") + sMsg);
+			InsertMsg(System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss ", DateTimeFormatInfo.InvariantInfo) + sMsg);
 		}
 
 		//---------------------------------------------------------------------
