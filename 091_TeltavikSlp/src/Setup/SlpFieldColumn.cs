@@ -130,10 +130,11 @@ namespace Teltavik.Slp.Setup
 			ar.SerializeString(ref m_sName);
 			ar.SerializeInt32(ref m_nId);
 			ar.SerializeInt32(ref m_nSeqNo);
-			// The enum is serialized through a local copy, so a value read from the archive is not
-			// stored back into m_FieldType.
+			// The enum is serialized through a local copy, and the value is then stored back
+			// into m_FieldType.
 			Int32	nNewFieldType = (Int32)m_FieldType;
 			ar.SerializeInt32(ref nNewFieldType);
+			m_FieldType = (ConfigFieldType)nNewFieldType;
 			m_aDisplayValue.SlpSerialize(ar);
 		}
 
