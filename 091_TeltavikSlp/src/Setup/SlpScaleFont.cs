@@ -153,7 +153,7 @@ namespace Teltavik.Slp.Setup
             }
             else
             {
-                m_bIsAsian = true;
+                m_bIsAsian = false;
                 m_bIsAscii = true;
             }
 
