@@ -238,8 +238,9 @@ namespace Teltavik.Slp.Setup
 
 		public void Copy(SlpSettingItemList src)
 		{
-			// m_bDefault is not copied, so a copy keeps the false default set by the field
-			// initializer.
+			// m_bDefault is copied, so a copy pads and reads missing entries with the source's
+			// default.
+			m_bDefault = src.m_bDefault;
 			m_nMaxSettings = src.m_nMaxSettings;
 			m_sResourceNameStem = src.m_sResourceNameStem;
 			m_aSettings.Clear();
