@@ -146,8 +146,13 @@ namespace Teltavik.Slp.SlpApp
             DataTable dataTable;
             retSts = Get(out dataTable);
 
-            // Only the first row is read, so the table holds one settings record; an empty table
-            // would fail here because the row count is never checked, unlike in IsDecorationDB.
+            // Only the first row is read, so the table holds one settings record; a missing or
+            // empty table yields no decorations, as in IsDecorationDB.
+            if ((dataTable == null) || (dataTable.Rows.Count <= 0))
+            {
+                sDecorations = new string[0];
+                return retSts;
+            }
             DataRow dataRow = dataTable.Rows[0];
 
             List<string> strList = new List<string>();
