@@ -479,7 +479,8 @@ namespace Teltavik.Slp.SlpApp
         case SlpScaleModel.WMMICRO:
           {
             nMsgNo = 82;
-            SerializeScaleDataNet4(ar, row, nScaleId);
+            if (SerializeScaleDataNet4(ar, row, nScaleId) != SlpErrCode.OK)
+              return false;
           }
           break;
 
