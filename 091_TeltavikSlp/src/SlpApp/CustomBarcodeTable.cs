@@ -298,9 +298,9 @@ namespace Teltavik.Slp.SlpApp
 					{
 						nMsgNo = (int)SlpScaleMsgNo.YB_ComboCode;
 
-						// The error code returned by the serializer is ignored, so a failed
-						// serialization still reports success to the caller.
-						SerializeScaleDataNet4(ar, row, nScaleId);
+						// A failed serialization is reported to the caller as false.
+						if (SerializeScaleDataNet4(ar, row, nScaleId) != SlpErrCode.OK)
+							return false;
 					}
 					break;
 
