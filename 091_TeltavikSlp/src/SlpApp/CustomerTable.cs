@@ -323,9 +323,16 @@ namespace Teltavik.Slp.SlpApp
 				DataTable dt3 = ((SlpDbServerTable)ar.m_Table.m_aChildTables[(int)CustomerTable.Tables.ItemsTable]).GetDataTable();
 
 				int nSeq = 1;
+				if (!bCompare)
+				{
+					foreach (DataRow rowOld in dt3.Select("CustomerNo = " + nRecNo.ToString()))
+					{
+						rowOld.Delete();
+					}
+				}
 				// Only slots with a date become history rows. SeqNo is numbered from 1 over those
 				// rows only, so gaps in the scale's slots close up.
-				for (int n = 0; n < listUsedDate.Count; n++)
+				for (int n = 0; !bCompare && n < listUsedDate.Count; n++)
 				{
 					if (listUsedDate[n] != null)
 					{
@@ -341,8 +348,8 @@ namespace Teltavik.Slp.SlpApp
 						m_tableCustomerItems.SetValue(row2, (int)CUSTOMER_ITEMS_FIELDS.OPERATIONFLG, (int)listStatus[n]);
 						m_tableCustomerItems.SetValue(row2, (int)CUSTOMER_ITEMS_FIELDS.AMOUNT, listUpdateSerialNo[n]);
 
-						// Rows are added on every call, including compare mode, without removing
-						// earlier history for the same customer.
+						// Rows are added outside compare mode only, after earlier history for the
+						// same customer has been deleted.
 						dt3.Rows.Add(row2);
 
 						nSeq++;
