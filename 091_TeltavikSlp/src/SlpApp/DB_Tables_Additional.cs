@@ -838,8 +838,8 @@ namespace Teltavik.Slp.SlpApp
 
 					string sDesc = GetStringValue(row,1);
 					// The title is written as UTF-8 inside double quotes. Quotes inside the title
-					// are not escaped here.
-					ar.WriteUTF8Value("\""+sDesc+"\",");
+					// are doubled, as the reader expects.
+					ar.WriteUTF8Value("\""+sDesc.Replace("\"", "\"\"")+"\",");
 					SerializeEmzValue(ar, row, 2);
 					SerializeEmzValue(ar, row, 3);
 					SerializeEmzValue(ar, row, 4);
