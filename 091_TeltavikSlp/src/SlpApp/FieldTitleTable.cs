@@ -327,9 +327,8 @@ namespace Teltavik.Slp.SlpApp
                     if (SlpUtils.IsChinaBc4000(ar.Model))
                     {
                         nMsgNo = 68;
-                        // Only the last two decimal digits of the start number are sent. For
-                        // example, 123 is sent as 23.
-                        SerializeBcdValueDirect(ar, (int)(cmd.m_nStartRecNo % 100), 2);
+                        // The start number is sent as 2 bytes of BCD.
+                        SerializeBcdValueDirect(ar, (int)cmd.m_nStartRecNo, 2);
                         // Six zero BCD bytes fill the barcode part of the request.
                         SerializeBcdValueDirect(ar, 0, 6); // No barcode
                     }
@@ -343,7 +342,7 @@ namespace Teltavik.Slp.SlpApp
                 case SlpScaleModel.AstraXT:
                 case SlpScaleModel.AC4000XT:
                     nMsgNo = 68;
-                    SerializeBcdValueDirect(ar, (int)(cmd.m_nStartRecNo % 100), 2);
+                    SerializeBcdValueDirect(ar, (int)cmd.m_nStartRecNo, 2);
                     SerializeBcdValueDirect(ar, 0, 6); // No barcode
                     break;
 
