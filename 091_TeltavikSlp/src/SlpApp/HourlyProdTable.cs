@@ -335,7 +335,7 @@ namespace Teltavik.Slp.SlpApp
 					{
 						if (iFieldIndex == 1)
 						{
-							hour = Convert.ToInt64(aValueList[i].ToString());
+							hour = Convert.ToInt64(aValueList[i].ToString().Replace("\\\"", "").Replace("\"", ""));
 							break;
 						}
 					}
