@@ -288,11 +288,12 @@ namespace Teltavik.Slp.SlpApp
                 ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.FREE4NO));
                 ar.WriteValue(",");
                 ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.FREE5NO));
-                // With no detail rows, only one empty detail group of 15 columns is written,
-                // whatever nDetailCount is. The line then matches a header only when nDetailCount
-                // is 1.
+                // With no detail rows, one empty detail group of 15 columns is written for each
+                // of the nDetailCount slots, so the line matches the header.
                 if(rowSub == null)
                 {
+                    for (int j = 0; j < nDetailCount; j++)
+                    {
                     ar.WriteValue(",");
                     ar.WriteValue(",");
                     ar.WriteValue(",");
@@ -308,6 +309,7 @@ namespace Teltavik.Slp.SlpApp
                     ar.WriteValue(",");
                     ar.WriteValue(",");
                     ar.WriteValue(",");
+                    }
                 }
                 else
                 {
