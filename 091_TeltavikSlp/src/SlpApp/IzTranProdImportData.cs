@@ -313,16 +313,16 @@ namespace Teltavik.Slp.SlpApp
             int nLineCnt = 1;
             // Line numbering starts at 1 and goes up at each CR LF pair. Callers ask for line 2
             // (the header) and line 3 (the data), so the first line of the buffer is never parsed.
-            for (int nPos = 0; bytesDataPart.Count > nPos + 1; nPos++)
+            for (int nPos = 0; bytesDataPart.Count > nPos; nPos++)
             {
-                if (13 == bytesDataPart[nPos] && 10 == bytesDataPart[nPos + 1])
+                if (13 == bytesDataPart[nPos] && bytesDataPart.Count > nPos + 1 && 10 == bytesDataPart[nPos + 1])
                 {
                     // This skips both bytes of the CR LF pair, so the byte now at nPos is the
                     // first byte of the new line and is stored under the new line number.
                     nPos += 2;
                     nLineCnt++;
                 }
-                if (nSpecificLineNo == nLineCnt)
+                if (nSpecificLineNo == nLineCnt && bytesDataPart.Count > nPos)
                 {
                     bytesOneLine.Add(bytesDataPart[nPos]);
                 }
@@ -454,7 +454,7 @@ namespace Teltavik.Slp.SlpApp
                 case dbType.dbText:
                     // Every text value is wrapped in double quotes so that commas inside it do not
                     // split the CSV column.
-                    sValue = "\"" + sValue + "\"";
+                    sValue = "\"" + sValue.Replace("\"", "\"\"") + "\"";
                     break;
             }
 
@@ -570,10 +570,10 @@ namespace Teltavik.Slp.SlpApp
             // タイムスタンプ
             string sDate = GetValue(0);
             string sTime = GetValue(1);
-            // A transaction with no PrintSerial column makes GetValue return null here, and this
-            // line throws outside the try below. The pad is used only in per-transaction file
+            // A transaction with no PrintSerial column makes GetValue return null here, and it is
+            // treated as an empty serial. The pad is used only in per-transaction file
             // names, e.g. "42" becomes "000042".
-            string sCheck = GetValue(6).PadLeft(6, '0');
+            string sCheck = (GetValue(6) ?? string.Empty).PadLeft(6, '0');
 
             FileMode fileModeCreate = FileMode.Create;
             string sFileName = null;
