@@ -767,12 +767,12 @@ namespace Teltavik.Slp.SlpApp
                     if (ar.Model == SlpScaleModel.AC4000XT) nValue = GetSlpKeyCodeAC4000(nValue);
                     else nValue = GetSlpKeyCodeAstra(nValue);
                     m_tableKeyboardKeys.SetValue(keyRow, 2, nValue);
+                    nScaleCode = nValue;
                 }
 
                 // The value width comes from the Astra type table whatever the model, looked up by
-                // nValue. When writing, nValue is the scale id. When reading, it is the stored
-                // index.
-                SlpField typeDef = GetKeyTypeDefAstraXt(nValue);
+                // the stored index, both when writing and when reading.
+                SlpField typeDef = GetKeyTypeDefAstraXt(nScaleCode);
                 nValue = m_tableKeyboardKeys.GetNumericValue(keyRow, 3);
                 if (typeDef == null || typeDef.m_nEditWidth == 0)
                 {
