@@ -308,7 +308,7 @@ namespace Teltavik.Slp.SlpApp
                 )
             {
                 nMsgNo = 21;
-                SerializeScaleDataNet4(ar, row, nScaleId);
+                return SerializeScaleDataNet4(ar, row, nScaleId) == SlpErrCode.OK;
             }
             else
             {
