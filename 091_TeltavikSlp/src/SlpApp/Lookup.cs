@@ -634,7 +634,8 @@ namespace Teltavik.Slp.SlpApp
 
 		public override SlpErrCode ReadReceiveRecNo( SlpScale scale, SlpDbServerTable table, byte[] aRcvData, out ArrayList nRecNos )
 		{
-			nRecNos = null;
+			nRecNos = new ArrayList();
+			nRecNos.Add( (long)0 );
 	
 			switch ( scale.m_nModel )
 			{
@@ -885,11 +886,13 @@ namespace Teltavik.Slp.SlpApp
 				ar.WriteByteValue( 0x0A );  
 			}
 
-			// This delete line ends in a trailing comma and has no CR LF, unlike the lookup table
+			// This delete line ends in a trailing comma, unlike the lookup table
 			// version.
 			ar.WriteValue( "9," );
 			ar.WriteValue( GetNet4DeptNo(ar.m_Scale.m_nId).ToString() + "," ); 
 			ar.WriteValue( nSendRecNo.ToString() + "," ); 
+			ar.WriteByteValue( 0x0D );  
+			ar.WriteByteValue( 0x0A );  
 		}
 		#endregion
 	}
