@@ -725,7 +725,7 @@ namespace Teltavik.Slp.SlpApp
             case SlpScaleModel.IPEMZ:
             case SlpScaleModel.BC4000:
               //for enable extend message ExtraMsg1 up to 2049 byte
-              if (MsgTextTable.IsUseByte2048ForBC4k(nTableId))
+              if (nModel == SlpScaleModel.BC4000 && MsgTextTable.IsUseByte2048ForBC4k(nTableId))
               {
                 return nMaxExMsg1LengthBC4kEnableGSettingFlag;
               }
@@ -943,7 +943,7 @@ namespace Teltavik.Slp.SlpApp
                {
                   return nMaxExMsg3LengthUni9;
                }
-               if (nTableId <= MsgTextType.FreeMsg1 && nTableId >= MsgTextType.FreeMsg15)
+               if (nTableId >= MsgTextType.FreeMsg1 && nTableId <= MsgTextType.FreeMsg15)
                {
                   return nMaxExMsg3LengthUni9;
                }
@@ -4042,12 +4042,16 @@ namespace Teltavik.Slp.SlpApp
             else if (nTableId == MsgTextType.ExtraMsg1)
             {
                // The record-number width must match the width used when sending, or the scale will
-               // not find the record. Unlike the send path, China gets no 6-digit case here.
+               // not find the record. As in the send path, China gets a 6-digit case here.
                if (theApp.theSetup.m_GeneralSettings.m_nNumExMsgDigits < 2)
                {
                   if (SlpUtils.IsNzAust)
                   {
                     SerializeAsciiValueDirect(ar, nRecNo, 4);
+                  }
+                  else if (ar.m_nCountryVersion == SlpCountryVersion.China)
+                  {
+                    SerializeAsciiValueDirect(ar, nRecNo, 6);
                   }
                   else
                   {
