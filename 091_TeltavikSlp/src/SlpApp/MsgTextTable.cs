@@ -1173,7 +1173,8 @@ namespace Teltavik.Slp.SlpApp
             }
          }
          // Runs whenever the expanded BC4000 ExtraMsg1 applies, on any country, and checks against
-         // 2049. nOffset is not reset before this encode.
+         // 2049.
+         nOffset = 0;
          if (IsUseByte2048ForBC4k(nTableId))
          {
            nMaxLen = MaxScaleDataLength(SlpScaleModel.BC4000, nVersion, nTableId);
@@ -1188,6 +1189,7 @@ namespace Teltavik.Slp.SlpApp
            }
          }
 
+         nOffset = 0;
          if (theApp.theSetup.m_ScaleSettings.SysTypeExist(SlpScaleModel.UNI7))
          {
            nMaxLen = MaxScaleDataLength(SlpScaleModel.UNI7, nVersion, nTableId);

@@ -294,8 +294,8 @@ namespace Teltavik.Slp.SlpApp
 #endregion
 
 #region Test for 1 line SR2000
-            // SR2000 and UNI7 do not reset nLen and start at whatever offset the previous probe
-            // left.
+            // SR2000 and UNI7 reset nLen like the other probes that write into convertedText.
+            nLen = 0;
             if (theApp.theSetup.m_ScaleSettings.SysTypeExist(SlpScaleModel.SR2000))
             {
                 if (SlpUtils.IsSr2000CT())  
@@ -337,6 +337,7 @@ namespace Teltavik.Slp.SlpApp
 #endregion
 
 #region Test for 1 line UNI7 
+            nLen = 0;
             if (theApp.theSetup.m_ScaleSettings.SysTypeExist(SlpScaleModel.UNI7))
             {
                 nMaxLen = nMaxDescLengthUni7;
