@@ -466,34 +466,33 @@ namespace Teltavik.Slp.SlpApp
         //--------------------------------------------------+
         public int GetMappedMsgNo(DataRow row, ArrayList aZoneValues, MsgTextType nExMsgType, int nZone)
         {
-            // nMsgType is always set to the requested type itself, so the second switch only reads
-            // back a field for FreeMsg1 to FreeMsg3, which return the same field as nId. The
-            // general-settings mapping used by SetMappedMsgNo is not consulted on this read path.
+            // nMsgType is set from the general-settings mapping for Coupon and ExtraMsg1 to
+            // ExtraMsg3, as in SetMappedMsgNo. When unmapped (None), the own field nId is returned.
             MsgTextType nMsgType;
             int nId;
             switch (nExMsgType)
             {
                 case MsgTextType.Coupon:
                     {
-                        nMsgType = MsgTextType.Coupon;
+                        nMsgType = theApp.theSetup.m_GeneralSettings.m_MapCoupon;
                         nId = this.GetNumericZoneValue(row, aZoneValues, 77, nZone);
                         break;
                     }
                 case MsgTextType.ExtraMsg1:
                     {
-                        nMsgType = MsgTextType.ExtraMsg1;
+                        nMsgType = theApp.theSetup.m_GeneralSettings.m_MapExMsg1;
                         nId = this.GetNumericZoneValue(row, aZoneValues, 74, nZone);
                         break;
                     }
                 case MsgTextType.ExtraMsg2:
                     {
-                        nMsgType = MsgTextType.ExtraMsg2;
+                        nMsgType = theApp.theSetup.m_GeneralSettings.m_MapExMsg2;
                         nId = this.GetNumericZoneValue(row, aZoneValues, 75, nZone);
                         break;
                     }
                 case MsgTextType.ExtraMsg3:
                     {
-                        nMsgType = MsgTextType.ExtraMsg3;
+                        nMsgType = theApp.theSetup.m_GeneralSettings.m_MapExMsg3;
                         nId = this.GetNumericZoneValue(row, aZoneValues, 76, nZone);
                         break;
                     }
