@@ -366,9 +366,12 @@ namespace Teltavik.Slp.SlpApp
             if (ar.m_Scale.m_SpecialTareFormat && 
                 !SlpUtils.GetSetting(SlpSettingId.EnableSingleRangeUSA))
             {
-                // When this field is skipped for this scale, nothing is written or read here.
+                // When this field is skipped for this scale, it still takes up one EMZ value.
                 if (IsSkipScaleSend(ar, nFieldId))
+                {
+                    SkipEmzValue(ar, 1);
                     return;
+                }
                 int nData = GetNumericZoneValue(row, aZoneValues, nFieldId, nZone);
                 // The rounding and scaling match SerializeAsciiTare, but the value is sent in EMZ
                 // form instead of 4 ASCII digits. For example, 1235 is sent as 124 and read back
