@@ -665,13 +665,16 @@ namespace Teltavik.Slp.SlpApp {
                         }
                     }
                     if (net4ScaleIds.Count > 0) {
-                        // This result overwrites the first group's result, so a failure sending to
-                        // the first group can be masked.
-                        retv = theApp.RequestScaleOp(nSessionId, net4ScaleIds, aPriceChangeCmdsNet4, out nNet4RequestId);
+                        // This result is kept only when the first group's request succeeded, so a
+                        // failure sending to the first group is reported.
+                        SlpErrCode retvNet4 = theApp.RequestScaleOp(nSessionId, net4ScaleIds, aPriceChangeCmdsNet4, out nNet4RequestId);
+                        if (retv == SlpErrCode.OK) {
+                            retv = retvNet4;
+                        }
                     }
                 }
-                // The schedule is advanced after the sends are requested, using the last request
-                // result. It is saved with bRequiredChanged so that the saved old values on the
+                // The schedule is advanced after the sends are requested, using the first failing
+                // request result, or OK. It is saved with bRequiredChanged so that the saved old values on the
                 // line rows are written too.
                 UpdateAfterExecute(rowPriceChange, retv);
                 serverTablePriceChange.UpdateChanges(bRequiredChanged, "", 0);
