@@ -206,11 +206,15 @@ namespace Teltavik.Slp.SlpApp
 			{
 				m_aRetryScaleIds.Add( t );
 			}
-			// This is a reference assignment, so both items share one PLUProd instance after Copy.
-			m_PluProd = src.m_PluProd;
+			// Each field is copied into a new PLUProd, so the items do not share one instance.
+			m_PluProd = new PLUProd();
+			foreach (System.Reflection.FieldInfo f in typeof(PLUProd).GetFields())
+			{
+				f.SetValue(m_PluProd, f.GetValue(src.m_PluProd));
+			}
 
 			// The setter writes m_dtExecTime, which was already copied above.
-			NextExecTime = src.NextExecTime;
+			NextExecTime = src.m_dtExecTime;
 
 			if( src.m_Operation != null )
 			{
@@ -298,6 +302,10 @@ namespace Teltavik.Slp.SlpApp
                             if (m_dtExecTime < now.Date)
                             {
                                 m_dtExecTime = new DateTime(now.Year,now.Month,now.Day,m_dtRepeatFrom.Hour,m_dtRepeatFrom.Minute,m_dtRepeatFrom.Second);
+                                if (m_dtExecTime >= now)
+                                {
+                                    break ;
+                                }
                                 // When one interval past the start already goes beyond
                                 // m_dtRepeatTo, today has no slot left, so the next run is
                                 // m_dtRepeatFrom on the following day.
@@ -338,9 +346,9 @@ namespace Teltavik.Slp.SlpApp
                     char[] charArray = m_PluProd.m_sDayOfWeekEnd.ToCharArray();
 
                     DateTime nextTime = DateTime.Now ;
-                    DateTime nextTimeofDay = m_PluProd.m_dtRepeatTime;
-                    // m_dtRepeatTime keeps the date it was saved with. One day is added only once,
-                    // so an old date can leave the result in the past.
+                    DateTime nextTimeofDay = nextTime.Date + m_PluProd.m_dtRepeatTime.TimeOfDay;
+                    // Only the time of day of m_dtRepeatTime is used, placed on today's date. One
+                    // day is added when that time has already passed.
                     if (nextTimeofDay < nextTime)
                     {
                         nextTimeofDay += new System.TimeSpan(1, 0, 0, 0);
