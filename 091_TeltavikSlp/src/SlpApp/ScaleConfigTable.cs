@@ -293,10 +293,8 @@ namespace Teltavik.Slp.SlpApp
                 case SlpScaleModel.AC4000XT:
                 case SlpScaleModel.BC4000:
                     nMsgNo = 34;
-                    // The error code from serializing is ignored here, so this method returns true
-                    // even when writing the block failed.
-                    SerializeScaleDataNet4(ar, row, nScaleId);
-                    break;
+                    // The method returns false when writing the block failed.
+                    return SerializeScaleDataNet4(ar, row, nScaleId) == SlpErrCode.OK;
 
                 default:
                     nMsgNo = 0;
