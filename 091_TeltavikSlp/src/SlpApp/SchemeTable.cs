@@ -583,8 +583,8 @@ namespace Teltavik.Slp.SlpApp
 				}
 				else
 				{
-					// In compare mode, changes go to a detached copy of the parent. The stored row
-					// stays untouched and no row is added.
+					// In compare mode, changes go to detached copies of the parent and key rows. The
+					// stored rows stay untouched and no row is added.
 					if (bCompare)
 					{
 						DataRow rowDup	 = dt.NewRow();
@@ -599,6 +599,12 @@ namespace Teltavik.Slp.SlpApp
 						child.m_clientTable.SetDefaults(rowChild, nRecNo);
 						child.m_clientTable.SetValue(rowChild, 1,nUnitNo);
 						bIsValueNew	= true;
+					}
+					else if (bCompare)
+					{
+						DataRow rowChildDup	= dtScaleSchemeTextTable.NewRow();
+						SlpDbServerTable.CopyRowData(rowChildDup, rowChild);
+						rowChild		= rowChildDup;
 					}
 				}
 				bMaster = false;
