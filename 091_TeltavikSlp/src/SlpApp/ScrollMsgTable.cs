@@ -332,7 +332,7 @@ namespace Teltavik.Slp.SlpApp
         /// <summary>
         /// The delete message carries only the record number. AC3000 puts "14" in front for
         /// JapanOsaka and "1401" for other countries; MSCU4 always uses "14". The record number is
-        /// then written as one ASCII digit.
+        /// then written as two ASCII digits for JapanOsaka, China and MSCU4, and as one otherwise.
         /// </summary>
         public override bool GetScaleDeleteData(SlpCommsSerialize ar, int nSendRecNo, out int nMsgNo)
         {
@@ -386,14 +386,15 @@ namespace Teltavik.Slp.SlpApp
                         ar.WriteValue("1401");
                     }
 
-                    this.SerializeAsciiValueDirect(ar, nSendRecNo, 1);
+                    this.SerializeAsciiValueDirect(ar, nSendRecNo,
+                        (ar.m_nCountryVersion == SlpCountryVersion.JapanOsaka || ar.m_nCountryVersion == SlpCountryVersion.China) ? 2 : 1);
                     return true;
 
                 case SlpScaleModel.MSCU4:
                     nMsgNo = 14;
                     ar.WriteValue("14");
 
-                    this.SerializeAsciiValueDirect(ar, nSendRecNo, 1);
+                    this.SerializeAsciiValueDirect(ar, nSendRecNo, 2);
                     return true;
 
             }
