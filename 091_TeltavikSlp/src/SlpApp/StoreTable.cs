@@ -166,15 +166,15 @@ namespace Teltavik.Slp.SlpApp
                     {
                         // Without fonts only the first line of the text counts, and its length is
                         // measured in characters, not encoded bytes.
-                        sName = SlpDescTextUtils.GetNextLineText(sName.ToCharArray(), 0);
-                        if (sName.Length > nNameLength)
+                        string sNameLine = SlpDescTextUtils.GetNextLineText(sName.ToCharArray(), 0);
+                        if (sNameLine.Length > nNameLength)
                         {
                             bTooLong = true;
                         }
                         if (!bTooLong)
                         {
-                            sAddress = SlpDescTextUtils.GetNextLineText(sAddress.ToCharArray(), 0);
-                            if (sAddress.Length > nMaxAddrLenStd)
+                            string sAddressLine = SlpDescTextUtils.GetNextLineText(sAddress.ToCharArray(), 0);
+                            if (sAddressLine.Length > nMaxAddrLenStd)
                             {
                                 bTooLong = true;
                             }
@@ -534,6 +534,10 @@ namespace Teltavik.Slp.SlpApp
                 ar.WriteValue(":0200,:3746,:0201");
                 ar.WriteByteValue(13);
                 ar.WriteByteValue(10);
+            }
+            if ((nSendRecNo == 1) && theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(GeneralSettingsField.advert_mode))
+            {
+                nSendRecNo = 0x270f;
             }
             ar.WriteValue("9,");
             ar.WriteValue(((int) this.GetNet4DeptNo(ar.m_Scale.m_nId)) + ",");
@@ -1194,10 +1198,17 @@ namespace Teltavik.Slp.SlpApp
                     num = 300;
                     num5 = 300;
                 }
-                string str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 1), num);
-                ar.WriteUTF8Value("\"" + str + "\",");
-                str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 2), num5);
-                ar.WriteUTF8Value("\"" + str + "\",");
+                string str;
+                if (!this.IsSkipScaleSend(ar, 1))
+                {
+                    str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 1), num);
+                    ar.WriteUTF8Value("\"" + str + "\",");
+                }
+                if (!this.IsSkipScaleSend(ar, 2))
+                {
+                    str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 2), num5);
+                    ar.WriteUTF8Value("\"" + str + "\",");
+                }
                 // Only fields 6 to 8 follow the text. They match the ids 2177 to 2179 sent in
                 // GetSendFieldsIdNet4.
                 this.SerializeEmzValue(ar, row, 6);
