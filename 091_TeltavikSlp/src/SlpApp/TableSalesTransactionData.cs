@@ -868,6 +868,7 @@ namespace Teltavik.Slp.SlpApp
         /// </summary>
         private void WriteTransactionFile(SlpScale scale, ArrayList aRows, string sFileName, FileMode mode, bool bExists, ArrayList aDbFields, ArrayList aSlpFields, SlpDbServerTable plutable)
         {
+            lock (this.m_aBIZERBACancelArray)
             using (FileStream stream = new FileStream(sFileName, mode, FileAccess.Write, FileShare.None))
             {
                 using (StreamWriter writer = new StreamWriter(stream))
@@ -1017,7 +1018,7 @@ namespace Teltavik.Slp.SlpApp
                 }
                 else
                 {
-                    rows = dataTable.AsEnumerable().Where(x => nRecvReceiptNo == Convert.ToInt32(x[12])).OrderBy(x => x[0]);
+                    rows = dataTable.AsEnumerable().Where(x => (Convert.ToInt32(x[11]) == scale.m_nId) && (nRecvReceiptNo == Convert.ToInt32(x[12]))).OrderBy(x => x[0]);
                 }
                 this.CollectReceipts(rows, list, list2);
             }
@@ -1202,6 +1203,7 @@ namespace Teltavik.Slp.SlpApp
                     ar.WriteValue("1");
                     ar.WriteByteValue(13);
                     ar.WriteByteValue(10);
+                    flag = true;
                     break;
             }
             return flag;
@@ -1420,7 +1422,7 @@ namespace Teltavik.Slp.SlpApp
                 if (str4.Trim() != "")
                 {
                     int numericValue = base.GetNumericValue(row, 12);
-                    foreach (DataRow row2 in dt.Select("ReciptNo = " + numericValue.ToString(), ""))
+                    foreach (DataRow row2 in dt.Select("ReciptNo = " + numericValue.ToString() + " AND ScaleId = " + ar.m_Scale.m_nId.ToString(), ""))
                     {
                         base.SetValue(row2, 70, time);
                         base.SetValue(row2, 0x47, time2);
