@@ -127,7 +127,7 @@ namespace Teltavik.Slp.SlpApp
 					// same key.
 					if (IsDataExist(drRow, sLastUpdateDate, sLastUpdateTime))// is same 
 					{
-						row = rowarr[0];
+						row = drRow;
 						nRecNo = GetNumericValue(row, 0);
 						bNew = false;
 						bFound = true;
@@ -405,7 +405,7 @@ namespace Teltavik.Slp.SlpApp
 					{
 						if (IsDataExist(drRow, sLastUpdateDate, sLastUpdateTime) == true)
 						{
-							row = rowarr[0];
+							row = drRow;
 							nRecNo = GetNumericValue(row, 0);
 							bIsNew = false;
 							bFound = true;
