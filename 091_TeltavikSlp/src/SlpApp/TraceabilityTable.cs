@@ -385,12 +385,12 @@ namespace Teltavik.Slp.SlpApp
 
                 // Only the slots that hold a row are serialized, in key order. Empty slots are
                 // left out of the stream entirely.
-                for (int i = 0; i < aChildRows.Count; i++)
+                for (int i = 0; aChildRows != null && i < aChildRows.Count; i++)
                 {
                     DataRow childRow = (DataRow)aChildRows[i];
                     if (childRow != null)
                     {
-                        m_tabletraceabilitydata.SetValue(childRow, (int)TRACEABILITYDATA_FIELDS.LOTNO, Convert.ToInt32(row[(int)TRACEABILITY_FIELDS.LOTNO]));
+                        m_tabletraceabilitydata.SetValue(childRow, (int)TRACEABILITYDATA_FIELDS.LOTNO, this.GetStringValue(row, (int)TRACEABILITY_FIELDS.LOTNO));
                         // The key number comes from the slot position (i + 1), not from the value
                         // stored in the row, so slot and key always agree on the wire.
                         m_tabletraceabilitydata.SetValue(childRow, (int)TRACEABILITYDATA_FIELDS.KEYNO, (i + 1));
@@ -460,10 +460,12 @@ namespace Teltavik.Slp.SlpApp
                 dt.Rows.Remove(childRow);
             }
 
-            // The list must not be null and must not contain null entries, because each item is
+            // The list must not be null. Null entries are skipped, and each other item is
             // added directly to the table.
             foreach (DataRow childRow in aChildRows)
             {
+                if (childRow == null)
+                    continue;
                 dt.Rows.Add(childRow);
                 bUpdateChildren = true;
             }
@@ -526,7 +528,7 @@ namespace Teltavik.Slp.SlpApp
 
             // The detail rows are replaced only after the record has been fully decoded, so a
             // malformed message leaves the stored rows unchanged.
-            if (err == SlpErrCode.OK)
+            if (err == SlpErrCode.OK && aChildRows != null)
                 err = UpdateChildRows(ar, nRecNo, aChildRows, ref bUpdateChildren);
 
             return err;
@@ -684,6 +686,12 @@ namespace Teltavik.Slp.SlpApp
                         childTable.m_clientTable.SetValue(childRow, (int)TRACEABILITYDATA_FIELDS.SCHEMENO, nSchemeNo);
                         childTable.m_clientTable.SetValue(childRow, (int)TRACEABILITYDATA_FIELDS.KEYNO, nKeyNo);
                         bIsNewChild = true;
+                    }
+                    else if (bCompare)
+                    {//make a copy of the child record
+                        DataRow newChildRow = childTable1.NewRow();
+                        SlpDbServerTable.CopyRowData(newChildRow, childRow);
+                        childRow = newChildRow;
                     }
                 }
 
