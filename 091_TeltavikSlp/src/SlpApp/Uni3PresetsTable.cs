@@ -357,11 +357,10 @@ namespace Teltavik.Slp.SlpApp
                             // copied into a new row.
                             drTableData.ItemArray = dataRowsPresetKeys[i].ItemArray;   // copy existing record.
                         }
-                        else if (aKeysCellArray.Count > i)
+                        else if (aKeysCellArray.Count > i && aKeysCellArray[i] != null)
                         {
-                            // The default-keyboard row may be null if GetDefaultKeyDataRows filled
-                            // nothing at this slot, in which case the SetValue calls below receive
-                            // null.
+                            // The default-keyboard row is used only when GetDefaultKeyDataRows
+                            // filled this slot; otherwise the blank row below is used.
                             drTableData = (DataRow)aKeysCellArray[i];
                             m_tableUni3PresetKeys.SetValue(drTableData, 5, nKeyType);
                             m_tableUni3PresetKeys.SetValue(drTableData, 6, nKeyData);
