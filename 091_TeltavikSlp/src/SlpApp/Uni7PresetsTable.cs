@@ -186,8 +186,11 @@ namespace Teltavik.Slp.SlpApp
                             aChildRows.Add(keyRow);
                             nKeysNum++;
                         }
-                        // Update the keyboard type for the table
-                        SetValue(row, 2, theRegion);
+                        // Update the keyboard type for the table on the first page, or when a self-serve key is found
+                        if (nPageNo == 1 || theRegion == SrPresetKbdType.SelfServe)
+                        {
+                            SetValue(row, 2, theRegion);
+                        }
                     }
                     else
                     {
@@ -493,6 +496,10 @@ namespace Teltavik.Slp.SlpApp
                 else
                 {
                     // Find the actual key rows
+                    if (nRow >= aRows.Length)
+                    {
+                        break;
+                    }
                     DataRow keyRow = aRows[nRow];
                     int nKeyNo = tableKeys.m_clientTable.GetNumericValue(keyRow, 3);
                     // In the standard view a row whose KeyNo falls outside 0 to 60 is left out of
@@ -623,9 +630,9 @@ namespace Teltavik.Slp.SlpApp
             }
 
             bool m_bModified = false;
-            // Every key row on a page at or above nBlankPageNo is removed, across all keyboards in
-            // the child table.
-            SlpErrCode errCode = slpDb.DeleteSelectedRows("PageNo>=" + nBlankPageNo.ToString(), ref m_bModified);
+            // Every key row on a page at or above nBlankPageNo, other than the page 99 special keys,
+            // is removed, across all keyboards in the child table.
+            SlpErrCode errCode = slpDb.DeleteSelectedRows("PageNo>=" + nBlankPageNo.ToString() + " And PageNo<99", ref m_bModified);
             return errCode;
         }
     }
