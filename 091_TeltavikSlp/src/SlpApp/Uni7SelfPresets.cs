@@ -184,7 +184,7 @@ namespace Teltavik.Slp.SlpApp
 
             bIsEnd = false;
 
-            for (int i = 0; i < keyRows.Count; i++)
+            for (int i = 0; i < keyRows.Count && i + nSendKeyNo < chlidRows.Length; i++)
             {
                 DataRow row = chlidRows[i+nSendKeyNo];
                 int keyNo = keyTable.m_clientTable.GetNumericValue(row, 3);
