@@ -151,7 +151,8 @@ namespace Teltavik.Slp.SlpApp
                 {
                     if (theSetup.m_UserSettings.FindUser(slpSession.m_sUserName, out slpUser))
                     {
-                        theSessions.Add(new SlpSession(slpUser, slpSession.m_sUserName, slpSession.m_nDbIdx, slpSession.m_nId));
+                        lock (theSessions)
+                            theSessions.Add(new SlpSession(slpUser, slpSession.m_sUserName, slpSession.m_nDbIdx, slpSession.m_nId));
 
                         if (slpSession.m_nId == nSessionId)
                         {
@@ -197,7 +198,7 @@ namespace Teltavik.Slp.SlpApp
                 return status;
             }
 
-            foreach (SlpSession slpSession in theSessions)
+            foreach (SlpSession slpSession in theSessions.ToArray())
             {
                 if (slpSession != null && slpSession.m_nDbIdx >= 0 && slpSession.m_sUserName != "Scheduler")
                 {
@@ -766,6 +767,7 @@ namespace Teltavik.Slp.SlpApp
 		{
 			if (theSessions != null)
 			{
+				lock (theSessions)
 				foreach (SlpSession slpSession in theSessions)
 				{
 					if (slpSession != null && slpSession.m_nId == nSessionId)
@@ -788,6 +790,10 @@ namespace Teltavik.Slp.SlpApp
 				theSessions = new ArrayList();
 			}
 
+			SlpSession session;
+
+			lock (theSessions)
+			{
 			using (System.Security.Cryptography.RandomNumberGenerator ro = System.Security.Cryptography.RandomNumberGenerator.Create())
 			{
 				byte[] aBytes = new byte[4];
@@ -814,9 +820,10 @@ namespace Teltavik.Slp.SlpApp
 				}
 			}
 
-			SlpSession session = new SlpSession(userSettings, sUserName, -1, nId);
+			session = new SlpSession(userSettings, sUserName, -1, nId);
 			session.m_bLog = bLog;
 			theSessions.Insert(0, session);
+			}
 
 			if (session.m_bLog)
 			{
@@ -854,7 +861,10 @@ namespace Teltavik.Slp.SlpApp
 				}
 			}
 
-			theSessions.Remove(session);
+			lock (theSessions)
+			{
+				theSessions.Remove(session);
+			}
 
 			return SlpErrCode.OK;
 		}
@@ -1637,6 +1647,10 @@ namespace Teltavik.Slp.SlpApp
                                 status = SlpErrCode.DbSaveAsError;
                             }
                         }
+                    }
+                    else
+                    {
+                        status = SlpErrCode.DbNotOpen;
                     }
 
                     if (theSetup.m_GeneralSettings.IsOperationSupported(SlpOperationId.ReadTotalsFromScales)
