@@ -235,9 +235,10 @@ namespace Teltavik.Slp.Utils
       ArrayList alComparers = new ArrayList();
       foreach (int col_idx in aColIdxs)
       {
-        // The column type is taken from x; a column of any other type adds nothing, and a DBNull
-        // in x is not caught by these checks so that column is skipped.
-        if (row_x[col_idx] is int || row_x[col_idx] is long)
+        // The column type is taken from x, or from y when x is DBNull; a column of any other type
+        // adds nothing, and a column that is DBNull in both rows is skipped.
+        object key = row_x[col_idx].Equals(DBNull.Value) ? row_y[col_idx] : row_x[col_idx];
+        if (key is int || key is long)
         {
           int x_val = -1;
           if (!row_x[col_idx].Equals(DBNull.Value))
@@ -249,7 +250,7 @@ namespace Teltavik.Slp.Utils
 
           alComparers.Add(x_val.CompareTo(y_val));
         }
-        else if (row_x[col_idx] is string)
+        else if (key is string)
         {
           // An empty string stands for DBNull, so null text sorts first.
           string x_val = string.Empty;
@@ -262,7 +263,7 @@ namespace Teltavik.Slp.Utils
 
           alComparers.Add(x_val.CompareTo(y_val));
         }
-        else if (row_x[col_idx] is DateTime)
+        else if (key is DateTime)
         {
           // DBNull dates sort as the earliest date.
           DateTime x_val = DateTime.MinValue;
