@@ -143,13 +143,13 @@ namespace Teltavik.Slp.Utils
                 if ((tablePresetKey.GetNumericValue(drArrayPresetKey[i], (int)PresetKeyFieldIndex.PLUNo) != nPluNo) ||
                     (tablePresetKey.GetNumericValue(drArrayPresetKey[i], (int)PresetKeyFieldIndex.KeyType) != (int)PresetKeyType.PLUKey))
                 {
-                    // Only the PLU, description and layout slot move. Page, group and other
+                    // Only the PLU and description move. Page, group, layout slot and other
                     // columns stay with the target row.
                     if (i != nPageNo)
                     {
                         int nMovePluNo = tablePresetKey.GetNumericValue(drArrayPresetKey[i], (int)PresetKeyFieldIndex.PLUNo);
                         string sKeyDesc = tablePresetKey.GetStringValue(drArrayPresetKey[i], (int)PresetKeyFieldIndex.PLUKeyDesc);
-                        int nLayoutKeyId = tablePresetKey.GetNumericValue(drArrayPresetKey[i], (int)PresetKeyFieldIndex.LayoutKeyId);
+                        int nLayoutKeyId = tablePresetKey.GetNumericValue(drArrayPresetKey[nPageNo], (int)PresetKeyFieldIndex.LayoutKeyId);
 
                         tablePresetKey.SetValue(drArrayPresetKey[nPageNo], (int)PresetKeyFieldIndex.PLUNo, nMovePluNo);
                         //キーボタン名だけの場合は表示を変更しない
