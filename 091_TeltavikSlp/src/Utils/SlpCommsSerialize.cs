@@ -136,8 +136,8 @@ namespace Teltavik.Slp.Utils
 		public byte[] GetByteData(int nStart, int nLength)
 		{
 			byte[] pData = new byte[nLength - nStart];
-			for (int i = nStart; i<m_nDataSize && i < (nLength - nStart); i++)
-				pData[i] = m_aData[i];
+			for (int i = nStart; i<m_nDataSize && i < nLength; i++)
+				pData[i - nStart] = m_aData[i];
 
 			return pData;
 		}
