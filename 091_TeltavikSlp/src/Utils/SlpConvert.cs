@@ -1540,7 +1540,7 @@ namespace Teltavik.Slp.Utils
                 {
                     nOffset *= 10;
                 }
-                return String.Format("{0}{1}{2," + nDecPtDigits.ToString() + "}", nValue / nOffset, cDecPtChar, Math.Abs(nValue) % nOffset).Replace(' ', '0');
+                return String.Format("{0}{1}{2}{3," + nDecPtDigits.ToString() + "}", (nValue < 0 && nValue / nOffset == 0) ? "-" : "", nValue / nOffset, cDecPtChar, Math.Abs(nValue) % nOffset).Replace(' ', '0');
             }
         }
         /// <summary>
@@ -2530,11 +2530,11 @@ namespace Teltavik.Slp.Utils
                     reC = Encoding.UTF8.GetBytes(sNewDesc);
                     if (reC.Length > nMaxLen)
                     {
-                        // Walks back from the limit to a cut point that does not split a CR marker
-                        // or a multi-byte UTF-8 character.
+                        // Walks back from the limit to a cut point that does not split a CR or LF
+                        // marker or a multi-byte UTF-8 character.
                         for (int i = nMaxLen - 1; i >= 0; i--)
                         {
-                            if (reC[i] != 0x0d && reC[i - 1] != 0x0d)
+                            if (reC[i] != 0x0d && reC[i - 1] != 0x0d && reC[i] != 0x0a && reC[i - 1] != 0x0a)
                             {
                                 sNewDesc = Encoding.UTF8.GetString(reC, 0, i + 1);
                                 if (Encoding.UTF8.GetString(reC, 0, i + 2).Length != sNewDesc.Length)
@@ -3527,13 +3527,13 @@ namespace Teltavik.Slp.Utils
         /// <summary>
         /// Splits at backslashes and regroups the pieces into strings that start with an escape.
         /// aCtrlCodeLen holds the escape bytes of each group, at 4 per escape. The array is sized
-        /// (pieces - 1) / 2, so entries can stay null.
+        /// to the number of pieces, so entries can stay null.
         /// </summary>
         public static string[] SplitDesc(string sDesc, out int[] aCtrlCodeLen)
         {
             char split = '\\';
             string[] arr = sDesc.Split(split);
-            int arrLen = (arr.Length - 1) / 2;
+            int arrLen = arr.Length;
             string[] desArr = new string[arrLen];
             aCtrlCodeLen = new int[arrLen];
             int n = 0;
@@ -3541,6 +3541,12 @@ namespace Teltavik.Slp.Utils
             bool isSplit = false;
             for (int i = 0; i < arr.Length; i++)
             {
+                if (i == 0)
+                {
+                    // Text before the first backslash is not an escape.
+                    desArr[n] = arr[i];
+                    continue;
+                }
                 if (arr[i].Length > 0)
                 {
                     if (arr[i].Length > 3)
@@ -3714,12 +3720,12 @@ namespace Teltavik.Slp.Utils
         }
         /// <summary>
         /// Maps five code points (0x2022, 0x2018, 0x2019, 0x20ac, 0xF008) to single bytes and
-        /// encodes everything else normally. The result is copied into a buffer of `length` bytes.
+        /// encodes everything else normally. The result is copied into a buffer of at least `length` bytes.
         /// </summary>
         public static byte[] WriteGreeceCode(string sValue, Encoding encoding, int length)
         {
             int desLen = sValue.Length;
-            byte[] tmp = new byte[length];
+            byte[] tmp = new byte[Math.Max(length, encoding.GetMaxByteCount(desLen))];
             byte[] retUnicode;
             int unicodelen = 0;
             for (int i = 0; i < desLen; i++)
@@ -5013,7 +5019,7 @@ namespace Teltavik.Slp.Utils
                 sValue = "";
                 return false;
             }
-            byte[] sDest = new byte[10 + (nLen * 2)];
+            byte[] sDest = new byte[10 + (nLen * 4)];
             byte[] ch = new byte[4];
             j = 0;
             for (i = 0; ((i < nLen) && (aSrc[nOffset + i] != 0)); i++)
@@ -5147,14 +5153,21 @@ namespace Teltavik.Slp.Utils
                                 byte[] byt = new byte[2];
                                 byt[0] = 0xa3;
                                 byt[1] = (byte)(btFull[0] + 0x80);
+                                if (btFull[0] == 0x20)
+                                {
+                                    byt[0] = 0xa1;
+                                    byt[1] = 0xa1;
+                                }
                                 s += encoding.GetString(byt);
                             }
                             else if (encoding.CodePage == 950)
                             {
-                                byte[] byt = new byte[2];
-                                byt[0] = 0xa1;
-                                byt[1] = (byte)(btFull[0] + 0x20);
-                                s += encoding.GetString(byt);
+                                if (btFull[0] == 0x20)
+                                    s += "\u3000";
+                                else if (btFull[0] > 0x20 && btFull[0] < 0x7f && encoding.GetBytes(((char)(btFull[0] + 0xFEE0)).ToString()).Length == 2)
+                                    s += ((char)(btFull[0] + 0xFEE0)).ToString();
+                                else
+                                    s += sDesc;
                             }
 
                             if (encoding.CodePage == 949)
@@ -5326,7 +5339,7 @@ namespace Teltavik.Slp.Utils
 
             aDest[nOffset] = 0;
 
-            int nDescLen = nOffset - 2;
+            int nDescLen = nOffset - (nLenPt + 2);
 
             // The data length must be even, so one pad 0 is added when needed.
             if (((nOffset - nLenPt) % 2) == 1) // restriction that data length should be even.
@@ -5702,7 +5715,7 @@ namespace Teltavik.Slp.Utils
         public static bool ReadIdEnqDescription(Encoding encoding, byte[] aSrc, ref int nOffset, int nLen, out string sValue)
         {
             int i, j;
-            byte[] sDest = new byte[10 + (nLen * 2)];
+            byte[] sDest = new byte[10 + (nLen * 4)];
             byte[] chTemp = new byte[4];
             byte nTempFntCode = 0;
 
