@@ -98,6 +98,10 @@ namespace Teltavik.Slp.Utils
                 myMail.Subject = mailSubject;
                 myMail.IsBodyHtml = true;
                 myMail.Body = mailHtmlBody;
+                foreach (string attachmentName in attachmentList)
+                {
+                    myMail.Attachments.Add(new Attachment(attachmentName));
+                }
 
                 string server = smtpServer;
                 int port = 0;
@@ -128,6 +132,11 @@ namespace Teltavik.Slp.Utils
 			{
 				errorDesc = "MailSend:" + e.Message;
 				errorCode = e.ErrorCode;
+				return errorDesc;
+			}
+			catch (Exception e)
+			{
+				errorDesc = "MailSend:" + e.Message;
 				return errorDesc;
 			}
 		}
