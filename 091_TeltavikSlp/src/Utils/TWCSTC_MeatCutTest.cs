@@ -244,7 +244,7 @@ namespace Teltavik.Slp.Utils
                     sbLine.Append(mctEntity.Product_No.PadLeft(6, '0').Substring(0, 6));
                     sbLine.Append(mctEntity.Vendor_No.PadLeft(5, '0').Substring(0, 5));
                     sbLine.Append(mctEntity.Operator_No.PadLeft(2, '0').Substring(0, 2));
-                    sbLine.Append("00000000");
+                    sbLine.Append(mctEntity.ProductCost.PadLeft(8, '0').Substring(0, 8));
                     sbLine.Append(mctEntity.ProductWeight.PadLeft(6, '0').Substring(0, 6));
                     sbLine.Append("000000");
                     sbLine.Append("\n");
