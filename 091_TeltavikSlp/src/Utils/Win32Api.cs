@@ -86,8 +86,16 @@ namespace Teltavik.Slp.Utils
         public static extern short GetKeyState(int nVirtKey);
 
         public const int StartupFolder = 7;
-        [DllImport("shell32.dll")]
-        public static extern int SHGetSpecialFolderPath(int nHandle, ref string sPath, int nFolder, int bCreate);
+        [DllImport("shell32.dll", EntryPoint = "SHGetSpecialFolderPath")]
+        private static extern int SHGetSpecialFolderPathNative(int nHandle, StringBuilder sPath, int nFolder, int bCreate);
+
+        public static int SHGetSpecialFolderPath(int nHandle, ref string sPath, int nFolder, int bCreate)
+        {
+            StringBuilder buffer = new StringBuilder(260);
+            int result = SHGetSpecialFolderPathNative(nHandle, buffer, nFolder, bCreate);
+            sPath = buffer.ToString();
+            return result;
+        }
 
         [DllImport("SELicense.dll", CharSet = CharSet.Unicode)]
         public static extern bool SE_CheckLicenseFF(string lpszAppName, int unLimitDay);
