@@ -67,10 +67,10 @@ namespace SlpMain
 					m_IsMenuChange = true;
 
 					//Close Another Form
-					for (int nIndex = 0; nIndex < MdiChildren.Length; nIndex ++)
+					for (int nIndex = MdiChildren.Length - 1; nIndex >= 0; nIndex --)
 					{						
-						// Closing a child removes it from MdiChildren, so indexing forward while
-						// the array shrinks can leave some children open. GC.Collect after each
+						// Closing a child removes it from MdiChildren, so the children are walked
+						// from the end so every one gets closed. GC.Collect after each
 						// close reclaims the closed form before the next screen is built.
 						MdiChildren[nIndex].Close();
 						GC.Collect();
