@@ -488,7 +488,10 @@ namespace SlpMain
 				{
 					if (streamDataInServer != null)
 					{
-						image = global::System.Drawing.Image.FromStream(streamDataInServer);
+						using (global::System.Drawing.Image imageFromStream = global::System.Drawing.Image.FromStream(streamDataInServer))
+						{
+							image = new global::System.Drawing.Bitmap(imageFromStream);
+						}
 					}
 				}
 				if (image != null)
