@@ -293,9 +293,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
                     _moThumbTop = y - htDiff;
                 }
                 // Thumb top scaled to content, e.g. top 50 with content 800 and height 200 gives
-                // offset 200. Offsets that would run past the content end are not applied.
+                // offset 200. Offsets past the content end apply only with the thumb at the bottom.
                 int scrollAmount = _moThumbTop * _moMaximum / Height;
-                if (scrollAmount + _scrolledControl.Height < _moMaximum)
+                if (scrollAmount + _scrolledControl.Height < _moMaximum || diff == hgt)
                 {
                     _scrolledControl.AutoScrollPosition = new Point(_scrolledControl.AutoScrollPosition.X, scrollAmount);
                 }

@@ -280,7 +280,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 					// Thumb top maps to a scroll offset by content/Height. Example: top 50,
 					// content 800, Height 200 gives 200.
 					var pos = (_moThumbTop * _moMaximum) / Height;
-					if ((pos + _scrolledControl.Height) < _moMaximum)
+					if ((pos + _scrolledControl.Height) < _moMaximum || t == maxTop)
 						_scrolledControl.AutoScrollPosition = new Point(_scrolledControl.AutoScrollPosition.X, pos);
 					Application.DoEvents();
 					Invalidate();

@@ -353,7 +353,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 					// content and a height of 200 scrolls to 300.
 					var top = _moThumbTop * _moMaximum / Height;
 
-					if (top + _scrolledControl.Height < _moMaximum)
+					if (top + _scrolledControl.Height < _moMaximum || point == height)
 					{
 						_scrolledControl.AutoScrollPosition = new Point(_scrolledControl.AutoScrollPosition.X, top);
 					}

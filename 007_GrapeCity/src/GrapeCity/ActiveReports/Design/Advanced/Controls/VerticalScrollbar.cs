@@ -383,9 +383,9 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 
                 // The reverse of the mapping in Control_Resize. For example, thumb top 75 with
                 // maximum 800 and height 200 gives offset 300. The view only moves while it stays
-                // inside the content.
+                // inside the content or the thumb is at the bottom.
                 var yPos = _moThumbTop * _moMaximum / Height;
-                if( yPos + _scrolledControl.Height < _moMaximum )
+                if( yPos + _scrolledControl.Height < _moMaximum || scrollHeightTo == scrollHeight )
                 {
                     _scrolledControl.AutoScrollPosition = new Point( _scrolledControl.AutoScrollPosition.X, yPos );
                 }
