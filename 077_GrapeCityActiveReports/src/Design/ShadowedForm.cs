@@ -123,8 +123,9 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			// Draws straight onto the window handle, outside the paint Graphics, so the frame can
 			// be repainted on activation changes without any Paint event.
-			System.Drawing.Graphics desktop = System.Drawing.Graphics.FromHwnd(Handle);
-			desktop.DrawRectangle( new Pen( color, 2 ), 0, 0, ClientRectangle.Width, ClientRectangle.Height );
+			using (System.Drawing.Graphics desktop = System.Drawing.Graphics.FromHwnd(Handle))
+			using (Pen pen = new Pen( color, 2 ))
+				desktop.DrawRectangle( pen, 0, 0, ClientRectangle.Width, ClientRectangle.Height );
 		}
 		#endregion fFrame
 		#region fMaximized bounds related
@@ -214,6 +215,7 @@ namespace GrapeCity.ActiveReports.Design
 		private const int SIZE_RESTORED = 0;
 		private const int SIZE_MAXIMIZED = 2;
 		private const uint MONITOR_DEFAULTTONEAREST = 2;
+		private const int HTCLIENT = 1;
 		private const int HTCAPTION = 2;
 		private const int HTSYSMENU = 3;
 		private const int HTTOP = 12;
@@ -433,13 +435,13 @@ namespace GrapeCity.ActiveReports.Design
 				// lParam holds screen coordinates packed as two 16-bit values. Point(int) unpacks
 				// them and keeps the sign, so monitors placed to the left of or above the primary
 				// screen still work.
-				var mouseOn = new Point(m.LParam.ToInt32());
+				var mouseOn = new Point(unchecked((int)m.LParam.ToInt64()));
 				var cursorPosition = PointToClient(mouseOn);
 				var windowRect = WindowGeometry.GetWindowRectangle(Handle);
 
 				// The checks run in priority order: the bottom-right grip first, then the system
 				// menu rectangle, then the single top edge row, then the caption band. A point
-				// that matches none of them gets a result of zero.
+				// that matches none of them is client area.
 				if (IsResizable)
 				{
 					// The grip is the bottom-right square of the client area, 24 by 24 pixels.
@@ -472,6 +474,10 @@ namespace GrapeCity.ActiveReports.Design
 				    mouseOn.Y < windowRect.Top + this.CaptionHeight )
 				{
 					m.Result = (IntPtr)HTCAPTION;
+				}
+				else
+				{
+					m.Result = (IntPtr)HTCLIENT;
 				}
 
 				return; // do not use base's wndproc for these messages

@@ -80,10 +80,11 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Forms
 
         private void DrawThinFrame(Color color)
         {
-            var g = Graphics.FromHwnd(Handle);
-            // Draws on the window DC, not the PaintEventArgs graphics, so it can also be called
-            // outside Paint, for example on activation changes.
-            g.DrawRectangle(new Pen(color, 2), 0, 0, this.ClientRectangle.Width, this.ClientSize.Height);
+            using (var g = Graphics.FromHwnd(Handle))
+            using (var pen = new Pen(color, 2))
+                // Draws on the window DC, not the PaintEventArgs graphics, so it can also be called
+                // outside Paint, for example on activation changes.
+                g.DrawRectangle(pen, 0, 0, this.ClientRectangle.Width, this.ClientSize.Height);
         }
 
         private void UpdateMaximizedBounds()
@@ -349,7 +350,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Forms
                 case WindowMessage.NCHITTEST:
                     // Screen coordinates are packed into lParam. Each 16-bit half is taken as
                     // signed, so negative coordinates on multi-monitor setups still work.
-                    var p = new Point(m.LParam.ToInt32());
+                    var p = new Point(unchecked((int)m.LParam.ToInt64()));
                     var clientP = PointToClient(p);
                     var windowRect = WindowHelper.GetWindowRectangle(Handle);
                     // Order matters: the bottom-right grip comes first, then the system menu, then
@@ -378,10 +379,12 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Forms
                             m.Result = new IntPtr(12);
                             return;
                         }
-                    // HTCAPTION (2) lets the area be dragged. Points that match no rule keep
-                    // m.Result as left by the caller and skip the base handler.
+                    // HTCAPTION (2) lets the area be dragged. Points that match no rule report
+                    // HTCLIENT (1) and skip the base handler.
                     if (CaptionHeight > 0 && p.Y >= windowRect.Top && p.Y < windowRect.Top + CaptionHeight)
                         m.Result = new IntPtr(2);
+                    else
+                        m.Result = new IntPtr(1);
                     return;
             }
             base.WndProc(ref m);

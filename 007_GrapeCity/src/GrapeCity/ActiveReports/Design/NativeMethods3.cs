@@ -24,6 +24,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		internal enum HT
 		{
+			CLIENT = 1,
 			CAPTION = 2,
 			SYSMENU = 3,
 			TOP = 12,

@@ -66,10 +66,11 @@ namespace GrapeCity.ActiveReports.Design
 
     private void DrawThinFrame( Color color )
     {
-      // Draws on the window DC outside the paint cycle. Neither the Graphics nor the Pen is
-      // disposed.
-      var g = Graphics.FromHwnd(Handle);
-      g.DrawRectangle(new Pen(color, 2), 0, 0, ClientRectangle.Width, ClientRectangle.Height);
+      // Draws on the window DC outside the paint cycle. The Graphics and the Pen are disposed
+      // after drawing.
+      using (var g = Graphics.FromHwnd(Handle))
+      using (var pen = new Pen(color, 2))
+        g.DrawRectangle(pen, 0, 0, ClientRectangle.Width, ClientRectangle.Height);
     }
 
     private void UpdateMaximizedBounds()
@@ -343,7 +344,7 @@ namespace GrapeCity.ActiveReports.Design
         {
           // The lParam holds screen coordinates, checked in order: grip, system menu, top edge,
           // caption.
-          var pt = new Point( m.LParam.ToInt32() );
+          var pt = new Point( unchecked( ( int )m.LParam.ToInt64() ) );
           var pClient = PointToClient( pt );
           var rcWindow = WindowHelper2.GetWindowRectangle( Handle );
 
@@ -369,8 +370,8 @@ namespace GrapeCity.ActiveReports.Design
             m.Result = ( IntPtr )NativeMethods3.HT.CAPTION;
             return;
           }
-          // All other points return without a result, so the base is not called for hit testing
-          // there.
+          // All other points are client area; the base is not called for hit testing there.
+          m.Result = ( IntPtr )NativeMethods3.HT.CLIENT;
           return;
         }
       }
