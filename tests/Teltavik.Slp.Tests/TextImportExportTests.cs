@@ -160,5 +160,17 @@ namespace Teltavik.Slp.Tests
 			client.GetTable(SlpDataTableId.Customer).Get(out dt);
 			Assert.Equal("Alice", dt.Rows[0]["CustomerName"]);
 		}
+
+		[Fact]
+		public void WeeklyExportSavedDaysAgoIsNextDueAheadOfNow()
+		{
+			// as Scheduler.UpdateSchedOpTimes moves a weekly item on after it ran
+			ScheduleItem item = new ScheduleItem();
+			item.m_nRepeatType = ScheduleRepeatType.Weekly;
+			item.m_PluProd.m_sDayOfWeekEnd = "YYYYYYY";
+			item.m_PluProd.m_dtRepeatTime = DateTime.Now.AddDays(-5);
+			item.ResetSchedTime();
+			Assert.True(item.m_dtExecTime > DateTime.Now);
+		}
 	}
 }
