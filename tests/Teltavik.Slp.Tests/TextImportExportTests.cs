@@ -172,5 +172,14 @@ namespace Teltavik.Slp.Tests
 			item.ResetSchedTime();
 			Assert.True(item.m_dtExecTime > DateTime.Now);
 		}
+
+		[Fact]
+		public void Iz7000TransactionKeepsTheLastFieldOfTheData()
+		{
+			// as SlpIz7000Scale reads a received transaction: a title line, the header, the data
+			byte[] aData = System.Text.Encoding.ASCII.GetBytes("IZ7000\r\nDate,Time,Weight\r\n2024/03/05,07:08:09,1234");
+			IzTranProdImportData tran = new IzTranProdImportData(new System.Collections.Generic.List<byte>(aData));
+			Assert.Equal("1234", tran.GetValue(8));
+		}
 	}
 }
