@@ -159,7 +159,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 			get { return _selectedIndex; }
 			set
 			{
-				if (value < -1 && value >= _pageCount)
+				// An index past the page count is let through: the viewer's current page is bound here
+				// and can be set before the page's thumbnail is added.
+				if (value < -1)
 				{
 					throw new ArgumentOutOfRangeException(nameof(value), value, string.Empty);
 				}

@@ -131,9 +131,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 
             set
             {
-                // Only the bottom bound is checked by the joined condition; an index of -1 means
-                // nothing is selected.
-                if (value < -1 && value >= _pageCount)
+                // Only the bottom bound is checked; an index of -1 means nothing is selected. An
+                // index past the page count is let through: the viewer's current page is bound
+                // here and can be set before the page's thumbnail is added.
+                if (value < -1)
                     throw new ArgumentOutOfRangeException(nameof(value), value, "");
                 if (_selectedIndex == value)
                     return;
