@@ -2,6 +2,9 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.SlpApp;
@@ -119,6 +122,52 @@ namespace Teltavik.Slp.Tests
 			// the catalog exists: neither recreated nor emptied
 			Assert.Equal(SlpErrCode.OK, theApp.theSetup.m_dbSettings.CreateDatabases());
 			Assert.Equal(1, GetPlus(OpenAppDb(dbDef)).Rows.Count);
+		}
+
+		/// <summary>the ID/ENQ scale as its send operation starts, with the result OK</summary>
+		private class IdEnqScale : SlpIdEnqScale
+		{
+			public IdEnqScale(SlpIdEnqScaleDef def, string sWorkDirectory) : base(def, sWorkDirectory, 0)
+			{
+				m_nCmdResult = SlpScaleCmdResult.slpScaleCmdResultOK;
+			}
+		}
+
+		[Fact]
+		public void IdEnqSendOfOneFullFrameEndsWithAnEtxFrame()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			SlpIdEnqScaleDef def = new SlpIdEnqScaleDef(SlpScaleModel.AC4000);
+			def.m_sHostName = "127.0.0.1";
+			def.m_nPortNo = ((IPEndPoint)listener.LocalEndpoint).Port;
+			SlpIdEnqScale scale = new IdEnqScale(def, m_server.m_sWorkDirectory);
+			bool bSawEtx = false;
+			// the scale: every frame (STX, two digits, data, ETB or ETX, BCC) is acknowledged
+			Thread thread = new Thread(() =>
+			{
+				using (Socket link = listener.AcceptSocket())
+				{
+					byte[] aByte = new byte[1];
+					while (!bSawEtx && link.Receive(aByte) == 1)
+					{
+						if (aByte[0] == 0x17 || aByte[0] == 0x03)
+						{
+							bSawEtx = aByte[0] == 0x03;
+							link.Receive(aByte);
+							link.Send(new byte[] { 0x06 });
+						}
+					}
+				}
+			});
+			thread.Start();
+
+			Assert.True(scale.OpenLink());
+			scale.SendData(new byte[251], 251);
+			scale.CloseLink();
+			Assert.True(thread.Join(TimeSpan.FromSeconds(10)));
+			listener.Stop();
+			Assert.True(bSawEtx);
 		}
 
 		[Fact]
