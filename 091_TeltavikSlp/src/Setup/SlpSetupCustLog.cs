@@ -1115,7 +1115,7 @@ namespace Teltavik.Slp.Setup
 					{
 						// Lines whose first field is not a date, such as the status log's summary
 						// block, are dropped.
-						DateTime dtTemp = System.Convert.ToDateTime(sArrLine[0].ToString());
+						DateTime dtTemp = System.Convert.ToDateTime(sArrLine[0].ToString().TrimEnd('|'));
 
 						// s¶Aú`FbNµÄ©ðù«Ü
 						if( dtTemp.Date.CompareTo( DateTime.Now.Date.AddDays(0 - nKeepDays) ) > 0 )
