@@ -181,5 +181,17 @@ namespace Teltavik.Slp.Tests
 			IzTranProdImportData tran = new IzTranProdImportData(new System.Collections.Generic.List<byte>(aData));
 			Assert.Equal("1234", tran.GetValue(8));
 		}
+
+		[Fact]
+		public void ServerFilesOutsideThePictureFoldersAreNotHandedOut()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			MemoryStream ms;
+			client.GetBinaryDataInServer(Path.Combine(m_server.m_sWorkDirectory, "Setup.ser"), out ms);
+			Assert.Null(ms);
+		}
 	}
 }
