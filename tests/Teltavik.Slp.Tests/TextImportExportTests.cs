@@ -193,5 +193,17 @@ namespace Teltavik.Slp.Tests
 			client.GetBinaryDataInServer(Path.Combine(m_server.m_sWorkDirectory, "Setup.ser"), out ms);
 			Assert.Null(ms);
 		}
+
+		[Fact]
+		public void ScaleStatusLinesOutlastACompaction()
+		{
+			SlpSetupCustLog log = new SlpSetupCustLog();
+			log.m_bScaleStatus = true;
+			log.m_nScaleStatusKeepDays = 30;
+			log.m_sScaleStatusPath = Path.Combine(m_server.m_sWorkDirectory, "ScaleStatus.txt");
+			Assert.Equal(SlpErrCode.OK, log.WriteScaleStatusLog(new SlpArrayList { new SlpScaleSts { m_sName = "Scale1", m_bIsEnabled = true } }));
+			log.CompactAllLogFile();
+			Assert.Contains(File.ReadAllLines(log.m_sScaleStatusPath), sLine => sLine.Contains("Scale1"));
+		}
 	}
 }
