@@ -288,10 +288,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 					{
 						cancel = true;
 						completedRendering.Set();
-						// Only the inner exception reaches the handler, so the handler can receive
-						// null when the failure has no inner exception.
+						// The inner exception reaches the handler when present; otherwise the
+						// failure itself does.
 						if (_errorHandler != null && !(ex is OperationCanceledException) && !(ex.InnerException is OperationCanceledException))
-							_errorHandler(ex.InnerException);
+							_errorHandler(ex.InnerException ?? ex);
 						return;
 					}
 					if (cancellationToken.IsCancellationRequested)

@@ -346,10 +346,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 						{
 							cancel = true;
 							completedRendering.Set();
-							// Only the inner exception reaches the handler; if it is null, the
-							// handler receives null.
+							// The inner exception reaches the handler when present; otherwise the
+							// failure itself does.
 							if (_errorHandler != null && !(e is OperationCanceledException) && !(e.InnerException is OperationCanceledException))
-								_errorHandler(e.InnerException);
+								_errorHandler(e.InnerException ?? e);
 							return;
 						}
 
