@@ -381,6 +381,24 @@ namespace GrapeCity.Tests
             Assert.All(renderer.Indexes, index => Assert.InRange(index, 1, 2));
         }
 
+        /// <summary>Pages laid out on sheets (the print preview's document) keep each bookmark on its page: with one page
+        /// a sheet, the source's bookmark on page 2 (pages count from 1) stays on sheet 2.</summary>
+        [Fact]
+        public void LaidOutPagesKeepEachBookmarkOnItsPage()
+        {
+            Type Internal(string name) => Library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal." + name, true);
+            var source = (DocumentModel)Activator.CreateInstance(Internal("SectionDocumentModel"), new SectionDocument());
+            Func<int, DocumentModel.PaperInfo> paper = i => new DocumentModel.PaperInfo(new GrapeCity.Viewer.Common.Size(8.5, 11), false);
+            var laidOut = (DocumentModel)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Viewer.Common.PageProcessor.PageProcessorDocument", true),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { source, Activator.CreateInstance(Internal("PageInfoLayout"), paper) }, null);
+
+            var bookmarks = new GrapeCity.ActiveReports.Rendering.Components.ToC.TocTreeNode(string.Empty);
+            bookmarks.Add("Second", 2, new RectangleF(0, 0, 1, 1));
+            source.Bookmarks = bookmarks;
+
+            Assert.Equal(2, laidOut.Bookmarks.Kids.Single().Page);
+        }
+
         /// <summary>Margins converted to the GDI margins and back keep each side (both take left, right, top, bottom).</summary>
         [Fact]
         public void MarginsKeepEachSideThroughTheGdiMargins()
