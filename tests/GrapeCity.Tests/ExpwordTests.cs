@@ -17,7 +17,7 @@ namespace GrapeCity.Tests
     /// </summary>
     public class ExpwordTests
     {
-        private static SectionReport RunSectionReport(int rows, System.Drawing.Image picture = null)
+        private static SectionReport RunSectionReport(int rows, System.Drawing.Image picture = null, bool rightToLeftName = false)
         {
             var table = new DataTable();
             table.Columns.Add("Name");
@@ -27,7 +27,7 @@ namespace GrapeCity.Tests
             var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform, DataSource = table };
             var detail = (GrapeCity.ActiveReports.SectionReportModel.Detail)report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
             detail.Height = 0.3f;
-            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtName", DataField = "Name", Location = new System.Drawing.PointF(0, 0), Size = new System.Drawing.SizeF(2, 0.25f) });
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtName", DataField = "Name", Location = new System.Drawing.PointF(0, 0), Size = new System.Drawing.SizeF(2, 0.25f), RightToLeft = rightToLeftName });
             detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtPrice", DataField = "Price", Location = new System.Drawing.PointF(2.5f, 0), Size = new System.Drawing.SizeF(1, 0.25f) });
             if (picture != null)
                 detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.Picture { Name = "pic", Image = picture, Location = new System.Drawing.PointF(4, 0), Size = new System.Drawing.SizeF(0.25f, 0.25f) });
@@ -96,6 +96,22 @@ namespace GrapeCity.Tests
             var lines = RtfParagraphs(Regex.Replace(rtf, @"\{\\pict[^}]*\}", string.Empty));
             Assert.Equal(new[] { "Car{1}\t10", "Car{2}\t20", "Car{3}\t30" }, lines.Take(3));
             Assert.EndsWith("}", rtf);
+        }
+
+        /// <summary>A right-to-left name and a left-to-right price on one line: the price's paragraph direction is
+        /// set back to left-to-right after the name's right-to-left.</summary>
+        [Fact]
+        public void SectionRtf_SetsTheDirectionBackAfterARightToLeftTextBox()
+        {
+            var report = RunSectionReport(1, rightToLeftName: true);
+            var output = new MemoryStream();
+
+            new RtfExport().Export(report.Document, output);
+            var rtf = Encoding.ASCII.GetString(output.ToArray());
+
+            var rightToLeft = rtf.IndexOf(@"\rtlpar", StringComparison.Ordinal);
+            Assert.True(rightToLeft >= 0);
+            Assert.Contains(@"\ltrpar", rtf.Substring(rightToLeft));
         }
 
         [Fact]
