@@ -81,6 +81,18 @@ namespace AldeLor.Tests
 		}
 
 		[Fact]
+		public void APortOnTheScalesLineIsTheOneConnectedTo()
+		{
+			using (FtpServerStandIn server = new FtpServerStandIn("scale", "scale"))
+			{
+				server.Stored = sName => server.m_files["ITEMANS1.CSV"] = Encoding.ASCII.GetBytes("1,OK\r\n");
+				// the config's port is not the scale's
+				Setup(1, Scale1 + "scale,PORT=" + server.m_nPort);
+				Assert.Contains("Summary: 1 scale(s), additions: 1 succeeded.", Run("-u -fITEM ITEM.csv"));
+			}
+		}
+
+		[Fact]
 		public void AScaleThatRefusesTheLoginCountsAsFailed()
 		{
 			using (FtpServerStandIn server = new FtpServerStandIn("scale", "scale"))
