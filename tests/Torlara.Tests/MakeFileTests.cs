@@ -64,5 +64,17 @@ namespace Torlara.Tests
 				Assert.Contains("対象のデータが0件です。", program.Call(() => Program85.Get<RichTextBox>(make, "rtbMessage").Text));
 			}
 		}
+
+		[Fact]
+		public void ARecordThatCannotBeReadLeavesNothingToSave()
+		{
+			using (Program85 program = new Program85())
+			{
+				// the second record's birth count is no number
+				program.Write(EditTests.RezeptFile, Records[0], Records[0].Replace(",1,1,6,1,", ",1,x,6,1,"));
+				frmMakeFile make = Open(program);
+				Assert.False(program.Call(() => Program85.Get<Button>(make, "btnHozon").Enabled));
+			}
+		}
 	}
 }
