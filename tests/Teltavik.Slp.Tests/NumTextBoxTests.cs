@@ -57,5 +57,14 @@ namespace Teltavik.Slp.Tests
 			box.m_nDecPtDigits = 0;
 			Assert.False(box.Takes("12", '.'));
 		}
+
+		[Fact]
+		public void AValueBelowOneUnitKeepsItsMinusSignWhenShown()
+		{
+			// the server's own formatting of a number with implied decimals
+			char c = Teltavik.Slp.Utils.SlpConvert.GetDecPtChar();
+			Assert.Equal("-0" + c + "05", Teltavik.Slp.Utils.SlpConvert.Int2String(-5, 2));
+			Assert.Equal("-1" + c + "05", Teltavik.Slp.Utils.SlpConvert.Int2String(-105, 2));
+		}
 	}
 }
