@@ -205,5 +205,16 @@ namespace Teltavik.Slp.Tests
 			log.CompactAllLogFile();
 			Assert.Contains(File.ReadAllLines(log.m_sScaleStatusPath), sLine => sLine.Contains("Scale1"));
 		}
+
+		[Fact]
+		public void ScheduledBackupOfADatabaseThatDoesNotOpenFails()
+		{
+			// a catalog the SQL Server does not have: nothing can be backed up
+			SlpDbDef dbDef = theApp.theSetup.m_dbSettings.GetSingleFileDbDef();
+			dbDef.m_sDbName = "SlpNeverCreated";
+			DateTime dtLastBackup = dbDef.m_dtLastBackupDate;
+			Assert.Equal(SlpErrCode.DbNotOpen, theApp.BackupDatabase(0));
+			Assert.Equal(dtLastBackup, dbDef.m_dtLastBackupDate);
+		}
 	}
 }
