@@ -114,6 +114,21 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// Text set with Windows line breaks: each "\r\n" ends one paragraph, so no empty paragraph comes between the lines.
+        /// </summary>
+        [Fact]
+        public void RichTextServiceTakesAWindowsLineBreakAsOneParagraph()
+        {
+            var services = new object[6];
+            typeof(GrapeCity.ActiveReports.Tools.WinCoreTools).GetMethod("GetServices", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, services);
+            using (var rich = ((IRichTextService)services[2]).CreateRichText())
+            {
+                rich.Text = "one\r\ntwo\r\nthree";
+                Assert.StartsWith("one\rtwo\rthree", rich.Text);
+            }
+        }
+
+        /// <summary>
         /// Example.exe viewer from its start, in a process of its own, its licence dialog answered OK as a user does (a
         /// small host compiled here runs the program's Main and presses the dialog's OK): the licence provider ends the
         /// program, exit 0. At that end Mono finalizes the toolbar's zoom box host, which disposed the box: the relayout
