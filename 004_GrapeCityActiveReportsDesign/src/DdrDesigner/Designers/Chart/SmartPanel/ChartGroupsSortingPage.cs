@@ -56,10 +56,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 		/// <summary>
 		/// Builds a new sorting editor on every selection change instead of rebinding the old one.
-		/// The previous editor is dropped from Controls but is not disposed here.
+		/// The previous editor is dropped from Controls and disposed here.
 		/// </summary>
 		private void UpdateUi()
 		{
+			var oldEditor = _sortingEditor;
 			var hasGrouping = _listOwner.HasActiveGrouping();
 			if (hasGrouping)
 			{
@@ -78,6 +79,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 			Controls.Clear();
 			Controls.Add(_sortingEditor);
 			Controls.Add(_headingLabel);
+			oldEditor?.Dispose();
 		}
 
 		/// <inheritdoc />
