@@ -62,9 +62,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 		/// <param name="group">Grouping to assign</param>
 		public void UpdateChart(Grouping group)
 		{
-			// Uses the list index straight against all groupings, so it matches only when no
-			// static grouping comes before the selection.
-			Chart.SeriesGroupings[_listGroupings.SelectedIndex].DynamicSeries.Grouping = group;
+			// Maps the list selection to its index among all groupings, which may include static ones.
+			int realIndex = GetIndexOfGroupingByName(((DesignSeriesGrouping)_listGroupings.SelectedItem).Name);
+			Chart.SeriesGroupings[realIndex].DynamicSeries.Grouping = group;
 		}
 
 		#region Internal Methods
@@ -293,12 +293,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 				// Moves within the full collection; the list is rebuilt afterwards because the
 				// non-static copy is recreated.
-				SeriesGroupings.Move(realIndex, --realIndex);
+				int listIndex = _listGroupings.SelectedIndex - 1;
+				DesignSeriesGrouping previous = (DesignSeriesGrouping)_listGroupings.Items[listIndex];
+				SeriesGroupings.Move(realIndex, GetIndexOfGroupingByName(previous.Name));
 				SetInitialValues();
-				// Converts the full-collection index back to a list index by subtracting the count
-				// of static groupings. For example, with 5 groupings, 2 of them static, and a new
-				// full index of 3, the list index is 1.
-				_listGroupings.SelectedIndex = realIndex - (SeriesGroupings.Count - _nonStaticGroupings.Count);
+				// The moved grouping stays selected, one row higher in the rebuilt list.
+				_listGroupings.SelectedIndex = listIndex;
 				OnSelectedGroupingChanged();
 			}
 			finally
@@ -326,9 +326,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 				 	return;
 				}
 
-				SeriesGroupings.Move(realIndex, ++realIndex);
+				int listIndex = _listGroupings.SelectedIndex + 1;
+				DesignSeriesGrouping next = (DesignSeriesGrouping)_listGroupings.Items[listIndex];
+				SeriesGroupings.Move(realIndex, GetIndexOfGroupingByName(next.Name));
 				SetInitialValues();
-				_listGroupings.SelectedIndex = realIndex - (SeriesGroupings.Count - _nonStaticGroupings.Count);
+				_listGroupings.SelectedIndex = listIndex;
 				OnSelectedGroupingChanged();
 			}
 			finally

@@ -118,9 +118,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
         /// <param name="grouping">New Grouping value for the current grouping.</param>
         public void UpdateChart(PageReportModel.Grouping grouping)
         {
-            // Uses the list index directly as a chart index, which only lines up when no static
-            // groupings precede the selection.
-            Chart.SeriesGroupings[_listGroupings.SelectedIndex].DynamicSeries.Grouping = grouping;
+            // Maps the list selection to its index among all groupings, which may include static ones.
+            var index = GetIndexOfGroupingByName(((DesignSeriesGrouping)_listGroupings.SelectedItem).Name);
+            Chart.SeriesGroupings[index].DynamicSeries.Grouping = grouping;
         }
 
         public void SetInitialValues()
@@ -384,17 +384,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
                 {
                     return;
                 }
-                // Moves in the full collection; index is decremented in place so the line below
-                // uses the new position.
-                SeriesGroupings.Move(index, --index);
+                // Moves in the full collection to the place of the previous listed grouping.
+                var listIndex = _listGroupings.SelectedIndex - 1;
+                SeriesGroupings.Move(index, GetIndexOfGroupingByName(((DesignSeriesGrouping)_listGroupings.Items[listIndex]).Name));
                 // Rebuilds both collections and rebinds the list, which resets the selection, so
                 // it is set again right after.
                 SetInitialValues();
 
-                // Converts the full-collection position back to a list position by subtracting the
-                // number of static groupings, for example new index 3 with 5 groupings of which 4
-                // are non-static gives list index 2.
-                _listGroupings.SelectedIndex = index - (SeriesGroupings.Count - _nonStaticGroupings.Count);
+                // The moved grouping stays selected, one row higher in the rebuilt list.
+                _listGroupings.SelectedIndex = listIndex;
                 OnSelectedGroupingChanged();
             }
             finally
@@ -423,11 +421,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
                 {
                     return;
                 }
-                // Same as MoveUp but toward the end; index now holds the destination.
-                SeriesGroupings.Move(index, ++index);
+                // Same as MoveUp but toward the end, to the place of the next listed grouping.
+                var listIndex = _listGroupings.SelectedIndex + 1;
+                SeriesGroupings.Move(index, GetIndexOfGroupingByName(((DesignSeriesGrouping)_listGroupings.Items[listIndex]).Name));
                 SetInitialValues();
 
-                _listGroupings.SelectedIndex = index - (SeriesGroupings.Count - _nonStaticGroupings.Count);
+                _listGroupings.SelectedIndex = listIndex;
                 OnSelectedGroupingChanged();
             }
             finally
