@@ -198,7 +198,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
     private void SetChildPanelEnabledState()
     {
-      childPanel.Enabled = ChartSeries.Count > 0;
+      childPanel.Enabled = ChartSeries != null && ChartSeries.Count > 0;
     }
 
     #region ISortableCollectionWithAddEditor Members

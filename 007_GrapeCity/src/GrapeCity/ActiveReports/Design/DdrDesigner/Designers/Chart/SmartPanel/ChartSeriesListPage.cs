@@ -273,7 +273,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 		}
 		private void SetChildPanelEnabledState()
 		{
-			childPanel.Enabled=ChartSeries.Count>0;
+			childPanel.Enabled=ChartSeries!=null && ChartSeries.Count>0;
 		}
 		#endregion
 
