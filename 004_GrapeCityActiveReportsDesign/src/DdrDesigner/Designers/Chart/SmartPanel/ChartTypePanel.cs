@@ -564,9 +564,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
                     // The image is centred horizontally at the top edge, and the caption fills the
                     // space below it after TextSpacing.
-                    e.Graphics.DrawImage(_image, (Width / 2) - (_image.Width / 2), 0);
+                    if (!ReferenceEquals(_image, null))
+                    {
+                        e.Graphics.DrawImage(_image, (Width / 2) - (_image.Width / 2), 0);
+                    }
 
-                    int heigthUntilText = _image.Height + _chartTypeSectionInfo.ChartTypeButtonInfo.TextSpacing;
+                    int heigthUntilText = (ReferenceEquals(_image, null) ? 0 : _image.Height) + _chartTypeSectionInfo.ChartTypeButtonInfo.TextSpacing;
                     Rectangle textRectButton = new Rectangle(0, heigthUntilText, Width, Height - heigthUntilText);
 
                     using (StringFormat textFormat = new StringFormat())

@@ -539,10 +539,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
                     }
                     // The image is centered horizontally at the top. The caption fills the space
                     // below it, after the text spacing.
-                    e.Graphics.DrawImage(_image, Width / 2 - _image.Width / 2, 0);
+                    if (_image != null)
+                        e.Graphics.DrawImage(_image, Width / 2 - _image.Width / 2, 0);
                     // For example, a 32-pixel image with 4 pixels of spacing puts the caption area
                     // at y = 36.
-                    int imageVerticalMove = _image.Height + _chartTypeSectionInfo.ChartTypeButtonInfo.TextSpacing;
+                    int imageVerticalMove = (_image == null ? 0 : _image.Height) + _chartTypeSectionInfo.ChartTypeButtonInfo.TextSpacing;
                     var captionBounds = new Rectangle(0, imageVerticalMove, Width, Height - imageVerticalMove);
                     using(var sf=new StringFormat())
                     {
