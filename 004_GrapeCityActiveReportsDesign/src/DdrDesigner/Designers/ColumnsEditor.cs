@@ -129,10 +129,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		private int GetSafeNumberOfColumns(int columns)
 		{
 			if (columns > _numericNumberOfColumns.Maximum) 
-				return _numericNumberOfColumns.Maximum;
+				return (int)_numericNumberOfColumns.Maximum;
 
 			if (columns < _numericNumberOfColumns.Minimum) 
-				return _numericNumberOfColumns.Minimum;
+				return (int)_numericNumberOfColumns.Minimum;
 
 			return columns;
 		}
