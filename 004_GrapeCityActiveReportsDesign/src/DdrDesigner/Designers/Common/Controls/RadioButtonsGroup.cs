@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls
     using System.Linq;
     using System.Windows.Forms;
 
-    internal class RadioButtonsGroup<TKey> : ItemBasePage
+    internal partial class RadioButtonsGroup<TKey> : ItemBasePage
     {
         private readonly IDictionary<TKey, string> _labels;
         private List<RadioButtonEx> _buttons;
