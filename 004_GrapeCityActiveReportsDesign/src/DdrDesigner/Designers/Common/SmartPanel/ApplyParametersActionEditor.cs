@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
     /// <summary>
     /// Panel with a grid of apply-parameter rows above a target bookmark editor.
     /// </summary>
-    internal class ApplyParametersActionEditor : ServiceDesignerPanel
+    internal partial class ApplyParametersActionEditor : ServiceDesignerPanel
     {
         private readonly DataGridCollectionEditor<PageReportModel.ApplyParameter, DesignApplyParameter> _grid;
         private readonly Services.UI.DesignerActionUI.Controls.TypedValueEditor _bookmarkEditor;
