@@ -37,6 +37,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 
                 _selectedItem = value;
                 OnPropertyChanged();
+                ItemChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 

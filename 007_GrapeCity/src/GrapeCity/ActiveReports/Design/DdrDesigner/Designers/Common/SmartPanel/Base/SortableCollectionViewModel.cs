@@ -34,6 +34,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
                     return;
                 _selectedItem = value;
                 OnPropertyChanged();
+                ItemChanged?.Invoke(this, System.EventArgs.Empty);
             }
         }
 
