@@ -15,6 +15,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 {
 	internal partial class CollectionEditor<TItem, TDesigner> : DesignerActionContainer, INonSortableCollectionWithAddEditor where TDesigner : class, IItemDesigner<TItem>
 	{
+		private IComponentChangeService _componentChangeService;
+		private ComponentChangedEventHandler _componentChangedHandler;
 		/// <summary>
 		/// Uses an empty toolbar title.
 		/// </summary>
@@ -36,7 +38,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 			{
 				// Refreshes the list text only when a member listed in DisplayMembers changes on
 				// an item of this collection. Other property changes leave the list as it is.
-				componentChangeService.ComponentChanged += (o, e) =>
+				_componentChangeService = componentChangeService;
+				_componentChangedHandler = (o, e) =>
 				{
 					if (_collection.Contains(e.Component))
 					{
@@ -46,6 +49,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 						}
 					}
 				};
+				componentChangeService.ComponentChanged += _componentChangedHandler;
 			}
 		}
 
@@ -361,6 +365,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 			{
 				// Unsubscribes so that the collection does not keep this disposed control alive.
 				_collection.ListChanged -= OnCollectionChanged;
+			}
+			if (_componentChangeService != null && _componentChangedHandler != null)
+			{
+				_componentChangeService.ComponentChanged -= _componentChangedHandler;
+				_componentChangedHandler = null;
 			}
 		}
 	}
