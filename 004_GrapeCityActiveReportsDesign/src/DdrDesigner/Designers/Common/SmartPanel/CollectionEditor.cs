@@ -27,6 +27,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
         private readonly DesignCollection<TItem, TDesigner> _collection;
         private Control[] _itemEditors;
         private readonly string _toolbarTitleText = string.Empty;
+        private IComponentChangeService _changeService;
+        private ComponentChangedEventHandler _componentChangedHandler;
 
         public List<string> DisplayMembers { get; } = new();
 
@@ -41,9 +43,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
             var changeService = ServiceProvider.FindService<IComponentChangeService>();
             if (changeService != null)
             {
+                _changeService = changeService;
                 // Only refresh list text when a property shown as a column changes on an item of
                 // this collection; other edits leave the list as is.
-                changeService.ComponentChanged += delegate(object sender, ComponentChangedEventArgs args)
+                changeService.ComponentChanged += _componentChangedHandler = delegate(object sender, ComponentChangedEventArgs args)
                 {
                     if (_collection.Contains(args.Component))
                     {
@@ -345,10 +348,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
             base.Dispose(isDisposing);
             if (_collection != null)
             {
-                // Unhooks only the ListChanged handler; the ComponentChanged handler added in the
-                // constructor stays subscribed.
+                // Unhooks the ListChanged handler and the ComponentChanged handler added in the
+                // constructor.
                 _collection.ListChanged -= OnCollectionChanged;
             }
+            if (_changeService != null && _componentChangedHandler != null)
+                _changeService.ComponentChanged -= _componentChangedHandler;
         }
     }
 }

@@ -24,6 +24,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
         private ListView _listView;
         private readonly DesignCollection<TItem, TDesigner> _collection;
         private Control[] _itemEditors;
+        private IComponentChangeService _componentChangeService;
+        private ComponentChangedEventHandler _componentChangedHandler;
 
         public List<string> DisplayMembers { get; }
 
@@ -41,9 +43,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
             _collection = collection;
             // Refresh list text when a shown property of an entry changes elsewhere, such as in
             // the property grid. Only changes to members listed in DisplayMembers trigger this.
-            var designerHostService = ServiceProviderExtensions.FindService<IComponentChangeService>(ServiceProvider);
-            if (designerHostService != null)
-                designerHostService.ComponentChanged += (s, args) =>
+            _componentChangeService = ServiceProviderExtensions.FindService<IComponentChangeService>(ServiceProvider);
+            if (_componentChangeService != null)
+                _componentChangeService.ComponentChanged += _componentChangedHandler = (s, args) =>
                 {
                     if (((IEnumerable<object>)_collection).Contains(args.Component))
                     {
@@ -346,6 +348,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
 
             if (_collection != null)
                 _collection.ListChanged -= OnCollectionChanged;
+            if (_componentChangeService != null)
+                _componentChangeService.ComponentChanged -= _componentChangedHandler;
         }
     }
 }
