@@ -235,12 +235,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				if (maximumBottom.IsUndefined || location.Top + size.Height > maximumBottom)
 					maximumBottom = location.Top + size.Height;
 			}
-			// Width is scaled by 1.3 while height is not; for example a 1000-twip content span
-			// gives a requested width of 1300 twips. With no container glyphs every bound stays
-			// undefined.
+			// The requested size is the content span in both directions. With no container glyphs
+			// every bound stays undefined.
 			SetBounds(
 				new DesignPoint(minimumLeft, minimumTop),
-				new DesignSize(Length.FromTwips((maximumRight - minimumLeft).ToTwips() * 1.3f, minimumLeft.OriginalUnit), maximumBottom - minimumTop));
+				new DesignSize(maximumRight - minimumLeft, maximumBottom - minimumTop));
 		}
 
 		public virtual void SetBounds(DesignPoint location, DesignSize size)
@@ -354,7 +353,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					DesignerHelper.ApplyLocalizationResources(resources, targetItem, resourceMappings);
 				if (designer == null) continue;
 				designer.SynchronizeWithDesigner();
-				RaiseLayoutChanged(isCut ? LayoutChangeType.ControlRemoved : LayoutChangeType.ControlAdd);
+				RaiseLayoutChanged(isCut ? LayoutChangeType.ControlMove : LayoutChangeType.ControlAdd);
 			}
 
 			// Bounds are grown once after all items are moved rather than per item.
