@@ -417,7 +417,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				if (itemDesigner != null)
 				{
 					itemDesigner.SynchronizeWithDesigner();
-					RaiseLayoutChanged(moveOrCopy ? LayoutChangeType.ControlCopied : LayoutChangeType.ControlMove);
+					RaiseLayoutChanged(moveOrCopy ? LayoutChangeType.ControlMove : LayoutChangeType.ControlCopied);
 				}
 			}
 
