@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         /// </summary>
         bool IReportItemCompositeDesigner.Add(ReportItem reportItem, DesignPoint location)
         {
-            if (!DefaultGlyph.Container.Add(reportItem, location))
+            if (DefaultGlyph == null || !DefaultGlyph.Container.Add(reportItem, location))
             {
                 return false;
             }
@@ -359,12 +359,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     minimalComponentBottom = minimalLocation.Top + minimalSize.Height;
                 }
             }
-            // Width is padded by a factor of 1.3 while height is not. Example: children spanning
-            // 2000 twips across request a width of 2600 twips, but SetBounds can only grow the
+            // Width and height span the children exactly. Example: children spanning
+            // 2000 twips across request a width of 2000 twips, but SetBounds can only grow the
             // item, never shrink it.
             SetBounds(
                 new DesignPoint(minimalComponentLeft, minimalComponentTop),
-                new DesignSize(Length.FromTwips((minimalComponentRight - minimalComponentLeft).ToTwips() * 1.3f, minimalComponentLeft.OriginalUnit), minimalComponentBottom - minimalComponentTop));
+                new DesignSize(minimalComponentRight - minimalComponentLeft, minimalComponentBottom - minimalComponentTop));
         }
 
         /// <summary>

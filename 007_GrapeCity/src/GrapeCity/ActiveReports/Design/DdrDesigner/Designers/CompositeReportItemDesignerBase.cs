@@ -200,7 +200,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
     {
       // Bounds are checked only after the default container has actually taken the item, so a
       // refused add leaves the size unchanged.
-      if (!DefaultGlyph.Container.Add(a, b)) return false;
+      if (DefaultGlyph == null || !DefaultGlyph.Container.Add(a, b)) return false;
       ValidateBounds();
       return true;
     }
