@@ -66,6 +66,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 
 		public static IEnumerable<IDataSet> GetNestedDataSets(this IDataSet dataSet, IEnumerable<IDataSet> dataSetCollection)
 		{
+			return GetNestedDataSets(dataSet, dataSetCollection, new HashSet<IDataSet> { dataSet });
+		}
+
+		private static IEnumerable<IDataSet> GetNestedDataSets(IDataSet dataSet, IEnumerable<IDataSet> dataSetCollection, HashSet<IDataSet> ancestors)
+		{
 			if (dataSetCollection == null)
 				yield break;
 
@@ -73,12 +78,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 			{
 				if (!string.Equals(ds.GetParentDataSetName(), dataSet.Name))
 					continue;
+				// A data set already on the current path means the links form a cycle.
+				if (ancestors.Contains(ds))
+					continue;
 				yield return ds;
 				// Depth-first: each child comes right before its own descendants. Parent names are
-				// compared case-sensitively here, unlike FindParentDataSet, and a cycle in the
-				// links would recurse without end.
-				foreach (var d in GetNestedDataSets(ds, dataSetCollection))
+				// compared case-sensitively here, unlike FindParentDataSet.
+				ancestors.Add(ds);
+				foreach (var d in GetNestedDataSets(ds, dataSetCollection, ancestors))
 					yield return d;
+				ancestors.Remove(ds);
 			}
 		}
 
