@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
     /// <summary>
     /// Base DesignerActionPage for data set smart panel pages
     /// </summary>
-    internal class DataSetBasePage : DesignerActionPage
+    internal partial class DataSetBasePage : DesignerActionPage
     {
         /// <summary>
         /// Never null after construction; the constructor throws otherwise.
