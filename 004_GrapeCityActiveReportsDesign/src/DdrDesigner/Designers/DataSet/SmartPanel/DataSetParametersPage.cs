@@ -168,12 +168,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
         int selectedIndex = this._parametersListView.SelectedIndices[0];
         // The list view and the collection can briefly differ in length while the list is rebuilt,
         // so an index past the end yields null instead of throwing.
-        if (this.Designer.Parameters.Count == 0 || selectedIndex > this.Designer.Parameters.Count)
+        if (this.Designer.Parameters.Count == 0 || selectedIndex >= this.Designer.Parameters.Count)
         {
           return (DataSetDesigner.DesignParameterDesigner) null;
         }
-        // An index equal to Count passes the check above and would throw on the collection
-        // indexer.
+        // An index equal to Count is also rejected by the check above.
         return selectedIndex == -1 && this.Designer.Parameters.Count > 0 ? this.Designer.Parameters[0] : this.Designer.Parameters[selectedIndex];
       }
     }
