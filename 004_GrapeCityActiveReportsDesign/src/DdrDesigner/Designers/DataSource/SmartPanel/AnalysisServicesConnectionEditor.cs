@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             // are ignored here.
             if (_analysisServicesConnectionBuilder.ConnectionString.IsConstant)
             {
-                Update();
+                UpdateUI();
             }
         }
 
