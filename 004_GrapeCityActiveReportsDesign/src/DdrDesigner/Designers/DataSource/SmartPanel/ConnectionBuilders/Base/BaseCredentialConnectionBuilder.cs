@@ -484,11 +484,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 					// written out explicitly.
 					if (defaultValue == editedValue)
 					{
-						ConnectionStringBuilder.RemoveKey(descriptor.DisplayName);
+						ConnectionStringBuilder.RemoveKey(key);
 					}
 					else
 					{
-						ConnectionStringBuilder.UpdateKey(descriptor.DisplayName, editedValue);
+						ConnectionStringBuilder.UpdateKey(key, editedValue);
 					}
 				}
 			}

@@ -421,8 +421,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			{
 				if (ConnectionStringBuilder != null)
 				{
-					// The string key is mapped back to its synonym, yet the builder is updated
-					// under DisplayName, so key is used only for lookup.
+					// The string key is mapped back to its synonym, and the builder is updated
+					// under that key.
 					string newValue = descriptor.GetValue(this).ToString();
 					string oldValue = GetAdvancedProperties()
 						.FirstOrDefault(by => by.Name == descriptor.DisplayName)
@@ -438,11 +438,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 					// being written out.
 					if (oldValue == newValue)
 					{
-						ConnectionStringBuilder.RemoveKey(descriptor.DisplayName);
+						ConnectionStringBuilder.RemoveKey(key);
 					}
 					else
 					{
-						ConnectionStringBuilder.UpdateKey(descriptor.DisplayName, newValue);
+						ConnectionStringBuilder.UpdateKey(key, newValue);
 					}
 				}
 			}
