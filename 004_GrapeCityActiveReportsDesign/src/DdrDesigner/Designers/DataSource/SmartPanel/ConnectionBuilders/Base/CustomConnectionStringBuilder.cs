@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			for (int i = 0; i < keys?.Count; i++)
 			{
 				string key = keys[i];
-				if (string.IsNullOrWhiteSpace(key))
+				if (string.IsNullOrWhiteSpace(key) || !_connectionStringBuilder.ContainsKey(key))
 				{
 					continue;
 				}

@@ -128,7 +128,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
       for (var i = 0; i < currKeys.Count; i++)
       {
         var passedKey = currKeys[i];
-        if (string.IsNullOrWhiteSpace(passedKey))
+        if (string.IsNullOrWhiteSpace(passedKey) || !_connectionStringBuilder.ContainsKey(passedKey))
           continue;
         var currValue = _connectionStringBuilder[passedKey];
         var type = _keysComparer.GetKeyType(passedKey);
