@@ -470,7 +470,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			{
 				if (ConnectionStringBuilder != null)
 				{
-					string editedValue = descriptor.GetValue(this).ToString();
+					string editedValue = descriptor.GetValue(this)?.ToString();
 					string defaultValue = GetAdvancedProperties().FirstOrDefault(c => c.Name == descriptor.DisplayName).Value?.ToString();
 
 					var key = descriptor.DisplayName;

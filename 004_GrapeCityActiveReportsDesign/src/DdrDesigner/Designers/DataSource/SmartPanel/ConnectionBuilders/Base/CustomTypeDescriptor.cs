@@ -255,9 +255,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             /// <param name="component">Компонент, свойство которого следует задать по умолчанию. Component which property should be set by default.</param>
             public override void ResetValue(object component)
             {
-                // A reset restores the default directly and raises no ValueChanged.
+                // A reset restores the default directly and raises ValueChanged.
                 if (_defaultValue != _value)
+                {
                     _value = _defaultValue;
+                    OnValueChanged(this, EventArgs.Empty);
+                }
             }
 
             /// <summary>

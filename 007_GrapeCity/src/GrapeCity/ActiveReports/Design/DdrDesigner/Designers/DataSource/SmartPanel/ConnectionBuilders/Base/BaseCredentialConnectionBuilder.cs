@@ -423,7 +423,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				{
 					// The string key is mapped back to its synonym, and the builder is updated
 					// under that key.
-					string newValue = descriptor.GetValue(this).ToString();
+					string newValue = descriptor.GetValue(this)?.ToString();
 					string oldValue = GetAdvancedProperties()
 						.FirstOrDefault(by => by.Name == descriptor.DisplayName)
 						.Value
