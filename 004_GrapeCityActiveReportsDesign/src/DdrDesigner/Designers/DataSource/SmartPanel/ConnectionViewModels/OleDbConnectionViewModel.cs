@@ -106,8 +106,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
             _builder.Listen(x => x.Provider, () =>
             {
-                // Only switches Jet on; moving away from Jet does not turn Windows authentication
-                // back on here.
+                // Windows authentication is enabled again when the provider is not Jet.
+                LoginPassword.UseWindowsAuthenticationEnabled = !IsJetProvider;
                 if (IsJetProvider) //If use Jet provider, then always must be checked SqlAutentification in on and disbaled Windows Autentification
                 {
                     LoginPassword.UseWindowsAuthenticationEnabled = false;
