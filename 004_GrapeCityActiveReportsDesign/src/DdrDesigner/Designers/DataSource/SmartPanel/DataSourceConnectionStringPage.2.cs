@@ -172,9 +172,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             {
                 // Validate runs before the UI is restored, so a retry starts while the wait image
                 // is still showing.
-                if (!closeSmartPanel)
+                if (!closeSmartPanel && !IsDisposed)
                 {
-                    Validate();
+                    _ = Invoke(new Action(Validate));
                 }
                 if (!IsDisposed)
                 {

@@ -338,9 +338,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
       finally
       {
         // Runs before the UI reset below. A retest re-subscribes and shows the wait state again.
-        if (!stayInvalid)
+        if (!stayInvalid && !IsDisposed)
         {
-          Validate();
+          Invoke(new Action(Validate));
         }
         if (!IsDisposed)
         {
