@@ -144,7 +144,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 _textBoxConnectionString.Dock = DockStyle.Fill;
                 _textBoxConnectionString.Multiline = true;
                 _textBoxConnectionString.ScrollBars = ScrollBars.Both;
-                string connectionString = _viewModel.ConnectionString;
+                string connectionString = _viewModel.ConnectionString ?? string.Empty;
                 // For example, a 5000-character string shows its first 4096 characters read-only.
                 // Editing is refused rather than letting the save drop the last 904 characters.
                 if (connectionString.Length > MaxConnectionStringLength)
