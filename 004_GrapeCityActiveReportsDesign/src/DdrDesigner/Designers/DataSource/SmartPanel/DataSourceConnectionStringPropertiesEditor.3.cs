@@ -81,11 +81,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         }
 
         /// <summary>
-        /// Only control events are detached here; the designer's PropertyChanged handler stays
-        /// attached.
+        /// Control events and the designer's PropertyChanged handler are detached here.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
+            if (_designer != null)
+            {
+                _designer.PropertyChanged -= DesignerOnPropertyChanged;
+            }
             if (_comboBoxConnectionStringNames != null)
             {
                 _comboBoxConnectionStringNames.SelectedValueChanged -= OnConnectionStringNameChanged;
