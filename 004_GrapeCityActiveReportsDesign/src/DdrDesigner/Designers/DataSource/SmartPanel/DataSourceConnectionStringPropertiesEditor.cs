@@ -106,6 +106,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				_dataSourceProviderTypeEditor.DataProviderTypeChanged -= OnDataProviderTypeChanged;
 			}
 
+			if (_designer != null)
+			{
+				_designer.PropertyChanged -= DesignerOnPropertyChanged;
+			}
+
 			base.Dispose(disposing);
 		}
 

@@ -82,6 +82,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         _comboBoxConnectionStringNames.SelectedValueChanged -= OnConnectionStringNameChanged;
       if (_dataSourceProviderTypeEditor != null)
         _dataSourceProviderTypeEditor.DataProviderTypeChanged -= OnDataProviderTypeChanged;
+      if (_designer != null)
+        _designer.PropertyChanged -= DesignerOnPropertyChanged;
 
       base.Dispose(disposing);
     }
