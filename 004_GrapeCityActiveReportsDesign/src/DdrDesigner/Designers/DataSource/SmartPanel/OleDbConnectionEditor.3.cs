@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		private void OnTextBoxPassword_TextChanged(object sender, EventArgs e)
 		{
 			_oleDbConnectionBuilder.StorePassword(_textBoxPassword.Text);
-			UpdatePropertyValue(_textBoxPassword.Text, _passwordKey);
+			UpdatePropertyValue(_textBoxPassword.Text, _oleDbConnectionBuilder.GetPasswordKey());
 		}
 
 		private void OnDbProviderChanged(object sender, EventArgs e)

@@ -251,10 +251,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 		private void OnTextBoxPassword_TextChanged( Object sender, EventArgs e )
 		{
-			// The password is also sent through UpdatePropertyValue under the fixed "Password"
-			// key. Validation later uses the key from GetPasswordKey.
+			// The password is also sent through UpdatePropertyValue under the provider's key from
+			// GetPasswordKey, as validation sends it.
 			_oleDbConnectionBuilder.StorePassword( _textBoxPassword.Text );
-			UpdatePropertyValue( _textBoxPassword.Text, _passwordKey );
+			UpdatePropertyValue( _textBoxPassword.Text, _oleDbConnectionBuilder.GetPasswordKey() );
 		}
 
 		private void OnDbProviderChanged( Object sender, EventArgs e )
