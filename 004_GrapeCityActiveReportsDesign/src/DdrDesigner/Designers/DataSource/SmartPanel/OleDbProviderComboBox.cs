@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     /// <summary>
     /// Combo box pre-filled with ProgIDs of the OLE DB providers registered on this machine.
     /// </summary>
-    internal sealed class OleDbProviderComboBox : ComboBoxEx
+    internal sealed partial class OleDbProviderComboBox : ComboBoxEx
     {
         private const string CLSIDRegistryName = @"Software\Classes\CLSID";
         private const string OLEDBProviderName = @"\OLE DB Provider";
