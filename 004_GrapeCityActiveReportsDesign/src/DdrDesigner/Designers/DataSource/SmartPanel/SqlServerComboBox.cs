@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     /// Combo box that fills itself with the names of available SQL Servers in the background and
     /// raises SqlServerChanged when the chosen server text changes.
     /// </summary>
-    internal sealed class SqlServerComboBox : ComboBoxEx
+    internal sealed partial class SqlServerComboBox : ComboBoxEx
     {
         private CancellationTokenSource _cancel;
         private string _previousValue;
