@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.Viewer.Common.Model;
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -25,11 +26,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             // The selected node stays highlighted when focus leaves the tree.
             jsonTree.HideSelection = false;
             ViewModel = new TreeQueryEditorViewModel();
+        }
 
-            // A single-path change passes the path. A change to the checked paths passes null, so
-            // listeners must read SelectedQueries.
-            ViewModel.Listen(x => x.SelectedPath, vm => OnSelectedQueryChanged?.Invoke(vm.SelectedPath));
-            ViewModel.SelectedPaths.CollectionChanged += (s, e) => OnSelectedQueryChanged?.Invoke(null);
+        private void SelectedPathsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            OnSelectedQueryChanged?.Invoke(null);
+        }
+
+        private static bool IsInside(TreeNode node, TreeNode ancestor)
+        {
+            for (var current = node?.Parent; current != null; current = current.Parent)
+            {
+                if (current == ancestor)
+                    return true;
+            }
+            return false;
         }
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
@@ -73,6 +84,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                         disposable.Dispose();
                     }
                     _disposables.Clear();
+                    _viewModel.SelectedPaths.CollectionChanged -= SelectedPathsChanged;
                 }
 
                 _viewModel = value;
@@ -81,8 +93,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                     _disposables.AddRange(new[]
                     {
                         _viewModel.Listen(x => x.State, () => StateChanged(_viewModel.State)),
-                        _viewModel.Listen(x => x.SelectedPath, () => SetPath(_viewModel.SelectedPath))
+                        _viewModel.Listen(x => x.SelectedPath, () => SetPath(_viewModel.SelectedPath)),
+                        // A single-path change passes the path. A change to the checked paths passes null, so
+                        // listeners must read SelectedQueries.
+                        _viewModel.Listen(x => x.SelectedPath, () => OnSelectedQueryChanged?.Invoke(_viewModel.SelectedPath))
                     });
+                    _viewModel.SelectedPaths.CollectionChanged += SelectedPathsChanged;
 
                     // The new model's current state is applied at once, so the control matches it
                     // without waiting for a change.
@@ -115,6 +131,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 case TreeQueryEditorViewModel.Ready:
                     _waitPanel.Visible = false;
                     jsonTree.Visible = true;
+                    jsonTree.Nodes.Clear();
                     PopulateTree(jsonTree.Nodes, _viewModel.Fields);
                     jsonTree.ExpandAll();
                     jsonTree.Enabled = true;
@@ -220,7 +237,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             {
                 e.Cancel = true;
             }
-            _afterCollapse = true;
+            _afterCollapse = !e.Cancel && IsInside(jsonTree.SelectedNode, e.Node);
         }
 
         private void jsonTree_AfterCheck(object sender, TreeViewEventArgs e)

@@ -115,8 +115,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				case TreeQueryEditorViewModel.Ready _:
 					_waitPanel.Visible = false;
 					jsonTree.Visible = true;
-					// Nodes are added to the existing collection without clearing it, so reaching
-					// Ready again would add the fields a second time.
+					// The old nodes are cleared first, so reaching Ready again shows each field once.
+					jsonTree.Nodes.Clear();
 					PopulateTree(jsonTree.Nodes, _viewModel.Fields);
 					jsonTree.ExpandAll();
 					jsonTree.Enabled = true;
