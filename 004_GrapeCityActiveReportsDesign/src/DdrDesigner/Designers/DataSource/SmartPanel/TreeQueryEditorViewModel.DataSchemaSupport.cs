@@ -45,6 +45,9 @@ internal partial class TreeQueryEditorViewModel
 
     private static IEnumerable<SchemaItemViewModel> CreateTree(DataSchema? schema)
     {
+        if (schema == null)
+            yield break;
+
         // Keyed by source table and first source column only. A repeated pair makes ToDictionary
         // throw.
         var foreignKeys = schema.ForeignKeys.ToDictionary(
