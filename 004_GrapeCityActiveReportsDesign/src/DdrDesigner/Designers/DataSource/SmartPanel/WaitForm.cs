@@ -31,10 +31,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			_worker.DoWork += (_, __) => {
 				_action();
 			};
-			_worker.RunWorkerCompleted += (_, __) => {
+			_worker.RunWorkerCompleted += (_, e) => {
 				// Setting DialogResult on a modally shown form closes it, so ShowDialog returns
-				// once the action finishes. An exception from the action is not rethrown here.
-				DialogResult = DialogResult.OK;
+				// once the action finishes. An exception from the action is not rethrown here;
+				// the result is Abort instead of OK.
+				DialogResult = e.Error == null ? DialogResult.OK : DialogResult.Abort;
 			};
 			_worker.RunWorkerAsync();
 		}
