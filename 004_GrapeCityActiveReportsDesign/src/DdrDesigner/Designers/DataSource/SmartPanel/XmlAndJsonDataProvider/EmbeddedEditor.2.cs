@@ -90,6 +90,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         _fileToEmbed = value;
         try
         {
+          _fileSourceTextBuffer = null;
           Uri url;
           if (Uri.TryCreate(value, UriKind.Absolute, out url) && !url.IsFile)
           {
@@ -129,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
               // Only the first 65536 characters are shown read-only; the full text stays in
               // _fileSourceTextBuffer, and TbDataOnTextChanged stores that buffer rather than the
               // truncated box text.
-              _tbData.Text = _fileSourceTextBuffer.Substring(0, 256 * 256);
+              _tbData.Text = _fileSourceTextBuffer.Substring(0, Math.Min(_fileSourceTextBuffer.Length, 256 * 256));
             }
             else
             {

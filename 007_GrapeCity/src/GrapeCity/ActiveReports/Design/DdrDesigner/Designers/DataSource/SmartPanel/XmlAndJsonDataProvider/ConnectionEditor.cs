@@ -275,6 +275,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
                 try
                 {
+                    _fileSourceTextBuffer = null;
                     // Absolute non-file URIs are downloaded whole; the text is not truncated here,
                     // but the box is disabled when it is longer than 65536 characters.
                     if (Uri.TryCreate(value, UriKind.Absolute, out var uri) && !uri.IsFile)
