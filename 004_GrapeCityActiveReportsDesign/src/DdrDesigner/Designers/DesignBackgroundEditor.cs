@@ -12,7 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
-	internal sealed class DesignBackgroundEditor : ReportPageBase, ReportViewerWinForms.UI.ILayoutElement
+	internal sealed partial class DesignBackgroundEditor : ReportPageBase, ReportViewerWinForms.UI.ILayoutElement
 	{
 		private const string DesignTimeBackgroundCustomPropertyName = "report:DesignTimeBackgroundRendering";
 
