@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             }
             else
             {
-                if (IsRealEmbeddedImageEmpty(_realEmbeddedImage))
+                if (string.IsNullOrEmpty(oldName) || string.IsNullOrEmpty(oldImageData) || string.IsNullOrEmpty(oldMIMEType))
                 {
                     owner.Remove(this);
                 }

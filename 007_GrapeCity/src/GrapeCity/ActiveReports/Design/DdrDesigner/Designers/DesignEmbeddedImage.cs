@@ -191,7 +191,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				owner.Remove(this);
 			else
 			{
-				if (IsRealEmbeddedImageEmpty(_realEmbeddedImage))
+				if (string.IsNullOrEmpty(oldName) || string.IsNullOrEmpty(oldImageData) || string.IsNullOrEmpty(oldMIMEType))
 					owner.Remove(this);
 				else
 				{
