@@ -175,10 +175,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 return;
             }
 
-            // RemoveAt goes through OnRemove, which takes the image out of the report and raises
-            // ItemDeleted; the reinsert uses InnerList, so no ItemAdded is raised, and
-            // UpdateRealCollection then puts the report collection back in full.
-            RemoveAt(index);
+            // The removal and the reinsert both use InnerList, so no ItemDeleted or ItemAdded is
+            // raised, and UpdateRealCollection then puts the report collection back in full.
+            InnerList.RemoveAt(index);
             InnerList.Insert(index - 1, embeddedImage);
 
             UpdateRealCollection();
@@ -209,7 +208,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 return;
             }
 
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
             InnerList.Insert(index + 1, embeddedImage);
 
             UpdateRealCollection();

@@ -107,11 +107,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			if (item == null)
 				return;
 
-			// RemoveAt also removes the report entry at this index and raises ItemDeleted, so the
-			// grid sees a delete, then a move.
-			RemoveAt(index);
-			// Direct InnerList insertion skips the CollectionBase hooks; the following sync
-			// restores the report's copy.
+			// Direct InnerList removal and insertion skip the CollectionBase hooks, so the grid
+			// sees only the move; the following sync restores the report's copy.
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index - 1, item);
 			UpdateRealCollection();
 
@@ -129,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			if (item == null)
 				return;
 
-			RemoveAt(index);
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index + 1, item);
 			UpdateRealCollection();
 
