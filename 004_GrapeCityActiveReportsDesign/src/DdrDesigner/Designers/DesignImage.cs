@@ -401,12 +401,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				catch
 				{
 					// A known but undecodable type gives the empty image. With no type at all, the
-					// data is tried as SVG, using an empty stream.
+					// data is tried as SVG, and the empty image is returned if that fails too.
 					if (!string.IsNullOrEmpty(mimeType))
 					{
 						return DesignImage.Empty;
 					}
-					result = new DesignImage.SvgDesignImage(new MemoryStream(), fontsFactory);
+					try
+					{
+						stream.Position = 0L;
+						result = new DesignImage.SvgDesignImage(stream, fontsFactory);
+					}
+					catch
+					{
+						return DesignImage.Empty;
+					}
 				}
 			}
 			result.MimeType = mimeType;
