@@ -100,9 +100,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
 		protected override GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding CreateItem(Type type)
 		{
-			// An entry whose Values is null adds a null sequence here, so every existing detail
-			// must carry Values for this enumeration to succeed.
-			var expressions = this.SelectMany(e => e.Values?.Select(c => c.Expression));
+			// An entry whose Values is null is skipped here, so it adds no names for the new
+			// detail to avoid.
+			var expressions = this.Where(e => e.Values != null).SelectMany(e => e.Values.Select(c => c.Expression));
 			var name = DvUtils.GetNextItemName("Detail", expressions);
 
 			return new GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding
