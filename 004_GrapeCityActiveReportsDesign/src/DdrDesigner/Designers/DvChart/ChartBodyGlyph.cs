@@ -203,7 +203,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             // The bitmap has the pixel size of the bounds, while drawing below uses twips through
             // the transform.
             Bitmap renderedBitmap = new Bitmap(bounds.Width, bounds.Height, PixelFormat.Format32bppArgb);
-            Graphics gr = Graphics.FromImage(renderedBitmap);
+            try
+            {
+            using Graphics gr = Graphics.FromImage(renderedBitmap);
             gr.ScaleTransform(scaleFactor, scaleFactor);
             gr.TwipsUnit();
             IConfigurationManager configurationManager = GlobalServicesExtensions.EnsureConfigurationManager(GlobalServices.Instance, null);
@@ -240,6 +242,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             var model = ChartRenderer.Render(chart, metricsProvider, drawingCanvas, null,
                 new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height), textLayoutService);
             return (renderedBitmap, model);
+            }
+            catch
+            {
+                renderedBitmap.Dispose();
+                throw;
+            }
         }
 
         public void Dispose()

@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             {
                 imageAttributes.SetColorMatrix(cm, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);
             }
-            var bmap = RenderChartToBitmap(Bounds, theChart);
+            using var bmap = RenderChartToBitmap(Bounds, theChart);
             // The color matrix applies only to the bitmap, e.g. to grey out the preview.
             g.DrawImage(bmap, Bounds, 0, 0, bmap.Width, bmap.Height, GraphicsUnit.Pixel, imageAttributes);
         }
@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
         internal static (Bitmap, ChartModel) RenderChartToBitmap(IChart theChart, Rectangle rect, ITextMetricsProvider metricsProvider, Drawing.Core.IFontsFactory fontsFactory, float factor, Color? backgroundFallbackColor = null)
         {
             var res = new Bitmap(rect.Width, rect.Height, PixelFormat.Format32bppArgb);
-            var graphic = Graphics.FromImage(res);
+            using var graphic = Graphics.FromImage(res);
             // The zoom factor is applied first; the twips unit conversion then sits on top of it.
             graphic.ScaleTransform(factor, factor);
             GraphicsUnitConverter.TwipsUnit(graphic);
