@@ -72,9 +72,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart {
     public DataSeriesCollectionEditor(System.Type type) : base(type) {}
 
     protected override string? GetDisplayText(object? value) {
-      // Takes the name from the context instance, not from the value passed in.
-      var item = (DataSeriesDesigner)Context!.Instance;
-      return item.Component.Name;
+      // Takes the name from the value passed in.
+      var item = value as DataSeriesDesigner;
+      return item?.Component.Name;
     }
   }
 }
