@@ -158,7 +158,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
                                     Attributes.Get<string, DefaultValueAttribute>("1pt"),
                                     Attributes.Get<TypeConverterAttribute>(typeof(LengthExpressionInfoConverter)),
                                     Attributes.Get(Design.DdrDesigner.Tools.DefaultLengthUnitAttribute.Point),
-                                    Attributes.Get<EditorAttribute>(typeof(ExtendedChoicePropertyUITypeEditor<BorderDrawingStyle>)),
+                                    Attributes.Get<EditorAttribute>(typeof(UITypeEditor)),
                                     new DescriptionAttribute(Resources.PropertyLineWidthDescription),
                                     new DisplayNameAttribute("Value"));
                     break;             
