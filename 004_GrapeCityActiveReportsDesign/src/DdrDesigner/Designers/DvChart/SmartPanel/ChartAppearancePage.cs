@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     /// Appearance panel with a heading and border and background fill editors bound to the chart's
     /// style.
     /// </summary>
-    internal class ChartAppearancePage : ChartPageBase
+    internal partial class ChartAppearancePage : ChartPageBase
     {
         private ChildPanelHeadingLabel _headingLabel;
         private StyleBorderEditor _styleBorderEditor;
