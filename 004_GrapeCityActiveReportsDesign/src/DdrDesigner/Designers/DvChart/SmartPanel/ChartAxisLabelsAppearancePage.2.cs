@@ -26,6 +26,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		void InitializeComponent()
 		{
 			AxisDesigner ad = ChartDesigner.SelectedItem as AxisDesigner;
+			ad.TypeChanged -= new EventHandler<EventArgs>(Axis_TypeChanged);
 			ad.TypeChanged += new EventHandler<EventArgs>(Axis_TypeChanged);
 			_styleFontEditor = new StyleFontEditor(ServiceProvider, ad.LabelStyle, Chart, true, true, true);
 			_paddingEditorLabel = new ControlGroupHeadingLabel(ServiceProvider) { Text = DR.PaddingGroupLabel };
