@@ -7,6 +7,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 	/// </summary>
     internal partial class ChartAxisLabelsAppearancePage : ChartPageBase
     {
+        /// <summary>
+        /// The axis whose TypeChanged event this page is subscribed to.
+        /// </summary>
+        private AxisDesigner _subscribedAxis;
+
         #region Construction
 
         /// <summary>
@@ -32,8 +37,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             AxisDesigner axisDesigner = this.ChartDesigner.SelectedItem as AxisDesigner;
 
+            if (this._subscribedAxis != null)
+            {
+                this._subscribedAxis.TypeChanged -= this.Axis_TypeChanged;
+            }
             axisDesigner.TypeChanged -= this.Axis_TypeChanged;
             axisDesigner.TypeChanged += this.Axis_TypeChanged;
+            this._subscribedAxis = axisDesigner;
 
             this._styleFontEditor = new UI.DesignerActionUI.Controls.StyleFontEditor(this.ServiceProvider, axisDesigner.LabelStyle, this.Chart, true, true, true);
 
@@ -54,10 +64,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         /// <inheritdoc/>
 	    protected override void Dispose(bool disposing)
 	    {
-            // Detaches from the axis selected at disposal time, so a later type change does not
+            // Detaches from the axis this page subscribed to, so a later type change does not
             // rebuild this page.
-            AxisDesigner axisDesigner = this.ChartDesigner.SelectedItem as AxisDesigner;
-            // The selection may no longer be an axis when the page is disposed.
+            AxisDesigner axisDesigner = this._subscribedAxis;
+            // No axis may have been subscribed when the page is disposed.
             if (axisDesigner != null)
             {
                 axisDesigner.TypeChanged -= this.Axis_TypeChanged;

@@ -21,6 +21,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     StyleFontEditor _styleFontEditor;
     ControlGroupHeadingLabel _paddingEditorLabel;
     PaddingEditControl _paddingEditor;
+    AxisDesigner _axis;
     #endregion
 
     #region Constructors
@@ -40,8 +41,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       var axis = this.ChartDesigner.SelectedItem as AxisDesigner;
 
       // update UI to reflect axis type change
+      if (_axis != null)
+        _axis.TypeChanged -= Axis_TypeChanged;
       axis.TypeChanged -= Axis_TypeChanged;
       axis.TypeChanged += Axis_TypeChanged;
+      _axis = axis;
 
       _styleFontEditor = new StyleFontEditor(ServiceProvider, axis.LabelStyle, this.Chart, true, true, true);
 
@@ -65,7 +69,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     protected override void Dispose(bool disposing)
     {
       // clean up axis type event handler
-      var axis = this.ChartDesigner.SelectedItem as AxisDesigner;
+      var axis = _axis;
       if (axis != null)
       {
         axis.TypeChanged -= Axis_TypeChanged;
