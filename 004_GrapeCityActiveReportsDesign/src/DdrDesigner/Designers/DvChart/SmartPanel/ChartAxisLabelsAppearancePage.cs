@@ -21,6 +21,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		StyleFontEditor _styleFontEditor;
 		ControlGroupHeadingLabel _paddingEditorLabel;
 		PaddingEditControl _paddingEditor;
+		AxisDesigner _axis;
 
 		public ChartAxisLabelsAppearancePage(DvChartDesigner chartDesigner)
 			: base(chartDesigner, false, "AxisLabelsAppearance_Panel")
@@ -35,8 +36,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		void InitializeComponent()
 		{
 			var axis = ChartDesigner.SelectedItem as AxisDesigner;
+			if (_axis != null)
+				_axis.TypeChanged -= Axis_TypeChanged;
 			axis.TypeChanged -= Axis_TypeChanged;
 			axis.TypeChanged += Axis_TypeChanged;
+			_axis = axis;
 
 			_styleFontEditor = new StyleFontEditor(ServiceProvider, axis.LabelStyle, Chart, true, true, true);
 
@@ -57,12 +61,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		}
 
 		/// <summary>
-		/// Unsubscribes from whatever axis is selected at dispose time; if the selection moved, the
-		/// original axis keeps its handler.
+		/// Unsubscribes from the axis this page subscribed to, even if the selection has since moved.
 		/// </summary>
 		protected override void Dispose(bool disposing)
 		{
-			var axis = ChartDesigner.SelectedItem as AxisDesigner;
+			var axis = _axis;
 			if (axis != null)
 			{
 				axis.TypeChanged -= Axis_TypeChanged;
