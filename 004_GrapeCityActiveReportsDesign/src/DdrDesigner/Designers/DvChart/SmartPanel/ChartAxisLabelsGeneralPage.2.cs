@@ -13,6 +13,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 {
 	internal partial class ChartAxisLabelsGeneralPage : ChartPageBase
 	{
+		private AxisDesigner _subscribedAxis;
+
 		public ChartAxisLabelsGeneralPage(DvChartDesigner designer)
 			: base(designer, "AxisLabelsGeneral_Panel")
 		{
@@ -26,6 +28,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		void InitializeComponent()
 		{
 			AxisDesigner ad = ChartDesigner.SelectedItem as AxisDesigner;
+			if (_subscribedAxis != null)
+				_subscribedAxis.TypeChanged -= new EventHandler<EventArgs>(Axis_TypeChanged);
+			_subscribedAxis = ad;
 			ad.TypeChanged += new EventHandler<EventArgs>(Axis_TypeChanged);
 			ComponentProperty cp = ComponentProperty.Create(ad, "Labels");
 			_showLabels = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, DR.ShowLabelsCheckLabel, cp);
@@ -75,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 		protected override void Dispose(bool disposing)
 		{
-			AxisDesigner ad = ChartDesigner.SelectedItem as AxisDesigner;
+			AxisDesigner ad = _subscribedAxis;
 			if (ad != null)
 			{
 				ad.TypeChanged -= new EventHandler<EventArgs>(Axis_TypeChanged);

@@ -19,6 +19,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     TypedValueEditor _labelsAngle;
     TypedValueEditor _labelsWritingMode;
     TypedValueEditor _labelsRowCount;
+    AxisDesigner _axis;
     #endregion
 
     #region Constructors
@@ -38,8 +39,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     {
       var axis = this.ChartDesigner.SelectedItem as AxisDesigner;
       // update UI to reflect axis type change
+      if (_axis != null)
+        _axis.TypeChanged -= Axis_TypeChanged;
       axis.TypeChanged -= Axis_TypeChanged;
       axis.TypeChanged += Axis_TypeChanged;
+      _axis = axis;
 
       var labelsProperty = ComponentProperty.Create(axis, "Labels");
       _showLabels = new TypedValueEditor(this.ServiceProvider, LayoutStyle.NoLabel, DvChartSmartPanel.ShowLabelsCheckLabel, labelsProperty);
@@ -112,7 +116,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     protected override void Dispose(bool disposing)
     {
       // clean up axis type event handler
-      var axis = this.ChartDesigner.SelectedItem as AxisDesigner;
+      var axis = _axis;
       if (axis != null)
       {
         axis.TypeChanged -= Axis_TypeChanged;
