@@ -86,9 +86,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 				{
 					list = this._currentDataField.Subfields;
 				}
-				// An index equal to Count is not caught here and makes the list lookup below
-				// throw; only indices beyond Count return null.
-				if (list == null || list.Count == 0 || idx > list.Count)
+				// An index equal to or beyond Count returns null rather than reaching the list
+				// lookup below.
+				if (list == null || list.Count == 0 || idx >= list.Count)
 				{
 					return null;
 				}
