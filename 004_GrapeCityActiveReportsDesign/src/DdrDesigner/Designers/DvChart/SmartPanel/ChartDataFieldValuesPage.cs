@@ -85,9 +85,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
                 var entries = _currentDataField.Type == EncodingField.FieldType.Simple ? (IList)_currentDataField.Value : _currentDataField.Subfields;
                 int oldindex = _fieldValues.SelectedIndex;
-                // The check allows oldindex to equal Count, so it does not guard against reading
-                // one entry past the end.
-                if ((entries != null) && (entries.Count > 0) && (oldindex <= entries.Count))
+                // The check keeps oldindex below Count, so it never reads past the end.
+                if ((entries != null) && (entries.Count > 0) && (oldindex < entries.Count))
                     result = oldindex == -1 && entries.Count > 0 ? entries[0] : entries[oldindex];
                 return result;
             }
@@ -110,6 +109,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             {
                 _fieldKey = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.DataFieldValueKeyLabel, SelectedDataFieldItem, _keyProperty);
             }
+            else
+                _fieldKey = null;
             using (new SuspendLayoutTransaction(this, true))
             {
                 this.Controls.Add(_fieldValue);
@@ -159,6 +160,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             {
                 _fieldKey = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.DataFieldValueKeyLabel, SelectedDataFieldItem, _keyProperty);
             }
+            else
+                _fieldKey = null;
             using (new SuspendLayoutTransaction(this, true))
             {
                 // Clearing drops any stale editors, so the list group has to be added back first
@@ -332,9 +335,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         public bool CanMoveDown
         {
-            // With an empty list, SelectedIndex -1 is less than Count - 1 (-1) only when it is
-            // not, so moving down is refused.
-            get { return _fieldValues.SelectedIndex < _fieldValues.Items.Count - 1; }
+            // Moving down needs a selected entry that is not the last one.
+            get { return _fieldValues.SelectedIndex >= 0 && _fieldValues.SelectedIndex < _fieldValues.Items.Count - 1; }
         }
 
         #endregion ISortableCollectionEditor

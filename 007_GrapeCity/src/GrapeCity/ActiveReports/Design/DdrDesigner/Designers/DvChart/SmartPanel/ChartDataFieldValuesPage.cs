@@ -174,6 +174,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       {
         _fieldKey = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.DataFieldValueKeyLabel, SelectedDataFieldItem, _keyProperty);
       }
+      else
+        _fieldKey = null;
       using (new SuspendLayoutTransaction(this, true))
       {
         Controls.Add(_fieldValue);
@@ -224,6 +226,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       {
         _fieldKey = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.DataFieldValueKeyLabel, SelectedDataFieldItem, _keyProperty);
       }
+      else
+        _fieldKey = null;
       using (new SuspendLayoutTransaction(this, true))
       {
         Controls.Clear();
@@ -420,9 +424,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
     public bool CanMoveDown
     {
-      // With no selection (-1), this is true whenever the list has entries. MoveDown then reads
-      // index -1.
-      get { return _fieldValues.SelectedIndex < _fieldValues.Items.Count - 1; }
+      // Moving down needs a selected entry that is not the last one.
+      get { return _fieldValues.SelectedIndex >= 0 && _fieldValues.SelectedIndex < _fieldValues.Items.Count - 1; }
     }
     #endregion
 
