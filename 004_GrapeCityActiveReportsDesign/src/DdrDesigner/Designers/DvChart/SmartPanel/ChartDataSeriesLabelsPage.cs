@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		private void RebindEditors()
 		{
 			_labelValue.ComponentProperty = ComponentProperty.Create(_ownerList.SelectedChartSeries.DataLabel, _labelValuePropName);
-			_formatCode.ComponentProperty = ComponentProperty.Create(_ownerList.SelectedChartSeries.DataLabel, _formatPropName);
+			_formatCode.ComponentProperty = ComponentProperty.Create(_ownerList.SelectedChartSeries.DataLabel.Style, _formatPropName);
 			_offset.ComponentProperty = ComponentProperty.Create(_ownerList.SelectedChartSeries.DataLabel, _offsetPropName);
 			_textPosition.ComponentProperty = ComponentProperty.Create(_ownerList.SelectedChartSeries.DataLabel, _textPositionPropName);
 			_backgroundColor.ComponentProperty = ComponentProperty.Create(_ownerList.SelectedChartSeries.DataLabel, _backgroundColorPropName);
