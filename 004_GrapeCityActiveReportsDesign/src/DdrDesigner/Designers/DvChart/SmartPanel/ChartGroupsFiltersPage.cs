@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			{
 				// With no grouping selected, a fresh wrapper's filter list is shown so the page
 				// never edits stale filters of the previously selected grouping.
-				SetFiltersPropertyProvider(new FiltersPropertyProvider(SynchronizeFilters)
+				SetFiltersPropertyProvider(new FiltersPropertyProvider()
 				{
 					Owner = _designer.ReportItem,
 					Filters = new GroupingWrapper().Filters,
