@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 	/// Page for the font of the chart header or footer; the font editor is bound to the Text style,
 	/// not the container.
 	/// </summary>
-	internal class ChartHeaderFooterFontPage : ChartPageBase
+	internal partial class ChartHeaderFooterFontPage : ChartPageBase
 	{
 		public ChartHeaderFooterFontPage(DvChartDesigner designer, bool IsHeader) : base(designer, "Font_Panel")
 		{
