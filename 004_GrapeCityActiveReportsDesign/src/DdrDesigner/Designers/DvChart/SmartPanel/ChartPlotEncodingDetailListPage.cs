@@ -139,8 +139,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       get
       {
         int i = _detailFields.SelectedIndex;
-        // An index equal to Count passes this check and would fail on the indexer below.
-        if ((_details == null) || (_details.Count == 0) || (i > _details.Count))
+        // An index at or past Count has no detail behind it, so nothing is selected.
+        if ((_details == null) || (_details.Count == 0) || (i >= _details.Count))
           return null;
         // No list selection yet falls back to the first detail so the editors have a target.
         if ((i == -1) && (_details.Count > 0))

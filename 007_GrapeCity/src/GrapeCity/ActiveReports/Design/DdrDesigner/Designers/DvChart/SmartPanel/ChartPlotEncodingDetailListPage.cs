@@ -163,9 +163,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			get
 			{
 				int selectedIndex = _detailFields.SelectedIndex;
-				// A missing selection with items present falls back to the first item. Note that
-				// an index equal to Count is not caught by this check.
-				if (_details == null || _details.Count == 0 || selectedIndex > _details.Count)
+				// A missing selection with items present falls back to the first item. An index
+				// at or past Count has no detail behind it, so nothing is selected.
+				if (_details == null || _details.Count == 0 || selectedIndex >= _details.Count)
 				{
 					return null;
 				}
