@@ -120,8 +120,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       get
       {
         int i = _fields.SelectedIndex;
-        // An index equal to Count passes this check and would fail on the indexer below.
-        if ((_encoding.Values == null) || (_encoding.Values.Count == 0) || (i > _encoding.Values.Count))
+        // An index at or beyond Count is out of range for the indexer below.
+        if ((_encoding.Values == null) || (_encoding.Values.Count == 0) || (i >= _encoding.Values.Count))
           return null;
         if ((i == -1) && (_encoding.Values.Count > 0))
           return _encoding.Values[0];

@@ -164,9 +164,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			get
 			{
 				int selectedIndex = _fields.SelectedIndex;
-				// A missing selection falls back to the first value. An index equal to Count is
-				// not caught by this check.
-				if (_encoding.Values == null || _encoding.Values.Count == 0 || selectedIndex > _encoding.Values.Count)
+				// A missing selection falls back to the first value. An index at or beyond Count
+				// is out of range for the indexer below.
+				if (_encoding.Values == null || _encoding.Values.Count == 0 || selectedIndex >= _encoding.Values.Count)
 				{
 					return null;
 				}
