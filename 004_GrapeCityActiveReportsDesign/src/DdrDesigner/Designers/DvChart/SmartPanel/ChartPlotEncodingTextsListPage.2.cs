@@ -151,9 +151,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             get
             {
                 int selectedIndex = this._textFields.SelectedIndex;
-                // This check only rejects indexes above Count; an index equal to Count would reach
-                // the indexer below.
-                if (this._texts == null || this._texts.Count == 0 || selectedIndex > this._texts.Count)
+                // This check rejects indexes at or above Count, so none of them reach the indexer
+                // below.
+                if (this._texts == null || this._texts.Count == 0 || selectedIndex >= this._texts.Count)
                     return (TextAggregateEncodingDesigner)null;
                 if (selectedIndex == -1 && this._texts.Count > 0)
                     return this._texts[0];
