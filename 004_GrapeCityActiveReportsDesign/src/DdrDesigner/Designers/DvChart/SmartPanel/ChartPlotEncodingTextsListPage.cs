@@ -106,15 +106,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 		/// <summary>
 		/// Returns null when the plot has no text encodings. With no list selection (index -1) it
-		/// falls back to the first entry, so the editors still bind to something. Only indexes
-		/// above Count return null; index equal to Count is passed to the indexer.
+		/// falls back to the first entry, so the editors still bind to something. Indexes at or
+		/// above Count return null.
 		/// </summary>
 		public TextAggregateEncodingDesigner SelectedTextEncoding
 		{
 			get
 			{
 				int index = _textFields.SelectedIndex;
-				if (_texts == null || _texts.Count == 0 || index > _texts.Count)
+				if (_texts == null || _texts.Count == 0 || index >= _texts.Count)
 				{
 					return null;
 				}

@@ -149,9 +149,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             get
             {
                 int selectedIndex = _textFields.SelectedIndex;
-                // Returns null only when the list is empty or the index is past the end; an index
-                // equal to Count is not caught here and would reach the indexer.
-                if (_texts == null || _texts.Count == 0 || selectedIndex > _texts.Count)
+                // Returns null when the list is empty or the index is at or past the end, so no
+                // index out of range reaches the indexer.
+                if (_texts == null || _texts.Count == 0 || selectedIndex >= _texts.Count)
                 {
                     return null;
                 }
