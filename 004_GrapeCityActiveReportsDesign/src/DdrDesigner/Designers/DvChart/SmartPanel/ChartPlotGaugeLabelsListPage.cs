@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         }
 
         public bool CanMoveUp => _labelFields.SelectedIndex > 0;
-        public bool CanMoveDown => _labelFields.SelectedIndex < _labelFields.Items.Count - 1;
+        public bool CanMoveDown => _labelFields.SelectedIndex >= 0 && _labelFields.SelectedIndex < _labelFields.Items.Count - 1;
 
         public void AddItem()
         {

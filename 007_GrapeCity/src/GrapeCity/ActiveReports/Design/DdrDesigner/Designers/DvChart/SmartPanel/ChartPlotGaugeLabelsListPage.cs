@@ -175,9 +175,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             get
             {
                 int selectedIndex = _labelFields.SelectedIndex;
-                // Null only for an empty list or an index past the end; an index equal to Count is
-                // not caught here.
-                if (_labels == null || _labels.Count == 0 || selectedIndex > _labels.Count)
+                // Null for an empty list or an index at or past the end.
+                if (_labels == null || _labels.Count == 0 || selectedIndex >= _labels.Count)
                 {
                     return null;
                 }
@@ -257,9 +256,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             get
             {
-                // With an empty list this is -1 < -1, false; with no selection (-1) and items
-                // present it is true.
-                return _labelFields.SelectedIndex < _labelFields.Items.Count - 1;
+                // False when no label is selected or the last label is selected.
+                return _labelFields.SelectedIndex >= 0 && _labelFields.SelectedIndex < _labelFields.Items.Count - 1;
             }
         }
 
