@@ -36,12 +36,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         }
 
         /// <summary>
-        /// Rebuilds on every visibility change, including when the page is hidden, and needs a
-        /// selected overlay at that moment.
+        /// Rebuilds on every visibility change, including when the page is hidden, provided an
+        /// overlay is selected at that moment.
         /// </summary>
         private void OnVisibleChanged(object sender, EventArgs e)
         {
-            InitializeComponent();
+            if (_currentOverlay != null)
+            {
+                InitializeComponent();
+            }
         }
 
         private void InitializeComponent()
