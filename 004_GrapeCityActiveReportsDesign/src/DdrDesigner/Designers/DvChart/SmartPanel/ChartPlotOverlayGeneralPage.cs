@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 	/// Editor page for the overlay selected in the owning list page; its editors exist only while
 	/// an overlay is selected.
 	/// </summary>
-	internal class ChartPlotOverlayGeneralPage : ChartPageBase
+	internal partial class ChartPlotOverlayGeneralPage : ChartPageBase
 	{
 		private const string _overlayTypePropertyName = "Type";
 		private const string _overlayDisplayPropertyName = "Display";
