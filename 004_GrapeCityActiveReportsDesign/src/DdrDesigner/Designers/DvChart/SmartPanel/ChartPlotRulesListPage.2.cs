@@ -195,9 +195,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             get
             {
-                // This is also true when SelectedIndex is -1 and items exist; MoveDown then goes
-                // on with index -1.
-                return this._rulesList.SelectedIndex < this._rulesList.Items.Count - 1;
+                // False when no rule is selected or the last rule is selected.
+                return this._rulesList.SelectedIndex >= 0 && this._rulesList.SelectedIndex < this._rulesList.Items.Count - 1;
             }
         }
 
