@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         public bool CanMoveUp => _rulesList.SelectedIndex > 0;
 
-        public bool CanMoveDown => _rulesList.SelectedIndex < _rulesList.Items.Count - 1;
+        public bool CanMoveDown => _rulesList.SelectedIndex >= 0 && _rulesList.SelectedIndex < _rulesList.Items.Count - 1;
 
         /// <summary>
         /// There is no CanAdd guard; a rule can always be added.

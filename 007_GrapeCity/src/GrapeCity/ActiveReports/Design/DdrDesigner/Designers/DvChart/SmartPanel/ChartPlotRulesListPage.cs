@@ -195,7 +195,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			{
 				int index = _rulesList.SelectedIndex;
 				// Fail safe
-				if (_rules == null || _rules.Count == 0 || index > _rules.Count)
+				if (_rules == null || _rules.Count == 0 || index >= _rules.Count)
 					return null;
 				if (index == -1 && _rules.Count > 0)
 					return _rules[0];
@@ -273,7 +273,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		{
 			get
 			{
-				return _rulesList.SelectedIndex < _rulesList.Items.Count - 1;
+				return _rulesList.SelectedIndex >= 0 && _rulesList.SelectedIndex < _rulesList.Items.Count - 1;
 			}
 		}
 
