@@ -100,6 +100,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 				Controls.Clear();
 			}
 			_isInitialized = false;
+			_isEditorsInitialized = false;
 		}
 
 		private void DiscardEditors()

@@ -85,6 +85,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 Controls.Clear();
             }
             _isInitialized = false;
+            _isEditorsInitialized = false;
         }
 
         /// <summary>
@@ -221,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             }
             else if (_currentRule == null && _isInitialized)
             {
-                // Leaves any editors in Controls; their state flag is not reset here.
+                // Clears the editors too, so the next rule's overrides get new ones.
                 DiscardComponent();
             }
         }
@@ -277,12 +278,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         }
 
         /// <summary>
-        /// Both bounds depend on SelectedIndex; -1 fails CanMoveUp, while CanMoveDown is true for
-        /// -1 whenever the list holds an item.
+        /// Both bounds depend on SelectedIndex; -1 fails CanMoveUp and CanMoveDown.
         /// </summary>
         public bool CanMoveUp => _ruleProperties.SelectedIndex > 0;
 
-        public bool CanMoveDown => _ruleProperties.SelectedIndex < _ruleProperties.Items.Count - 1;
+        public bool CanMoveDown => _ruleProperties.SelectedIndex >= 0 && _ruleProperties.SelectedIndex < _ruleProperties.Items.Count - 1;
 
         #endregion
 
