@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 	/// Smart-panel page listing the selected plot's series groupings; sorting and filter edits go
 	/// to whichever grouping is currently selected.
 	/// </summary>
-	internal class ChartSeriesGroupingListPage : ChartGroupingPageBase
+	internal partial class ChartSeriesGroupingListPage : ChartGroupingPageBase
 	{
 		private ChartSeriesGroupingsCollectionEditor _editor;
 
