@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			_childPanel.Style = SmartPanelStyle.DocumentView;
 			_childPanel.Height = 650;
 			_childPanel.Enabled = false;
-			return new BindingSubscription<Control>(_childPanel);
+			return new Control[] { _childPanel };
 		}
 
 		protected override void OnUpdateItemEditors(SeriesGroupingDesigner selectedItem)
