@@ -65,9 +65,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 		public override void ApplyProperties()
 		{
-			// When every field expression is empty the plot's value encodings are cleared.
-			// FirstOrDefault here runs before the Count check below.
-			if (Values.FirstOrDefault().Value.All(a => a.Expression == ExpressionInfo.EmptyString))
+			// When every field expression is empty the plot's value encodings are cleared; an
+			// empty Values has no first entry to read.
+			if (Values.Count > 0 && Values.FirstOrDefault().Value.All(a => a.Expression == ExpressionInfo.EmptyString))
 			{
 				this.ChartDesigner.SelectedPlot.Encodings.Values.ClearWithNotify();
 			}

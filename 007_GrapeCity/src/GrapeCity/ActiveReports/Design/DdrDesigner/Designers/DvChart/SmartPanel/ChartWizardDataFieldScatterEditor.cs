@@ -81,9 +81,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         /// </summary>
         public override void ApplyProperties()
         {
-            // FirstOrDefault throws here when Values is empty, before the count check below is
-            // reached.
-            if (Values.FirstOrDefault().Value.All(a => a.Expression == ExpressionInfo.EmptyString))
+            // An empty Values has no first entry to read, so nothing is cleared then.
+            if (Values.Count > 0 && Values.FirstOrDefault().Value.All(a => a.Expression == ExpressionInfo.EmptyString))
             {
                 ChartDesigner.SelectedPlot.Encodings.Values.ClearWithNotify();
             }
