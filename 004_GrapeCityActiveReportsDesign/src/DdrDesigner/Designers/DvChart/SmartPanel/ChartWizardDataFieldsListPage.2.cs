@@ -275,6 +275,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 						lastBottom = _detailsEditor?.Bottom ?? 0;
 					}
+					if (_pointerEditor != null && Controls.Contains(_pointerEditor))
+					{
+						_pointerEditor.SetBounds(0, lastBottom + 6, ClientSize.Width, 0);
+						lastBottom = _pointerEditor.Bottom;
+					}
+					if (_gaugeLabeleEditor != null && Controls.Contains(_gaugeLabeleEditor))
+					{
+						_gaugeLabeleEditor.SetBounds(0, lastBottom + 6, ClientSize.Width, 0);
+						lastBottom = _gaugeLabeleEditor.Bottom;
+					}
 					_cachedSize = new Size(ClientSize.Width, lastBottom);
 				}
 			}

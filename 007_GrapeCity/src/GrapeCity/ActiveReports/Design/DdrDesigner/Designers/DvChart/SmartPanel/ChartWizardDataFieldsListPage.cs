@@ -253,6 +253,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                                 0);
                             bottom = _detailsEditor?.Bottom ?? 0;
                         }
+                        if (_pointerEditor != null && Controls.Contains(_pointerEditor))
+                        {
+                            _pointerEditor.SetBounds(0, bottom + 6, ClientSize.Width, 0);
+                            bottom = _pointerEditor.Bottom;
+                        }
+                        if (_gaugeLabeleEditor != null && Controls.Contains(_gaugeLabeleEditor))
+                        {
+                            _gaugeLabeleEditor.SetBounds(0, bottom + 6, ClientSize.Width, 0);
+                            bottom = _gaugeLabeleEditor.Bottom;
+                        }
                         // Width follows the client area, and height is the bottom of the last
                         // editor placed. It stays Empty, and so is measured again, while there is
                         // no value editor.
