@@ -339,7 +339,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 Rectangle previewBound = this.GetPreviewBound();
                 graphics.DrawImage(image2, previewBound, 0, 0, image2.Width, image2.Height, GraphicsUnit.Pixel, new ImageAttributes());
                 DesignerUtilities.RenderBorder(graphics, previewBound, style, width, color);
+                graphics.Dispose();
+                Image oldImage = this._previewBox.Image;
                 this._previewBox.Image = image;
+                oldImage?.Dispose();
             }
         }
         /// <summary>

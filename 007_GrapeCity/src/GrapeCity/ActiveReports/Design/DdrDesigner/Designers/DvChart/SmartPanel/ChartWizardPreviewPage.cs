@@ -375,7 +375,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 graph.DrawImage(bmp, bounds, 0, 0, bmp.Width, bmp.Height, GraphicsUnit.Pixel, new ImageAttributes());
 
                 ReportDesignHelpers.RenderBorder(graph, bounds, borderColorStyle, borderColorWidth, borderColor);
+                graph.Dispose();
+                bmp.Dispose();
+                var oldImage = _previewBox.Image;
                 _previewBox.Image = bitmap;
+                oldImage?.Dispose();
             }
         }
 
