@@ -60,6 +60,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			else
 			{
 				ChartDesigner.SelectedPlot.Encodings.Details.ClearWithNotify();
+				ChartDesigner.SelectedPlot.Encodings.Color.Values.ClearWithNotify();
 				sortProperty.SetValue(ExpressionInfo.EmptyString);
 			}
 		}

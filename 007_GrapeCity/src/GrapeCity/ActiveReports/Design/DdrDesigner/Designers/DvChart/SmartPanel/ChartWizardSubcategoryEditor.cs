@@ -70,9 +70,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			}
 			else
 			{
-				// An empty field removes all details and clears the sort field, so no blank
-				// subcategory is left behind.
+				// An empty field removes all details and colour values and clears the sort field,
+				// so no blank subcategory or stale colour grouping is left behind.
 				ChartDesigner.SelectedPlot.Encodings.Details.ClearWithNotify();
+				ChartDesigner.SelectedPlot.Encodings.Color.Values.ClearWithNotify();
 				p.SetValue(ExpressionInfo.EmptyString);
 			}
 		}
