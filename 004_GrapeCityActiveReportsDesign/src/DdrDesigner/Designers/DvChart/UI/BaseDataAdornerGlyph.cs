@@ -128,7 +128,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			int[] widths;
 
 			var totalWidth = MeasureStringsHorizontally(itemTexts, out widths);
-			if (totalWidth + ((itemTexts.Count - 1) * FieldItemsHorzSpace) + FieldItemsHorzPadding >= maxWidth)
+			if (widths.Length > 0 && totalWidth + ((itemTexts.Count - 1) * FieldItemsHorzSpace) + FieldItemsHorzPadding >= maxWidth)
 			{
 				widths[0] = (maxWidth - ((itemTexts.Count - 1) * FieldItemsHorzSpace) - FieldItemsHorzPadding) / (itemTexts.Count + 1);
 

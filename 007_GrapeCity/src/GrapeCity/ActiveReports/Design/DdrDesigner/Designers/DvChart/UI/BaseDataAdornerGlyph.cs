@@ -133,7 +133,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
             int fieldsWidth = MeasureStringsHorizontally(itemTexts, out itemWidths);
             // For example, with three items of 40 each, 2 of spacing and 4 of padding, the total
             // is 120 + 4 + 4 = 128. A width of 128 or less switches to equal shares.
-            if (fieldsWidth + ((itemTexts.Count - 1) * FieldItemsHorzSpace + FieldItemsHorzPadding) >= width)
+            if (itemWidths.Length > 0 && fieldsWidth + ((itemTexts.Count - 1) * FieldItemsHorzSpace + FieldItemsHorzPadding) >= width)
             {
                 // not all fields fit so divide adorner into equal parts
                 itemWidths[0] = (width - (itemTexts.Count - 1) * FieldItemsHorzSpace - FieldItemsHorzPadding) / (itemTexts.Count + 1);
