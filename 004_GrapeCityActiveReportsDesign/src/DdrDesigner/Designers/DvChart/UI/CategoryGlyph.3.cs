@@ -13,6 +13,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
     /// </summary>
     internal sealed class CategoryGlyph : BaseDataAdornerGlyph
     {
+        // Button area left after the header by the last Paint.
+        private Rectangle _itemsRect;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="CategoryGlyph"/> class.
         /// </summary>
@@ -67,10 +70,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
         internal override object GetObjectAtPoint(Point pt)
         {
             int selIndex = -1;
-            Rectangle itemRect = Bounds;
-            // The hit test must repeat Paint's layout (same inflate, paddings and spacing) so a
-            // click lands on the button drawn there; change both methods together.
-            itemRect.Inflate(-AdornerBorderWidth / 2, -AdornerBorderWidth / 2);
+            Rectangle itemRect = _itemsRect;
+            // The hit test uses the button area stored by Paint and repeats its paddings and
+            // spacing so a click lands on the button drawn there; change both methods together.
             int itemLeft = itemRect.Left + FieldItemsHorzPadding;
             int itemTop = itemRect.Top + FieldItemsVertPadding;
             int itemHeight = itemRect.Height - (2 * FieldItemsVertPadding);
@@ -128,6 +130,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
             // DrawHeader returns the area left for the buttons, so the background and button
             // layout use the rectangle after the header.
             headerRect = DrawHeader(e.Graphics, headerRect);
+            _itemsRect = headerRect;
 
             e.Graphics.FillRectangle(AdornerBackgroundBrush, headerRect);
 

@@ -20,6 +20,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 
         private readonly Action<PlotGlyphType> _changeSelectedEncodingType;
 
+        // Cell area left after the header by the last Paint.
+        private Rectangle _itemsRect;
+
         #endregion
 
         #region private fields
@@ -74,14 +77,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
         internal override object GetObjectAtPoint(Point p)
         {
             int selectedValueIndex = -1;
-            Rectangle bounds = Bounds;
-            // Matches the border inset in Paint, so the first cell starts at the same x in both
-            // methods.
-            bounds.Inflate(-AdornerBorderWidth / 2, -AdornerBorderWidth / 2);
+            // The cell area stored by Paint, so hit areas match the drawn cells.
+            Rectangle bounds = _itemsRect;
 
             int x = bounds.Left + FieldItemsHorzPadding;
-            // The header and the top outer padding are not taken off here, unlike Paint, so
-            // vertical hit areas can differ from the drawn cells.
             int y = bounds.Top + FieldItemsVertPadding;
             int height = bounds.Height - 2 * FieldItemsVertPadding;
             for (int i = 0; i < _itemWidths.Length; i++)
@@ -125,6 +124,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
             List<string> itemTexts = _designer.GetPlotCategoryValueLabel(out selectedValueIndex);
 
             bounds = DrawHeader(e.Graphics, bounds);
+            _itemsRect = bounds;
 
             e.Graphics.FillRectangle(AdornerBackgroundBrush, bounds);
 
