@@ -225,8 +225,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			{
 				if (ReferenceEquals(_designer.SelectedItem, _designer.SelectedPlot.ShapeLegendDesigner))
 				{
-					// Index 1 assumes color is shown; if it is hidden, shape sits at index 0.
-					_activeMenuIndex = 1;
+					// Shape sits after whichever entries were added before it.
+					_activeMenuIndex = menu.Count;
 				}
 				menu.Add(new MainMenuItem(PlotGlyphType.Shape)
 				{
@@ -239,9 +239,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			{
 				if (ReferenceEquals(_designer.SelectedItem, _designer.SelectedPlot.SizeLegendDesigner))
 				{
-					// Assumes color is shown; with only size visible, size sits at index 0 and
-					// index 1 would be out of range.
-					_activeMenuIndex = ShowShape ? 2 : 1;
+					// Size sits after whichever entries were added before it.
+					_activeMenuIndex = menu.Count;
 				}
 				menu.Add(new MainMenuItem(PlotGlyphType.Size)
 				{
