@@ -20,6 +20,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
         {
             _plotConfig = plotConfig;
             Bar = new BarSettingsComponent(plotConfig.Bar);
+            Style = new PlotDesignStyle(plotConfig.Style, evaluatorService);
+            SymbolStyle = new PlotDesignStyle(plotConfig.SymbolStyle, evaluatorService);
 
             Overlays = new OverlayCollection(plotConfig.Overlays, evaluatorService);
             // The bar line style is copied into a new Style holding only a border, so later edits
