@@ -180,7 +180,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         {
             // CanDelete only checks that the list is non-empty.
             if (!CanDelete) return;
-            var index = _filtersListBox.SelectedIndex;
+            var index = Math.Max(_filtersListBox.SelectedIndex, 0);
             _designFiltersCollection.RemoveAt(index);
             if (_filtersListBox.Items.Count > 0)
             {
@@ -289,7 +289,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 // inch.
                 int h = _between1Editor.Height - ControlRendering.InchesToPixelsX(0.04167f);
                 _andLabel.SetBounds(_between1Editor.Right, top, additional, h, BoundsSpecified.All);
-                _between2Editor.SetBounds(ClientSize.Width - editorWidth - margin, top, editorWidth, 0, BoundsSpecified.Right | BoundsSpecified.Width);
+                _between2Editor.SetBounds(ClientSize.Width - editorWidth - margin, top, editorWidth, 0, BoundsSpecified.X | BoundsSpecified.Width);
 
                 top = _between1Editor.Bottom + LayoutUtils.GetGap(ControlRendering, _singleValueEditor, _valuesLabel);
                 _valuesLabel.SetBounds(margin, top, ClientSize.Width - margin * 2, 0, BoundsSpecified.Width | BoundsSpecified.X);

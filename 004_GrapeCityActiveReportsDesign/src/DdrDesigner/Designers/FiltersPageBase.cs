@@ -293,7 +293,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         return;
       // Read before removal so the selection can stay at the same position; deleting the last item
       // moves it to the new last item.
-      int selectedIndex = _filtersListBox.SelectedIndex;
+      int selectedIndex = Math.Max(_filtersListBox.SelectedIndex, 0);
       _designFiltersCollection.RemoveAt(selectedIndex);
       if (_filtersListBox.Items.Count > 0)
       {

@@ -403,14 +403,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         /// </summary>
         public void Delete()
         {
-            // CanDelete checks only that the list is not empty. When it is not, SelectedIndex is
-            // expected to hold a valid index.
+            // CanDelete checks only that the list is not empty. With no selection the first
+            // filter, the one the editors show, is deleted.
             if (!CanDelete)
             {
                 return;
             }
 
-            int selectedIndex = _filtersListBox.SelectedIndex;
+            int selectedIndex = Math.Max(_filtersListBox.SelectedIndex, 0);
 
             // Removing an item raises ListChanged, which rewrites the model filters before the
             // selection is adjusted.
