@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             get
             {
                 int index = _filtersListBox.SelectedIndex;
-                if (_designFiltersCollection == null || _designFiltersCollection.Count == 0 || index > _designFiltersCollection.Count)
+                if (_designFiltersCollection == null || _designFiltersCollection.Count == 0 || index >= _designFiltersCollection.Count)
                     return null;
                 // A SelectedIndex of -1 with a non-empty list falls back to the first filter, so
                 // the editors show item 0 instead of going blank.

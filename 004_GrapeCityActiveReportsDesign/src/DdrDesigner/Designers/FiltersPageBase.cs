@@ -230,9 +230,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
       get
       {
         int selectedIndex = _filtersListBox.SelectedIndex;
-        // An index one past the end (equal to Count) still passes this guard and reaches the
-        // indexer below.
-        if (_designFiltersCollection == null || _designFiltersCollection.Count == 0 || selectedIndex > _designFiltersCollection.Count)
+        // An index one past the end (equal to Count) is rejected by this guard and never reaches
+        // the indexer below.
+        if (_designFiltersCollection == null || _designFiltersCollection.Count == 0 || selectedIndex >= _designFiltersCollection.Count)
           return null;
         // With no selection the first filter is edited, so the editors are never left unbound
         // while filters exist.

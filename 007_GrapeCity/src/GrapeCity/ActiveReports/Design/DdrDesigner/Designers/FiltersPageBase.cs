@@ -311,10 +311,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             {
                 int selectedFilter = _filtersListBox.SelectedIndex;
 
-                // Returns null when the list is empty. An index equal to Count passes this check
-                // and would throw below, so only indices up to Count - 1 are expected from the
-                // list box.
-                if (_designFiltersCollection == null || _designFiltersCollection.Count == 0 || selectedFilter > _designFiltersCollection.Count)
+                // Returns null when the list is empty or the index is past the end.
+                if (_designFiltersCollection == null || _designFiltersCollection.Count == 0 || selectedFilter >= _designFiltersCollection.Count)
                 {
                     return null;
                 }
