@@ -224,11 +224,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 				base.Paint(pe);
 
 				var graphic = pe.Graphics;
-				// The clip area is painted white first so that the label and border are drawn over
-				// a clean background.
-				graphic.FillRectangle(Brushes.White, pe.ClipRectangle);
-
 				Rectangle dataRect = _designer.BehaviorService.ControlRectInAdornerWindow(_designer);
+
+				// The control area is painted white first so that the label and border are drawn over
+				// a clean background.
+				graphic.FillRectangle(Brushes.White, dataRect);
 
 				using (var pen = new Pen(Brushes.Silver))
 				{
@@ -239,8 +239,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
 				using (var font = GetTextFont())
 				{
-					var drawnTextBox = pe.ClipRectangle;
-					// Text is kept 2 pixels away from each edge of the clip rectangle.
+					var drawnTextBox = dataRect;
+					// Text is kept 2 pixels away from each edge of the control rectangle.
 					drawnTextBox.Inflate(-2, -2);
 
 					var sf = StringFormat.GenericDefault.Clone() as StringFormat;
