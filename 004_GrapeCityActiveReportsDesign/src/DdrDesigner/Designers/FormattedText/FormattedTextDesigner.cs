@@ -234,7 +234,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 				{
 					if (!ReportComponentDesigner.IsDesignerProperty(pd, typeof(CustomReportItem))) continue;
 					actionItems.Add(new PropertyDescriptorActionItem(pd,
-						pd.ComponentType.IsAssignableFrom(typeof(CustomReportItemDesigner)) ? _designer : (IComponent)_designer.ReportItem));
+						typeof(CustomReportItemDesigner).IsAssignableFrom(pd.ComponentType) ? _designer : (IComponent)_designer.ReportItem));
 				}
 
 				foreach (var actionItem in _designer.GetGeneralActionList(this))
