@@ -188,9 +188,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 				_valueEditor.SetBounds(indention, top, width, 0,
 					System.Windows.Forms.BoundsSpecified.X | System.Windows.Forms.BoundsSpecified.Y | System.Windows.Forms.BoundsSpecified.Width);
 
-				// The height is the value editor's top, not its bottom, so the reported size
-				// leaves out the value editor's own height.
-				_cachedLayoutSize = new System.Drawing.Size(Width, top);
+				// The height is the value editor's bottom, so the reported size includes the
+				// value editor's own height.
+				_cachedLayoutSize = new System.Drawing.Size(Width, _valueEditor.Bottom);
 			}
 			return _cachedLayoutSize;
 		}

@@ -208,9 +208,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 
                 _valueEditor.SetBounds(indention, topPosition, width, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
             
-                // The height is the value editor's top, not its bottom, so the value editor's own
-                // height is left out.
-                _cachedLayoutSize = new Size(this.Width, topPosition);
+                // The height is the value editor's bottom, so the value editor's own height is
+                // included.
+                _cachedLayoutSize = new Size(this.Width, _valueEditor.Bottom);
             }
 
             return _cachedLayoutSize;
