@@ -184,7 +184,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		{
 			get
 			{
-				return new DesignSize(ReportSection.Width, Component.Height);
+				return new DesignSize(ComponentWidth, Component.Height);
 			}
 			set
 			{
