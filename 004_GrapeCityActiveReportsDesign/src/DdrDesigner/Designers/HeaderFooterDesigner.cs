@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		[DisplayName("Size")]
 		private DesignSize ComponentSize
 		{
-			get { return new DesignSize(ReportSection.Width, Component.Height); }
+			get { return new DesignSize(ComponentWidth, Component.Height); }
 			set
 			{
 				var width = value.Width;

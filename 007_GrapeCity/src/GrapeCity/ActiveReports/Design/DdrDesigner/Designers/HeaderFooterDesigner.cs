@@ -155,9 +155,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         {
             get
             {
-                // The width is the section's width, so changing it resizes the whole section, not
-                // only this header or footer.
-                return new DesignSize(ReportSection.Width, Component.Height);
+                // The width is the full width the setter takes: with several columns, all columns
+                // and the spacing between them.
+                return new DesignSize(ComponentWidth, Component.Height);
             }
             set
             {
