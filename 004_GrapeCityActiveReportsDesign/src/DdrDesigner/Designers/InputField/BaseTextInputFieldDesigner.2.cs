@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 	/// <summary>
 	/// Base for designers of text input fields.
 	/// </summary>
-	internal abstract class BaseTextInputFieldDesigner : BaseInputFieldDesigner, IFieldSelectorDesigner, ITextEditorDesigner, IFontStyleDesigner
+	internal abstract partial class BaseTextInputFieldDesigner : BaseInputFieldDesigner, IFieldSelectorDesigner, ITextEditorDesigner, IFontStyleDesigner
 	{
 		#region Initialization
 
