@@ -12,12 +12,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	/// <summary>
 	/// Holds the line element's quick-settings pages: general (name), visibility, and navigation.
 	/// </summary>
-	internal class LineWizard
+	internal partial class LineWizard
 	{
 		#region Classes: Pages of Wizard
 
 		// base class for all pages
-		private class LinePageBase : ReportItemPageBase
+		private partial class LinePageBase : ReportItemPageBase
 		{
 			/// <summary>
 			/// Shorthand for pages that always lock their layout; passes true as lockLayout to the
@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		}
 
 		// general page
-		private sealed class GeneralPage : LinePageBase
+		private sealed partial class GeneralPage : LinePageBase
 		{
 			#region ctor
 
@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		}
 
 		// visibillity page
-		private class VisibilityPage : LinePageBase
+		private partial class VisibilityPage : LinePageBase
 		{
 			#region ctor
 
@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		}
 
 		// navigation page
-		private class NavigationPage : ReportItemPageBase
+		private partial class NavigationPage : ReportItemPageBase
 		{
 			#region ctor
 
