@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
         #region Default Style
 
-        class DefaultStyle
+        partial class DefaultStyle
         {
             #region Map Distance Scale
             static void Stylize(MapDistanceScale mapDistanceScale)
@@ -134,9 +134,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
                                 owner = serviceProvider.GetDesigner(component) as IComponent;
                         }
                         var context = new StyleTypeDescriptorContext(owner, propertyDescriptor);
-                        // The descriptor is set with a null component, so the write relies on the
-                        // descriptor resolving its own target.
-                        propertyDescriptor.SetValue(null, propertyDescriptor.Converter != null ? propertyDescriptor.Converter.ConvertFrom(context, null, value) : value);
+                        // The descriptor is set on the component itself.
+                        propertyDescriptor.SetValue(component, propertyDescriptor.Converter != null ? propertyDescriptor.Converter.ConvertFrom(context, null, value) : value);
                     }
                 }
             }
