@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 	/// A one-row, two-column table: position in column 0, the dock-outside-viewport flag in column
 	/// 1.
 	/// </summary>
-	internal sealed class MapSubItemLocationEditor : TableLayoutContainer
+	internal sealed partial class MapSubItemLocationEditor : TableLayoutContainer
 	{
 		private readonly string _outsideViewportText;
 
