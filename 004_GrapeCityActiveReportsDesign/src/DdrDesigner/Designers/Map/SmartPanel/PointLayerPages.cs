@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 				_markerTypeEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Map.LayerMarkerTypeLabel, _stubDesigner, _stubDesigner.MarkerStyleProperty.Name);
 				// Changing the marker type can add or remove the image, so visibility is
 				// recomputed for the selected item.
-				_markerTypeEditor.ValueChanged += (sender, args) => UpdateLiveEditors(SelectedItem);
+				_markerTypeEditor.ValueChanged += (sender, args) => OnUpdateItemEditors(SelectedItem);
 				yield return _markerTypeEditor;
 
 				// These editors are built against a new, empty image so that they exist before any
