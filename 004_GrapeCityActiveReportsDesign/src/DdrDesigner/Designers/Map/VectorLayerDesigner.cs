@@ -172,7 +172,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 			var shapeBounds = shape.Bounds;
 			// A shape that only touches the box still intersects it, so it counts as visible.
-			bool result = !RectangleF.Intersect(shapeBounds, boundingBox).IsEmpty;
+			bool result = shapeBounds.Left <= boundingBox.Right && boundingBox.Left <= shapeBounds.Right
+				&& shapeBounds.Top <= boundingBox.Bottom && boundingBox.Top <= shapeBounds.Bottom;
 
 			return result;
 		}

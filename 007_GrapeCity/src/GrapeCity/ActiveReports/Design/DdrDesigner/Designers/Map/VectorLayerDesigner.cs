@@ -160,7 +160,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			}
 			// A shape is kept when its bounds overlap the viewport at all, even if it only touches
 			// the edge of the view.
-			return !RectangleF.Intersect(shape.Bounds, viewportRect).IsEmpty;
+			var bounds = shape.Bounds;
+			return bounds.Left <= viewportRect.Right && viewportRect.Left <= bounds.Right
+				&& bounds.Top <= viewportRect.Bottom && viewportRect.Top <= bounds.Bottom;
 		}
 
 		private RectangleF GetViewportRect()
