@@ -547,6 +547,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 
       private CommandStatus DeleteDynamicRowGroup(int selectedGroup)
       {
+        if (designer.ReportItem.RowGroupings.Count <= 1)
+        {
+          return CommandStatus.CreateExecutionError("Invalid delete operaiton");
+        }
         // The width shrinks by the removed group's width. deltaX is negative, for example -1in for
         // a 1in-wide group.
         var deltaX = designer.DesignerCultureService.ZeroLength - designer.ReportItem.RowGroupings[selectedGroup].Width;

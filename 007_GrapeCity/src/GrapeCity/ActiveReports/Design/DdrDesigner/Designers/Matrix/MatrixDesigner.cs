@@ -3360,6 +3360,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 			}
 			private CommandStatus DeleteDynamicRowGroup(int groupIndex)
 			{
+				if (designer.ReportItem.RowGroupings.Count <= 1)
+					return CommandStatus.CreateExecutionError("Invalid delete operaiton");
+
 				// The grid narrows by the width of the removed header column.
 				Length updateWidthDelta = designer.DesignerCultureService.ZeroLength - designer.ReportItem.RowGroupings[groupIndex].Width;
 				Length updateHeightDelta = designer.DesignerCultureService.ZeroLength;
