@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
             // The extra width entry beyond the matrix and row-group columns is only present in
             // some layouts. Only indexes from the first matrix column up to, but not including,
             // that last entry share their change with it.
-            if (_columnWidths.Count > ReportItem.MatrixColumns.Count + ReportItem.RowGroupings.Count
+            if (_columnWidths != null && _columnWidths.Count > ReportItem.MatrixColumns.Count + ReportItem.RowGroupings.Count
                 && idx >= ReportItem.RowGroupings.Count && idx < _columnWidths.Count - 1)
             {
                 if (minLength >= Length.Zero)

@@ -1378,7 +1378,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 			// This is the same subtotal case as for rows. A data column that is repeated in the
 			// subtotal column changes by half of delta, and the subtotal column in the cache
 			// changes by the same half.
-			if (_columnWidths.Count > (ReportItem.MatrixColumns.Count + ReportItem.RowGroupings.Count) &&
+			if (_columnWidths != null && _columnWidths.Count > (ReportItem.MatrixColumns.Count + ReportItem.RowGroupings.Count) &&
 				index >= ReportItem.RowGroupings.Count && index < (_columnWidths.Count - 1))
 			{
 				// We have special case, when we re-size column which repeats. In this case
