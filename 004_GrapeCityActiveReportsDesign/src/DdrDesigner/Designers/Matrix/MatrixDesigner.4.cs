@@ -274,9 +274,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 				PageReportModel.MatrixColumn matrixColumn = new PageReportModel.MatrixColumn();
 				matrixColumn.Width = DesignerCultureService.MatrixCellDefaultWidth;
 				Length widthOffset = matrixColumn.Width;
-                // The new MatrixColumn is appended rather than inserted at insertIndex; only the
-                // count of columns matters for their widths here.
-                ReportItem.MatrixColumns.Add(matrixColumn);
+                // The new MatrixColumn is inserted at insertIndex, keeping the column widths
+                // aligned with the cells inserted above.
+                ReportItem.MatrixColumns.Insert(insertIndex, matrixColumn);
 
 				// With a subtotal column present, the width grows by two default widths instead of
 				// one. For example, with a default width of 1in, the grid widens by 2in.

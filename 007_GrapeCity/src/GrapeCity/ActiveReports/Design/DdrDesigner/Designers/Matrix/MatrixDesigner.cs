@@ -2357,7 +2357,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 				var matrixColumn = new PageReportModel.MatrixColumn();
 				matrixColumn.Width = DesignerCultureService.MatrixCellDefaultWidth;
 				var width = matrixColumn.Width;
-				this.ReportItem.MatrixColumns.Add(matrixColumn);
+				this.ReportItem.MatrixColumns.Insert(position, matrixColumn);
 				// With a subtotal column, the subtotal repeats the data area and grows by the same
 				// width, so the grid grows by twice the new column width.
 				if (GetHasSubtotalColumn())
