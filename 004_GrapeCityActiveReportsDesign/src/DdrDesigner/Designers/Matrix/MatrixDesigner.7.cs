@@ -56,6 +56,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 				// The old item is removed and destroyed only after every clipboard check has
 				// passed, so a refused paste leaves the cell untouched.
 				container.ReportItems.Remove(item);
+				designer.Controls.Remove((global::System.Windows.Forms.Control)cell.Designer);
 				global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelper.DestroyRecursively(host, item, (global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage.FixedPageDesigner)null, true);
 				global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItemDesigner itemDesigner;
 				bool siteAssigned = false;

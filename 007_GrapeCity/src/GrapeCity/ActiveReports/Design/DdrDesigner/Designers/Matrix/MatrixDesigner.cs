@@ -3695,6 +3695,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 							// The old item is removed and destroyed before deserializing, so the
 							// single-item container receives the new item in its place.
 							currentOwner.ReportItems.Remove(current);
+							designer.Controls.Remove(cell.Designer);
 							host.DestroyRecursively(current, null, true);
 
 							bool temporaryOwnerSite = false;
