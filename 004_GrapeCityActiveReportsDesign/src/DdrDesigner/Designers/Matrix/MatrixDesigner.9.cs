@@ -259,13 +259,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 		{
 			var report = GetService(typeof(PageReport)) as PageReport;
 			if (report == null)
-				return new CompositionCapabilities(false);
+				return false;
 			if (!data.IsRemote)
 			{
 				if (ServerReportChecker.IsServerReport(report.Report))
-					return new CompositionCapabilities(false);
+					return false;
 			}
-			return new CompositionCapabilities(data.Type != typeof(TableOfContents).Name);
+			return data.Type != typeof(TableOfContents).Name;
 		}
 
 		/// <summary>
