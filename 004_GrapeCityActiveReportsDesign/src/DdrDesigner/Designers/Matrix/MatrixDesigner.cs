@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
             // holding one more width than row groups plus matrix columns, is a static column whose
             // extra width is kept in the final slot of _columnWidths.
             bool updateStaticColumn = false;
-            if (_columnWidths.Count > ReportItem.MatrixColumns.Count + ReportItem.RowGroupings.Count
+            if (_columnWidths != null && _columnWidths.Count > ReportItem.MatrixColumns.Count + ReportItem.RowGroupings.Count
                 && columnIndex >= ReportItem.RowGroupings.Count && columnIndex < (_columnWidths.Count - 1))
             {
                 // Half the increase goes to the column itself and the same half to the final width
