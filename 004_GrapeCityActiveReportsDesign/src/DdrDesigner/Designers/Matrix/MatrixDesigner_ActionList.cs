@@ -416,9 +416,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
                 }
 
                 // This check runs after StartTransaction. On this error path the transaction
-                // opened above is not ended.
+                // opened above is ended without committing.
                 if (!(parameters is int[] groupInfo))
                 {
+                    if (!stateInComponentUpdate)
+                    {
+                        designer.EndTransaction(false);
+                    }
+
                     return CommandStatus.CreateExecutionError("Invalid parameters. Parameters must contain a group index to delete");
                 }
 
@@ -467,6 +472,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 
                 if (!(parameters is int[] groupInfo))
                 {
+                    if (!stateInComponentUpdate)
+                    {
+                        designer.EndTransaction(false);
+                    }
+
                     return CommandStatus.CreateExecutionError("Invalid parameters. Parameters must contain a group index to delete");
                 }
 

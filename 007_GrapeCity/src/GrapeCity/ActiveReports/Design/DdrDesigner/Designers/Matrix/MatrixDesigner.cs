@@ -3048,9 +3048,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 					designer.StartTransaction();
 				}
 				var parameters = args as int[];
-				// An error returned here leaves the transaction opened above unended.
+				// An error returned here ends the transaction opened above without committing.
 				if (parameters == null)
 				{
+					if (!useTransaction)
+						designer.EndTransaction(false);
 					return CommandStatus.CreateExecutionError("Invalid parameters. Parameters must contain a group index to delete");
 				}
 				// The deleted group index is checked against the selected group index so the
@@ -3090,6 +3092,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 				var parameters = args as int[];
 				if (parameters == null)
 				{
+					if (!useTransaction)
+						designer.EndTransaction(false);
 					return CommandStatus.CreateExecutionError("Invalid parameters. Parameters must contain a group index to delete");
 				}
 				var groupIndex = parameters[0];
