@@ -85,15 +85,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             if (moving == null)
                 return;
 
-            // RemoveAt goes through OnRemove, which also drops the model entry and raises
-            // ItemDeleted; the Insert on InnerList raises nothing, so UpdateRealCollection
+            // The remove and insert on InnerList raise nothing, so UpdateRealCollection
             // restores the model order.
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
             InnerList.Insert(index - 1, moving);
             UpdateRealCollection();
 
-            // Reported as a single ItemMoved from index to index - 1, following the ItemDeleted
-            // raised by RemoveAt.
+            // Reported as a single ItemMoved from index to index - 1.
             ListChangedEventHandler handler = keh;
             if (handler != null)
                 handler(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index - 1, index));
@@ -110,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             if (moving == null)
                 return;
 
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
             InnerList.Insert(index + 1, moving);
             UpdateRealCollection();
 

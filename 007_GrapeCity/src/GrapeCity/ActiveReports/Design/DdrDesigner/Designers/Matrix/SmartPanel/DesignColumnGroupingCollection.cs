@@ -87,10 +87,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             {
                 return;
             }
-            // RemoveAt goes through the CollectionBase hooks, which also remove the model item and
-            // raise ItemDeleted. The insert on InnerList skips those hooks, so the model is
-            // rebuilt afterwards.
-            this.RemoveAt(index);
+            // The remove and insert on InnerList skip the CollectionBase hooks, so the model is
+            // rebuilt afterwards and only ItemMoved is raised.
+            this.InnerList.RemoveAt(index);
             this.InnerList.Insert(index - 1, val);
             UpdateRealCollection();
             ListChangedEventHandler handler = ListChanged;
@@ -111,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             {
                 return;
             }
-            this.RemoveAt(index);
+            this.InnerList.RemoveAt(index);
             this.InnerList.Insert(index + 1, val);
             UpdateRealCollection();
             ListChangedEventHandler handler = ListChanged;

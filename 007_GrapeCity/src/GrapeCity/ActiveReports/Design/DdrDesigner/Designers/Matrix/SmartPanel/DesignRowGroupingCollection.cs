@@ -100,9 +100,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             {
                 return;
             }
-            // RemoveAt also removes the mirror item through OnRemove and raises ItemDeleted. The
-            // insert on InnerList skips the hooks, so the mirror is rebuilt afterwards.
-            this.RemoveAt(index);
+            // The remove and insert on InnerList skip the hooks, so the mirror is rebuilt
+            // afterwards and only ItemMoved is raised.
+            this.InnerList.RemoveAt(index);
             this.InnerList.Insert(index - 1, val);
             UpdateRealCollection();
             ListChangedEventHandler handler = ListChanged;
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             {
                 return;
             }
-            this.RemoveAt(index);
+            this.InnerList.RemoveAt(index);
             this.InnerList.Insert(index + 1, val);
             UpdateRealCollection();
             ListChangedEventHandler handler = ListChanged;
