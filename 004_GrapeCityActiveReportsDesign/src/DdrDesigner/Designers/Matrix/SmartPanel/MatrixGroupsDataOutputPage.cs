@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
     /// follows the owner's SelectedGroupingChanged event and greys the editor out while no grouping
     /// is picked.
     /// </summary>
-    internal sealed class MatrixGroupsDataOutputPage : MatrixPageBase
+    internal sealed partial class MatrixGroupsDataOutputPage : MatrixPageBase
     {
         private ChildPanelHeadingLabel _headingLabel;
         private GroupingDataOutputEditor _dataOutputEditor;
