@@ -65,8 +65,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             }
             _owner.UserMessageProvider.SetMessage(message);
             e.Cancel = valid;
-            // The name is passed to the owner whether or not the change was cancelled.
-            _owner.SetGroupingName(_currentName);
+            // The name is passed to the owner only when the change was not cancelled.
+            if (!valid)
+            {
+                _owner.SetGroupingName(_currentName);
+            }
         }
 
         private void OnSelectedGroupingChanged(object sender, EventArgs e)
