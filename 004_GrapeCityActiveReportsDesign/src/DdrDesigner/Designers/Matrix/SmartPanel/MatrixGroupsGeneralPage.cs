@@ -90,9 +90,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             // editor.
             _owner.UserMessageProvider.SetMessage(msg);
             e.Cancel = bSetError;
-            // The name is passed to the owner even when it is not unique. The only effect of the
-            // error is to cancel the change in the editor.
-            _owner.SetGroupingName(_currentName);
+            // The name is passed to the owner only when it is unique; otherwise the change in the
+            // editor is cancelled.
+            if (!bSetError)
+                _owner.SetGroupingName(_currentName);
         }
 
         private void OnSelectedGroupingChanged(object sender, EventArgs e)

@@ -171,10 +171,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 
             _owner.UserMessageProvider.SetMessage(userMessage);
 
-            // A duplicate name still goes to the owner after the edit is cancelled; the error
-            // message stays shown.
+            // A duplicate name cancels the edit and does not go to the owner; the error message
+            // stays shown.
             e.Cancel = isError;
-            _owner.SetGroupingName(_currentName);
+            if (!isError)
+                _owner.SetGroupingName(_currentName);
         }
 
         private void OnSelectedGroupingChanged(object sender, EventArgs e)
