@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 	/// Shared base for the row and column group list pages. Each selection accessor resolves to
 	/// null when this instance is not the matching page type.
 	/// </summary>
-	internal class MatrixGroupsPageBase : MatrixPageBase
+	internal partial class MatrixGroupsPageBase : MatrixPageBase
 	{
 		private IUserMessageProvider _userMessageProvider;
 		public MatrixGroupsPageBase(MatrixDesigner matrixDesigner, string panelName) : base(matrixDesigner, panelName)
