@@ -107,8 +107,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 			{
 				int selectedIndex = _listGroups.SelectedIndex;
 
-				// An index equal to Count passes this check and would throw on the indexer below.
-				if ((RowGroupings == null) || (RowGroupings.Count == 0)  || selectedIndex > RowGroupings.Count )
+				// An index equal to Count or above is out of range for the indexer below.
+				if ((RowGroupings == null) || (RowGroupings.Count == 0)  || selectedIndex >= RowGroupings.Count )
 					return null;
 				// With no selection the first grouping is used, so callers see a grouping whenever
 				// the list is not empty.

@@ -140,8 +140,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
             get
             {
                 int index = _listGroups.SelectedIndex;
-                // An index equal to Count gets past this check and reaches the indexer below.
-                if (ColumnGroupings == null || ColumnGroupings.Count == 0 || index > ColumnGroupings.Count)
+                // Null when the index is past the end, as can happen just after a rebind.
+                if (ColumnGroupings == null || ColumnGroupings.Count == 0 || index >= ColumnGroupings.Count)
                 {
                     return null;
                 }
