@@ -193,7 +193,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				if (_parameterValuesListView.SelectedIndices == null || _parameterValuesListView.SelectedIndices.Count == 0)
 					return null;
 				int selectedIndex = _parameterValuesListView.SelectedIndices[0];
-				if (_designParameterValues == null || _designParameterValues.Count == 0 || selectedIndex > _designParameterValues.Count)
+				if (_designParameterValues == null || _designParameterValues.Count == 0 || selectedIndex >= _designParameterValues.Count)
 					return null;
 				if (selectedIndex == -1 && _designParameterValues.Count > 0)
 					return _designParameterValues[0];
@@ -387,7 +387,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 								top,
 								ClientSize.Width - indention * 2,
 								0,
-								BoundsSpecified.Width);
+								BoundsSpecified.Location | BoundsSpecified.Width);
 
 							top = _labelEditor.Bottom + LayoutUtils.GetGap(ControlRendering, _labelEditor, _valueEditor);
 						}
@@ -396,7 +396,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 							top,
 							ClientSize.Width - indention * 2,
 							0,
-							BoundsSpecified.Width);
+							BoundsSpecified.Location | BoundsSpecified.Width);
 
 						_cachedSize = new Size(ClientSize.Width, _valueEditor.Bottom);
 					}

@@ -187,9 +187,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         if (_parameterValuesListView.SelectedIndices == null || _parameterValuesListView.SelectedIndices.Count == 0)
           return (DesignParameterValue) null;
         int parameterValuesListView = _parameterValuesListView.SelectedIndices[0];
-        // A selected index equal to Count passes this check and would make the indexer below
-        // throw; only an index greater than Count returns null here.
-        if (_designParameterValues == null || _designParameterValues.Count == 0 || parameterValuesListView > _designParameterValues.Count)
+        // A selected index equal to Count or above is out of range and returns null here.
+        if (_designParameterValues == null || _designParameterValues.Count == 0 || parameterValuesListView >= _designParameterValues.Count)
           return (DesignParameterValue) null;
         // Selected indices are never negative, so in practice this returns the entry at the
         // selected index.
@@ -362,10 +361,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         int y = _parameterValuesListGroup.Bottom + num;
         if (_validValuesMode)
         {
-          _labelEditor.SetBounds(indention, y, this.ClientSize.Width - indention * 2, 0, BoundsSpecified.Width);
+          _labelEditor.SetBounds(indention, y, this.ClientSize.Width - indention * 2, 0, BoundsSpecified.Location | BoundsSpecified.Width);
           y = _labelEditor.Bottom + GrapeCity.ActiveReports.Design.Controls.LayoutUtils.GetGap(this.ControlRendering, (Control)_labelEditor, (Control)_valueEditor);
         }
-        _valueEditor.SetBounds(indention, y, this.ClientSize.Width - indention * 2, 0, BoundsSpecified.Width);
+        _valueEditor.SetBounds(indention, y, this.ClientSize.Width - indention * 2, 0, BoundsSpecified.Location | BoundsSpecified.Width);
         // A non-empty cached size marks the layout as done until the next OnLayout.
         _cachedSize = new Size(this.ClientSize.Width, _valueEditor.Bottom);
       }
