@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
     /// Side panel of page-break-before, page-break-after and keep-together check boxes, with an
     /// optional new-page editor in a fixed-width right column.
     /// </summary>
-    internal sealed class PageBreaksEditor : DesignerActionContainer
+    internal sealed partial class PageBreaksEditor : DesignerActionContainer
     {
         private const int NewPageEditorDefaultWidth = 160;
 
