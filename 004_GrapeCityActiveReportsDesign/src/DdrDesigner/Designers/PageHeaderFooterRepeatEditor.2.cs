@@ -19,6 +19,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             // needing recalculation.
             _cachedLayoutSize = Size.Empty;
             InitializeComponent();
+            // Dashboard reports get no controls, so there is nothing to set up or lay out.
+            if (_labelPageHeader == null)
+                return;
             SetInitialValues();
             // Set last so layout passes raised while controls are being added do nothing until all
             // controls exist.

@@ -25,6 +25,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			: base(reportDesigner, true)
 		{
 			InitializeComponent();
+			// Dashboard reports get no controls, so there is nothing to set up or lay out.
+			if (_labelPageHeader == null)
+				return;
 			SetInitialValues();
 			// Set last so that layout passes raised while the constructor builds the controls
 			// return the cached size instead of positioning controls that may not exist yet.
