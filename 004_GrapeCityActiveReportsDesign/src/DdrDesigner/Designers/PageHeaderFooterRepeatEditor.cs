@@ -83,6 +83,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		private void SetInitialValues()
 		{
+			if (ReportHelper.IsDashboardReport(ReportDesigner))
+				return;
+
 			// Header controls are enabled only when the section exists and is not protected by
 			// master content.
 			var isEnabled = (PageHeaderFooter)Properties["Header"] != null && !ReportHelper.IsItemProtected(MasterContentService, ReportDesigner.CurrentReportSection.Page.PageHeader);
