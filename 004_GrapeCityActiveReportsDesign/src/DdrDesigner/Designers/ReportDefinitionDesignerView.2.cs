@@ -135,6 +135,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				_tabController.SelectedTabIndexChanging -= FplTabController_OnSelectedTabIndexChanging;
 				_tabController.SelectedTabIndexChanged -= FplTabController_OnSelectedTabIndexChanged;
 				_tabController.Dispose();
+				foreach (var oldTabControl in _pageDesigner.Controls.OfType<Controls.CustomTabControl>().ToArray())
+					_pageDesigner.Controls.Remove(oldTabControl);
 			}
 			// Fixed-page reports get one tab per page, all other reports one tab per report
 			// section; the previous controller is detached and disposed first so its handlers and
@@ -154,6 +156,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			if (container == null)
 				return;
 
+			container.RemoveService(typeof(Tools.ITabPagesService));
 			container.AddService(typeof(Tools.ITabPagesService), _tabController);
 
 			FixedPage fixedPageDef = DesignerHelper.GetFixedPageDefinition(report.Report);

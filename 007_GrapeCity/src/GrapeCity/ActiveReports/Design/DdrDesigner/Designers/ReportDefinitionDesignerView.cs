@@ -179,6 +179,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 _tabController.SelectedTabIndexChanging -= FplTabController_OnSelectedTabIndexChanging;
                 _tabController.SelectedTabIndexChanged -= FplTabController_OnSelectedTabIndexChanged;
                 _tabController.Dispose();
+                foreach (var oldTabControl in _pageDesigner.Controls.OfType<CustomTabControl>().ToArray())
+                    _pageDesigner.Controls.Remove(oldTabControl);
             }
     
             // Fixed-page layouts get a page controller; the other accepted modes get a section
@@ -199,6 +201,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
             // Registers the controller so other services can reach the page tabs through this
             // service.
+            container.RemoveService(typeof(ITabPagesService));
             container.AddService(typeof(ITabPagesService), _tabController);
 
             // One tab page per fixed page; otherwise one per report section. An empty collection
