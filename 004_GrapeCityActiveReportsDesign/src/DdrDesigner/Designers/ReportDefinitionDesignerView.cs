@@ -285,7 +285,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
           return;
 
         SuspendLayout();
-
+        try
+        {
         var preview = uiService.GetPreview();
         if (preview == null)
           return;
@@ -304,7 +305,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         preview.LocateDataSource += OnLocateDataSource;
         preview.LocateCredentials += OnLocateCredentials;
         preview.RefreshReportEvent += OnRefreshReportEvent;
-        ResumeLayout(true);
+        }
+        finally
+        {
+          ResumeLayout(true);
+        }
 
         // Set only after every step has run, so an early return leaves it false and the next call
         // tries again.
