@@ -993,7 +993,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                             for (int i = parentDesigner.Controls.Count - 1; i >= 0; i--)
                             {
                                 var childDesigner = parentDesigner.Controls[i] as ReportItemDesigner;
-                                if (childDesigner == null || childDesigner.ReportItem == null || childDesigner == container)
+                                if (childDesigner == null || childDesigner.ReportItem == null || childDesigner == container || childDesigner == this)
                                     continue;
                                 if (childDesigner.ReportItem.ZIndex >= ReportItem.ZIndex)
                                 {
