@@ -898,14 +898,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 					var composite = Parent as IReportItemCompositeDesigner;
 
-					// Accommodating children and moving peers only apply inside composite parents;
-					// plain parents need nothing more here.
-					if (composite == null) return;
+					// Accommodating children and moving peers only apply inside composite parents.
 
 					// When the parent must grow to fit its children, it is resized to the child's
 					// new bounds. This is skipped while validation is suppressed during
 					// designer-driven syncs.
-					if (!SuppressValidation && DesignerUtilities.ShouldAccommodateChildren(Parent))
+					if (composite != null && !SuppressValidation && DesignerUtilities.ShouldAccommodateChildren(Parent))
 					{
 						composite.SetBounds(new DesignPoint(ComponentLeft, ComponentTop), new DesignSize(ComponentWidth, ComponentHeight));
 					}
@@ -917,7 +915,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 					// Content placeholders in a master report push neighbouring items when
 					// resized. Subreports, whose MasterReport is set, do not move peers.
-					if (synchSize && DesignerUtilities.ContainsChildContentPlaceHolder(this) && !isSubReport)
+					if (composite != null && synchSize && DesignerUtilities.ContainsChildContentPlaceHolder(this) && !isSubReport)
 					{
 						if (e.Member.Name == "ComponentSize")
 						{
@@ -979,7 +977,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 								var designer = container.Controls[i] as ReportItemDesigner;
 
 								if (designer != null && designer.ReportItem != null &&
-									(!ReferenceEquals(designer, composite) && designer.ReportItem.ZIndex >= ReportItem.ZIndex))
+									(!ReferenceEquals(designer, this) && designer.ReportItem.ZIndex >= ReportItem.ZIndex))
 								{
 									if (i < container.Controls.Count - 1)
 									{

@@ -946,12 +946,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					}
 
 					var cpd = Parent as IReportItemCompositeDesigner;
-					if (cpd == null)
-						return;
 					// When validation is suppressed, an internal sync is running and the parent
 					// must not resize to fit children again. That would fight the values just
 					// written.
-					if (!SuppressValidation && ReportDesignHelpers.ShouldAccommodateChildren(Parent))
+					if (cpd != null && !SuppressValidation && ReportDesignHelpers.ShouldAccommodateChildren(Parent))
 						cpd.SetBounds(new DesignPoint(ComponentLeft, ComponentTop), new DesignSize(ComponentWidth, ComponentHeight));
 					SynchronizeWithComponent(synchLocation, synchSize);
 
@@ -963,7 +961,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 					// Peers are moved only for the three size members, each building old and new
 					// full sizes from the part that changed.
-					if (synchSize && ReportDesignHelpers.ContainsChildContentPlaceHolder(this) && !isReportPart)
+					if (cpd != null && synchSize && ReportDesignHelpers.ContainsChildContentPlaceHolder(this) && !isReportPart)
 					{	
 						if(e.Member.Name == "ComponentSize")
 							BehaviorService.MovePeers(this, (DesignSize)e.OldValue, (DesignSize)e.NewValue);
@@ -1034,7 +1032,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 									// bigger number in the Z index means less to the front
 									// (e.g. no small control covering a bigger control with z=2;z=1;...)
 									// therefore set in front of designers with lower or equal Z-Index
-									if (other != parentRID
+									if (other != this
 										&& other.ReportItem.ZIndex >= this.ReportItem.ZIndex)
 									{
 										if (i < rid.Controls.Count - 1)
