@@ -344,7 +344,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
                     EnableControls();
 
-                    if (_activeReportParameter == null)
+                    if (_activeReportParameter == null || _activeReportParameter.DefaultValue == null)
                     {
                         return;
                     }
@@ -365,7 +365,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
                 private void SetReportParameterValues()
                 {
-                    if (_activeReportParameter == null)
+                    if (_activeReportParameter == null || _activeReportParameter.DefaultValue == null)
                     {
                         return;
                     }

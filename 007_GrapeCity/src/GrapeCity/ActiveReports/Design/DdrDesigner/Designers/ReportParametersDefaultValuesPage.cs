@@ -371,7 +371,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
           _activeReportParameter = _ownerPage.SelectedReportParameter;
           _ownerPage.PopulateDatasetLists(_comboboxDataset);
           EnableControls();
-          if (_activeReportParameter == null)
+          if (_activeReportParameter == null || _activeReportParameter.DefaultValue == null)
             return;
 
           _comboboxDataset.Text = _activeReportParameter.DefaultValue.DataSetReference.DataSetName;
@@ -390,7 +390,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         /// </summary>
         private void SetReportParameterValues()
         {
-          if (_activeReportParameter == null)
+          if (_activeReportParameter == null || _activeReportParameter.DefaultValue == null)
             return;
 
           using (ComponentUpdate componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor("ReportParameters")))
