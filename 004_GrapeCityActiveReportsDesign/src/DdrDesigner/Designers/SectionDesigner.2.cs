@@ -767,12 +767,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 						Region region = pe.Graphics.Clip;
 						pe.Graphics.SetClip(borderBounds, CombineMode.Intersect);
 						pe.Graphics.Clip = region;
+						region.Dispose();
 					}
 					finally
 					{
 						// The clip captured before painting is always restored, so later glyphs
 						// are not clipped to this band.
 						pe.Graphics.SetClip(clipBounds);
+						solidBrush.Dispose();
 					}
 				}
 

@@ -847,6 +847,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 						var tempClip = pe.Graphics.Clip;
 						pe.Graphics.SetClip(drawArea, CombineMode.Intersect);
 						pe.Graphics.Clip = tempClip;
+						tempClip.Dispose();
 					}
 					finally
 					{
