@@ -1016,6 +1016,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					finally
 					{
 						pe.Graphics.SetClip(prevClip, System.Drawing.Drawing2D.CombineMode.Replace);
+						sb.Dispose();
 					}
 				}
 

@@ -853,6 +853,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					{
 						// The caller's clip is restored even if drawing throws.
 						pe.Graphics.SetClip(savedClipRectangle);
+						backgroundBrush.Dispose();
 					}
 				}
 
