@@ -46,13 +46,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
 		{
 			get
 			{
-				// Reads the field, not the property, so checking never builds the wrapper; a group
-				// whose Grouping was never touched reports false.
-				if (_grouping == null || _grouping.GroupExpressions == null)
+				// Reads through the property, so the wrapper is built on demand and reflects the real grouping.
+				if (Grouping == null || Grouping.GroupExpressions == null)
 				{
 					return false;
 				}
-				return _grouping.GroupExpressions.Cast<ExpressionInfoWrapper>().Any(groupExpression => !string.IsNullOrEmpty((string)groupExpression.Expression));
+				return Grouping.GroupExpressions.Cast<ExpressionInfoWrapper>().Any(groupExpression => !string.IsNullOrEmpty((string)groupExpression.Expression));
 			}
 		}
 

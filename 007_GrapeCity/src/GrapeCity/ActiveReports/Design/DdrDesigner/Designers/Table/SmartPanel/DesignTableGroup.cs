@@ -59,12 +59,12 @@ DesignTableGroupCollection owner)
         {
             get
             {
-                // Reads the cached field rather than the property, so a group whose Grouping was
-                // never accessed reports false and no wrapper is created.
-                if (_grouping == null || _grouping.GroupExpressions == null)
+                // Reads through the property, so the wrapper is built on demand and reflects the
+                // real grouping.
+                if (Grouping == null || Grouping.GroupExpressions == null)
                     return false;
 
-                return System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<ExpressionInfoWrapper>(_grouping.GroupExpressions), expression => (!string.IsNullOrEmpty(expression.Expression)));
+                return System.Linq.Enumerable.Any(System.Linq.Enumerable.Cast<ExpressionInfoWrapper>(Grouping.GroupExpressions), expression => (!string.IsNullOrEmpty(expression.Expression)));
             }
         }
 
