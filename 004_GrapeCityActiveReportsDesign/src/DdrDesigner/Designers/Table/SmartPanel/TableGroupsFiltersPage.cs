@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
 	/// Filters page for the group chosen on the owning groups page. It edits the selected group's
 	/// filters through the table's Filters descriptor.
 	/// </summary>
-	internal class TableGroupsFiltersPage : FiltersPageBase
+	internal partial class TableGroupsFiltersPage : FiltersPageBase
 	{
 		#region Fields
 
