@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
 {
-    internal class TableVisibilityPage : TablePageBase
+    internal partial class TableVisibilityPage : TablePageBase
     {
         public TableVisibilityPage(TableDesigner d) : base(d, "Visibility_Panel", false)
         {
