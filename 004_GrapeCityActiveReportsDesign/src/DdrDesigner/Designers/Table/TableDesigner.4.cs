@@ -132,6 +132,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				// sub grids for non-selected cells
 				var isCorrectSelection = false;
 				var selection = ((IGridAdapter)designer).GetSelection();
+				if (selection.Cells == null || selection.Cells.Length == 0)
+				{
+					return new CommandState(false, false);
+				}
 
 				// Any unselected cell whose sub grids still hold a selection disables merging,
 				// because a merge would involve cells outside the current selection.
