@@ -85,7 +85,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			// Add rows from TableGroup Header
 			for (int i = 0; i < ReportItem.TableGroups.Count; i++)
 			{
-				rows.AddRange(((HeaderFooter)ReportItem.TableGroups[i].Header).TableRows);
+				if (ReportItem.TableGroups[i].Header != null)
+					rows.AddRange(((HeaderFooter)ReportItem.TableGroups[i].Header).TableRows);
 			}
 			// Add rows from Details
 			if (ReportItem.Details != null)
@@ -95,7 +96,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			// Add rows from TableGroup Footer
 			for (int i = ReportItem.TableGroups.Count - 1; i >= 0; i--)
 			{
-				rows.AddRange(((HeaderFooter)ReportItem.TableGroups[i].Footer).TableRows);
+				if (ReportItem.TableGroups[i].Footer != null)
+					rows.AddRange(((HeaderFooter)ReportItem.TableGroups[i].Footer).TableRows);
 			}
 			// Add rows from Footer
 			rows.AddRange(((HeaderFooter)ReportItem.Footer).TableRows);
