@@ -897,7 +897,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                 return;
             }
 
-            NotificationService.OnComponentAdded(Designer, designer.ReportItem);
+            NotificationService?.OnComponentAdded(Designer, designer.ReportItem);
         }
 
         private void DesignerControlRemovedHandler(object sender, System.Windows.Forms.ControlEventArgs e)
@@ -1114,7 +1114,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                     // 4000, increment 100 give a limit of 11.
                     var iterationsCount = 0;
                     var maxIterationsCount = minIncrement.ApproxGreater(Length.Zero)
-                        ? (size.Width - width).ToTwips() / minIncrement.ToTwips() + 1
+                        ? Math.Abs((size.Width - width).ToTwips()) / minIncrement.ToTwips() + 1
                         : Columns.Count*2;
 
                     do
@@ -1274,7 +1274,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 
                     var iterationsCount = 0;
                     var maxIterationsCount = minIncrement.ApproxGreater(Length.Zero)
-                        ? (size.Height - height).ToTwips() / minIncrement.ToTwips() + 1
+                        ? Math.Abs((size.Height - height).ToTwips()) / minIncrement.ToTwips() + 1
                         : Rows.Count*2;
 
                     do
