@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 {
                     // Shows the default cursor while the in-place editor is focused, instead of
                     // the behavior's own cursor.
-                    RichTextBox editorControl = _textBoxDesigner._uiService.GetInPlaceEditor(_textBoxDesigner);
+                    RichTextBox editorControl = _textBoxDesigner._uiService == null ? null : _textBoxDesigner._uiService.GetInPlaceEditor(_textBoxDesigner);
                     if ((editorControl != null) && editorControl.Focused)
                         return Cursors.Default;
                     return base.Cursor;
@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             /// </summary>
             private void GrabFocus()
             {
-                var textEditor = _textBoxDesigner._uiService.GetInPlaceEditor(_textBoxDesigner) as EditorForm;
+                var textEditor = _textBoxDesigner._uiService == null ? null : _textBoxDesigner._uiService.GetInPlaceEditor(_textBoxDesigner) as EditorForm;
 
                 if (textEditor == null || !textEditor.Focused)
                     return;

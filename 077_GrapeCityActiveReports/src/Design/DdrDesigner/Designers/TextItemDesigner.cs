@@ -945,7 +945,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
 				get
 				{
-					var editBox = _textBoxDesigner._uiService.GetInPlaceEditor(_textBoxDesigner);
+					var editBox = _textBoxDesigner._uiService?.GetInPlaceEditor(_textBoxDesigner);
 					// #27056: Use arrow cursor if the enditor is active
 					return !(editBox?.Focused ?? false) ? base.Cursor : Cursors.Default;
 				}
@@ -1041,7 +1041,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
 				// Focus is taken back only from a focused editor, so a drag or resize ends editing
 				// first.
-				if (!(_textBoxDesigner._uiService.GetInPlaceEditor(_textBoxDesigner) is InPlaceEditor editor) || !editor.Focused)
+				if (!(_textBoxDesigner._uiService?.GetInPlaceEditor(_textBoxDesigner) is InPlaceEditor editor) || !editor.Focused)
 					return;
 				_textBoxDesigner.Focus();
 				_textBoxDesigner.BehaviorService.Update();
