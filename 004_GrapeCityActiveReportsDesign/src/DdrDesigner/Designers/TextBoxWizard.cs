@@ -483,7 +483,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				}
 				else
 				{
-					_cachedUserSort = _activeUserSort;
+					_cachedUserSort = new UserSortWrapper(new UserSort
+					{
+						SortExpression = _activeUserSort.SortExpression,
+						SortExpressionScope = _activeUserSort.SortExpressionScope,
+						SortTarget = _activeUserSort.SortTarget
+					}, null);
 					_activeUserSort.SortExpression = ExpressionInfo.FromString(string.Empty);
 					_activeUserSort.SortExpressionScope = string.Empty;
 					_activeUserSort.SortTarget = string.Empty;

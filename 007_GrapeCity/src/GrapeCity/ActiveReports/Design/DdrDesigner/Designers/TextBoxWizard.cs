@@ -545,7 +545,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				}
 				else
 				{
-					this._cachedUserSort = this._activeUserSort;
+					this._cachedUserSort = new UserSortWrapper(new UserSort
+					{
+						SortExpression = this._activeUserSort.SortExpression,
+						SortExpressionScope = this._activeUserSort.SortExpressionScope,
+						SortTarget = this._activeUserSort.SortTarget
+					}, null);
 					this._activeUserSort.SortExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(string.Empty);
 					this._activeUserSort.SortExpressionScope = string.Empty;
 					this._activeUserSort.SortTarget = string.Empty;
