@@ -104,6 +104,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                         // overwrite underlying component.
                         EditorForm.PerformPaint(ComponentDesigner, pe.Graphics, true, false);
                         pe.Graphics.Restore(saveState);
+                        saveState = pe.Graphics.Save();
                     }
 
                     if (ComponentDesigner.IsComponentSelected)

@@ -1191,6 +1191,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					{
 						InPlaceEditor.PerformPaint(ComponentDesigner, pe.Graphics, true, false);
 						pe.Graphics.Restore(graphicsState);
+						graphicsState = pe.Graphics.Save();
 					}
 
 					if (ComponentDesigner.IsComponentSelected)
