@@ -20,6 +20,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
         /// </summary>
         internal abstract class ToCPageBase : ItemBasePage<ItemDesignerBase>
         {
+            protected TocDesigner TocDesigner { get; private set; }
+
             protected ToCPageBase(IServiceProvider provider, TocDesigner designer, string uiStateName)
                 : base(provider, uiStateName)
             {
