@@ -236,7 +236,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         }
     }
 
-    internal sealed class TypeSelectorGlyph : ControlBodyGlyph
+    internal sealed partial class TypeSelectorGlyph : ControlBodyGlyph
     {
         private readonly ReportComponentDesigner _designer;
         private readonly TypeSelectorInfo _typeSelectorInfo;
