@@ -188,9 +188,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 						{
 							// Right-clicking a custom cell edits that slot. The setter reached
 							// through OnColorChanged writes the dialog color into the clicked
-							// cell, and the selection number is reset to 0 afterwards.
+							// cell, and the selection number then points at the stored color.
 							OnOpenColorDialog(mPaletteColors[mSelectedColor-1]);
-							mSelectedColor = 0;
 							return;
 						}
 
@@ -354,9 +353,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 			ColorDialog cd = new ColorDialog();
 			cd.Color = color;
 			cd.FullOpen = true;
-			cd.ShowDialog(this);
-
-			OnColorChanged(cd.Color);
+			if (cd.ShowDialog(this) == DialogResult.OK)
+				OnColorChanged(cd.Color);
 		}
 
 		/// <summary>

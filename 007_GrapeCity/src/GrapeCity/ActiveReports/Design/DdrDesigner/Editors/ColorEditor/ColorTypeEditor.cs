@@ -434,12 +434,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 					if (r.Contains(e.X, e.Y))
 					{
 						mSelectedColor = (i * 8) + j + 1;
-						// A right-click on a custom slot opens the color dialog and clears the
-						// selection to 0 instead of selecting the cell.
+						// A right-click on a custom slot opens the color dialog for that slot, and
+						// the selection number then stays on a valid slot.
 						if (mSelectedColor > 48 && e.Button == MouseButtons.Right)
 						{
 							OnOpenColorDialog(this.mpc[mSelectedColor - 1]);
-							mSelectedColor = 0;
 						}
 						else
 						{
@@ -541,8 +540,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 		{
 			Rectangle rct = mSelectionRect;
 			int idx = mSelectedColor - 1;
-			// Out-of-range indices, such as 0 after a right-click, leave the selection unchanged
-			// and raise no change event.
+			// Out-of-range indices leave the selection unchanged and raise no change event.
 			if (idx < mpc.GetLowerBound(0) || idx > mpc.GetUpperBound(0))
 				return;
 			// The old rectangle is copied and inflated before the field is replaced so both the
@@ -572,8 +570,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 			ColorDialog colorDialog = new ColorDialog();
 			colorDialog.Color = c;
 			colorDialog.FullOpen = true;
-			colorDialog.ShowDialog();
-			OnColorChanged(colorDialog.Color);
+			if (colorDialog.ShowDialog() == DialogResult.OK)
+				OnColorChanged(colorDialog.Color);
 		}
 
 		internal event EventHandler SelectedColorChanged;
