@@ -329,9 +329,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 		private static System.Drawing.FontStyle ResolveFontStyle(GrapeCity.ActiveReports.Rdl.Themes.Font font)
 		{
 			System.Drawing.FontStyle regular = System.Drawing.FontStyle.Regular;
-			// Only a Style equal to DefaultFontStyle, in any case, maps to Italic; any other style
+			// Only a Style equal to "Italic", in any case, maps to Italic; any other style
 			// string stays Regular.
-			if (string.Equals(font.Style, DefaultFontStyle, StringComparison.InvariantCultureIgnoreCase))
+			if (string.Equals(font.Style, "Italic", StringComparison.InvariantCultureIgnoreCase))
 			{
 				regular = System.Drawing.FontStyle.Italic;
 			}
@@ -359,9 +359,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 
 		private void OnFontSizeChanged(object sender, EventArgs e)
 		{
+			// Deselecting the list leaves the current size as it is.
+			if (this.listFontSizes.SelectedItem == null)
+			{
+				return;
+			}
 			GrapeCity.ActiveReports.PageReportModel.Length item = this.listFontSizes.SelectedItem != null ? (GrapeCity.ActiveReports.PageReportModel.Length)this.listFontSizes.SelectedItem : GrapeCity.ActiveReports.PageReportModel.Length.Empty;
-			// Deselecting the list yields Length.Empty, which also counts as a change from a
-			// defined size.
 			if (item != this.EditedFont.Size)
 			{
 				this._isDirty = true;
@@ -438,7 +441,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 				}
 				case System.Drawing.FontStyle.Italic:
 				{
-					empty = DefaultFontStyle;
+					empty = "Italic";
 					str = "Normal";
 					break;
 				}
@@ -450,7 +453,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 				}
 				case System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic:
 				{
-					empty = DefaultFontStyle;
+					empty = "Italic";
 					str = "Bold";
 					break;
 				}

@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 		{
 			var style = System.Drawing.FontStyle.Regular;
 
-			if (string.Equals(font.Style, DefaultFontStyle, StringComparison.InvariantCultureIgnoreCase))
+			if (string.Equals(font.Style, "Italic", StringComparison.InvariantCultureIgnoreCase))
 			{
 				style = System.Drawing.FontStyle.Italic;
 			}
@@ -404,7 +404,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 					weight = "Normal";
 					break;
 				case System.Drawing.FontStyle.Italic:
-					style = DefaultFontStyle;
+					style = "Italic";
 					weight = "Normal";
 					break;
 				case System.Drawing.FontStyle.Bold:
@@ -412,7 +412,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 					weight = "Bold";
 					break;
 				case System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic:
-					style = DefaultFontStyle;
+					style = "Italic";
 					weight = "Bold";
 					break;
 			}
@@ -722,7 +722,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 
 		// default visual properties of the font
 		private const string DefaultFontFamily = "Arial";
-		private const string DefaultFontStyle = "Italic";
+		private const string DefaultFontStyle = "Normal";
 		private const string DefaultFontSize = "10" + FontSize;
 		private const string DefaultFontWeight = "Thin";
 		#endregion
