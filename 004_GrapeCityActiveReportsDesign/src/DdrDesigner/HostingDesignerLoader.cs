@@ -291,10 +291,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 					stream.Write(ddr, 0, (int)srcStream.Length);
 					return stream;
 				}
-				catch (IOException)
-				{
-					return stream;
-				}
 				finally
 				{
 					if (srcStream != null)

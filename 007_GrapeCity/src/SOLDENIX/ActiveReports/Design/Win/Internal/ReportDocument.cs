@@ -537,11 +537,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					stream.Write(bytes, 0, (int)fs.Length);
 					return stream;
 				}
-				catch (IOException)
-				{
-					// in case of the file does not exist or is opened in exclusive mode
-					return stream;
-				}
 				finally
 				{
 					if (fs != null)
