@@ -239,7 +239,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
 				if (_errorRow < 0 || _errorRow >= EditingControlDataGridView.RowCount)
 					return;
 
-				var item = GetDataItem();
+				var item = EditingControlDataGridView.Rows[_errorRow].DataBoundItem ?? (EditingControlDataGridView.DataSource as IList)?[_errorRow];
 				var componentProperty = ComponentProperty.Create(item, ColumnPropertyName);
 				componentProperty.SetValue(DefaultColor);
 				EditingControlValueChanged = true;

@@ -338,9 +338,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
                 // Stops when no error row was recorded or it is no longer in the grid.
                 if (_errorRow < 0 || _errorRow >= EditingControlDataGridView.RowCount) return;
 
-                // Resets the property of the current row's item to DefaultColor after the error
-                // has been dismissed.
-                ComponentProperty.Create(GetDataItem(), ColumnPropertyName).SetValue(DefaultColor);
+                // Resets the property of the error row's item to DefaultColor after the error has
+                // been dismissed.
+                var item = EditingControlDataGridView.Rows[_errorRow].DataBoundItem ?? (EditingControlDataGridView.DataSource as IList)?[_errorRow];
+                ComponentProperty.Create(item, ColumnPropertyName).SetValue(DefaultColor);
                 EditingControlValueChanged = true;
                 EditingControlDataGridView.NotifyCurrentCellDirty(true);
             }
