@@ -161,7 +161,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
 			// result differs from the measured height.
 			for (int i = 0; i < Items.Count; i++)
 			{
-				var e = new MeasureItemEventArgs(CreateGraphics(), i);
+				using Graphics graphics = CreateGraphics();
+				var e = new MeasureItemEventArgs(graphics, i, ItemHeight);
 				OnMeasureItem(e);
 				if ((int)SendMessage(Handle, 417u, (IntPtr)i, (IntPtr)0) != e.ItemHeight)
 				{

@@ -190,7 +190,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
             for (var i = 0; i < Items.Count; i++)
             {
                 // A new Graphics is created for each item.
-                var measureItemEventArgs = new MeasureItemEventArgs(CreateGraphics(), i);
+                using var graphics = CreateGraphics();
+                var measureItemEventArgs = new MeasureItemEventArgs(graphics, i, ItemHeight);
                 OnMeasureItem(measureItemEventArgs);
                 var intItemHeight = (int)SendMessage(Handle, LB_GETITEMHEIGHT, new IntPtr(i), IntPtr.Zero);
                 // The native height is set only when it differs, which avoids needless redraws.
