@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
 
         private Rectangle GetItemRectangle(int index)
         {
-            return Items[index].Bounds;
+            return index < Items.Count ? Items[index].Bounds : Rectangle.Empty;
         }
 
         /// <summary>
