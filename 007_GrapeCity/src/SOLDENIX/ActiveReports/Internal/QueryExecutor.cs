@@ -250,6 +250,7 @@ namespace GrapeCity.ActiveReports.Internal {
 		/// </summary>
 		private static IFieldInfo[] GetColumnsFromSingleResultReader(IDataReader reader) {
 			var storedProcNameNotFound = true;
+			var hasRow = false;
 			var fields = new IFieldInfo[reader.FieldCount];
 			for (var i = 0; i < reader.FieldCount; ++i) {
 				var type = reader.GetFieldType(i);
@@ -257,12 +258,12 @@ namespace GrapeCity.ActiveReports.Internal {
 				if (type == typeof(IDataReader)) {
 					// The reader is advanced once, at the first nested column only, so GetData has
 					// a current row to read from; later nested columns reuse that row.
+					// An empty result has no row, so no nested reader is read.
 					if (storedProcNameNotFound) {
-						reader.Read();
+						hasRow = reader.Read();
 						storedProcNameNotFound = false;
 					}
-					var subReader = reader.GetData(i);
-					fields[i] = new NestedColumn(fieldName, type, GetColumnsFromSingleResultReader(subReader));
+					fields[i] = new NestedColumn(fieldName, type, hasRow ? GetColumnsFromSingleResultReader(reader.GetData(i)) : new IFieldInfo[0]);
 				} else {
 					fields[i] = new SimpleColumn(fieldName, type);
 				}

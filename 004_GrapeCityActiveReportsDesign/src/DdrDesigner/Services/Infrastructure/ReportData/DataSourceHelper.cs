@@ -68,6 +68,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
         public static ISchemaField[] GetColumnsFromSingleResultReader(IDataReader reader)
         {
             var firstRow = true;
+            var hasRow = false;
             var schemaFields = new ISchemaField[reader.FieldCount];
             for (var i = 0; i < reader.FieldCount; i++)
             {
@@ -79,14 +80,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
                 {
                     if (firstRow)
                     {
-                        // The result of Read is not checked, so with an empty result GetData is
-                        // called with no current row.
-                        reader.Read();
+                        // With an empty result there is no current row, so no nested reader is read.
+                        hasRow = reader.Read();
                         firstRow = false;
                     }
 
-                    var rowsReader = reader.GetData(i); // Data - child reader (data table)
-                    schemaFields[i] = new SchemaArrayField(fieldName, fieldType, GetColumnsFromSingleResultReader(rowsReader));
+                    if (hasRow)
+                    {
+                        var rowsReader = reader.GetData(i); // Data - child reader (data table)
+                        schemaFields[i] = new SchemaArrayField(fieldName, fieldType, GetColumnsFromSingleResultReader(rowsReader));
+                    }
+                    else
+                    {
+                        schemaFields[i] = new SchemaArrayField(fieldName, fieldType, new ISchemaField[0]);
+                    }
                 }
                 else
                 {
@@ -151,9 +158,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
                 {
                     var commandParameter = command.CreateParameter();
                     commandParameter.ParameterName = queryParameter.Name;
-                    // This path evaluates the raw value directly, so without an evaluator the
-                    // ExpressionInfo object itself becomes the parameter value.
-                    commandParameter.Value = EvaluateExpressionAsObject(queryParameter.Value, evaluatorService) ?? DBNull.Value;
+                    // The value is evaluated the same way as on the adapter path.
+                    commandParameter.Value = EvaluateQueryParamerterValue(queryParameter.Value, evaluatorService) ?? DBNull.Value;
                     command.Parameters.Add(commandParameter);
                 }
             }

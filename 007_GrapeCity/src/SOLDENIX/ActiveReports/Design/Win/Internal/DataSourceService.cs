@@ -462,6 +462,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// The parent reader is advanced at most once, the first time a nested reader column is
 			// seen, since GetData needs a current row.
 			bool needsRead = true;
+			bool hasRow = false;
 			SchemaField[] fields = new SchemaField[reader.FieldCount];
 			for (int i = 0; i < reader.FieldCount; i++)
 			{
@@ -471,13 +472,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					if (needsRead)
 					{
-						reader.Read();
+						hasRow = reader.Read();
 						needsRead = false;
 					}
-					IDataReader data = reader.GetData(i);
 					// Nested readers are walked recursively, so the schema keeps the full depth of
-					// hierarchical results.
-					fields[i] = new NestedColumnInfo(name, fieldType, GetColumnsFromSingleResultReader(data));
+					// hierarchical results; an empty result has no row to read a nested reader from.
+					fields[i] = new NestedColumnInfo(name, fieldType, hasRow ? GetColumnsFromSingleResultReader(reader.GetData(i)) : new SchemaField[0]);
 				}
 				else
 				{
