@@ -207,6 +207,31 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// An embedded image of the report edited as the Resources page's grid edits it (a row of its
+        /// DesignEmbeddedImageCollection): its name cleared and the edit cancelled leaves the image in the report, named as
+        /// before.
+        /// </summary>
+        [Fact]
+        public void CancelledEditOfAnEmbeddedImageKeepsItInTheReport() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1100, Height = 750 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), new PropertyGrid());
+                var report = ((PageReport)designer.Report).Report;
+                report.EmbeddedImages.Add(new EmbeddedImage { Name = "Dot", MIMEType = "image/png", ImageData = "iVBORw0KGgo=" });
+                var host = (IDesignerHost)typeof(Designer).GetProperty("DesignerHost", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(designer);
+                var images = (System.Collections.IList)Activator.CreateInstance(
+                    typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DesignEmbeddedImageCollection", true),
+                    report, TypeDescriptor.GetProperties(report)["EmbeddedImages"], report.EmbeddedImages, host.GetService(typeof(IMasterContentService)));
+                var image = (IEditableObject)images[0];
+                image.BeginEdit();
+                image.GetType().GetProperty("Name").SetValue(image, "");
+                image.CancelEdit();
+                Assert.Equal(new[] { "Dot" }, report.EmbeddedImages.Select(i => i.Name));
+            }
+        });
+
+        /// <summary>
         /// The section designer (issue 16 job 2): txtModel's Alignment set through its descriptor, as the grid sets it (the
         /// design surface adds its own Style notice): one EditUndo takes the alignment back, one EditRedo sets it again.
         /// </summary>
