@@ -295,6 +295,38 @@ namespace GrapeCity.Tests
             }
         });
 
+        [Fact]
+        public void AxisLabelsPagesClosedAfterTheSelectionLeftTheAxisNoLongerFollowItsType() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var chart = DropChart(form, CopyData(), "seats.rdlx",
+                    (wizard, page) => Click(wizard, "_nextButton"),
+                    (wizard, page) =>
+                    {
+                        var values = Editor(page, "ChartWizardDataFieldGeneralEditor");
+                        values.GetType().GetMethod("AddItem").Invoke(values, null);
+                        Assert.False(Type(Get(values, "_fieldName"), "=Fields!Seats.Value"));
+                        Click(wizard, "_nextButton");
+                    },
+                    (wizard, page) => Click(wizard, "_finishButton"));
+                var chartDesigner = ((IDesignerHost)chart.Site.GetService(typeof(IDesignerHost))).GetDesigner(chart);
+                var axis = ((System.Collections.IEnumerable)Get(Get(chartDesigner, "PlotArea"), "Axes")).Cast<IComponent>().First();
+                var selected = chartDesigner.GetType().GetProperty("SelectedItem");
+                // The axis labels' pages made for the selected axis, as its panel makes them, then closed after the selection left the axis.
+                selected.SetValue(chartDesigner, axis);
+                var pages = new[] { "ChartAxisLabelsGeneralPage", "ChartAxisLabelsAppearancePage" }
+                    .Select(name => (Control)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel." + name, true), chartDesigner)).ToList();
+                selected.SetValue(chartDesigner, null);
+                pages.ForEach(page => page.Dispose());
+                // The axis's type changed afterwards (as its property grid sets it) rebuilds no closed page.
+                var type = axis.GetType().GetProperty("Type");
+                var other = Enum.GetValues(type.PropertyType).Cast<object>().First(value => !value.Equals(type.GetValue(axis)));
+                type.SetValue(axis, other);
+                Assert.Equal(other, type.GetValue(axis));
+            }
+        });
+
         private static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding NewValue(Control values) =>
             ((DvChart)Get(values, "Chart")).Plots.Single().Encodings.Values.Single();
     }
