@@ -697,6 +697,24 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The page header's Size entry on a two-column page, set with a new height only: the column width stays.</summary>
+        [Fact]
+        public void HeaderHeightSetOnATwoColumnPageKeepsTheColumnWidth() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Copy("cars.rdlx"), grid);
+                var section = Definition(designer).ReportSections[0];
+                section.Page.Columns = 2;
+                var size = Entry(designer, grid, Header(designer), "Size").PropertyDescriptor;
+                var old = (GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize)size.GetValue(Header(designer));
+                size.SetValue(Header(designer), new GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize(old.Width, new Length("1in")));
+                Assert.Equal("1in", Header(designer).Height.ToString());
+                Assert.Equal("6.5in", section.Width.ToString());
+            }
+        });
+
         [Fact]
         public void SavesRdlxAndLoadsTheSameItems() => OnUiThread(() =>
         {
