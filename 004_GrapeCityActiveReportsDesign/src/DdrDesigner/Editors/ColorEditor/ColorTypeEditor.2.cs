@@ -631,7 +631,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
             r.Inflate(5, 5);
             Invalidate(r);
 
-            OnColorChanged(mpc[colorIndex]);
+            // An empty custom slot keeps its selection and reads as White through SelectedColor.
+            if (mpc[colorIndex] == Color.Empty)
+            {
+                if (SelectedColorChanged != null)
+                    SelectedColorChanged(this, EventArgs.Empty);
+            }
+            else
+                OnColorChanged(mpc[colorIndex]);
         }
 
         protected virtual void OnColorChanged(Color selectedColor)

@@ -555,7 +555,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 			rct.Inflate(5, 5);
 			Invalidate(rct);
 
-			OnColorChanged(mpc[idx]);
+			// An empty custom slot keeps its selection and reads as White through SelectedColor.
+			if (mpc[idx] == Color.Empty)
+			{
+				if (SelectedColorChanged != null)
+					SelectedColorChanged(this, EventArgs.Empty);
+			}
+			else
+				OnColorChanged(mpc[idx]);
 		}
 
 		protected virtual void OnColorChanged(Color c)
