@@ -564,6 +564,26 @@ namespace GrapeCity.Tests
             Assert.Empty(errors.Select(e => e.ToString()));
         });
 
+        /// <summary>
+        /// The theme editor on a theme whose fonts name no style (a theme file without Style): its font pages show the
+        /// fonts as regular, and the theme it gives back keeps them regular.
+        /// </summary>
+        [Fact]
+        public void ThemeEditorShowsAFontWithoutAStyleAsRegular() => OnUiThread(() =>
+        {
+            var type = Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ThemeEditorDialog", true);
+            using (var dialog = (Form)Activator.CreateInstance(type, Any, null, new object[] { null }, null))
+            {
+                type.GetProperty("Theme").SetValue(dialog, new GrapeCity.ActiveReports.Rdl.Themes.Theme());
+                dialog.Show();
+                Pump();
+                var page = All<Control>(dialog).Single(c => c.Name == "_majorFontEditor");
+                Assert.Equal("Regular", All<Control>(page).Single(c => c.Name == "txtFontStyle").Text);
+                var theme = (GrapeCity.ActiveReports.Rdl.Themes.Theme)type.GetProperty("Theme").GetValue(dialog);
+                Assert.NotEqual("Italic", theme.Fonts.MajorFont.Style);
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {
