@@ -584,6 +584,23 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// The designer's colour palette: an empty custom slot, reached with the arrow keys, stays the selected slot and
+        /// is picked as white, the colour it is painted with.
+        /// </summary>
+        [Fact]
+        public void ColorPaletteTakesAnEmptyCustomSlotAsWhite() => OnUiThread(() =>
+        {
+            using (var palette = (Control)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.CustomColorsPalette", true), true))
+            {
+                // Six rows down from the first slot: the first custom slot, 49.
+                for (var i = 0; i < 6; i++)
+                    Call(palette, "ProcessKey", Keys.Down);
+                Assert.Equal(49, (int)Get(palette, "mSelectedColor"));
+                Assert.Equal(System.Drawing.Color.White.ToArgb(), ((System.Drawing.Color)Get(palette, "SelectedColor")).ToArgb());
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {
