@@ -161,6 +161,13 @@ namespace GrapeCity.Tests
 
         private static void Click(Form wizard, string button) => ((Button)Get(wizard, button)).PerformClick();
 
+        /// <summary>The chart type picked on the wizard's first page, as its type buttons set it.</summary>
+        private static void PickType(Control page, GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.DvChartTemplateType type)
+        {
+            var selector = Get(page, "_templateTypes");
+            selector.GetType().GetProperty("PlotTemplate").SetValue(selector, type);
+        }
+
         private static Control Editor(Control page, string type) => All(page).Single(c => c.GetType().Name == type);
 
         private sealed class Recorder : MetaCanvas
@@ -324,6 +331,26 @@ namespace GrapeCity.Tests
                 var other = Enum.GetValues(type.PropertyType).Cast<object>().First(value => !value.Equals(type.GetValue(axis)));
                 type.SetValue(axis, other);
                 Assert.Equal(other, type.GetValue(axis));
+            }
+        });
+
+        [Fact]
+        public void ScatterWizardWithEmptyFieldsGoesBackAndForwardAgain() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var chart = DropChart(form, CopyData(), "cars.rdlx",
+                    (wizard, page) =>
+                    {
+                        PickType(page, GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.DvChartTemplateType.Scatter);
+                        Click(wizard, "_nextButton");
+                    },
+                    // X and Y left empty: Next clears the plot's values, Back and Next apply the page again.
+                    (wizard, page) => Click(wizard, "_nextButton"),
+                    (wizard, page) => Click(wizard, "_backButton"),
+                    (wizard, page) => Click(wizard, "_nextButton"),
+                    (wizard, page) => Click(wizard, "_finishButton"));
+                Assert.Equal(GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.Scatter, chart.Plots.Single().PlotChartType);
             }
         });
 
