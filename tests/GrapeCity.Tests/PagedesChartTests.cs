@@ -354,6 +354,35 @@ namespace GrapeCity.Tests
             }
         });
 
+        [Fact]
+        public void ClearedSubcategoryLeavesNoColourGrouping() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var chart = DropChart(form, CopyData(), "seats.rdlx",
+                    (wizard, page) => Click(wizard, "_nextButton"),
+                    (wizard, page) =>
+                    {
+                        var values = Editor(page, "ChartWizardDataFieldGeneralEditor");
+                        values.GetType().GetMethod("AddItem").Invoke(values, null);
+                        Assert.False(Type(Get(values, "_fieldName"), "=Fields!Seats.Value"));
+                        Assert.False(Type(Get(Editor(page, "ChartWizardSubcategoryWithGroupEditor"), "_fieldValue"), "=Fields!Model.Value"));
+                        Click(wizard, "_nextButton");
+                    },
+                    (wizard, page) => Click(wizard, "_backButton"),
+                    (wizard, page) =>
+                    {
+                        // The subcategory is cleared again before going on.
+                        Assert.False(Type(Get(Editor(page, "ChartWizardSubcategoryWithGroupEditor"), "_fieldValue"), ""));
+                        Click(wizard, "_nextButton");
+                    },
+                    (wizard, page) => Click(wizard, "_finishButton"));
+                var plot = chart.Plots.Single();
+                Assert.Empty(plot.Encodings.Details);
+                Assert.Empty(plot.Encodings.Color.GetFieldItems());
+            }
+        });
+
         private static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding NewValue(Control values) =>
             ((DvChart)Get(values, "Chart")).Plots.Single().Encodings.Values.Single();
     }
