@@ -350,58 +350,67 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 		}
 
 		/// <summary>
-		/// async void: exceptions after the await are not caught by the caller's try/catch. The
-		/// schema check runs on a worker thread while the toolbar shows the wait state.
+		/// async void: exceptions after the await are not caught by the caller's try/catch, so they
+		/// are caught here. The schema check runs on a worker thread while the toolbar shows the
+		/// wait state.
 		/// </summary>
 		private async void OpenDefaultQueryDesigner(IDataSet dataSet, Credentials credentials, Action<string> setCommandText, Control owner)
 		{
 			var queryDesignerHostBuilder = new QueryDesignerHostBuilder(DataSource, credentials, ServiceProvider, null, ServiceProvider.GetService<SchemaProvider>());
 
 			TurnWaitStateOn();
-			var error = await Task.Run(() =>
+			try
 			{
-				DataSchema schema;
-				return GetSchemaValidator.Validate(queryDesignerHostBuilder.ObtainSchema, out schema);
-			});
-			TurnWaitStateOff();
-
-			if (error != null)
-			{
-				MessageBox.Show(owner, error, Resources.Ddr.Resources.InternalError, MessageBoxButtons.OK, MessageBoxIcon.Error);
-				return;
-			}
-
-			_queryHost = (IQueryDesignerHostInternal) queryDesignerHostBuilder.Build();
-
-			var queryDialog = new QueryDesignerDialog(_queryHost)
-			{
-				Query = ExpressionConverter.ConvertTo(GetCurrentCommandText(), typeof(string)) as string ?? string.Empty,
-				Parameters = dataSet.Query.QueryParameters.ConvertToParametersInfo()
-			};
-
-			if (queryDialog.ShowDialog(owner, true) == DialogResult.OK)
-			{
-				var paramUpdater = new ParameterEnsurer(_report, AddParameterToReportMethod);
-				// Only parameters whose names are not already on the report are passed on. Name
-				// matching ignores case, so "@Id" and "@ID" count as one parameter.
-				var parametersToAdd = new List<QueryParameterInfo>(queryDialog.Parameters?.Length ?? 0);
-				//add parameters
-				if ((queryDialog.Parameters != null) && queryDialog.Parameters.Any())
+				var error = await Task.Run(() =>
 				{
-					foreach (var parameter in queryDialog.Parameters)
+					DataSchema schema;
+					return GetSchemaValidator.Validate(queryDesignerHostBuilder.ObtainSchema, out schema);
+				});
+				TurnWaitStateOff();
+
+				if (error != null)
+				{
+					MessageBox.Show(owner, error, Resources.Ddr.Resources.InternalError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+					return;
+				}
+
+				_queryHost = (IQueryDesignerHostInternal) queryDesignerHostBuilder.Build();
+
+				var queryDialog = new QueryDesignerDialog(_queryHost)
+				{
+					Query = ExpressionConverter.ConvertTo(GetCurrentCommandText(), typeof(string)) as string ?? string.Empty,
+					Parameters = dataSet.Query.QueryParameters.ConvertToParametersInfo()
+				};
+
+				if (queryDialog.ShowDialog(owner, true) == DialogResult.OK)
+				{
+					var paramUpdater = new ParameterEnsurer(_report, AddParameterToReportMethod);
+					// Only parameters whose names are not already on the report are passed on. Name
+					// matching ignores case, so "@Id" and "@ID" count as one parameter.
+					var parametersToAdd = new List<QueryParameterInfo>(queryDialog.Parameters?.Length ?? 0);
+					//add parameters
+					if ((queryDialog.Parameters != null) && queryDialog.Parameters.Any())
 					{
-						var foundparameters =
-							_report.ReportParameters.Where(
-								p => p.Name.Equals(parameter.Name, StringComparison.OrdinalIgnoreCase));
-						if (!foundparameters.Any())
+						foreach (var parameter in queryDialog.Parameters)
 						{
-							parametersToAdd.Add(parameter);
+							var foundparameters =
+								_report.ReportParameters.Where(
+									p => p.Name.Equals(parameter.Name, StringComparison.OrdinalIgnoreCase));
+							if (!foundparameters.Any())
+							{
+								parametersToAdd.Add(parameter);
+							}
 						}
 					}
-				}
-				paramUpdater.EnsureParameters(parametersToAdd, dataSet, _queryHost.Dialect);
+					paramUpdater.EnsureParameters(parametersToAdd, dataSet, _queryHost.Dialect);
 
-				setCommandText(queryDialog.Query);
+					setCommandText(queryDialog.Query);
+				}
+			}
+			catch (Exception ex)
+			{
+				TurnWaitStateOff();
+				MessageBox.Show(owner, ex.Message);
 			}
 		}
 
@@ -814,15 +823,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 		}
 
 		/// <summary>
-		/// Runs on the WaitForm worker thread. Old child datasets are removed first so that
-		/// CreateChildDataSets can recreate them from the new schema without duplicates. The schema
-		/// cache is keyed by the dataset copy; a miss fetches from the provider and stores the
-		/// result.
+		/// Runs on the WaitForm worker thread; report and tree changes are invoked on the UI thread.
+		/// Old child datasets are removed first so that CreateChildDataSets can recreate them from
+		/// the new schema without duplicates. The schema cache is keyed by the dataset copy; a miss
+		/// fetches from the provider and stores the result.
 		/// </summary>
 		private JsonSchema PerformQueryUpdate(IDataSet dataSetForEdit, Credentials credentials)
 		{
 			// remove any existing children datasets
-			RemoveNestedDataSets(dataSetForEdit);
+			Invoke((MethodInvoker) (() => RemoveNestedDataSets(dataSetForEdit)));
 
 			var schema = _schemaCacheService?.GetSchema(dataSetForEdit);
 			if (schema == null)
@@ -836,7 +845,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 			IEnumerable<ISchemaField> fields = schema == null ? Enumerable.Empty<ISchemaField>() : schema.Fields;
 			var dbFields = DataSetUtils.GetFieldsFromSchema(fields);
 
-			foreach (var field in dataSetForEdit.Fields.Where(f => string.IsNullOrEmpty(f.DataField)))
+			foreach (var field in DataSet.Fields.Where(f => string.IsNullOrEmpty(f.DataField)))
 			{
 				dbFields.Add(field);
 			}
@@ -852,14 +861,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 			var dataSetTree = _serviceProvider.GetService(typeof(DataWizardService)) as DataSetTree;
 
 			//update property repository
-			var property = TypeDescriptor.GetProperties(_report)["DataSets"];
-			using (new ComponentUpdate(_report, property))
+			Invoke((MethodInvoker) (() =>
 			{
-				// Child data sets are built only when the provider returned a schema.
-				if (schema != null)
-					DataSetUtils.CreateChildDataSets(_report.DataSets, dataSetForEdit, schema.Fields, dbFields);
-				dataSetTree?.RebuildDataSourcesSubtree();
-			}
+				var property = TypeDescriptor.GetProperties(_report)["DataSets"];
+				using (new ComponentUpdate(_report, property))
+				{
+					// Child data sets are built only when the provider returned a schema.
+					if (schema != null)
+						DataSetUtils.CreateChildDataSets(_report.DataSets, dataSetForEdit, schema.Fields, dbFields);
+					dataSetTree?.RebuildDataSourcesSubtree();
+				}
+			}));
 
 			return schema;
 		}

@@ -457,33 +457,42 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 null,
                 schemaProvider);
             TurnWaitStateOn();
-            // Schema loading runs on the thread pool so the designer UI stays responsive; this
-            // async void method resumes on the UI thread after the await.
-            async Task<string> ObtainSchemaInThreadPool()
+            try
             {
-                DataSchema schema;
-                return await Task.Run(() => GetSchemaValidator.Validate(queryDesignerHostBuilder.ObtainSchema, out schema));
+                // Schema loading runs on the thread pool so the designer UI stays responsive; this
+                // async void method resumes on the UI thread after the await, and catches what it
+                // throws there, as the caller's try/catch does not.
+                async Task<string> ObtainSchemaInThreadPool()
+                {
+                    DataSchema schema;
+                    return await Task.Run(() => GetSchemaValidator.Validate(queryDesignerHostBuilder.ObtainSchema, out schema));
+                }
+                var validationResult = await ObtainSchemaInThreadPool();
+                TurnWaitStateOff();
+                // A non-null result is an error message; the dialog is not opened.
+                if (validationResult != null)
+                {
+                    MessageBox.Show(owner, validationResult, Resources.Ddr.Resources.InternalError, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
+                }
+                _queryHost = (QueryDesigner.Implementation.IQueryDesignerHostInternal)queryDesignerHostBuilder.Build();
+                var dialog = new QueryDesigner.Implementation.QueryDesignerDialog(_queryHost)
+                {
+                    Query = ExpressionConverter.ConvertTo(GetCurrentCommandText(), typeof(string)) as string ?? string.Empty,
+                    Parameters = dataSet.Query.QueryParameters.ConvertToParametersInfo(),
+                };
+                if (dialog.ShowDialog(owner, true) == DialogResult.OK)
+                {
+                    // Parameters from the designer are first added to the report where missing, then
+                    // the query text is applied.
+                    new ReportParameterSynchronizer(_report, AddParameterToReportMethod).EnsureParameters(dialog.Parameters, dataSet, _queryHost.Dialect);
+                    setCommandText(dialog.Query);
+                }
             }
-            var validationResult = await ObtainSchemaInThreadPool();
-            TurnWaitStateOff();
-            // A non-null result is an error message; the dialog is not opened.
-            if (validationResult != null)
+            catch (Exception ex)
             {
-                MessageBox.Show(owner, validationResult, Resources.Ddr.Resources.InternalError, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                return;
-            }
-            _queryHost = (QueryDesigner.Implementation.IQueryDesignerHostInternal)queryDesignerHostBuilder.Build();
-            var dialog = new QueryDesigner.Implementation.QueryDesignerDialog(_queryHost)
-            {
-                Query = ExpressionConverter.ConvertTo(GetCurrentCommandText(), typeof(string)) as string ?? string.Empty,
-                Parameters = dataSet.Query.QueryParameters.ConvertToParametersInfo(),
-            };
-            if (dialog.ShowDialog(owner, true) == DialogResult.OK)
-            {
-                // Parameters from the designer are first added to the report where missing, then
-                // the query text is applied.
-                new ReportParameterSynchronizer(_report, AddParameterToReportMethod).EnsureParameters(dialog.Parameters, dataSet, _queryHost.Dialect);
-                setCommandText(dialog.Query);
+                TurnWaitStateOff();
+                MessageBox.Show(owner, ex.Message);
             }
         }
 
@@ -927,8 +936,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
         private DataSchemaResult PerformQueryUpdate(PageReportModel.IDataSet dataSet, Credentials credentials)
         {
             // Old nested data sets are removed before the schema is read so that new child data
-            // sets do not duplicate them.
-            RemoveNestedDataSets(dataSet);
+            // sets do not duplicate them. This runs on the wait form's worker thread, so report
+            // and tree changes are invoked on the UI thread.
+            Invoke((MethodInvoker)(() => RemoveNestedDataSets(dataSet)));
             var schema = _schemaProvider.GetSchema(DataSource, dataSet, credentials);
             var dbFields = DataSetUtils.GetFieldsFromSchema(schema?.Fields ?? Enumerable.Empty<SchemaField>());
             // Fields with no DataField, such as calculated fields, are not in the schema and are
@@ -942,14 +952,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 Invoke(new MethodInvoker(() => FieldsPage.LoadFields(dbFields)));
             }
             var uiPushBinding = _serviceProvider.GetService(typeof(ITreeView)) as ReportExplorer2;
-            var reportDataSetsDescriptor = TypeDescriptor.GetProperties(_report)["DataSets"];
-            using (new Tools.ComponentUpdate.ComponentUpdate(_report, reportDataSetsDescriptor))
+            Invoke((MethodInvoker)(() =>
             {
-                // Child data sets are built only when a schema was found.
-                if (schema != null)
-                    DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
-                uiPushBinding?.RebuildDataSourcesSubtree();
-            }
+                var reportDataSetsDescriptor = TypeDescriptor.GetProperties(_report)["DataSets"];
+                using (new Tools.ComponentUpdate.ComponentUpdate(_report, reportDataSetsDescriptor))
+                {
+                    // Child data sets are built only when a schema was found.
+                    if (schema != null)
+                        DataSetUtils.CreateChildDataSets(_report.DataSets, dataSet, schema.Fields, dbFields);
+                    uiPushBinding?.RebuildDataSourcesSubtree();
+                }
+            }));
             return schema;
         }
 
