@@ -780,7 +780,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             List<GrapeCity.ActiveReports.PageReportModel.Field> dbFields = fields.GetFieldsFromSchema();
             // Fields with no DataField are calculated or user-defined fields that no schema can
             // rebuild, so they are appended to keep them across a refresh.
-            var unbounds = dataSet.Fields.Where(f => string.IsNullOrEmpty(f.DataField));
+            var unbounds = DataSet.Fields.Where(f => string.IsNullOrEmpty(f.DataField));
             foreach (var field in unbounds)
             {
                 dbFields.Add(field);

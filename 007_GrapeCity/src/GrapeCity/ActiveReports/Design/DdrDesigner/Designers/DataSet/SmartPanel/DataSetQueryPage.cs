@@ -942,8 +942,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             var schema = _schemaProvider.GetSchema(DataSource, dataSet, credentials);
             var dbFields = DataSetUtils.GetFieldsFromSchema(schema?.Fields ?? Enumerable.Empty<SchemaField>());
             // Fields with no DataField, such as calculated fields, are not in the schema and are
-            // carried over so they are not lost.
-            foreach (var field in dataSet.Fields.Where(by => string.IsNullOrEmpty(by.DataField)))
+            // carried over from the edited data set (the copy passed in has no fields) so they are
+            // not lost.
+            foreach (var field in DataSet.Fields.Where(by => string.IsNullOrEmpty(by.DataField)))
             {
                 dbFields.Add(field);
             }
