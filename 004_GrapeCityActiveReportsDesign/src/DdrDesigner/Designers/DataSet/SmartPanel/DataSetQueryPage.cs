@@ -368,6 +368,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                         if (string.Equals(dataSet.Query.CommandText.ToString(), newExpression.ToString()))
                             return;
 
+                        // The cached schema for the previous query text is dropped before the copy takes the new text.
+                        if (_schemaCacheService?.GetSchema(dataSet) != null)
+                            _schemaCacheService.Remove(dataSet);
+
                         dataSet.Query.CommandText = newExpression;
                         _setCommandText(s, dataSet.Query.QueryParameters.Cast<QueryParameter>().ToList());
                         // An empty query is stored but not validated.
@@ -506,8 +510,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                         }
                     }
                 }
-                // EnsureParameters runs on every OK, even when no parameters are missing.
-                parametersUpdateService.EnsureParameters(parameters, dataSet, _queryHost.Dialect);
+                // EnsureParameters runs on every OK, even when no parameters are missing. The
+                // caller's update scope has closed at the first await, so it opens its own.
+                using (new ComponentUpdate(_report, TypeDescriptor.GetProperties(_report)[nameof(Report.ReportParameters)]))
+                {
+                    parametersUpdateService.EnsureParameters(parameters, dataSet, _queryHost.Dialect);
+                }
                 setCommandText(qdialog.Query);
             }
         }
@@ -899,7 +907,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             var dbFields = DataSetUtils.GetFieldsFromSchema(schema?.Fields ?? Enumerable.Empty<ISchemaField>());
             // Fields with an empty DataField are not produced by the schema, so they are appended
             // to keep them after the refresh.
-            foreach (var field in dataSet.Fields.Where(f => String.IsNullOrEmpty(f.DataField)))
+            foreach (var field in DataSet.Fields.Where(f => String.IsNullOrEmpty(f.DataField)))
                 dbFields.Add(field);
 
             if (FieldsPage != null)

@@ -484,8 +484,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 if (dialog.ShowDialog(owner, true) == DialogResult.OK)
                 {
                     // Parameters from the designer are first added to the report where missing, then
-                    // the query text is applied.
-                    new ReportParameterSynchronizer(_report, AddParameterToReportMethod).EnsureParameters(dialog.Parameters, dataSet, _queryHost.Dialect);
+                    // the query text is applied. The caller's update scope has closed at the first
+                    // await, so this opens its own.
+                    using (new Tools.ComponentUpdate.ComponentUpdate(_report, TypeDescriptor.GetProperties(_report)["ReportParameters"]))
+                        new ReportParameterSynchronizer(_report, AddParameterToReportMethod).EnsureParameters(dialog.Parameters, dataSet, _queryHost.Dialect);
                     setCommandText(dialog.Query);
                 }
             }
