@@ -797,6 +797,22 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// A report file that cannot be read when it is opened (held open by another program) is refused on open with the
+        /// file's error (it had opened as an empty report, which a save then wrote over the file).
+        /// </summary>
+        [Fact]
+        public void RdlxHeldOpenElsewhereIsRefusedOnOpen() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var file = Copy("cars.rdlx");
+                var designer = Open(form, null);
+                using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    Assert.ThrowsAny<IOException>(() => designer.LoadReport(new FileInfo(file)));
+            }
+        });
+
+        /// <summary>
         /// A second property grid joined to the designer in place of the first: the designer's services hand out the new
         /// grid (the first one's entry was never taken out, so the join threw).
         /// </summary>
