@@ -269,6 +269,38 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// A matrix from the toolbox: a static column added before the others (as a field dropped at a cell's left edge
+        /// adds it) takes its width entry at its own place, so the columns after it keep theirs; and its Delete Row Group
+        /// command run with no group index fails without leaving the designer in an open transaction.
+        /// </summary>
+        [Fact]
+        public void MatrixColumnInsertKeepsWidthsAndGroupDeleteWithoutIndexEndsItsTransaction() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = Host(designer);
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(typeof(Matrix)));
+                Pump();
+                var matrix = Body(designer).ReportItems.OfType<Matrix>().Single();
+                var matrixDesigner = host.GetDesigner(matrix);
+                var actions = ((IEnumerable)Get(matrixDesigner, "ActionLists")).Cast<object>().Single(l => l.GetType().Name == "MatrixActionList");
+                Call(actions, "OnAddColumn", null, null);
+                matrix.MatrixColumns[0].Width = "0.5in";
+                matrix.MatrixColumns[1].Width = "0.75in";
+                var empty = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(string.Empty);
+                Call(matrixDesigner, "InsertStaticColumn", 0, empty, -1, empty, string.Empty);
+                Pump();
+                // The last column takes what is left of the matrix width; the one after the new column keeps its 0.5in.
+                Assert.Equal(3, matrix.MatrixColumns.Count);
+                Assert.InRange(matrix.MatrixColumns[1].Width.ToTwips(), 710, 730);
+
+                Call(actions, "OnDeleteDynamicRowGroup", null, null);
+                Assert.False(host.InTransaction);
+            }
+        });
+
+        /// <summary>
         /// The field Make dragged from the report explorer onto a new table's detail cell (the drag's enter, move and drop
         /// at the cell's place on the adorner window): the cell's text box takes the field's value, the table the data
         /// set, and the header cell above it the field's name.
