@@ -50,6 +50,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 var designer = CreateDesigner(item);
                 designer.Site = new ItemSite(() => Site, designer, _designers.Count.ToString(CultureInfo.InvariantCulture));
                 _designers.Add(designer);
+                if (designer is INotifyPropertyChanged propertyChanged) propertyChanged.PropertyChanged += OnItemPropertyChanged;
                 if (notifyListChanged)
                 {
                     ListChanged?.Invoke(this, new ListChangedEventArgsWithItem<TItem>(ListChangedType.ItemAdded, collection.IndexOf(item), item));

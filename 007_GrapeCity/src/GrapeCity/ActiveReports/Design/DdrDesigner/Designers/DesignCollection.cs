@@ -69,6 +69,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					designer,
 					_designers.Count.ToString(CultureInfo.InvariantCulture));
 				_designers.Add(designer);
+				if (designer is INotifyPropertyChanged propertyChanged)
+					propertyChanged.PropertyChanged += OnItemPropertyChanged;
 				// Item-added events are raised only when notify is true; the default overload
 				// initializes silently.
 				if (notify)
