@@ -301,6 +301,31 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// A text box's smart panel page for interactive sort: its check box cleared, then checked again, brings the sort
+        /// expression and scope the box had back.
+        /// </summary>
+        [Fact]
+        public void InteractiveSortCheckedAgainKeepsItsExpression() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var box = (TextBox)Item(designer, "MakeBox");
+                box.UserSort.SortExpression = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Fields!Make.Value");
+                box.UserSort.SortExpressionScope = "CarList";
+                var page = (Control)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.TextBoxWizard+InteractiveSortPage", true),
+                    Any, null, new[] { Host(designer).GetDesigner(box) }, null);
+                var check = (System.Windows.Forms.CheckBox)Get(page, "_chkAddInteractiveSort");
+                Assert.True(check.Checked);
+                check.Checked = false;
+                Assert.Equal("", box.UserSort.SortExpressionScope);
+                check.Checked = true;
+                Assert.Equal("=Fields!Make.Value", box.UserSort.SortExpression.ToString());
+                Assert.Equal("CarList", box.UserSort.SortExpressionScope);
+            }
+        });
+
+        /// <summary>
         /// The field Make dragged from the report explorer onto a new table's detail cell (the drag's enter, move and drop
         /// at the cell's place on the adorner window): the cell's text box takes the field's value, the table the data
         /// set, and the header cell above it the field's name.
