@@ -165,7 +165,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
       // Last fallback: the icon map or the standard image, so bitmap normally ends up non-null.
       if (this.bitmap == null)
       {
-        this.bitmap = GetBitmapFromType(type);
+        this.bitmap = type != null ? GetBitmapFromType(type) : StandardToolBoxImage;
       }
 
       // A null type keeps a random Guid, so that item's id changes on every construction.
