@@ -273,7 +273,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                         using var stream = type.Assembly.GetManifestResourceStream(toolboxItemConfig.BitmapResource);
                         // GetManifestResourceStream returns null for an unknown name, which is
                         // treated as no image rather than as an error.
-                        this.bitmap = stream != null ? new Bitmap(stream) : null;
+                        using var loaded = stream != null ? new Bitmap(stream) : null;
+                        this.bitmap = loaded != null ? new Bitmap(loaded) : null;
                     }
                     else
                     {
