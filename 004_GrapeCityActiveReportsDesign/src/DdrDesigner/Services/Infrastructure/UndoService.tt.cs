@@ -969,12 +969,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 				list.RemoveAt(index);
 
 				//  Undo operation and Adding new undo both can remove an undo item.
-				//  If index is equal or bigger than position, then the item to be removed is
-				//  on the undo list (not redo list). We need to adjust the position.
+				//  If index is smaller than position, then the item to be removed is
+				//  on the redo list (not undo list). We need to adjust the position.
 				//  Position can't be negative.
-				if (position >= index)
+				if (position > index)
 				{
-					// The position drops by one whenever the removed index is at or below it, and
+					// The position drops by one whenever the removed index is below it, and
 					// it never goes below 0. With Position 2, removing index 1 gives Position 1,
 					// so the same unit stays current; removing index 3 leaves Position 2.
 					position = Math.Max(0, position - 1);
