@@ -287,8 +287,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 
     public DialogResult ShowMessage(string message, string caption, MessageBoxButtons buttons)
     {
-      this._environmentUIService?.ShowMessage(message, caption, buttons);
-      return DialogResult.Abort;
+      return this._environmentUIService?.ShowMessage(message, caption, buttons) ?? DialogResult.Abort;
     }
 
     public bool ShowToolWindow(Guid toolWindow)
