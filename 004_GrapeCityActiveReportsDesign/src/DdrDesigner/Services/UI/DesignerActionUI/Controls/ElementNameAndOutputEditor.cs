@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
     /// Edits the data element name, an optional label, and the DataElementOutput of a component,
     /// shown as radio buttons.
     /// </summary>
-    internal class ElementNameAndOutputEditor : DesignerActionContainer
+    internal partial class ElementNameAndOutputEditor : DesignerActionContainer
     {
         #region Fields
 
