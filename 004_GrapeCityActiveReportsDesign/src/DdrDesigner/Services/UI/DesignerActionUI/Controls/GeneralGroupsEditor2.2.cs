@@ -61,12 +61,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				grouping = new GroupingWrapper();
  			}
 
-			// Subscribing to ListChanged before _grouping is assigned means the check inside that
-			// method sees no grouping yet, so no handler is attached here.
-			AttachedGroupExpressionsEvents();
-
 			_isDetail = isDetail;
 			_grouping = grouping;
+
+			// Subscribing to ListChanged after _grouping is assigned, so the check inside that
+			// method sees the grouping and a handler is attached here.
+			AttachedGroupExpressionsEvents();
 
 			InitializeComponent(tabName, !hideDocumentMapLabel, !hideParentGroup);
 
@@ -81,10 +81,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			_grouping = grouping;
 			AttachedGroupExpressionsEvents();
 			_initialGroupName = _grouping.Name;
-			// These editors exist only when their sections are shown, and they are used here
-			// without a null check.
-			_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
-			_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
+			// These editors exist only when their sections are shown, so they are checked for null
+			// here.
+			if (_typedValueDocumentMapLabel != null)
+				_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
+			if (_typedValueParentGroup != null)
+				_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
 			_typedValueName.ComponentProperty = ComponentProperty.Create(_grouping, "Name");
 
 			BindExpressionGrid();
