@@ -80,8 +80,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
     public void ResetGrouping(GroupingWrapper grouping)
     {
       // Handlers are moved to the new grouping's expression list, so the old grouping no longer
-      // raises GroupingChanged here. This assumes the document map label and parent group editors
-      // were created; if they were excluded, the property assignments below dereference null.
+      // raises GroupingChanged here. The document map label and parent group editors are rebound
+      // only if they were created.
       DetachGroupExpressionsEvents();
       _grouping = grouping;
       AttachedGroupExpressionsEvents();
@@ -90,8 +90,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
       // expressions exist.
       _initialGroupName = _grouping.Name;
 
-      _typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
-      _typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
+      if (_typedValueDocumentMapLabel != null)
+        _typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
+      if (_typedValueParentGroup != null)
+        _typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
       _typedValueName.ComponentProperty = ComponentProperty.Create(_grouping, "Name");
 
       BindExpressionGrid();

@@ -89,8 +89,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			_grouping = grouping;
 			AttachedGroupExpressionsEvents();
 			_initialGroupName = _grouping.Name;
-			_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
-			_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
+			if (_typedValueDocumentMapLabel != null)
+				_typedValueDocumentMapLabel.ComponentProperty = ComponentProperty.Create(_grouping, "Label");
+			if (_typedValueParentGroup != null)
+				_typedValueParentGroup.ComponentProperty = ComponentProperty.Create(_grouping, "Parent");
 			_typedValueName.ComponentProperty = ComponentProperty.Create(_grouping, "Name");
 			BindExpressionGrid();
 		}
