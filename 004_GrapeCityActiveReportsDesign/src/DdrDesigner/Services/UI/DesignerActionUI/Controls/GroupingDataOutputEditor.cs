@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 	/// Sidebar panel that edits whether a grouping is included in data output and the element and
 	/// collection names it is written under. Any change raises GroupingChanged.
 	/// </summary>
-	internal class GroupingDataOutputEditor : DesignerActionContainer
+	internal partial class GroupingDataOutputEditor : DesignerActionContainer
 	{
 		private ComponentProperty elementOutput;
 		private readonly TypedValueEditor elementNameEditor;
