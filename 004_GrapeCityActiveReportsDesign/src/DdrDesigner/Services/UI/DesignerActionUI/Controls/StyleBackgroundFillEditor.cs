@@ -45,8 +45,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			_fillColor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, ChartDataSmartPanel.BackgroundFillLabel, _styleDesigner, nameof(_styleDesigner.BackgroundColor));
 			if (_styleDesigner.GetProperties().Find(nameof(_styleDesigner.BackgroundGradientType), true) != null)
 				_fillGradient = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.BackgroundFillGradientLabel, _styleDesigner, nameof(_styleDesigner.BackgroundGradientType));
+			else
+				_fillGradient = null;
 			if (_styleDesigner.GetProperties().Find(nameof(_styleDesigner.BackgroundGradientEndColor), true) != null)
 				_fillGradientEndColor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.BackgroundFillGradientEndColorLabel, _styleDesigner, nameof(_styleDesigner.BackgroundGradientEndColor));
+			else
+				_fillGradientEndColor = null;
 			using (new Design.Controls.SuspendLayoutTransaction(this, true))
 			{
 				Controls.Clear();

@@ -84,6 +84,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
 			_fillColor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, ChartDataSmartPanel.BackgroundFillLabel, _styleDesigner, "BackgroundColor");
 
+			_fillGradient = null;
+			_fillGradientEndColor = null;
 			if (_styleDesigner.GetProperties().Find("BackgroundGradientType", true) != null)
 			{
 				_fillGradient = new TypedValueEditor(_serviceProvider,
