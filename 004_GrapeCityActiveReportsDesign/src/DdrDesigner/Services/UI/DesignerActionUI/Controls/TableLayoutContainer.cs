@@ -153,9 +153,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
                         var gutters = new int[row.Length - 1];
                         for (var j = 1; j < row.Length; j++)
                         {
-                            // Gutters are read from Editors by position, so a null cell between
-                            // two controls affects which pair is measured.
-                            gutters[j - 1] = LayoutUtils.GetGutter(ControlRendering, Editors[j - 1, i], Editors[j, i]);
+                            // Gutters are measured between adjacent non-null controls of the row.
+                            gutters[j - 1] = LayoutUtils.GetGutter(ControlRendering, row[j - 1], row[j]);
                         }
 
                         // Unless FitColumns is true, width is split across every column, so a
