@@ -25,7 +25,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
             InitializeComponent(label);
 
+            _isInitialized = false;
             UpdateUI();
+            _isInitialized = true;
+            _valueLabel.Text =
+                string.Format(CultureInfo.InvariantCulture, _trackBarInfo.Format, _trackBar.Value);
         }
 
         //NOTE: A function to convert a value in another unit to pix.
@@ -43,7 +47,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
             InitializeComponent(label);
 
+            _isInitialized = false;
             UpdateUI();
+            _isInitialized = true;
+            _valueLabel.Text =
+                string.Format(CultureInfo.InvariantCulture, _trackBarInfo.Format, _trackBar.Value);
         }
 
         private void InitializeComponent(string label)

@@ -50,8 +50,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			_owner = owner;
 			_componentProperty = componentProperty;
 			_trackBarInfo = trackBarInfo;
-			// UpdateUI runs after InitializeComponent so the slider exists; _isInitialized is
-			// already true, so the value change writes back to the property.
+			// UpdateUI runs after InitializeComponent so the slider exists.
 			InitializeComponent(controlLabelText);
 			UpdateUI();
 		}
@@ -151,7 +150,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 		/// </summary>
 		protected void UpdateUI()
 		{
-			// A null or non-int value leaves the slider where it is.
+			// A null or non-int value leaves the slider where it is. Loading the stored value
+			// writes nothing back to the property.
+			_isInitialized = false;
 			if (GetValue() is int value)
 			{
 				if (_convertTo != null)
@@ -159,6 +160,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				else
 					_trackBar.Value = value;
 			}
+			_isInitialized = true;
+			_valueLabel.Text = string.Format(CultureInfo.InvariantCulture, _trackBarInfo.Format, _trackBar.Value);
 		}
 
 		/// <summary>
