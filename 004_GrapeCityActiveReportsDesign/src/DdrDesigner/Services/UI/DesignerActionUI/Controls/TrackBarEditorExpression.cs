@@ -60,9 +60,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
             var length = new Length(finalValue);
 
-            // The stored length is read back in inches whatever unit it was saved in, then scaled
-            // to slider steps, e.g. 2.5in with denominator 10 gives 25.
-            var buffer = length.ToInches() * _denominator;
+            // The stored length is read back in the editor's measure system whatever unit it was saved
+            // in, then scaled to slider steps, e.g. 2.5in with denominator 10 gives 25.
+            var buffer = (string.Equals(_measureSystem, "cm", StringComparison.OrdinalIgnoreCase) ? length.ToCentimeters() : length.ToInches()) * _denominator;
 
             // The result is clamped so the slider never gets a value outside its range.
             if (buffer < _trackBarInfo.Min)

@@ -61,9 +61,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			if (string.IsNullOrEmpty(evaluatedValue))
 				return _trackBarInfo.DefaultValue;
 			var l = new Length(evaluatedValue);
-			// Inches scaled by the denominator, then clamped to the slider range before truncation
-			// to int.
-			var inches = l.ToInches() * _denominator;
+			// Read in the slider's measure system, scaled by the denominator, then clamped to the
+			// slider range before truncation to int.
+			var inches = (string.Equals(_measureSystem, "cm", StringComparison.OrdinalIgnoreCase) ? l.ToCentimeters() : l.ToInches()) * _denominator;
 			if (inches < _trackBarInfo.Min)
 				return _trackBarInfo.Min;
 			if (inches > _trackBarInfo.Max)
