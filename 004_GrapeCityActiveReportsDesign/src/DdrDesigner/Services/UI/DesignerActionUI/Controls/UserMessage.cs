@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 	/// <summary>
 	/// A lightweight message type.
 	/// </summary>
-    public struct UserMessage 
+    public partial struct UserMessage 
     {
         /// <summary>
         /// The affected control is stored, but it plays no part in equality or hashing.
