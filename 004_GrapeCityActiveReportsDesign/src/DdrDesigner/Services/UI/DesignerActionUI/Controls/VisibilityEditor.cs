@@ -122,7 +122,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
 				InitializeComponent();
 
+				_isInitialized = false;
 				UpdateUI();
+				_isInitialized = true;
 			}
 
 			#region UpdateUI

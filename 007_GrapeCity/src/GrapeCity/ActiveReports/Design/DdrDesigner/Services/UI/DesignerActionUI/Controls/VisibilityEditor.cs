@@ -116,7 +116,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
             {
                 _visibilityWrapper = visibilityWrapper;
                 InitializeComponent();
+                _isInitialized = false;
                 UpdateUI();
+                _isInitialized = true;
             }
 
             private void InitializeComponent()
