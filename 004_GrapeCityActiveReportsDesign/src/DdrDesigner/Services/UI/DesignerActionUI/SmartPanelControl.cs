@@ -75,9 +75,9 @@ internal partial class SmartPanelControl : Panel, IUserMessageProvider
 
     void IUserMessageProvider.SetMessage(UserMessage message)
     {
-        // A None message only removes the tooltip when no user message is up. While a tooltip is
-        // open, it goes through AddMessage, which leaves the tooltip and error state alone.
-        if (message.Kind == MessageKind.None && !_hasUserMessage)
+        // A None message removes the tooltip and clears the error state when a user message is up.
+        // Otherwise it goes through AddMessage, which updates the error state.
+        if (message.Kind == MessageKind.None && _hasUserMessage)
         {
             RemoveMessage();
         }

@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         {
             if (message.Kind == MessageKind.None)
             {
-                if (!_hasUserMessage)
+                if (_hasUserMessage)
                 {
                     RemoveMessage();
 
