@@ -29,6 +29,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 return base.EditValue(context, serviceProvider, value);
             }
             var provider = PropertyItemProvider.Create((IComponent)context.Instance);
+            if (provider == null)
+            {
+                return base.EditValue(context, serviceProvider, value);
+            }
             // Runs the edit command on the component; the int array holds one element, which is
             // zero.
             provider.ExecuteCommand(ReportCommands.Edit, new int[1], out _);

@@ -31,6 +31,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             }
 
             var selection = PropertyItemProvider.Create(component);
+            if (selection == null)
+            {
+                return base.EditValue(context, provider, value);
+            }
 
             System.Collections.ICollection components;
             // The new int[1] argument passes one zero as the command argument.
