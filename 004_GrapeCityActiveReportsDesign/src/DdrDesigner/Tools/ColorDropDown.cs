@@ -17,6 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
     internal partial class ColorDropDown : Panel
     {
         private readonly IWindowsFormsEditorService _winFormsEditService;
+        private bool _arrowKeyHeld;
 
         public ColorDropDown(
                 IWindowsFormsEditorService s,
@@ -167,14 +168,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 // Up/Down keys raise the selection-changed handler while the counter is above
                 // zero, so arrow browsing does not report each passing color; the matching KeyUp
                 // decrements it. Only Click or Enter commits a choice.
-                _suppressColorChangedEvent++;
+                if (!_arrowKeyHeld)
+                {
+                    _arrowKeyHeld = true;
+                    _suppressColorChangedEvent++;
+                }
             }
         }
 
         private void OnColorListBoxKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+            if ((e.KeyCode == Keys.Up || e.KeyCode == Keys.Down) && _arrowKeyHeld)
             {
+                _arrowKeyHeld = false;
                 _suppressColorChangedEvent--;
             }
         }

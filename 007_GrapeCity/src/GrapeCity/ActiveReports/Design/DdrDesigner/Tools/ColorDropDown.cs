@@ -257,19 +257,26 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
         }
 
         /// <summary>
-        /// KeyDown and KeyUp are paired, so the counter goes back to zero once the key is released.
-        /// A nonzero count blocks OnSelectedColorChanged.
+        /// A held key repeats KeyDown before its one KeyUp, so only the first KeyDown counts and the
+        /// counter goes back to zero once the key is released. A nonzero count blocks
+        /// OnSelectedColorChanged.
         /// </summary>
         private void OnColorListBoxKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+            if ((e.KeyCode == Keys.Up || e.KeyCode == Keys.Down) && !_arrowKeyHeld)
+            {
+                _arrowKeyHeld = true;
                 _suppressColorChangedEvent++;
+            }
         }
 
         private void OnColorListBoxKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
+            if ((e.KeyCode == Keys.Up || e.KeyCode == Keys.Down) && _arrowKeyHeld)
+            {
+                _arrowKeyHeld = false;
                 _suppressColorChangedEvent--;
+            }
         }
 
         // user hit enter or clicked on the list
@@ -438,6 +445,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
         /// overlap without ending each other's suppression.
         /// </summary>
         private int _suppressColorChangedEvent;
+        private bool _arrowKeyHeld;
 
         #endregion
 
