@@ -68,8 +68,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             {
                 // Each float component is scaled by 10^7 and truncated before subtracting. Hues
                 // that differ by less than 1e-7 compare equal. Hue runs 0 to 360, so 359.9 scales
-                // to 3,599,000,000, which is above int.MaxValue and overflows in the cast.
-                int harmony = (int)(x.GetHue() * 10000000) - (int)(y.GetHue() * 10000000);
+                // to 3,599,000,000, which is above int.MaxValue, so hue is scaled into a long and
+                // only the sign of its difference is kept.
+                int harmony = Math.Sign((long)(x.GetHue() * 10000000) - (long)(y.GetHue() * 10000000));
                 if (harmony == 0)
                     harmony = (int)(x.GetSaturation() * 10000000) - (int)(y.GetSaturation() * 10000000);
 
@@ -220,6 +221,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
         {
             var _renderer = new ControlRendering(this._serviceProvider);
             e.DrawBackground();
+            if (e.Index < 0)
+                return;
 
             Color color = Color.Empty;
             string text = string.Empty;
@@ -265,7 +268,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
             Rectangle textRect = new Rectangle(
                 swatchRectangle.Right + 4, 2 + e.Bounds.Y,
-                e.Bounds.Width - (swatchRectangle.Right + 4), e.Bounds.Height - (2 + e.Bounds.Y));
+                e.Bounds.Width - (swatchRectangle.Right + 4), e.Bounds.Height - 2);
 
             using (SolidBrush textBrush = new SolidBrush(this.ForeColor))
             {
