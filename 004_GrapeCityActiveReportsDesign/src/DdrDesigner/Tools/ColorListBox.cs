@@ -156,6 +156,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		{
 			var rend = new ControlRendering(_serviceProvider, null);
 			ea.DrawBackground();
+			if (ea.Index < 0)
+			{
+				return;
+			}
 
 			var c = Color.Empty;
 			var text = string.Empty;
@@ -211,7 +215,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				ea.Graphics.DrawRectangle(p, r);
 			}
 
-			var rectText = new Rectangle(r.Right + 4, 2 + ea.Bounds.Y, ea.Bounds.Width - (r.Right + 4), ea.Bounds.Height - (2 + ea.Bounds.Y));
+			var rectText = new Rectangle(r.Right + 4, 2 + ea.Bounds.Y, ea.Bounds.Width - (r.Right + 4), ea.Bounds.Height - 2);
 			using (SolidBrush brush = new SolidBrush(ForeColor))
 			{
 				rend.DrawString(ea.Graphics, text, Font, brush, rectText);
@@ -231,12 +235,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 			public int Compare(Color left, Color right)
 			{
-				// Scaling by 10^7 keeps fractional differences when truncating to int. Hue runs up
-				// to 360, so 3.6e9 exceeds int.MaxValue, and the cast and the subtraction can
-				// overflow for high hues.
-				var hueDiff = (int)(left.GetHue() * 10000000) - (int)(right.GetHue() * 10000000);
-				var saturationDiff = (int)(left.GetSaturation() * 10000000) - (int)(right.GetSaturation() * 10000000);
-				var brightnessDiff = (int)(left.GetBrightness() * 10000000) - (int)(right.GetBrightness() * 10000000);
+				// The float components are compared directly, so fractional differences are kept.
+				var hueDiff = left.GetHue().CompareTo(right.GetHue());
+				var saturationDiff = left.GetSaturation().CompareTo(right.GetSaturation());
+				var brightnessDiff = left.GetBrightness().CompareTo(right.GetBrightness());
 
 				// Ordered by hue first, then saturation, then brightness.
 				var diff = hueDiff;

@@ -223,6 +223,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			ControlRendering cr = new ControlRendering(_serviceProvider, null);
 			// Background first, so the item rectangle, swatch and text paint over it.
 			e.DrawBackground();
+			if (e.Index < 0)
+				return;
 			Color itemColor = Color.Empty;
 			string itemStr = string.Empty;
 			if (Items[e.Index] is Color)
@@ -263,7 +265,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			
 			Rectangle textRect = new Rectangle(colorRect.Right + ColorBoxTextSpacePixels, ListItemTopAndLeftPadding + e.Bounds.Y,
 				                                  e.Bounds.Width - (colorRect.Right + ColorBoxTextSpacePixels),
-			                                  e.Bounds.Height - (ListItemTopAndLeftPadding + e.Bounds.Y));
+			                                  e.Bounds.Height - ListItemTopAndLeftPadding);
 			using (SolidBrush b = new SolidBrush(ForeColor))
 			{
 				cr.DrawString(e.Graphics, itemStr, Font, b, textRect);
