@@ -314,7 +314,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate
 					undoService.AddUndoUnit(new SectionPageUndoUnit(
 						component as ReportSectionPage, descriptor, oldValue as PageHeaderFooter, newValue as PageHeaderFooter));
 
-					if (oldValue is PageHeaderFooter oldHeaderFooter)
+					if (oldValue is PageHeaderFooter oldHeaderFooter && !ReferenceEquals(oldHeaderFooter, newValue))
 					{
 						IDesignerHost host = component.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
 						// The replaced header or footer and its children are removed from the

@@ -316,7 +316,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate
 						newValue as PageHeaderFooter));
 					// The replaced header/footer is removed from the designer host together with
 					// everything beneath it.
-					if (this.oldValue is PageHeaderFooter pageHeaderFooter)
+					if (this.oldValue is PageHeaderFooter pageHeaderFooter && !ReferenceEquals(pageHeaderFooter, newValue))
 					{
 						ReportDesignHelpers.DestroyRecursively(
 							component.Site.GetService(typeof(IDesignerHost)) as IDesignerHost, pageHeaderFooter, (FixedPageDesigner)null, true);
