@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DataVisualizers
 {
-	internal abstract class DataVisualizerBasePanel : TableLayoutPanel
+	internal abstract partial class DataVisualizerBasePanel : TableLayoutPanel
 	{
 		#region Field
 		protected readonly IExpressionEvaluatorService _expressionEvaluator;
