@@ -32,7 +32,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				var decSep1 = culture.NumberFormat.NumberDecimalSeparator;
 				var decSep2 = CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator;
 				// Swapping the separator lets "1,5" typed in a comma culture evaluate as 1.5.
-				if (decSep1 != decSep2)
+				double parsedNumber;
+				if (decSep1 != decSep2 && double.TryParse(str, NumberStyles.Float, culture, out parsedNumber))
 					str = str.Replace(decSep1, decSep2);
 				var info = ExpressionInfo.FromString(str, ExpressionResultType.Double);
 

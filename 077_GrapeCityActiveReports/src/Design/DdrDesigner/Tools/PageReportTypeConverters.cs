@@ -241,10 +241,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			if (value is string)
 			{
 				// The culture's decimal separator is replaced by the invariant one before parsing,
-				// so "1,5" typed under a comma culture is stored as "1.5". This assumes the typed
-				// text uses that separator only as a decimal mark.
+				// so "1,5" typed under a comma culture is stored as "1.5". Only text that is a number
+				// in that culture is changed, so the commas between function arguments stay.
 				string text = (value as string).ExpandShortenedText();
-				if (culture.NumberFormat.NumberDecimalSeparator != CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator)
+				if (culture.NumberFormat.NumberDecimalSeparator != CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator && double.TryParse(text, NumberStyles.Float, culture, out _))
 				{
 					text = text.Replace(culture.NumberFormat.NumberDecimalSeparator, CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator);
 				}
