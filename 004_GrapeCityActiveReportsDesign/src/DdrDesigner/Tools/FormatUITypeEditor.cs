@@ -237,8 +237,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			/// </summary>
 			public bool InitialValueChanged
 			{
-				// Set by any user change to the format, precision or custom text, but not by
-				// changes made in code while selection is suppressed.
+				// Set by any user change to the format, precision or custom text, or by an
+				// expression set in the dialog, but not by other changes made in code while
+				// selection is suppressed.
 				get { return _valueChanged; }
 			}
 
@@ -296,7 +297,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 				// Setting the precision rebuilds the format string, e.g. "n" becomes "n4" for 4
 				// places, or goes back to "n" when it equals the default.
-				format.Precision = _decimalPlaces.Value;
+				format.Precision = (int)_decimalPlaces.Value;
 				SetUpPreview(format);
 
 				if (_skipSelection) return;
@@ -461,6 +462,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				try
 				{
 					_skipSelection = true;
+					_valueChanged = true;
 					Value = _expressionForm.Expression;
 				}
 				finally

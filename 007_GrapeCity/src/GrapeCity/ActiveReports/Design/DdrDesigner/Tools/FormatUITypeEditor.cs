@@ -595,8 +595,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			}
 
 			/// <summary>
-			/// True once the user changes the combo, the precision or the custom text. Changes made
-			/// while the value is being set programmatically do not count.
+			/// True once the user changes the combo, the precision or the custom text, or sets an
+			/// expression in the dialog. Other changes made while the value is being set
+			/// programmatically do not count.
 			/// </summary>
 			public bool InitialValueChanged => _valueChanged;
 
@@ -786,6 +787,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 try
                 {
                     _skipSelection = true;
+                    _valueChanged = true;
                     Value = _expressionForm.Expression;
                 }
                 finally
