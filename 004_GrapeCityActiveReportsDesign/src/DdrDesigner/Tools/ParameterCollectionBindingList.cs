@@ -99,18 +99,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 return;
             }
 
-            // RemoveAt goes through OnRemove and OnRemoveComplete, so the real collection loses
-            // the item and an ItemDeleted event is raised before the move.
-            RemoveAt(index);
+            // Removing straight from InnerList skips OnRemove and OnRemoveComplete, so no
+            // ItemDeleted event is raised; the real collection is rebuilt below.
+            InnerList.RemoveAt(index);
             // Insert goes straight into InnerList, so no ItemAdded is raised; UpdateRealCollection
             // then restores the real order. For example, moving index 2 to index 1 raises
-            // ItemDeleted at 2, then ItemMoved from 2 to 1.
+            // only ItemMoved from 2 to 1.
             InnerList.Insert(index - 1, temp);
             UpdateRealCollection();
 
-            // This raises ItemMoved directly and skips RaiseComponentChanged, unlike
-            // OnListChanged.
-            this.ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index - 1, index));
+            // ItemMoved goes through OnListChanged, so the owner is also marked as changed.
+            OnListChanged(ListChangedType.ItemMoved, index - 1, index);
         }
         /// <summary>
         /// Move item backward
@@ -129,13 +128,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 return;
             }
 
-            RemoveAt(index);
-            // After RemoveAt, index + 1 lands the item one place after its old position in the
+            InnerList.RemoveAt(index);
+            // After the removal, index + 1 lands the item one place after its old position in the
             // original ordering.
             InnerList.Insert(index + 1, temp);
             UpdateRealCollection();
 
-            this.ListChanged?.Invoke(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index + 1, index));
+            OnListChanged(ListChangedType.ItemMoved, index + 1, index);
         }
         //====================================================
         // Collection behavior

@@ -473,14 +473,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
 				return;
 			}
-			this.RemoveAt(index);
+			this.InnerList.RemoveAt(index);
 			this.InnerList.Insert(index - 1, obj);
 			this.UpdateRealCollection();
-			System.ComponentModel.ListChangedEventHandler listChanged = this.qnu;
-			if (listChanged != null)
-			{
-				listChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.ItemMoved, index - 1, index));
-			}
+			this.OnListChanged(ListChangedType.ItemMoved, index - 1, index);
 		}
 		/// <summary>
 		/// Valid range is 0..Count-2. The event reports new index + 1, old index.
@@ -496,14 +492,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
 				return;
 			}
-			this.RemoveAt(index);
+			this.InnerList.RemoveAt(index);
 			this.InnerList.Insert(index + 1, obj);
 			this.UpdateRealCollection();
-			System.ComponentModel.ListChangedEventHandler listChanged = this.qnu;
-			if (listChanged != null)
-			{
-				listChanged(this, new System.ComponentModel.ListChangedEventArgs(System.ComponentModel.ListChangedType.ItemMoved, index + 1, index));
-			}
+			this.OnListChanged(ListChangedType.ItemMoved, index + 1, index);
 		}
 		public ParameterWrapper this[int index] { get { return List[index] as ParameterWrapper; } }
 		protected override void OnClear()
