@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 		public object AddNew()
 		{
-            ParameterWrapper parameter = CreateDesignWrapper(new GrapeCity.ActiveReports.PageReportModel.Parameter());
+            ParameterWrapper parameter = CreateDesignWrapper(null);
             // Same order as Add: the real collection first, then List.Add, which raises ItemAdded.
             _realCollection.Add((GrapeCity.ActiveReports.PageReportModel.Parameter)parameter);
             List.Add(parameter);

@@ -36,14 +36,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             }
 
             _owner = owner;
-            // A null parameter leaves _realParameter unset.
-            if (parameter != null)
-            {
-                this._realParameter = parameter;
-            }
-            // Every wrapper, including one around an existing parameter, starts as new, so
-            // cancelling its first edit removes it from the list rather than restoring it.
-            isNew = true;
+            // A null parameter marks a row the grid is adding; it gets a fresh Parameter.
+            this._realParameter = parameter ?? new Parameter();
+            // Only a wrapper without an existing parameter starts as new; cancelling an edit of an
+            // existing parameter restores it.
+            isNew = parameter == null;
             _converter = new VariantExpressionInfoConverter();
         }
         #endregion

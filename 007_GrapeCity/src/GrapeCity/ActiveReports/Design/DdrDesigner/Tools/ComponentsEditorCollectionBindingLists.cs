@@ -300,14 +300,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				throw new System.ArgumentNullException("component");
 
             _owner = owner;
-            // When parameter is null, _realParameter stays null, and Name and Value would then
-            // dereference it.
-            if (parameter != null)
-                _realParameter = parameter;
+            // A null parameter marks a row the grid is adding; it gets a fresh Parameter.
+            _realParameter = parameter ?? new GrapeCity.ActiveReports.PageReportModel.Parameter();
 
-			// Every wrapper starts as new, including ones built for existing model parameters.
-			// Cancelling before any EndEdit therefore removes the row and its model parameter.
-			this.isNew = true;
+			// Only the grid's new row starts as new; cancelling an edit of an existing parameter
+			// restores it instead of removing it.
+			this.isNew = parameter == null;
 			this._converter = new VariantExpressionInfoConverter();
 		}
 		public bool IsNew
@@ -561,12 +559,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		{
 		}
 		/// <summary>
-		/// Unlike the sort list, a real empty Parameter is created, so the wrapper never holds
-		/// null.
+		/// As in the sort list, the grid's new row wraps a null Parameter; the wrapper makes a real
+		/// empty one and marks itself new, so cancelling the row removes it again.
 		/// </summary>
 		public object AddNew()
 		{
-			var param = CreateDesignWrapper(new GrapeCity.ActiveReports.PageReportModel.Parameter());
+			var param = CreateDesignWrapper(null);
 			this._realCollection.Add((GrapeCity.ActiveReports.PageReportModel.Parameter)param);
 			this.List.Add(param);
 			return param;
