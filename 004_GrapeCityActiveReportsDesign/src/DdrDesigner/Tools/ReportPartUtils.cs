@@ -120,13 +120,33 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             }
 
             // When one part already has the base name, the result is "Chart1_ReportItem_1".
-            // Because suffixed names are not counted, repeating the call returns "_1" again.
+            // A suffix already in use is skipped by raising the number until the name is free.
             if (count != 0)
             {
-                return reportPartName + $"_{count}";
+                string candidate = reportPartName + $"_{count}";
+                while (NameExists(collection, candidate))
+                {
+                    count++;
+                    candidate = reportPartName + $"_{count}";
+                }
+
+                return candidate;
             }
 
             return reportPartName;
+        }
+
+        private static bool NameExists(ReportPartsCollection collection, string name)
+        {
+            foreach (ReportPart reportPart in collection)
+            {
+                if (string.Compare(reportPart.Name, name, true, CultureInfo.InvariantCulture) == 0)
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
     }
 }

@@ -120,8 +120,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             foreach (var part in existingReportParts)
             {
                 // Only an exact case-insensitive match on the base name is counted. For example,
-                // with "Tb1_ReportItem" already present, the result is "Tb1_ReportItem_1", and an
-                // existing "Tb1_ReportItem_1" is not counted as a match.
+                // with "Tb1_ReportItem" already present, the result is "Tb1_ReportItem_1"; a suffix
+                // already in use is skipped below.
                 if (
                     string.Compare(part.Name, name, true, CultureInfo.InvariantCulture) == 0
                 )
@@ -136,8 +136,24 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             }
             else
             {
+                while (NameExists(existingReportParts, name + string.Format("_{0}", count)))
+                {
+                    count++;
+                }
                 return name + string.Format("_{0}", count);
             }
+        }
+
+        private static bool NameExists(ReportPartsCollection existingReportParts, string name)
+        {
+            foreach (var part in existingReportParts)
+            {
+                if (string.Compare(part.Name, name, true, CultureInfo.InvariantCulture) == 0)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 }
