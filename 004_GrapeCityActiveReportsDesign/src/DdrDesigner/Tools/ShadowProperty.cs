@@ -225,8 +225,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				return;
 			}
 
-			// The transaction is committed only after a successful set; on failure it is left
-			// uncommitted.
+			// The transaction is committed only after a successful set; on failure it is
+			// cancelled.
 			var transaction = _useTransaction ? CreateTransaction(component as IComponent) : null;
 
 			try
@@ -235,6 +235,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			}
 			catch (Exception ex)
 			{
+				transaction?.Cancel();
 				var localized = this.GetLocalizedErrorMessage(component, ex);
 
 				// During undo or redo the error is shown and swallowed, so the replay is not
