@@ -116,12 +116,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
         public void CancelEdit()
         {
+            bool wasEditing = editing;
             editing = false;
-            // New rows are dropped; other rows get back the Name and Value captured by the first
-            // BeginEdit.
+            // New rows are dropped; other rows being edited get back the Name and Value captured
+            // by the first BeginEdit.
             if (isNew)
             {
                 _owner.Remove(this);
+                return;
+            }
+
+            if (!wasEditing)
+            {
                 return;
             }
 

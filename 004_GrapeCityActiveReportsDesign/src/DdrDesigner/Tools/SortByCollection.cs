@@ -116,15 +116,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
         }
 
         /// <summary>
-        /// After EndEdit, Direction and SortExpression fall back to the values captured by the last
-        /// BeginEdit.
+        /// After EndEdit, or without a BeginEdit, Direction and SortExpression keep their current
+        /// values.
         /// </summary>
         public void CancelEdit()
         {
+            bool wasEditing = editing;
             editing = false;
             if (isNew)
             {
                 _owner.Remove(this);
+                return;
+            }
+
+            if (!wasEditing)
+            {
                 return;
             }
 

@@ -379,14 +379,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		}
 		/// <summary>
 		/// A new row is removed from the list, and OnRemove drops it from the model. An existing
-		/// row gets back the name and value captured by BeginEdit.
+		/// row being edited gets back the name and value captured by BeginEdit.
 		/// </summary>
 		public void CancelEdit()
 		{
+			bool wasEditing = this.editing;
 			this.editing = false;
 			if (this.isNew)
 			{
 				this._owner.Remove(this);
+				return;
+			}
+			if (!wasEditing)
+			{
 				return;
 			}
 			this._realParameter.Value = this._oldParameterValue;

@@ -185,6 +185,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		/// </summary>
 		public void CancelEdit()
 		{
+			bool wasEditing = editing;
 			editing = false;
 			// Because we're a new object, we need to remove ourselves
 			// since we'll never make it to the collection otherwise.
@@ -194,7 +195,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				// restore.
 				_owner.Remove(this);
 			}
-			else
+			// After EndEdit, or without a BeginEdit, there is no snapshot and the values stay.
+			else if (wasEditing)
 			{
 				// Not new, just make sure our changes aren't reflected.
 				_realSortBy.Direction = oldDirection;
