@@ -39,12 +39,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters
 		public override bool IsValid(System.ComponentModel.ITypeDescriptorContext context, object value)
 		{
 			// GetStandardValues always returns a collection, never null, so the base check below
-			// is never reached. A value is accepted only if it is one of the listed entries as an
-			// ExpressionInfo.
+			// is never reached. A value is accepted only if it equals one of the listed entries
+			// converted to an ExpressionInfo.
 			var values = GetStandardValues(context);
 			if (values == null)
 				return base.IsValid(context, value);
-			return values.OfType<ExpressionInfo>().Contains((ExpressionInfo)value);
+			return values.OfType<string>().Select(s => ConvertFrom(context, null, s)).OfType<ExpressionInfo>().Contains((ExpressionInfo)value);
 		}
 	}
 }
