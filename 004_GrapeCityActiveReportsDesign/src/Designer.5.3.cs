@@ -273,6 +273,10 @@ namespace GrapeCity.ActiveReports.Design
 		bool IUIService.ShowComponentEditor(object component, IWin32Window parent)
 		{
 			object comp = component;
+			if (comp is ICustomTypeDescriptor)
+			{
+				comp = ((ICustomTypeDescriptor)comp).GetPropertyOwner(null);
+			}
 			bool rtn;
 
 			try
@@ -520,9 +524,8 @@ namespace GrapeCity.ActiveReports.Design
 				SectionSurface sectionSurface in designerView.Items.OfType<SectionSurface>().Where(b => b.Section == section))
 			{
 				var p = sectionSurface.Bounds.Location;
-				// Bounds come back in this control's client coordinates, matching the space
+				// Bounds stay in design-surface coordinates, matching the space
 				// GetPointForSectionReport converts into.
-				p = PointToClient(designerView.PointToScreen(p));
 				return new Rectangle(p, sectionSurface.Bounds.Size);
 			}
 			// Empty when no surface belongs to the section; the caller then subtracts zero.

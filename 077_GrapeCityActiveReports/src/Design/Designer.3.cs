@@ -508,6 +508,9 @@ namespace GrapeCity.ActiveReports.Design
     bool IUIService.ShowComponentEditor(object component, IWin32Window parent)
     {
       bool retVal;
+      // Unwrapped as in CanShowComponentEditor, so the editor found there is the one shown.
+      if (component is ICustomTypeDescriptor ctd)
+        component = ctd.GetPropertyOwner(null);
       try
       {
         // Windows Forms editors get the designer as owner window; other editors use their

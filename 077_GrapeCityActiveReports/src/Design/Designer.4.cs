@@ -497,19 +497,13 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			var designSurfaceView = GetReportDesignerView()
 				.DesignSurfaceView;
-			// The screen coordinates of the section surface are mapped back to this control's
-			// client coordinates. An empty Rectangle is returned when the section has no surface.
+			// The bounds stay in design-surface coordinates, the space GetPointForSectionReport
+			// converts into. An empty Rectangle is returned when the section has no surface.
 			var sectionSurface = designSurfaceView
 				.Items
 				.OfType<SectionSurface>()
 				.Where(box => box.Section == section)
-				.Select(box =>
-				{
-					var p = box.Bounds.Location;
-					p = PointToClient(designSurfaceView.PointToScreen(p));
-					var screenPoint = p;
-					return new Rectangle(screenPoint, box.Bounds.Size);
-				})
+				.Select(box => box.Bounds)
 				.FirstOrDefault();
 			return sectionSurface;
 		}
