@@ -315,10 +315,9 @@ namespace GrapeCity.ActiveReports.Design
 				// apart from a real point at the section origin.
 				return global::System.Drawing.Point.Empty;
 			}
-			// The incoming point is in this control's client coordinates. It is converted to
-			// screen coordinates, then to the view's client coordinates, then to designer
-			// coordinates, before the section offset is subtracted.
-			global::System.Drawing.Point designerPoint = view.DesignSurfaceView.ScreenToDesigner(view.PointToClient(this.PointToScreen(point)));
+			// The incoming point is in screen coordinates. It is converted to the view's client
+			// coordinates, then to designer coordinates, before the section offset is subtracted.
+			global::System.Drawing.Point designerPoint = view.DesignSurfaceView.ScreenToDesigner(view.PointToClient(point));
 			global::System.Drawing.Rectangle sectionBounds = this.GetSectionBounds((section as global::GrapeCity.ActiveReports.SectionReportModel.Section));
 			designerPoint.X -= sectionBounds.X;
 			designerPoint.Y -= sectionBounds.Y;

@@ -663,9 +663,9 @@ namespace GrapeCity.ActiveReports.Design
       if (view == null) 
         return Point.Empty;
 
-      // The client point is first turned into screen coordinates and then into view coordinates,
-      // so the result is relative to the section's top-left corner.
-      var pointOnDesignSurface = view.DesignSurfaceView.ScreenToDesigner(view.PointToClient(PointToScreen(point)));
+      // The screen point is turned into view coordinates and then into design-surface
+      // coordinates, so the result is relative to the section's top-left corner.
+      var pointOnDesignSurface = view.DesignSurfaceView.ScreenToDesigner(view.PointToClient(point));
       var bounds = GetSectionBounds(section as Section);
       pointOnDesignSurface.X -= bounds.X;
       pointOnDesignSurface.Y -= bounds.Y;
