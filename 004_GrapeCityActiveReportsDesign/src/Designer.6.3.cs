@@ -138,9 +138,8 @@ namespace GrapeCity.ActiveReports.Design
 						// ExecuteAction makes its own checks.
 						return true;
 					case DesignerAction.EnableChartWizard:
-						// The wizard toggle is enabled only while the wizard is on, so once it is
-						// off, an enabled-gated caller cannot switch it back on.
-						return EnableChartWizard;
+						// The wizard toggle is always enabled, so it can be switched on or off.
+						return true;
 					case DesignerAction.OpenOutputFormatDialog:
 						return ReportDesigner.CanOpenOutputFormatDialog();
 					case DesignerAction.EditPreview:

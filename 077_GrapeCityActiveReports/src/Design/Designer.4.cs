@@ -404,7 +404,7 @@ namespace GrapeCity.ActiveReports.Design
                     case DesignerAction.OpenOutputFormatDialog:
 						return ReportDesigner.CanOpenOutputFormatDialog();
 					case DesignerAction.EnableChartWizard:
-						return EnableChartWizard;
+						return true;
 					// Table, tablix and data region wizards are always disabled here and hidden in
 					// QueryActionVisible.
 					case DesignerAction.OpenTableWizard:
