@@ -398,6 +398,7 @@ namespace GrapeCity.ActiveReports.Design
                     using (var writer = XmlWriter.Create(ms))
                     {
                         newReport.SaveLayout(writer);
+                        writer.Flush();
                         // Rewinds the stream so the reader starts at the beginning of the layout
                         // just written.
                         ms.Position = 0;
@@ -573,10 +574,10 @@ namespace GrapeCity.ActiveReports.Design
                 if (ReportDesigner == null)
                     return false;
 
-                // For the chart wizard, the enabled state is the same as the checked state.
+                // The chart wizard toggle is always enabled while a host is attached.
                 return action switch
                 {
-                    DesignerAction.EnableChartWizard => EnableChartWizard,
+                    DesignerAction.EnableChartWizard => true,
                     _ => ReportDesigner.QueryActionEnabled(action),
                 };
             }
