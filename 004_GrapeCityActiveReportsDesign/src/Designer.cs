@@ -438,6 +438,7 @@ namespace GrapeCity.ActiveReports.Design
                     using (var writer = XmlWriter.Create(stream))
                     {
                         template.SaveLayout(writer);
+                        writer.Flush();
                         // Rewinds the stream so the reader starts at the beginning of the written
                         // layout.
                         stream.Position = 0;
@@ -640,7 +641,7 @@ namespace GrapeCity.ActiveReports.Design
                 return ReportDesigner != null &&
                                                   (action == DesignerAction.EnableChartWizard ?
 
-                                                      EnableChartWizard : ReportDesigner.QueryActionEnabled(action));
+                                                      true : ReportDesigner.QueryActionEnabled(action));
             }
 
             /// <summary>
