@@ -30,16 +30,27 @@ public sealed partial class FlatLayerList : UserControl, IObservableColorableCon
     private void separatorPaint(object sender, PaintEventArgs e)
     {
         Color color = Color.FromArgb(224, 224, 224);
-        // The Graphics is disposed at the end of the block; the device context from GetDCEx is not
-        // released here.
-        using (Graphics graphics = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)(DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate))))
+        // The Graphics is disposed at the end of the block; the device context from GetDCEx is
+        // released afterwards.
+        IntPtr hdc = GetDCEx(Handle, IntPtr.Zero, (int)(DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate));
+        try
         {
-            using (Pen pen = new Pen(color, 1f))
+            using (Graphics graphics = Graphics.FromHdc(hdc))
             {
-                graphics.DrawLine(pen, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
+                using (Pen pen = new Pen(color, 1f))
+                {
+                    graphics.DrawLine(pen, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
+                }
             }
         }
+        finally
+        {
+            ReleaseWindowDC(Handle, hdc);
+        }
     }
+
+    [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+    private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
 
     [ComVisible(false)]
     [Category("Designer")]
