@@ -36,7 +36,8 @@ namespace GrapeCity.ActiveReports.Design
 			DeviceContextValues flags = DeviceContextValues.Cache |
 										DeviceContextValues.Window |
 										DeviceContextValues.DisableGetDeviceContext;
-			using (Graphics gr = Graphics.FromHdc(GetDCEx(hDC, hWnd, (int)flags)))
+			IntPtr separatorDC = GetDCEx(hDC, hWnd, (int)flags);
+			using (Graphics gr = Graphics.FromHdc(separatorDC))
 			{
 				using (Pen pen = new Pen(pinkBorderColor, 1))
 				{
@@ -45,7 +46,11 @@ namespace GrapeCity.ActiveReports.Design
 					gr.DrawLine(pen, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
 				}
 			}
+			ReleaseSeparatorDC(hDC, separatorDC);
 		}
+
+		[DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseSeparatorDC(IntPtr hWnd, IntPtr hDC);
 
 		public FlatLayerList()
 		{
