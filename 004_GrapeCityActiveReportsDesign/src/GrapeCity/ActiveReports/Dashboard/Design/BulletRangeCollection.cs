@@ -103,6 +103,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 					InnerList.Add(item);
 				}
 			}
+			CreateItem(InnerList.Count).ResetProperties();
 			_countProperty.SetValue(_reportItem, InnerList.Count);
 			base.OnRemoveComplete(index, value);
 		}

@@ -93,6 +93,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 }
 		    }
 
+            CreateItem(InnerList.Count).ResetProperties();
             _countProperty.SetValue(_reportItem, InnerList.Count);
             base.OnRemoveComplete(index, value);
 		}
