@@ -127,11 +127,12 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
             var top = control.Top;
 
             // Walks down through nested containers, adding each child's Top so the height counts
-            // from this panel. A nested container with no children returns null here, and the next
-            // line then throws.
+            // from this panel. A nested container with no children ends the walk and is measured itself.
             while (control is ILayoutContainer)
             {
-                control = ((ILayoutContainer)control).BottomControl;
+                var bottom = ((ILayoutContainer)control).BottomControl;
+                if (bottom == null) break;
+                control = bottom;
                 top += control.Top;
             }
 

@@ -164,9 +164,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
             // child sits at Top 12 gives a height of 52 plus that innermost control's height.
             while (bottomControl is ILayoutContainer)
             {
-                // A nested container that reports no bottom control will break the loop's next
-                // step, so nested containers must not be empty.
-                bottomControl = ((ILayoutContainer) bottomControl).BottomControl;
+                // A nested container with no children ends the walk and is measured itself.
+                var innerControl = ((ILayoutContainer) bottomControl).BottomControl;
+                if (innerControl == null)
+                    break;
+                bottomControl = innerControl;
                 myHeight += bottomControl.Top;
             }
             if (bottomControl is ILayoutElement)
