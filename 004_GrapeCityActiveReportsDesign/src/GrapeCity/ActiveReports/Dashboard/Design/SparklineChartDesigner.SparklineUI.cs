@@ -195,7 +195,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 
             /// <summary>
             /// On first access the glyph is made and added to the default adorner, and this call
-            /// returns null. Callers must handle null once.
+            /// returns it.
             /// </summary>
             public override Glyph ControlGlyph
             {
@@ -206,7 +206,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
                         _controlGlyph = new ChartControlGlyph(this);
 
                         Designer.BehaviorService.AddToDefaultAdorner(_controlGlyph);
-                        return null;
+                        return _controlGlyph;
                     }
                     return _controlGlyph;
                 }
