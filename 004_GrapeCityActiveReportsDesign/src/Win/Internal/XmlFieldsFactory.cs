@@ -31,10 +31,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				var arXmlDataSource = new XmlFieldTreeBuilder(xmlDataSource.RecordsetPattern);
 				if (xmlDataSource.Document == null)
 				{
-					// With no loaded document the builder still runs over the raw node list, yet
-					// no field list is returned.
+					// With no loaded document the builder runs over the raw node list, and its field
+					// list is returned.
 					arXmlDataSource.BuildFieldTree(xmlDataSource.NodeList);
-					return null;
+					return GetFields(arXmlDataSource);
 				}
 
 				var xmlns = new System.Xml.XmlNamespaceManager(xmlDataSource.Document.NameTable);

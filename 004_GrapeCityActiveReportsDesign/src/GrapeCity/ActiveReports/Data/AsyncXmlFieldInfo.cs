@@ -57,9 +57,9 @@ namespace GrapeCity.ActiveReports.Data
 						f.BuildFieldTree(xmlNodeList);
 						return GetFields(f);
 					}
-					// Reached only when there is no document. The node list is walked but no field
+					// Reached only when there is no document. The node list is walked and its field
 					// list is returned.
-					return null;
+					return GetFields(f);
 				};
 		}
 
