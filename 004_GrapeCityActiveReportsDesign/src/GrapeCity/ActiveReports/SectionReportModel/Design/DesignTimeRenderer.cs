@@ -1409,7 +1409,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel.Design
                         angle -= _quarterRadiusCircle;
                     }
 
-                    angle = label.Angle % _radiusCircle;
+                    angle = angle % _radiusCircle;
                     if(angle < 0)
                     {
                         angle += _radiusCircle;
