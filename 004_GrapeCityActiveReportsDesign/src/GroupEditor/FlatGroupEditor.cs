@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.Resources;
@@ -19,16 +20,27 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
   {
     static FlatGroupEditor() => EmbeddedResourceManager.InjectTo(typeof (FlatGroupEditorResources));
 
+    [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+    private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
+
     private void OnPaint(object sender, PaintEventArgs e)
     {
       // Same grey as the default group title panels.
       Color color = Color.FromArgb(224 /*0xE0*/, 224 /*0xE0*/, 224 /*0xE0*/);
       // Draws straight onto the window's device context, so the line sits over child controls
       // along the toggle button's bottom edge.
-      using (Graphics dc = Graphics.FromHdc(this.GetDCEx(this.Handle, IntPtr.Zero, (int) (DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate))))
+      IntPtr hdc = this.GetDCEx(this.Handle, IntPtr.Zero, (int) (DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate));
+      try
       {
-        using (Pen pen = new Pen(color, 1f))
-          dc.DrawLine(pen, new Point(this.toolPanel.Left + 4, this.modeToggleButton.Bottom), new Point(this.toolPanel.Right - 2, this.modeToggleButton.Bottom));
+        using (Graphics dc = Graphics.FromHdc(hdc))
+        {
+          using (Pen pen = new Pen(color, 1f))
+            dc.DrawLine(pen, new Point(this.toolPanel.Left + 4, this.modeToggleButton.Bottom), new Point(this.toolPanel.Right - 2, this.modeToggleButton.Bottom));
+        }
+      }
+      finally
+      {
+        ReleaseWindowDC(this.Handle, hdc);
       }
     }
 
@@ -256,7 +268,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
       this.RowGroupsView.BackColor = Color.FromArgb(241, 241, 241);
       this.RowGroupsView.Editor = (GenericGroupEditor) null;
       resources.ApplyResources((object) this.RowGroupsView, "RowGroupsView");
-      this.RowGroupsView.IsRowGroups = false;
+      this.RowGroupsView.IsRowGroups = true;
       this.RowGroupsView.Name = "RowGroupsView";
       this.RowGroupsView.ReApplyColors = (Action) null;
       this.ColGroupSplitContainer.BackColor = Color.FromArgb(241, 241, 241);
