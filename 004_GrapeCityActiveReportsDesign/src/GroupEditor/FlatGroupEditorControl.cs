@@ -61,9 +61,12 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
             var zero = IntPtr.Zero;
             
     
-            // The DC from GetDCEx is wrapped in a Graphics and disposed, but it is never passed
-            // back to ReleaseDC here.
-            using (var graphics = Graphics.FromHdc(GetDCEx(handle, zero, (int)deviceContextValues1)))
+            // The DC from GetDCEx is wrapped in a Graphics and disposed, then passed back to
+            // ReleaseDC here.
+            var hdc = GetDCEx(handle, zero, (int)deviceContextValues1);
+            try
+            {
+            using (var graphics = Graphics.FromHdc(hdc))
             {
                 using (var pen = new Pen(color))
                 {
@@ -74,11 +77,19 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
                     
                 }
             }
+            }
+            finally
+            {
+                ReleaseDC(handle, hdc);
+            }
 
         }
 
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
+
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
         public FlatGroupEditorControl()
         {
