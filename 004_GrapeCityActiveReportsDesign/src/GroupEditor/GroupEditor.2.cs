@@ -335,7 +335,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// 
 			this.RowGroupsView.BackColor = System.Drawing.Color.White;
 			this.RowGroupsView.Editor = null;
-			this.RowGroupsView.IsRowGroups = false;
+			this.RowGroupsView.IsRowGroups = true;
 			this.RowGroupsView.Location = new System.Drawing.Point( 0, 0 );
 			this.RowGroupsView.Name = "RowGroupsView";
 			this.RowGroupsView.Size = new System.Drawing.Size( 5, 5 );
