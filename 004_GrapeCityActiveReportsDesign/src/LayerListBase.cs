@@ -189,6 +189,8 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			// Any cell click, including a toggle cell, also makes the clicked layer the designer
 			// selection.
+			if (_report == null)
+				return;
 			SelectionService.SetSelectedComponents(new[] { SelectedLayer }, SelectionTypes.Replace);
 		}
 
