@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			get
 			{
-				return !string.IsNullOrEmpty(GetDefaultPrinter()) && GetInstalledPrinters().Any();
+				return !string.IsNullOrEmpty(GetDefaultPrinter()) && PrinterPaperSizeProvider.GetInstalledPrinters()?.Count > 0;
 			}
 		}
 
