@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
         return (IDataReader) null;
       IDbCommand command = dbConnection.CreateCommand();
       command.CommandText = commandText;
-      return command.ExecuteReader();
+      return command.ExecuteReader(CommandBehavior.CloseConnection);
     }
 
     internal static string ProcessQueryString(
