@@ -664,9 +664,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 						return;
 					}
 				}
-				// Select is lazy, so each child item is built when Children is enumerated, outside
-				// the lock that guards the label and state.
-				var newChildren = fields.Select(CreateExplorerItemForField);
+				// The child items are built once here, outside the lock that guards the label and
+				// state.
+				var newChildren = fields.Select(CreateExplorerItemForField).ToArray();
 				lock (_boundFieldsRoot)
 				{
 					// A newer load can abort this task while the items are being prepared; the
@@ -779,8 +779,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			}
 			else
 			{
-				// Reads the report sections at the removed index after the event has fired, so the
-				// section found may not be the one removed.
+				// The wrapper raises the event before the removal, so the section at the removed index
+				// is still the one removed.
 				var removedSection = _report.Sections[e.Index];
 				var removedSectionItem = BreadthFirstFind(_structureRoot.Children, removedSection.Component);
 				_structureRoot.Children = _structureRoot.Children.Where(i => i != removedSectionItem).ToList().AsReadOnly();

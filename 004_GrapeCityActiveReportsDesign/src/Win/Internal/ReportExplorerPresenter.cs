@@ -758,7 +758,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				// The field items are built outside the lock, and the abort check is repeated
 				// before they are assigned, because a new load can begin in between.
-				var children = fields.Select(CreateExplorerItemForField);
+				var children = fields.Select(CreateExplorerItemForField).ToArray();
 				lock (this._boundFieldsRoot)
 				{
 					if (!_asyncFieldInfo.IsAborted)
