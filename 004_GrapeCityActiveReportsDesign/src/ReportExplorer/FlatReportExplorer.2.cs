@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
@@ -20,6 +21,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public class FlatReportExplorer : ReportExplorerInternal
 	{
+		[DllImport("user32.dll")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		private void OnPaint(object sender, PaintEventArgs e)
 		{
 			var clr = Color.FromArgb(224, 224, 224);
@@ -28,13 +32,21 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			// The divider is drawn through a device context taken from the control's own handle,
 			// not through e.Graphics, so the line lands in this control's coordinates at the
 			// bottom edge of the toolbar panel.
-			using (var g = Graphics.FromHdc(GetDCEx(hdc, IntPtr.Zero, (int)flags)))
-			using (var p = new Pen(clr, 1))
+			var dc = GetDCEx(hdc, IntPtr.Zero, (int)flags);
+			try
 			{
-				g.DrawLine(p,
-					new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1),
-					new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1)
-				);
+				using (var g = Graphics.FromHdc(dc))
+				using (var p = new Pen(clr, 1))
+				{
+					g.DrawLine(p,
+						new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1),
+						new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1)
+					);
+				}
+			}
+			finally
+			{
+				ReleaseDC(hdc, dc);
 			}
 		}
 
