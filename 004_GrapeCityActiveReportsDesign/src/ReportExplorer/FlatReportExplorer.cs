@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
@@ -27,14 +28,25 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
             // Draws through a window device context taken with GetDCEx instead of the Graphics in
             // e, so the line is not confined to the panel's clip region.
-            using (var g = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)flags)))
+            var hdc = GetDCEx(Handle, IntPtr.Zero, (int)flags);
+            try
             {
-                // A one-pixel line on the toolbar's bottom row, inset 4 pixels from the left and 2
-                // from the right.
-                using (var pen = new Pen(color))
-                    g.DrawLine(pen, new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1), new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1));
+                using (var g = Graphics.FromHdc(hdc))
+                {
+                    // A one-pixel line on the toolbar's bottom row, inset 4 pixels from the left and 2
+                    // from the right.
+                    using (var pen = new Pen(color))
+                        g.DrawLine(pen, new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1), new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1));
+                }
+            }
+            finally
+            {
+                ReleaseDC(Handle, hdc);
             }
         }
+
+        [DllImport("user32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
         public FlatReportExplorer()
         {
