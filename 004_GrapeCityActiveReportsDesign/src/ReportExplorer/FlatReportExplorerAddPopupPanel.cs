@@ -23,6 +23,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         [DllImport("User32.dll", EntryPoint="GetDCEx")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
 
+        [DllImport("User32.dll", EntryPoint="ReleaseDC")]
+        internal static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
@@ -42,6 +45,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
                     gr.DrawRectangle(pen, rect);
                 }
             }
+            ReleaseDC(this.Handle, dc);
         }
 
         internal FlatReportExplorerAddPopupPanel(ExplorerTreeBase model = null)
