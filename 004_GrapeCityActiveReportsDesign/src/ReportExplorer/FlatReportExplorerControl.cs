@@ -36,6 +36,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		private HoverButton bShareDS;
 		[DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
+		[DllImport("User32.dll")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
 		IntPtr _lastHandle = IntPtr.Zero;
 		private int addPanelVerticalOffset = 5;
@@ -46,7 +48,10 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			var flags = DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate;
 			var hwnd = Handle;
 			var hrgn = IntPtr.Zero;
-			using (var g = Graphics.FromHdc(GetDCEx(hwnd, hrgn, (int)flags)))
+			var hdc = GetDCEx(hwnd, hrgn, (int)flags);
+			try
+			{
+			using (var g = Graphics.FromHdc(hdc))
 			{
 				using (var pen = new Pen(backColor))
 				{
@@ -57,6 +62,11 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 					// coordinates.
 					g.DrawLine(pen, new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1), new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1));
 				}
+			}
+			}
+			finally
+			{
+				ReleaseDC(hwnd, hdc);
 			}
 		}
 
@@ -192,15 +202,17 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 				return;
 			}
 			_addPanel.UpdateModel(Model);
-			// A new drop-down is built on every update, and another ClickAction handler is added
-			// to the same panel each time. Every handler closes the drop-down that was current
-			// when that handler was added.
+			// The drop-down and its ClickAction handler are built once, on the first update with a
+			// real model; the handler closes the current drop-down.
+			if (_addDropDown == null)
+			{
 			_addDropDown = new GrapeCity.ActiveReports.Viewer.Win.Controls.PopUpDropDown(_addPanel, addPanelVerticalOffset, addPanelHorizontalOffset);
 			_addDropDown.IsDropDown = true;
 			_addPanel.ClickAction += () =>
 			{
 				_addDropDown.Close();
 			};
+			}
 
 			bAdd.Visible = (Model != DummyModel.Instance) && ContentsVisible;
 			bEdit.Visible = bRemove.Visible = ToolbarVisible;

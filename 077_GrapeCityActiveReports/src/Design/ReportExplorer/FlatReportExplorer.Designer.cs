@@ -144,9 +144,12 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
       if (this.Model == global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel.Instance)
         return;
       this._addPanel.UpdateModel(this.Model);
-      this._addDropDown = new global::GrapeCity.ActiveReports.Viewer.Win.Controls.PopUpDropDown(this._addPanel, this.addPanelVerticalOffset, this.addPanelHorizontalOffset);
-      this._addDropDown.IsDropDown = true;
-      this._addPanel.ClickAction += (global::System.Action) (() => this._addDropDown.Close());
+      if (this._addDropDown == null)
+      {
+        this._addDropDown = new global::GrapeCity.ActiveReports.Viewer.Win.Controls.PopUpDropDown(this._addPanel, this.addPanelVerticalOffset, this.addPanelHorizontalOffset);
+        this._addDropDown.IsDropDown = true;
+        this._addPanel.ClickAction += (global::System.Action) (() => this._addDropDown.Close());
+      }
       this.bAdd.Visible = this.Model != global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel.Instance && this.ContentsVisible;
       this.bEdit.Visible = this.bRemove.Visible = this.ToolbarVisible;
       this.SetButtonVisibility(this.bAddDataDisplayControl);
