@@ -753,11 +753,11 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		internal bool TryGetDragValue(TreeNode node, out object value)
 		{
 			value = null;
-			// Returns true for any draggable item, even when the model's drag value is null.
+			// Returns true only for a draggable item whose drag value is not null.
 			if (_model == null || !(node?.Tag is ExplorerItem2 item) || !item.Draggable)
 				return false;
 			value = _model.GetItemDragnDropValue(item);
-			return true;
+			return value != null;
 		}
 
 		/// <summary>
