@@ -637,6 +637,11 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			{
 				UnsubscribeFromModelEvents(_model);
 
+				if (_model.ReportDesigner != null)
+				{
+					UnsubscribeFromDesignerEvents(_model.ReportDesigner);
+				}
+
 				// This always builds a model for a null designer, which is the Section model, and
 				// then attaches the component.
 				this.CurrentModel = CreateModel(null, this.ContentsVisible, GetDiContainer(value?.Site?.GetService(typeof(IServiceContainer)) as IServiceContainer));
