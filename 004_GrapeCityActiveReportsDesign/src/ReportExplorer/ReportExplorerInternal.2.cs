@@ -8,6 +8,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Design.Tools;
@@ -85,10 +86,14 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			{
 			}
 		}
+		private readonly SynchronizationContext _uiContext;
+		private readonly int _uiThreadId;
 		#endregion Fields
 
 		internal ReportExplorerInternal()
 		{
+			_uiContext = SynchronizationContext.Current;
+			_uiThreadId = Thread.CurrentThread.ManagedThreadId;
 			// The shared dummy is used until a designer is attached, so _model is never null.
 			_model = DummyModel.Instance;
 
@@ -500,11 +505,19 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
 		private void ThreadSafeUpdateUI(Action a)
 		{
-			// The handle is forced into existence so that InvokeRequired and BeginInvoke work even
-			// before the control is shown. A disposed control is skipped, and for it
+			// Before the control is shown, calls from other threads are posted to the creating
+			// thread's context; on the creating thread the handle is forced into existence so that
+			// InvokeRequired and BeginInvoke work. A disposed control is skipped, and for it
 			// InvokeRequired decides on its own.
 			if (!IsHandleCreated && !IsDisposed)
+			{
+				if (_uiContext != null && Thread.CurrentThread.ManagedThreadId != _uiThreadId)
+				{
+					_uiContext.Post(_ => a(), null);
+					return;
+				}
 				CreateHandle();
+			}
 
 			if (InvokeRequired)
 				BeginInvoke(a);

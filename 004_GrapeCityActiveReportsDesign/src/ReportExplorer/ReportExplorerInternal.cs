@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Runtime.InteropServices;
+using System.Threading;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
@@ -25,6 +26,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		internal GenericExplorerControl explorer;
 		private ExplorerBase _model = DummyModel.Instance;
 		private ReportTypeChangingContext _reportTypeChangingContext;
+		private readonly SynchronizationContext _uiContext;
+		private readonly int _uiThreadId;
 
 		/// <summary>
 		/// This is a placeholder model with no-op handlers, so _model is never null when no
@@ -71,6 +74,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
 		internal ReportExplorerInternal()
 		{
+			_uiContext = SynchronizationContext.Current;
+			_uiThreadId = Thread.CurrentThread.ManagedThreadId;
 			AutoScaleMode = AutoScaleMode.Dpi;
 			// The layout is authored at 96 DPI and scaled from that base.
 			AutoScaleDimensions = new SizeF(96, 96);
@@ -473,10 +478,15 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		private void ThreadSafeUpdateUI(Action updateAction)
 		{
 			// Without a handle, InvokeRequired reports false on any thread and BeginInvoke cannot
-			// be used. The handle is created first so that calls from other threads are
-			// marshalled.
+			// be used. Calls from other threads are posted to the creating thread's context;
+			// on the creating thread the handle is created first.
 			if (!IsHandleCreated && !IsDisposed)
 			{
+				if (_uiContext != null && Thread.CurrentThread.ManagedThreadId != _uiThreadId)
+				{
+					_uiContext.Post(_ => updateAction(), null);
+					return;
+				}
 				CreateHandle();
 			}
 			if (this.InvokeRequired)
