@@ -290,6 +290,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _model.ItemChildrenChanged -= ModelItemChildrenChanged;
             _model.ItemImageChanged -= ModelItemImageChanged;
             _model.ItemLabelChanged -= ModelItemLabelChanged;
+            _model.BeginUpdate -= ModelBeginUpdate;
+            _model.EndUpdate -= ModelEndUpdate;
             _model = null;
 
             if (!preserveNodes)
