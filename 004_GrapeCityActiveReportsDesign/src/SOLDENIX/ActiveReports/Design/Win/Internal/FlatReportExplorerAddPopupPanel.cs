@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
@@ -19,18 +20,29 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// The device context is taken for the whole window, not only the client area, so the
 			// frame also covers the non-client border.
-			using (Graphics g = Graphics.FromHdc(GetDCEx(hDC, hrgn, (int)deviceContextValue)))
+			IntPtr windowDC = GetDCEx(hDC, hrgn, (int)deviceContextValue);
+			try
 			{
-				// The pen draws on and past the right and bottom edge, so one pixel is taken off
-				// each size to keep the frame inside the window.
-				Rectangle rect = new Rectangle(0, 0, Width - 1, Height - 1);
-
-				using (Pen pn = new Pen(clr, 1))
+				using (Graphics g = Graphics.FromHdc(windowDC))
 				{
-					g.DrawRectangle(pn, rect);
+					// The pen draws on and past the right and bottom edge, so one pixel is taken off
+					// each size to keep the frame inside the window.
+					Rectangle rect = new Rectangle(0, 0, Width - 1, Height - 1);
+
+					using (Pen pn = new Pen(clr, 1))
+					{
+						g.DrawRectangle(pn, rect);
+					}
 				}
 			}
+			finally
+			{
+				ReleaseWindowDC(hDC, windowDC);
+			}
 		}
+
+		[DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
 
 		private void AddParameter()
 		{
