@@ -173,6 +173,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private void DataGridOnCellClick(object sender, DataGridViewCellEventArgs e)
 		{
+			if (_report == null) return;
 			SelectionService.SetSelectedComponents(new[] { SelectedLayer }, System.ComponentModel.Design.SelectionTypes.Replace);
 		}
 

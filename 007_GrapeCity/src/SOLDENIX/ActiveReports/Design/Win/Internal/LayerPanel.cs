@@ -241,6 +241,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             // Any cell click, header cells included, pushes the selected layer into the designer
             // selection. That layer is null when the number of selected rows is not exactly one.
+            if (_report == null) return;
             SelectionService.SetSelectedComponents(new[] { SelectedLayer as IComponent },
                                     SelectionTypes.Replace);
         }
