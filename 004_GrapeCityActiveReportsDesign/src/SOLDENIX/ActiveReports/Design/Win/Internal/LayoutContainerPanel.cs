@@ -74,9 +74,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public virtual Size GetDesiredSize(Size proposedSize)
 		{
 			int width = proposedSize.Width;
-			// Narrows the proposed width by the client width less Left; for a width of 300, client
-			// width 200 and Left 20 this gives 120.
-			proposedSize.Width = width - (ClientSize.Width - Left);
+			// Narrows the proposed width by the borders (Width less client width); for a width of 300,
+			// panel width 204 and client width 200 this gives 296.
+			proposedSize.Width = width - (Width - ClientSize.Width);
 			// first check to see if we have any controls at all
 			// if we don't just set the height to zero
 			Control bottomControl = BottomControl;
@@ -92,7 +92,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// before its own height is added.
 			while (bottomControl is ILayoutContainer)
 			{
-				bottomControl = ((ILayoutContainer)bottomControl).BottomControl;
+				Control innerControl = ((ILayoutContainer)bottomControl).BottomControl;
+				if (innerControl == null)
+					break;
+				bottomControl = innerControl;
 				bottom += bottomControl.Top;
 			}
 			// A layout element reports its own height for the narrowed width; any other control

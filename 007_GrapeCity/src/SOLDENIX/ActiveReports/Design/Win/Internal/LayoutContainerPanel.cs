@@ -121,7 +121,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var containerOffsets = control.Top;
 			while(control is ILayoutContainer container)
 			{
-				control = container.BottomControl;
+				var inner = container.BottomControl;
+				if(inner == null)
+					break;
+				control = inner;
 				containerOffsets += control.Top;
 			}
 			if(control is ILayoutElement element)
