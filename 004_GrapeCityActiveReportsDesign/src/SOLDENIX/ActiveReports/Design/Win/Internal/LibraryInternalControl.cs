@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             var selectedNode = treeViewMain.SelectedNode;
 
-            var reportPart = selectedNode.Tag as LibraryFolderItem;
+            var reportPart = selectedNode?.Tag as LibraryFolderItem;
 
             if (reportPart == null)
             {

@@ -100,9 +100,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         }
         private void TreeViewMainOnDoubleClick(object a, System.EventArgs b)
         {
-            // With no selected node this dereferences null; the type check then lets only
-            // dependent nodes be inserted.
-            if (this.treeViewMain.SelectedNode.Tag is not DependentNode itemNode)
+            // With no selected node nothing is inserted; the type check lets only dependent
+            // nodes be inserted.
+            if (this.treeViewMain.SelectedNode?.Tag is not DependentNode itemNode)
                 return;
             GetAvailableServiceProvider().FindService<IReportPartHost>().AddReportPart(itemNode);
         }
