@@ -205,9 +205,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				if (uIService.ShowDialog(expressionForm) == DialogResult.OK)
 				{
 					expression = expressionForm.Expression;
-					// Only an OK result replaces slot 0. On cancel, slot 0 keeps its earlier value
-					// and that value is written back below.
+					// Only an OK result replaces slot 0. On cancel, the earlier text is shown again
+					// and nothing is written.
 					_fontFamily.Items[0] = _fontFamilyConverter.ConvertFrom(expression) as ExpressionInfo;
+				}
+				else
+				{
+					_fontFamily.Text = expression;
+					_fontFamily.Focus();
+					return;
 				}
 				// The combo text shows the expression string whether or not the dialog was
 				// accepted.

@@ -187,11 +187,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 else
                 {
                     this._fontFamily.Text = exp;
+                    this._fontFamily.Focus();
+                    return;
                 }
             }
 
-            // Runs for every commit, including a cancelled dialog, so the property is always
-            // rewritten with the entry at the selected index.
+            // Runs for every commit except a cancelled dialog, so the property is rewritten
+            // with the entry at the selected index.
             this._fontFamilyExpression = this._fontFamily.Items[this._fontFamily.SelectedIndex] as GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
             this._fontFamily.Focus();
             this._familyProp.SetValue(this._reportItem, this._fontFamilyExpression);

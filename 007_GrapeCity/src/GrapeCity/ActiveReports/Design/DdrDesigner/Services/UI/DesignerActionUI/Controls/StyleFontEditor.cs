@@ -384,8 +384,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 		{
 			// Index 0 is the custom-expression slot: choosing it opens the expression dialog
 			// instead of naming a font. On OK the slot is replaced by the parsed expression; on
-			// cancel the combo text reverts to the previous expression, but index 0 keeps its old
-			// item, which is still read below.
+			// cancel the combo text reverts to the previous expression and nothing is written.
 			if (_fontFamily.SelectedIndex == 0)
 			{
 				ExpressionForm expressionForm = new ExpressionForm(_host);
@@ -406,7 +405,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				}
 				else
 				{
-					text2 = text;
+					_fontFamily.Text = text;
+					_fontFamily.Focus();
+					return;
 				}
 				_fontFamily.Text = text2;
 			}
