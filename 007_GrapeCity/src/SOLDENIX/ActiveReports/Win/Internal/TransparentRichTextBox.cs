@@ -37,6 +37,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
         private const int EM_GETTEXTLENGTHEX = WM_USER + 95;
 
         private const int GTL_USECRLF = 1;
+        private const int GTL_NUMBYTES = 16;
         private const int GT_USECRLF = 1;
 
         [StructLayout(LayoutKind.Sequential)]
@@ -116,7 +117,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
             {
                 // The count comes back in the Unicode code page 1200, so cb adds 2 bytes for the
                 // terminator. For example, 10 bytes give cb 12 and a buffer of 6 characters.
-                int nLen = GetTextLength(GTL_USECRLF);
+                int nLen = GetTextLength(GTL_USECRLF | GTL_NUMBYTES);
                 GetTextExParams TT = new GetTextExParams
                 {
                     cb = (nLen + 2),
@@ -132,9 +133,9 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
         public override int TextLength
         {
-            // Halves the value from GetTextLength, which is converted to characters with CRLF line
-            // breaks counted.
-            get { return GetTextLength(GTL_USECRLF) / 2; }
+            // Halves the byte count from GetTextLength (code page 1200), which gives characters
+            // with CRLF line breaks counted.
+            get { return GetTextLength(GTL_USECRLF | GTL_NUMBYTES) / 2; }
         }
 
         public override int SelectionLength

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			get
 			{
-				int length = GetTextLength(1);
+				int length = GetTextLength(1 | 16);
 
 				u.GetTextExInfo textex = new u.GetTextExInfo
 				{
@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Length is requested in bytes, so halving gives UTF-16 characters, e.g. 10 bytes become
 		/// 5.
 		/// </summary>
-		public override int TextLength { get { return GetTextLength(1) / 2; } }
+		public override int TextLength { get { return GetTextLength(1 | 16) / 2; } }
 
 		public override int SelectionLength
 		{
