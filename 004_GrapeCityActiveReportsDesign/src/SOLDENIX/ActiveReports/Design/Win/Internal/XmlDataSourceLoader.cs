@@ -54,9 +54,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         SetException(string.Format(NativeResources.RecordsetPatternIncorrect, _dataSource.RecordsetPattern));
                     XmlTreeBuilder.BuildFieldTree(selectedNodes);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-
+                    SetException(ex);
                 }
             }
             catch (Exception ex)

@@ -60,13 +60,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
           if (nodeList == null || nodeList.Count == 0)
             SetException(string.Format(GrapeCity.ActiveReports.Design.Resources.CommonResources.RecordsetPatternIncorrect, _dataSource.RecordsetPattern));
 
-          // Any failure inside this block is swallowed, so only errors raised before it reach
-          // SetException.
           XmlTreeBuilder.BuildFieldTree(nodeList);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-          // nothing           
+          SetException(ex);
         }                
       }
       catch (Exception ex)
