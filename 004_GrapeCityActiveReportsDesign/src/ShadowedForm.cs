@@ -36,7 +36,11 @@ namespace GrapeCity.ActiveReports.Design
 
 		private void DrawThinFrame(Color color)
 		{
-			Graphics.FromHwnd(Handle).DrawRectangle(new Pen(color, 2f), 0, 0, ClientRectangle.Width, ClientRectangle.Height);
+			using (Graphics graphics = Graphics.FromHwnd(Handle))
+			using (Pen pen = new Pen(color, 2f))
+			{
+				graphics.DrawRectangle(pen, 0, 0, ClientRectangle.Width, ClientRectangle.Height);
+			}
 		}
 
 		private void UpdateMaximizedBounds()
@@ -283,6 +287,7 @@ namespace GrapeCity.ActiveReports.Design
 
 				case WindowMessage.NCHITTEST:
 				{
+					base.WndProc(ref m);
 					IntPtr lParam = m.LParam;
 					// lParam packs the screen coordinates of the cursor as two 16-bit values,
 					// which this Point constructor unpacks.
