@@ -349,8 +349,9 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		/// <param name="toolboxItem">The toolbox item to remove from the overall collection.</param>
 		public void RemoveToolboxItem(ToolboxItem toolboxItem)
 		{
-			// With an always-true condition, only the first group is searched, not every group.
-			RemoveToolboxItem(toolboxItem, a => true);
+			// Every group is searched, one at a time.
+			foreach (Group g in ToolGroups.ToList())
+				RemoveToolboxItem(toolboxItem, a => a == g);
 		}
 
 		/// <summary>
@@ -452,7 +453,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 				{
 					if (t.Text == displayName)
 					{
-						Selected.SelectedTool = t;
+						Selected = g;
+						g.SelectedTool = t;
 						return;
 					}
 				}
