@@ -352,22 +352,21 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public void RemoveToolboxItem(ToolboxItem toolboxItem, string category)
 		{
-			RemoveToolboxItem(toolboxItem, a => a.Text == category);
+			RemoveToolboxItem(toolboxItem, a => category == null || a.Text == category);
 		}
 
 		private void RemoveToolboxItem(ToolboxItem toolboxItem, Func<Group, bool> condition)
 		{
-			// Only the first group that meets the condition is searched, so with the match-all
-			// condition the item is removed from the first group alone.
-			var group = Groups.FirstOrDefault(condition);
-			if (group == null)
-				return;
-
-			// Matching is by display name against the tool text, not by type name, so two tools
-			// with the same caption cannot be told apart here.
-			var tool = group.Tools.Cast<Tool>().FirstOrDefault(c => toolboxItem.DisplayName.CompareTo(c.Text) == 0);
-			if (tool != null)
-				group.Tools.Remove(tool);
+			// Every group that meets the condition is searched, so with the match-all
+			// condition the item is removed from all groups.
+			foreach (var group in Groups.Where(condition).ToList())
+			{
+				// Matching is by display name against the tool text, not by type name, so two tools
+				// with the same caption cannot be told apart here.
+				var tool = group.Tools.Cast<Tool>().FirstOrDefault(c => toolboxItem.DisplayName.CompareTo(c.Text) == 0);
+				if (tool != null)
+					group.Tools.Remove(tool);
+			}
 		}
 
 		/// <summary>
@@ -467,9 +466,9 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 				{
 					if (t.Text == toolType)
 					{
-						// A match found in another group is assigned to the currently selected
-						// group's SelectedTool, and this throws when no group is selected.
-						Selected.SelectedTool = t;
+						// A match found in another group selects that group and its tool.
+						Selected = g;
+						g.SelectedTool = t;
 						return;
 					}
 				}
