@@ -135,6 +135,9 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		/// </summary>
 		protected GroupListbar(SerializationInfo info, StreamingContext context)
 		{
+			_bitmap = new Bitmap(1, 1);
+			_graphics = Graphics.FromImage(_bitmap);
+
 			try
 			{
 				SuspendLayout();
@@ -946,8 +949,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			{
 				// Display DoDragDrop
 
-				if (Math.Abs(_pointInitial.X - e.X) > SystemInformation.DragSize.Width ||
-					Math.Abs(_pointInitial.Y - e.Y) > SystemInformation.DragSize.Height ||
+				if ((Math.Abs(_pointInitial.X - e.X) > SystemInformation.DragSize.Width ||
+					Math.Abs(_pointInitial.Y - e.Y) > SystemInformation.DragSize.Height) &&
 					_mouseDownTool.Enabled == true)
 				{
 					// This flag also keeps OnMouseLeave from clearing the hover tool while the
@@ -1222,7 +1225,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 									if (_groupSelected == _groupMouseDown)
 									{
 										// we need adjust removed tool index if insert point is before tool position
-										if (i < _mouseDownToolIndex)
+										if (index < _mouseDownToolIndex)
 											_groupSelected.Tools.RemoveAt(_mouseDownToolIndex + 1);
 										else
 											_groupSelected.Tools.RemoveAt(_mouseDownToolIndex);
@@ -1248,7 +1251,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 									if (_groupSelected == _groupMouseDown)
 									{
 										// we need adjust removed tool index if insert point is before tool position
-										if (i < _mouseDownToolIndex)
+										if (index < _mouseDownToolIndex)
 											_groupSelected.Tools.RemoveAt(_mouseDownToolIndex + 1);
 										else
 											_groupSelected.Tools.RemoveAt(_mouseDownToolIndex);
