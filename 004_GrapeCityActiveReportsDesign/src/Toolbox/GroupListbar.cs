@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		/// far and defaults for the rest, and the control is repainted either way. Selection is not
 		/// stored, so the first group becomes selected.
 		/// </summary>
-		protected GroupListbar(SerializationInfo info, StreamingContext context)
+		protected GroupListbar(SerializationInfo info, StreamingContext context) : this(false)
 		{
 			try
 			{
@@ -937,8 +937,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		{
 			if (this.IsMouseDown)
 			{
-				if (Math.Abs(_pointInitial.X - e.X) > SystemInformation.DragSize.Width ||
-					Math.Abs(_pointInitial.Y - e.Y) > SystemInformation.DragSize.Height ||
+				if ((Math.Abs(_pointInitial.X - e.X) > SystemInformation.DragSize.Width ||
+					Math.Abs(_pointInitial.Y - e.Y) > SystemInformation.DragSize.Height) &&
 					_mouseDownTool.Enabled == true)
 				{
 					// The flag must be set before DoDragDrop, which runs the whole drag and
@@ -1105,6 +1105,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			// DoDragDrop, and it is cleared here and in OnDragLeave.
 			if (!_isInternalDragDrop) return;
 			_isInternalDragDrop = false;
+			_timerBottomRightScroll.Enabled = false;
+			_timerTopLeftScroll.Enabled = false;
 			if (!_dropIndicatorRectangle.IsEmpty)
 			{
 				_dropIndicatorRectangle = Rectangle.Empty;
@@ -1167,7 +1169,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 								_groupSelected.Tools.Insert(index, _mouseDownTool);
                                 if (_groupSelected == _groupMouseDown)
                                 {
-                                    if (i < _mouseDownToolIndex)
+                                    if (index < _mouseDownToolIndex)
                                     {
                                         _groupSelected.Tools.RemoveAt(_mouseDownToolIndex + 1);
                                     }
@@ -1194,7 +1196,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 								_groupSelected.Tools.Add(_mouseDownTool);
                                 if (_groupSelected == _groupMouseDown)
                                 {
-                                    if (i < _mouseDownToolIndex)
+                                    if (index < _mouseDownToolIndex)
                                     {
                                         _groupSelected.Tools.RemoveAt(_mouseDownToolIndex + 1);
                                     }
@@ -1385,6 +1387,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			if (!_isInternalDragDrop)
 				return;
 			_isInternalDragDrop = false;
+			_timerBottomRightScroll.Enabled = false;
+			_timerTopLeftScroll.Enabled = false;
 			if (!_dropIndicatorRectangle.IsEmpty)
 			{
 				_dropIndicatorRectangle = Rectangle.Empty;
@@ -1893,6 +1897,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			this._groupSelected = null;
 			this._groupHover = null;
 			this._groupAfterSelected = null;
+			this._firstVisibleTool = 0;
+			this._lastVisibleTool = 0;
 			BinaryReader br = new BinaryReader(stream, System.Text.UnicodeEncoding.Unicode, true);
 
 			// The leading position value is read and ignored.

@@ -270,7 +270,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 
         // Serialization Methods
         // Constructor for Serialization
-        protected GroupListbar(SerializationInfo info, StreamingContext context)
+        protected GroupListbar(SerializationInfo info, StreamingContext context) : this(false)
         {
             // Groups and selection state are cleared before reading, so no references from a
             // previous state survive into the loaded one.
@@ -1231,11 +1231,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
         {
             if (IsMouseDown)
             {
-                // A drag starts once the pointer leaves the system drag rectangle, or at once for
-                // an enabled tool. DoDragDrop blocks until the drop ends, and the press state is
-                // reset afterwards.
-                if (Math.Abs(_pointInitial.X - e.X) > SystemInformation.DragSize.Width ||
-                    Math.Abs(_pointInitial.Y - e.Y) > SystemInformation.DragSize.Height || _mouseDownTool.Enabled)
+                // A drag of an enabled tool starts once the pointer leaves the system drag
+                // rectangle. DoDragDrop blocks until the drop ends, and the press state is reset
+                // afterwards.
+                if ((Math.Abs(_pointInitial.X - e.X) > SystemInformation.DragSize.Width ||
+                    Math.Abs(_pointInitial.Y - e.Y) > SystemInformation.DragSize.Height) && _mouseDownTool.Enabled)
                 {
                     // The flag marks the drag as originating here. The drag handlers ignore drags
                     // that start elsewhere.
@@ -1431,6 +1431,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                 return;
             }
             _isInternalDragDrop = false;
+            _timerBottomRightScroll.Enabled = false;
+            _timerTopLeftScroll.Enabled = false;
             if (!_dropIndicatorRectangle.IsEmpty)
             {
                 _dropIndicatorRectangle = Rectangle.Empty;
@@ -1495,7 +1497,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 
                                     if (_groupSelected == _groupMouseDown)
                                     {
-                                        if (betweenIndex < _mouseDownToolIndex)
+                                        if (indicatorIndex < _mouseDownToolIndex)
                                         {
                                             _groupSelected.Tools.RemoveAt(_mouseDownToolIndex + 1);
                                         }
@@ -1527,7 +1529,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 
                                     if (_groupSelected == _groupMouseDown)
                                     {
-                                        if (betweenIndex < _mouseDownToolIndex)
+                                        if (indicatorIndex < _mouseDownToolIndex)
                                         {
                                             _groupSelected.Tools.RemoveAt(_mouseDownToolIndex + 1);
                                         }
@@ -1563,8 +1565,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
             {
                 drgevent.Effect = (8 & drgevent.KeyState) == 0 ? DragDropEffects.Move : DragDropEffects.Copy;
                 // A drop on empty space below the tools appends. The comparison uses the last
-                // strip index the same way as a strip drop.
-                int lastInd = _betweenTools.Length - 1;
+                // index in Tools the same way as a strip drop.
+                int lastInd = _groupSelected.Tools.Count - 1;
                 if (drgevent.Effect == DragDropEffects.Move)
                 {
                     _groupSelected.Tools.Add(_mouseDownTool);
@@ -1749,6 +1751,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                 return;
             }
             _isInternalDragDrop = false;
+            _timerBottomRightScroll.Enabled = false;
+            _timerTopLeftScroll.Enabled = false;
             if (!_dropIndicatorRectangle.IsEmpty)
             {
                 _dropIndicatorRectangle = Rectangle.Empty;
@@ -2354,6 +2358,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
             _groupSelected = null;
             _groupHover = null;
             _groupAfterSelected = null;
+            _firstVisibleTool = 0;
+            _lastVisibleTool = 0;
 
             // leaveOpen is true, so the caller keeps ownership of the stream.
             BinaryReader br = new BinaryReader(stream, Encoding.Unicode, true);
