@@ -183,9 +183,9 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                         size.Width = (Image == null ? 0 : (Image.Width + HorizontalPadding)) + _textBounds.Width + 2 * HorizontalPadding;
                         size.Width = Math.Max(size.Width, clientRect.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
 
-                        // The icon is anchored to the client's right edge, pulled in by the
+                        // The icon is anchored to the button's right edge, pulled in by the
                         // padding, its own width and one extra pixel.
-                        _imageBounds.X = clientRect.Right;
+                        _imageBounds.X = size.Width;
                         _imageBounds.Offset(-(HorizontalPadding + _imageBounds.Width + 1), VerticalPadding);
 
                         _textBounds.X = HorizontalPadding;

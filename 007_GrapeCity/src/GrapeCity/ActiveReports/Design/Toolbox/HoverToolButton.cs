@@ -186,9 +186,9 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 					{
 						sizeF.Width = (Image != null ? Image.Width + HorizontalPadding : 0) + _textBounds.Width + (2 * HorizontalPadding);
 						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
-						// Image is placed from the right edge of bounds, one pixel inside the
+						// Image is placed from the button's right edge, one pixel inside the
 						// right padding.
-						_imageBounds.X = bounds.Right;
+						_imageBounds.X = sizeF.Width;
 						_imageBounds.Offset(-(HorizontalPadding + _imageBounds.Width + 1), VerticalPadding);
 						_textBounds.X = HorizontalPadding;
 						_textBounds.Y = VerticalPadding;
