@@ -65,9 +65,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			_text = info.GetString("text");
 			_enabled = info.GetBoolean("enabled");
 			_visible = info.GetBoolean("visible");
-			// Color.Empty stores as ARGB 0 and comes back as transparent black, which is not equal
-			// to Color.Empty, so an unset fore colour does not survive this round trip.
-			_foreColor = Color.FromArgb(info.GetInt32("forecolor"));
+			int foreColorArgb = info.GetInt32("forecolor");
+			_foreColor = foreColorArgb == 0 ? Color.Empty : Color.FromArgb(foreColorArgb);
 			_horizontalPadding = info.GetInt32("horizontalPadding");
 			_verticalPadding = info.GetInt32("verticalPadding");
 			_smallImageId = info.GetInt32("toolSmallImageId");
@@ -578,7 +577,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			_text = reader.ReadString();
 			_enabled = reader.ReadBoolean();
 			_visible = reader.ReadBoolean();
-			_foreColor = Color.FromArgb(reader.ReadInt32());
+			int foreColorArgb = reader.ReadInt32();
+			_foreColor = foreColorArgb == 0 ? Color.Empty : Color.FromArgb(foreColorArgb);
 			_horizontalPadding = reader.ReadInt32();
 			_verticalPadding = reader.ReadInt32();
 			_smallImageId = reader.ReadInt32();
