@@ -46,10 +46,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 return;
             }
 
-            // GetExcludedDataSets yields the data sets whose cached fields no longer match, and
-            // those names are what ClearExcept keeps; data sets that still match are removed.
+            // GetExcludedDataSets yields the data sets whose cached fields still match, and
+            // those names are what ClearExcept keeps; data sets that no longer match are removed.
             IEnumerable<string> toExclude = GetExcludedDataSets(newReport.DataSets, cache);
-            // No stale data sets means nothing is cleared.
+            // No current data sets means nothing is cleared.
             if (!toExclude.Any())
             {
                 return;
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 // A data set counts as current when its source entry exists and every cached field
                 // name is still among its fields.
-                if (aiCache.Contains(newDataSet.Name, newDataSet.Query.DataSourceName, newDataSet.Fields.Select(x => x.Name)))
+                if (!aiCache.Contains(newDataSet.Name, newDataSet.Query.DataSourceName, newDataSet.Fields.Select(x => x.Name)))
                 {
                     continue;
                 }
