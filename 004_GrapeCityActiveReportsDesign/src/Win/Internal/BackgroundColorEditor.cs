@@ -58,8 +58,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					var colorStr = Convert.ToString(expressionEvaluator.Evaluate(expressionInfo));
 					if (!string.IsNullOrEmpty(colorStr))
 					{
-						colorValue = ColorTranslator.FromHtml(colorStr);
-						colorValue = DesignerHelper.CheckKnownColors(colorValue);
+						try
+						{
+							colorValue = ColorTranslator.FromHtml(colorStr);
+							colorValue = DesignerHelper.CheckKnownColors(colorValue);
+						}
+						catch
+						{
+							colorValue = Color.Empty;
+						}
 					}
 				}
 			}
