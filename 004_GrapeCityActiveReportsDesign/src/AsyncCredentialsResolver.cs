@@ -74,12 +74,13 @@ namespace GrapeCity.ActiveReports.Design
             if (disposing && !_isDisposed)
             {
                 // Only the task still tracked is disposed after being aborted.
-                if (_currentAsyncTask != null)
+                var currentTask = _currentAsyncTask;
+                if (currentTask != null)
                 {
                     ShutdownThread();
 
                     // release shared data
-                    ((IDisposable)_currentAsyncTask).Dispose();
+                    ((IDisposable)currentTask).Dispose();
                     _currentAsyncTask = null;
                 }
 

@@ -91,8 +91,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// but not disposed here.
 					if (_currentAsyncTask != null)
 					{
+						BackgroundTaskBase task = _currentAsyncTask;
 						ShutdownThread();
-						((IDisposable)_currentAsyncTask).Dispose();
+						((IDisposable)task).Dispose();
 						_currentAsyncTask = null;
 					}
 					_isDisposed = true;
