@@ -89,12 +89,13 @@ namespace GrapeCity.ActiveReports.Design
 			{
 				// Only the task still tracked is disposed; one already replaced by GrabFields was
 				// aborted but not disposed here.
-				if (_currentAsyncFieldInfo != null)
+				var currentTask = _currentAsyncFieldInfo;
+				if (currentTask != null)
 				{
 					ShutdownThread();
 
 					// release shared data
-					((IDisposable)_currentAsyncFieldInfo).Dispose();
+					((IDisposable)currentTask).Dispose();
 					_currentAsyncFieldInfo = null;
 				}
 

@@ -108,10 +108,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					// Only the task still tracked is disposed; a task already replaced or reset
 					// was aborted but not disposed here.
-					if (_currentAsyncFieldInfo != null)
+					var currentTask = _currentAsyncFieldInfo;
+					if (currentTask != null)
 					{
 						ShutdownThread();
-						((IDisposable)_currentAsyncFieldInfo).Dispose();
+						((IDisposable)currentTask).Dispose();
 						_currentAsyncFieldInfo = null;
 					}
 					_isDisposed = true;
