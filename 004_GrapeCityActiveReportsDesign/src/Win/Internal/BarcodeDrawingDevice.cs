@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 return;
 
             // GDI mode draws through Graphics in pixels; the other path hands the bounds to the
-            // canvas unconverted, still in twips.
+            // canvas, also converted to pixels.
             if (_mode == CompatibilityModes.GDI)
             {
                 _graphics.DrawString(text, _font.ToGdi(), _fillBrush, RectangleFromTwipsToPixels(bounds, _graphics), _format);
@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         (_font.Style & GrapeCity.ActiveReports.Document.Drawing.FontStyle.Bold) != 0 ? Drawing.FontWeight.Bold : Drawing.FontWeight.Normal,
                         fontDecoration);
 
-                    canvas.DrawString(text, info, brush, bounds, format);
+                    canvas.DrawString(text, info, brush, RectangleFromTwipsToPixels(bounds, _graphics), format);
                 }
             }
         }
