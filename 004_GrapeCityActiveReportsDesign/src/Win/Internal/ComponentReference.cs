@@ -4,7 +4,7 @@ using System.ComponentModel;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
-	/// Resolves to the nearest IComponent, either the object itself or the first composite up the
+	/// Resolves to the nearest IComponent, either the object itself or the first object up the
 	/// owner chain that is one.
 	/// </summary>
 	internal struct ComponentReference
@@ -41,11 +41,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 				ICompositeProperty proxy = _object as ICompositeProperty;
 
-				// Stops at the first owner that is not a composite; the result is null if no
-				// component is found before that.
+				// Stops at the first owner that is a component or is not a composite; the result is
+				// null if no component is found before that.
 				while (proxy != null &&
 				       !(proxy is IComponent))
 				{
+					if (proxy.Owner is IComponent)
+						return (IComponent)proxy.Owner;
 					proxy = proxy.Owner as ICompositeProperty;
 				}
 
