@@ -307,7 +307,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			public override void ResetValue(object component)
 			{
-				base.ResetValue(component);
+				base.ResetValue(owner);
 				currentValue = base.GetValue(owner);
 				pendingCommit = false;
 			}
@@ -327,7 +327,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				else
 				{
-					propertyInfo.SetValue(compositeProperty.wrappedObject, currentValue, null);
+					propertyInfo.SetValue(owner, currentValue, null);
 				}
 
 				pendingCommit = false;
