@@ -134,7 +134,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return builder.Equivalent(connection);
 		}
 		/// <summary>
-		/// Both sides must agree on integrated security. When it is set, the user name is compared
+		/// Both sides must agree on integrated security. When it is not set, the user name is compared
 		/// as well as source and catalog.
 		/// </summary>
 		public bool Equivalent(ConnectionStringBuilder connection)
@@ -143,7 +143,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return false;
 			}
-			if(IntegratedSecurity != null)
+			if(IntegratedSecurity == null)
 			{
 				return StringEqual(Source, connection.Source) && StringEqual(Catalog, connection.Catalog) && StringEqual(UserName, connection.UserName);
 			}
@@ -245,7 +245,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 		object ICloneable.Clone()
 		{
-			return new ConnectionStringBuilder((StringDictionary)((ICloneable)propertyTable).Clone(), (StringDictionary)((ICloneable)translationTable).Clone(), connectionString);
+			return new ConnectionStringBuilder(CopyDictionary(propertyTable), CopyDictionary(translationTable), connectionString);
+		}
+		private static StringDictionary CopyDictionary(StringDictionary source)
+		{
+			StringDictionary copy = new StringDictionary();
+			foreach(DictionaryEntry entry in source)
+			{
+				copy.Add((string)entry.Key, (string)entry.Value);
+			}
+			return copy;
 		}
 		/// <summary>
 		/// The order of the pairs follows the hashtable inside StringDictionary, so it can differ

@@ -131,14 +131,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     }
 
     /// <summary>
-    /// Integrated security values must match exactly; when it is set the user name must also match,
+    /// Integrated security values must match exactly; when it is not set the user name must also match,
     /// otherwise only source and catalog count.
     /// </summary>
     public bool Equivalent(ConnectionStringParser connectionString)
     {
       if (ConnectionStringParser.StringEqual(this.IntegratedSecurity, connectionString.IntegratedSecurity))
       {
-        if (this.IntegratedSecurity != null)
+        if (this.IntegratedSecurity == null)
           return ConnectionStringParser.StringEqual(this.Source, connectionString.Source) && ConnectionStringParser.StringEqual(this.Catalog, connectionString.Catalog) && ConnectionStringParser.StringEqual(this.UserName, connectionString.UserName);
         return ConnectionStringParser.StringEqual(this.Source, connectionString.Source) && ConnectionStringParser.StringEqual(this.Catalog, connectionString.Catalog);
       }

@@ -163,9 +163,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             if (StringEqual(IntegratedSecurity, conn.IntegratedSecurity))
             {
-                // Once Integrated Security is equal on both sides, a non-null value makes the user
-                // id count as well.
-                if ((IntegratedSecurity != null))
+                // Once Integrated Security is equal on both sides, a null value (a SQL login) makes
+                // the user id count as well.
+                if ((IntegratedSecurity == null))
                 {
                     return
                         (StringEqual(Source, conn.Source) &&
@@ -291,7 +291,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         object ICloneable.Clone()
         {
             // Copies the tables so that edits to the clone do not reach this instance.
-            return new ConnectionStringBuilder2((StringDictionary) ((ICloneable) propertyTable).Clone(), (StringDictionary) ((ICloneable) translationTable).Clone(), connectionString);
+            return new ConnectionStringBuilder2(CopyTable(propertyTable), CopyTable(translationTable), connectionString);
+        }
+
+        private static StringDictionary CopyTable(StringDictionary table)
+        {
+            StringDictionary copy = new StringDictionary();
+            foreach (DictionaryEntry entry in table)
+                copy.Add((string) entry.Key, (string) entry.Value);
+            return copy;
         }
 
         public override string ToString()
