@@ -205,8 +205,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         // by DPI. For example, 192 px at 96 dpi is 2 inches.
                         using (var stream = new System.IO.MemoryStream(GrapeCity.ActiveReports.Win.Services.RichTextService.Instance.RenderBitmap(rtb.RTF, devRect.Width / g.DpiX, true, 0f, devRect.Height / g.DpiY, g.DpiY).Data))
                         {
-                            Image im = Image.FromStream(stream, false, false);
-                            g.DrawImage(im, devRect.Location);
+                            using (Image im = Image.FromStream(stream, false, false))
+                            {
+                                g.DrawImage(im, devRect.Location);
+                            }
                         }
                     }
                     else

@@ -226,7 +226,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					if (richTextBox.RtfRenderingType == RichTextRenderingType.PNG)
 					{
 						using var strm = new MemoryStream(RichTextService.Instance.RenderBitmap(richTextBox.RTF, proj.Width / g.DpiX, true, 0, proj.Height / g.DpiY, g.DpiY).Data);
-						var bmp = Image.FromStream(strm, false, false);
+						using var bmp = Image.FromStream(strm, false, false);
 						g.DrawImage(bmp, proj.Location);
 					}
 					else

@@ -189,8 +189,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							control.RTF, devBox.Width / graphics.DpiX, true,
 							0, devBox.Height / graphics.DpiY, graphics.DpiY).Data))
 						{
-							System.Drawing.Image image = System.Drawing.Image.FromStream(ms, false, false);
-							graphics.DrawImage(image, devBox.Location);
+							using(System.Drawing.Image image = System.Drawing.Image.FromStream(ms, false, false))
+								graphics.DrawImage(image, devBox.Location);
 						}
 					}
 					else
