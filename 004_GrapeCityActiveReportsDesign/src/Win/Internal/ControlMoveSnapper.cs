@@ -364,9 +364,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             float bestHorizontalMatch = Single.PositiveInfinity;
             SnapPoint2 bestHorizontalPoint = SnapPoint2.Empty;
+            SnapPoint2 horizontalMovingPoint = SnapPoint2.Empty;
+            SnapPoint2 horizontalFixedPoint = SnapPoint2.Empty;
 
             float bestVerticalMatch = Single.PositiveInfinity;
             SnapPoint2 bestVerticalPoint = SnapPoint2.Empty;
+            SnapPoint2 verticalMovingPoint = SnapPoint2.Empty;
+            SnapPoint2 verticalFixedPoint = SnapPoint2.Empty;
 
             foreach (SnapPoint2 movingSnapPoint in movingSnapPoints)
             {
@@ -395,7 +399,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                                 bestHorizontalMatch = distance;
                                 if (resize)
                                 {
-                                    bestHorizontalPoint = UpdateResizingSnapPoint(movingSnapPoint, fixedSnapPoint, delta);
+                                    horizontalMovingPoint = movingSnapPoint;
+                                    horizontalFixedPoint = fixedSnapPoint;
                                 }
                                 else
                                 {
@@ -421,7 +426,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
                                 if (resize)
                                 {
-                                    bestVerticalPoint = UpdateResizingSnapPoint(movingSnapPoint, fixedSnapPoint, delta);
+                                    verticalMovingPoint = movingSnapPoint;
+                                    verticalFixedPoint = fixedSnapPoint;
                                 }
                                 else
                                 {
@@ -431,6 +437,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         }
                     }
                 }
+            }
+
+            if (resize && !Single.IsInfinity(bestHorizontalMatch))
+            {
+                bestHorizontalPoint = UpdateResizingSnapPoint(horizontalMovingPoint, horizontalFixedPoint, delta);
+            }
+
+            if (resize && !Single.IsInfinity(bestVerticalMatch))
+            {
+                bestVerticalPoint = UpdateResizingSnapPoint(verticalMovingPoint, verticalFixedPoint, delta);
             }
 
             // An axis with no candidate would still hold infinity, and adding that to the drag

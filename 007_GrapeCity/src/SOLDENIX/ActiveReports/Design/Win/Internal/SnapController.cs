@@ -355,8 +355,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
             float horizontalDelta = float.PositiveInfinity;
             SnapPoint2 horizontalSnapPoint = SnapPoint2.Empty;
+            SnapPoint2 horizontalMovingPoint = SnapPoint2.Empty;
+            SnapPoint2 horizontalFixedPoint = SnapPoint2.Empty;
             float verticalDelta = float.PositiveInfinity;
             SnapPoint2 verticalSnapPoint = SnapPoint2.Empty;
+            SnapPoint2 verticalMovingPoint = SnapPoint2.Empty;
+            SnapPoint2 verticalFixedPoint = SnapPoint2.Empty;
             foreach (SnapPoint2 movingPoint in movingSnapPoints)
             {
                 foreach (SnapPoint2 fixedPoint in fixedSnapPoints)
@@ -378,7 +382,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                                     // positions. During a move it carries offsets instead.
                                     if (isResizing)
                                     {
-                                        horizontalSnapPoint = SnapController.UpdateResizingSnapPoint(movingPoint, fixedPoint, delta);
+                                        horizontalMovingPoint = movingPoint;
+                                        horizontalFixedPoint = fixedPoint;
                                     }
                                     else
                                     {
@@ -398,7 +403,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                                     verticalDelta = distance2;
                                     if (isResizing)
                                     {
-                                        verticalSnapPoint = SnapController.UpdateResizingSnapPoint(movingPoint, fixedPoint, delta);
+                                        verticalMovingPoint = movingPoint;
+                                        verticalFixedPoint = fixedPoint;
                                     }
                                     else
                                     {
@@ -409,6 +415,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         }
                     }
                 }
+            }
+            // The resize update changes the moving point, so it is made once, for the nearest pair.
+            if (isResizing && !float.IsInfinity(horizontalDelta))
+            {
+                horizontalSnapPoint = SnapController.UpdateResizingSnapPoint(horizontalMovingPoint, horizontalFixedPoint, delta);
+            }
+            if (isResizing && !float.IsInfinity(verticalDelta))
+            {
+                verticalSnapPoint = SnapController.UpdateResizingSnapPoint(verticalMovingPoint, verticalFixedPoint, delta);
             }
             // Infinity here means nothing was within range, so no correction is made.
             horizontalDelta = float.IsInfinity(horizontalDelta) ? 0f : horizontalDelta;
