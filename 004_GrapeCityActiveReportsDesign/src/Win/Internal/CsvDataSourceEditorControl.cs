@@ -374,7 +374,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void FieldsDataGridView_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
 		{
 			//a parameter values can be null, so we check it using casting in one if.
-			if (!(sender is DataGridView dataGridView) || _viewModel.DataType != CsvDataType.FixedWidth
+			if (!(sender is DataGridView dataGridView)
 			|| dataGridView.CurrentCell.ColumnIndex == -1)
 				return;
 
@@ -386,7 +386,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					ValidateNameColumn(sender, e);
 					break;
 				case 1:
-					ValidateWidthColumn(sender, e);
+					if (_viewModel.DataType == CsvDataType.FixedWidth)
+						ValidateWidthColumn(sender, e);
 					break;
 			}
 		}

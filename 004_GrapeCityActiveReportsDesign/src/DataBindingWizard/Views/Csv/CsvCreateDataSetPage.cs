@@ -280,12 +280,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv
 		}
 
 		/// <summary>
-		/// Validation runs only for fixed-length data, where column 0 is Name and column 1 is
-		/// Width.
+		/// Column 0 is Name in every mode; column 1 is Width only for fixed-length data.
 		/// </summary>
 		private void FieldsDataGridView_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
 		{
-			if (!(sender is DataGridView dataGridView) || _viewModel.DataType != CsvDataType.Fixed || dataGridView.CurrentCell.ColumnIndex == -1)
+			if (!(sender is DataGridView dataGridView) || dataGridView.CurrentCell.ColumnIndex == -1)
 			{
 				return;
 			}
@@ -296,7 +295,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv
 					ValidateNameColumn(sender, e);
 					break;
 				case 1:
-					ValidateWidthColumn(sender, e);
+					if (_viewModel.DataType == CsvDataType.Fixed)
+						ValidateWidthColumn(sender, e);
 					break;
 			}
 		}
