@@ -142,7 +142,7 @@ internal class CsvSettingsModel : ActiveModel
         if (this._rowDelimiters is not null)
             this.RowDelimiter = this._rowDelimiters.Where(x => x.Value == "\r\n").Select(x => x.Key).First();
         if (this._textQualifiers is not null)
-            this.TextQualifier = this._textQualifiers.Where(x => x.Value == "'").Select(x => x.Key).First();
+            this.TextQualifier = this._textQualifiers.Where(x => x.Value == "\"").Select(x => x.Key).First();
 
         this.MergeConsecutiveColumnDelimiters = true;
         this.MergeConsecutiveRowDelimiters = true;
