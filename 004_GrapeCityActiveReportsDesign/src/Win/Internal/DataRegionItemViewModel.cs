@@ -24,6 +24,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private SelectionSettings _selectionSettings;
         private Size _lastPreviewSize = Size.Empty;
         private CancellationTokenSource _renderCts;
+        private Task _renderTask;
         
         public event Action<DataRegionItemViewModel> ItemUpdated;
 
@@ -85,17 +86,26 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             if (_lastPreviewSize == previewSize)
                 return;
 
+            var previousRender = _renderTask;
             _renderCts?.Cancel();
             _renderCts?.Dispose();
             _renderCts = new CancellationTokenSource();
             var token = _renderCts.Token;
+
+            if (previousRender != null)
+            {
+                try { await previousRender; } catch (Exception) { }
+                if (token.IsCancellationRequested) return;
+            }
 
             var renderer = new ReportItemRenderOptions(_services, _wizardBaseModel, previewSize);
             _colorsViewModel.ConfigureRenderer<ReportItemRenderOptions>(renderer);
 
             // The token only prevents a render that has not started yet. A running render
             // finishes, and the check below drops its bitmap.
-            var bitmap = await Task.Run(() => _colorsViewModel.RenderPreviewBitmap(), token);
+            var renderTask = Task.Run(() => _colorsViewModel.RenderPreviewBitmap(), token);
+            _renderTask = renderTask;
+            var bitmap = await renderTask;
 
             if (token.IsCancellationRequested) return;
 

@@ -75,10 +75,19 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
                 return;
 
             // Cancels any render still running so only the latest size can set the image.
+            var previousRender = _renderTask;
             _renderCts?.Cancel();
             _renderCts?.Dispose();
             _renderCts = new CancellationTokenSource();
             var token = _renderCts.Token;
+
+            // A render already running still reads the shared preview model, so it must end
+            // before the model is set up for the new size.
+            if (previousRender != null)
+            {
+                try { await previousRender; } catch (Exception) { }
+                if (token.IsCancellationRequested) return;
+            }
 
             var renderOptions = new AIBasedWizardPreviewOptions(_services, _wizardBaseModel, previewSize);
             _colorsViewModel.ConfigureRenderer(renderOptions);
@@ -86,6 +95,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
             // The token only stops a render that has not started; a render already running
             // finishes, and its bitmap is dropped below if it is no longer current.
             var renderTask = Task.Run(() => _colorsViewModel.RenderPreviewBitmap(), token);
+            _renderTask = renderTask;
             try
             {
                 await renderTask;
@@ -137,6 +147,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
         private Size _lastPreviewSize;
 
         private CancellationTokenSource _renderCts;
+
+        private Task _renderTask;
 
         public string Description => _wizardBaseModel.Description;
     }
