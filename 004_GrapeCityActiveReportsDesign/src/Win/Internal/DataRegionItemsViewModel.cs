@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private void OnItemUpdated(DataRegionItemViewModel item)
         {
             //Multi selection mode by default, we handle case for SingleSelection mode 
-            if (_selectionSettings.IsSingleSelection)
+            if (_selectionSettings?.IsSingleSelection ?? false)
             {
                 //If the source item became selected - set all remaining
                 //items in the list to false
