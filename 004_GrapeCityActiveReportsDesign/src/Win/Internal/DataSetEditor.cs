@@ -106,14 +106,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             if (viewModel is not null)
             {
                 // SQLite connections get no command-type choice, so the radio panel and its gap
-                // row are taken out of the stack. They are only removed and never added back here,
-                // so a later non-SQLite model shows no command-type row.
+                // row are taken out of the stack. Other providers put the panel back in its row.
                 if (viewModel.IsSQLiteProvider)
                 {
                     if (_layout.Controls.Contains(_commandTyperRowGap))
                         _layout.Controls.Remove(_commandTyperRowGap);
                     if (_layout.Controls.Contains(_commandTypePanel))
                         _layout.Controls.Remove(_commandTypePanel);
+                }
+                else if (!_layout.Controls.Contains(_commandTypePanel))
+                {
+                    _layout.Controls.Add(_commandTypePanel, 0, 2);
                 }
 
                 AddBindings(new[]
