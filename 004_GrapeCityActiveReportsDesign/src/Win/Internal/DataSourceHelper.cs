@@ -157,9 +157,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 {
                     var parameter = command.CreateParameter();
                     parameter.ParameterName = queryParameter.Name;
-                    // Without an evaluator this stores the ExpressionInfo object itself as the
-                    // parameter value, and a null value becomes DBNull.
-                    parameter.Value = EvaluateExpressionAsObject(queryParameter.Value, evaluatorService) ?? DBNull.Value;
+                    // Without an evaluator this stores the text of the value as the parameter
+                    // value, and a null value becomes DBNull.
+                    parameter.Value = (evaluatorService != null ? EvaluateExpressionAsObject(queryParameter.Value, evaluatorService) : EvaluateQueryParamerterValue(queryParameter.Value, evaluatorService)) ?? DBNull.Value;
                     command.Parameters.Add(parameter);
                 }
             }

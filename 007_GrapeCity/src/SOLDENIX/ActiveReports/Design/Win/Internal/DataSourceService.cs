@@ -527,13 +527,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			else
 			{
 				// Without an adapter the command's existing parameters are replaced, and every
-				// value, literal or not, goes through the evaluator.
+				// value, literal or not, goes through the evaluator; without one it is passed as
+				// its text.
 				command.Parameters.Clear();
 				foreach (PageReportModel.QueryParameter queryParameter2 in parameters)
 				{
 					DbParameter dbParameter = command.CreateParameter();
 					dbParameter.ParameterName = queryParameter2.Name;
-					dbParameter.Value = EvaluateExpressionAsObject(queryParameter2.Value, evaluatorService) ?? DBNull.Value;
+					dbParameter.Value = (evaluatorService != null ? EvaluateExpressionAsObject(queryParameter2.Value, evaluatorService) : EvaluateQueryParamerterValue(queryParameter2.Value, evaluatorService)) ?? DBNull.Value;
 					command.Parameters.Add(dbParameter);
 				}
 			}
