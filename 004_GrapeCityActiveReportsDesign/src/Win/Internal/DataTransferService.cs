@@ -153,8 +153,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <returns>DataObjectNavigator category.</returns>
         private static DataObjectNavigator.Category GetDataObjectNavigatorCategory(IDataObject fromDataObject)
         {
-            // Mirrors GetDataObjectNavigator but has no branch for the clipboard byte format, so
-            // that data is reported as BLOB.
+            // Mirrors GetDataObjectNavigator.
             if (fromDataObject.GetDataPresent(ReportsReportItemGuid))
             {
                 return DataObjectNavigator.Category.ReportItem;
@@ -181,6 +180,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 // Casts directly, so data in this format that is not a navigator throws.
                 return ((DataObjectNavigator)(fromDataObject.GetData(typeof(DataObjectNavigator)))).ObjectCategory;
+            }
+            else if (fromDataObject.GetDataPresent(ClipboardFormat))
+            {
+                return DataObjectNavigator.Category.ReportItem;
             }
 
             else if (fromDataObject.GetDataPresent(typeof(SerializedReportItemCollection)))
