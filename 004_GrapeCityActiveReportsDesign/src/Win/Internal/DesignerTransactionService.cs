@@ -57,6 +57,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
                 if (disposing && this.transaction != null)
                 {
+                    this.Cancel();
                     ((IDisposable)this.transaction).Dispose();
                 }
 

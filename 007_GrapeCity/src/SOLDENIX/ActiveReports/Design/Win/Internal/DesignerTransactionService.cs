@@ -110,8 +110,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		    protected override void OnCancel()
 			{
-				// Cancel after disposal is ignored, so disposing does not raise a second close
-				// notification.
+				// Cancel after disposal is ignored; Dispose cancels an open transaction first, so
+				// its close notification is raised once and the component is released.
 				if (isDisposed)
 					return;
 				this.transaction.Cancel();
@@ -124,7 +124,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					return;
 				if (disposing)
 					if (this.transaction != null)
+					{
+						Cancel();
 						((IDisposable)this.transaction).Dispose();
+					}
 				isDisposed = true;
 				base.Dispose(disposing);
 			}
