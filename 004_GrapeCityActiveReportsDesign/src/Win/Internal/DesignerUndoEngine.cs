@@ -803,7 +803,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         return doc;
                     }
 
-                    if (component is SectionReport report)
+                    if (component is SectionReport report && member != null)
                     {
                         // Only settable properties other than Name go through layout XML; the rest
                         // fall through to designer serialization below.
