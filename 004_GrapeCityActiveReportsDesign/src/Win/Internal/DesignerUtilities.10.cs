@@ -109,6 +109,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (item == null) return;
 			var dataRegion = item as DataRegion;
 			if (dataRegion != null) { dataRegion.OverflowName = name; return; }
+			var subreport = item as Subreport;
+			if (subreport != null) { subreport.OverflowName = name; return; }
 			var toc = item as TableOfContents;
 			if (toc != null) { toc.OverflowName = name; return; }
 			var cri = item as CustomReportItem;
