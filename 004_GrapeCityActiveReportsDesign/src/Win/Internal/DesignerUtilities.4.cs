@@ -478,10 +478,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 
         private static StringCollection GetDataSetFields(Report report, string dataSetName) {
             StringCollection stringCollection = new StringCollection();
-            // dataSetName must not be null here: Equals is called on it, so a region with no
-            // dataset name makes this throw rather than return an empty list. The name match
-            // ignores case under the invariant culture.
-            IDataSet dataSet = report.DataSets.FirstOrDefault((IDataSet x) => dataSetName.Equals(x.Name, StringComparison.InvariantCultureIgnoreCase));
+            // A region with no dataset name matches no dataset and gives an empty list. The name
+            // match ignores case under the invariant culture.
+            IDataSet dataSet = report.DataSets.FirstOrDefault((IDataSet x) => string.Equals(dataSetName, x.Name, StringComparison.InvariantCultureIgnoreCase));
             if (dataSet != null) {
                 foreach (Field item in GetVisibleDataSetFields(report, dataSet)) {
                     stringCollection.Add(string.Format("={0}", new object[] {
