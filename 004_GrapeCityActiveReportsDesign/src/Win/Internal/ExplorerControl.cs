@@ -105,9 +105,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				
 			InitializeComponent();
 			Disposed += OnExplorerDisposed;
-			// Derived from AutoScaleDimensions after InitializeComponent, relative to the 96 DPI
+			// Derived from CurrentAutoScaleDimensions after InitializeComponent, relative to the 96 DPI
 			// baseline. For example, 144/96 gives a factor of 1.5.
-			scaleFactor = new SizeF(AutoScaleDimensions.Width / 96, AutoScaleDimensions.Height / 96); 
+			scaleFactor = new SizeF(CurrentAutoScaleDimensions.Width / 96, CurrentAutoScaleDimensions.Height / 96); 
 			treeView.ImageList = _images.Images;
 			ColorsChanged += InvertImages;
 			treeView.BeforeCollapse += BeforeCollapse;

@@ -179,11 +179,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				this.treeView.BeforeSelect -= this.BeforeSelect;
 			};
 
-			// AutoScaleDimensions is 96 at design time, so at this point the factor is measured
-			// against 96 DPI; 144 DPI would give 1.5.
+			// CurrentAutoScaleDimensions is the screen's DPI, so the factor is measured against
+			// 96 DPI; 144 DPI would give 1.5.
 			this.scaleFactor = new SizeF(
-			this.AutoScaleDimensions.Width / 96f,
-			this.AutoScaleDimensions.Height / 96f
+			this.CurrentAutoScaleDimensions.Width / 96f,
+			this.CurrentAutoScaleDimensions.Height / 96f
 			);
 
 			this.treeView.ImageList = this._images.Images;
