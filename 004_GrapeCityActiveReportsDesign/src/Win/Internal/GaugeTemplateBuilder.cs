@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             var specification = new GaugePointerBuilder(_model);
 
-            var pointers = specification.BuildPointers().ToList();
+            var pointers = specification.BuildPointers().Where(p => p != null).ToList();
 
             for (int i = 0; i < pointers.Count; i++)
             {

@@ -32,8 +32,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
             }
 
             var pointerBuilder = new GuagePointersBuilder(model);
-            // Materialised once so the pointer builder runs only a single time.
-            var pointers = pointerBuilder.BuildPointers().ToList();
+            // Materialised once so the pointer builder runs only a single time. The null it yields
+            // when there are no values is left out.
+            var pointers = pointerBuilder.BuildPointers().Where(p => p != null).ToList();
             for (int i = 0; i < pointers.Count; i++)
             {
                 var item = pointers.ElementAt(i);
