@@ -12,9 +12,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		int GetPagesCount(EditorControl edit, Rectangle bounds, out int linesPerPage)
 		{
 			// Loading display lines is what makes DisplayCount reflect wrapping at these bounds.
-			edit.Bounds = bounds; edit.DisplayLines.Loaded = true; int lastLine = edit.DisplayLines.DisplayCount - 1;
-			// Divides lastLine, not the line count. For example, 100 display lines at 50 per page
-			// gives 99/50 = 1 plus a remainder, so 2 pages. LinesInHeight is clamped to 1 to avoid
+			edit.Bounds = bounds; edit.DisplayLines.Loaded = true; int lastLine = edit.DisplayLines.DisplayCount;
+			// Divides the line count. For example, 100 display lines at 50 per page
+			// gives 100/50 = 2 with no remainder, so 2 pages. LinesInHeight is clamped to 1 to avoid
 			// dividing by zero.
 			linesPerPage = Math.Max(edit.LinesInHeight, 1); pages = lastLine / linesPerPage; if (lastLine % linesPerPage != 0)
 			{
