@@ -2772,7 +2772,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					bool ctrlKeyPressed = Control.ModifierKeys == Keys.Control;
 					// Without Shift, the clicked cell becomes the anchor for later range
 					// selection.
-					this._startCell = !shiftCtrlKeyPressed || this._startCell == null ? cell : null;
+					this._startCell = !shiftCtrlKeyPressed || this._startCell == null ? cell : this._startCell;
 					this._startColumn = this.CanChangeStartColumnRow(this._startColumn) ? column : NullRowColumnIndex;
 					this._startRow = this.CanChangeStartColumnRow(this._startRow) ? row : NullRowColumnIndex;
 
