@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Cleared on every release and on Escape so the bar never stays in a held state.
 			listBar.IsMouseDown = false;
 			Object o = listBar.HitTest(pt.X, pt.Y);
-			if (o != null && o == m_theTool)
+			if (o != null && o == m_theTool && m_theTool.Enabled)
 			{
 				var tool = o as Tool;
 				if (tool is LinkButton)
