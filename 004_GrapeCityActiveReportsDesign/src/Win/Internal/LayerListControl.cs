@@ -265,6 +265,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     private void DataGridOnCellClick(object sender, DataGridViewCellEventArgs e)
     {
+      if (this._report == null)
+      {
+        return;
+      }
       this.SelectionService.SetSelectedComponents(new ReportDesigner.LayerDesigner[] { this.SelectedLayer }, SelectionTypes.Replace);
     }
 
