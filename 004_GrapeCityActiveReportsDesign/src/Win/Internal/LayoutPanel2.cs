@@ -147,10 +147,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
             num = bottomControl.Top;
             // This walks into nested containers through their BottomControl. An empty nested
-            // container returns null, and reading its Top then throws.
+            // container returns null, and the walk then stops at that container.
             while (bottomControl is ILayoutContainer)
             {
-                bottomControl = ((ILayoutContainer)(object)bottomControl).BottomControl;
+                Control nextControl = ((ILayoutContainer)(object)bottomControl).BottomControl;
+                if (nextControl == null)
+                {
+                    break;
+                }
+                bottomControl = nextControl;
                 num += bottomControl.Top;
             }
             // Layout elements report their own desired height for the reduced width; any other
