@@ -246,16 +246,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             for (int i = 0; i < report1.ReportSections.Count; i++)
             {
-                var headerHolders1 = GetContentPlaceHolderNames(report1.ReportSections[i].Page.PageHeader);
-                var headerHolders2 = GetContentPlaceHolderNames(report2.ReportSections[i].Page.PageHeader);
+                var headerHolders1 = GetContentPlaceHolderNames(report1.ReportSections[i].Page?.PageHeader);
+                var headerHolders2 = GetContentPlaceHolderNames(report2.ReportSections[i].Page?.PageHeader);
                 var headerCheck = ListsAreEqual(headerHolders1, headerHolders2);
 
                 var bodyHolders1 = GetContentPlaceHolderNames(report1.ReportSections[i].Body);
                 var bodyHolders2 = GetContentPlaceHolderNames(report2.ReportSections[i].Body);
                 var bodyCheck = ListsAreEqual(bodyHolders1, bodyHolders2);
 
-                var footerHolders1 = GetContentPlaceHolderNames(report1.ReportSections[i].Page.PageFooter);
-                var footerHolders2 = GetContentPlaceHolderNames(report2.ReportSections[i].Page.PageFooter);
+                var footerHolders1 = GetContentPlaceHolderNames(report1.ReportSections[i].Page?.PageFooter);
+                var footerHolders2 = GetContentPlaceHolderNames(report2.ReportSections[i].Page?.PageFooter);
                 var footerCheck = ListsAreEqual(footerHolders1, footerHolders2);
 
                 if (!headerCheck || !bodyCheck || !footerCheck)

@@ -231,16 +231,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return false;
 			for (int sectionIndex = 0; sectionIndex < sourceReport.ReportSections.Count; sectionIndex++)
 			{
-				List<string> sourceHeaderNames = GetContentPlaceHolderNames(sourceReport.ReportSections[sectionIndex].Page.PageHeader);
-				List<string> targetHeaderNames = GetContentPlaceHolderNames(targetReport.ReportSections[sectionIndex].Page.PageHeader);
+				List<string> sourceHeaderNames = GetContentPlaceHolderNames(sourceReport.ReportSections[sectionIndex].Page?.PageHeader);
+				List<string> targetHeaderNames = GetContentPlaceHolderNames(targetReport.ReportSections[sectionIndex].Page?.PageHeader);
 				bool headersEqual = ListsAreEqual(sourceHeaderNames, targetHeaderNames);
 
 				List<string> sourceBodyNames = GetContentPlaceHolderNames(sourceReport.ReportSections[sectionIndex].Body);
 				List<string> targetBodyNames = GetContentPlaceHolderNames(targetReport.ReportSections[sectionIndex].Body);
 				bool bodiesEqual = ListsAreEqual(sourceBodyNames, targetBodyNames);
 
-				List<string> sourceFooterNames = GetContentPlaceHolderNames(sourceReport.ReportSections[sectionIndex].Page.PageFooter);
-				List<string> targetFooterNames = GetContentPlaceHolderNames(targetReport.ReportSections[sectionIndex].Page.PageFooter);
+				List<string> sourceFooterNames = GetContentPlaceHolderNames(sourceReport.ReportSections[sectionIndex].Page?.PageFooter);
+				List<string> targetFooterNames = GetContentPlaceHolderNames(targetReport.ReportSections[sectionIndex].Page?.PageFooter);
 				bool footersEqual = ListsAreEqual(sourceFooterNames, targetFooterNames);
 				if (!headersEqual || !bodiesEqual || !footersEqual)
 					return false;
