@@ -218,9 +218,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             get
             {
-                // Requires at least one other installed printer, because GetInstalledPrinters
-                // leaves out the default one.
-                return !string.IsNullOrEmpty(GetDefaultPrinter()) && GetInstalledPrinters().Any();
+                // Checks the full installed-printer list, which includes the default printer.
+                var installedPrinters = PrinterHelper.GetInstalledPrinters();
+                return !string.IsNullOrEmpty(GetDefaultPrinter()) && installedPrinters != null && installedPrinters.Count > 0;
             }
         }
 
