@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
           {
               // The converter gets a context carrying the component and descriptor so
               // type-dependent converters can inspect them; the current UI culture is used.
-              return (T)converter.ConvertTo(new DescriptorContext(component, descriptor), CultureInfo.CurrentCulture, component, typeof(T));
+              return (T)converter.ConvertTo(new DescriptorContext(component, descriptor), CultureInfo.CurrentCulture, obj, typeof(T));
           }
 
           return (T)obj;
