@@ -220,7 +220,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         /// <summary>
         /// Order matters: the component itself wins if it is a report item or a child of one; then
-        /// the primary selection if it is a ReportItem; otherwise the bound component.
+        /// the primary selection if it is a ReportItem, or its parent if it is a child of one; otherwise the bound component.
         /// </summary>
         private object GetReportItem()
         {
@@ -248,7 +248,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 reportItem = reportItemChild.Parent;
             }
 
-            return _componentProperty.Component;
+            return reportItem ?? _componentProperty.Component;
         }
 
         /// <summary>
