@@ -345,9 +345,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				catch (IOException)
 				{
-					// An IO failure while reading yields an empty stream rather than an exception,
-					// so the report opens blank.
-					return memoryStream;
+					// An IO failure while reading is passed on to the caller, so the report is not
+					// opened blank.
+					memoryStream.Dispose();
+					throw;
 				}
 				finally
 				{
