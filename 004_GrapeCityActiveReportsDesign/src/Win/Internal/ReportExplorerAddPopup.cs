@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.PageReportModel;
@@ -21,7 +22,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			DeviceContextValues flags = DeviceContextValues.Window | DeviceContextValues.Cache | DeviceContextValues.LockWindowUpdate;
 			// The device context is taken for the whole window rather than the client area, so the
 			// border lands on the outer edge over the non-client frame.
-			using (Graphics graphics = Graphics.FromHdc(GetDCEx(handle, region, (Int32)flags)))
+			IntPtr hdc = GetDCEx(handle, region, (Int32)flags);
+			using (Graphics graphics = Graphics.FromHdc(hdc))
 			{
 				// Width and Height are reduced by one because DrawRectangle draws its right and
 				// bottom edges one pixel past the given size.
@@ -31,7 +33,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					graphics.DrawRectangle(pen, rect);
 				}
 			}
+			ReleaseWindowDC(handle, hdc);
 		}
+
+		[DllImport("user32.dll", EntryPoint = "ReleaseDC")]
+		private static extern int ReleaseWindowDC(IntPtr hWnd, IntPtr hDC);
 		/// <summary>
 		/// Scales the fixed 24x24 image size and 35-pixel text offset from the designer to the
 		/// current DPI; the data set button is not scaled here.
