@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			// The key combines parent and child text so that adds of different items under the
 			// same parent are queued separately.
-			EnqueueUpdateAction(parent.ToString() + child.ToString(), () => GenericAdd(parent, child));
+			EnqueueUpdateAction(parent.ToString() + child?.ToString(), () => GenericAdd(parent, child));
 		}
 
 		private void GenericAdd(object parent, ReportItem child)
