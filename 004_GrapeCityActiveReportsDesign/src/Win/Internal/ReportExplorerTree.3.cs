@@ -71,7 +71,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					Thread.CurrentThread.CurrentCulture = currentCulture;
 					Thread.CurrentThread.CurrentUICulture = currentUICulture;
-					PopulateFields(dataSetItem, dataSource, dataSet);
+					try
+					{
+						PopulateFields(dataSetItem, dataSource, dataSet);
+					}
+					catch (Exception)
+					{
+						// The node is already filled from the cache and no longer busy.
+					}
 				});
 			}
 			catch (NotSupportedException)

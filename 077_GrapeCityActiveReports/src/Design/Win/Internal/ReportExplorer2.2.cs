@@ -626,7 +626,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						System.Threading.Thread.CurrentThread.CurrentCulture = currentCulture;
 						System.Threading.Thread.CurrentThread.CurrentUICulture = currentUiCulture;
-						PopulateFields(dataSetItem, dataSource, dataSet);
+						try
+						{
+							PopulateFields(dataSetItem, dataSource, dataSet);
+						}
+						catch (Exception)
+						{
+							// The node is already filled from the cache and no longer busy.
+						}
 					});
 			}
 			catch (NotSupportedException)
