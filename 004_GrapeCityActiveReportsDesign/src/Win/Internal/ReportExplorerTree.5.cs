@@ -207,8 +207,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 fields.Add(field);
             }
 
-            // Every field in the list, including the kept ones, is appended to dataSet.Fields.
-            dataSet.Fields.AddRange(fields);
+            // Only fields of the list that are not already in dataSet.Fields are appended to it.
+            dataSet.Fields.AddRange(fields.Where(f => !dataSet.Fields.Contains(f)).ToList());
 
             return fields;
         }
