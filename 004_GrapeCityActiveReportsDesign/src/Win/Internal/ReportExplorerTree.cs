@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			else
 			{
-				var type = SelectedItem.Parent.Tag;
+				var type = SelectedItem?.Parent?.Tag;
 				OpenSmartPanel();
 			}
 
