@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // 10.4 with width 20.2 gives a rectangle from 10 that is 21 pixels wide.
             var rect = new System.Drawing.Rectangle((int)Math.Floor(bounds.X), (int)Math.Floor(bounds.Y), (int)Math.Ceiling(bounds.Width), (int)Math.Ceiling(bounds.Height));
             // Copies the source into a fresh bitmap before drawing from it.
-            var originalBitmap = new System.Drawing.Bitmap(sourceImage);
+            using var originalBitmap = new System.Drawing.Bitmap(sourceImage);
             // A zero width or height here makes the Bitmap constructor throw.
             var croppedBitmap = new System.Drawing.Bitmap(rect.Width, rect.Height);
             using (var graphics = System.Drawing.Graphics.FromImage(croppedBitmap))
