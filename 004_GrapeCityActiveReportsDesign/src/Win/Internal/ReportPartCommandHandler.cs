@@ -31,8 +31,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return _designer.OpenReportPartsEditor(designsarr, true);
 			}
 
-			// Commands other than CreateReportPart are reported as handled without doing anything.
-			return true;
+			// Commands other than CreateReportPart are reported as not handled.
+			return false;
 		}
 	}
 }
