@@ -182,6 +182,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 Parameters?.Clear();
                 Model.DataSource = null;
+                Model.ConnectionName = null;
             }
         }
 
@@ -324,6 +325,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 case WizardSteps.NewReport n:
                     Model.ReportType = n.ViewModel.ReportType;
+                    Model.ReportFromImageSettings = null;
                     break;
                 case WizardSteps.SampleReportStep s:
                     Model.SampleReport = s.ViewModel.SelectedReport;
@@ -385,6 +387,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         Model.ConnectionName = s.ConnectionStringName;
                         break;
                     }
+                    Model.ConnectionName = null;
                     if (s.DsViewModel == null)
                         break;
                     Model.ConnectionString = _expressionBuilder.BuildExpressionValue(s.DsViewModel.ConnectionExpression?.ToString(), EncodingParameters.Quotes) as string;
