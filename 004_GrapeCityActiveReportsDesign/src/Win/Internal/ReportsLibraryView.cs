@@ -249,7 +249,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// GetImageFunction takes priority. Custom items are matched by their short type name,
 			// others by full type name against the toolbox items.
 			Bitmap imageToReturn = (Bitmap)(GetImageFunction?.Invoke(item.IsCustomReportItem ? item.Type : item.TypeFullName)
-			?? new IBitmapResolverService().GetToolboxItems().Where(itemInfo =>
+			?? (GlobalServices.Instance.GetService(typeof(IBitmapResolverService)) as IBitmapResolverService)?.GetToolboxItems().Where(itemInfo =>
 			{
 				if (!item.IsCustomReportItem)
 				{
