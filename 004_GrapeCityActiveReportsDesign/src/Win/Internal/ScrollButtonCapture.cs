@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         }
 
         /// <summary>
-        /// Escape releases capture without stopping the timer or clearing Pressed.
+        /// Escape releases capture, stops the timer and clears Pressed.
         /// </summary>
         protected override void OnKeyDown(KeyEventArgs e)
         {
@@ -72,7 +72,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 return;
             }
+            m_theButton.Pressed = false;
             Capture = false;
+            m_theButton.ScrollTimer.Enabled = false;
             Hide();
         }
 

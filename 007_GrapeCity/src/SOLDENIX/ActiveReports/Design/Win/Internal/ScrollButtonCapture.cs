@@ -92,7 +92,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			if ( Keys.Escape == e.KeyData )
 			{
+				m_theButton.Pressed = false;
 				this.Capture = false;
+				m_theButton.ScrollTimer.Enabled = false;
 				this.Hide();
 			}
 		}
