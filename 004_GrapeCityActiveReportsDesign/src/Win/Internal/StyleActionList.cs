@@ -67,9 +67,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		protected override bool GetFontStyleResult()
 		{
 			GridRowColumn grcol = Component as GridRowColumn;
-			// Only the first text item is asked, and it stands for the whole row or column; First
-			// throws when there is none.
-			TextItem textItem = grcol.GetReportItems().OfType<TextItem>().First();
+			// Only the first text item is asked, and it stands for the whole row or column; when
+			// there is none, the result is false.
+			TextItem textItem = grcol.GetReportItems().OfType<TextItem>().FirstOrDefault();
+			if (textItem == null)
+				return false;
 			IDesignerHost host = grcol.DesignerHost;
 			return (host.GetDesigner(textItem) as IFontStyleDesigner).FontStyleResult;
 		}

@@ -43,9 +43,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		protected override bool GetFontStyleResult()
 		{
-			// Reads the result from the first text item only; First throws when the row or column
-			// holds no text item.
-			TextItem first = ((GridRowColumn)this.Component).GetReportItems().OfType<TextItem>().First();
+			// Reads the result from the first text item only; when the row or column holds no text
+			// item, the result is false.
+			TextItem first = ((GridRowColumn)this.Component).GetReportItems().OfType<TextItem>().FirstOrDefault();
+			if (first == null)
+			{
+				return false;
+			}
 			return ((IFontStyleDesigner)((GridRowColumn)this.Component).DesignerHost.GetDesigner(first)).FontStyleResult;
 		}
 
