@@ -116,6 +116,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     var right = (int)(bounds.Right - sz.Width - 1);
                     bounds = new Rectangle(right, top, (int)sz.Width + 1, (int)sz.Height + 1);
                     break;
+                default:
+                    bounds = new Rectangle(bounds.Left, top, bounds.Width, bounds.Bottom - top);
+                    break;
             }
 
             graphics.DrawString(text, font, brush, bounds);
