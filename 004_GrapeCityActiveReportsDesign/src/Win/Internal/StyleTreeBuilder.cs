@@ -520,7 +520,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             /// </summary>
             public virtual void ResetStyle(IComponent rootComponent)
             {
-                foreach (var item in GetComponents(rootComponent))
+                foreach (var item in GetComponents(rootComponent) ?? Array.Empty<ReportItem>())
                 {
                     item.Style = new Style();
                 }
@@ -740,7 +740,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (!(rootComponent is Table table))
                     return Array.Empty<ReportItem>();
                 var footer = table.Footer;
-                return footer.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray();
+                return footer?.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray() ?? Array.Empty<ReportItem>();
             }
         }
 
@@ -803,7 +803,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (!(rootComponent is Table table))
                     return Array.Empty<ReportItem>();
                 var header = table.Header;
-                return header.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray();
+                return header?.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray() ?? Array.Empty<ReportItem>();
             }
         }
 
@@ -880,12 +880,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     .Select(m => m.TablixHeader.CellContents?.ReportItem)
                     .Where(i => i != null)
                     .ToList();
-                // Body cells are added only when there are totals at this level. Calling
-                // GetComponents changes the model: those cells get a style that keeps only format,
-                // alignment and padding.
+                // Body cells are added only when there are totals at this level. Outside of saving,
+                // calling GetComponents changes the model: those cells get a style that keeps only
+                // format, alignment and padding.
                 if (totals.Count > 0)
                 {
                     var bodyCells = tablix.TablixBody.TablixRows.GetBodyCells(tablix.TablixColumnHierarchy.TablixMembers, Level, IncludeSublevels, true).ToList();
+                    if (!SavingStyles)
                     foreach (var cell in bodyCells)
                     {
                         cell.Style = PreserveFunctionalStyle(cell.Style);
@@ -958,6 +959,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (totals.Count > 0)
                 {
                     var bodyCells = tablix.TablixBody.TablixRows.GetBodyCells(tablix.TablixRowHierarchy.TablixMembers, Level, IncludeSublevels, false).ToList();
+                    if (!SavingStyles)
                     foreach (var cell in bodyCells)
                     {
                         cell.Style = PreserveFunctionalStyle(cell.Style);
@@ -1013,6 +1015,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             protected bool IncludeSublevels { get; set; }
 
+            protected bool SavingStyles { get; set; }
+
             public int Level { get; set; }
 
             protected LevelNodeBase(Style style, IStyleEvaluator evaluator, IStyleNode parent, int level)
@@ -1045,7 +1049,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             public override void SaveOriginalStyles(IComponent rootComponent, Dictionary<ReportItem, Style> savedStyles)
             {
                 IncludeSublevels = true;
+                SavingStyles = true;
                 base.SaveOriginalStyles(rootComponent, savedStyles);
+                SavingStyles = false;
             }
         }
 
@@ -1093,7 +1099,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 }
                 while (chart.CustomPalette.Count < Color)
                 {
-                    chart.CustomPalette.Add(DefaultPalette.ElementAtOrDefault(Color - 1) ?? DefaultColor);
+                    chart.CustomPalette.Add(DefaultPalette.ElementAtOrDefault(chart.CustomPalette.Count) ?? DefaultColor);
                 }
                 var colors = GetEvaluatedValue();
                 chart.CustomPalette[Color - 1] = colors.Color;

@@ -681,7 +681,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 				// first three defaults, then slot 3 is overwritten.
 				while (chart.CustomPalette.Count < Color)
 				{
-					chart.CustomPalette.Add(DefaultPalette.ElementAtOrDefault(Color - 1) ?? DefaultColor);
+					chart.CustomPalette.Add(DefaultPalette.ElementAtOrDefault(chart.CustomPalette.Count) ?? DefaultColor);
 				}
 
 				var values = GetEvaluatedValue();
@@ -1155,7 +1155,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 					return Array.Empty<ReportItem>();
 				}
 
-				return table.Header.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray();
+				return table.Header?.TableRows.SelectMany(r => r.TableCells.SelectMany(c => c.ReportItems)).ToArray()
+					?? Array.Empty<ReportItem>();
 			}
 
 			public static readonly string StyleName = TableStyleGroup.HeaderCell.ToString();

@@ -660,10 +660,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 }
 
                 // Pads the palette up to this slot, filling each new entry with the default colour
-                // for this slot (or black past the table's end); the slot itself is then
+                // for its position (or black past the table's end); the slot itself is then
                 // overwritten.
                 while (chart.CustomPalette.Count < Color)
-                    chart.CustomPalette.Add((ExpressionInfo)(DefaultPalette.ElementAtOrDefault(Color - 1) ?? DefaultColor));
+                    chart.CustomPalette.Add((ExpressionInfo)(DefaultPalette.ElementAtOrDefault(chart.CustomPalette.Count) ?? DefaultColor));
 
                 var value2 = GetEvaluatedValue();
                 // Color is 1-based, so Color 3 writes index 2.
@@ -1015,7 +1015,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (!(value is Table tv))
                     return new ReportItem[0];
 
-                return tv.Header.TableRows.SelectMany(tr => tr.TableCells.SelectMany(ttc => ttc.ReportItems)).ToArray();
+                return tv.Header?.TableRows.SelectMany(tr => tr.TableCells.SelectMany(ttc => ttc.ReportItems)).ToArray() ?? new ReportItem[0];
             }
             #endregion
         }
@@ -1046,7 +1046,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (!(value is Table tv))
                     return new ReportItem[0];
 
-                return tv.Footer.TableRows.SelectMany(tr => tr.TableCells.SelectMany(ttc => ttc.ReportItems)).ToArray();
+                return tv.Footer?.TableRows.SelectMany(tr => tr.TableCells.SelectMany(ttc => ttc.ReportItems)).ToArray() ?? new ReportItem[0];
             }
             #endregion
 
