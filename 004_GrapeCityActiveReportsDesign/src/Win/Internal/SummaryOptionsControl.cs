@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         protected override void OnSetViewModel(TableColumnOptions viewModel)
         {
             this.BindToModel(viewModel);
-            this.UpdateSummaries();
+            if (viewModel != null) this.UpdateSummaries();
         }
 
         /// <summary>
