@@ -358,6 +358,7 @@ internal sealed class SurfaceMoveService : BehaviorServiceBase
                 if (info.DataObjectNavigator.ObjectCategory !=
                     GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data.DataObjectNavigator.Category.ReportItem)
                 {
+                    DragFromToolBox = false;
                     return;
                 }
 

@@ -352,6 +352,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     {
                         //Editor items do come easy because they don't have the resizing option, 
                         //and so we skip the code that creates a SurfaceConstraint on mouse action that enables the snapping behaviour on editor item.
+                        DragFromToolBox = false;
                         return;
                     }
 
