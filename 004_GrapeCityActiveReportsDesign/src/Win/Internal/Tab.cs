@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             m_theTool.Pressed = false;
 
             // Toggle buttons flip their checked state.
-            if (m_theTool is GrapeCity.ActiveReports.Design.Toolbox.Button)
+            if (m_theTool is GrapeCity.ActiveReports.Design.Toolbox.Button && m_theTool.Enabled && listBar.HitTest(p.X, p.Y) == (object)m_theTool)
             {
                 ((Toolbox.Button)m_theTool).Checked = !((Toolbox.Button)m_theTool).Checked;
             }

@@ -76,11 +76,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			protected override void OnMouseUp( System.Windows.Forms.MouseEventArgs e )
 			{
 				Point point = listBar.PointToClient( PointToScreen( new Point( e.X, e.Y ) ) );
-				// A Button's Checked flips on every release, even when the release lands outside
-				// the tool.
+				// A Button's Checked flips only when an enabled tool is released over itself.
 				m_theTool.Pressed = false;
 
-				if (m_theTool is GrapeCity.ActiveReports.Design.Toolbox.Button)
+				if (m_theTool is GrapeCity.ActiveReports.Design.Toolbox.Button && m_theTool.Enabled && listBar.HitTest( point.X, point.Y ) == (object)m_theTool)
 					((GrapeCity.ActiveReports.Design.Toolbox.Button)m_theTool).Checked = !((GrapeCity.ActiveReports.Design.Toolbox.Button)m_theTool).Checked;
 
 				// The list bar's mouse-down flag is cleared both on release and on Escape.
