@@ -81,12 +81,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             internal override IEnumerable<Glyph> GetAllSnapGlyphs()
             {
                 // An empty or null cell list falls back to the base snap glyphs. The loop below
-                // assumes every cell has a designer, so a cell without one would throw here.
+                // skips null cells and cells without a designer.
                 if (grid.GridAdapter.Cells == null || grid.GridAdapter.Cells.Count == 0)
                     return base.GetAllSnapGlyphs();
                 List<Glyph> result = new List<Glyph>();
                 foreach (GridCell gridCell in grid.GridAdapter.Cells)
                 {
+                    if (gridCell == null || gridCell.Designer == null)
+                        continue;
                     result.AddRange(gridCell.Designer.ControlGlyph.GetAllSnapGlyphs());
                 }
                 result.AddRange(base.GetAllSnapGlyphs());
@@ -719,9 +721,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                             }
                         }
                     }
-                    // A cell under the point is assumed to have a designer here. A cell with no
-                    // designer would throw.
-                    return gridCell.Designer.Component;
+                    // A cell with no designer falls back to the base hit test.
+                    if (gridCell.Designer != null)
+                        return gridCell.Designer.Component;
                 }
 
                 return base.GetObjectAtPoint(point);

@@ -1539,8 +1539,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
 
             /// <summary>
-            /// Snap glyphs of every cell, followed by the grid's own. With cells present, every
-            /// cell is assumed to have a designer and glyph.
+            /// Snap glyphs of every cell, followed by the grid's own. Null cells and cells without
+            /// a designer are skipped.
             /// </summary>
             internal override IEnumerable<Glyph> GetAllSnapGlyphs()
             {
@@ -1552,6 +1552,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 List<Glyph> glyphs = new List<Glyph>();
                 foreach (CellRange2 cell in grid.GridAdapter.Cells)
                 {
+                    if (cell == null || cell.Designer == null)
+                    {
+                        continue;
+                    }
+
                     glyphs.AddRange(cell.Designer.ControlGlyph.GetAllSnapGlyphs());
                 }
 
