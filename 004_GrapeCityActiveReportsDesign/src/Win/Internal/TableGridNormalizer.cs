@@ -123,12 +123,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // A cell that starts in the header rows is made a column header, and its span is cut
             // so it ends at maxHeaderRow. For example, row 1 with span 3 and maxHeaderRow 2
-            // becomes span 2.
+            // becomes span 1.
             if (currentRow < maxHeaderRow)
             {
                 cell.Kind = CellKind.ColumnHeader;
                 cell.RowSpan = cell.RowIndex + cell.RowSpan > maxHeaderRow
-                    ? Math.Max(1, (int)(cell.RowSpan + (cell.RowIndex - maxHeaderRow)))
+                    ? Math.Max(1, (int)(maxHeaderRow - cell.RowIndex))
                     : cell.RowSpan;
             }
 
