@@ -55,11 +55,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common
                     // doubled; in plain text it is inserted as it is.
                     var valueToReplace = expression.IsExpression ? $"\"{parameter.TestingValue.Replace("\"", "\"\"")}\"" : parameter.TestingValue;
 
-                    // Each pass replaces the first occurrence and searches from the start again. A
-                    // test value that contains the reference itself would loop forever.
+                    // Each pass replaces one occurrence and searches on after the inserted value, so a
+                    // test value that contains the reference itself is not matched again.
                     resultValue = resultValue.Expression.Remove(start, parameterValue.Length)
                         .Insert(start, valueToReplace);
-                    start = GetStartParameterIndex(resultValue, parameterValue);
+                    start = resultValue.Expression.IndexOf(parameterValue, start + valueToReplace.Length);
                 }
             }
 
