@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				command.CommandText = cmd;
 			}
 
-			return command.ExecuteReader();
+			return command.ExecuteReader(CommandBehavior.CloseConnection);
 		}
 
 		internal static string ProcessQueryString(string sql, IList<ParameterAdapter> parameters, System.Globalization.CultureInfo culture)
