@@ -252,5 +252,18 @@ namespace GrapeCity.Tests
                 Assert.Equal(TextAlignment.Right, ((SectionTextBox)box).Alignment);
             }
         });
+
+        /// <summary>
+        /// A collection editor's list shows each item's display members as text through their converters
+        /// (PropertyDescriptorExtensions.GetConvertedValue): a parameter's data type reads as the value, not as the parameter.
+        /// </summary>
+        [Fact]
+        public void CollectionEditorTextIsThePropertysValue()
+        {
+            var parameter = new ReportParameter { Name = "Year", DataType = ReportParameterDataType.Integer };
+            var convert = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.PropertyDescriptorExtensions", true)
+                .GetMethod("GetConvertedValue").MakeGenericMethod(typeof(string));
+            Assert.Equal("Integer", convert.Invoke(null, new object[] { TypeDescriptor.GetProperties(parameter)["DataType"], parameter }));
+        }
     }
 }
