@@ -526,5 +526,27 @@ namespace GrapeCity.Tests
                     Assert.Equal(new[] { "Cars", "Shared" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text));
             }
         });
+
+        /// <summary>
+        /// The data binding wizard's connection string takes each parameter's testing value in place of its reference
+        /// (ParameterSubstitutionService): a testing value that holds its own reference is put in once (the search began
+        /// again at the start and found it forever).
+        /// </summary>
+        [Fact]
+        public void WizardTestingValueHoldingItsOwnReferenceIsPutInOnce()
+        {
+            var library = typeof(PageReport).Assembly;
+            var itemType = library.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ParameterViewModel", true);
+            var item = Activator.CreateInstance(itemType, true);
+            itemType.GetProperty("Name").SetValue(item, "P");
+            itemType.GetProperty("TestingValue").SetValue(item, "Parameters!P.Value");
+            var items = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+            items.Add(item);
+            var substitute = library.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common.ParameterSubstitutionService", true).GetMethod("SubstituteParameters",
+                BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(Enterprise.Data.Expressions.ExpressionInfo), typeof(IEnumerable<>).MakeGenericType(itemType) }, null);
+            var run = System.Threading.Tasks.Task.Run(() => substitute.Invoke(null, new object[] { Enterprise.Data.Expressions.ExpressionInfo.FromString("=\"Server=db;Database=\" & Parameters!P.Value"), items }));
+            Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "the substitution does not end");
+            Assert.Equal("=\"Server=db;Database=\" & \"Parameters!P.Value\"", run.Result.ToString());
+        }
     }
 }
