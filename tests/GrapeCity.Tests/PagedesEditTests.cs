@@ -265,5 +265,22 @@ namespace GrapeCity.Tests
                 .GetMethod("GetConvertedValue").MakeGenericMethod(typeof(string));
             Assert.Equal("Integer", convert.Invoke(null, new object[] { TypeDescriptor.GetProperties(parameter)["DataType"], parameter }));
         }
+
+        /// <summary>
+        /// A parameter grid's row of an existing parameter whose first edit is cancelled gets its old name back and
+        /// stays; the grid's new row, cancelled, goes again.
+        /// </summary>
+        [Fact]
+        public void CancelledEditOfAnExistingParameterRowRestoresIt()
+        {
+            var parameters = new ParameterCollection { new Parameter { Name = "Year" } };
+            var list = (IBindingList)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ParameterCollectionBindingList", true), parameters, null);
+            var row = (IEditableObject)list[0];
+            row.BeginEdit();
+            row.GetType().GetProperty("Name").SetValue(row, "Month");
+            row.CancelEdit();
+            ((IEditableObject)list.AddNew()).CancelEdit();
+            Assert.Equal(new[] { "Year" }, parameters.Select(p => p.Name));
+        }
     }
 }
