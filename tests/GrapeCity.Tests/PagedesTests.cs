@@ -905,5 +905,14 @@ namespace GrapeCity.Tests
                 Assert.StartsWith(((string)resources.GetProperty("ErrorExecutingQueryMessage", Any).GetValue(null)).Split('{')[0], (string)Get(outcome, "Message"));
             }
         });
+
+        /// <summary>A report part made from an item whose name and its first suffixed name are taken gets the next suffix.</summary>
+        [Fact]
+        public void ReportPartNameSkipsASuffixAlreadyInUse()
+        {
+            var parts = new ReportPartsCollection { new ReportPart { Name = "TextBox1_ReportItem" }, new ReportPart { Name = "TextBox1_ReportItem_1" } };
+            var create = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ReportPartUtils", true).GetMethod("CreateReportPartName", Any);
+            Assert.Equal("TextBox1_ReportItem_2", create.Invoke(null, new object[] { new TextBox { Name = "TextBox1" }, parts }));
+        }
     }
 }
