@@ -914,5 +914,18 @@ namespace GrapeCity.Tests
             var create = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ReportPartUtils", true).GetMethod("CreateReportPartName", Any);
             Assert.Equal("TextBox1_ReportItem_2", create.Invoke(null, new object[] { new TextBox { Name = "TextBox1" }, parts }));
         }
+
+        /// <summary>
+        /// A number typed with a decimal comma in a German culture is read as the number, while the commas between a
+        /// function's arguments stay as typed.
+        /// </summary>
+        [Fact]
+        public void DoubleTypedInACommaCultureKeepsTheArgumentCommasOfAnExpression()
+        {
+            var converter = (TypeConverter)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DoubleExpressionInfoConverter", true));
+            var german = new System.Globalization.CultureInfo("de-DE");
+            Assert.Equal("1.5", converter.ConvertFrom(null, german, "1,5").ToString());
+            Assert.Equal("=Max(1, 2)", converter.ConvertFrom(null, german, "=Max(1, 2)").ToString());
+        }
     }
 }
