@@ -927,5 +927,19 @@ namespace GrapeCity.Tests
             Assert.Equal("1.5", converter.ConvertFrom(null, german, "1,5").ToString());
             Assert.Equal("=Max(1, 2)", converter.ConvertFrom(null, german, "=Max(1, 2)").ToString());
         }
+
+        /// <summary>
+        /// The designer's colour list asked to paint with no item (as an empty list with the focus is, at index -1) paints
+        /// its background and nothing more.
+        /// </summary>
+        [Fact]
+        public void ColorListPaintsNoItemAtIndexMinusOne() => OnUiThread(() =>
+        {
+            var type = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorListBox", true);
+            using (var list = (ListBox)Activator.CreateInstance(type, new ServiceContainer(), null))
+            using (var bitmap = new System.Drawing.Bitmap(100, 20))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                Call(list, "OnDrawItem", new DrawItemEventArgs(graphics, list.Font, new System.Drawing.Rectangle(0, 0, 100, 20), -1, DrawItemState.Focus));
+        });
     }
 }
