@@ -941,5 +941,27 @@ namespace GrapeCity.Tests
             using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
                 Call(list, "OnDrawItem", new DrawItemEventArgs(graphics, list.Font, new System.Drawing.Rectangle(0, 0, 100, 20), -1, DrawItemState.Focus));
         });
+
+        /// <summary>
+        /// The designer's colour drop-down on its own (no editor service): an arrow key held in its list, repeating before
+        /// its one release, and then Enter report the chosen colour.
+        /// </summary>
+        [Fact]
+        public void ColorDropDownReportsAPickAfterAHeldArrowKey() => OnUiThread(() =>
+        {
+            var type = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorDropDown", true);
+            using (var dropDown = (Control)Activator.CreateInstance(type, null, System.Drawing.Color.Red, new ServiceContainer(), false, false, false))
+            {
+                var list = (ListBox)Get(dropDown, "_colorListBox");
+                list.SelectedIndex = 5;
+                var reported = 0;
+                type.GetEvent("SelectedColorChanged").AddEventHandler(dropDown, new EventHandler((s, e) => reported++));
+                Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+                Call(list, "OnKeyUp", new KeyEventArgs(Keys.Down));
+                Call(list, "OnKeyPress", new KeyPressEventArgs('\r'));
+                Assert.Equal(1, reported);
+            }
+        });
     }
 }
