@@ -282,5 +282,26 @@ namespace GrapeCity.Tests
             ((IEditableObject)list.AddNew()).CancelEdit();
             Assert.Equal(new[] { "Year" }, parameters.Select(p => p.Name));
         }
+
+        /// <summary>
+        /// The smart panel's initial visibility editor opened on a hidden item shows it hidden and leaves its Hidden
+        /// as it was: opening the panel changes nothing in the report.
+        /// </summary>
+        [Fact]
+        public void InitialVisibilityEditorOpenedOnAHiddenItemLeavesItsHidden() => OnUiThread(() =>
+        {
+            var wrapper = new HiddenCount { Hidden = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("True") };
+            wrapper.Sets = 0;
+            var type = typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.VisibilityEditor+InitialVisibilityEditor", true);
+            using ((Control)Activator.CreateInstance(type, new ServiceContainer(), wrapper))
+                Assert.Equal(0, wrapper.Sets);
+        });
+
+        public sealed class HiddenCount : GrapeCity.ActiveReports.Design.DdrDesigner.Tools.IVisibilityWrapper
+        {
+            private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo _hidden;
+            public int Sets;
+            public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Hidden { get => _hidden; set { _hidden = value; Sets++; } }
+        }
     }
 }
