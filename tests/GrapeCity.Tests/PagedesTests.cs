@@ -963,5 +963,22 @@ namespace GrapeCity.Tests
                 Assert.Equal(1, reported);
             }
         });
+
+        private static ToolboxItem Tool(string name) =>
+            new ToolboxItem { DisplayName = name, TypeName = name, Bitmap = new System.Drawing.Bitmap(16, 16) };
+
+        /// <summary>An item removed with no category leaves every category, not only the first.</summary>
+        [Fact]
+        public void ToolboxItemRemovedWithoutCategoryLeavesEveryCategory() => OnUiThread(() =>
+        {
+            using (var toolbox = new GrapeCity.ActiveReports.Design.Toolbox.Toolbox())
+            {
+                var service = (IToolboxService)toolbox;
+                service.AddToolboxItem(Tool("Box"), "First");
+                service.AddToolboxItem(Tool("Line"), "Second");
+                service.RemoveToolboxItem(Tool("Line"));
+                Assert.Equal(new[] { "Box" }, service.GetToolboxItems().Cast<ToolboxItem>().Select(i => i.DisplayName));
+            }
+        });
     }
 }
