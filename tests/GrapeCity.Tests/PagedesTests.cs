@@ -980,5 +980,20 @@ namespace GrapeCity.Tests
                 Assert.Equal(new[] { "Box" }, service.GetToolboxItems().Cast<ToolboxItem>().Select(i => i.DisplayName));
             }
         });
+
+        /// <summary>An item of another category, set as the selected one, selects its own category and tool.</summary>
+        [Fact]
+        public void ToolboxItemSelectedFromAnotherCategorySelectsThatCategory() => OnUiThread(() =>
+        {
+            using (var toolbox = new GrapeCity.ActiveReports.Design.Toolbox.Toolbox())
+            {
+                var service = (IToolboxService)toolbox;
+                service.AddToolboxItem(Tool("Box"), "First");
+                service.AddToolboxItem(Tool("Line"), "Second");
+                service.SetSelectedToolboxItem(Tool("Line"));
+                Assert.Equal("Second", service.SelectedCategory);
+                Assert.Equal("Line", service.GetSelectedToolboxItem().DisplayName);
+            }
+        });
     }
 }
