@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				try
 				{
 					e.Graphics.TranslateTransform(Bounds.Left, (float)Bounds.Top);
-					DesignerHelper.DrawGrid(e.Graphics, new Rectangle(0, 0, e.ClipRectangle.Width, e.ClipRectangle.Height), _designer.ReportDesigner, DesignerHelper.GetBackgroundColor(_designer), _designer.ConversionService, DesignerHelper.NeedsMajorLines(_designer.Component));
+					DesignerHelper.DrawGrid(e.Graphics, new Rectangle(0, 0, Bounds.Width, Bounds.Height), _designer.ReportDesigner, DesignerHelper.GetBackgroundColor(_designer), _designer.ConversionService, DesignerHelper.NeedsMajorLines(_designer.Component));
 				}
 				finally
 				{
