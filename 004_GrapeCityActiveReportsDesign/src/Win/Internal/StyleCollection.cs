@@ -93,6 +93,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public StyleCollection(Style style)
 		{
 			_style = style;
+			_styleDict = new Dictionary<string, PropertyValue>();
+			_styleDefaultsDict = new Dictionary<string, object>();
 		}
 
 		public Length DefaultBorderWidth => new Length(GetValueOrDefault<string>());
@@ -258,8 +260,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				if (_styleDefaultsDict.TryGetValue(propertyName, out object value2))
 				{
-					// The cast must match the stored type exactly: Angle asks for float but its
-					// default is a boxed int, so this cast throws at run time.
+					// The cast must match the stored type exactly: Angle's default is a boxed
+					// int, so Angle reads it as object and converts it to float.
 					return (T)value2;
 				}
 
