@@ -995,5 +995,27 @@ namespace GrapeCity.Tests
                 Assert.Equal("Line", service.GetSelectedToolboxItem().DisplayName);
             }
         });
+
+        /// <summary>
+        /// The toolbox's scroll button held down and let go of by Escape: its repeat timer stops and it is no longer
+        /// pressed (the timer ran on, so the view went on scrolling with nothing left to stop it).
+        /// </summary>
+        [Fact]
+        public void EscapeWhileAScrollButtonIsHeldStopsTheScrolling() => OnUiThread(() =>
+        {
+            using (var form = new Form())
+            {
+                var type = Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ScrollButton", true);
+                var direction = Enum.Parse(Library.GetType("GrapeCity.ActiveReports.Design.Toolbox.ScrollDirection", true), "Bottom");
+                var button = (Control)Activator.CreateInstance(type, Any, null, new[] { direction }, null);
+                form.Controls.Add(button);
+                form.Show();
+                Call(button, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
+                Assert.True(((Timer)Get(button, "ScrollTimer")).Enabled);
+                Call(Get(button, "buttonCapture"), "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                Assert.False(((Timer)Get(button, "ScrollTimer")).Enabled);
+                Assert.False((bool)Get(button, "Pressed"));
+            }
+        });
     }
 }
