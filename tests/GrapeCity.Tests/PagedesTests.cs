@@ -1017,5 +1017,27 @@ namespace GrapeCity.Tests
                 Assert.False((bool)Get(button, "Pressed"));
             }
         });
+
+        /// <summary>
+        /// A check button of the toolbox pressed, then the mouse let go off it: the press is cancelled and the button
+        /// keeps its state (it flipped on every release, though no click was raised).
+        /// </summary>
+        [Fact]
+        public void ToolboxCheckButtonReleasedOffItselfKeepsItsState() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 400, Height = 400 })
+            {
+                var listBar = new GrapeCity.ActiveReports.Design.Toolbox.GroupListbar();
+                form.Controls.Add(listBar);
+                form.Show();
+                var group = Activator.CreateInstance(typeof(GrapeCity.ActiveReports.Design.Toolbox.Group), true);
+                var button = Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.Toolbox.Button", true));
+                button.GetType().GetProperty("Group", Any).SetValue(button, group);
+                var capture = Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ToolCaptureHandle", true), listBar);
+                Call(capture, "Show", button);
+                Call(capture, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, -500, -500, 0));
+                Assert.False((bool)Get(button, "Checked"));
+            }
+        });
     }
 }
