@@ -727,5 +727,25 @@ namespace GrapeCity.Tests
             Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "the substitution does not end");
             Assert.Equal("=\"Parameters!P.Value\" & \"x\"", run.Result.ToString());
         }
+
+        /// <summary>
+        /// The colours step's preview saves a table's styles before each colour scheme: a table without a header saves
+        /// its details cells' styles (the header cells were read from the missing header, which threw).
+        /// </summary>
+        [Fact]
+        public void SavedStylesOfATableWithoutAHeaderHoldItsDetailsCells()
+        {
+            var text = new ActiveReports.PageReportModel.TextBox { Style = new ActiveReports.PageReportModel.Style { Color = "Blue" } };
+            var cell = new ActiveReports.PageReportModel.TableCell();
+            cell.ReportItems.Add(text);
+            var row = new ActiveReports.PageReportModel.TableRow();
+            row.TableCells.Add(cell);
+            var table = new ActiveReports.PageReportModel.Table { Header = null };
+            table.Details.TableRows.Add(row);
+
+            var styleTree = typeof(ActiveReports.PageReportModel.Table).Assembly.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors.StyleTree", true);
+            var saved = (IDictionary)styleTree.GetMethod("SaveStyles", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { table });
+            Assert.Equal("Blue", ((ActiveReports.PageReportModel.Style)saved[text]).Color.ToString());
+        }
     }
 }
