@@ -91,9 +91,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
 		private ExpressionInfo BuildExpression()
 		{
-			// Values containing ';' inside quotes get split here as well; every non-blank part is
-			// assumed to contain '='.
-			string[] array = ConnectionString.Split(new string[1] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+			string[] array = GrapeCity.ActiveReports.Design.Win.Internal.ConnectionStringBuilderWrapper.SplitConnectionString(ConnectionString);
 			for (int i = 0; i < array.Length; i++)
 			{
 				string text = array[i];

@@ -85,14 +85,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Each name=value part whose key has a saved value is replaced by that value, so
 			// parameter expressions survive in ConnectionExpression while ConnectionString holds
 			// test values.
-			var connectionStringParts = ConnectionString.Split(new[] {ParametersSeparator}, StringSplitOptions.RemoveEmptyEntries);
+			var connectionStringParts = SplitConnectionString(ConnectionString);
 			for (var i = 0; i < connectionStringParts.Length; i++)
 			{
 				var part = connectionStringParts[i];
 				if (string.IsNullOrWhiteSpace(part)) 
 					continue;
 
-				// Every part must hold '='; one without it would throw here.
 				var keyName = part.Substring(0, part.IndexOf('='));
 				var containedParameterName = _parameterValues.Keys.FirstOrDefault(key => KeywordsAreEqual(key, keyName));
 				if (!string.IsNullOrEmpty(containedParameterName))
@@ -104,6 +103,51 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var output = string.Join(ParametersSeparator, connectionStringParts);
 			_needBuild = false;
 			return ExpressionInfo.FromString(output);
+		}
+
+		internal static string[] SplitConnectionString(string connectionString)
+		{
+			// A ';' inside a quoted value does not split it.
+			var parts = new List<string>();
+			var current = new StringBuilder();
+			var quote = '\0';
+			var closedQuote = '\0';
+			var atValueStart = false;
+			foreach (var ch in connectionString)
+			{
+				var reopen = closedQuote;
+				closedQuote = '\0';
+				if (quote != '\0')
+				{
+					if (ch == quote)
+					{
+						closedQuote = ch;
+						quote = '\0';
+					}
+				}
+				else if (ch == reopen)
+				{
+					quote = ch;
+				}
+				else if (ch == ParametersSeparator[0])
+				{
+					parts.Add(current.ToString());
+					current.Clear();
+					atValueStart = false;
+					continue;
+				}
+				else if (atValueStart && (ch == '"' || ch == '\''))
+				{
+					quote = ch;
+				}
+
+				if (!char.IsWhiteSpace(ch))
+					atValueStart = ch == '=' && quote == '\0';
+				current.Append(ch);
+			}
+
+			parts.Add(current.ToString());
+			return parts.Where(p => p.Length > 0).ToArray();
 		}
 
 		private void SetValue(string name, object value)
