@@ -548,5 +548,23 @@ namespace GrapeCity.Tests
             Assert.True(run.Wait(TimeSpan.FromSeconds(20)), "the substitution does not end");
             Assert.Equal("=\"Server=db;Database=\" & \"Parameters!P.Value\"", run.Result.ToString());
         }
+
+        /// <summary>
+        /// A connection value holding a ';' (the builder stores it quoted), set through the data source steps' builders: the
+        /// connection expression they build keeps the value whole.
+        /// </summary>
+        [Fact]
+        public void ConnectionValueHoldingASemicolonBuildsItsExpression()
+        {
+            foreach (var name in new[] { "GrapeCity.ActiveReports.Design.Win.Internal.ConnectionStringBuilderWrapper", "GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ConnectionStringBuilder" })
+            {
+                var type = typeof(PageReport).Assembly.GetType(name, true);
+                var ctor = type.GetConstructors().Single();
+                var parameters = Array.CreateInstance(ctor.GetParameters()[1].ParameterType.GetGenericArguments()[0], 0);
+                var builder = ctor.Invoke(new object[] { new System.Data.Common.DbConnectionStringBuilder(), parameters, (Func<string, string>)(s => s) });
+                type.GetProperty("Item").SetValue(builder, "a;b", new object[] { "Password" });
+                Assert.Contains("\"a;b\"", type.GetProperty("ConnectionExpression").GetValue(builder).ToString());
+            }
+        }
     }
 }
