@@ -303,5 +303,38 @@ namespace GrapeCity.Tests
             public int Sets;
             public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Hidden { get => _hidden; set { _hidden = value; Sets++; } }
         }
+
+        /// <summary>
+        /// A corner handle dragged down by 0.1in near two fixed right edges, the farther one found first: the snap puts the
+        /// right edge on the nearer one and moves the bottom edge by the drag once, not once per nearer edge found.
+        /// </summary>
+        [Fact]
+        public void CornerResizeSnapMovesTheOtherEdgeByTheDragOnce()
+        {
+            var assembly = typeof(PageReport).Assembly;
+            var pointType = assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.SnapPoint2", true);
+            var ctor = pointType.GetConstructors().Single(c => c.GetParameters().Length == 4);
+            var kinds = ctor.GetParameters().Select(p => p.ParameterType).ToArray();
+            object Point(string right, string hit)
+            {
+                var point = ctor.Invoke(new[] { Enum.Parse(kinds[0], "BoundRight"), Enum.Parse(kinds[1], "Horizontal"), new System.Drawing.PointF(new Length(right).ToTwips(), 720), Enum.Parse(kinds[3], hit) });
+                pointType.GetProperty("ComponentRight").SetValue(point, new Length(right));
+                pointType.GetProperty("ComponentBottom").SetValue(point, new Length("0.5in"));
+                return point;
+            }
+            var moving = Point("1in", "HitLowerRight");
+            var movingPoints = Array.CreateInstance(pointType, 1);
+            movingPoints.SetValue(moving, 0);
+            var fixedPoints = Array.CreateInstance(pointType, 2);
+            fixedPoints.SetValue(Point("1.1in", "HitNull"), 0);
+            fixedPoints.SetValue(Point("1.05in", "HitNull"), 1);
+
+            var snap = assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.SnapController", true).GetMethod("Snap", BindingFlags.Static | BindingFlags.NonPublic);
+            var result = snap.Invoke(null, new object[] { movingPoints, fixedPoints, true, true, 1f, 200f, new System.Drawing.SizeF(0, 144), true });
+
+            Assert.Equal(72, Math.Round((float)result.GetType().GetField("HorizontalDelta").GetValue(result)));
+            Assert.Equal(1512, Math.Round(((Length)pointType.GetProperty("ComponentRight").GetValue(moving)).ToTwips()));
+            Assert.Equal(864, Math.Round(((Length)pointType.GetProperty("ComponentBottom").GetValue(moving)).ToTwips()));
+        }
     }
 }
