@@ -1039,5 +1039,29 @@ namespace GrapeCity.Tests
                 Assert.False((bool)Get(button, "Checked"));
             }
         });
+
+        /// <summary>
+        /// A toolbox button whose caption colour was never set, saved and loaded back as the toolbox keeps its state: its
+        /// colour comes back unset (so the caption takes the toolbox's colour), not transparent black.
+        /// </summary>
+        [Fact]
+        public void ToolboxButtonSavedWithoutAColourLoadsBackWithoutOne()
+        {
+            const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Toolbox.Button", true);
+            PropertyInfo ToolProperty(string name) => type.GetProperties(any).Single(p => p.Name == name && p.DeclaringType.Name == "Tool");
+            using (var saved = (Control)Activator.CreateInstance(type, true))
+            using (var loaded = (Control)Activator.CreateInstance(type, true))
+            using (var stream = new MemoryStream())
+            {
+                ToolProperty("Text").SetValue(saved, "TextBox");
+                type.GetMethod("Save", any).Invoke(saved, new object[] { new BinaryWriter(stream) });
+                stream.Position = 0;
+                type.GetMethod("Load", any).Invoke(loaded, new object[] { new BinaryReader(stream) });
+
+                Assert.Equal("TextBox", ToolProperty("Text").GetValue(loaded));
+                Assert.Equal(System.Drawing.Color.Empty, ToolProperty("ForeColor").GetValue(loaded));
+            }
+        }
     }
 }
