@@ -248,8 +248,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
           UpdateSources(SourceType);
           // The source is set after UpdateSources, so it overrides the default first entry even
           // when the name is not in the list. If From is the last or second-to-last token, the
-          // name is null here.
-          Source = query.ElementAtOrDefault(i + 2).Trim('"');
+          // name is null here and so is the source.
+          Source = query.ElementAtOrDefault(i + 2)?.Trim('"');
           isFromParsed = true;
           // Skips past the type and name tokens so the loop does not read them as options.
           i += 2;

@@ -278,8 +278,8 @@ internal class ExcelSourceModel : DataSetItem
                 // UpdateSources may pick the first available source, and the next line then
                 // overwrites it with the parsed name.
                 UpdateSources(SourceType);
-                // A From clause with no third token leaves a null there, and Trim on it throws.
-                Source = parameters.ElementAtOrDefault(index + 2).Trim('"');
+                // A From clause with no third token leaves a null there, which becomes the source.
+                Source = parameters.ElementAtOrDefault(index + 2)?.Trim('"');
 
                 validFrom = true;
                 // Skips the type and source tokens so they are not matched as flags.

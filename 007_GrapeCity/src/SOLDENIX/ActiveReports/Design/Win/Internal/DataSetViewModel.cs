@@ -704,7 +704,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// UpdateSources refills the Sources list for the parsed type and selects its
 					// first entry. Source is then overwritten with the value from the query.
 					UpdateSources(SourceType);
-					Source = tokens.ElementAtOrDefault(i + 2).Trim('"');
+					Source = tokens.ElementAtOrDefault(i + 2)?.Trim('"');
 					sourceParsed = true;
 					// Skips the type and source tokens, so a source called "SkipEmptyRows" is not
 					// read as a flag.
