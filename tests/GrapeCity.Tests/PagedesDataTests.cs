@@ -566,5 +566,25 @@ namespace GrapeCity.Tests
                 Assert.Contains("\"a;b\"", type.GetProperty("ConnectionExpression").GetValue(builder).ToString());
             }
         }
+
+        /// <summary>
+        /// A query's parameters set on a command with no provider adapter and no expression evaluator (both data source
+        /// services of the designer): each parameter takes its value's text.
+        /// </summary>
+        [Fact]
+        public void CommandParametersWithoutAnEvaluatorTakeTheirValuesText()
+        {
+            foreach (var service in new[] { "DataSourceHelper", "DataSourceService" })
+            {
+                var query = new GrapeCity.ActiveReports.PageReportModel.Query();
+                query.QueryParameters.Add(new GrapeCity.ActiveReports.PageReportModel.QueryParameter { Name = "@Make", Value = "Ford" });
+                using (var command = new System.Data.SqlClient.SqlCommand())
+                {
+                    typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal." + service, true)
+                        .GetMethod("SetCommandParameters").Invoke(null, new object[] { null, query.QueryParameters, command, null });
+                    Assert.Equal("Ford", command.Parameters["@Make"].Value);
+                }
+            }
+        }
     }
 }
