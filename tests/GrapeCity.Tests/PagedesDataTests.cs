@@ -586,5 +586,25 @@ namespace GrapeCity.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The Excel data set's query model (what the Excel query designer shows) given a saved query that names a source
+        /// type but no source: it is made, with no source and so an empty query.
+        /// </summary>
+        [Fact]
+        public void ExcelQueryWithoutASourceNameGivesAnEmptyQuery()
+        {
+            var library = typeof(PageReport).Assembly;
+            var schemaModel = "GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.";
+            var columnType = library.GetType(schemaModel + "Column", true);
+            var columns = Array.CreateInstance(columnType, 1);
+            columns.SetValue(Activator.CreateInstance(columnType, "Cars", typeof(string), false), 0);
+            var tables = Array.CreateInstance(library.GetType(schemaModel + "Table", true), 1);
+            tables.SetValue(Activator.CreateInstance(tables.GetType().GetElementType(),
+                Activator.CreateInstance(library.GetType(schemaModel + "DbName", true), "Sheet", null), Enum.Parse(library.GetType(schemaModel + "TableType", true), "Table"), columns), 0);
+            var schema = Activator.CreateInstance(library.GetType(schemaModel + "DataSchema", true), tables, Array.CreateInstance(library.GetType(schemaModel + "ForeignKey", true), 0));
+            var model = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ExcelDataSetViewModel", true), schema, null, "From Sheet");
+            Assert.Equal("", model.GetType().GetProperty("Query").GetValue(model));
+        }
     }
 }
