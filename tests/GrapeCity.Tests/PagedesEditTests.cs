@@ -336,5 +336,23 @@ namespace GrapeCity.Tests
             Assert.Equal(1512, Math.Round(((Length)pointType.GetProperty("ComponentRight").GetValue(moving)).ToTwips()));
             Assert.Equal(864, Math.Round(((Length)pointType.GetProperty("ComponentBottom").GetValue(moving)).ToTwips()));
         }
+
+        /// <summary>
+        /// The designer's transaction service: a transaction on a component disposed without a commit (a using block left
+        /// early) is cancelled, so the component takes a new transaction.
+        /// </summary>
+        [Fact]
+        public void ComponentTakesANewTransactionAfterOneDisposedUncommitted()
+        {
+            using (var surface = new DesignSurface())
+            {
+                var service = Activator.CreateInstance(typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.DesignerTransactionService", true), surface);
+                var create = service.GetType().GetMethod("CreateTransaction", new[] { typeof(string), typeof(IComponent) });
+                var component = new Component();
+                ((IDisposable)create.Invoke(service, new object[] { "Edit", component })).Dispose();
+                using (var next = (DesignerTransaction)create.Invoke(service, new object[] { "Edit", component }))
+                    Assert.NotNull(next);
+            }
+        }
     }
 }
