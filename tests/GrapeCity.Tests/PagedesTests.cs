@@ -1063,5 +1063,23 @@ namespace GrapeCity.Tests
                 Assert.Equal(System.Drawing.Color.Empty, ToolProperty("ForeColor").GetValue(loaded));
             }
         }
+
+        /// <summary>
+        /// A bullet chart's last range removed and a range added again at its index: the new range starts empty, not
+        /// with the removed range's boundary left behind in the item's custom properties.
+        /// </summary>
+        [Fact]
+        public void BulletRangeAddedAfterTheLastWasRemovedStartsEmpty()
+        {
+            var ranges = (IList)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.DesignRangeCollection", true), new CustomReportItem(), "bullet:Ranges", "None, White");
+            foreach (var bound in new[] { "=10", "=20" })
+            {
+                var range = Call(ranges, "CreateItem", ranges.Count);
+                range.GetType().GetProperty("BoundValue").SetValue(range, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(bound));
+                ranges.Add(range);
+            }
+            ranges.RemoveAt(1);
+            Assert.Equal(Get(Call(ranges, "CreateItem", 2), "BoundValue").ToString(), Get(Call(ranges, "CreateItem", 1), "BoundValue").ToString());
+        }
     }
 }
