@@ -1081,5 +1081,22 @@ namespace GrapeCity.Tests
             ranges.RemoveAt(1);
             Assert.Equal(Get(Call(ranges, "CreateItem", 2), "BoundValue").ToString(), Get(Call(ranges, "CreateItem", 1), "BoundValue").ToString());
         }
+
+        /// <summary>
+        /// A smart panel container whose last child is an empty nested container: its height runs to that child's top
+        /// instead of the measure throwing on the child's missing bottom control.
+        /// </summary>
+        [Fact]
+        public void SmartPanelContainerEndingInAnEmptyContainerMeasuresToItsTop()
+        {
+            var type = Library.GetType("GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls.DesignerActionContainer", true);
+            using (var outer = (Control)Activator.CreateInstance(type, new object[] { null }))
+            {
+                var inner = (Control)Activator.CreateInstance(type, new object[] { null });
+                inner.Top = 40;
+                outer.Controls.Add(inner);
+                Assert.Equal(40, ((System.Drawing.Size)Call(outer, "GetDesiredSize", new System.Drawing.Size(300, 500))).Height);
+            }
+        }
     }
 }
