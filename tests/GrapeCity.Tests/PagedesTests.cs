@@ -1098,5 +1098,25 @@ namespace GrapeCity.Tests
                 Assert.Equal(40, ((System.Drawing.Size)Call(outer, "GetDesiredSize", new System.Drawing.Size(300, 500))).Height);
             }
         }
+
+        /// <summary>
+        /// The layer list's column header clicked while no designer's report is joined to it: the click is ignored
+        /// instead of throwing on the missing report.
+        /// </summary>
+        [Fact]
+        public void LayerListHeaderClickedWithoutAReportIsIgnored() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 400, Height = 300 })
+            {
+                var list = new LayerList { Dock = DockStyle.Fill };
+                form.Controls.Add(list);
+                form.Show();
+                Pump();
+                // The grid's CellClick handlers, as a click on its column header runs them.
+                var grid = All<DataGridView>(list).Single();
+                var click = typeof(DataGridView).GetFields(Any).Single(f => f.Name == "CellClickEvent" || f.Name == "EVENT_DATAGRIDVIEWCELLCLICK").GetValue(null);
+                ((System.ComponentModel.EventHandlerList)Get(grid, "Events"))[click].DynamicInvoke(grid, new DataGridViewCellEventArgs(0, -1));
+            }
+        });
     }
 }
