@@ -21,9 +21,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			var valuesWorker = new ValuesMapBuilder(tablixValues, tablix.Name, rowGroupsHierarchy, columnGroupsHierarchy, typeOrderGroup);
 			IBuilder<IEnumerable<TablixRow>> rowReconstructor = new TablixRowsBuilder(valuesWorker.Build(), rowHeight, factory);
-			// Materialized once so the row builder runs a single time. Rows are appended after any
-			// rows the body already holds, in build order.
+			// Materialized once so the row builder runs a single time. Rows the body already holds
+			// are replaced by the built rows, in build order.
 			var tablixRows = rowReconstructor.Build().ToList();
+			tablix.TablixBody.TablixRows.Clear();
 			for (int i = 0; i < tablixRows.Count(); i++)
 			{
 				tablix.TablixBody.TablixRows.Add(tablixRows.ElementAt(i));
