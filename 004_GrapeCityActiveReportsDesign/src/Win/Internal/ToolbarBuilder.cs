@@ -441,8 +441,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             if (string.IsNullOrEmpty(key))
                 return 0;
             int keyCode = -1;
-            // A hex code becomes a character and is then parsed by name: "0x41" gives 65, the
-            // character 'A', and so Keys.A.
+            // A hex code is taken as the virtual-key code itself: "0x41" gives 65, which is
+            // Keys.A.
             if (key.StartsWith("0x") || key.StartsWith("0X"))
                 keyCode = Convert.ToInt32(key, 16);
             else if(key.StartsWith("VK_"))
@@ -463,11 +463,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     return 0;
             }
 
+            Keys keys;
             if (keyCode != -1)
-                key = new string((char)keyCode, 1);
-            // Enum.Parse ignores case here, so "a" and "A" both give Keys.A. A name that is not a
-            // Keys member throws ArgumentException.
-            Keys keys = (Keys)Enum.Parse(typeof(Keys), key, true);
+                keys = (Keys)keyCode;
+            else
+                // Enum.Parse ignores case here, so "a" and "A" both give Keys.A. A name that is not a
+                // Keys member throws ArgumentException.
+                keys = (Keys)Enum.Parse(typeof(Keys), key, true);
             if (!string.IsNullOrEmpty(mod))
             {
                 // These are substring tests, so a single letter is enough. "CS" adds Control and

@@ -330,7 +330,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Tools
 
         /// <summary>
         /// Turns a key and modifier string from the table into Keys. An empty key gives Keys.None.
-        /// A key of "0x41" or "65" is taken as a character code, so both become "A" and then
+        /// A key of "0x41" or "65" is taken as the virtual-key code itself, so both give
         /// Keys.A. "VK_F5" has its prefix removed and parses as F5. Multi-character text with any
         /// non-digit that is not hex or VK_ gives None.
         /// </summary>
@@ -370,16 +370,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Tools
                 }
             }
 
+            Keys keys;
             if (iKey != -1)
             {
-                // The code is treated as a character, so only codes whose character matches a Keys
-                // name parse, such as letters. Any other character makes Enum.Parse throw.
-                key = new string((char)iKey, 1);
+                keys = (Keys)iKey;
             }
-
-            // Case-insensitive, so "f5" and "F5" both work. An unknown name throws
-            // ArgumentException.
-            var keys = (Keys)Enum.Parse(typeof(Keys), key, true);
+            else
+            {
+                // Case-insensitive, so "f5" and "F5" both work. An unknown name throws
+                // ArgumentException.
+                keys = (Keys)Enum.Parse(typeof(Keys), key, true);
+            }
             if (!string.IsNullOrEmpty(mod))
             {
                 // These are substring tests, so the single letters already match their longer
