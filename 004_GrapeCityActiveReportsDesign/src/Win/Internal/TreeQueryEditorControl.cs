@@ -144,6 +144,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 case SchemaTreeViewModel.Ready _:
                     _waitPanel.Visible = false;
                     jsonTree.Visible = true;
+                    jsonTree.Nodes.Clear();
                     PopulateTree(jsonTree.Nodes, _viewModel.Fields);
                     jsonTree.ExpandAll();
                     jsonTree.Enabled = true;
