@@ -108,9 +108,8 @@ internal sealed class VerticalStackLayout : LayoutEngine
 			}
 			else if (control.Dock == DockStyle.Fill)
 			{
-				// location.Y is subtracted a second time here, on top of its use in
-				// newAvailableHeight.
-				newBounds = new Size(newAvailableWidth, newAvailableHeight - location.Y);
+				// newAvailableHeight already accounts for location.Y.
+				newBounds = new Size(newAvailableWidth, newAvailableHeight);
 			}
 			else if (control.AutoSize)
 			{

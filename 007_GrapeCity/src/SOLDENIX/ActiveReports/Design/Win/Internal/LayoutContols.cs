@@ -161,9 +161,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 else if (c.Dock == DockStyle.Fill)
                 {
                     var controlWidth = width;
-                    // next.Y is subtracted again even though height already took it off, so a Fill
-                    // control gets less than the space actually left.
-                    size = new Size(controlWidth, height - next.Y);
+                    size = new Size(controlWidth, height);
                 }
                 else if (c.AutoSize)
                 {
