@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
 
         /// <summary>
         /// Null or empty input gives null. Text that cannot be parsed is kept as the raw string
-        /// instead of failing, but overflow is not caught.
+        /// instead of failing, and so is a number out of range.
         /// </summary>
         private object ConvertViewModelValue(string stringValue, PageReportModel.ReportParameterDataType dataType)
         {
@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
                         return stringValue;
                 }
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is OverflowException)
             {
                 return stringValue;
             }

@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					_ => stringValue,
 				};
 			}
-			catch (FormatException)
+			catch (Exception e) when (e is FormatException || e is OverflowException)
 			{
 				return stringValue;
 			}

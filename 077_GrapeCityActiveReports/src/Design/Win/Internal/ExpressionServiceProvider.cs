@@ -27,8 +27,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     /// <summary>
     /// A null or empty test value gives null for every type. Text that fails to parse comes back
-    /// unchanged as a string. Only FormatException is caught, so an integer overflow still
-    /// propagates.
+    /// unchanged as a string, and so does a number out of range.
     /// </summary>
     private object ConvertViewModelValue(string val, ReportParameterDataType type)
     {
@@ -54,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return (object) val;
         }
       }
-      catch (FormatException)
+      catch (Exception e) when (e is FormatException || e is OverflowException)
       {
       }
       return (object) val;
