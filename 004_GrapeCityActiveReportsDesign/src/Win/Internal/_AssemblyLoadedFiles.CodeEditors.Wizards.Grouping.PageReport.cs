@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             Report report,
             Length initialWidth,
             bool limitColumnMaxSize = false)
-            => TableHeaderBuilder.Build(table, tableWizardSettings, report, initialWidth, tableElementsFactory);
+            => TableHeaderBuilder.Build(table, tableWizardSettings, report, initialWidth, tableElementsFactory, limitColumnMaxSize);
 
         public Footer CreateFooter(IEnumerable<TableRow> footerSummaryRows) =>
             tableElementsFactory.CreateTableFooter(footerSummaryRows);

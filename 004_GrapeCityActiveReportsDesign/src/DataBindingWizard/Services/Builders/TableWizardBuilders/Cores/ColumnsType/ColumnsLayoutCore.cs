@@ -34,12 +34,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
             return TableGroupBuilder.Build(tableWizardSettings, table, footerSummaryRows, _tableElementsFactory);
         }
 
-        /// <summary>
-        /// limitColumnMaxSize is ignored here, and the header is always built with false.
-        /// </summary>
         public Header CreateHeader(Table table, TableWizardModel tableWizardSettings, Report report, Length initialWidth, bool limitColumnMaxSize = false)
         {
-            return TableHeaderBuilder.Build(table, tableWizardSettings, report, initialWidth, _tableElementsFactory, false);
+            return TableHeaderBuilder.Build(table, tableWizardSettings, report, initialWidth, _tableElementsFactory, limitColumnMaxSize);
         }
 
         /// <summary>
