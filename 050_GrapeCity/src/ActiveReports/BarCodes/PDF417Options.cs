@@ -134,15 +134,13 @@ namespace GrapeCity.ActiveReports.BarCodes
                 if (m_ErrorLevel == value)
                     return;
 
-                // The value is stored before the range check, so after a BarCodeException the
-                // option still holds the rejected value and no notice is sent.
-                m_ErrorLevel = value;
                 // -1 means automatic; otherwise 0 through 8 is allowed.
-                if (m_ErrorLevel != -1)
+                if (value != -1)
                 {
-                    if (m_ErrorLevel < 0 || m_ErrorLevel > 8)
+                    if (value < 0 || value > 8)
                         throw new BarCodeException(BarCodeException.ErrorCodes.PDF417ErrorLevel);
                 }
+                m_ErrorLevel = value;
                 NotifyChangeValue();
             }
         }
@@ -160,15 +158,14 @@ namespace GrapeCity.ActiveReports.BarCodes
                 if (m_Col == value)
                     return;
 
-                // Stored before the check, so a rejected column stays set without notice.
-                m_Col = value;
                 // -1 means automatic; otherwise 1 through 30 columns are allowed.
-                if (m_Col != -1)
+                if (value != -1)
                 {
                     // Check range
-                    if (m_Col < 1 || m_Col > 30)
+                    if (value < 1 || value > 30)
                         throw new BarCodeException(BarCodeException.ErrorCodes.PDF417Col);
                 }
+                m_Col = value;
                 NotifyChangeValue();
             }
         }
@@ -185,15 +182,14 @@ namespace GrapeCity.ActiveReports.BarCodes
                 if (m_Row == value)
                     return;
 
-                // Stored before the check, so a rejected row stays set without notice.
-                m_Row = value;
                 // -1 means automatic; otherwise 3 through 90 rows are allowed.
-                if (m_Row != -1)
+                if (value != -1)
                 {
                     // Check range
-                    if (m_Row < 3 || m_Row > 90)
+                    if (value < 3 || value > 90)
                         throw new BarCodeException(BarCodeException.ErrorCodes.PDF417Row);
                 }
+                m_Row = value;
                 NotifyChangeValue();
             }
         }

@@ -470,15 +470,15 @@ namespace  GrapeCity.ActiveReports.BarCodes
             set
             {
                 if (m_ErrorLevel == value) return;
-                m_ErrorLevel = value;
-                if (m_ErrorLevel != -1)
+                if (value != -1)
                 {
                     // Valid levels are 0 to 8.
-                    if ((m_ErrorLevel < 0) || (m_ErrorLevel > 8))
+                    if ((value < 0) || (value > 8))
                     {
                         throw new BarCodeException(BarCodeException.ErrorCodes.PDF417ErrorLevel);
                     }
                 }
+                m_ErrorLevel = value;
                 this.NotifyChangeValue();
             }
         }
@@ -492,15 +492,15 @@ namespace  GrapeCity.ActiveReports.BarCodes
             set
             {
                 if (m_Col == value) return;
-                m_Col = value;
-                if (m_Col != -1)
+                if (value != -1)
                 {
                     // Valid columns are 1 to 30.
-                    if ((m_Col < 1) || (m_Col > 30))
+                    if ((value < 1) || (value > 30))
                     {
                         throw new BarCodeException(BarCodeException.ErrorCodes.PDF417Col);
                     }
                 }
+                m_Col = value;
                 this.NotifyChangeValue();
             }
         }
@@ -514,15 +514,15 @@ namespace  GrapeCity.ActiveReports.BarCodes
             set
             {
                 if (m_Row == value) return;
-                m_Row = value;
-                if (m_Row != -1)
+                if (value != -1)
                 {
                     // Valid rows are 3 to 90.
-                    if ((m_Row < 3) || (m_Row > 90))
+                    if ((value < 3) || (value > 90))
                     {
                         throw new BarCodeException(BarCodeException.ErrorCodes.PDF417Row);
                     }
                 }
+                m_Row = value;
                 this.NotifyChangeValue();
             }
         }
