@@ -351,7 +351,7 @@ namespace GrapeCity.ActiveReports.Chart
 				xmlDocument.Load(reader);
 			}
 			// Without a context, a non-strict one is made, so bad properties are skipped silently.
-			FromXml(xmlDocument.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDocument, includeData: true, useComponentReferences: false));
+			FromXml(xmlDocument.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, xmlDocument, includeData: true, useComponentReferences: false));
 		}
 
 		internal virtual void FromXml(System.Xml.XmlNode node, GraphXmlSerializationContext context)

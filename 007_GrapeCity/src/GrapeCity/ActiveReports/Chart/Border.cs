@@ -143,9 +143,9 @@ clone._elementKey = 0;
 		{
 			var doc = new XmlDocument();
 			doc.Load(new System.IO.StringReader(xml));
-			// Only the first child node of the document is read. When no context is passed, a
+			// Only the root element of the document is read. When no context is passed, a
 			// from-XML context is created over this document.
-			this.FromXml(doc.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
+			this.FromXml(doc.DocumentElement, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, doc, true, false));
 		}
 		#endregion // constructor
 
