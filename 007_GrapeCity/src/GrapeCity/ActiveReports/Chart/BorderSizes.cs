@@ -113,9 +113,8 @@ namespace GrapeCity.ActiveReports.Chart
 		/// </summary>
 		internal PlotInsets ToEngineBorder()
 		{
-			// The engine insets are filled with Top taken from Right and Right taken from Top,
-			// while Left and Bottom map straight across.
-			return new PlotInsets { Bottom = Bottom, Left = Left, Top = Right, Right = Top };
+			// The engine insets are filled with each side mapped straight across.
+			return new PlotInsets { Bottom = Bottom, Left = Left, Top = Top, Right = Right };
 		}
 	}
 }
