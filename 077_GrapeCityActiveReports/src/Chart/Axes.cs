@@ -297,9 +297,9 @@ namespace GrapeCity.ActiveReports.Chart
         #region Misc
         public object Clone()
         {
-            // The copy uses the controlling constructor, so the cloned items go through Add's
-            // ordering checks. This works when the source holds its standard axes first.
-            var result = new AxesCollection();
+            // The copy keeps this collection's standard-axis control, so a collection made
+            // without it copies any axes in any order.
+            var result = new AxesCollection(controlStdAxes);
             foreach (AxisBase item in this)
             {
                 result.Add((AxisBase)item.Clone());

@@ -699,10 +699,10 @@ namespace GrapeCity.ActiveReports.Chart {
         /// </summary>
         /// <returns>Clones instance.</returns>
         public object Clone() {
-            // The clone always controls standard axes, whatever this collection's setting.
-            // Re-adding the cloned axes in order reapplies the slot names and directions, and
+            // The clone keeps this collection's standard-axis control setting. When control is on,
+            // re-adding the cloned axes in order reapplies the slot names and directions, and
             // custom axes are accepted only if they come after five standard axes.
-            GrapeCity.ActiveReports.Chart.AxesCollection clone = new GrapeCity.ActiveReports.Chart.AxesCollection();
+            GrapeCity.ActiveReports.Chart.AxesCollection clone = new GrapeCity.ActiveReports.Chart.AxesCollection(this.controlStdAxes);
             foreach (GrapeCity.ActiveReports.Chart.AxisBase axis in this) {
                 clone.Add(((GrapeCity.ActiveReports.Chart.AxisBase)(axis.Clone())));
             }
