@@ -363,14 +363,28 @@ namespace GrapeCity.ActiveReports.Chart
                 return false;
             }
 
-            // Only two instances with no non-null values compare equal; any values, even identical
-            // ones, make Equals false.
-            if (CountNotNullProperties() == 0 && cp.CountNotNullProperties() == 0)
+            // Equal when the same reference or holding the same non-null values under the same
+            // names.
+            if (ReferenceEquals(this, cp))
             {
                 return true;
             }
 
-            return false;
+            if (CountNotNullProperties() != cp.CountNotNullProperties())
+            {
+                return false;
+            }
+
+            foreach (PropertyDescriptor pd in GetProperties())
+            {
+                object value = pd.GetValue(this);
+                if (value != null && !object.Equals(value, cp[pd.Name]))
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
 
         public override int GetHashCode()

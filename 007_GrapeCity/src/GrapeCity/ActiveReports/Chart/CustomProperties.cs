@@ -443,11 +443,23 @@ namespace GrapeCity.ActiveReports.Chart
         /// <returns>A Boolean value <see langword="true"/> if the specified <see cref="System.Object"/> is equal to the current <see cref="System.Object"/>; otherwise, <see langword="false"/>.</returns>
         public override bool Equals(object obj)
         {
-            // Two instances compare equal only when both hold no non-null value; two instances
-            // with identical values are not equal unless they are the same reference.
+            // Two instances compare equal when they are the same reference or hold the same
+            // non-null values under the same names.
             var lhs = obj as CustomProperties;
             if (lhs != null)
-                return CountNotNullProperties() == 0 && lhs.CountNotNullProperties() == 0;
+            {
+                if (ReferenceEquals(this, lhs))
+                    return true;
+                if (CountNotNullProperties() != lhs.CountNotNullProperties())
+                    return false;
+                foreach (PropertyDescriptor descr in GetProperties())
+                {
+                    var value = descr.GetValue(this);
+                    if (value != null && !object.Equals(value, lhs[descr.Name]))
+                        return false;
+                }
+                return true;
+            }
             return base.Equals(obj);
         }
 
