@@ -273,9 +273,8 @@ namespace GrapeCity.ActiveReports.Chart
 			}
 			catch( XmlException )
 			{
-				// The list fallback always reads with the invariant culture, so "1/1/2006;0.85"
-				// parses the same on every machine.
-				this.InitStr( data, CultureInfo.InvariantCulture );
+				// The list fallback reads with the current culture, as documented above.
+				this.InitStr( data, CultureInfo.CurrentCulture );
 			}
 		}
 
