@@ -978,7 +978,7 @@ namespace GrapeCity.ActiveReports.Chart.Drawing.Drawing2D
             // Only the first piece of an arc emits a start point. It is joined by a line when a
             // figure is still open, otherwise it begins a new figure.
             if (first)
-                segments.Add(segments.Count > 0 && !segments.Last().IsClosed ? PathSegment.CreateLineTo(new PointF((float)fPointX, (float)fPointY)) : PathSegment.CreateMoveTo(new PointF((float)fPointX, (float)fPointY)));
+                segments.Add(segments.Count > 0 && segments.Last().Type != SegmentType.FigureEnd ? PathSegment.CreateLineTo(new PointF((float)fPointX, (float)fPointY)) : PathSegment.CreateMoveTo(new PointF((float)fPointX, (float)fPointY)));
 
             segments.Add(PathSegment.CreateBezierTo(
                 new PointF((float)(cx + ax * (cosf1 - t * sinf1)), (float)(cy + bx * (sinf1 + t * cosf1))),
