@@ -17,6 +17,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 		/// Dispose.
 		/// </summary>
 		private Font font = new Font(Translations.Percent_12_pc_13_pc_14_pc_15_pc_16_pc_17, 10);
+		private bool ownsFont = true;
 		private int maxWidth = 0;
 		private int maxHeight = 0;
 		private Color color = Color.Black;
@@ -61,7 +62,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 		{
 			get { return font; }
 			// Replacing the font does not dispose the previous one.
-			set { font = value; }
+			set { font = value; ownsFont = true; }
 		}
 
 		/// <summary>
@@ -117,14 +118,16 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 		public void Dispose()
 		{
 			// Only the current font is released, since the other fields hold no resources.
-			if (font != null)
+			if (ownsFont && font != null)
 				font.Dispose();
 		}
 		public object Clone()
 		{
-			// Shallow copy: the clone shares the same Font instance, so disposing either one
-			// disposes the font both use.
-			return this.MemberwiseClone();
+			// Shallow copy: the clone shares the same Font instance, which the clone does not
+			// dispose unless a new font is assigned to it.
+			TextStyle clone = (TextStyle)this.MemberwiseClone();
+			clone.ownsFont = false;
+			return clone;
 		}
 	}
 }
