@@ -249,7 +249,7 @@ namespace GrapeCity.ActiveReports.Chart
 					{
 						// Propagates up through every parent, not only the first, so each ancestor
 						// chain becomes dirty.
-						foreach (IGraphItem parent in parents)
+						foreach (IGraphItem parent in parents ?? new ArrayList())
 						{
 							parent.IsDirty = true;
 						}
