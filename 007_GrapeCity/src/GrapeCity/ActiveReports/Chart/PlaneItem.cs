@@ -218,11 +218,11 @@ public sealed class PlaneItem : MouseEnabledItem
         Backdrop backdrop, bool visible, float width, object contextMenu)
         : base(antiAliasMode)
     {
-        // Unlike the other constructors this one writes the fields directly, so Width is not
-        // range-checked and the backdrop is not given this item as parent.
-        this.backdrop = backdrop;
-        this.visible = visible;
-        this.width = width;
+        // Like the other constructors this one assigns through the setters, so Width is
+        // range-checked and the backdrop is given this item as parent.
+        Backdrop = backdrop;
+        Visible = visible;
+        Width = width;
         ContextMenu = contextMenu;
     }
 
