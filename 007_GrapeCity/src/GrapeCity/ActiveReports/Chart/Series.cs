@@ -2490,6 +2490,7 @@ namespace GrapeCity.ActiveReports.Chart
             public string FormatLabel(string format, object dataSource, SeriesCollection seriesCollection)
             {
                 string result = format;
+                int shift = 0;
                 foreach (Match match in regex.Matches(format))
                 {
                     string name = match.Groups[1].Value;
@@ -2522,7 +2523,9 @@ namespace GrapeCity.ActiveReports.Chart
                         // The name inside the braces is replaced by a numbered data source
                         // reference. The first and last characters of the match are kept, so a
                         // match like "{Name}" keeps its braces.
-                        result = result.Substring(0, match.Index + 1) + ResourceStringTable.GetResourceString(22875) + index.ToString() + result.Substring(match.Length + match.Index - 1);
+                        string replacement = ResourceStringTable.GetResourceString(22875) + index.ToString();
+                        result = result.Substring(0, match.Index + shift + 1) + replacement + result.Substring(match.Length + match.Index + shift - 1);
+                        shift += replacement.Length - (match.Length - 2);
                     }
                 }
                 return result;
