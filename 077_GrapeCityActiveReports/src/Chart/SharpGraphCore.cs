@@ -709,7 +709,7 @@ namespace GrapeCity.ActiveReports.Chart
 						return "(none)";
 					}
 
-					if (value is DataTable)
+					if (value is DataTable && ((DataTable)value).DataSet != null && ((DataTable)value).DataSet.Site != null)
 					{
 						DataTable table = (DataTable)value;
 						// This is the same "DataSet - Table" form that ConvertFrom splits on the

@@ -1137,7 +1137,7 @@ namespace GrapeCity.ActiveReports.Chart {
 					}
 
 					DataTable dt = value as DataTable;
-					if (dt != null) {
+					if (dt != null && dt.DataSet != null && dt.DataSet.Site != null) {
 						// A table is written as its data set's site name, then a separator
 						// resource, then the table name. This needs the table to belong to a sited
 						// data set.
