@@ -278,9 +278,7 @@ namespace GrapeCity.ActiveReports.Chart.Styling
 
             if (v == null)
             {
-                // An unknown name returns the exception object rather than throwing it, so callers
-                // must check the result's type.
-                return new InvalidCastException(string.Format(strings.ExceptionInvalidStyleName, name));
+                throw new InvalidCastException(string.Format(strings.ExceptionInvalidStyleName, name));
             }
 
             // A fresh object is built from the stored one so callers cannot change the saved

@@ -200,7 +200,7 @@ namespace GrapeCity.ActiveReports.Chart.Styling
 
             if (value == null)
             {
-                return new InvalidCastException(string.Format(strings.boed, name));
+                throw new InvalidCastException(string.Format(strings.boed, name));
             }
 
             // A clone is returned so that editing the result never alters the stored preset.
