@@ -1105,7 +1105,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			// Replaces the whole label list. Each line of the box becomes one label, including
 			// empty lines.
 			_currentAxis.Labels.Clear();		
-			_currentAxis.Labels.AddRange(this.txtLabels.Text.Split('\n'));
+			_currentAxis.Labels.AddRange(this.txtLabels.Text.Replace(CRLF, "\n").Split('\n'));
 		}
 		#endregion
 
