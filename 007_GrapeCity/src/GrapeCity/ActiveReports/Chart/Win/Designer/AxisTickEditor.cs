@@ -61,12 +61,15 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			if (tick != null)
 			{
 				this.Enabled = true;
+				var length = tick.Length;
 				// Set before the length so the length handler reads the new visibility.
 				cbVisible.Checked = tick.Visible;
 				nudStep.Value = (decimal)tick.Step;
 				// The length box has a minimum of 1 and throws on lower values, so a stored 0
 				// shows as 1.
 				nudLength.Value = (decimal)Math.Max(1, tick.Length);
+				// Binding only displays the tick, so its stored length is kept.
+				tick.Length = length;
 				this.tbarLineStyle.AttachObject(tick.Line);
 				this.tbarGridLinestyle.AttachObject(tick.GridLine);
 			}
@@ -202,6 +205,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 		private void cbVisible_CheckedChanged(object sender, EventArgs e)
 		{
 			tick.Visible = cbVisible.Checked;
+			nudLength_ValueChanged(sender, e);
 		}
 
 		private void nudStep_ValueChanged(object sender, EventArgs e)
