@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			base.OnControlAdded(e);
 			// The spin-button child is matched by type name, and its window is subclassed so the
 			// buttons can be painted flat.
-			if (e.Control.GetType().Name.IndexOf(".UpDownButtons") >= 0)
+			if (e.Control.GetType().Name.IndexOf("UpDownButtons") >= 0)
 			{
 				// find the child control...
 				upDownButtons = new SpinButtonsWindow(e.Control, this);
