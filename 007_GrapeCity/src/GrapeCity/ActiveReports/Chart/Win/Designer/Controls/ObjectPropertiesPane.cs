@@ -194,14 +194,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 
             // A simple-style item (fill, line, border, font) is not shown on its own; the pane
             // shows its owner instead so the item appears as one editor among its siblings. With
-            // exactly one parent and a known chart control, the chart control is shown; otherwise
-            // the first parent is used, which assumes the list is not empty.
+            // no parent, or with only the chart's own property holder as parent and a known chart
+            // control, the chart control is shown; otherwise the first parent is used.
             if (selectedObject != null &&
                 selectedObject is Item &&
                 isSimpleProperty(selectedObject.GetType()))
             {
                 ArrayList pars = (selectedObject as Item).InternalGetParents();
-                if (pars.Count == 1 && graphControl != null)
+                if (pars.Count == 0 || (pars.Count == 1 && graphControl != null))
                 {
                     selectedObject = graphControl;
                 }
@@ -233,7 +233,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
                     Type t = p != null ? p.PropertyType : null;
                     // The marker distance factor is offered only for doughnut series here, while
                     // other objects always get it.
-                    Control propertyEditor = createPropertyEditor(t,
+                    Control propertyEditor = t == null ? null : createPropertyEditor(t,
                         series.Type == ChartType.Doughnut || series.Type == ChartType.Doughnut3D);
                     if (propertyEditor != null)
                     {
