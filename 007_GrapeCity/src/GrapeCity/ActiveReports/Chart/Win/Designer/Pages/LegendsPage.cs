@@ -581,6 +581,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 				nudMarginX.Value = (decimal)currentItem.MarginX;
 				nudMarginY.Value = (decimal)currentItem.MarginY;
 
+				nudRows.Minimum = nudColumns.Minimum = 0;
 				nudRows.Value = currentItem.GridLayout.Rows;
 				nudColumns.Value = currentItem.GridLayout.Columns;
 				// Rows == 0 means entries in columns and Columns == 0 means entries in rows. Rows
@@ -591,6 +592,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 					rbStyleRow.Checked = true;
 				else
 					rbStyleTable.Checked = true;
+				// A style handler runs only when the style changes, so its minima are set here too.
+				nudColumns.Minimum = rbStyleColumn.Checked ? 1 : 0;
+				nudRows.Minimum = rbStyleRow.Checked ? 1 : 0;
 
 				checkBoxHeaderVisible.Checked = currentItem.Header.Visible;
 				textBoxHeader.Text = currentItem.Header.Text;
