@@ -23,6 +23,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
         private ToolStripDropDownButton projectionDropDownButton;
         private ToolStripDropDownButton lightDropDownButton;
         private ChartArea currentArea;
+        private bool initializing;
         private ProjectionToolBtn dropDownProjection = new ProjectionToolBtn();
         private LightToolBtn dropDownLight = new LightToolBtn();
         #region Construction
@@ -73,8 +74,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             dropDownLight.Control.InitFrom(ctl.Light);
             dropDownProjection.Control.InitFrom(ctl);
             // Any projection type other than Orthogonal counts as 3D. Setting Checked raises
-            // CheckedChanged, which stores back to the area just assigned above.
-            tb3D.Checked = ctl.Projection.ProjectionType != ProjectionType.Orthogonal;
+            // CheckedChanged, which does not store back to the area while it is being displayed.
+            initializing = true;
+            try {
+                tb3D.Checked = ctl.Projection.ProjectionType != ProjectionType.Orthogonal;
+            } finally {
+                initializing = false;
+            }
             // This disables the drop-down itself, while tb3D_CheckedChanged disables the toolbar
             // button that opens it.
             dropDownProjection.Enabled = tb3D.Checked;
@@ -160,7 +166,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             tbarLightAndViewpoint.Invalidate();
             // Checking or unchecking the toggle writes straight to the area; InitFrom must run
             // first, or currentArea is null here.
-            storeTo(currentArea);
+            if(!initializing)
+                storeTo(currentArea);
         }
 
         void projectionDropDownButton_DropDownClosed(object sender, EventArgs e) {
