@@ -247,6 +247,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
                 name = listBox.SelectedItem.ToString();
             }
             ChartTypeGroup chartTypeGroup = (ChartTypeGroup)((UiHelpers.TypedItem)comboBoxGroup.SelectedItem).Value;
+            bool oldSkip = this.skipControlValidation;
+            this.skipControlValidation = true;
             listBox.DataSource = WizardChartDesc.GetByGroup(chartTypeGroup, is3D);
 
             ((Designer.Controls.ImageListBox)listBox).RecalcItemWidth(true);
@@ -273,6 +275,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
                     listBox.ClearSelected();
                 }
             }
+            this.skipControlValidation = oldSkip;
         }
 
         private void listBoxChartType_DoubleClick(object sender, System.EventArgs e)
@@ -293,7 +296,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
                 ChartArea area = wizardForm.PreviewControl.ChartAreas[0];
 
 				toolBarViewProperties.InitFrom(area);
-                if (area.Projection.ProjectionType == ProjectionType.Orthogonal)
+                if (area.Projection.ProjectionType != ProjectionType.Orthogonal)
                 {
                     tabControl3D.SelectedTab = tabPage3D;
                 }
