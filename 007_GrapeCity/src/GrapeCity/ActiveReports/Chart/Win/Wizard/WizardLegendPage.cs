@@ -409,20 +409,23 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 				comboBoxPosition.SelectedItem = new GridSelection.ChartCollectionHelper.LocalizableListItem(_legend.Alignment, typeof(Alignment));
 				checkBoxLegendInside.Checked = _legend.DockInsideArea;
 
-				// Setting Value raises ValueChanged, which writes the same count back to the
-				// legend. The radio check below then runs the style handlers, which reset both
-				// counts.
-				nudRows.Value = _legend.GridLayout.Rows;
-				nudColumns.Value = _legend.GridLayout.Columns;
+				// The radio check below runs the style handlers, which reset both counts, so the
+				// stored counts are kept here and restored afterwards.
+				int rows = _legend.GridLayout.Rows;
+				int columns = _legend.GridLayout.Columns;
 
 				// A nonzero column count takes precedence over rows. With both at zero the layout
 				// is treated as a table.
-				if (_legend.GridLayout.Columns != 0)
+				if (columns != 0)
 					rbStyleColumn.Checked = true;
-				else if (_legend.GridLayout.Rows != 0)
+				else if (rows != 0)
 					rbStyleRow.Checked = true;
 				else
 					rbStyleTable.Checked = true;
+
+				// Setting Value raises ValueChanged, which writes the count back to the legend.
+				nudRows.Value = rows;
+				nudColumns.Value = columns;
 			}
 		}
 
