@@ -68,8 +68,10 @@ namespace GrapeCity.ActiveReports
             var fontsInFile = new List<Font>();
             foreach (var path in fontsConfiguration.Folders)
             {
-                // A folder that does not exist throws here; only the per-file loading below is
+                // A folder that does not exist is skipped; only the per-file loading below is
                 // guarded.
+                if (!Directory.Exists(path))
+                    continue;
                 var enumerator = new DirectoryInfo(path).EnumerateFiles();
                 foreach (var fileName in enumerator)
                 {
