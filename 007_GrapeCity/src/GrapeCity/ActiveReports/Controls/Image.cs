@@ -259,7 +259,12 @@ namespace GrapeCity.ActiveReports.Controls
 		private static byte[] ReadFirstNBytesFromStream(Stream stream, int n)
 		{
 			var bytes = new byte[n];
-			stream.Read(bytes, 0, n);
+			var total = 0;
+			int read;
+			while (total < n && (read = stream.Read(bytes, total, n - total)) > 0)
+				total += read;
+			if (total < n)
+				Array.Resize(ref bytes, total);
 			return bytes;
 		}
 
