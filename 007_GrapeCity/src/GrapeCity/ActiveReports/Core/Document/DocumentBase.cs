@@ -340,7 +340,7 @@ namespace GrapeCity.ActiveReports.Core.Document
 			// -1 means no search result is selected, so there is nothing to clear or announce.
 			if (-1 != this.searchCurrentPageIndex)
 			{
-				if (this.PagesInternal != null && this.PagesInternal.Count > 0)
+				if (this.PagesInternal != null && this.PagesInternal.Count > 0 && this.searchCurrentPageIndex < this.PagesInternal.Count)
 				{
 					this.PagesInternal[this.searchCurrentPageIndex].ClearTextSelection();
 				}
