@@ -375,10 +375,11 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
     /// <inheritdoc />
     public void Reset()
     {
-      // Clip regions are popped from the stack and disposed without calling Graphics.PopClip.
+      // Clip regions are popped from the graphics, top of the stack first, and disposed.
       base.Reset();
       foreach (var clip in _clipRegions)
       {
+        Graphics.PopClip(clip);
         clip.Dispose();
       }
       _clipRegions.Clear();
@@ -684,7 +685,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
           {
             drawtext2.MeasureTextHeight = false;
             GcTextLayoutService.PerformLayout(f2Layout);
-            drawtext2.Height = DeviceXToInches(Math.Max(f2Layout.ContentHeight, drawtext2.Height));
+            drawtext2.Height = Math.Max(DeviceXToInches(f2Layout.ContentHeight), drawtext2.Height);
           }
           f2Layout.MaxHeight = InchesToDeviceY(drawtext2.Height);
           GcTextLayoutService.PerformLayout(f2Layout);
