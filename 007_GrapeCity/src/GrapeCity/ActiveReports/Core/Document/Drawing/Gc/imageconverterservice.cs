@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
                     else
                     {
                         var memStream = new MemoryStream();
-                        image.SaveAsJpeg(memStream, null, 100);
+                        fixedRotation.SaveAsJpeg(memStream, null, 100);
                         memStream.Position = 0;
                         return new ImageData(memStream, ImageFormat.Jpeg);
                     }
