@@ -511,7 +511,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi
 						// With a non-flat cap, GDI+ draws each dash one pen width longer because
 						// the cap extends both ends, so even entries (dashes) shrink by 1 and odd
 						// entries (gaps) grow by 1. Example: pattern {3, 2} becomes {2, 3}.
-						mydashes[i] = (dashes[i] - (i % 2 * 2 - 1));
+						mydashes[i] = (dashes[i] + (i % 2 * 2 - 1));
 					}
 					dashes = mydashes;
 				}
