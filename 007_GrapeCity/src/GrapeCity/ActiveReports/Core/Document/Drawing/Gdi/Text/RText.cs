@@ -479,7 +479,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
             {
                 // With NoWrap the width is unbounded, so only overflow height shrinks the font
                 // through this lambda.
-                FormatText(cache, fontToFit, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, needSubtractPadding);
+                FormatText(cache, fontToFit, _wrapMode != WrapMode.NoWrap ? docWidth : float.MaxValue, false);
                 return m_outputSize;
             }, initialFont, docWidth, docHeight, _wrapMode, _isMultiLine);
         }
@@ -514,7 +514,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
 
             // This is the top of the first line relative to the visible window, shifted by the
             // vertical alignment when the text overflows the box.
-            float y = -trimStart + _padding.Top +
+            float y = -trimStart + _padding.Top / INCHTOPOINT +
                       (_vertAlignment == VerticalTextAlignment.Top ? 0
                      : _vertAlignment == VerticalTextAlignment.Middle ? -(m_outputSize.Height - trimHeight) / 2
                      : -(m_outputSize.Height - trimHeight));
@@ -890,6 +890,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
                                     x = 0;
                                     y += currentLine._lineHeight;
                                     newLine();
+                                    tabCount = 0;
                                     continue;
                                 }
                             }
@@ -999,6 +1000,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
                                     x = 0;
                                     y += currentLine._lineHeight;
                                     newLine();
+                                    tabCount = 0;
 
                                     if (str.Length != 0)
                                     {
@@ -1024,6 +1026,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
                                     x = 0;
                                     y += currentLine._lineHeight;
                                     newLine();
+                                    tabCount = 0;
 
                                     // when the next str was break before with a sp == 0, and the 
                                     // textlength end is '\n', x is always 0
@@ -1904,8 +1907,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
         {
             // The selection is clamped to the text being drawn, because callers may pass a trimmed
             // string that is shorter than the line the selection came from.
-            if (!selection.IsEmpty && selection.End > text.Length)
-                selection = new SelectionRange(selection.Start, text.Length - selection.Start);
+            if (!selection.IsEmpty && selection.End >= text.Length)
+                selection = new SelectionRange(selection.Start, Math.Max(0, text.Length - selection.Start));
 
             var hasRTL = RtlCharacterDetector.HasRTLChars(text);
 
