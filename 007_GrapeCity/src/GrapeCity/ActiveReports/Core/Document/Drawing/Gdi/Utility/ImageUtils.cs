@@ -82,10 +82,15 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility
 
 		public static Image LoadImage(this ResourcedCanvasItem rci)
 		{
-			// The image is decoded before the stream is disposed; the returned Image may still
-			// depend on that stream, which is already closed.
+			// The data is copied into a memory stream that stays open for the lifetime of the
+			// returned Image, since the Image may still depend on its stream.
 			using (var dataStream = rci.GetImageStream())
-				return Image.FromStream(dataStream).FixRotation();
+			{
+				var memStream = new MemoryStream();
+				dataStream.CopyTo(memStream);
+				memStream.Position = 0;
+				return Image.FromStream(memStream).FixRotation();
+			}
 		}
 
 		private static bool IsMetafile(this ImageFormat imageFormat)
@@ -191,7 +196,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility
 				// released before the method returns.
 				using var emptyImage = new Bitmap(1, 1);
 				using var g = Graphics.FromImage(emptyImage);
-				var mImage = CreateMetafile(stream, g, image);
+				using var mImage = CreateMetafile(stream, g, image);
 
 				using (var g1 = Graphics.FromImage(mImage))
 					g1.DrawImageUnscaled(image, Point.Empty);
