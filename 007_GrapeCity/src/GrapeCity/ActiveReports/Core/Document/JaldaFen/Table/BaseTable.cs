@@ -1374,6 +1374,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 
 				if(this.SuspendLayoutCount > 0)
 				{
+					this.pendingLayout++;
 					return;
 				}
 				PerformLayout(lastDeviceInfo);
@@ -2715,9 +2716,6 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 									cell_maxWidth += layoutInfo.cellPaddingWidth;
 								}
 
-								cell_minWidth += tableCell.Attributes.borderWidthThickness;
-								cell_maxWidth += tableCell.Attributes.borderWidthThickness;
-
 								if(tableCell.Attributes.Width.Type != UnitType.Auto)
 								{
 									cellWidth = tableCell.Attributes.Width.CalculateValue(deviceInfo.DpiX, this.ContainersWidth);
@@ -2981,9 +2979,9 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 				else
 				{
 					float totalHeightAux = attributes.Height.CalculateValueY(deviceInfo.DpiY, this.ContainersHeight);
-					if(totalHeightAux > layoutInfo.minContentHeightTable)
+					if(totalHeightAux > layoutInfo.minContentHeightTable + totalHeight)
 					{
-						cellWidthValue = (totalHeightAux - layoutInfo.minContentHeightTable + totalHeight)/layoutInfo.numberOfRows;
+						cellWidthValue = (totalHeightAux - layoutInfo.minContentHeightTable - totalHeight)/layoutInfo.numberOfRows;
 						for(int i=0; i<layoutInfo.numberOfRows; i++)
 						{
 							layRow = this.layoutRows[i];
