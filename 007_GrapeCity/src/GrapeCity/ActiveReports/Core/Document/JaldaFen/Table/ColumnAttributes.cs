@@ -158,10 +158,8 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 						if (table != null)
 						{
 							int index = table.Columns.IndexOf(column);
-							// The last layout column is never updated here, so a column at index
-							// Count - 1 keeps its cell colours; an index of -1 means the column is
-							// not in this table.
-							if (index != -1 && index < table.LayoutColumns.Count - 1)
+							// An index of -1 means the column is not in this table.
+							if (index != -1 && index < table.LayoutColumns.Count)
 							{
 								// Pushes the new back colour into every cell of the matching
 								// layout column, so the column setting overrides per-cell colours.
@@ -200,8 +198,8 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 						if (table != null)
 						{
 							int index = table.Columns.IndexOf(column);
-							// Same index rule as BackColor: the last layout column is skipped.
-							if (index != -1 && index < table.LayoutColumns.Count - 1)
+							// Same index rule as BackColor.
+							if (index != -1 && index < table.LayoutColumns.Count)
 							{
 								LayoutColumn cells = table.LayoutColumns[index];
 								int iCount = cells.Count;
@@ -240,7 +238,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 							int index = table.Columns.IndexOf(column);
 							// Same index rule as BackColor; every cell in the column receives the
 							// same Font instance, not a copy.
-							if (index != -1 && index < table.LayoutColumns.Count - 1)
+							if (index != -1 && index < table.LayoutColumns.Count)
 							{
 								LayoutColumn cells = table.LayoutColumns[index];
 								int iCount = cells.Count;
@@ -369,8 +367,8 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 
 		/// <summary>
 		/// Copies only border and width; colours and font reset to the defaults. The clone's Border
-		/// getter hooks its own handler before CopyTo, and width is read from the field, so a width
-		/// never read leaves this line with nothing to clone.
+		/// getter hooks its own handler before CopyTo, and width is read through the Width getter,
+		/// so a width never read is created before it is cloned.
 		/// </summary>
 		internal ColumnAttributes Clone()
 		{
@@ -379,7 +377,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			{
 				border.CopyTo(attributes.Border);
 			}
-			attributes.width = width.Clone();
+			attributes.width = Width.Clone();
 			return attributes;
 		}
 
@@ -671,21 +669,33 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			if (PropertyChanged != null)
 				PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Remove"));
 		}
+		private ArrayList clearedColumns = new ArrayList();
+		/// <summary>
+		/// Saves the columns before Clear empties the list.
+		/// </summary>
+		protected override void OnClear()
+		{
+			clearedColumns.Clear();
+			clearedColumns.AddRange(InnerList);
+		}
 		/// <summary>
 		/// Tasks that need to be performed after Clear has completed.
 		/// </summary>
 		protected override void OnClearComplete()
 		{
-			// CollectionBase calls this after the list is emptied, so List holds no columns here
-			// and OnColumnRemoved is not reached for them.
+			// CollectionBase calls this after the list is emptied, so the columns saved by OnClear
+			// are used here.
+			foreach (Column col in clearedColumns)
+				col.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(PropertyChangedHandler);
 			if (this.Table != null)
 			{
 				if (!this.Table.RunTime)
-					foreach (Column col in List)
+					foreach (Column col in clearedColumns)
 					{
 						this.Table.OnColumnRemoved(col);
 					}
 			}
+			clearedColumns.Clear();
 			if (PropertyChanged != null)
 				PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Clear"));
 		}
