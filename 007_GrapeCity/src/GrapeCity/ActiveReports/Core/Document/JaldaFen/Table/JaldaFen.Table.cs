@@ -529,7 +529,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             {
                 if (table.RunTime)
                 {
-                    if (cl.Attributes.Border == null)
+                    if (cl.Attributes.Border == null && row != null)
                     {
                         // At run time a cell with no border shares the row's Border object by
                         // reference rather than getting a copy. This path needs row to be set.
