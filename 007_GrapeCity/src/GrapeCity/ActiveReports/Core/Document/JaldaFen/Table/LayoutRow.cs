@@ -45,6 +45,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             retLayout.maxHeight = this.maxHeight;
             retLayout.actualHeight = this.actualHeight;
             retLayout.bounds = this.bounds;
+            retLayout.AddRange(this);
             if (this.rowInfo != null)
             {
                 retLayout.rowInfo = this.rowInfo.Clone();
