@@ -128,7 +128,10 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			row.Cells = this.Cells.Clone();
 			if (this.Attributes != null)
 			{
+				row.Attributes.PropertyChanged -= row.OnPropertyChanged;
 				row.Attributes = this.Attributes.Clone();
+				row.Attributes.row = row;
+				row.Attributes.PropertyChanged += row.OnPropertyChanged;
 			}
 			row.repeatOnNewPage = repeatOnNewPage;
 			return row;
@@ -253,7 +256,10 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			row.Cells = this.Cells.Clone();
 			if (this.Attributes != null)
 			{
+				row.Attributes.PropertyChanged -= row.OnPropertyChanged;
 				row.Attributes = this.Attributes.Clone();
+				row.Attributes.row = row;
+				row.Attributes.PropertyChanged += row.OnPropertyChanged;
 			}
 			row.repeatOnNewPage = repeatOnNewPage;
 			return row;

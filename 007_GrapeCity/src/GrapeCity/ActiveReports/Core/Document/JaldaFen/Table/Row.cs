@@ -515,7 +515,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             return sb.ToString();
         }
 
-        private void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
+        internal void OnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // A change to the row's border is copied onto every cell border, with cell events
             // frozen so that each copy does not raise its own notification.
@@ -582,15 +582,18 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
         /// <returns>The Row that will be the clone of this Row.</returns>
         public virtual Row Clone()
         {
-            // The attributes are cloned, but the clone's back-reference to its row is not set, so
-            // colour and font changes on the clone are not pushed to its cells.
+            // The attributes are cloned and linked back to the clone, so colour and font changes
+            // on the clone are pushed to its cells.
             Row retRow = new Row();
             retRow.Cloned = true;
             retRow.table = this.table;
             retRow.cells = this.cells.Clone();
             if (attributes != null)
             {
+                retRow.attributes.PropertyChanged -= retRow.OnPropertyChanged;
                 retRow.attributes = attributes.Clone();
+                retRow.attributes.row = retRow;
+                retRow.attributes.PropertyChanged += retRow.OnPropertyChanged;
             }
             return retRow;
         }
