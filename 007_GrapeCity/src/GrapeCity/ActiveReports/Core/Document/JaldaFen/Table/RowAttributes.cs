@@ -248,16 +248,19 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 
         public RowAttributes Clone()
         {
-            // The constructor subscribes to a height that is then replaced below, and the cloned
-            // border is left unsubscribed, so neither raises change events on the copy.
+            // The height the constructor subscribed to is detached before it is replaced below, and
+            // the cloned border and height are subscribed so both raise change events on the copy.
             RowAttributes attr = new RowAttributes();
             if (border != null)
             {
                 attr.border = border.Clone();
+                attr.border.PropertyChanged += attr.OnPropertyChanged;
             }
             if (height != null)
             {
+                attr.height.PropertyChanged -= attr.OnPropertyChanged;
                 attr.height = height.Clone();
+                attr.height.PropertyChanged += attr.OnPropertyChanged;
             }
 
             attr.foreColor = this.foreColor;

@@ -516,11 +516,15 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 
 			if (this.height != null)
 			{
+				c.height.PropertyChanged -= new PropertyChangedEventHandler(c.OnPropertyChanged);
 				c.height = this.height.Clone();
+				c.height.PropertyChanged += new PropertyChangedEventHandler(c.OnPropertyChanged);
 			}
 			if (this.width != null)
 			{
+				c.width.PropertyChanged -= new PropertyChangedEventHandler(c.OnPropertyChanged);
 				c.width = this.width.Clone();
+				c.width.PropertyChanged += new PropertyChangedEventHandler(c.OnPropertyChanged);
 			}
 
 			c.font = new Font(string.IsNullOrEmpty(font.OriginalFontName) ? font.Name : font.OriginalFontName, font.Size, Font.Style);
