@@ -530,9 +530,8 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             // being disposed anyway.
             if (disposing)
                 return;
-            // Table is dereferenced without a null check, so clearing a collection with no Table
-            // set throws here. At run time nothing is reported.
-            if (!Table.RunTime)
+            // With no Table set, or at run time, nothing is reported.
+            if (Table != null && !Table.RunTime)
             {
                 if (!Table.RunTime)
                 {
@@ -826,7 +825,11 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 				// reach listeners through the forwarded handler instead.
 				if (cellSpacing != value)
 				{
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
 					cellSpacing = value;
+					if (cellSpacing != null)
+						cellSpacing.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
                     if (PropertyChanged != null)
                     {
                         PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("CellSpacing"));
@@ -848,7 +851,11 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			{
 				if (cellPadding != value)
 				{
+					if (cellPadding != null)
+						cellPadding.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
 					cellPadding = value;
+					if (cellPadding != null)
+						cellPadding.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
                     if (PropertyChanged != null)
                     {
                         PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("CellPadding"));
@@ -933,7 +940,11 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			{
 				if(width != value)
 				{
+					if(width != null)
+						width.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
 					width = value;
+					if(width != null)
+						width.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
 					if(PropertyChanged != null)
 					{
 						PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Width"));
@@ -959,7 +970,11 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			{
 				if(height != value)
 				{
+					if(height != null)
+						height.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
 					height = value;
+					if(height != null)
+						height.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(OnPropertyChanged);
 					if(PropertyChanged != null)
 					{
 						PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("Height"));
