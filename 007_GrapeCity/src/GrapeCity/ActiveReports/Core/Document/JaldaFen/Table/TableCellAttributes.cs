@@ -509,6 +509,18 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 			{
 				c.border = new Border();
 				border.CopyTo(c.border);
+				c.border.PropertyChanged += new PropertyChangedEventHandler(c.OnPropertyChanged);
+			}
+
+			c.cellAlign = this.cellAlign;
+			c.cellVAlign = this.cellVAlign;
+			c.nowrap = this.nowrap;
+			if (this.padding != null)
+			{
+				var paddingDoc = new XmlDocument();
+				var paddingNode = paddingDoc.CreateElement("cell");
+				this.padding.WriteXml(paddingNode);
+				c.padding.ReadXml(paddingNode);
 			}
 
 			c.colSpan = this.colSpan;
