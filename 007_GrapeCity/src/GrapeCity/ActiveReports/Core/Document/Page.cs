@@ -443,8 +443,7 @@ namespace GrapeCity.ActiveReports.Core.Document
             while (((reverse == false) && (_searchCanvasItemsIndex < count)) ||
                    ((reverse == true) && (_searchCanvasItemsIndex >= 0)))
             {
-                // A null item is never skipped, so the loop only ends when it is passed over by
-                // another path; the index advances only inside this branch.
+                // A null item is skipped; the index advances on every pass.
                 if (searchItem != null)
                 {
                     if (searchItem.IsTextSearchable &&
@@ -453,22 +452,22 @@ namespace GrapeCity.ActiveReports.Core.Document
                         offset = searchItem.PageOffset();
                         return true; //found and done
                     }
-                    //keep looking no match
-                    if (reverse == false)
+                }
+                //keep looking no match
+                if (reverse == false)
+                {
+                    _searchCanvasItemsIndex++;
+                }
+                else
+                {
+                    _searchCanvasItemsIndex--;
+                }
+                if ((-1 < _searchCanvasItemsIndex) && (_searchCanvasItemsIndex < count))
+                {
+                    searchItem = _canvasItems[_searchCanvasItemsIndex];
+                    if ((searchItem != null) && (searchItem.IsTextSearchable))
                     {
-                        _searchCanvasItemsIndex++;
-                    }
-                    else
-                    {
-                        _searchCanvasItemsIndex--;
-                    }
-                    if ((-1 < _searchCanvasItemsIndex) && (_searchCanvasItemsIndex < count))
-                    {
-                        searchItem = _canvasItems[_searchCanvasItemsIndex];
-                        if ((searchItem != null) && (searchItem.IsTextSearchable))
-                        {
-                            searchItem.SearchInit(reverse);
-                        }
+                        searchItem.SearchInit(reverse);
                     }
                 }
             }
@@ -479,13 +478,14 @@ namespace GrapeCity.ActiveReports.Core.Document
         }
 
         /// <summary>
-        /// Starts from an empty rectangle at the origin, and X and Y are only ever raised, so the
-        /// result takes the largest left and top of any item rather than the smallest. Item types
+        /// Starts from the first item's bounds and unites each further item's bounds with it, so
+        /// the result takes the smallest left and top and the largest right and bottom. Item types
         /// without bounds are skipped.
         /// </summary>
         internal RectangleF CalculateBounds()
         {
             var rect = RectangleF.Empty;
+            var first = true;
             foreach (var item in _canvasItems)
             {
                 RectangleF newRect;
@@ -550,14 +550,8 @@ namespace GrapeCity.ActiveReports.Core.Document
                     default:
                         continue;
                 }
-                if (rect.X < newRect.X)
-                    rect.X = newRect.X;
-                if (rect.Y < newRect.Y)
-                    rect.Y = newRect.Y;
-                if (rect.Right < newRect.Right)
-                    rect.Width = newRect.Right - rect.Left;
-                if (rect.Bottom < newRect.Bottom)
-                    rect.Height = newRect.Bottom - rect.Top;
+                rect = first ? newRect : RectangleF.Union(rect, newRect);
+                first = false;
             }
             return rect;
         }
@@ -1028,7 +1022,8 @@ namespace GrapeCity.ActiveReports.Core.Document
         {
             var mark = new Bookmark(strBookmark, offset);
             var i = _bookmarks.Add(mark);
-            PagesInternal.TriggerBookmarkEvent(this);
+            if (_pages != null)
+                PagesInternal.TriggerBookmarkEvent(this);
             return i;
         }
 
