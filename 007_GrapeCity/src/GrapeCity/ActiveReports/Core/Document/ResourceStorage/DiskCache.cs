@@ -142,7 +142,10 @@ namespace GrapeCity.ActiveReports.Core.Document.ResourceStorage
 
         // The size is the file length. Seeking changes the stream position, which Add and Get
         // reset before use.
-        return _stream.Seek(0, SeekOrigin.End);
+        lock (__readWriteLock)
+        {
+          return _stream.Seek(0, SeekOrigin.End);
+        }
       }
     }
 
