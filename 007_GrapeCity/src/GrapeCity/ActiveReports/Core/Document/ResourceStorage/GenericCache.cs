@@ -108,9 +108,12 @@ namespace GrapeCity.ActiveReports.Core.Document.ResourceStorage
 
         public void Clear()
         {
-            // Runs without taking the lock and raises no PurgeItem events.
-            _store.Clear();
-            _cachePolicy.Clear();
+            // Raises no PurgeItem events.
+            using (WithWriteLock())
+            {
+                _store.Clear();
+                _cachePolicy.Clear();
+            }
         }
 
         /// <summary>
