@@ -22,8 +22,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Interactivity
     public struct ActionKey : IEquatable<ActionKey>
     {
         /// <summary>
-        /// The serialized form is "itemKey/kind" or "itemKey/kind?data"; parsing splits on the last
-        /// '/' and the last '?'.
+        /// The serialized form is "itemKey/kind" or "itemKey/kind?data"; parsing splits on the first
+        /// '?' and the last '/' before it.
         /// </summary>
         private const string Separator = "/";
 
@@ -98,12 +98,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Interactivity
             if (string.IsNullOrEmpty(s))
                 return Null;
 
-            // The last separator is used so an item key that itself contains '/' stays whole, e.g.
+            // Data starts at the first '?', so '?' and '/' inside ActionData stay part of the
+            // data.
+            var questionMarkPos = s.IndexOf('?');
+            // The last separator before the data is used so an item key that itself contains '/' stays whole, e.g.
             // "a/b/click" gives item "a/b" and kind "click".
-            var i = s.LastIndexOf(Separator, StringComparison.Ordinal);
-            // ActionData containing '?' splits at its last '?', so only the text after it comes
-            // back as data.
-            var questionMarkPos = s.LastIndexOf('?');
+            var i = s.LastIndexOf(Separator, questionMarkPos < 0 ? s.Length - 1 : questionMarkPos, StringComparison.Ordinal);
 
             string actionData = null;
             string actionKindStr;
