@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering
                         AllDataSources = report.DataSources.Select(d =>
                             new GlobalDataTypes.DataSource {
                                 Name = d.Name,
-                                DataProvider = d.ConnectionProperties.DataProvider,
+                                DataProvider = d.ConnectionProperties?.DataProvider,
                                 DataSourceReference = d.DataSourceReference
                             }).ToList()
                     };
