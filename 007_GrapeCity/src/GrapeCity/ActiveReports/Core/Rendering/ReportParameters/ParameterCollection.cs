@@ -26,7 +26,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
 
 		protected override void SetItem(int index, Parameter item)
 		{
+			Parameter previous = this[index];
 			base.SetItem(index, item);
+			_values.Remove(previous.Name);
 			_values[item.Name] = item;
 		}
 
