@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering
                 // Lookups ignore case, so "parameters" and "Parameters" reach the same entry.
                 _contextValues = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase)
                 {
-                    { "Parameters", new Lazy<object>(() => parameters?.Value ?? new GlobalDataTypes.Parameters(new ParameterCollection())) },
+                    { "Parameters", new Lazy<object>(() => parameters?.Value ?? new GlobalDataTypes.Parameters(new ParameterCollection()), System.Threading.LazyThreadSafetyMode.PublicationOnly) },
                     { "Globals", globals },
                     { "User", user },
                     { "ReportItems", reportItems },

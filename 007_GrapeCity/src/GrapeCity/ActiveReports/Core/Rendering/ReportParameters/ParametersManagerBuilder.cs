@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
                 // This runs on first use of the Parameters global, after managerKeeper[0] is
                 // assigned, so it should not be evaluated before that point.
                 return new GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameters(managerKeeper[0].Parameters);
-            }), rl, reportInfo ?? new ReportInformationService("", report.Name), customContext);
+            }, System.Threading.LazyThreadSafetyMode.PublicationOnly), rl, reportInfo ?? new ReportInformationService("", report.Name), customContext);
             Report report2 = report;
             ResourceLocator resourceLocator = rl;
             IEvaluationContext exprCtx = evalCtx;
