@@ -44,7 +44,12 @@ namespace GrapeCity.ActiveReports.Core.Scripting
         Assembly IAssemblyLoader.LoadFromStream(Stream rawAssembly)
         {
             byte[] buffer = new byte[rawAssembly.Length];
-            rawAssembly.Read(buffer, 0, buffer.Length);
+            int offset = 0;
+            int read;
+            while (offset < buffer.Length && (read = rawAssembly.Read(buffer, offset, buffer.Length - offset)) > 0)
+            {
+                offset += read;
+            }
             return this.CustomAppDomain.Load(buffer);
         }
 
