@@ -53,6 +53,7 @@ namespace GrapeCity.ActiveReports.Data
 
             // Unlike MoveFirst, no record is read here and EOF is set to false even for an empty
             // source.
+            _reader?.Dispose();
             _reader = ExecuteReader();
             _eof = false;
         }
@@ -85,6 +86,7 @@ namespace GrapeCity.ActiveReports.Data
 
             // Each call builds a new connection and reader, so reading restarts from the first
             // record.
+            _reader?.Dispose();
             _reader = ExecuteReader();
             // Read moves onto the first record, so EOF is true at once for a source with no rows.
             _eof = !_reader.Read();

@@ -70,8 +70,12 @@ namespace GrapeCity.ActiveReports.Data
 			{
 				this.ResourceLocator = getStream;
 			}
-			// Each call builds a new reader, and the previous one is not disposed here. EOF is
+			// Each call builds a new reader, and the previous one is disposed here. EOF is
 			// only set by the next Read.
+			if (_reader != null)
+			{
+				_reader.Dispose();
+			}
 			_reader = new CsvRecordReader(this);
 			_eof = false;
 		}
