@@ -68,6 +68,10 @@ namespace GrapeCity.ActiveReports.Data
 			{
 				clone._fieldIndexes = new Dictionary<string, int>(_fieldIndexes, StringComparer.OrdinalIgnoreCase);
 			}
+			else
+			{
+				clone._fieldIndexes = null;
+			}
 			clone._cloning = false;
 			return clone;
 		}
@@ -299,8 +303,9 @@ namespace GrapeCity.ActiveReports.Data
 				{
 					// Adding to the designer container gives the field a site, which may change
 					// its name through the Site setter.
-					IDesignerHost designerHost = (IDesignerHost)this._parent.Site.GetService(typeof(IDesignerHost));
-					designerHost.Container.Add(f, f.name);
+					IDesignerHost designerHost = this._parent.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
+					if (designerHost != null)
+						designerHost.Container.Add(f, f.name);
 				}
 			}
 		}
