@@ -346,9 +346,9 @@ namespace GrapeCity.ActiveReports.Data
             var index = 0;
             object target = null;
 
-            // Each step starts from the previous result; a null result restarts the next step from
-            // the current list item.
-            while (index < fieldNames.Length)
+            // Each step starts from the previous result; a null result ends the walk, since a null
+            // target would restart the next step from the current list item.
+            while (index < fieldNames.Length && (index == 0 || target != null))
             {
                 target = GetTargetObject(target, fieldNames[index]);
 
@@ -360,7 +360,7 @@ namespace GrapeCity.ActiveReports.Data
                 }
             }
 
-            // Reached only when the last step found nothing, so this retries the last name against
+            // Reached only when a step found nothing, so this retries the last name against
             // the current item.
             var splitString = fieldNames[fieldNames.Length - 1];
 
