@@ -111,8 +111,10 @@ namespace GrapeCity.ActiveReports.Data
                 // ProcessedRecordsetPattern falls back to the raw pattern just set.
                 _processedRecordsetPattern = null;
 
-                // The pattern is run only when no node list exists yet. An existing list is kept
-                // until a reload or a ProcessedRecordsetPattern assignment replaces it.
+                // Any existing node list is dropped, so the new pattern is run against the
+                // loaded document.
+                _nodes = null;
+                _currentNode = null;
                 if (_nodes == null)
                 {
                     // Make sure the nodes are updated. But do not reload the data - that should only occur when
@@ -451,15 +453,17 @@ namespace GrapeCity.ActiveReports.Data
                     Load();
                 }
 
-                // A non-null list returns early, before InitializeValues, so Count and position
-                // stay as they were before this call.
+                // A non-null list resets Count and position before returning early.
                 if (!string.IsNullOrEmpty(ProcessedRecordsetPattern))
                 {
                     _nodes = null;
                     ExecutePattern(_document, ProcessedRecordsetPattern, out _nodes);
 
                     if (_nodes != null)
+                    {
+                        InitializeValues();
                         return true;
+                    }
                 }
 
                 if (string.IsNullOrEmpty(FileURL))
