@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports
 				}
 			}
 
-			return subreportResourceLocators.GetOrAdd(uri.ToString(), newlocator);
+			return subreportResourceLocators.GetOrAdd(uri != null ? uri.ToString() : string.Empty, newlocator);
 		}
 
 		#endregion
@@ -270,7 +270,7 @@ namespace GrapeCity.ActiveReports
 			public static Stream GetDataUri(string uriValue)
 			{
 				var idxbase64 = uriValue.IndexOf(',');
-				if (idxbase64 < 0)
+				if (idxbase64 < 0 || !uriValue.Substring(0, idxbase64).EndsWith("base64"))
 					return null;
 				string base64Data = uriValue.Substring(idxbase64 + 1);
 				return new MemoryStream(Convert.FromBase64String(base64Data));
