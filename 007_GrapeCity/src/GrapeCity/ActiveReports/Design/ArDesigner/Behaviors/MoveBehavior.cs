@@ -783,7 +783,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 		{
 			var selection = HostControl.SelectionService;
 			// Only an ArControlItem as the primary selection leads to its section being selected.
-			var primary = selection.SelectedItems.Where(selection.IsPrimary).First() as ControlItems.ArControlItem;
+			var primary = selection.SelectedItems.Where(selection.IsPrimary).FirstOrDefault() as ControlItems.ArControlItem;
 			if (primary == null)
 			{
 				return;
