@@ -2146,7 +2146,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 			foreach (object component in selectedControls)
 			{
 				// Non-control components are skipped, and so are controls without a parent
-				// Section, which also leaves their slot in the array unfilled.
+				// Section; the array is trimmed to the controls kept after the loop.
 				if (!(component is ARControl))
 					continue;
 
@@ -2161,6 +2161,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 
 				i++;
 			}
+
+			controlsCount = i;
+			Array.Resize(ref controls, controlsCount);
 
 			ARControl primarySelection = (ARControl)_designer.SelectionSevice.PrimarySelection;
 
