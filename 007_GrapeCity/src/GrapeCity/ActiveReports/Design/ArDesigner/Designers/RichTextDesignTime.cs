@@ -581,10 +581,12 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		{
 			if (_editor == null)
 				return;
-			// The selection is cleared first, then a synthetic Delete key is posted to the editor.
+			// A selection is cleared; with no selection, a synthetic Delete key is posted to the editor.
 			// Nothing goes to the clipboard.
-			_editor.SelectedText = string.Empty;
-			DDRichTextBoxExtension.SendMessage2(new System.Runtime.InteropServices.HandleRef(_editor, _editor.Handle),
+			if (_editor.SelectionLength > 0)
+				_editor.SelectedText = string.Empty;
+			else
+				DDRichTextBoxExtension.SendMessage2(new System.Runtime.InteropServices.HandleRef(_editor, _editor.Handle),
 				(int)StructWindowMessages.WM_KEYDOWN,
 				(int)Keys.Delete, 0);
 		}
