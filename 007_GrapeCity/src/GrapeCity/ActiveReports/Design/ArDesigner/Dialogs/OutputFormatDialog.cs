@@ -321,6 +321,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
             resources.ApplyResources(this.btnApply, "btnApply");
             this.btnApply.DialogResult = DialogResult.OK;
             this.btnApply.Name = "btnApply";
+            this.btnApply.Click += new System.EventHandler(this.btnOk_Click);
             // 
             // lblGeneral
             // 
