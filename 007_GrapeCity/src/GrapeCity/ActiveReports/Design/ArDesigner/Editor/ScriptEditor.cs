@@ -787,6 +787,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
         /// </summary>
         private void cmbEvent_SelectedIndexChanged(object sender, EventArgs e)
         {
+            if (cmbObject.SelectedItem == null || cmbEvent.SelectedItem == null)
+            {
+                return;
+            }
             Navigate((string)cmbObject.SelectedItem, (string)cmbEvent.SelectedItem);
         }
 
