@@ -35,10 +35,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			try
 			{
 				// Color values are never read as a check state; other values go through
-				// Convert.ToBoolean, and ones it cannot cast leave the command unchecked.
+				// Convert.ToBoolean, and ones it cannot cast or parse leave the command unchecked.
 				mcmd.Checked = state != null && !(state.Value is System.Drawing.Color) && Convert.ToBoolean(state.Value);
 			}
 			catch (InvalidCastException)
+			{
+				mcmd.Checked = false;
+			}
+			catch (FormatException)
 			{
 				mcmd.Checked = false;
 			}
