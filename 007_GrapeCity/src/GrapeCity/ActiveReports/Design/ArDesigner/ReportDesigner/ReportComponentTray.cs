@@ -573,8 +573,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                         IDesignerSerializationService designerSerializationService = _host.GetService(typeof(IDesignerSerializationService)) as IDesignerSerializationService;
                         if (designerSerializationService != null)
                         {
-                            XmlSerializer xmlSerializer = new XmlSerializer(typeof(ICollection));
-                            collection = (ICollection)xmlSerializer.Deserialize((Stream)data);
+                            XmlSerializer xmlSerializer = new XmlSerializer(designerSerializationService.Serialize(new object[0]).GetType());
+                            collection = designerSerializationService.Deserialize(xmlSerializer.Deserialize((Stream)data));
                         }
                     }
                     else
