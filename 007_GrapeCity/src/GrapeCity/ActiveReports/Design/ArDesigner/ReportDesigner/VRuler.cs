@@ -586,6 +586,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 	
 			float rangeValue = 0;
 			float rangeIncr = 1;
+			int count = bands.Count;
 
 			switch( m_puUnits ) 
 			{
@@ -596,8 +597,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 					break;
 			}
 
-			// TotalRange is already in pixels, yet it is multiplied by dpiY and zoom again here.
-			int RangeOffset = ( int ) ( TotalRange() * GridSettings2.dpiY * m_fZoomFactor );
+			// TotalRange is already in pixels when bands exist; only the empty fallback is scaled here.
+			int RangeOffset = ( int ) ( count == 0 ? TotalRange() * GridSettings2.dpiY * m_fZoomFactor : TotalRange() );
 			rcUpper.Height = m_fBorderTop + offset + RangeOffset + offset2 + m_fBorderBottom;
 			RectangleF rcBands2 = rcUpper;
 			rcBands2.Height = rcUpper.Height - m_fBorderBottom - m_fBorderTop;
@@ -611,8 +612,6 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			SolidBrush oMarginBrush = new SolidBrush( marginColor );
 			
 			g.FillRectangle( oMarginBrush , rcBands2.X , m_fBorderTop , rcBands2.Width , rcBands2.Height - m_fBorderTop );
-			
-			int count = bands.Count;
 
 			// With no bands, the top margin is drawn as its own ruler counting upward from the
 			// origin.
