@@ -375,7 +375,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle
         /// <summary>
         /// When a corner is checked in the shared mode, it takes the radius of another checked
         /// corner. If no other corner is checked, it takes the designer default. The write happens
-        /// only if the value differs by more than 0.001 from the radius captured at construction.
+        /// only if the value differs by more than 0.001 from the corner's current radius.
         /// Unchecking a corner always writes 0 for it.
         /// </summary>
         private void CornerBoxChanged(object sender, EventArgs e)
@@ -387,7 +387,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle
                 {
                     var cr = GetSameCheckedRadius(chb);
                     var value = cr ?? RectangleRoundingsEditorUtils.GetDefaultRadius(_rectangleDesigner);
-                    if (Math.Abs(value - RectangleRoundingsEditorUtils.GetRadius(_cornersRadius,
+                    if (Math.Abs(value - RectangleRoundingsEditorUtils.GetRadius(
+                        RectangleRoundingsEditorUtils.GetCornersRadius(_rectangleDesigner),
                         GetCornerType(chb))) > 0.001f)
                     {
                         SetCornerValue(value, GetCornerType(chb), false);
