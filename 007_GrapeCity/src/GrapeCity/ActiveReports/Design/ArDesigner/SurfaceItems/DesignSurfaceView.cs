@@ -1672,7 +1672,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 						var lct =
 							(Math.Abs(oldBounds.Location.X - newBounds.Location.X) < 1E-06f &&
 							 Math.Abs(oldBounds.Location.Y - newBounds.Location.Y) < 1E-06f) ?
-								(LayoutChangeType.ControlMove) : (LayoutChangeType.ControlSize);
+								(LayoutChangeType.ControlSize) : (LayoutChangeType.ControlMove);
 						changeItem((o) => ((ARControl)e.Component).Bounds = (RectangleF)e.OldValue, lct);
 						break;
 					case "X1":
