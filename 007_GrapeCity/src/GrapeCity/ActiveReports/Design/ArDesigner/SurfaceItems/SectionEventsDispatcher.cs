@@ -272,6 +272,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
                 if (_captureBehavior != behavior)
                     throw new InvalidOperationException("behavior captured and released don't match");
                 _captureBehavior = null;
+                _captureItem = null;
             }
         }
 
