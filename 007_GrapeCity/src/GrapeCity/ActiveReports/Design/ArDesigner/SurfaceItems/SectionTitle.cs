@@ -344,7 +344,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			{
 				// Loaded once and shared by all titles.
 				__dataSourceIcon = __dataSourceIcon ?? DataSourceDialogResources.DataSource;
-				a.DrawImage(__dataSourceIcon.ToBitmap(), _dataSourceIconBounds);
+				using (Bitmap iconBitmap = __dataSourceIcon.ToBitmap())
+					a.DrawImage(iconBitmap, _dataSourceIconBounds);
 			}
 
 			string text = Section.Name;
