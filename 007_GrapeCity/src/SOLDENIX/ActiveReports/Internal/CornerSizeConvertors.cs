@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Internal
                         return null;
                 }
             }
-            else
+            else if (unit.Length > 0)
             {
                 valueStr = valueStr.Replace(unit, "");
             }

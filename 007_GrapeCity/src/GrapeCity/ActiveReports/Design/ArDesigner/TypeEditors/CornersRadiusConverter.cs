@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 					}
 				}
 			}
-			else
+			else if (str.Length > 0)
 			{
 				stringValue = stringValue.Replace(str, "");
 			}
