@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 			}
 
 			var component = context.Instance as IComponent;
-			if (component == null)
+			if (component == null || component.Site == null)
 			{
 				return value;
 			}

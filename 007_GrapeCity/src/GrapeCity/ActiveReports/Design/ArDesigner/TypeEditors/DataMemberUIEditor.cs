@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 				return value;
 
 			var component = context.Instance as IComponent;
-			if (component == null)
+			if (component == null || component.Site == null)
 				return value;
 			var service = component.Site.GetService(typeof(IARDesignerService)) as IARDesignerService;
 			if (service != null && !service.ShowDataSourceIcon)
