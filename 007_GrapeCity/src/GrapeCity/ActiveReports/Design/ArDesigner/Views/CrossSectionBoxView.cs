@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 
 		protected static int ToPixels(float? d, float dpi)
 		{
-			return (int)( d ?? 0f * dpi );
+			return (int)( ( d ?? 0f ) / 72f * dpi );
 		}
 
 		/// <summary>
