@@ -492,7 +492,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor
 			else
 			{
 				errorProvider.SetError(textBoxFilePath, "");
-				cq = false;
+				cq = !string.IsNullOrEmpty(cp);
 			}
 			return cq;
 		}
