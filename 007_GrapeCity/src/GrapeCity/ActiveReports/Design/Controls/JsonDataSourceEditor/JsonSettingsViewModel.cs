@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
       _resourceLocator = resourceLocator;
       _setError = setError;
       _onException = onException;
-      if (_connectionString.Headers != null)
+      if (!string.IsNullOrEmpty(_connectionString.Headers))
       {
         // Headers is expected to be a JSON object of string to string; other shapes throw out of
         // the constructor.
