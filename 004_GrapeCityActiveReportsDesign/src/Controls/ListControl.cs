@@ -120,7 +120,11 @@ namespace GrapeCity.ActiveReports.Design.Controls
             if (_dataSource != null)
             {
                 foreach (TViewModel item in _dataSource)
-                    Controls.Add(CreateControl(item));
+                {
+                    Control control = CreateControl(item);
+                    Controls.Add(control);
+                    control.BringToFront();
+                }
             }
 
             ResumeLayout(true);

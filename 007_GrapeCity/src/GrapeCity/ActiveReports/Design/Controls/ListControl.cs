@@ -105,7 +105,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			{
 				foreach (TViewModel vm in _dataSource)
 				{
-					Controls.Add(CreateControl(vm));
+					Control control = CreateControl(vm);
+					Controls.Add(control);
+					control.BringToFront();
 				}
 			}
 			ResumeLayout(true);
