@@ -19,9 +19,10 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		{
 			_waitImage = CommonResources.wait;
 			Bounds = new Rectangle(0, 0, _waitImage.Width, _waitImage.Height);
-			// Starts animation before _currentlyAnimating is set, so the first paint with the item
-			// visible and enabled subscribes the handler a second time.
+			// Starts animation and records it in _currentlyAnimating, so paint and dispose keep the
+			// subscription in step.
 			ImageAnimator.Animate(_waitImage, FrameChangedHandler);
+			_currentlyAnimating = true;
 		}
 
 		private void FrameChangedHandler(object sender, EventArgs e)
