@@ -23,9 +23,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             get
             {
-                // Looked up by exact, case-sensitive name; gives null when nothing matches. Throws
+                // Looked up by exact, case-sensitive name; gives null when nothing matches. Gives null
                 // if the assembly list is null.
-                return _availableAssemblies.FirstOrDefault(a => a.AssemblyName == AssemblyName)?.AssemblyPath;
+                return _availableAssemblies?.FirstOrDefault(a => a.AssemblyName == AssemblyName)?.AssemblyPath;
             }
         }
 
