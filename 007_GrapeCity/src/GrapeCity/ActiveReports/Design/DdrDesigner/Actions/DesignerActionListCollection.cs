@@ -83,9 +83,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
         /// <param name="item">The <see cref="DesignerActionList"/> to be removed from the collection.</param>
         public void Remove(DesignerActionList item)
         {
-            // Going through InnerList skips OnRemove, so the service mapping is left as it is.
-            // Only RemoveAt and Clear reach the hooks that notify the service.
+            // Going through InnerList skips OnRemove, so the service is told directly here.
             InnerList.Remove(item);
+            if (this.actionListService != null)
+            {
+                this.actionListService.Remove(this.component, item);
+            }
         }
 
         /// <summary>
@@ -115,8 +118,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
         /// <param name="item">The object to insert. The value can be <c>null</c>.</param>
         public void Insert(int index, DesignerActionList item)
         {
-            // Insert does not register the list with the service. Only Add and AddRange do.
+            // Insert registers the list with the service, as Add and AddRange do.
             InnerList.Insert(index, item);
+            if (this.actionListService != null)
+            {
+                this.actionListService.Add(this.component, item);
+            }
         }
 
         /// <summary>
