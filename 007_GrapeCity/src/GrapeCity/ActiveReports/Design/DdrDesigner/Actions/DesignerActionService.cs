@@ -108,6 +108,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
                 throw new ArgumentNullException("actionList");
             }
             this.actionsListMap.Add(component, actionList);
+            this.OnListChanged(component, DesignerActionListsChangedType.ActionListsAdded, this.actionsListMap[component]);
         }
 
         /// <summary>
@@ -126,6 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
                 throw new ArgumentNullException("designerActionListCollection");
             }
             this.actionsListMap.Add(component, designerActionListCollection);
+            this.OnListChanged(component, DesignerActionListsChangedType.ActionListsAdded, this.actionsListMap[component]);
         }
 
         /// <summary>
@@ -135,7 +137,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
         {
             // Drops the map entries but does not empty the collections, so collections already
             // returned keep their lists.
+            var keys = new ArrayList(this.actionsListMap.Keys);
             this.actionsListMap.Clear();
+            foreach (IComponent key in keys)
+            {
+                this.OnListChanged(key, DesignerActionListsChangedType.ActionListsRemoved, null);
+            }
         }
 
         /// <summary>
@@ -194,6 +201,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
             }
             // A key that is not present is ignored.
             this.actionsListMap.Remove(component);
+            this.OnListChanged(component, DesignerActionListsChangedType.ActionListsRemoved, null);
         }
 
         /// <summary>
@@ -210,6 +218,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
             }
             // A null comp makes the Hashtable lookup throw ArgumentNullException.
             this.actionsListMap.Remove(comp, actionList);
+            this.OnListChanged(comp, DesignerActionListsChangedType.ActionListsRemoved, this.actionsListMap[comp]);
         }
 
         /// <summary>
