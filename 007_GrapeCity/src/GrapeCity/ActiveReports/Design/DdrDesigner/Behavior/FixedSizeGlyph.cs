@@ -296,8 +296,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				Size controlGlyphSize = ControlBodyGlyph.GrabHandleSize;
 
 				// The bounds must cover whichever is larger, the fixed frame or the item plus its
-				// own grab handles, plus room for this glyph's 8x8 handles. Otherwise handles
-				// outside the area would be neither hit-tested nor repainted.
+				// own grab handles, plus room for this glyph's 8x8 handles, which sit one handle
+				// size beyond the frame. Otherwise handles outside the area would be neither
+				// hit-tested nor repainted.
 				if (frameSize.Height > baseGlyphBounds.Height + controlGlyphSize.Height)
 					frameSize.Height += GrabHandleSize.Height;
 				else
@@ -308,7 +309,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				else
 					frameSize.Width = baseGlyphBounds.Width + controlGlyphSize.Width + GrabHandleSize.Width;
 
-				return new Rectangle(baseGlyphBounds.Location, frameSize);
+				return new Rectangle(baseGlyphBounds.Location, frameSize + GrabHandleSize);
 			}
 		} //Bounds
 
