@@ -75,6 +75,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 				customReportItem.CustomData = new CustomData();
 			}
 
+			var consumeWhiteSpaceProp = customReportItem.CustomProperties["ConsumeWhiteSpace"];
+			if (consumeWhiteSpaceProp != null && consumeWhiteSpaceProp.Value != null)
+			{
+				bool.TryParse(consumeWhiteSpaceProp.Value.ToString(), out this._consumeWhiteSpace);
+			}
+
 			// Build the component from the custom report item.
 			BuildBandedListComponent();
 
@@ -673,12 +679,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 						if (reader.LocalName == "Group")
 						{
 							var name = reader.GetAttribute("Name");
-							// A stored name that clashes with another component in the container
-							// is replaced with a fresh unique name before the group is built.
-							if (nameService != null && host != null && ReportDesignHelpers.NameExists(nameService, host.Container, name, CustomReportItem))
-							{
-								name = CreateUniqueGroupName(true);
-							}
 
 							var group = new Group(this) { Name = name };
 							group.ReadXml(reader);
@@ -686,6 +686,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 							// existing DataRowGroupings whose name matches. They must be merged
 							// before the groupings are rebuilt from _groups.
 							UpdateGroupSortingAndGroupExpression(group);
+							// A stored name that clashes with another component in the container
+							// is replaced with a fresh unique name after the stored settings are merged.
+							if (nameService != null && host != null && ReportDesignHelpers.NameExists(nameService, host.Container, name, CustomReportItem))
+							{
+								group.Name = CreateUniqueGroupName(true);
+							}
+
 							this._groups.Add(group);
 						}
 
