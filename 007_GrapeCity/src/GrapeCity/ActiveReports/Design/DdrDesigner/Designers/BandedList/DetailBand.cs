@@ -64,13 +64,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                     if(Convert.ToBoolean(xmlTextReader.ReadString()))
                         _pageBreak.BreakLocation = _pageBreak.BreakLocation == BreakLocation.End ? BreakLocation.StartAndEnd : BreakLocation.Start;
                     else
-                        _pageBreak.BreakLocation = _pageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.End : BreakLocation.None;
+                        _pageBreak.BreakLocation = _pageBreak.BreakLocation == BreakLocation.StartAndEnd || _pageBreak.BreakLocation == BreakLocation.End ? BreakLocation.End : BreakLocation.None;
                     break;
                 case "PageBreakAtEnd":
                     if(Convert.ToBoolean(xmlTextReader.ReadString()))
                         _pageBreak.BreakLocation = _pageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.StartAndEnd : BreakLocation.End;
                     else
-                        _pageBreak.BreakLocation = _pageBreak.BreakLocation == BreakLocation.StartAndEnd ? BreakLocation.Start : BreakLocation.None;
+                        _pageBreak.BreakLocation = _pageBreak.BreakLocation == BreakLocation.StartAndEnd || _pageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.Start : BreakLocation.None;
                     break;
                 case "PageBreak":
                     ReadPageBreak(xmlTextReader);

@@ -269,7 +269,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                                     if(Convert.ToBoolean(xmlTextReader.ReadString()))
                                         PageBreak = PageBreak == BreakLocation.End ? BreakLocation.StartAndEnd : BreakLocation.Start;
                                     else
-                                        PageBreak = PageBreak == BreakLocation.StartAndEnd ? BreakLocation.End : BreakLocation.None;
+                                        PageBreak = PageBreak == BreakLocation.StartAndEnd || PageBreak == BreakLocation.End ? BreakLocation.End : BreakLocation.None;
                                     break;
                                 case "PageBreakAtEnd":
                                     if(Convert.ToBoolean(xmlTextReader.ReadString()))
