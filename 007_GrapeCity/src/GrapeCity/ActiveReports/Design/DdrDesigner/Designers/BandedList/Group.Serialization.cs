@@ -275,7 +275,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                                     if(Convert.ToBoolean(xmlTextReader.ReadString()))
                                         PageBreak = PageBreak == BreakLocation.Start ? BreakLocation.StartAndEnd : BreakLocation.End;
                                     else
-                                        PageBreak = PageBreak == BreakLocation.StartAndEnd ? BreakLocation.Start : BreakLocation.None;
+                                        PageBreak = PageBreak == BreakLocation.StartAndEnd || PageBreak == BreakLocation.Start ? BreakLocation.Start : BreakLocation.None;
                                     break;
                                 case "PageBreak":
                                     ReadPageBreak(xmlTextReader);
