@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 					nameof(BandedListComponent.NewSection));
 				controls.Add(newPage);
 				var report = ServiceProvider.GetService(typeof(PageReport)) as PageReport;
-				if (!ReportDesignHelpers.IsFplReport(report) || !ReportDesignHelpers.IsDashboardReport(report))
+				if (!ReportDesignHelpers.IsFplReport(report) && !ReportDesignHelpers.IsDashboardReport(report))
 				{
 					var consumeWhiteSpacePageHeaderFooter = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
 						BandedListSmartPanel.ConsumeWhiteSpace, BandedListComponent,
