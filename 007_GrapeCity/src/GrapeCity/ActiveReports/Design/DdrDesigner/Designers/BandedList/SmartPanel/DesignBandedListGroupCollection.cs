@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 				return;
 
 			// Remove the item and re-insert at new position
-			RemoveAt(index);
+			InnerList.RemoveAt(index);
 			// Insert goes through InnerList to skip OnInsert/OnInsertComplete, so no ItemAdded
 			// fires; a single ItemMoved is raised instead.
 			InnerList.Insert((index - 1), item);
@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 				return;
 
 			// Remove the item and re-insert at new position
-			RemoveAt(index);
+			InnerList.RemoveAt(index);
 			InnerList.Insert((index + 1), item);
 			UpdateRealCollection();
 			if (ListChanged != null)
