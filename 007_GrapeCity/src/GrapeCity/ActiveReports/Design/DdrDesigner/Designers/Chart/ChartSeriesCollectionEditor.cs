@@ -762,7 +762,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 
         protected override void CommitRemove(object value)
         {
-            series.DataPoints.Remove((PageReportModel.DataPoint)value);
+            series.DataPoints.Remove((PageReportModel.DataPoint)(value as DesignDataPoint));
         }
 
         protected override void CommitSet(int index)
@@ -948,7 +948,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 
         protected override void CommitRemove(object value)
         {
-            dataValueCollection.Remove((PageReportModel.DataValue)value);
+            dataValueCollection.Remove((PageReportModel.DataValue)(value as DesignDataValue));
         }
 
         protected override void CommitSet(int index)
