@@ -357,11 +357,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		{
 			var baseProperties = base.GetProperties(attributes);
 			// Series line properties are offered only for Bar or XYScatter charts whose subtype is
-			// Plain or PercentStacked. Every other type and subtype combination gets the base
+			// Stacked or PercentStacked. Every other type and subtype combination gets the base
 			// properties with SeriesLineColor, SeriesLineWidth and SeriesLineStyle removed by
 			// name, so renaming those properties also means updating the name list below.
 			if (Chart.Type == PageReportModel.ChartType.Bar || Chart.Type == PageReportModel.ChartType.Scatter)
-				if (Chart.Subtype == PageReportModel.ChartSubtype.Plain || Chart.Subtype == PageReportModel.ChartSubtype.PercentStacked)
+				if (Chart.Subtype == PageReportModel.ChartSubtype.Stacked || Chart.Subtype == PageReportModel.ChartSubtype.PercentStacked)
 					return baseProperties;
 			return
 				GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ExcludeByName(baseProperties, new[]

@@ -59,9 +59,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 		/// </summary>
 		protected override void OnIsActiveChanged()
 		{
-			// The series line editor appears only for Normal and PercentStacked subtypes.
+			// The series line editor appears only for Stacked and PercentStacked subtypes.
 			if (IsActive)
-				this._styleSeriesLineEditor.Visible = this.Chart.Subtype == ChartSubtype.Normal || this.Chart.Subtype == ChartSubtype.PercentStacked;
+				this._styleSeriesLineEditor.Visible = this.Chart.Subtype == ChartSubtype.Stacked || this.Chart.Subtype == ChartSubtype.PercentStacked;
 		}
 	}
 }
