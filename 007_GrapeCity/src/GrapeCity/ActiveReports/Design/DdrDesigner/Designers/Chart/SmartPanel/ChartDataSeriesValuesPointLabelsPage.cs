@@ -247,12 +247,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
             }
 
             /// <summary>
-            /// Toggling visibility only enables or disables the other editors; the change
-            /// notification comes from the editor's own binding, not from here.
+            /// Toggling visibility enables or disables the other editors and reports the change
+            /// like the other editors do.
             /// </summary>
             private void OnUIControlChangedHandler(object sender, EventArgs e)
             {
                 SetEnabled();
+                OnExpressionEditorChangedCallback(sender, e);
             }
             private bool IsChartSeriesValid
             {
