@@ -46,11 +46,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
                         var item = source[rowIndex];
                         // First throws when the item has no property with the column's name.
                         var pd = System.ComponentModel.TypeDescriptor.GetProperties(item).OfType<System.ComponentModel.PropertyDescriptor>().First(p => p.Name == OwningColumn.DataPropertyName);
-                        // Only observable shadow properties are written, but in-range rows report
-                        // success either way.
+                        // Observable shadow properties are written here; other properties
+                        // fall back to the default cell behaviour.
                         if (pd is ObservableShadowProperty)
+                        {
                             pd.SetValue(item, value);
-                        return true;
+                            return true;
+                        }
                     }
                 }
 
