@@ -335,10 +335,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
           maxTop = location.Top + size.Height;
       }
 
-      // The width is the span of all containers times 1.3 while the height is the exact span. For
-      // example, containers spanning 0 to 1000 twips give a requested width of 1300 twips.
+      // The width and the height are the exact span of all containers. For example, containers
+      // spanning 0 to 1000 twips give a requested width of 1000 twips.
       // SetBounds only ever grows the item, so this never shrinks it.
-      this.SetBounds(new DesignPoint(minLeft, minTop), new DesignSize(Length.FromTwips((maxLeft - minLeft).ToTwips() * 1.3f, minLeft.OriginalUnit), maxTop - minTop));
+      this.SetBounds(new DesignPoint(minLeft, minTop), new DesignSize(maxLeft - minLeft, maxTop - minTop));
     }
 
     public virtual void SetBounds(DesignPoint location, DesignSize size)
