@@ -194,9 +194,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 // from different styles are equal when every part resolves the same.
                 return obj is ComputedBackgroundImage other
                     && Source.Equals(other.Source)
-                    && Value.Equals(other.Value)
-                    && MIMEType.Equals(other.MIMEType)
-                    && BackgroundRepeat.Equals(other.BackgroundRepeat);
+                    && object.Equals(Value, other.Value)
+                    && object.Equals(MIMEType, other.MIMEType)
+                    && object.Equals(BackgroundRepeat, other.BackgroundRepeat);
             }
         }
 
