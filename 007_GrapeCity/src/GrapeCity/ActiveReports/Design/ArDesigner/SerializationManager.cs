@@ -322,18 +322,22 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
             if (_host != null)
             {
                 report = _host.RootComponent as SectionReport;
-                // IsSerializing stays true while the controls are rebuilt. If this throws, it
-                // isn't reset.
+                // IsSerializing stays true while the controls are rebuilt.
                 if (report != null) report.IsSerializing = true;
             }
 
-            var doc = new XmlDocument();
-            // Unlike Deserialize, bad XML here isn't caught.
-            doc.Load(new MemoryStream(data));
-            String primarySelectionName = doc.DocumentElement.HasAttribute("primarySelectionName") ? doc.DocumentElement.GetAttribute("primarySelectionName") : null;
-            var ret = DeserializeFromXmlDocument(doc, primarySelectionName, ref primaryItem, null);
-            if (report != null) report.IsSerializing = false;
-            return ret;
+            try
+            {
+                var doc = new XmlDocument();
+                // Unlike Deserialize, bad XML here isn't caught.
+                doc.Load(new MemoryStream(data));
+                String primarySelectionName = doc.DocumentElement.HasAttribute("primarySelectionName") ? doc.DocumentElement.GetAttribute("primarySelectionName") : null;
+                return DeserializeFromXmlDocument(doc, primarySelectionName, ref primaryItem, null);
+            }
+            finally
+            {
+                if (report != null) report.IsSerializing = false;
+            }
         }
 
         public static bool ControlsAvailable
