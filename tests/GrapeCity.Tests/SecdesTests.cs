@@ -473,5 +473,24 @@ namespace GrapeCity.Tests
                 Assert.Equal("txtKind", box.Name);
             }
         });
+
+        /// <summary>A control's bounds changed in size only reach the designer's LayoutChanged as a resize, and moved as a move.</summary>
+        [Fact]
+        public void BoundsResizedOrMovedAreToldAsSizeOrMove() => OnUiThread(() =>
+        {
+            using (var f = new DesignerForm(Rpx))
+            {
+                Pump(() => true);
+                var box = f.Report.Sections["Detail"].Controls["txtType"];
+                var changes = new List<LayoutChangeType>();
+                f.Designer.LayoutChanged += (s, e) => changes.Add(e.Type);
+                var bounds = TypeDescriptor.GetProperties(box)["Bounds"];
+                var old = box.Bounds;
+                bounds.SetValue(box, new RectangleF(old.Location, new SizeF(old.Width + 0.5f, old.Height)));
+                bounds.SetValue(box, new RectangleF(old.X + 0.25f, old.Y, old.Width + 0.5f, old.Height));
+                Assert.Equal("ControlSize, ControlMove", string.Join(", ", changes));
+            }
+        });
+
     }
 }
