@@ -492,5 +492,27 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The property grid's side of an editor: the report edited, a drop-down that opens nothing.</summary>
+        private sealed class EditorContext : ITypeDescriptorContext, System.Windows.Forms.Design.IWindowsFormsEditorService
+        {
+            public object Instance { get; set; }
+            public IContainer Container => null;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+            public object GetService(Type type) => type == typeof(System.Windows.Forms.Design.IWindowsFormsEditorService) ? this : null;
+            public void CloseDropDown() { }
+            public void DropDownControl(Control control) { }
+            public DialogResult ShowDialog(Form dialog) => DialogResult.Cancel;
+        }
+
+        /// <summary>The report's data member editor gives the value back as it was on a report that no designer holds.</summary>
+        [Fact]
+        public void DataMemberEditorKeepsTheValueOfAReportOutsideTheDesigner()
+        {
+            var context = new EditorContext { Instance = new SectionReport { DataSource = new System.Data.DataSet() } };
+            var editor = new GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors.DataMemberUIEditor();
+            Assert.Equal("Cars", editor.EditValue(context, context, "Cars"));
+        }
     }
 }
