@@ -139,13 +139,15 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 				num3 += num * 180f;
 				num4 += num2 * 180f;
 			}
+			bool movedH = (int)num3 != trackBarHorizontalRotation.Value;
+			bool movedV = (int)num4 != trackBarVerticalRotation.Value;
 			trackBarHorizontalRotation.Value = (int)Math.Min(Math.Max(num3, -90f), 90f);
 			trackBarVerticalRotation.Value = (int)Math.Min(Math.Max(num4, -90f), 90f);
 			nudHR.Value = -trackBarHorizontalRotation.Value;
 			nudVR.Value = trackBarVerticalRotation.Value;
-			// The last position is updated after every tracked move, so each event adds only the
-			// motion since the previous one.
-			_lastMousePos = new System.Drawing.Point(e.X, e.Y);
+			// The last position on an axis is updated only once that axis has turned by a whole
+			// degree, so slow motion accumulates until it takes effect.
+			_lastMousePos = new System.Drawing.Point(movedH ? e.X : _lastMousePos.X, movedV ? e.Y : _lastMousePos.Y);
 			_projection.HorizontalRotation = -trackBarHorizontalRotation.Value;
 			_projection.VerticalRotation = trackBarVerticalRotation.Value;
 		}
