@@ -148,5 +148,16 @@ namespace GrapeCity.Tests
             Assert.Equal(AxisType.Categorical, back.Series[0].AxisX.AxisType);
             Assert.True(back.ChartAreas[0].Axes.Contains(back.Series[0].AxisX));
         }
+
+        [Fact]
+        public void ChartDataSourceTableOutsideADataSetShowsAsText()
+        {
+            // The property grid shows the chart's data source through this converter.
+            var chart = new ChartControl { Name = "chart" };
+            var table = new System.Data.DataTable("Sales");
+            chart.DataSource = table;
+            var property = System.ComponentModel.TypeDescriptor.GetProperties(chart)["DataSource"];
+            Assert.Equal("", property.Converter.ConvertToString(table));
+        }
     }
 }
