@@ -159,5 +159,12 @@ namespace GrapeCity.Tests
             var property = System.ComponentModel.TypeDescriptor.GetProperties(chart)["DataSource"];
             Assert.Equal("", property.Converter.ConvertToString(table));
         }
+
+        [Fact]
+        public void BackdropTextThatNamesNoSavedStyleIsRefused()
+        {
+            var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(ChartBackdrop));
+            Assert.Throws<InvalidCastException>(() => converter.ConvertFromString("No such style"));
+        }
     }
 }
