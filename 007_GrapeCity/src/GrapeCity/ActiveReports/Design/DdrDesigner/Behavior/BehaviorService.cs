@@ -1187,6 +1187,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                 }
 
                 _lastClickedGlyph = null;
+                trackingInfo = default(GlyphTrackingInfo);
                 try
                 {
                     SetCapture(false);
@@ -2740,7 +2741,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             }
             Adorner adorner = GetGlyphAdorner(stopAt);
             int start;
-            if (adorner == null || (start = adorner.Glyphs.IndexOf(stopAt)) <= 0) { return new Region(); }
+            if (adorner == null || (start = adorner.Glyphs.IndexOf(stopAt)) <= 0) { return new Region(Rectangle.Empty); }
             Region result = null;
             Rectangle bounds = stopAt.Bounds;
             for (int i = start - 1; i >= 0; i--)
