@@ -1118,5 +1118,28 @@ namespace GrapeCity.Tests
                 ((System.ComponentModel.EventHandlerList)Get(grid, "Events"))[click].DynamicInvoke(grid, new DataGridViewCellEventArgs(0, -1));
             }
         });
+
+        /// <summary>
+        /// A banded list's detail band read from an old file that gives its page break as two flags, the end flag true
+        /// before a false start flag: the page break at the end is kept.
+        /// </summary>
+        [Fact]
+        public void BandedListDetailReadFromOldFlagsKeepsItsPageBreakAtEnd() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = Host(designer);
+                ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new object[0]);
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true)));
+                Pump();
+                var list = Body(designer).ReportItems.OfType<CustomReportItem>().Single();
+                var band = Get(Get(host.GetDesigner(list), "BandedListComponent"), "Detail");
+                var reader = new System.Xml.XmlTextReader(new StringReader("<Details><PageBreakAtEnd>true</PageBreakAtEnd><PageBreakAtStart>false</PageBreakAtStart></Details>"));
+                reader.MoveToContent();
+                Call(band, "ReadXml", reader);
+                Assert.Equal(GrapeCity.ActiveReports.PageReportModel.BreakLocation.End, Get(band, "BreakLocation"));
+            }
+        });
     }
 }
