@@ -1141,5 +1141,32 @@ namespace GrapeCity.Tests
                 Assert.Equal(GrapeCity.ActiveReports.PageReportModel.BreakLocation.End, Get(band, "BreakLocation"));
             }
         });
+
+        /// <summary>
+        /// A banded list set to consume white space, saved and opened again: its designer reads the setting back.
+        /// </summary>
+        [Fact]
+        public void BandedListConsumeWhiteSpaceIsReadBackFromTheSavedReport() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var file = Copy("cars.rdlx");
+                var designer = Open(form, file);
+                var host = Host(designer);
+                ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new object[0]);
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true)));
+                Pump();
+                var list = Body(designer).ReportItems.OfType<CustomReportItem>().Single();
+                var listDesigner = host.GetDesigner(list);
+                listDesigner.GetType().GetProperty("ConsumeWhiteSpace", Any).SetValue(listDesigner, true);
+
+                var saved = Path.Combine(Path.GetDirectoryName(file), "whitespace.rdlx");
+                designer.SaveReport(new FileInfo(saved));
+                designer.LoadReport(new FileInfo(saved));
+                Pump();
+                var loaded = Body(designer).ReportItems.OfType<CustomReportItem>().Single();
+                Assert.True((bool)Get(Host(designer).GetDesigner(loaded), "ConsumeWhiteSpace"));
+            }
+        });
     }
 }
