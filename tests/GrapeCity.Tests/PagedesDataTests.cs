@@ -606,5 +606,21 @@ namespace GrapeCity.Tests
             var model = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ExcelDataSetViewModel", true), schema, null, "From Sheet");
             Assert.Equal("", model.GetType().GetProperty("Query").GetValue(model));
         }
+
+        /// <summary>
+        /// The CSV connection editor opened, with no resource locator, on a connection whose path names an existing
+        /// local file: the path stays in its file box.
+        /// </summary>
+        [Fact]
+        public void CsvConnectionEditorKeepsAnExistingLocalFilesPath() => OnUiThread(() =>
+        {
+            var path = Path.Combine(DataFolder, "cars.csv");
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.CsvConnectionStringEditorForm", true);
+            using (var editor = (Form)Activator.CreateInstance(type, "path=" + path + ";hasheaders=True;columnsseparator=,", null))
+            {
+                var box = (Control)type.GetField("textBoxFilePath", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                Assert.Equal(path, box.Text);
+            }
+        });
     }
 }
