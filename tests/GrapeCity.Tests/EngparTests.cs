@@ -28,10 +28,11 @@ namespace GrapeCity.Tests
     {
         private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
 
-        private static ReportParametersManager Parameters()
+        private static ReportParametersManager Parameters(Action<Report> change = null)
         {
             var report = new PersistenceFilter(ReportComponentFactory.Instance, null,
                 new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar))).DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "params.rdlx")));
+            change?.Invoke(report);
             var cars = new DataTable();
             cars.Columns.Add("model");
             cars.Columns.Add("type");
@@ -132,6 +133,21 @@ namespace GrapeCity.Tests
             public Content(string xml) => Xml = xml;
             public string Xml { get; }
             string IConfigurationProvider.Content => Xml;
+        }
+
+        /// <summary>
+        /// A prompt that names another parameter is evaluated while the manager is still being built, before the
+        /// Parameters global has a manager to read; a default value that reads that global afterwards still gets it.
+        /// </summary>
+        [Fact]
+        public void PromptNamingAnotherParameter_LeavesTheParametersGlobalWorking()
+        {
+            var title = new ReportParameter { Name = "Title", DataType = ReportParameterDataType.String, Prompt = "=\"Title for \" & Parameters!Seats.Value & \" seats\"", DefaultValue = new DefaultValue() };
+            title.DefaultValue.Values.Add("=Parameters!Seats.Value & \" seats\"");
+
+            var parameters = Parameters(report => report.ReportParameters.Add(title)).Parameters;
+
+            Assert.Equal("2 seats", parameters["Title"].CurrentValue);
         }
     }
 }
