@@ -133,5 +133,26 @@ namespace GrapeCity.Tests
 
             Assert.Equal(new[] { "A001|5|", "A002|2|", "A001|5", "A002|2" }, read);
         }
+
+        /// <summary>
+        /// With calculated fields, AllFields is a copy of the report's fields with them added; a bound field stays
+        /// found by name in it, also after a field before it was removed.
+        /// </summary>
+        [Fact]
+        public void AllFieldsFindsTheBoundFieldsBesideTheCalculatedOnes()
+        {
+            var report = new SectionReport();
+            report.Fields.Add("model");
+            report.Fields.Add("type");
+            report.Fields.Add("seats");
+            report.Fields.Remove("model");
+            report.CalculatedFields.Add(new Field { Name = "total", Formula = "seats * 2" });
+
+            var all = report.AllFields();
+
+            var names = new[] { "type", "seats", "total" };
+            Assert.Equal(names, all.Cast<Field>().Select(f => f.Name));
+            Assert.Equal(names, names.Select(name => all[name]?.Name));
+        }
     }
 }
