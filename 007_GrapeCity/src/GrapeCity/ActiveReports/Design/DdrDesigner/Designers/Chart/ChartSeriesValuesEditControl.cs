@@ -306,12 +306,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 			using (new SuspendLayoutTransaction(this, true))
 			{
 
-				// The tooltip, type and axis controls are kept across rebuilds and only detached
-				// here. Removing them first means the value-editor sweep below never disposes
-				// them, and re-adding them last keeps them after the value editors in the docked
-				// order.
-				Controls.Remove(_editorTooltip);
-
+				// The type and axis controls are kept across rebuilds and only detached here.
+				// Removing them first means the value-editor sweep below never disposes them, and
+				// re-adding them last keeps them after the value editors in the docked order. The
+				// tooltip editor is recreated, so the sweep disposes it with the value editors.
 				Controls.Remove(_labelType);
 				Controls.Remove(_comboboxType);
 				Controls.Remove(_labelValueAxisName);
