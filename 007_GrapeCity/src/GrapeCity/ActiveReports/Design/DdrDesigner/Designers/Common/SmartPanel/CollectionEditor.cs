@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
                 {
                     if (((IEnumerable<object>)_collection).Contains(args.Component))
                     {
-                        if (DisplayMembers.Contains(args.Member.Name))
+                        if (args.Member != null && DisplayMembers.Contains(args.Member.Name))
                             UpdateSelectedItems();
                     }
                 };
