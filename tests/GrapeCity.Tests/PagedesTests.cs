@@ -1168,5 +1168,29 @@ namespace GrapeCity.Tests
                 Assert.True((bool)Get(Host(designer).GetDesigner(loaded), "ConsumeWhiteSpace"));
             }
         });
+
+        /// <summary>
+        /// A banded list group stored in the older form, a page break at its start and none at its end, read into a
+        /// group of a banded list picked from the toolbox: the group keeps its break at the start.
+        /// </summary>
+        [Fact]
+        public void BandedListGroupReadsAnOlderBreakAtItsStartOnly() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = Host(designer);
+                ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new object[0]);
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true)));
+                Pump();
+                var list = Body(designer).ReportItems.OfType<CustomReportItem>().Single();
+                var group = Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.Group", true), Any, null,
+                    new[] { Get(host.GetDesigner(list), "BandedListComponent") }, null);
+                var reader = new System.Xml.XmlTextReader(new StringReader("<Group Name=\"Group1\"><PageBreakAtStart>true</PageBreakAtStart><PageBreakAtEnd>false</PageBreakAtEnd></Group>"));
+                reader.MoveToContent();
+                Call(group, "ReadXml", reader);
+                Assert.Equal(BreakLocation.Start, (BreakLocation)Get(group, "PageBreak"));
+            }
+        });
     }
 }
