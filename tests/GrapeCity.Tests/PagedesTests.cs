@@ -1192,5 +1192,33 @@ namespace GrapeCity.Tests
                 Assert.Equal(BreakLocation.Start, (BreakLocation)Get(group, "PageBreak"));
             }
         });
+
+        /// <summary>
+        /// A banded list's two groups as the groups page lists them, the second moved up: the list tells its view of one
+        /// move only (no deleted row without an added one), and the list's groups are swapped.
+        /// </summary>
+        [Fact]
+        public void BandedListGroupMovedUpIsReportedAsOneMove() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = Host(designer);
+                ((ISelectionService)host.GetService(typeof(ISelectionService))).SetSelectedComponents(new object[0]);
+                ((IToolboxUser)host.GetDesigner(host.RootComponent)).ToolPicked(new ToolboxItem(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListDesigner", true)));
+                Pump();
+                var list = Body(designer).ReportItems.OfType<CustomReportItem>().Single();
+                var groups = (IList)Get(Get(host.GetDesigner(list), "BandedListComponent"), "Groups");
+                var rows = (IBindingList)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartPanel.DesignBandedListGroupCollection", true), groups);
+                var first = rows.AddNew();
+                var second = rows.AddNew();
+                var changes = new List<string>();
+                rows.ListChanged += (s, e) => changes.Add(e.ListChangedType.ToString());
+                Call(rows, "MoveUp", 1);
+                Assert.Equal(new[] { "ItemMoved" }, changes);
+                Assert.Equal(new[] { second, first }, rows.Cast<object>());
+                Assert.Equal(2, groups.Count);
+            }
+        });
     }
 }
