@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Graphics.Devices;
 using Xunit;
 using ChartBackdrop = GrapeCity.ActiveReports.Chart.Graphics.Backdrop;
+using ChartBorder = GrapeCity.ActiveReports.Chart.Border;
 using ChartLine = GrapeCity.ActiveReports.Chart.Graphics.Line;
 using ChartControl = GrapeCity.ActiveReports.SectionReportModel.ChartControl;
 
@@ -165,6 +166,17 @@ namespace GrapeCity.Tests
         {
             var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(ChartBackdrop));
             Assert.Throws<InvalidCastException>(() => converter.ConvertFromString("No such style"));
+        }
+
+        [Fact]
+        public void BorderIsReadFromXmlThatStartsWithAnXmlDeclaration()
+        {
+            var xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + new ChartBorder(new ChartLine(Color.Red, 3), 4).ToXmlString();
+
+            var border = new ChartBorder(xml);
+
+            Assert.Equal(4, border.ShadowWeight);
+            Assert.Equal(3, border.Line.Weight);
         }
     }
 }
