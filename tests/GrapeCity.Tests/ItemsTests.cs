@@ -201,5 +201,16 @@ namespace GrapeCity.Tests
             public int AztecLayers => 0;
             public Encoding AztecEncoding => null;
         }
+
+        [Fact]
+        public void Pdf417Options_AColumnCountOutOfRangeIsRefusedAndTheOldOneKept()
+        {
+            var options = new PDF417Options { Column = 5 };
+
+            var error = Assert.Throws<BarCodeException>(() => options.Column = 50);
+
+            Assert.Equal(BarCodeException.ErrorCodes.PDF417Col, error.ErrorCode);
+            Assert.Equal(5, options.Column);
+        }
     }
 }
