@@ -29,6 +29,8 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 
         [DllImport("User32.dll", EntryPoint = "GetDCEx")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hRgn, int flags);
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
         private static bool IsProLicensed
         {
             get
@@ -53,13 +55,15 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 
             // The device context is taken with GetDCEx on this control's handle, so the line is
             // drawn in this control's coordinates, not the panel's.
-            using (Graphics g = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)((uint)DeviceContextValues.Cache | (uint)DeviceContextValues.Window | (uint)DeviceContextValues.ClipSiblings))))
+            var hdc = GetDCEx(Handle, IntPtr.Zero, (int)((uint)DeviceContextValues.Cache | (uint)DeviceContextValues.Window | (uint)DeviceContextValues.ClipSiblings));
+            using (Graphics g = Graphics.FromHdc(hdc))
             {
                 using (Pen pen = new Pen(lightGray, 1))
                 {
                     g.DrawLine(pen, new Point(4, _btnNew.Bottom), new Point(_toolsPanel.Right - 4, _btnNew.Bottom));
                 }
             }
+            ReleaseDC(Handle, hdc);
         }
 
         public LayerManagerPanel()
