@@ -514,5 +514,25 @@ namespace GrapeCity.Tests
             var editor = new GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors.DataMemberUIEditor();
             Assert.Equal("Cars", editor.EditValue(context, context, "Cars"));
         }
+
+        /// <summary>The output format dialog's Apply button, pressed after a new category is picked, gives the caller the new format.</summary>
+        [Fact]
+        public void OutputFormatApplyGivesTheNewFormat() => OnUiThread(() =>
+        {
+            var type = typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.OutputFormatDialog", true);
+            using (var format = (Form)Activator.CreateInstance(type, true))
+            {
+                Control Field(string name) => (Control)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(format);
+                var formatString = type.GetProperty("FormatString");
+                formatString.SetValue(format, "");
+                format.Show();
+                Pump(() => format.Visible);
+                ((ListBox)Field("lstCategory")).SelectedIndex = 1;
+                ((Button)Field("btnApply")).PerformClick();
+                Application.DoEvents();
+                Assert.Equal(DialogResult.OK, format.DialogResult);
+                Assert.False(string.IsNullOrEmpty((string)formatString.GetValue(format)));
+            }
+        });
     }
 }
