@@ -36,10 +36,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             }
 
             string prompt = dataSource.ConnectionProperties.Prompt;
-            // With no prompt text, or when forcePrompt is set, the method returns whatever was
-            // found so far and never shows the dialog, falling back to an empty user name and
-            // password.
-            if (string.IsNullOrEmpty(prompt) || forcePrompt)
+            // With no prompt text the method returns whatever was found so far and never shows
+            // the dialog, falling back to an empty user name and password.
+            if (string.IsNullOrEmpty(prompt))
             {
                 return credentials ?? new Credentials(string.Empty, string.Empty);
             }
@@ -51,7 +50,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 return new Credentials(string.Empty, string.Empty);
             }
 
-            if (!credentials.HasValue || credentials.Value.AreEmpty)
+            if (forcePrompt || !credentials.HasValue || credentials.Value.AreEmpty)
             {
                 var schemaProvider = serviceProvider.GetService(typeof(SchemaProvider)) as SchemaProvider;
                 // A modal form that is already open takes precedence as the dialog owner. If there
@@ -107,7 +106,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 
                 credentials = new Credentials(dlg.UserName, dlg.Password);
             }
-            while (schemaProvider == null || !EnsureCredentialsAreValid(schemaProvider, dataSource, credentials, owner));
+            while (schemaProvider != null && !EnsureCredentialsAreValid(schemaProvider, dataSource, credentials, owner));
 
             return credentials;
         }
