@@ -126,14 +126,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             if(selectedFieldIndex > -1)
             {
                 // After items are removed, the old index may be past the end, so it is clamped to
-                // the last row. An empty list leaves Count - 1 at -1 and the indexer throws, so
-                // this path expects at least one row to remain.
+                // the last row. An empty list leaves Count - 1 at -1, and then nothing is
+                // selected.
                 if(selectedFieldIndex >= _fieldsListView.Items.Count)
                 {
                     selectedFieldIndex = _fieldsListView.Items.Count - 1;
                 }
 
-                _fieldsListView.Items[selectedFieldIndex].Selected = true;
+                if(selectedFieldIndex > -1)
+                    _fieldsListView.Items[selectedFieldIndex].Selected = true;
             }
         }
 
