@@ -169,7 +169,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
       public override void ResetValue(object component)
       {
-        if (_defaultValue != _value) _value = _defaultValue;
+        if (_defaultValue == _value) return;
+        _value = _defaultValue;
+        OnValueChanged(this, EventArgs.Empty);
       }
 
       public override bool ShouldSerializeValue(object component)
