@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 						}
 						// Otherwise lists the schemas whose owner is the current user; with no
 						// user id nothing is listed.
-						dataTable = oleDbConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Schemata, new object[2] { null, text2 });
+						dataTable = oleDbConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Schemata, new object[3] { null, null, text2 });
 						foreach (DataRow row2 in dataTable.Rows)
 						{
 							base.Items.Add(row2[SchemaName].ToString());
