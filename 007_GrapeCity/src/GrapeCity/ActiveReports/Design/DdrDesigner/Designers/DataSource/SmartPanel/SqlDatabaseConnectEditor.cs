@@ -178,9 +178,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		/// </summary>
 		private void OnControlValidated(object sender, EventArgs e)
 		{
-			// "Workstation ID" is the key this panel uses to hold the logical name.
+			// "Initial Catalog" is the key this panel uses to hold the logical name.
 			if (sender.Equals(_textBoxLogicalName))            
-				UpdatePropertyValue(_textBoxLogicalName.Text, "Workstation ID");
+				UpdatePropertyValue(_textBoxLogicalName.Text, "Initial Catalog");
 			else if (sender.Equals(_textBoxDatabaseFile))            
 				UpdatePropertyValue(_textBoxDatabaseFile.Text, "Initial File Name");
 		}
@@ -243,7 +243,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		}
 
 		/// <summary>
-		/// Pulls the three keys into the controls. Setting Checked fires
+		/// Pulls the keys into the controls. Setting Checked fires
 		/// OnRadioButtonCheckedChanged, which writes values back; unchanged values are skipped by
 		/// UpdatePropertyValue, so this does not loop.
 		/// </summary>
@@ -251,19 +251,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		{
 			_databaseComboBox.Text = _sqlConnectionBuilder["Initial Catalog"];
 			_textBoxDatabaseFile.Text = _sqlConnectionBuilder["Initial File Name"];
-			_textBoxLogicalName.Text = _sqlConnectionBuilder["Workstation ID"];            
+			_textBoxLogicalName.Text = _sqlConnectionBuilder["Initial Catalog"];            
 
 			// _textBoxZZZ.Text determines which radio button 
 			// to initially select from _radioButtonZZZ 
-			if (_textBoxDatabaseFile.Text.Length > 0 || _textBoxLogicalName.Text.Length > 0)
+			if (_textBoxDatabaseFile.Text.Length > 0)
 				_radioButtonAttachToDatabaseFile.Checked = true;
 			else
 				_radioButtonSelectDatabase.Checked = true;			
 		}
 
 		/// <summary>
-		/// Clears the keys of the option not chosen so the connection string never holds both a
-		/// catalog and a file.
+		/// Clears the keys of the option not chosen so no file is left behind when a catalog
+		/// is chosen.
 		/// </summary>
 		private void UpdateConnectInfo(DatabaseConnectOption databaseConnectOption)
 		{
@@ -276,8 +276,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			else if (databaseConnectOption == DatabaseConnectOption.DatabaseFile)
 			{
 				UpdatePropertyValue(_textBoxDatabaseFile.Text, "Initial File Name");
-				UpdatePropertyValue(_textBoxLogicalName.Text, "Workstation ID");
-				UpdatePropertyValue(string.Empty, "Initial Catalog");
+				UpdatePropertyValue(_textBoxLogicalName.Text, "Initial Catalog");
 			}
 		}
 
