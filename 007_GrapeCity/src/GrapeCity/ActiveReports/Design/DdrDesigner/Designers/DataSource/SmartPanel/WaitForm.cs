@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 			_worker.RunWorkerCompleted += (a, b) =>
 			{
-				this.DialogResult = DialogResult.OK;
+				this.DialogResult = b.Error == null ? DialogResult.OK : DialogResult.Abort;
 			};
 
 			_worker.RunWorkerAsync();
