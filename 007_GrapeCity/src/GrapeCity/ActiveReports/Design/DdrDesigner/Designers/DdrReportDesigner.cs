@@ -80,10 +80,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			set
 			{
 				// The edit is wrapped in a component update for the report's CodeModules property,
-				// but only this wrapper's field changes; the string in the owner's list stays as
-				// it was.
+				// and the string at the same index in the report's list is updated as well.
 				using(new ComponentUpdate(this.owner.Report, this.owner.PropertyDescriptor))
+				{
 					_realAssembly = value;
+					StringCollection modules = this.owner.PropertyDescriptor.GetValue(this.owner.Report) as StringCollection;
+					int index = ((IList)this.owner).IndexOf(this);
+					if (modules != null && index >= 0 && index < modules.Count)
+						modules[index] = value;
+				}
 			}
 		}
 
@@ -110,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				return;
 			}
 
-			_realAssembly = oldName;
+			AssemblyName = oldName;
 		}
 
 		public void BeginEdit()
