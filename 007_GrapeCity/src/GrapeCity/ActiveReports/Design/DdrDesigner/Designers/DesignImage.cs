@@ -339,7 +339,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					memoryStream.Dispose();
 					try
 					{
-						var image = System.Drawing.Image.FromStream(stream).FixRotation();
+						var image = System.Drawing.Image.FromStream(new MemoryStream(streamContent)).FixRotation();
 
 						designImage = image is Metafile metafile
 							? new DesignMetafileImage(metafile)
