@@ -61,8 +61,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             owner = b;
             _report = a;
 
-            // A null parameter marks the wrapper as new, but leaves the underlying parameter
-            // unset, so member access on such a wrapper would fail.
+            // A null parameter marks the wrapper as new, and a fresh underlying parameter is
+            // created for it.
             if (c != null)
             {
                 isNew = false;
@@ -71,6 +71,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             else
             {
                 isNew = true;
+                _realReportParameter = new ReportParameter();
             }
 
             _isReadonly = d;
