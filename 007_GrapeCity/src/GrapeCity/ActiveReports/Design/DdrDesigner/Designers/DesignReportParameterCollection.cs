@@ -100,19 +100,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			if (item == null)
 				return;
 
-			// The item is inserted one slot earlier first, so for a moment it appears twice. For
-			// index 2 it now sits at 1 and at 3.
+			// The item is taken out of the wrapper list and inserted one slot earlier, bypassing
+			// the CollectionBase hooks. For index 2 it now sits at 1.
+			InnerList.RemoveAt(index);
 			InnerList.Insert(index - 1, item);
-			// This sync runs while the duplicate is still present, so the report's collection
-			// briefly holds the parameter twice as well.
+			// The report's collection is rebuilt from the new wrapper order.
 			UpdateRealCollection();
 
 			if (ListChanged != null)
 				ListChanged(this, new ListChangedEventArgs(ListChangedType.ItemMoved, index - 1, index));
-
-			// Removes the stale copy at index + 1. The removal goes through OnRemove, which also
-			// removes that position from the report's collection and raises ItemDeleted.
-			RemoveAt(index + 1);
 		}
 
 		public void MoveDown(int index)
