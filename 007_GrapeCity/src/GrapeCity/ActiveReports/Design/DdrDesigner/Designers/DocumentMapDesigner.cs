@@ -25,13 +25,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// Maps the localized labels shown in the property grid to Source enum values; lookups
 		/// ignore case under the current culture.
 		/// </summary>
-		private static readonly IDictionary<string, object> SourceLabels = new Dictionary<string, object>(StringComparer.CurrentCultureIgnoreCase)
-		{
-			{DocumentMapResources.SourceNone, DocumentMapSource.None},
-			{DocumentMapResources.SourceLabels, DocumentMapSource.Labels},
-			{DocumentMapResources.SourceHeadings, DocumentMapSource.Headings},
-			{DocumentMapResources.SourceAll, DocumentMapSource.All},
-		};
+		private static readonly IDictionary<string, object> SourceLabels;
 
 		/// <summary>
 		/// Built once per type; shared by the map's own style property and by every level designer.
@@ -47,6 +41,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// Runs before the first label lookup, so the resource strings used as dictionary keys
 			// are available when SourceLabels is initialized.
 			EmbeddedResourceManager.InjectTo(typeof(DocumentMapResources));
+			SourceLabels = new Dictionary<string, object>(StringComparer.CurrentCultureIgnoreCase)
+			{
+				{DocumentMapResources.SourceNone, DocumentMapSource.None},
+				{DocumentMapResources.SourceLabels, DocumentMapSource.Labels},
+				{DocumentMapResources.SourceHeadings, DocumentMapSource.Headings},
+				{DocumentMapResources.SourceAll, DocumentMapSource.All},
+			};
 		}
 
 		public DocumentMapDesigner(DocumentMap documentMap)
