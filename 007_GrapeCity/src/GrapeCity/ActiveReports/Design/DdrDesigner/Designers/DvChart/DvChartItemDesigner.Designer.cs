@@ -54,6 +54,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             _okClicked = true;
         }
 
+        public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
+        {
+            _okClicked = false;
+            return base.EditValue(context, provider, value);
+        }
+
         public static event Action<string, string> AddedPlot;
 
         public static event Action<string, string> RemovedPlot;
