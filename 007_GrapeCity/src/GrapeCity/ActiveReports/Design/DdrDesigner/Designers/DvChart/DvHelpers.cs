@@ -378,9 +378,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
                 if (Index >= 0)
                 {
-                    // The backing list slot is replaced with a new FieldItem carrying only the
-                    // value, so any caption stored in that slot is not carried over.
-                    _expressions[Index] = new FieldItem(value);
+                    // The backing list slot is replaced with a new FieldItem carrying the value
+                    // and the caption stored in that slot.
+                    _expressions[Index] = new FieldItem(value) { Caption = _expressions[Index].Caption };
                 }
             }
         }
