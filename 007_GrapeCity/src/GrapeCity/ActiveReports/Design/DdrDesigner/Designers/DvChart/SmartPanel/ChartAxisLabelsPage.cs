@@ -28,6 +28,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     public ChartAxisLabelsPage(DvChartDesigner designer) : base(designer, false, "AxisLabels_Panel")
     {
       InitializeComponent();
+
+      var axis = this.ChartDesigner.SelectedItem as AxisDesigner;
+      if (axis != null)
+      {
+        axis.TypeChanged += Axis_TypeChanged;
+      }
     }
     #endregion Constructors [Public]
 
