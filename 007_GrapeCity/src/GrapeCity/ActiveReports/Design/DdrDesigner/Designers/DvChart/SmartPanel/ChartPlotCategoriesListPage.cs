@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 int idx = _categoryFields.SelectedIndex;
                 // Yields null when the list is empty or the index is past the end, so callers
                 // treat null as "no editors to show".
-                if (_categoryValues == null || _categoryValues.Count == 0 || idx > _categoryValues.Count)
+                if (_categoryValues == null || _categoryValues.Count == 0 || idx >= _categoryValues.Count)
                     return null;
                 // SelectedIndex is -1 before the list box picks an item, so the first field is
                 // used while items exist.

@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			{
 				int index = _pointerFields.SelectedIndex;
 				// Fail safe
-				if (_pointers == null || _pointers.Count == 0 || index > _pointers.Count)
+				if (_pointers == null || _pointers.Count == 0 || index >= _pointers.Count)
 					return null;
 				// SelectedIndex is -1 while nothing is selected, so the first pointer stands in
 				// for the selection.
