@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         Controls.Add(_styleBorderEditor);
         // There is no way to disable _styleFillEditor for overlays that do not have BackgroundColor property
         // (StripLine, ConstantLine, ScaleBreak), so disable it through visibility.
-        if((_currentOverlay as ItemDesignerBase)?.GetProperties().Find("BackgroundColor", true) != null) {
+        if(_currentOverlay.BackgroundColor != null && (_currentOverlay as ItemDesignerBase)?.GetProperties().Find("BackgroundColor", true) != null) {
           Controls.Add(_styleFillEditor);
         }
       }
