@@ -269,7 +269,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         public bool CanMoveDown
         {
-            get { return _categoryFields.SelectedIndex < _categoryFields.Items.Count - 1; }
+            get { return _categoryFields.SelectedIndex >= 0 && _categoryFields.SelectedIndex < _categoryFields.Items.Count - 1; }
         }
 
         public void AddItem()

@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         public bool CanMoveDown
         {
-            get { return _dataFields.SelectedIndex < _dataFields.Items.Count - 1; }
+            get { return _dataFields.SelectedIndex >= 0 && _dataFields.SelectedIndex < _dataFields.Items.Count - 1; }
         }
 
         public void AddItem()

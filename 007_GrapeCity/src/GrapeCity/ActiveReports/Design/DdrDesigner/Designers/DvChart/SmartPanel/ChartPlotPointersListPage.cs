@@ -340,9 +340,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		{
 			get
 			{
-				// With no selection (-1) and at least one item this is true, so MoveDown relies on
+				// With no selection (-1) this is false, so MoveDown relies on
 				// the index held by the list.
-				return _pointerFields.SelectedIndex < _pointerFields.Items.Count - 1;
+				return _pointerFields.SelectedIndex >= 0 && _pointerFields.SelectedIndex < _pointerFields.Items.Count - 1;
 			}
 		}
 

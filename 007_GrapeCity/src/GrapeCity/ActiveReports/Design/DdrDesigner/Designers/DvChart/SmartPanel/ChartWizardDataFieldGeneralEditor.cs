@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             {
                 // With an empty list and nothing selected this compares -1 < -1, so moving down is
                 // refused.
-                return _dataFields.SelectedIndex < _dataFields.Items.Count - 1;
+                return _dataFields.SelectedIndex >= 0 && _dataFields.SelectedIndex < _dataFields.Items.Count - 1;
             }
         }
 

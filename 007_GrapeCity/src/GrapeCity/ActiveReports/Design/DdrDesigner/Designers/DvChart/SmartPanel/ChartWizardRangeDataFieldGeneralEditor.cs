@@ -255,7 +255,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			get
 			{
 				// With an empty list, -1 < -1 is false, so moving down is disabled.
-				return _dataFields.SelectedIndex < _dataFields.Items.Count - 1;
+				return _dataFields.SelectedIndex >= 0 && _dataFields.SelectedIndex < _dataFields.Items.Count - 1;
 			}
 		}
 
