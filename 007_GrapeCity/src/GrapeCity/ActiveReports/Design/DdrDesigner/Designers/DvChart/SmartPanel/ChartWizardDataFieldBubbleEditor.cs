@@ -95,13 +95,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			// but Bubble uses another approach for treating values.
 
 			// 'nuke' Size encoding if the value is empty string (added by default)
-			var expression = ChartDesigner.SelectedPlot.Encodings?.Size?.Values.FirstOrDefault().Expression;
+			var expression = ChartDesigner.SelectedPlot.Encodings?.Size?.Values.FirstOrDefault()?.Expression;
 			// An empty size expression is the placeholder added in the constructor, so it is
 			// removed instead of being saved as a real size field.
 			if (expression == ExpressionInfo.EmptyString)
 				ChartDesigner.SelectedPlot.Encodings.Size.Values.ClearWithNotify();
 			// 'nuke' Values encoding if ALL values are empty
-			if (Values.FirstOrDefault().Value.All(a => a.Expression == ExpressionInfo.EmptyString))
+			if (Values.Count > 0 && Values.FirstOrDefault().Value.All(a => a.Expression == ExpressionInfo.EmptyString))
 			{
 				ChartDesigner.SelectedPlot.Encodings.Values.ClearWithNotify();
 			}
