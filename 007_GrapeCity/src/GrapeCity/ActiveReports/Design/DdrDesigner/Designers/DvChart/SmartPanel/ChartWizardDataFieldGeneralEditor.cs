@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         public void Delete()
         {
-            if (!CanDelete) return;
+            if (!CanDelete || _dataFields.SelectedIndex < 0) return;
 
             var prevIndex = _dataFields.SelectedIndex;
 
@@ -277,8 +277,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         }
 
         /// <summary>
-        /// Checked against the collection, not against the selection, so a delete with the index at
-        /// -1 would index Values[-1].
+        /// Checked against the collection, not against the selection; Delete itself refuses an
+        /// index of -1.
         /// </summary>
         public bool CanDelete => Values.Count > 0;
 
@@ -302,9 +302,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 {
                     var selectedFieldDisplayName = selectedField.Value[0].Component.Value.GetDisplayName();
                     // FirstOrDefault may return null if no Y axis lists this plot, and the next
-                    // line does not check for it.
+                    // line checks for it.
                     var selectedChart = Chart.PlotArea.Axes.FirstOrDefault(axis => axis.Type == AxisType.Y && axis.Plots.Contains(ChartDesigner.SelectedPlot.Name));
-                    if (selectedChart.Title == "Value")
+                    if (selectedChart != null && selectedChart.Title == "Value")
                     {
                         selectedChart.Title = ExpressionInfo.FromString(selectedFieldDisplayName);
                     }

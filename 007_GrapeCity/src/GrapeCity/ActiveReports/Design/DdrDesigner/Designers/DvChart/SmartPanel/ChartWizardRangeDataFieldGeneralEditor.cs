@@ -279,7 +279,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 		public void Delete()
 		{
-			if (!CanDelete)
+			if (!CanDelete || _dataFields.SelectedIndex < 0)
 			{
 				return;
 			}
