@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 int idx = _dataFields.SelectedIndex;
                 // Null means the list is empty or the index is past the end; -1 before a selection
                 // falls back to the first field.
-                if (_values == null || _values.Count == 0 || idx > _values.Count)
+                if (_values == null || _values.Count == 0 || idx >= _values.Count)
                     return null;
                 if (idx == -1 && _values.Count > 0)
                     return _values[0];

@@ -169,8 +169,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 // value.
                 var index = _dataFields.SelectedIndex;
 
-                // An index equal to Count passes this check and would fail in the indexer below.
-                if (Values == null || Values.Count == 0 || index > Values.Count)
+                if (Values == null || Values.Count == 0 || index >= Values.Count)
                     return null;
                 if (index == -1 && Values.Count > 0)
                     return Values[0];

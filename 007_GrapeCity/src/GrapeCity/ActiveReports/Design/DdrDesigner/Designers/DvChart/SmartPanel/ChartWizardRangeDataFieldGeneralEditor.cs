@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			get
 			{
 				var i = _dataFields.SelectedIndex;
-				if (Values == null || Values.Count == 0 || i > Values.Count)
+				if (Values == null || Values.Count == 0 || i >= Values.Count)
 				{
 					return null;
 				}
