@@ -238,7 +238,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			float imageWidth = this.Width * 2/3F;
 			float imageHeight = this.Height * 2/3F;
 
-			pe.Graphics.DrawImage(_image, this.Width/6F, 0, imageWidth, imageHeight);
+			if (_image != null)
+			{
+				pe.Graphics.DrawImage(_image, this.Width/6F, 0, imageWidth, imageHeight);
+			}
 
 			// Now draw the caption.
 			int textYPos = (int)(imageHeight + _chartTypeSectionInfo.ChartTypeButtonInfo.TextSpacing);
