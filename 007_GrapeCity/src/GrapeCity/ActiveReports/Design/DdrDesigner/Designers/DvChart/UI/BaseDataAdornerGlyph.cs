@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
             if (itemWidths.Length > 0 && fieldsWidth + ((itemTexts.Count - 1) * FieldItemsHorzSpace + FieldItemsHorzPadding) >= width)
             {
                 // not all fields fit so divide adorner into equal parts
-                itemWidths[0] = (width - (itemTexts.Count - 1) * FieldItemsHorzSpace - FieldItemsHorzPadding) / (itemTexts.Count + 1);
+                itemWidths[0] = (width - (itemTexts.Count - 1) * FieldItemsHorzSpace - FieldItemsHorzPadding) / itemTexts.Count;
                 // When the width is too small, integer division gives zero. A minimal width is
                 // used so every cell still exists and can be hit.
                 if (itemWidths[0] == 0)
