@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		}
 
 		/// <summary>
-		/// Throws if the menu has not been built yet or the index is beyond its current count.
+		/// Throws if the menu has not been built yet.
 		/// </summary>
 		public PlotGlyphType ActiveMenu => _menu[_activeMenuIndex].PlotEncodingsType;
 
@@ -186,6 +186,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			e.Graphics.FillRectangle(AdornerBorderBrush, rect);
 			rect.Inflate(-AdornerBorderWidth / 2, -AdornerBorderWidth / 2);
 			_menu = GetMenu();
+			if (_activeMenuIndex >= _menu.Count)
+				_activeMenuIndex = _menu.Count - 1;
 			rect = DrawHeader(e.Graphics, rect);
 			e.Graphics.FillRectangle(AdornerBackgroundBrush, rect);
 			if (_menu != null && _menu.Count > 0)
