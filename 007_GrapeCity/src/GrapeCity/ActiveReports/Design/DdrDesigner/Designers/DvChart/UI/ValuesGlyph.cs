@@ -18,6 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		/// </summary>
 		public bool DrawAtBottom;
 		private int[] _itemWidths;
+		private Rectangle _itemsRect;
 
 		private readonly Action<PlotGlyphType> _changeSelectedEncodingType;
 
@@ -60,8 +61,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		internal override object GetObjectAtPoint(Point localPoint)
 		{
 			var index = -1;
-			var bounds = Bounds;
-			bounds.Inflate(-AdornerBorderWidth / 2, -AdornerBorderWidth / 2);
+			// Item area stored by the last Paint, after the border inset and the header.
+			var bounds = _itemsRect;
 			var item_X = bounds.Left + FieldItemsHorzPadding;
 			var item_Y = bounds.Top + FieldItemsVertPadding;
 			var item_Height = bounds.Height - 2 * FieldItemsVertPadding;
@@ -106,6 +107,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			rect.Inflate(-AdornerBorderWidth / 2, -AdornerBorderWidth / 2);
 			var labels = _designer.GetPlotValuesLabel(out var activeIndex);
 			rect = DrawHeader(e.Graphics, rect);
+			_itemsRect = rect;
 			e.Graphics.FillRectangle(AdornerBackgroundBrush, rect);
 			if (labels != null && labels.Count > 0)
 			{
