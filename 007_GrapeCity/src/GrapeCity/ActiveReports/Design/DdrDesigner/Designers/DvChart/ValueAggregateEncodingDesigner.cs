@@ -72,10 +72,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 						if (Component.Field is SimpleField simple)
 						{
 							var chart = Parent as Chart;
-							// Unlike the fallback below, this has no null check: the plot lookup
-							// throws if no plot owns this encoding or if the parent is not a
-							// Chart.
-							var values = ValuesToSubFields(simple.Items, chart.Plots.FirstOrDefault(a => a.Encodings.Values.Contains(Component)).PlotChartType);
+							// Like the fallback below, the construction-time chart type is used
+							// when no plot owns this encoding; the lookup throws if the parent is
+							// not a Chart.
+							var owner = chart.Plots.FirstOrDefault(a => a.Encodings.Values.Contains(Component));
+							var values = ValuesToSubFields(simple.Items, owner != null ? owner.PlotChartType : _plotChartType);
 							Component.Field = new ComplexField();
 							((ComplexField)Component.Field).Items = values;
 						}
