@@ -157,9 +157,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			if (null == val)
 				return false;
 			return Source.Equals(val.Source)
-				&& Value.Equals(val.Value)
-				&& MIMEType.Equals(val.MIMEType)
-				&& BackgroundRepeat.Equals(val.BackgroundRepeat);
+				&& object.Equals(Value, val.Value)
+				&& object.Equals(MIMEType, val.MIMEType)
+				&& object.Equals(BackgroundRepeat, val.BackgroundRepeat);
 		}
 	}
 	/// <summary>
@@ -235,10 +235,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			var val = obj as IPadding;
 			if (null == val)
 				return false;
-			return Left.Equals(val.Left)
-				&& Right.Equals(val.Right)
-				&& Top.Equals(val.Top)
-				&& Bottom.Equals(val.Bottom);
+			return object.Equals(Left, val.Left)
+				&& object.Equals(Right, val.Right)
+				&& object.Equals(Top, val.Top)
+				&& object.Equals(Bottom, val.Bottom);
 		}
 	}
 	/// <summary>
@@ -315,10 +315,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			var val = obj as IFont;
 			if (null == val)
 				return false;
-			return FontStyle.Equals(val.FontStyle)
-				&& FontFamily.Equals(val.FontFamily)
-				&& FontSize.Equals(val.FontSize)
-				&& FontWeight.Equals(val.FontWeight);
+			return object.Equals(FontStyle, val.FontStyle)
+				&& object.Equals(FontFamily, val.FontFamily)
+				&& object.Equals(FontSize, val.FontSize)
+				&& object.Equals(FontWeight, val.FontWeight);
 		}
 		/// <summary>
 		/// other must be an IFont, or the cast throws InvalidCastException. The result lists this
