@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			else
 				expressionInfo = ReportDesignHelpers.GetFieldValue(_designer.ReportItem, selectedObjectNavigator, true, false, out ExpressionInfo _, out dataElementName, out sortString);
 			_fieldSelectorDesigner.OnFieldSelectorSetValue(schemaField, expressionInfo);
-			_designer.SetShadowProperty("DataElementName", sortString);
+			_designer.SetShadowProperty("DataElementName", dataElementName);
 		}
 		private bool IsInCri()
 		{
