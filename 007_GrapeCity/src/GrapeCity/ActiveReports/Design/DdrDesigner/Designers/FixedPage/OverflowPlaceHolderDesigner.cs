@@ -206,9 +206,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 			public override void Paint(PaintEventArgs pea)
 			{
 				base.Paint(pea);
-				// Paints the whole clip area white so the placeholder hides what lies beneath it.
-				pea.Graphics.FillRectangle(Brushes.White, pea.ClipRectangle);
 				Rectangle bounds = _designer.BehaviorService.ControlRectInAdornerWindow(_designer);
+				// Paints the placeholder bounds white so the placeholder hides what lies beneath it.
+				pea.Graphics.FillRectangle(Brushes.White, bounds);
 				using (var pen = new Pen(Brushes.Silver))
 				{
 					// Inset alignment keeps the border inside the control bounds.
@@ -218,7 +218,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 				}
 				using (Font font = GetTextFont())
 				{
-					Rectangle r = pea.ClipRectangle;
+					Rectangle r = bounds;
 					r.Inflate(-2, -2);
 					// Cloned so changing the alignment does not alter the shared GenericDefault
 					// instance.
