@@ -174,13 +174,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 
 		protected override void OnRemove(int index, object value)
 		{
-			int realIndex = index;
+			int realIndex = _realCollection.IndexOf((CustomPropertyDefinition)(DesignMailMergeField)value);
 			//skip hidden values
 			while (realIndex == _indexOfHtmlProperty || realIndex == _indexOfEncodeProperty) realIndex++;
 			using (new ComponentUpdate(_reportItem, _propertyDescriptor))
 			{
 				_realCollection.RemoveAt(realIndex);
 			}
+			if (_indexOfHtmlProperty > realIndex) _indexOfHtmlProperty--;
+			if (_indexOfEncodeProperty > realIndex) _indexOfEncodeProperty--;
 			// The adjusted real index is passed to the base as well.
 			base.OnRemove(realIndex, value);
 		}
