@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 					var renderingContext = new GraphicsRenderContext(TargetDevice.Instance, GraphicsCanvasFactory.Create(graphics, fontsFactory, new GraphicsCanvasFactory.CanvasSettings { LineBreaking = configService.LineBreaking }),
 							metricsProvider, renderersFactory, null, null, true, true, true);
 
-					cb.Draw(renderingContext);
+					cb?.Draw(renderingContext);
 				}
 			}
 			finally
