@@ -146,11 +146,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
             {
                 int idx = _listProperties.SelectedIndex;
 
-                // The check uses idx > Count; an index equal to Count passes it and reaches the
+                // The check uses idx >= Count, so only an index inside the collection reaches the
                 // indexer.
                 if (_fieldsCollection == null ||
                     _fieldsCollection.Count == 0 ||
-                    idx > _fieldsCollection.Count)
+                    idx >= _fieldsCollection.Count)
                 {
                     return null;
                 }
