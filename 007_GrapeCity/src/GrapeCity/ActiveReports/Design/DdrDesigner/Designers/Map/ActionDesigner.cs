@@ -294,9 +294,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
                 }
                 set
                 {
-                    // This checks the current name, not the new value: renaming a parameter whose
-                    // name is empty throws, and a non-empty name can be set to anything.
-                    if (string.IsNullOrEmpty(_realParameter.Name))
+                    // This checks the new value: an empty name is rejected.
+                    if (string.IsNullOrEmpty(value))
                         throw new ArgumentNullException(CommonResources.ParameterEditor_RebindGrid_Name);
                     _realParameter.Name = value;
                 }
