@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.Components
             // The bitmap is cached in _renderedImage before the size check. A preview narrower or
             // shorter than 10 px therefore stays blank and is not redrawn on every Render call
             // until Invalidate or Reset clears it.
-            Image image = _renderedImage = new Bitmap(bounds.Width, bounds.Height, PixelFormat.Format32bppArgb);
+            Image image = _renderedImage = new Bitmap(Math.Max(1, bounds.Width), Math.Max(1, bounds.Height), PixelFormat.Format32bppArgb);
 
             if (bounds.Width < 10 || bounds.Height < 10)
             {
