@@ -137,9 +137,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			pe.Graphics.FillRectangle(BackgroundBrush, leftBottomWithBorder);
 			leftBottomWithBorder.Inflate(-HorizontalPadding, -VerticalPadding);
 			LayerCollection layers = _mapUi.Designer.Layers;
-			// Names that are null are dropped, so items can be shorter than layers, while the loop
-			// below still uses layers[i] by index.
-			string[] items = (from e in layers.Select((LayerDesigner l) => l.Component.Name)
+			// Names that are null become empty, so items stays the same length as layers, which the
+			// loop below uses by index.
+			string[] items = (from e in layers.Select((LayerDesigner l) => l.Component.Name ?? string.Empty)
 				where e != null
 				select e).ToArray();
 			LayerDesigner layerDesigner = _mapUi.SelectedItem as LayerDesigner;
