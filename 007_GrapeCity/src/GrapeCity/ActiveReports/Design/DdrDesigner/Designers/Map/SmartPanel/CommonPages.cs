@@ -113,7 +113,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 
 			protected override void OnBindingContextChanged(EventArgs e)
 			{
+				_actionTypeComboBox.SelectedValueChanged -= ActionTypeComboBoxOnSelectedValueChanged;
 				base.OnBindingContextChanged(e);
+				_actionTypeComboBox.SelectedValueChanged += ActionTypeComboBoxOnSelectedValueChanged;
 
 				// The combo box is set from the designer's action type once bindings are in place,
 				// which also selects the matching tab through the change handler.
