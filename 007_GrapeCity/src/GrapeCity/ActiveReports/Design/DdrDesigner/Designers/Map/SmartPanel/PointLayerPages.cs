@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
         this._markerTypeEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, MapSmartPanel.LayerMarkerTypeLabel, (object) this._stubDesigner, this._stubDesigner.MarkerStyleProperty.Name);
         // Changing the marker type may add or remove the image, so image editor visibility is
         // rechecked for the selected marker.
-        this._markerTypeEditor.ValueChanged += (EventHandler) ((a, b) => this.UpdateLiveEditors(this.SelectedItem));
+        this._markerTypeEditor.ValueChanged += (EventHandler) ((a, b) => this.OnUpdateItemEditors(this.SelectedItem));
         yield return (Control) this._markerTypeEditor;
         // This image designer only gives the editors a property to bind at creation; they are
         // retargeted when a marker is selected.
