@@ -62,8 +62,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
                             designer.ViewTypeProperty.SetValue(designer, ViewType.DataBound);
                             break;
                     }
-                    // ViewTypes.Layer falls through to the shared zoom editor only, since
-                    // UpdateViewEditors has no branch for it.
+                    // ViewTypes.Layer gets the layer name editor and the shared zoom editor,
+                    // without binding fields.
                     UpdateViewEditors(designer, rbTag);
                 };
                 customRadioButton.CheckedChanged += radioButtonCheckedHandler;
@@ -107,6 +107,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
                 {
                     _currentEditorControls.Add(AddEditor(Resources.MapSmartPanel.ViewportViewCenterXLabel, designer, designer.CenterXProperty.Name));
                     _currentEditorControls.Add(AddEditor(Resources.MapSmartPanel.ViewportViewCenteryLabel, designer, designer.CenterYProperty.Name));
+                }
+                else if (viewType == ViewTypes.Layer)
+                {
+                    _currentEditorControls.Add(AddEditor(Resources.MapSmartPanel.ViewportViewLayerLabel, designer, designer.LayerNameProperty.Name));
                 }
                 else if (viewType == ViewTypes.Element)
                 {
