@@ -272,6 +272,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 					{
 						// Unparsable text is kept rather than rejected, base64-encoded as ASCII so
 						// the getter can give it back to the user.
+						_shape = null;
 						_el.VectorData = System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(value));
 					}
 				}
