@@ -2312,7 +2312,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		internal void DuplicateSection(int activeSectionIndex)
 		{
 			// An index equal to Count is accepted and duplicates the last section. The copy is
-			// then inserted at Count + 1. Example: with 3 sections and index 3, section 2 is
+			// then inserted right after the copied section. Example: with 3 sections and index 3, section 2 is
 			// copied.
 			if (activeSectionIndex < 0 || activeSectionIndex > Report.ReportSections.Count)
 			{
@@ -2335,7 +2335,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				BehaviorService.RepaintingDisabled = true;
 				using (new GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(Component))
 				{
-					AddReportSection(destinationSection, activeSectionIndex + 1);
+					AddReportSection(destinationSection, reportSectionToDuplicate + 1);
 				}
 			}
 			finally
