@@ -436,10 +436,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 if (newValue)
                 {
                     // The pattern admits digit runs longer than int can hold, such as
-                    // "99999999999"; int.Parse throws on those, unlike the TryParse used in
+                    // "99999999999"; TryParse reports those as out of range, as in
                     // NumericUpDownEditor.
-                    int intValue = int.Parse(_numericSeconds.Text);
-                    newValue = intValue >= _numericSeconds.Minimum && intValue <= _numericSeconds.Maximum;
+                    int intValue;
+                    newValue = int.TryParse(_numericSeconds.Text, out intValue) && intValue >= _numericSeconds.Minimum && intValue <= _numericSeconds.Maximum;
                 }
                 // Cancelling keeps focus in the box until the text is valid; the message reads the
                 // range from Minimum and Maximum so it always matches the check.
