@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             if (parentPropertyDescriptor == null) return;
             // The first value is read from Report, although SetShadowProperty writes to
             // ReportDesigner.Component; both refer to the same object.
-            var parentComponent = parentPropertyDescriptor.GetValue(Report);
+            var parentComponent = properties.Length == 1 ? Report : parentPropertyDescriptor.GetValue(Report);
             if (parentComponent == null) return;
             for (var i = 1; i < properties.Length; i++)
             {
