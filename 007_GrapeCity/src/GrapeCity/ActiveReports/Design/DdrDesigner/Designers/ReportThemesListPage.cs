@@ -96,6 +96,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				{
 					MemoryStream memStream = new MemoryStream();
 					stream.CopyTo(memStream);
+					memStream.Position = 0;
                     stream = memStream;
 				}
 			}
@@ -352,7 +353,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
                 // A new theme starts from a copy of the first theme in the list when that file
                 // exists on disk.
-                if (ReportThemes.Count > 0 && File.Exists(GetAbsolutePath(ReportThemes[0])))
+                if (ReportThemes.Count > 0 && ReportThemes[0].IndexOfAny(Path.GetInvalidPathChars()) < 0 && File.Exists(GetAbsolutePath(ReportThemes[0])))
                 {
                     FileInfo file = new FileInfo(GetAbsolutePath(ReportThemes[0]));
                     frm.Theme = XmlThemeReader.ReadTheme(file);
@@ -543,7 +544,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					this._lastValue = _listThemes.SelectedItem?.ToString();
 				    this._valueEditor.Text = this._lastValue;
                     _editThemeButton.Enabled = !IsServerReport && IsEditableTheme;
-				    _valueEditor.Enabled = IsEditableTheme;
+				    _valueEditor.Enabled = !IsServerReport && IsEditableTheme;
 					OnItemChanged();
 				}
 			}
