@@ -104,13 +104,12 @@ int index)
 
             // get the object
             var group = InnerList[index];
-            // RemoveAt goes through List, so the real collection and ItemDeleted are updated. The
-            // reinsert uses InnerList, so no ItemAdded fires, and the real collection is rebuilt
-            // afterwards.
+            // The remove and reinsert use InnerList, so no ItemDeleted or ItemAdded fires, and the
+            // real collection is rebuilt afterwards.
             if (group == null) return;
 
             // remove from the list
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
 
             // insert..
             InnerList.Insert(index - 1, group);
@@ -140,7 +139,7 @@ int index)
             if (group == null) return;
 
             // remove from the list
-            RemoveAt(index);
+            InnerList.RemoveAt(index);
 
             // insert..
             InnerList.Insert(index + 1, group);
@@ -171,6 +170,16 @@ int index] => List[index] as DesignTableGroup;
             // The real groups are cleared before the design list, so both end empty.
             _realCollection.Clear();
             base.OnClear();
+        }
+
+        /// <summary>
+        /// This callback will be invoked after the collection has been cleared.
+        /// </summary>
+        /// <remarks>Overrides the OnClearComplete method of the base class.</remarks>
+        protected override void OnClearComplete()
+        {
+            base.OnClearComplete();
+            OnListChanged(System.ComponentModel.ListChangedType.Reset, -1);
         }
 
         /// <summary>
@@ -372,6 +381,7 @@ int index,
 object value)
         {
             base.OnInsertComplete(index, value);
+            UpdateRealCollection();
             OnListChanged(System.ComponentModel.ListChangedType.ItemAdded, index);
         }
 
