@@ -479,7 +479,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
                 message = new UserMessage(MessageKind.Error, CommonSmartPanel.InvalidTableGroupName, typedValue);
             }
 
-            _userMessageProvider.SetMessage(message);
+            _userMessageProvider?.SetMessage(message);
 
             _owner.UpdateGroupName();
         }

@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 			{
 				message = new UserMessage(MessageKind.Error, CommonSmartPanel.InvalidTableGroupName, editor);
 			}
-			_listOwner.UserMessageProvider.SetMessage(message);
+			_listOwner.UserMessageProvider?.SetMessage(message);
 			// The name is applied even when it is not unique; only an error message is shown.
 			_listOwner.SetGroupingName(_currentName);
 		}

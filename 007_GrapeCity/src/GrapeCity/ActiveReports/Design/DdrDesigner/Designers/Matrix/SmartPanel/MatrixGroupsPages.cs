@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
                 isError = true;
             }
 
-            _owner.UserMessageProvider.SetMessage(userMessage);
+            _owner.UserMessageProvider?.SetMessage(userMessage);
 
             // A duplicate name cancels the edit and does not go to the owner; the error message
             // stays shown.

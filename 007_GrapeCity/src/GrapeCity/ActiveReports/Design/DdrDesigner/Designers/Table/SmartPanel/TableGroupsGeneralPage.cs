@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
         public TableGroupsGeneralPage(TableDesigner designer, TableGroupsPageBase owner, bool isDetailGrouping) : base(designer, @"GroupGeneral_Panel", false)
         {
             _owner = owner;
-            // The message provider may be absent. The name handler assumes it is present.
+            // The message provider may be absent. The name handler skips the message then.
             _userMessageProvider = ServiceProvider.GetService(typeof(IUserMessageProvider)) as IUserMessageProvider;
             InitializeComponent(isDetailGrouping);
         }
@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
                 }
             }
 
-            _userMessageProvider.SetMessage(userMessage);
+            _userMessageProvider?.SetMessage(userMessage);
             _owner.UpdateTableGroupName();
         }
 
