@@ -2661,7 +2661,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 
         private static IEnumerable<ValidationEntry> ValidateMembers(TablixMember a, ValidationContext b)
         {
-            ValidationEntry[] array = new ValidationEntry[0];
+            List<ValidationEntry> array = new List<ValidationEntry>();
             array.AddRange(a.Validate(b));
             foreach (var member in a.TablixMembers)
             {
