@@ -159,9 +159,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 					ViewModel.Designer.SelectionService.SetSelectedComponents(new []{_startCell.ReportItemDesigner.ReportItem});
 				}
 
-				// The header anchor is kept during shift/ctrl extension. It is re-seeded from the
-				// click only when no modifier is held, or when no anchor exists and at most one
-				// item is selected.
+				// The header anchor is re-seeded from the click when no modifier is held, or when
+				// no anchor exists and at most one item is selected; any other shift/ctrl click
+				// clears it.
 				_startColumn = CanChangeStartColumnRow(_startColumn == null) ? clickedHeaderColumn : null;
 				_startRow = CanChangeStartColumnRow(_startRow == null) ? clickedHeaderRow : null;
 
@@ -540,7 +540,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 				}
 				else if (isTextData)
 				{
-					reportItem = ViewModel.CreateCellItem(typeof(System.Windows.Forms.TextBox), cell);
+					reportItem = ViewModel.CreateCellItem(typeof(ActiveReports.PageReportModel.TextBox), cell);
 				}
 			}
 
