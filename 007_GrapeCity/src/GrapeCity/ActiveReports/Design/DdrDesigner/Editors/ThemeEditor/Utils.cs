@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
         public static string DefaultMinorFontStyle = "Normal";
         public static string DefaultMajorFontWeight = "Bold";
         public static string DefaultMinorFontWeight = "Normal";
-        public static string DefaultImageMimeType = "image\\gif";
+        public static string DefaultImageMimeType = "image/gif";
         public static string DefaultImageName = "Logo";
 
 
