@@ -375,7 +375,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI
 
 		/// <summary>
 		/// Content area is the box minus borders and the button width. A width of 0 or less falls
-		/// back to the default button width. With right-aligned buttons the content starts after
+		/// back to the default button width. With left-aligned buttons the content starts after
 		/// the button width.
 		/// </summary>
 		public Rectangle GetContentRect(Rectangle a, bool b, int c, ButtonAlign d)
@@ -388,7 +388,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI
 				num = (num2 = 1);
 			}
 
-			int num3 = ((d == ButtonAlign.Right) ? buttonRect.Width : 0);
+			int num3 = ((d != ButtonAlign.Right) ? buttonRect.Width : 0);
 			return new Rectangle(a.Left + num + num3, a.Top + num2, a.Width - num * 2 - buttonRect.Width, a.Height - num2 * 2);
 		}
 
