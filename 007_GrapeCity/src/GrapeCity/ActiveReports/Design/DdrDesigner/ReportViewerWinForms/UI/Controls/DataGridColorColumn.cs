@@ -261,7 +261,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
                     kind = MessageKind.Error;
                 }
                 var currentMessage = new UserMessage(kind, message, this);
-                _userMessageProvider.SetMessage(currentMessage);
+                _userMessageProvider?.SetMessage(currentMessage);
                 _hasError = kind == MessageKind.Error;
                 if(_hasError)
                 {
@@ -335,12 +335,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
             {
                 _hasError = false;
 
-                // Stops when no error row was recorded or it is no longer in the grid.
-                if (_errorRow < 0 || _errorRow >= EditingControlDataGridView.RowCount) return;
+                var errorRow = _errorRow;
+                _errorRow = -1;
+
+                // Stops when no error row was recorded, it is no longer in the grid, or it is not the current row.
+                if (errorRow < 0 || errorRow >= EditingControlDataGridView.RowCount || errorRow != EditingControlDataGridView.CurrentRow?.Index) return;
 
                 // Resets the property of the error row's item to DefaultColor after the error has
                 // been dismissed.
-                var item = EditingControlDataGridView.Rows[_errorRow].DataBoundItem ?? (EditingControlDataGridView.DataSource as IList)?[_errorRow];
+                var item = EditingControlDataGridView.Rows[errorRow].DataBoundItem ?? (EditingControlDataGridView.DataSource as IList)?[errorRow];
                 ComponentProperty.Create(item, ColumnPropertyName).SetValue(DefaultColor);
                 EditingControlValueChanged = true;
                 EditingControlDataGridView.NotifyCurrentCellDirty(true);
