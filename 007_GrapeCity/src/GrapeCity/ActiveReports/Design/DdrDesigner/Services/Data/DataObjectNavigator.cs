@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
 
         private object DeserializeFromStream(Stream stream)
         {
-            var serializer = new XmlSerializer(typeof(object));
+            var serializer = new XmlSerializer(this.ObjectType);
             // DTD processing is prohibited and no resolver is set, so the XML cannot pull in
             // external entities or documents while it is read.
             var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
