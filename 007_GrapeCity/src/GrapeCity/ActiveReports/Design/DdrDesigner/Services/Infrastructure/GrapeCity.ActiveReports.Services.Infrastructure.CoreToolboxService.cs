@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 				{
 					// Matches by full type name; an entry with a default TypeHandle would make
 					// GetTypeFromHandle return null here.
-					if (Type.GetTypeFromHandle(toolboxItems[i].TypeHandle).FullName == toolboxItem.TypeName)
+					if (Type.GetTypeFromHandle(toolboxItems[i].TypeHandle)?.FullName is string fullName && fullName == toolboxItem.TypeName)
 					{
 						return toolboxItems[i];
 					}
