@@ -200,12 +200,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 				try
 				{
 					IConfigurationProvider configurationProvider = GlobalServices.Instance.GetService(typeof(IConfigurationProvider)) as IConfigurationProvider;
-					// A default provider is registered globally when none exists, but the local
-					// variable stays null and that null is what the report receives.
+					// A default provider is registered globally when none exists, and the report
+					// receives that same provider.
 					if (configurationProvider == null)
 					{
 						IConfigurationProvider configurationProvider2 = new DefaultConfigurationProvider();
 						GlobalServices.Instance.AddService(typeof(IConfigurationProvider), configurationProvider2);
+						configurationProvider = configurationProvider2;
 					}
 					if (_serviceProvider.GetService(typeof(ResourceLocator)) is ResourceLocator resourceLocator)
 					{
