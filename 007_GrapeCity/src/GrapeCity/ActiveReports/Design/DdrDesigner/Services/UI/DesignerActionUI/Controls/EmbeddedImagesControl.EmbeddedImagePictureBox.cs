@@ -187,9 +187,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
             base.OnPaint(e);
             if (_image != null)
             {
-                // The clip rectangle is converted from pixels to twips at the current DPI because
+                // The client rectangle is converted from pixels to twips at the current DPI because
                 // the image draws in twips.
-                _image.Draw(e.Graphics, _metricsProvider, e.ClipRectangle.FromPxToTwips(e.Graphics.DpiX, e.Graphics.DpiY), System.Drawing.RectangleF.Empty);
+                _image.Draw(e.Graphics, _metricsProvider, ClientRectangle.FromPxToTwips(e.Graphics.DpiX, e.Graphics.DpiY), System.Drawing.RectangleF.Empty);
             }
         }
 
