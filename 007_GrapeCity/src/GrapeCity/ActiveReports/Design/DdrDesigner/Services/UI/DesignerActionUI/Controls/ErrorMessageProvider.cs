@@ -1,6 +1,8 @@
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
+using System.Collections;
 using System.ComponentModel;
+using System.Linq;
 using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
@@ -34,7 +36,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
                     // The list separator of the current culture is used so the allowed values read
                     // naturally, for example "A; B" in cultures that use a semicolon.
                     var seperator = CultureInfo.CurrentCulture.TextInfo.ListSeparator + " ";
-                    return Resources.CommonResources.InvalidExpressionEnumerator + string.Join(seperator, iee.Data["Values"]);
+                    var values = iee.Data["Values"];
+                    return Resources.CommonResources.InvalidExpressionEnumerator + (values is IEnumerable items && !(values is string)
+                        ? string.Join(seperator, items.Cast<object>())
+                        : string.Join(seperator, values));
             }
             return ex.Message;
         }
