@@ -114,8 +114,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			_expressionEditor.ValueChanged += (sender, args) =>
 			{
 				UpdateActualCollection();
-				// Rebinding the list refreshes the row text and icon after the expression edit.
-				BindSortingsList();
+				// Refreshing the selected row updates its text and icon after the expression edit.
+				RefreshSelectedItem();
 			};
 			LabelEx directionLabel = new LabelEx(ServiceProvider, null)
 			{
@@ -146,7 +146,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			}
 			ds.SortBy.Direction = _radioButtonAscending.Checked ? SortByDirection.Ascending : SortByDirection.Descending;
 			UpdateActualCollection();
-			BindSortingsList();
+			RefreshSelectedItem();
+		}
+
+		private void RefreshSelectedItem()
+		{
+			if (SortingExpressionsListView.SelectedIndices.Count == 0)
+				return;
+			int index = SortingExpressionsListView.SelectedIndices[0];
+			if (index < 0 || index >= SortingCollection.Count || index >= SortingExpressionsListView.Items.Count)
+				return;
+			DesignSorting sorting = SortingCollection[index];
+			ListViewItem item = SortingExpressionsListView.Items[index];
+			item.Text = string.Format(SortingItemFormat, sorting);
+			item.ImageIndex = GetDirectionIconIndex(sorting.SortBy.Direction);
 		}
 
 		private void UpdateActualCollection()
