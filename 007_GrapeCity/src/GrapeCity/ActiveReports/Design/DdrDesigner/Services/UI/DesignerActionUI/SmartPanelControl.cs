@@ -293,6 +293,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
         private void OnSelectedStepChanged(object sender, StepChangedEventArgs args)
         {
+            if (Style == SmartPanelStyle.DocumentView)
+            {
+                return;
+            }
+
             DesignerActionPage page = null;
             if (WizardGroup?.CurrentStep != null)
             {
@@ -530,6 +535,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
                 }
 
                 return;
+            }
+
+            if (WizardGroup.CurrentStep != WizardGroup.Steps[tabControl.SelectedIndex])
+            {
+                WizardGroup.CurrentStep = WizardGroup.Steps[tabControl.SelectedIndex];
             }
 
             _selectedPanel = WizardGroup.Steps[tabControl.SelectedIndex].Page;
