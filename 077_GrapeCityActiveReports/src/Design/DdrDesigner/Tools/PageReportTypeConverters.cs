@@ -545,12 +545,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			}
 			if (value is IComponent && ((IComponent)value).Site != null && ((IComponent)value).Site.GetService(typeof(IDesignerHost)) is IDesignerHost)
 			{
-				_designer = ((IDesignerHost)((IComponent)value).Site.GetService(typeof(IDesignerHost))).GetDesigner((IComponent)value) as ReportComponentDesigner;
-				if (_designer != null)
+				var designer = ((IDesignerHost)((IComponent)value).Site.GetService(typeof(IDesignerHost))).GetDesigner((IComponent)value) as ReportComponentDesigner;
+				if (designer != null)
 				{
+					_designer = designer;
 					_lastEvaluatedObject = (IComponent)value;
 				}
-				return _designer;
+				return designer;
 			}
 			return null;
 		}

@@ -155,11 +155,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             var host = comp.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
             if (host == null)
                 return null;
-            _designer = host.GetDesigner(comp) as ReportComponentDesigner;
+            var designer = host.GetDesigner(comp) as ReportComponentDesigner;
             // Only a successful lookup is cached, so a failed one is retried next time.
-            if (_designer != null)
+            if (designer != null)
+            {
+                _designer = designer;
                 _lastEvaluatedObject = comp;
-            return _designer;
+            }
+            return designer;
         }
 
         private object _lastEvaluatedObject;
