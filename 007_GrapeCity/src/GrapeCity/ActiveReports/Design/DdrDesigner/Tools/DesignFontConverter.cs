@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 						font.FontFamily == null ? string.Empty : font.FontFamily.ToString(),
 						font.FontSize == null ? string.Empty : font.FontSize.ToString(),
 						font.FontWeight == null ? string.Empty : font.FontWeight.ToString(),
-						culture.TextInfo.ListSeparator);
+						(culture ?? CultureInfo.CurrentCulture).TextInfo.ListSeparator);
 				}
 			}
 			return base.ConvertTo(context, culture, value, destinationType);
