@@ -1021,10 +1021,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 						}
 						else if (obj is GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemChild)
 						{
-							// The parent is taken from the primary selection, not from obj, so
-							// every IReportItemChild in the selection resolves to the parent of
-							// the primary selection.
-							item = ((GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemChild)this._selectionService.PrimarySelection).Parent;
+							// The parent is taken from obj, so each IReportItemChild in the
+							// selection resolves to its own parent.
+							item = ((GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemChild)obj).Parent;
 						}
 
 						if (item == null)
