@@ -96,7 +96,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		/// </summary>
 		public override StyleDesigner StyleDesigner
 		{
-			get { return _styleDesigner; }
+			get
+			{
+				if (_styleDesigner == null && !_defferStylesInitialization)
+					InitStyleDesigner();
+				return _styleDesigner;
+			}
 		}
 
 		public override ShadowPropertyCollection ShadowProperties
