@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies
             base.OnSetComplete(index, oldValue, newValue);
             // A set with the same instance raises no list change.
             if (oldValue != newValue)
-                this.OnBindingListChanged(new ListChangedEventArgs(ListChangedType.ItemAdded, index));
+                this.OnBindingListChanged(new ListChangedEventArgs(ListChangedType.ItemChanged, index));
         }
 
         /// <summary>
@@ -301,8 +301,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies
             {
                 try
                 {
-                    // The site is passed as the component being changed.
-                    _componentChangeService.OnComponentChanging(ServiceProvider, this.PropertyDescriptor);
+                    // The owner is passed as the component being changed.
+                    _componentChangeService.OnComponentChanging(this.GetOwnerComponent(), this.PropertyDescriptor);
                 }
                 catch (Exception)
                 {
