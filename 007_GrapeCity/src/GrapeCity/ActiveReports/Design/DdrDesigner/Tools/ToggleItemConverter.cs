@@ -232,14 +232,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 								RowGrouping rowgrouping = (RowGrouping)container;
 								// Scans the dynamic rows instead of the static ones when dynamic
 								// rows exist.
-								if (rowgrouping.DynamicRows.Components.Count > 0)
+								if (rowgrouping.DynamicRows != null && rowgrouping.DynamicRows.Components.Count > 0)
 									container = rowgrouping.DynamicRows;
 							}
 
 							if (isColumnGrouping)
 							{
 								ColumnGrouping columnGrouping = (ColumnGrouping)container;
-								if (columnGrouping.DynamicColumns.Components.Count > 0)
+								if (columnGrouping.DynamicColumns != null && columnGrouping.DynamicColumns.Components.Count > 0)
 									container = columnGrouping.DynamicColumns;
 							}
 						}
