@@ -98,14 +98,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters
         }
 
         /// <summary>
-        /// Rebuilding from edited width and height matches only the given orientation and gives the
-        /// default paper size when nothing matches.
+        /// Rebuilding from edited width and height matches only the given orientation and keeps the
+        /// entered dimensions as an unnamed size when nothing matches.
         /// </summary>
         public override object CreateInstance(ITypeDescriptorContext context, IDictionary propertyValues)
         {
             var width = (Length)propertyValues["Width"];
             var height = (Length)propertyValues["Height"];
-            return FindPaperSize(width, height);
+            var paperSize = FindPaperSize(width, height);
+            return string.IsNullOrEmpty(paperSize.Name) ? new PaperSize(string.Empty, width, height) : paperSize;
         }
 
         private static PaperSize FindPaperSize(Length width, Length height)
