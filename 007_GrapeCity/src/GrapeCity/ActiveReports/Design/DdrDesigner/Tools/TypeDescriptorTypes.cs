@@ -109,8 +109,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
     }
 
     /// <summary>
-    /// Equality and comparison take DesignPoint, not DesignEndPoint, so comparing two
-    /// DesignEndPoint boxes always reports them unequal.
+    /// Equality and comparison take a DesignPoint or another DesignEndPoint, comparing
+    /// Horizontal then Vertical.
     /// </summary>
     public struct DesignEndPoint : IComparable
     {
@@ -156,7 +156,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
         public int CompareTo(object obj)
         {
-            // Comparing with another DesignEndPoint lands here and returns -1.
+            // Another DesignEndPoint is compared through its Horizontal and Vertical lengths.
+            if (obj is DesignEndPoint)
+            {
+                var end = (DesignEndPoint)obj;
+                return CompareTo(new DesignPoint(end.Horizontal, end.Vertical));
+            }
             if (!(obj is DesignPoint))
             {
                 return -1;
