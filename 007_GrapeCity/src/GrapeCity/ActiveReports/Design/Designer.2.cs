@@ -256,9 +256,9 @@ namespace GrapeCity.ActiveReports.Design
 
 			ShowEvalBanner();
 
-			// Only the multi-section RDL default uses the section-based RDL engine; every other
-			// default type starts in the page report engine.
-			var designerEngine = DefaultReportType == DesignerReportType.RdlMultiSection
+			// Only the section default uses the section report engine; every other default type
+			// starts in the page report engine.
+			var designerEngine = DefaultReportType == DesignerReportType.Section
 				? DesignerEngine.RdlSectionReport
 				: DesignerEngine.PageReport;
 
@@ -280,8 +280,8 @@ namespace GrapeCity.ActiveReports.Design
 				{
 					_reportTypesConfigurator = new ReportTypeProvider(null);
 				}
-				// First() throws if the configurator returns no report types.
-				var defaultReportType = _reportTypesConfigurator.GetDesignerReportTypes().First();
+				// An empty list of report types falls back to RdlMultiSection.
+				var defaultReportType = _reportTypesConfigurator.GetDesignerReportTypes().DefaultIfEmpty(DesignerReportType.RdlMultiSection).First();
 				// Guards against a configured value that is cast into the enum but has no named
 				// member.
 				if (!Enum.IsDefined(typeof(DesignerReportType), defaultReportType))
