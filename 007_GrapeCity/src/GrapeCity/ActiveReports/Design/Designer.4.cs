@@ -603,7 +603,7 @@ namespace GrapeCity.ActiveReports.Design
 						return true;
 
 					case DesignerAction.EnableChartWizard:
-						return EnableChartWizard;
+						return true;
 					case DesignerAction.EditPreview:
 						return true;
 
