@@ -209,8 +209,8 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
             else
             {
                 modeToggleButton.Image = MainSplitContainer.Orientation == Orientation.Horizontal
-                    ? InvertIcon(FlatGroupEditorResources.VerticalMode, modeToggleButton.BackColor)
-                    : InvertIcon(FlatGroupEditorResources.HorizontalMode, modeToggleButton.BackColor);
+                    ? InvertIcon(FlatGroupEditorResources.HorizontalMode, modeToggleButton.BackColor)
+                    : InvertIcon(FlatGroupEditorResources.VerticalMode, modeToggleButton.BackColor);
             }
 
             // The tooltip text follows the current orientation.
