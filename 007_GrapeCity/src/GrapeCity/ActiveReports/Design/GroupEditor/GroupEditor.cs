@@ -449,7 +449,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			this.ColGroupTableLayoutPanel.ColumnStyles.Add(new ColumnStyle());
 			this.ColGroupTableLayoutPanel.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100F));
 			this.ColGroupTableLayoutPanel.Controls.Add(this.ColGroupsIcon, 0, 0);
-			this.ColGroupTableLayoutPanel.Controls.Add(this.ColGroupsTitle, 2, 0);
+			this.ColGroupTableLayoutPanel.Controls.Add(this.ColGroupsTitle, 1, 0);
 			this.ColGroupTableLayoutPanel.Dock = DockStyle.Fill;
 			this.ColGroupTableLayoutPanel.Name = "ColGroupTableLayoutPanel";
 			this.ColGroupTableLayoutPanel.RowCount = 1;
