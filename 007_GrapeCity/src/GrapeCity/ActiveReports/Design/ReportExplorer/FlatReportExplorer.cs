@@ -197,6 +197,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr a, IntPtr b, int c);
 
+        [DllImport("User32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
         private void OnPaint(object sender, PaintEventArgs e)
         {
             var color = Color.FromArgb(224, 224, 224);
@@ -205,12 +208,20 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
             var hrgnClip = IntPtr.Zero;
             // GetDCEx with the Window flag gives a device context for this whole control, so the
             // line is drawn in this control's coordinates, using the toolbar panel's bounds.
-            using (Graphics graphics = Graphics.FromHdc(GetDCEx(handle, hrgnClip, (int)flags)))
-            using (Pen pen = new Pen(color, 1))
+            var hdc = GetDCEx(handle, hrgnClip, (int)flags);
+            try
             {
-                // Draws a 1-pixel separator along the toolbar's bottom edge, inset 4 pixels on the
-                // left and 2 on the right.
-                graphics.DrawLine(pen, new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1), new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1));
+                using (Graphics graphics = Graphics.FromHdc(hdc))
+                using (Pen pen = new Pen(color, 1))
+                {
+                    // Draws a 1-pixel separator along the toolbar's bottom edge, inset 4 pixels on the
+                    // left and 2 on the right.
+                    graphics.DrawLine(pen, new Point(toolbarPanel.Left + 4, toolbarPanel.Bottom - 1), new Point(toolbarPanel.Right - 2, toolbarPanel.Bottom - 1));
+                }
+            }
+            finally
+            {
+                ReleaseDC(handle, hdc);
             }
         }
 
