@@ -94,8 +94,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		{
 			_uiContext = SynchronizationContext.Current;
 			_uiThreadId = Thread.CurrentThread.ManagedThreadId;
-			// The shared dummy is used until a designer is attached, so _model is never null.
-			_model = DummyModel.Instance;
+			// A dummy of this control's own is used until a designer is attached, so _model is never null.
+			_model = new DummyModel();
 
 			AutoScaleMode = AutoScaleMode.Dpi;
 			AutoScaleDimensions = new SizeF(96F, 96F);
@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			Disposed += (a, b) =>
 			{
 				// The handler is removed on Disposed as well, because the model can outlive this
-				// control. DummyModel, for example, is a shared singleton.
+				// control.
 				if(_model != null) _model.ContentsVisibleChanged -= new EventHandler(ContentsVisibleChanged);
 			};
 		}
@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 					// The toolbar is shown only for non-ActiveReportsModel models, such as the DDR
 					// model. It follows ContentsVisible there, and it is never shown for the
 					// dummy.
-					return !object.ReferenceEquals(this._model, DummyModel.Instance) ? this.ContentsVisible : false;
+					return !(this._model is DummyModel) ? this.ContentsVisible : false;
 				}
 
 				return false; 
@@ -334,7 +334,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 				{
 					// DummyModel stands in for null, so that _model never has to be null-checked
 					// elsewhere. Note that ToolbarVisible is false for it.
-					this.CurrentModel = DummyModel.Instance;
+					this.CurrentModel = new DummyModel();
 				}
 				else
 				{

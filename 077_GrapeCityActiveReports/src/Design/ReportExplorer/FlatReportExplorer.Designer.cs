@@ -141,7 +141,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
     internal override void UpdateToolbarCommandsAction()
     {
-      if (this.Model == global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel.Instance)
+      if (this.Model is global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel)
         return;
       this._addPanel.UpdateModel(this.Model);
       if (this._addDropDown == null)
@@ -150,7 +150,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         this._addDropDown.IsDropDown = true;
         this._addPanel.ClickAction += (global::System.Action) (() => this._addDropDown.Close());
       }
-      this.bAdd.Visible = this.Model != global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel.Instance && this.ContentsVisible;
+      this.bAdd.Visible = !(this.Model is global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel) && this.ContentsVisible;
       this.bEdit.Visible = this.bRemove.Visible = this.ToolbarVisible;
       this.SetButtonVisibility(this.bAddDataDisplayControl);
       this.SetButtonEnabling(this.bAddDataDisplayControl);

@@ -152,7 +152,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		{
 			// With no real report model every toolbar item is hidden and the enabled and visible
 			// rules below are skipped.
-			if (Model == DummyModel.Instance)
+			if (Model is DummyModel)
 			{
 				toolbarToolStrip.Items.Cast<ToolStripItem>().ForEach(x => x.Visible = false);
 			}

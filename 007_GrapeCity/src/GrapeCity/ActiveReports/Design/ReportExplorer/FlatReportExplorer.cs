@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         {
             // With the null model the method returns before any button changes, so the buttons
             // keep their previous state.
-            if (Model == ReportExplorerInternal.NullExplorerModel.Instance)
+            if (Model is ReportExplorerInternal.NullExplorerModel)
                 return;
             _addPanel.UpdateModel(Model);
             // A new drop-down is built on every update; the field always holds the latest one for
@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
             {
                 _addDropDown.Close();
             };
-            bAdd.Visible = Model != ReportExplorerInternal.NullExplorerModel.Instance && ContentsVisible;
+            bAdd.Visible = !(Model is ReportExplorerInternal.NullExplorerModel) && ContentsVisible;
             bEdit.Visible = bRemove.Visible = ToolbarVisible;
             SetButtonEnabling(bEdit);
             SetButtonEnabling(bRemove);

@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
     /// </summary>
     internal override void UpdateToolbarCommandsAction()
     {
-      if (ReferenceEquals(this.Model, ReportExplorerInternal.NullExplorerModel.Instance))
+      if (this.Model is ReportExplorerInternal.NullExplorerModel)
       {
         this.toolbarToolStrip.Items.Cast<ToolStripItem>().ForEach(a => { a.Visible = false; });
         return;

@@ -91,10 +91,10 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         #region private state
 
         /// <summary>
-        /// Starts as the shared null model, so _model is never null through this class's own
-        /// setters.
+        /// Starts as a null model owned by this control, so _model is never null through this
+        /// class's own setters.
         /// </summary>
-        private ExplorerModelBase _model = NullExplorerModel.Instance;
+        private ExplorerModelBase _model = new NullExplorerModel();
 
         internal ExplorerModelBase Model => _model;
 
@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         private ReportExplorer2 ARModel => _model as ReportExplorer2;
 
         /// <summary>
-        /// Rejects null: an empty model is represented by NullExplorerModel.Instance. The order
+        /// Rejects null: an empty model is represented by a NullExplorerModel. The order
         /// matters. The tree is unbound first, settings are copied from the outgoing model before
         /// it is disposed, and then the new one is bound and listeners are told the selection
         /// changed. Assigning the same instance skips the copy and the dispose.
@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
             {
                 if (ARModel == null)
                 {
-                    if (!ReferenceEquals(_model, NullExplorerModel.Instance))
+                    if (!(_model is NullExplorerModel))
                     {
                         return ContentsVisible;
                     }
@@ -318,8 +318,8 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         {
             get { return _model.ReportDesigner; }
             // The old model and designer are unsubscribed before the swap so that handlers never
-            // stay attached to the replaced objects. A null designer falls back to the shared null
-            // model, with no subscriptions.
+            // stay attached to the replaced objects. A null designer falls back to a null model
+            // owned by this control, with no subscriptions.
             set
             {
                 UnsubscribeFromModelEvents(_model);
@@ -329,7 +329,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
                 }
                 if (value == null)
                 {
-                    CurrentModel = NullExplorerModel.Instance;
+                    CurrentModel = new NullExplorerModel();
                 }
                 else
                 {
