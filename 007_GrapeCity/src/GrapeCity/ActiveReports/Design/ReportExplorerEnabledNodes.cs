@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>
 		/// Report Explorer does not display parameters, data sources/datasets nodes. 
 		/// </summary>
-		None = ReportExplorerNodes.None,
+		None = (int)ReportExplorerNodes.None,
 
 		/// <summary>
 		/// Report Explorer displays parameters
