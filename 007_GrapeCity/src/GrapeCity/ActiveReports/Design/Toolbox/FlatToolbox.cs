@@ -97,7 +97,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		{
 			// Hover flag gates tooltip changes so a move after leaving does not re-show a tooltip.
 			_hovered = true;
-			HoverTools(MousePosition.X, MousePosition.Y);
+			var clientPosition = PointToClient(MousePosition);
+			HoverTools(clientPosition.X, clientPosition.Y);
 			base.OnMouseHover(e);
 		}
 
