@@ -137,7 +137,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
         private void AddButton(object sender, System.EventArgs e)
         {
             IDesignerHost host = GetService(typeof(IDesignerHost)) as IDesignerHost;
-            if (host != null)
+            if (host != null && listbar.Selected != null)
             {
                 PropertyDescriptor propDesc = TypeDescriptor.GetProperties(typeof(Group))["Tools"];
                 if (host != null)
@@ -154,7 +154,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                         {
                             if (coEx == CheckoutException.Canceled)
                             {
-                                t.Cancel();
+                                if (t != null)
+                                {
+                                    t.Cancel();
+                                }
+                                return;
                             }
                         }
                         Button b = (Button)host.CreateComponent(typeof(Button));
@@ -163,7 +167,10 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                     }
                     finally
                     {
-                        t.Commit();
+                        if (t != null)
+                        {
+                            t.Commit();
+                        }
                     }
                 }
             }
@@ -194,7 +201,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                             {
                                 if (coEx == CheckoutException.Canceled)
                                 {
-                                    t.Cancel();
+                                    if (t != null)
+                                    {
+                                        t.Cancel();
+                                    }
+                                    return;
                                 }
                             }
                             LinkButton b = (LinkButton)host.CreateComponent(typeof(LinkButton));
@@ -203,7 +214,10 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                         }
                         finally
                         {
-                            t.Commit();
+                            if (t != null)
+                            {
+                                t.Commit();
+                            }
                         }
                     }
                 }
@@ -236,7 +250,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                             {
                                 if (coEx == CheckoutException.Canceled)
                                 {
-                                    t.Cancel();
+                                    if (t != null)
+                                    {
+                                        t.Cancel();
+                                    }
+                                    return;
                                 }
                             }
                             Group g = (Group)host.CreateComponent(typeof(Group));
@@ -245,7 +263,10 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                         }
                         finally
                         {
-                            t.Commit();
+                            if (t != null)
+                            {
+                                t.Commit();
+                            }
                         }
                     }
                 }
