@@ -885,7 +885,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			const int UiaAppendObject = 61;
 			const long UiaRootObjectId = -25;
 			if (m.Msg == UiaAppendObject &&
-				m.LParam.ToInt64() == UiaRootObjectId)
+				unchecked((int)m.LParam.ToInt64()) == UiaRootObjectId)
 			{
 				m.Result =
 					UIAutomationPluginLoader.Instance.GetProviderResult(m.WParam, m.LParam,

@@ -696,7 +696,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			const int WM_OPT1 = 0x3D;
 			if (msg.Msg == WM_OPT1)
 			{
-				if (msg.LParam.ToInt64() == -25)
+				if (unchecked((int)msg.LParam.ToInt64()) == -25)
 				{
 					msg.Result = UIAutomationPluginLoader.Instance.GetProviderResult(msg.WParam, msg.LParam, "UIAutomationProviders.WinViewer.SinglePageViewProvider", this);
 					return;

@@ -542,7 +542,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             if (m.Msg == WM_GETOBJECT)
             {
-                var lRParam = m.LParam.ToInt64();
+                var lRParam = unchecked((int)m.LParam.ToInt64());
                 // Only the UI Automation root-object request is answered with the custom provider;
                 // other WM_GETOBJECT requests go to the default handler.
                 if (lRParam == UiaRootObjectID)

@@ -2417,7 +2417,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
                     // Here the result comes from the provider host, and returning skips
                     // base.WndProc. Without the early return, the default handler would overwrite
                     // m.Result.
-                    if (m.LParam.ToInt64() == UiaRootObjectId)
+                    if (unchecked((int)m.LParam.ToInt64()) == UiaRootObjectId)
                     {
                         m.Result = AutomationProviderHost.Instance.GetProviderResult(m.WParam, m.LParam,
                             "UIAutomationProviders.ToolboxProvider", this);

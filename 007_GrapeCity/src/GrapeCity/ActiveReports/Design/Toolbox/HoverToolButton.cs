@@ -357,7 +357,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		{
 			// Answers this accessibility object request with the automation provider for this
 			// button; all other messages take the default handling.
-			if (m.Msg == 0x3D && m.LParam.ToInt64() == -25)
+			if (m.Msg == 0x3D && unchecked((int)m.LParam.ToInt64()) == -25)
 			{
 				m.Result = AutomationProviderHost.Instance.GetProviderResult(m.WParam, m.LParam, "UIAutomationProviders.HoverToolButtonProvider", this);
 				return;
