@@ -225,11 +225,10 @@ namespace GrapeCity.ActiveReports.Document.Drawing
 
 		public static implicit operator System.Drawing.Image(Image image)
 		{
-			using (MemoryStream ms = new MemoryStream(image.Data))
-			{
-				// Each conversion decodes a new System.Drawing.Image that the caller owns.
-				return System.Drawing.Image.FromStream(ms);
-			}
+			// The stream stays open for the lifetime of the returned image, as GDI+ requires.
+			MemoryStream ms = new MemoryStream(image.Data);
+			// Each conversion decodes a new System.Drawing.Image that the caller owns.
+			return System.Drawing.Image.FromStream(ms);
 		}
 	}
 }
