@@ -279,8 +279,8 @@ public class Annotation : Component
     }
 
     /// <summary>
-    /// Field order here must match Load exactly: border, x, y, width, height, ARGB fill, then four
-    /// placeholder floats.
+    /// Field order here must match Load exactly: border, x, y, width, height, ARGB fill, then, from
+    /// version 6, four placeholder floats.
     /// </summary>
     internal virtual void Save(BinaryWriter writer, short version)
     {
@@ -294,10 +294,13 @@ public class Annotation : Component
         // now(v.9) this field is obsolete, its read/write frozen until rpx version change (v5 -> v6)
         RectangleF bounds = RectangleF.Empty;
         // Writes four placeholder floats only to keep the binary layout stable; readers skip them.
-        writer.Write(bounds.X);
-        writer.Write(bounds.Y);
-        writer.Write(bounds.Width);
-        writer.Write(bounds.Height);
+        if (version >= 6)
+        {
+            writer.Write(bounds.X);
+            writer.Write(bounds.Y);
+            writer.Write(bounds.Width);
+            writer.Write(bounds.Height);
+        }
     }
 
     internal virtual void Load(BinaryReader reader, short version)
