@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.Document.Section.Annotations
 		internal override void Save(BinaryWriter writer, short version)
 		{
 			base.Save(writer, version);
-			writer.Write(_text);
+			writer.Write(_text ?? string.Empty);
 			// The font is saved through a FontRecord so Load can rebuild it with ToFont.
 			FontRecord fontData = new FontRecord(_font);
 			fontData.Save(writer, version);

@@ -458,7 +458,7 @@ namespace GrapeCity.ActiveReports.Document.Section.Annotations
 		internal override void Save( BinaryWriter writer, short version )
 		{
 			base.Save( writer, version );
-			writer.Write( textValue );
+			writer.Write( textValue ?? string.Empty );
 			FontRecord fontData = new FontRecord( fontValue );
 			fontData.Save( writer, version );
 			writer.Write( colorText.ToArgb() );
