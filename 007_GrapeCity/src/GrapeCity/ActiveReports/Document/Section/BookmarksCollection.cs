@@ -68,6 +68,7 @@ namespace GrapeCity.ActiveReports.Document.Section
                                 Remove( b );
                         }
                     }
+                    _isDirty = true;
                     break;
                 case PagesAction.Clear:
                     Clear();
@@ -86,7 +87,8 @@ namespace GrapeCity.ActiveReports.Document.Section
         {
             // Unsubscribes so the pages collection no longer keeps this instance alive or calls
             // into it after disposal.
-            PagesInternal.PagesChanged -= OnPagesChanged;
+            if( _pages != null )
+                PagesInternal.PagesChanged -= OnPagesChanged;
             List.Clear();
         }
 
