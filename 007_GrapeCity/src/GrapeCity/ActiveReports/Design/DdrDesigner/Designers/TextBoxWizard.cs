@@ -895,10 +895,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 						canDecreaseBox.Indentions = 1;
 						this.Controls.Add(canDecreaseBox);
 					}
-					// ShrinkToFit is round-tripped through its string form. bool.Parse accepts
-					// only "True" or "False" in any case, and any other expression text throws
-					// FormatException here.
-					var value = bool.Parse(this.TextBoxDesigner.StyleDesigner.ComputedStyle.ShrinkToFit.ToString());
+					// ShrinkToFit is round-tripped through its string form. bool.TryParse accepts
+					// only "True" or "False" in any case, and any other expression text leaves
+					// the box unchecked.
+					bool value;
+					bool.TryParse(this.TextBoxDesigner.StyleDesigner.ComputedStyle.ShrinkToFit.ToString(), out value);
 					this._shrinkToFit = new CheckBoxEx(this.ServiceProvider)
 					{
 						Text = CommonSmartPanel.ShrinkToFit,
