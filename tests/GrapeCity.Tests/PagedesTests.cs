@@ -1220,5 +1220,23 @@ namespace GrapeCity.Tests
                 Assert.Equal(2, groups.Count);
             }
         });
+
+        /// <summary>
+        /// A text box whose shrink-to-fit is an expression, not a literal True or False: its smart panel's format page is
+        /// built, with the shrink-to-fit box unchecked.
+        /// </summary>
+        [Fact]
+        public void FormatPageOfATextBoxShrunkByAnExpressionIsBuilt() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var box = (TextBox)Item(designer, "MakeBox");
+                box.Style.ShrinkToFit = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("=Fields!Make.Value = \"Audi\"");
+                var page = (Control)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.TextBoxWizard+FormatPage", true),
+                    Any, null, new[] { Host(designer).GetDesigner(box) }, null);
+                Assert.False(((System.Windows.Forms.CheckBox)Get(page, "_shrinkToFit")).Checked);
+            }
+        });
     }
 }
