@@ -204,7 +204,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 if (item is Color || item is string[])
                     SetColorListSelectedItem(box);
                 else
-                    _userChoice = (_supportsDataVisualizer && box.SelectedIndex == 1) ? Choice.DataVisualizer : Choice.Expression;
+                    _userChoice = (_supportsDataVisualizer && box.SelectedIndex == (_supportsExpressions ? 1 : 0)) ? Choice.DataVisualizer : Choice.Expression;
             }
 
             // This is suppressed while an arrow key is held or a page is being switched, so
@@ -309,7 +309,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                     if (item is Color || item is string[])
                         SetColorListSelectedItem(list);
                     else
-                        _userChoice = (_supportsDataVisualizer && list.SelectedIndex == 1) ? Choice.DataVisualizer : Choice.Expression;
+                        _userChoice = (_supportsDataVisualizer && list.SelectedIndex == (_supportsExpressions ? 1 : 0)) ? Choice.DataVisualizer : Choice.Expression;
                 }
 
                 OnSelectedColorChanged();
@@ -489,7 +489,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 default:
                     break;
             }
-            return colorControl._userChoice;
+            Choice userChoice = colorControl._userChoice;
+            colorControl.Dispose();
+            return userChoice;
         }
 
         #endregion
