@@ -1238,5 +1238,20 @@ namespace GrapeCity.Tests
                 Assert.False(((System.Windows.Forms.CheckBox)Get(page, "_shrinkToFit")).Checked);
             }
         });
+
+        /// <summary>
+        /// The designer's colour drop-down that offers the data visualizer but no expression: its first entry, the data
+        /// visualizer, picked from the list is reported as the data visualizer.
+        /// </summary>
+        [Fact]
+        public void ColorDropDownWithoutExpressionsReportsItsFirstEntryAsTheDataVisualizer() => OnUiThread(() =>
+        {
+            var type = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorDropDown", true);
+            using (var dropDown = (Control)Activator.CreateInstance(type, null, System.Drawing.Color.Red, new ServiceContainer(), false, false, true))
+            {
+                ((ListBox)Get(dropDown, "_colorListBox")).SelectedIndex = 0;
+                Assert.Equal("DataVisualizer", Get(dropDown, "UserChoice").ToString());
+            }
+        });
     }
 }
