@@ -1253,5 +1253,19 @@ namespace GrapeCity.Tests
                 Assert.Equal("DataVisualizer", Get(dropDown, "UserChoice").ToString());
             }
         });
+
+        /// <summary>
+        /// A map's design-time picture drawn into a collapsed box (no width): the picture is made, nothing throws.
+        /// </summary>
+        [Fact]
+        public void MapPictureInACollapsedBoxIsDrawnWithoutError()
+        {
+            var map = Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.Components.DesignTimeMap", true), Any, null,
+                new object[] { new GrapeCity.ActiveReports.PageReportModel.Map(), null, null, null, new ServiceContainer() }, null);
+            using (var bitmap = new System.Drawing.Bitmap(20, 20))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                Call(map, "Render", graphics, null, null, new System.Drawing.Rectangle(0, 0, 0, 20), 1f, System.Drawing.Brushes.White, null);
+            Assert.NotNull(Get(map, "_renderedImage"));
+        }
     }
 }
