@@ -684,7 +684,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			}
 		}
 		/// <summary>
-		/// Kept current by the owner's Remove. A stale index would make the Expression setter
+		/// Kept current by the owner's Remove and moves. A stale index would make the Expression setter
 		/// overwrite the wrong slot.
 		/// </summary>
 		public void SetIndex(int i)
@@ -817,9 +817,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				i++;
 			}
 		}
+		private void RenumberWrappers()
+		{
+			for (int i = 0; i < this.InnerList.Count; i++)
+			{
+				ExpressionInfoWrapper wrapper = this.InnerList[i] as ExpressionInfoWrapper;
+				if (wrapper != null)
+				{
+					wrapper.SetIndex(i);
+				}
+			}
+		}
 		/// <summary>
-		/// Moves do not renumber wrappers. After a move, the _index of the two swapped items no
-		/// longer matches their positions.
+		/// Moves renumber wrappers, so after a move each _index matches its position again.
 		/// </summary>
 		public void MoveUp(int index)
 		{
@@ -835,6 +845,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			this.RemoveAt(index);
 			this.InnerList.Insert(index - 1, obj);
 			this.UpdateRealCollection();
+			this.RenumberWrappers();
 			System.ComponentModel.ListChangedEventHandler listChanged = this.qnv;
 			if (listChanged != null)
 			{
@@ -855,6 +866,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			this.RemoveAt(index);
 			this.InnerList.Insert(index + 1, obj);
 			this.UpdateRealCollection();
+			this.RenumberWrappers();
 			System.ComponentModel.ListChangedEventHandler listChanged = this.qnv;
 			if (listChanged != null)
 			{
