@@ -354,5 +354,22 @@ namespace GrapeCity.Tests
                     Assert.NotNull(next);
             }
         }
+
+        /// <summary>
+        /// A group expression moved down in its grid and then edited changes that row: the expression it was moved past
+        /// keeps its place and its text.
+        /// </summary>
+        [Fact]
+        public void ExpressionMovedDownAndEditedChangesItsOwnRow()
+        {
+            var expressions = new GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection();
+            foreach (var text in new[] { "=Fields!A.Value", "=Fields!B.Value", "=Fields!C.Value" })
+                expressions.Add(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(text));
+            var list = (IBindingList)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ExpressionInfoCollectionBindingList", true), expressions, null);
+            list.GetType().GetMethod("MoveDown").Invoke(list, new object[] { 0 });
+            var row = list[1];
+            row.GetType().GetProperty("Expression").SetValue(row, "=Fields!D.Value");
+            Assert.Equal(new[] { "=Fields!B.Value", "=Fields!D.Value", "=Fields!C.Value" }, expressions.Select(e => e.ToString()));
+        }
     }
 }
