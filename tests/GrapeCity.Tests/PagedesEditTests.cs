@@ -371,5 +371,18 @@ namespace GrapeCity.Tests
             row.GetType().GetProperty("Expression").SetValue(row, "=Fields!D.Value");
             Assert.Equal(new[] { "=Fields!B.Value", "=Fields!D.Value", "=Fields!C.Value" }, expressions.Select(e => e.ToString()));
         }
+
+        /// <summary>
+        /// A page size whose expanded width and height are edited in the property grid to no listed paper keeps the entered
+        /// width and height.
+        /// </summary>
+        [Fact]
+        public void PageSizeEditedToNoListedPaperKeepsItsWidthAndHeight()
+        {
+            var converter = (TypeConverter)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters.PaperSizeTypeConverter", true));
+            var size = converter.CreateInstance(null, new System.Collections.Hashtable { { "Width", new Length("6.3in") }, { "Height", new Length("9.1in") } });
+            Assert.Equal("6.3in", size.GetType().GetProperty("Width").GetValue(size).ToString());
+            Assert.Equal("9.1in", size.GetType().GetProperty("Height").GetValue(size).ToString());
+        }
     }
 }
