@@ -384,5 +384,24 @@ namespace GrapeCity.Tests
             Assert.Equal("6.3in", size.GetType().GetProperty("Width").GetValue(size).ToString());
             Assert.Equal("9.1in", size.GetType().GetProperty("Height").GetValue(size).ToString());
         }
+
+        /// <summary>
+        /// A FormattedText item's mail-merge field list (DesignMailMergeFields, its Html entry hidden) with its second row
+        /// removed as the smart panel's list removes it: that row's field goes, the Html and the first field stay.
+        /// </summary>
+        [Fact]
+        public void RemovingAMailMergeFieldRowRemovesThatField()
+        {
+            var item = new CustomReportItem { Name = "Ft", Type = "FormattedText" };
+            item.CustomProperties.Add(new CustomPropertyDefinition("Html", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("<html><body><%A/%> <%B/%></body></html>")));
+            item.CustomProperties.Add(new CustomPropertyDefinition("A", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("1")));
+            item.CustomProperties.Add(new CustomPropertyDefinition("B", GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("2")));
+            new System.ComponentModel.Container().Add(item);
+            var fields = (System.Collections.IList)Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText.DesignMailMergeFields", true), item.CustomProperties, item);
+
+            fields.RemoveAt(1);
+
+            Assert.Equal(new[] { "Html", "A" }, item.CustomProperties.Select(p => p.Name));
+        }
     }
 }
