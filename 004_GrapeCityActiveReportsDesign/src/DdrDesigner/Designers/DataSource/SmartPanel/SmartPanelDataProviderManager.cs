@@ -87,7 +87,7 @@ internal sealed class SmartPanelDataProviderManager
   public SmartPanelProviderType GetSmartPanelProviderType(string dataProvider)
   {
     // The map lookup ignores case, so a provider is found whatever the case of its invariant name.
-    dataProvider = dataProvider?.ToUpper();
+    dataProvider = dataProvider?.ToUpperInvariant();
     if (string.IsNullOrEmpty(dataProvider))
       dataProvider = "SQL";
     // Unknown names return Other rather than throwing.

@@ -108,8 +108,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 		public SmartPanelProviderType GetSmartPanelProviderType(string providerType)
 		{
-			// Upper-cased with the current culture. A null or empty name falls back to "SQL".
-			providerType = providerType?.ToUpper();
+			// Upper-cased with the invariant culture. A null or empty name falls back to "SQL".
+			providerType = providerType?.ToUpperInvariant();
 			if (String.IsNullOrEmpty(providerType))
 			{
 				providerType = DefaultProviderTypeName;
