@@ -166,11 +166,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
 				_designers[i].Site.Name = i.ToString(CultureInfo.InvariantCulture);
 			}
-			// RemoveAt raises ItemDeleted directly rather than through OnListChanged, so the
-			// PropertyChanged handler added on insert stays attached to the removed designer.
-			if (_listChanged != null)
-				_listChanged(this,
-					new ListChangedEventArgsWithItem<TDesigner>(ListChangedType.ItemDeleted, index, designer));
+			// RemoveAt raises ItemDeleted through OnListChanged, which also detaches the
+			// PropertyChanged handler added on insert from the removed designer.
+			OnListChanged(ListChangedType.ItemDeleted, index, designer);
 		}
 
 		public void Add(TDesigner item)
