@@ -403,5 +403,30 @@ namespace GrapeCity.Tests
 
             Assert.Equal(new[] { "Html", "A" }, item.CustomProperties.Select(p => p.Name));
         }
+
+        /// <summary>
+        /// An assembly reference typed into a new row of the References page's grid (its DesignAssembliesCollection) goes into
+        /// the report's CodeModules.
+        /// </summary>
+        [Fact]
+        public void AssemblyNameTypedIntoTheReferencesGridGoesIntoTheReport() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1100, Height = 750 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), new PropertyGrid());
+                var report = ((PageReport)designer.Report).Report;
+                var assembly = typeof(PageReport).Assembly;
+                var properties = assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.PropertyItemProvider", true).GetMethod("Create").Invoke(null, new object[] { report });
+                var descriptor = properties.GetType().GetMethod("GetPropertyDescriptor").Invoke(properties, new object[] { "CodeModules" });
+                var list = (IBindingList)Activator.CreateInstance(
+                    assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DesignAssembliesCollection", true),
+                    report, descriptor, report.CodeModules);
+                var row = (IEditableObject)list.AddNew();
+                row.BeginEdit();
+                row.GetType().GetProperty("AssemblyName").SetValue(row, "System.Xml");
+                row.EndEdit();
+                Assert.Equal(new[] { "System.Xml" }, report.CodeModules.Cast<string>());
+            }
+        });
     }
 }
