@@ -219,6 +219,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             else if (_currentRule != null && !_isInitialized)
             {
                 InitializeComponent();
+                OnSelectedRulePropertyChanged();
             }
             else if (_currentRule == null && _isInitialized)
             {
