@@ -285,7 +285,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             {
                 // The handlers are detached and the labels disposed before the collection is
                 // cleared, since clearing alone does not dispose the controls.
-                foreach (var item in _buttonsPanel.Controls)
+                foreach (var item in _buttonsPanel.Controls.Cast<Control>().ToArray())
                 {
                     if (item is LinkLabel lbl)
                     {
@@ -372,7 +372,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 var bounds = GetPreviewBound();
                 // The chart image is scaled into the area inside the border, so the border drawn
                 // next does not cover it.
-                graph.DrawImage(bmp, bounds, 0, 0, bmp.Width, bmp.Height, GraphicsUnit.Pixel, new ImageAttributes());
+                using var imageAttributes = new ImageAttributes();
+                graph.DrawImage(bmp, bounds, 0, 0, bmp.Width, bmp.Height, GraphicsUnit.Pixel, imageAttributes);
 
                 ReportDesignHelpers.RenderBorder(graph, bounds, borderColorStyle, borderColorWidth, borderColor);
                 graph.Dispose();
