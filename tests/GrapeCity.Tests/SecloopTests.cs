@@ -248,5 +248,22 @@ namespace Sample {
 
             Assert.Contains("custom1", System.Text.Encoding.UTF8.GetString(rpx.ToArray()));
         }
+
+        [Fact]
+        public void RemovingAPageMovesTheLaterPagesBookmarksUpOnePage()
+        {
+            var document = new GrapeCity.ActiveReports.Document.SectionDocument();
+            for (int i = 1; i <= 3; i++)
+            {
+                var page = new GrapeCity.ActiveReports.Document.Section.Page();
+                document.Pages.Add(page);
+                page.AddBookmark("Mark" + i, 0);
+            }
+            Assert.Equal(new[] { 1, 2, 3 }, document.Bookmarks.Cast<Bookmark>().Select(b => b.PageNumber));
+
+            document.Pages.RemoveAt(0);
+
+            Assert.Equal(new[] { 1, 2 }, document.Bookmarks.Cast<Bookmark>().Select(b => b.PageNumber));
+        }
     }
 }
