@@ -265,5 +265,24 @@ namespace Sample {
 
             Assert.Equal(new[] { 1, 2 }, document.Bookmarks.Cast<Bookmark>().Select(b => b.PageNumber));
         }
+
+        [Fact]
+        public void CompressedDocumentLoadsItsPageAnnotationsBack()
+        {
+            var document = new GrapeCity.ActiveReports.Document.SectionDocument();
+            var page = new GrapeCity.ActiveReports.Document.Section.Page();
+            document.Pages.Add(page);
+            page.Annotations.Add(new GrapeCity.ActiveReports.Document.Section.Annotations.AnnotationText { Text = "First" });
+            page.Annotations.Add(new GrapeCity.ActiveReports.Document.Section.Annotations.AnnotationText { Text = "Second" });
+            var stream = new MemoryStream();
+            document.Save(stream, RdfFormat.ARNet, SaveOptions.Compressed);
+            stream.Position = 0;
+
+            var loaded = new GrapeCity.ActiveReports.Document.SectionDocument();
+            loaded.Load(stream);
+
+            Assert.Equal(new[] { "First", "Second" },
+                loaded.Pages[0].Annotations.Cast<GrapeCity.ActiveReports.Document.Section.Annotations.AnnotationText>().Select(a => a.Text));
+        }
     }
 }
