@@ -70,11 +70,11 @@ namespace GrapeCity.ActiveReports.Document.Section
         }
 
 		/// <summary>
-		/// The side widths are not passed on, so a clone reports them as zero.
+		/// The side widths are passed on, so a clone keeps them.
 		/// </summary>
 		public override CanvasItem Clone()
         {
-            return new BorderItem(_border, _bounds.Left, _bounds.Top, _bounds.Width, _bounds.Height);
+            return new BorderItem(_border, _bounds.Left, _bounds.Top, _bounds.Width, _bounds.Height, _bWidthT, _bWidthL, _bWidthB, _bWidthR);
         }
 
 		public override string ToString()
