@@ -151,7 +151,7 @@ namespace GrapeCity.ActiveReports.Document.Section
           }
           if (!reverse)
           {
-            if (TextSearcher.ForwardSearch(pattern, target, ref matchStart, ref _searchOffset))
+            while (TextSearcher.ForwardSearch(pattern, target, ref matchStart, ref _searchOffset))
             {
               if (matchWholeWord)
               {
@@ -163,6 +163,9 @@ namespace GrapeCity.ActiveReports.Document.Section
                   _selectionOffset = _searchOffset - _selectionLength;
                   return true;
                 }
+                // An empty pattern is found again at the same place, so the search ends here.
+                if (pattern.Length == 0)
+                  break;
               }
               else
               {
@@ -172,12 +175,12 @@ namespace GrapeCity.ActiveReports.Document.Section
               }
             }
           }
-          else if (TextSearcher.BackwardSearch(pattern, target, ref matchStart, ref _searchOffset))
+          else while (TextSearcher.BackwardSearch(pattern, target, ref matchStart, ref _searchOffset))
           {
             if (matchWholeWord)
             {
-              // When a forward whole-word check fails, the search falls through to the reset below
-              // instead of trying the next occurrence; the backward check does the same.
+              // When a backward whole-word check fails, the search continues with the next occurrence;
+              // the forward check does the same.
               if (TextSearcher.BackwardMatchWholeWord(pattern, target, _searchOffset))
               {
                 _selectionLength = pattern.Length;
@@ -186,6 +189,8 @@ namespace GrapeCity.ActiveReports.Document.Section
                 _selectionOffset = _searchOffset + 1;
                 return true;
               }
+              if (pattern.Length == 0)
+                break;
             }
             else
             {
