@@ -27,8 +27,8 @@ namespace GrapeCity.ActiveReports.Document.Section.Document.Filters
         private FontCollection _fontCollection;
 
         /// <summary>
-        /// Built lazily from the font selected when it is first read, then cached; later SelectFont
-        /// items do not rebuild it.
+        /// Built lazily from the font selected when it is first read, then cached until a later
+        /// SelectFont item clears it.
         /// </summary>
         private FontCollection FontCollection => _fontCollection ?? (_fontCollection = _fonts?.GetFonts(_state.Font));
         private RenderState2 _state = new RenderState2();
@@ -104,6 +104,7 @@ namespace GrapeCity.ActiveReports.Document.Section.Document.Filters
                     break;
                 case CanvasType.SelectFont:
                     _state.Font = _page.Fonts[((SelectFont)canvasItem).FontIndex];
+                    _fontCollection = null;
                     break;
                 case CanvasType.AlignLeft:
                     _state.TextAlignment = TextAlignment.Left;
