@@ -131,11 +131,12 @@ namespace GrapeCity.ActiveReports.Document.Section
 					_strText = outtext.ToString();
 				}
 				reader.ReadChar(); // eat trailing '\0'
-				// The link length read here includes its terminator, yet every counted character
-				// is read as link text.
+				// The link length read here includes its terminator, which is read separately
+				// and not kept in the link text.
 				m_nTextLen = reader.ReadInt16();
-				char[] y = reader.ReadChars( (int)m_nTextLen );
+				char[] y = reader.ReadChars( (int)m_nTextLen - 1 );
 				_link = new string( y );
+				reader.ReadChar(); // eat trailing '\0'
 			}
 			else
 			{
