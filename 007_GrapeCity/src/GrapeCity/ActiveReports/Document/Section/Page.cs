@@ -430,7 +430,7 @@ public class Page : GrapeCity.ActiveReports.Core.Document.Page
     /// <inheritdoc cref="Canvas.DrawImage(Image, float, float, float, float, string, string, string)" />
     public void DrawImage(Image image, float left, float top, float width, float height, string title, string description)
     {
-        Canvas.DrawImage(image, left, top, width, height, title, description, string.Empty);
+        Canvas.DrawImage(image, left, top, width, height, string.Empty, title, description);
     }
 
     /// <inheritdoc cref="Canvas.DrawImage(Image, float, float, float, float, string, string, string)" />
