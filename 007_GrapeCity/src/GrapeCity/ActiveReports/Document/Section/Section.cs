@@ -83,12 +83,11 @@ namespace GrapeCity.ActiveReports.Document.Section
 #pragma warning disable CS0612 // Type or member is obsolete
 			if (fileVersion < 3)
 			{
-				// Old formats store margins as whole twips; the cast truncates the converted
-				// inches toward zero, so a 0.5 inch margin loads as 0.
-				m_fLeft = (int)Globals.TwipsToInchesX(reader.ReadInt32());
-				m_fTop = (int)Globals.TwipsToInchesY(reader.ReadInt32());
-				m_fRight = (int)Globals.TwipsToInchesX(reader.ReadInt32());
-				m_fBottom = (int)Globals.TwipsToInchesY(reader.ReadInt32());
+				// Old formats store margins as whole twips, converted here to inches.
+				m_fLeft = (float)Globals.TwipsToInchesX(reader.ReadInt32());
+				m_fTop = (float)Globals.TwipsToInchesY(reader.ReadInt32());
+				m_fRight = (float)Globals.TwipsToInchesX(reader.ReadInt32());
+				m_fBottom = (float)Globals.TwipsToInchesY(reader.ReadInt32());
 			}
 			else
 			{
@@ -459,7 +458,11 @@ namespace GrapeCity.ActiveReports.Document.Section
 			{ 
 				if (attributes != value)
 				{
+					if (attributes != null)
+						attributes.PropertyChanged -= PropertyChangedHandler;
 					attributes = value;
+					if (attributes != null)
+						attributes.PropertyChanged += PropertyChangedHandler;
 					if (PropertyChanged != null)
 						PropertyChanged(this, new PropertyChangedEventArgs("attributes"));
 				}
@@ -640,7 +643,7 @@ namespace GrapeCity.ActiveReports.Document.Section
             var imageMap = new Dictionary<int, int>();
 			// The canvas stream is built before the count is written because building it fills
 			// imageMap, and version 3 and later count each mapped image as an extra item.
-			var stream = page.CreateCanvasItemStream(fileVersion, imageMap);
+			var stream = Page.CreateCanvasItemStream(fileVersion, imageMap);
 			int canvasItemsCount = Page.CanvasItemsInternal.Count;
 #pragma warning disable CS0612 // Type or member is obsolete
 			if (fileVersion < 3)
