@@ -58,6 +58,9 @@ namespace GrapeCity.ActiveReports.Document.Section
 
 		internal override void Read( System.IO.BinaryReader reader, short fileVersion )
 		{
+			// Versions before 12 store no tab-stop data, only the base item data.
+			if ( fileVersion < 12 ) return;
+
 			var count = reader.ReadInt32();
 			// A negative count is rejected as corrupt data instead of being used as a loop bound.
 			if ( count < 0 )
