@@ -485,9 +485,8 @@ namespace GrapeCity.ActiveReports.Document
             Name = name;
         }
 
-		protected SectionDocument(SerializationInfo info, StreamingContext context) 
+		protected SectionDocument(SerializationInfo info, StreamingContext context) : this()
 		{
-			SetServices();
 			// Content is restored first, because its Load raises LoadCompleted, which can change
 			// the mode; the CompatibilityMode restored last is the one that stays.
 			Content = (byte[])info.GetValue("Content", typeof(byte[]));
