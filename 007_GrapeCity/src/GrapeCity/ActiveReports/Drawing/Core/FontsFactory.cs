@@ -38,14 +38,15 @@ namespace GrapeCity.ActiveReports.Drawing.Core
         static FontsFactory ()
         {
             // Any failure here is swallowed so that type initialization never throws. SystemFonts
-            // can then stay null.
+            // then keeps whatever fonts were collected before the failure.
+            FontCollection fonts = null;
             try
             {
                 // In a partially trusted AppDomain the system fonts are not read, so the
                 // collection can stay empty. LoadWindowsFonts later retries through asserted
                 // permissions.
                 SystemFontCollection.NoSystemFonts = !AppDomain.CurrentDomain.IsFullyTrusted;
-                FontCollection fonts = new FontCollection();
+                fonts = new FontCollection();
                 fonts.AppendFonts(FontCollection.SystemFonts);
                 fonts.AppendFallbackFonts(FontCollection.SystemFonts.GetFallbackFonts());
                 fonts.AppendEudcFonts(FontCollection.SystemFonts.GetEudcFonts());
@@ -203,6 +204,10 @@ namespace GrapeCity.ActiveReports.Drawing.Core
             }
             catch
             {
+                if (SystemFonts == null)
+                    SystemFonts = fonts ?? new FontCollection();
+                if (DefaultFallbackFonts == null)
+                    DefaultFallbackFonts = new string[0];
             }
         }
 
