@@ -474,9 +474,9 @@ namespace GrapeCity.ActiveReports.Drawing.Core
 				case HatchStyleEx.BackwardDiagonal:
 					return HatchStyle.BackwardDiagonal;
 				case HatchStyleEx.Cross:
-					return HatchStyle.DiagonalCross;
+					return HatchStyle.Cross;
 				case HatchStyleEx.DiagonalCross:
-					return HatchStyle.OutlinedDiamond;
+					return HatchStyle.DiagonalCross;
 				case HatchStyleEx.Percent05:
 					return HatchStyle.Percent05;
 				case HatchStyleEx.Percent10:
