@@ -367,7 +367,7 @@ namespace GrapeCity.ActiveReports.Drawing.Core
 
             // The device keeps only GcPath instances, so this cast holds once any glyph has been
             // drawn.
-            return ((GcPath) gcPath.Path).Path;
+            return gcPath.Path is GcPath gp ? gp.Path : new PathEx();
         }
 
         /// <summary>
