@@ -156,9 +156,9 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                         RenderDelayedText(canvas, delayed, delayedTextCanvasItem, metricsProvider);
                         break;
                     case GroupStartCanvasItem groupStartCanvasItem:
-                        // This dereferences delayed without a null check, unlike the delayed text
+                        // Without a provider the group is treated as visible, like the delayed text
                         // case above.
-                        if (!delayed.GroupVisible(groupStartCanvasItem.GroupId))
+                        if (delayed != null && !delayed.GroupVisible(groupStartCanvasItem.GroupId))
                         {
                             skipUntilEndOfGroup = true;
                         }
