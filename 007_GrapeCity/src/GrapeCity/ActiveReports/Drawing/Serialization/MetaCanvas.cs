@@ -798,6 +798,9 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 					case SetSmoothingModeCanvasItem setSmoothingMode:
 						canvas.SmoothingMode = setSmoothingMode.Mode;
 						break;
+					case SetTextRenderingHintCanvasItem setTextRenderingHint:
+						canvas.TextRenderingHint = setTextRenderingHint.Hint;
+						break;
 				}
 			}
 		}
