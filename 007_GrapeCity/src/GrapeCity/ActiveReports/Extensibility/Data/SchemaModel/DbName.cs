@@ -63,9 +63,8 @@ namespace GrapeCity.ActiveReports.Extensibility.Data.SchemaModel
         {
             unchecked
             {
-                // The hash uses case-sensitive string hashes while Equals ignores case, so names
-                // that differ only by case can hash apart.
-                return ((Name != null ? Name.GetHashCode() : 0)*397) ^ ((Schema != null) ? Schema.GetHashCode() : 0);
+                // The hash uses case-insensitive string hashes, matching Equals.
+                return ((Name != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(Name) : 0)*397) ^ ((Schema != null) ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(Schema) : 0);
             }
         }
     }
