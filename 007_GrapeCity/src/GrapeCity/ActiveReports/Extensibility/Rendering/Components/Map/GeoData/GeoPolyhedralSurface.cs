@@ -63,6 +63,6 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData
 		}
 
 		/// <include file='Doc/GeoPolyhedralSurface.xml' path='doc/member[@name="GeoPolyhedralSurface.Bounds"]/*'/>
-		public override RectangleF Bounds => _bounds ?? (_bounds = GetPointsBounds(Polygons.SelectMany(a => a.ExteriorRing.Points))).Value;
+		public override RectangleF Bounds => _bounds ?? (_bounds = IsEmpty ? RectangleF.Empty : GetPointsBounds(Polygons.Where(a => a.ExteriorRing != null).SelectMany(a => a.ExteriorRing.Points))).Value;
 	}
 }
