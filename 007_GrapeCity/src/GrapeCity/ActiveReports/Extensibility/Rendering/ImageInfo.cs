@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering
         }
 
         /// <summary>
-        /// Reads both streams in full from their current position and then rewinds them to 0. Both
+        /// Rewinds both streams to 0, reads them in full and then rewinds them to 0 again. Both
         /// streams must therefore be seekable and readable, and a caller's earlier position is
         /// lost.
         /// </summary>
@@ -93,11 +93,13 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering
             {
                 return false;
             }
+            a.Position = 0;
             var arrA = new byte[a.Length];
             // A single Read call is trusted to fill the buffer, and lengths above int.MaxValue
             // overflow this cast.
             a.Read(arrA, 0, (int)a.Length);
             a.Position = 0;
+            b.Position = 0;
             var arrB = new byte[b.Length];
             b.Read(arrB, 0, (int)b.Length);
             b.Position = 0;
