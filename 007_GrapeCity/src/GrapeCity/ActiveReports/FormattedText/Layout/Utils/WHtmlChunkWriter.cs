@@ -128,15 +128,15 @@ namespace GrapeCity.ActiveReports.FormattedText.Layout.Utils
 
 				string styleValue = box.ComputedStyle() != null ? box.ComputedStyle().CssText : string.Empty;
 				XmlAttribute attrib3 = document.CreateAttribute("style");
-				// attrib and attrib1 are dereferenced here, so a table without a computed style
-				// would throw, because GetStyle returns null in that case.
+				// attrib and attrib1 are null for a table without a computed style, so "0" is
+				// written in that case, as GetStyle does for a missing property.
 				attrib3.Value = string.Format(CultureInfo.InvariantCulture,
 					"{0};" +
 					"mso-cellspacing:{1}in;" +
 					"mso-cellpadding:{2}in;" +
 					"width:{3};" +
 					"mso-padding-alt:0in 0in 0in 0in;",
-					styleValue, attrib.Value, attrib1.Value, attrib2.Value);
+					styleValue, attrib?.Value ?? "0", attrib1?.Value ?? "0", attrib2.Value);
 				currentNode.Attributes.Append(attrib3);
 
                 WriteChildren((TableBox)box, document, currentNode, range, ftLayoutArea);
