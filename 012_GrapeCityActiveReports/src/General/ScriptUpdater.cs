@@ -547,9 +547,8 @@ namespace GrapeCity.ActiveReports.General
 			code = RegexMatchAndReplace(code, RegexToMatchAR);	
 					
             
-			// The alias arguments are not passed on to this call or the ones after it, so this
-			// step uses the unprefixed mappings.
-			code = ReplaceCalroRenamicsNames(code);
+			// The alias arguments are passed on to the name replacement.
+			code = ReplaceCalroRenamicsNames(code, oldAssemblyAlias, newAssemblyAlias);
 			code = ReplaceBarcodeEnumNamespace(code);
 			return ReplaceGDIDependentTypes(code);
 		}

@@ -50,6 +50,7 @@ namespace GrapeCity.ActiveReports.General
 				{ "CalroRenamics.ActiveReports.Web.Controls", "GrapeCity.ActiveReports.Web.Controls" },
 				{ "CalroRenamics.ActiveReports.Web.ExportOptions", "GrapeCity.ActiveReports.Web.ExportOptions" },
 				{ "CalroRenamics.ActiveReports.ARControl", "GrapeCity.ActiveReports.SectionReportModel.ARControl" },
+				{ "CalroRenamics.ActiveReports.SectionType", "GrapeCity.ActiveReports.Document.Section.SectionType" },
 				{ "CalroRenamics.ActiveReports.Section", "GrapeCity.ActiveReports.SectionReportModel.Section" },
 				{ "CalroRenamics.ActiveReports.TextBox", "GrapeCity.ActiveReports.SectionReportModel.TextBox" },
 				{ "CalroRenamics.ActiveReports.Label", "GrapeCity.ActiveReports.SectionReportModel.Label" },
@@ -403,11 +404,10 @@ namespace GrapeCity.ActiveReports.General
 			// declarations and leave a stray "3".
 			code = RegexMatchAndReplace(code, RegexToMatchAR3);
 			code = RegexMatchAndReplace(code, RegexToMatchAR);
-			// Called without aliases, so the alias arguments of this overload are not used here;
-			// they only reach the regex steps indirectly through nothing. Names are rewritten
-			// after the declaration regexes so the bare "ActiveReport" forms are already
-			// "SectionReport".
-			code=ReplaceCalroRenamicsNames(code);
+			// The alias arguments of this overload are passed on to the name replacement. Names
+			// are rewritten after the declaration regexes so the bare "ActiveReport" forms are
+			// already "SectionReport".
+			code=ReplaceCalroRenamicsNames(code, oldAssemblyAlias, newAssemblyAlias);
 
 			// Runs after name replacement so barcode option enums moved from
 			// CalroRenamics.ActiveReports.Options to GrapeCity.ActiveReports.Options are then moved
