@@ -53,8 +53,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
         public SliceAction Slice { get; set; }
 
         /// <summary>
-        /// Validate never visits this, so its errors surface only if ApplyParametersAction.Validate
-        /// is called on its own.
+        /// Null means no apply-parameters action; Validate skips it then.
         /// </summary>
         public ApplyParametersAction ApplyParameters { get; set; }
 
@@ -81,6 +80,10 @@ namespace GrapeCity.ActiveReports.PageReportModel
             if (Slice != null)
             {
                 retval.AddRange(Slice.Validate(context));
+            }
+            if (ApplyParameters != null)
+            {
+                retval.AddRange(ApplyParameters.Validate(context));
             }
 
             return retval.ToArray();
