@@ -67,9 +67,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 }
                 else
                 {
-                    // Clearing the start flag removes only the start side. StartAndEnd becomes
-                    // End, and anything else becomes None.
-                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd
+                    // Clearing the start flag removes only the start side. StartAndEnd and End
+                    // become End, and anything else becomes None.
+                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd || PageBreak.BreakLocation == BreakLocation.End
                         ? BreakLocation.End
                         : BreakLocation.None;
                 }
@@ -103,9 +103,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 }
                 else
                 {
-                    // Clearing the end flag removes only the end side. StartAndEnd becomes Start,
-                    // and anything else becomes None.
-                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd
+                    // Clearing the end flag removes only the end side. StartAndEnd and Start become
+                    // Start, and anything else becomes None.
+                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd || PageBreak.BreakLocation == BreakLocation.Start
                         ? BreakLocation.Start
                         : BreakLocation.None;
                 }
