@@ -69,10 +69,10 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 }
             }
 
-            // Unlike SeriesGrouping, the dynamic categories are always validated, so a grouping
-            // that uses only static categories still gets missing Grouping and Label errors from
-            // the default empty dynamic categories.
-            if (DynamicCategories != null)
+            // The dynamic categories are validated only when no static categories are defined,
+            // so a grouping that uses only static categories does not get missing Grouping and
+            // Label errors from the default empty dynamic categories.
+            if (DynamicCategories != null && this.StaticCategories.Count == 0)
                 entries.AddRange(DynamicCategories.Validate(context));
             foreach (StaticMember catClause in this.StaticCategories)
             {
