@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
                     reportItems.AddRange(DynamicColumns.ReportItems);
                 }
                 // Handle static columns
-                else if (StaticColumns != null)
+                if (StaticColumns != null)
                 {
                     if (StaticColumns.Count > 0)
                     {
