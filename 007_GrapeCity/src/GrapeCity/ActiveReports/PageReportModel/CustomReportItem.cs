@@ -413,9 +413,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
           newSectionCount++;
           if (entries != null)
           {
-            // Assumes each such Group has a Name attribute; if it is missing this throws
-            // NullReferenceException.
-            var message = string.Format(Resources.ErrImageHasNewSectionGroup, Name, node.Attributes["Name"].Value);
+            // A Group without a Name attribute is reported with an empty group name.
+            var message = string.Format(Resources.ErrImageHasNewSectionGroup, Name, node.Attributes["Name"]?.Value);
             entries.Add(new ValidationEntry(Severity.Information, message, this));
           }
         }
