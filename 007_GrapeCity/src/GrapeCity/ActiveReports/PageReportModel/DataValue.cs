@@ -52,8 +52,10 @@ namespace GrapeCity.ActiveReports.PageReportModel
             if (context == null)
                 throw new ArgumentNullException("context");
             ArrayList validationEntries = new ArrayList();
-            ReportComponentValidation.AddExpressionWarning(Value, validationEntries, context, "InvalidUnnamedElementExpression", new object[] { "DataValue", "Value", Value.Expression }, this);
-            ReportComponentValidation.AddExpressionWarning(Name, validationEntries, context, "InvalidUnnamedElementExpression", new object[] { "DataValue", "Name", Name.Expression }, this);
+            if (Value != null)
+                ReportComponentValidation.AddExpressionWarning(Value, validationEntries, context, "InvalidUnnamedElementExpression", new object[] { "DataValue", "Value", Value.Expression }, this);
+            if (Name != null)
+                ReportComponentValidation.AddExpressionWarning(Name, validationEntries, context, "InvalidUnnamedElementExpression", new object[] { "DataValue", "Name", Name.Expression }, this);
             return (ValidationEntry[])validationEntries.ToArray(typeof(ValidationEntry));
         }
     }
