@@ -175,7 +175,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			List<ValidationEntry> result = new List<ValidationEntry>();
 			// Only the Visibility is checked here; rows, grouping and sorting are not validated by
 			// this method.
-			result.AddRange(_visibility.Validate(context));
+			if (_visibility != null)
+				result.AddRange(_visibility.Validate(context));
 			return result.ToArray();
 		}
 
