@@ -133,9 +133,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 vtl.Add(new ValidationEntry(Severity.Error, str, new InvalidOperationException(str), this));
 
             }
-            // A page break on a column group only gets a Warning. This reads Grouping without a
-            // null check.
-            if (Parent is ColumnGrouping)
+            // A page break on a column group only gets a Warning. This applies only when a
+            // Grouping is set.
+            if (Parent is ColumnGrouping && Grouping != null)
             {
                 if (Grouping.PageBreak.BreakLocation != BreakLocation.None)
                 {
@@ -150,11 +150,14 @@ namespace GrapeCity.ActiveReports.PageReportModel
             }
             // Grouping is validated only once it has a name or expressions; an empty default
             // grouping is skipped.
-            if (this.Grouping.Name.Length > 0 || this.Grouping.GroupExpressions.Count > 0)
+            if (this.Grouping != null && (this.Grouping.Name.Length > 0 || this.Grouping.GroupExpressions.Count > 0))
             {
                 vtl.AddRange(this.Grouping.Validate(context));
             }
-            vtl.AddRange(_visibility.Validate(context));
+            if (_visibility != null)
+            {
+                vtl.AddRange(_visibility.Validate(context));
+            }
             vtl.AddRange(_sorting.Validate(context));
             return vtl.ToArray();
         }
@@ -175,7 +178,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
         }
 
         /// <summary>
-        /// Grouping and visibility start non-null; Validate relies on both of them.
+        /// Grouping and visibility start non-null; Validate also accepts either being null.
         /// </summary>
         private Grouping _grouping = new Grouping();
         private SortByCollection _sorting = new SortByCollection();
