@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
             }
 
             DataSet ds = GetDataSetByName(dataSetName);
-            return GetFieldOwner(ds, field);
+            return ds == null ? ItemOwners.Child : GetFieldOwner(ds, field);
         }
 
         private ItemOwners GetFieldOwner(IDataSet dataSet, Field field)
@@ -351,7 +351,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
             }
 
             DataSet ds = GetDataSetByName(dataSetName);
-            return GetFilterOwner(ds, filter);
+            return ds == null ? ItemOwners.Child : GetFilterOwner(ds, filter);
         }
 
         /// <summary>
