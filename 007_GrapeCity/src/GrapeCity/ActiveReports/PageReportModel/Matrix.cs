@@ -232,7 +232,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 ArrayList scopes = new ArrayList();
 
                 // Add scopes in the Corner
-                if (this.Corner.ReportItems.Count > 0 && this.Corner.ReportItems[0] is IScopeDefinition)
+                if (this.Corner != null && this.Corner.ReportItems.Count > 0 && this.Corner.ReportItems[0] is IScopeDefinition)
                 {
                     scopes.Add(this.Corner.ReportItems[0]);
                 }
@@ -486,7 +486,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
 
             // The corner and base region entries follow the matrix's own entries. The groupings,
             // rows and cells are not validated from here.
-            vtl.AddRange(_corner.Validate(context));
+            if (_corner != null)
+                vtl.AddRange(_corner.Validate(context));
             vtl.AddRange(base.Validate(context));
             return vtl.ToArray();
         }
