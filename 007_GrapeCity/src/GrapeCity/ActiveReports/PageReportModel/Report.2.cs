@@ -755,8 +755,8 @@ using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 				return Themes.Count > 0 ? Themes[0] : string.Empty;
 			}
 			set {
-			// The search matches any stored theme that contains the value as a substring. The
-			// first such entry is removed before the value is put first, so a theme in the list
+			// The search matches a stored theme equal to the value, and an empty value the first
+			// theme. That entry is removed before the value is put first, so a theme in the list
 			// moves to the front instead of appearing twice.
 			int index = GetThemeIndex(value);
 				if (index != -1) {
@@ -767,8 +767,7 @@ using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 		}
 
 		private int GetThemeIndex(string theme) {
-		string themeIndex = Themes.Cast<string>().FirstOrDefault(reportTheme => reportTheme.Contains(theme));
-			return !string.IsNullOrEmpty(themeIndex) ? Themes.IndexOf(themeIndex) : -1;
+			return string.IsNullOrEmpty(theme) && Themes.Count > 0 ? 0 : Themes.IndexOf(theme);
 		}
 
 		private StyleSheetSource _styleSheetSource = StyleSheetSource.External;
