@@ -51,11 +51,12 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		/// <returns>A new object that is a copy of this instance.</returns>
 		public ReportSlicer Clone()
 		{
-			// MultiValue is not set here, so a clone always has MultiValue false.
+			// MultiValue is copied along with the other properties.
 			return new ReportSlicer
 			{
 				Name = Name,
-				DefaultValue = DefaultValue?.Clone()
+				DefaultValue = DefaultValue?.Clone(),
+				MultiValue = MultiValue
 			};
 		}
 
