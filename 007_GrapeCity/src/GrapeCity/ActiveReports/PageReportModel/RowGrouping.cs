@@ -97,7 +97,12 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		{
 			// A new array is built on each call, with static rows first and then the components of
 			// DynamicRows.
-			get { return new ReportComponentCollection(StaticRows.Cast<StaticRowColumn>().Concat(DynamicRows.Components).ToArray()); }
+			get
+			{
+				if (DynamicRows == null)
+					return new ReportComponentCollection(StaticRows.Cast<StaticRowColumn>().ToArray());
+				return new ReportComponentCollection(StaticRows.Cast<StaticRowColumn>().Concat(DynamicRows.Components).ToArray());
+			}
 		}
 
 	
