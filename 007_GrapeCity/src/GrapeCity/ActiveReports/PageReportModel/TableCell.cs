@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			}
 			var issues = new List<ValidationEntry>();
 
-			if (ReportItems.Count != 1)
+			if (ReportItems.Count > 1)
 			{
                 var message = AssemblyResources.Resources.TableCellContainsMoreThanOneReportItem;
                 issues.Add(new ValidationEntry(Severity.Error, message,
