@@ -133,8 +133,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
                         {
                             // Marks the positions this cell's span covers, starting at j = 1, so
                             // its own position is not marked.
-                            for (int j = 1; j < cell.CellContents.RowSpan; j++) cellCreatedAlready[i + j, k] = true;
-                            for (int j = 1; j < cell.CellContents.ColSpan; j++) cellCreatedAlready[i, k + j] = true;
+                            for (int j = 1; j < cell.CellContents.RowSpan && i + j < rowCount; j++) cellCreatedAlready[i + j, k] = true;
+                            for (int j = 1; j < cell.CellContents.ColSpan && k + j < colCount; j++) cellCreatedAlready[i, k + j] = true;
                             if (isDynamic && ReportComponentValidation.ContainsPageBreak(cell.CellContents))
                             {
                                 string message = Resources.ContainerReportItemIsUsedForCellReportItem;
