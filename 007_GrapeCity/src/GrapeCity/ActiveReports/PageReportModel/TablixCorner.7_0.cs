@@ -99,8 +99,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
 						{
 							// Spans start at j = 1, so a 1x1 cell marks nothing. RowSpan 2 marks
 							// only the cell directly below it.
-							for (int j = 1; j < cell.CellContents.RowSpan; j++) cellCreatedAlready[i + j, k] = true;
-							for (int j = 1; j < cell.CellContents.ColSpan; j++) cellCreatedAlready[i, k + j] = true;
+							for (int j = 1; j < cell.CellContents.RowSpan && i + j < rowCount; j++) cellCreatedAlready[i + j, k] = true;
+							for (int j = 1; j < cell.CellContents.ColSpan && k + j < colCount; j++) cellCreatedAlready[i, k + j] = true;
 							if (ReportComponentValidation.ContainsPageBreak(cell.CellContents))
 							{
 								var warningMessage = Resources.ContainerReportItemIsUsedForCellReportItem;
