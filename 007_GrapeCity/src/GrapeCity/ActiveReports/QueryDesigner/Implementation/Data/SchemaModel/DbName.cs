@@ -81,9 +81,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel
         /// <returns>A value suitable for using in hashtables for the <see cref="object" />.</returns>
         public override int GetHashCode()
         {
-            // The hash uses the default case-sensitive string hash, while Equals ignores case, so
-            // equal names that differ in case can hash differently.
-            return ((this.Name != null ? this.Name.GetHashCode() : 0) * 397) ^ (this.Schema != null ? this.Schema.GetHashCode() : 0);
+            // The hash ignores case, as Equals does, so equal names that differ in case hash
+            // alike.
+            return ((this.Name != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.Name) : 0) * 397) ^ (this.Schema != null ? StringComparer.InvariantCultureIgnoreCase.GetHashCode(this.Schema) : 0);
         }
     }
 }
