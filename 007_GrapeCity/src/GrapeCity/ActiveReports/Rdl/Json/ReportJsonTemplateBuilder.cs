@@ -62,9 +62,8 @@ namespace GrapeCity.ActiveReports.Rdl.Json
 				string mimeType = string.Empty;
 				if (item is Image imageItem)
 				{
-					// An image with a null Value throws here; background images are guarded with
-					// ?? instead.
-					value = imageItem.Value.ToString();
+					// A null Value is guarded with ??, as background images are.
+					value = (imageItem.Value ?? string.Empty).ToString();
 					source = imageItem.Source;
 					mimeType = imageItem.MIMEType.ToString();
 				}
