@@ -35,22 +35,25 @@ namespace GrapeCity.ActiveReports.Rdl.Tools
 				List<ReportParameter> DependentParameters = new List<ReportParameter>();
 				foreach (ParameterValue parameterValue in parameter.ValidValues.ParameterValues)
 				{
-					// Only the first parameter referenced by each valid-value expression is
-					// recorded, because Find stops at the first match.
-					ReportParameter DependentParameter = Find(parameterValue.Value, parameters);
-					if (DependentParameter != null && !DependentParameters.Contains(DependentParameter))
+					// Every parameter referenced by each valid-value expression is recorded.
+					foreach (ReportParameter DependentParameter in FindAll(parameterValue.Value, parameters))
 					{
-						DependentParameters.Add(DependentParameter);
+						if (!DependentParameters.Contains(DependentParameter))
+						{
+							DependentParameters.Add(DependentParameter);
+						}
 					}
 				}
 				foreach (ExpressionInfo Exp in parameter.DefaultValue.Values)
 				{
 					// Default value expressions add dependencies the same way, and duplicates are
 					// skipped.
-					ReportParameter DependentParameter = Find(Exp, parameters);
-					if (DependentParameter != null && !DependentParameters.Contains(DependentParameter))
+					foreach (ReportParameter DependentParameter in FindAll(Exp, parameters))
 					{
-						DependentParameters.Add(DependentParameter);
+						if (!DependentParameters.Contains(DependentParameter))
+						{
+							DependentParameters.Add(DependentParameter);
+						}
 					}
 				}
 				// The key is the parameter itself and the value is the list of parameters it
@@ -61,22 +64,18 @@ namespace GrapeCity.ActiveReports.Rdl.Tools
 		}
 
 		/// <summary>
-		/// Returns the first referenced name that matches a parameter in the collection, or null
-		/// when none match.
+		/// Returns every parameter of the collection that the expression references.
 		/// </summary>
-		private static ReportParameter Find(ExpressionInfo expParam, ReportParameterCollection parameters)
+		private static IEnumerable<ReportParameter> FindAll(ExpressionInfo expParam, ReportParameterCollection parameters)
 		{
-			string[] refParameters = expParam.GetReferencedParameters();
-			for (int i = 0; i < refParameters.Length; i++)
+			foreach (var refparam in expParam.GetReferencedParameters())
 			{
-				var refparam = refParameters[i];
 				var param = parameters.FirstOrDefault(n => n.Name == refparam);
-				if(param!= null)
+				if (param != null)
 				{
-					return param;
+					yield return param;
 				}
 			}
-			return null;
 		}
 
 		private static void CheckCyclicParameters(IOrderedDictionary cascadParameters)
