@@ -1963,9 +1963,9 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
             {
                 return null;
             }
-            // Reads BreakLocation before the null check on PageBreak. A null PageBreak therefore
-            // throws here, and the following null branch is never reached.
-            var breakLocation = grouping.PageBreak.BreakLocation;
+            // Reads BreakLocation before the null check on PageBreak. A null PageBreak yields
+            // the default BreakLocation, which the following null branch then uses.
+            var breakLocation = (grouping.PageBreak?.BreakLocation).GetValueOrDefault();
             if (grouping.PageBreak == null)
             {
                 grouping.PageBreak = new PageBreak {
