@@ -155,8 +155,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 		{
 			get
 			{
-				// Unlike Position, there is no null check, so this throws when the title is null.
-				return this._title.Vertical;
+				// Like Position, a null title reports the default value instead of failing.
+				return this._title != null && this._title.Vertical;
 			}
 		}
 		#endregion
