@@ -64,8 +64,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Dashboard
             }
 
             string name = ExpressionHelper.CombinePropertyName(substitution, ColorPropertyName);
-            // Only the color expression decides cacheability; the width expression is not checked.
-            bool isCacheable = ExpressionHelper.IsValueCacheable(properties, name);
+            // Both the color and the width expressions decide cacheability.
+            bool isCacheable = ExpressionHelper.IsValueCacheable(properties, name)
+                && ExpressionHelper.IsValueCacheable(properties, ExpressionHelper.CombinePropertyName(substitution, WidthPropertyName));
             // The default color is used only when the value is null; an empty string passes on and
             // ToColor turns it black.
             string color = Convert.ToString(
