@@ -352,7 +352,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf
 					case DbfType.Float:
 						try
 						{
-							string stringValue = GetString(index);
+							string stringValue = GetString(index).Trim();
 							// An empty value, or one ending in '?', is returned as DBNull rather
 							// than parsed.
 							return (stringValue.Length == 0 || stringValue[stringValue.Length - 1] == DbfConsts.NumericDbNull) ? DBNull.Value : (object)double.Parse(stringValue, NumberStyles.Float, CultureInfo.InvariantCulture);
@@ -395,7 +395,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf
 					case DbfType.Numeric:
 						try
 						{
-							string stringValue = GetString(index);
+							string stringValue = GetString(index).Trim();
 							return (stringValue.Length == 0 || stringValue[stringValue.Length - 1] == DbfConsts.NumericDbNull) ? DBNull.Value : (object)decimal.Parse(stringValue, NumberStyles.Float, CultureInfo.InvariantCulture);
 						}
 						catch (FormatException ex)
