@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 			_antiAliasing =
 				new Lazy<AntiAliasing>(() => this.ExpressionEvaluator.Evaluate(definition.AntiAliasing, AntiAliasing.All));
 			_textAntiAliasingQuality =
-				new Lazy<TextAntiAliasingQuality>(() => this.ExpressionEvaluator.Evaluate(definition.AntiAliasing, TextAntiAliasingQuality.High));
+				new Lazy<TextAntiAliasingQuality>(() => this.ExpressionEvaluator.Evaluate(definition.TextAntiAliasingQuality, TextAntiAliasingQuality.High));
 			_shadowIntensity = new Lazy<double>(() => this.ExpressionEvaluator.Evaluate(definition.ShadowIntensity, 25d));
 			_maximumSpatialElementCount = new Lazy<int>(() => definition.MaximumSpatialElementCount);
 			_maximumTotalPointCount = new Lazy<int>(() => definition.MaximumTotalPointCount);
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 
 			// The resolution is read once per layer and passed to every vector provider; tile
 			// layers take no data provider.
-			var resolution = Viewport.SimplificationResolution;
+			var resolution = Viewport?.SimplificationResolution ?? 0d;
 			switch (layer)
 			{
 				case PageReportModel.MapPolygonLayer polygonLayer:
