@@ -16,8 +16,16 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
         private static IMapMeasurableElement? Decorate(IMapSubItem item, IMap map, IMapLicenseProvider licenseProvider)
         {
             // When the map has no language set, color scale values are formatted with the
-            // invariant culture. An unknown culture name throws here.
-            var culture = string.IsNullOrEmpty(map.Style?.Language) ? System.Globalization.CultureInfo.InvariantCulture : new System.Globalization.CultureInfo(map.Style.Language);
+            // invariant culture. An unknown culture name also falls back to the invariant culture.
+            System.Globalization.CultureInfo culture;
+            try
+            {
+                culture = string.IsNullOrEmpty(map.Style?.Language) ? System.Globalization.CultureInfo.InvariantCulture : new System.Globalization.CultureInfo(map.Style.Language);
+            }
+            catch (System.Globalization.CultureNotFoundException)
+            {
+                culture = System.Globalization.CultureInfo.InvariantCulture;
+            }
 
             // Sub item types not listed here get no decorator, so they are neither measured nor
             // drawn.
@@ -153,9 +161,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
             var mapLayout = new MapLayouter((subItem, availableSize)
                  => Lookup(subItem)!.Measure(device.TextMetricsProvider, device.Canvas, availableSize));
 
-            // Layout runs in a rectangle at the origin that has the size of the render bounds. The
-            // rectangles it returns therefore do not include the offset of renderBounds.
-            var layout = mapLayout.Layout(new System.Drawing.RectangleF(0, 0, renderBounds.Width, renderBounds.Height), viewport, dockableSubItems);
+            // Layout runs in the render bounds. The rectangles it returns therefore include the
+            // offset of renderBounds.
+            var layout = mapLayout.Layout(renderBounds, viewport, dockableSubItems);
 
             if (Lookup(viewport) is MapViewportRenderer viewportDecorator)
             {
