@@ -97,8 +97,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
             ShadowOffset = CompileExpression(style.ShadowOffset, Length.Zero);
             UprightInVerticalText = CompileExpression(style.UprightInVerticalText, string.Empty);   //Needs value even for horisontal text because of autogrow
             ShrinkToFit = CompileExpression(style.ShrinkToFit, false);   //Needs value even for horisontal text because of autogrow
-            // The default of 100 matters because IsVertical treats only a rate of exactly 100 as
-            // vertical.
+            // The condense rate defaults to 100.
             MinCondenseRate = CompileExpression(style.MinCondenseRate, 100);
             Angle = CompileExpression(style.Angle, 0f);
             //PDF
@@ -261,10 +260,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 
         public bool IsVertical(IDataScopeInternal scope)
         {
-            // Vertical layout requires a condense rate of exactly 100, the constructor default.
-            // For example, "tb-rl" at rate 100 is vertical, while "tb-rl" at 80 is treated as
-            // horizontal.
-            return MinCondenseRate.Invoke(scope) == 100 && !string.Equals(WritingMode.Invoke(scope), "lr-tb", StringComparison.OrdinalIgnoreCase);
+            // Any writing mode other than "lr-tb" is vertical, for example "tb-rl".
+            return !string.Equals(WritingMode.Invoke(scope), "lr-tb", StringComparison.OrdinalIgnoreCase);
         }
 
         public bool IsRTL(IDataScopeInternal scope)
