@@ -320,10 +320,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 		}
 
 		/// <summary>
-		/// The initial state reports the wrapped box's current expanded state, matching
-		/// TextBox.InitialState.
+		/// The initial state reports the wrapped box's initial state.
 		/// </summary>
-		bool IToggleController.InitialState => ((_textBox as IToggleController)?.IsExpanded) == true;
+		bool IToggleController.InitialState => ((_textBox as IToggleController)?.InitialState) == true;
 
 		string IToggleController.ActionKey
 		{
