@@ -63,17 +63,17 @@ namespace GrapeCity.ActiveReports.Rendering
             builder.Append("/");
             if (args.Parameters != null)
             {
-                // Only parameter names feed the hash, never their values, so two calls that differ
-                // only in parameter values share one cache entry and get the first located result.
+                // Both parameter names and values feed the hash, so calls that differ in parameter
+                // values get separate cache entries.
                 int hash = 0;
                 foreach (var param in args.Parameters)
                 {
                     if (param.Name != null)
                     {
-                        // XOR makes the hash independent of parameter order, and a duplicated name
-                        // cancels itself out: names [a, a] hash to 0, the same as no parameters at
-                        // all.
-                        hash ^= param.Name.GetHashCode();
+                        // XOR makes the hash independent of parameter order, and a duplicated
+                        // name with the same value cancels itself out, the same as no parameters
+                        // at all.
+                        hash ^= (param.Name.GetHashCode() * 31) ^ (param.Value?.GetHashCode() ?? 0);
                     }
                 }
                 // When Parameters is null nothing is appended, so the key ends with "/"; an empty
