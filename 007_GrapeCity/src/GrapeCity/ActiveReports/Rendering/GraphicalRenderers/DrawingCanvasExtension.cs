@@ -291,9 +291,9 @@ namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers
         {
             if (!string.IsNullOrEmpty(style.DefaultBorderStyle))
             {
-                // This parses into the private PenStyle enum, so names such as Double or Groove
-                // throw here, unlike in GetDefaultBorderStyle.
-                return Convert((PenStyle)Enum.Parse(typeof(PenStyle), style.DefaultBorderStyle, true));
+                // This goes through GetDefaultBorderStyle, so names such as Double or Groove
+                // map to a solid pen.
+                return Convert(style.GetDefaultBorderStyle());
             }
 
             return PenStyleEx.Solid;
