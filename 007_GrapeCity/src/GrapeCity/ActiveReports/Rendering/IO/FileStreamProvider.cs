@@ -143,7 +143,7 @@ namespace GrapeCity.ActiveReports.Rendering.IO
 
 			if (Path.GetExtension(prefix) == fileExtension)
 			{
-				prefix = Path.GetFileNameWithoutExtension(prefix);
+				prefix = prefix.Substring(0, prefix.Length - fileExtension.Length);
 			}
 
 			string fileName = prefix + fileExtension;
