@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Rendering
             ActionKey[] actions = null,
             IReadOnlyDictionary<string, Func<CustomContextArgs, object>> customContext = null)
         {
-            // Subreport calls pass null parameters, so this keeps the evaluation context from
+            // Subreport calls may pass null parameters, so this keeps the evaluation context from
             // receiving null.
             parameters = parameters ?? new DataParameter[] { };
 
@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 ReportItemFactory,
                 ( RenderingContext2 subreportContext, PageReportModel.Report r, IEnumerable<DataParameter> para, ReportDataSnapshot snapshotData ) =>
                     {
-                        return BuildReport(r, snapshotData, null, reportStore, null, subreportContext, null, customContext);
+                        return BuildReport(r, snapshotData, para?.ToArray(), reportStore, null, subreportContext, null, customContext);
                     },
                 subreports,
                 null
