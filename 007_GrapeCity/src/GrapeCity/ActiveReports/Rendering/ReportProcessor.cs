@@ -203,7 +203,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter[] dataParameters = Parameters.Select(parameter => new GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter(parameter.Name, ((object)(parameter.ValuesArray.Length == 0 ? null : (parameter.MultiValue ? ((object)(parameter.ValuesArray)) : parameter.ValuesArray[0]))))).ToArray();
                 // If the build is cancelled, Data is cleared so a half-built snapshot is not
                 // reused later.
-                token.Register(() => this.Data = null);
+                System.Threading.CancellationTokenRegistration cancelRegistration = token.Register(() => this.Data = null);
                 // The query definition is built once per processor and reused on later runs.
                 if ((_dataDef == null))
                 {
@@ -214,6 +214,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 // and slicers.
                 ApplyInteractivity(schemaContext, interactiveActions);
                 dataSnapshot = GrapeCity.ActiveReports.Rendering.DataTreeBuilder.BuildData(schemaContext.ReportStore, token, _dataDef, _dataTreeBuilderConfig, dataParameters, InteractiveState, _reportInformationService, _customContext);
+                cancelRegistration.Dispose();
                 schemaContext.ReportInternalName = dataSnapshot.ReportDataDefinition.Name;
                 resultTree = dataSnapshot.ResultTree;
             }
