@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Rendering
             // again on every call.
             if (_levelsStyle.ContainsKey(level))
             {
-                return (Style)_levelsStyle[level] ?? Style.DefaultStyle;
+                return (Style)((Style)_levelsStyle[level])?.Clone() ?? Style.DefaultStyle;
             }
             // Levels are compared as invariant-culture text against the HeadingLevel expression
             // text, so level 2 matches a style whose HeadingLevel prints as "2".
@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Rendering
             var newStyle = style != null ? GetEvaluatedStyle(style) : null;
             if (newStyle != null)
             {
-                _levelsStyle[level] = newStyle;
+                _levelsStyle[level] = newStyle.Clone();
             }
             return newStyle ?? Style.DefaultStyle;
         }
