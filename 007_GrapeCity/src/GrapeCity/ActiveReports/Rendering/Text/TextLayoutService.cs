@@ -121,7 +121,7 @@ namespace GrapeCity.ActiveReports.Rendering.Text
                 digitSubstitute = StringDigitSubstituteEx.Traditional;
             }
 
-            lcid = varCulture.LCID;
+            lcid = (varCulture ?? culture ?? DefaultCulture).LCID;
             return true;
         }
 
