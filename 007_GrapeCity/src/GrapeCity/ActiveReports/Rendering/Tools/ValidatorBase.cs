@@ -146,9 +146,10 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
                                                               : $@"The length of value must be less than {maxLength} characters"));
                 }
 
-                // A null string also takes this path, so MaxLength on a null value throws rather
-                // than reporting a failure.
+                // A null value holds no characters, so it passes; a non-string value throws.
                 var strA = a as string;
+                if (a == null)
+                    return Result(minLength <= 0, true);
                 if (strA == null)
                     throw new ArgumentException("Value is not a string");
                 // Both bounds are inclusive: with maxLength 10, a 10-character string passes and
