@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 		/// KCU2 is matched on ORDINAL_POSITION so that each column of a composite key pairs with
 		/// the referenced column at the same position. The result is one row per column pair.
 		/// </summary>
-		private const string ForeignKeysQuery = "SELECT  \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t KCU1.CONSTRAINT_NAME AS FK_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU1.TABLE_SCHEMA AS FK_TABLE_SCHEMA\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU1.TABLE_NAME AS FK_TABLE_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU1.COLUMN_NAME AS FK_COLUMN_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.CONSTRAINT_NAME AS PK_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.TABLE_SCHEMA AS PK_TABLE_SCHEMA\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.TABLE_NAME AS PK_TABLE_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.COLUMN_NAME AS PK_COLUMN_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\tFROM INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS AS RC \r\n\r\n\t\t\t\t\t\t\t\t\t\t\t\tINNER JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE AS KCU1 \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tON KCU1.CONSTRAINT_CATALOG = RC.CONSTRAINT_CATALOG  \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU1.CONSTRAINT_SCHEMA = RC.CONSTRAINT_SCHEMA \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU1.CONSTRAINT_NAME = RC.CONSTRAINT_NAME \r\n\r\n\t\t\t\t\t\t\t\t\t\t\t\tINNER JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE AS KCU2 \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tON KCU2.CONSTRAINT_CATALOG = RC.UNIQUE_CONSTRAINT_CATALOG  \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU2.CONSTRAINT_SCHEMA = RC.UNIQUE_CONSTRAINT_SCHEMA \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU2.CONSTRAINT_NAME = RC.UNIQUE_CONSTRAINT_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU2.ORDINAL_POSITION = KCU1.ORDINAL_POSITION ";
+		private const string ForeignKeysQuery = "SELECT  \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t KCU1.CONSTRAINT_NAME AS FK_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU1.TABLE_SCHEMA AS FK_TABLE_SCHEMA\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU1.TABLE_NAME AS FK_TABLE_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU1.COLUMN_NAME AS FK_COLUMN_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.CONSTRAINT_NAME AS PK_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.TABLE_SCHEMA AS PK_TABLE_SCHEMA\r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.TABLE_NAME AS PK_TABLE_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\t,KCU2.COLUMN_NAME AS PK_COLUMN_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\tFROM INFORMATION_SCHEMA.REFERENTIAL_CONSTRAINTS AS RC \r\n\r\n\t\t\t\t\t\t\t\t\t\t\t\tINNER JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE AS KCU1 \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tON KCU1.CONSTRAINT_CATALOG = RC.CONSTRAINT_CATALOG  \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU1.CONSTRAINT_SCHEMA = RC.CONSTRAINT_SCHEMA \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU1.CONSTRAINT_NAME = RC.CONSTRAINT_NAME \r\n\r\n\t\t\t\t\t\t\t\t\t\t\t\tINNER JOIN INFORMATION_SCHEMA.KEY_COLUMN_USAGE AS KCU2 \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tON KCU2.CONSTRAINT_CATALOG = RC.UNIQUE_CONSTRAINT_CATALOG  \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU2.CONSTRAINT_SCHEMA = RC.UNIQUE_CONSTRAINT_SCHEMA \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU2.CONSTRAINT_NAME = RC.UNIQUE_CONSTRAINT_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU2.TABLE_NAME = RC.REFERENCED_TABLE_NAME \r\n\t\t\t\t\t\t\t\t\t\t\t\t\tAND KCU2.ORDINAL_POSITION = KCU1.ORDINAL_POSITION ";
 
 		/// <summary>
 		/// This holds one table or view and its columns as read from the schema query.
@@ -137,10 +137,10 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 					t.Columns.Select(c => new Column(c.Name, c.DataType, c.Constraints.HasFlag(ColumnData.Constraint.PrimaryKey)))))
 				.ToDictionary(x => x.Name);
 			
-			// Each source and target table of a key must be in the tables dictionary, or the
-			// indexer throws KeyNotFoundException. This query is lazy, so it runs when DataSchema
-			// enumerates it, not here.
+			// Keys whose source or target table is not in the tables dictionary are skipped. This
+			// query is lazy, so it runs when DataSchema enumerates it, not here.
 			var foreignKeys = GetForeignKeys(connection)
+				.Where(k => tables.ContainsKey(new DbName(k.SourceTableName, k.SourceTableSchema)) && tables.ContainsKey(new DbName(k.TargetTableName, k.TargetTableSchema)))
 				.Select(k => new
 				{
 					Data = k,

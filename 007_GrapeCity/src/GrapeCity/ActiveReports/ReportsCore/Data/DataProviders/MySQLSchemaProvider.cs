@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 		/// <summary>
 		/// Column rows are combined with a second branch that carries a constant 1 as the key flag.
 		/// The rows are grouped per table, schema and column, and MAX() folds each group into one
-		/// row. The outer filter keeps only rows whose TABLE_TYPE is 'BASE TABLE' or 'VIEW'.
+		/// row. The HAVING clause keeps only groups whose TABLE_TYPE is 'BASE TABLE' or 'VIEW'.
 		/// </summary>
 		private const string TablesQueryTemplate =
 @"SELECT TABLE_NAME, TABLE_SCHEMA, COLUMN_NAME, MAX(DATA_TYPE) AS DATA_TYPE,
@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 											FROM INFORMATION_SCHEMA.TABLE_CONSTRAINTS A, INFORMATION_SCHEMA.KEY_COLUMN_USAGE B 
 											WHERE CONSTRAINT_TYPE = 'PRIMARY KEY' AND A.CONSTRAINT_NAME = B.CONSTRAINT_NAME
 										) AS CombinedData
-										Where TABLE_TYPE IN ('BASE TABLE','VIEW') GROUP BY TABLE_NAME,TABLE_SCHEMA,COLUMN_NAME ";
+										GROUP BY TABLE_NAME,TABLE_SCHEMA,COLUMN_NAME HAVING MAX(TABLE_TYPE) IN ('BASE TABLE','VIEW') ";
 		/// <summary>
 		/// KCU1 holds the referencing columns and KCU2 the referenced key columns. Matching
 		/// ORDINAL_POSITION pairs the columns of a composite key one to one. For example, (a, b)
@@ -64,6 +64,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 					ON KCU2.CONSTRAINT_CATALOG = RC.UNIQUE_CONSTRAINT_CATALOG  
 					AND KCU2.CONSTRAINT_SCHEMA = RC.UNIQUE_CONSTRAINT_SCHEMA 
 					AND KCU2.CONSTRAINT_NAME = RC.UNIQUE_CONSTRAINT_NAME 
+					AND KCU2.TABLE_NAME = RC.REFERENCED_TABLE_NAME 
 					AND KCU2.ORDINAL_POSITION = KCU1.ORDINAL_POSITION ";
 		/// <summary>
 		/// Table lookups below use DbName (name plus schema) as the key. ToDictionary throws if two
@@ -88,6 +89,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 			// Each relation's columns are put in name sets. Columns are then taken from the built
 			// tables, so a ForeignKey refers to the same Column instances as its tables.
 			var foreignKeys = GetForeignKeys(connection)
+				.Where(a => tables.ContainsKey(new DbName(a.SourceTableName, a.SourceTableSchema)) && tables.ContainsKey(new DbName(a.TargetTableName, a.TargetTableSchema)))
 				.Select(a => new
 				{
 					a,
