@@ -73,8 +73,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
                 }).Select(item => new GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.ForeignKey(
                 item.t.source,
                 item.t.target,
-                item.t.source.Columns.Where(column => item.columns.source.Contains(column.Name)),
-                item.t.target.Columns.Where(column => item.columns.target.Contains(column.Name))));
+                item.t.row.Relations.Where(relation => item.t.source.Columns.Any(column => column.Name == relation.Source) && item.t.target.Columns.Any(column => column.Name == relation.Target)).Select(relation => item.t.source.Columns.First(column => column.Name == relation.Source)),
+                item.t.row.Relations.Where(relation => item.t.source.Columns.Any(column => column.Name == relation.Source) && item.t.target.Columns.Any(column => column.Name == relation.Target)).Select(relation => item.t.target.Columns.First(column => column.Name == relation.Target))));
 
             return new GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.DataSchema(
                 tables.Values,
