@@ -236,9 +236,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 					res = Concat(res, Fields(cont.ReportItems));
 					break;
 				case PageReportModel.FixedPage fp:
-					// Fixed pages add each page's hidden expression before the fields of their
-					// items.
-					res = res.Concat(PageFields(fp.Pages)).Concat(Fields(fp.ReportItems));
+					// Fixed pages add the fields of each page's hidden expression before the fields
+					// of their items.
+					res = res.Concat(Fields(PageFields(fp.Pages))).Concat(Fields(fp.ReportItems));
 					break;
 			}
 

@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                 // expression.
                 var expressionsOuter =
                         GroupFields(rdlFixedPage.Grouping)
-                            .Concat(PageFields(rdlFixedPage.Pages))
+                            .Concat(Fields(PageFields(rdlFixedPage.Pages)))
                             .Concat(Fields(reportItemTypesScope))
                             .Uniq().ToArray()
                     ;
