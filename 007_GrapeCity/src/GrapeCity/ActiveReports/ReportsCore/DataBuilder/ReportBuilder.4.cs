@@ -185,7 +185,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 					from member in Members(childCtx.MakeChildContext(grouping.Grouping), grouping, blist)
 					select member
 				).ToArray();
-				var content = new DataEngine.Definitions.Content(expreList, Regions(childCtx, GetScopeItems(ctx, this_.ReportItems), false, true));
+				var content = new DataEngine.Definitions.Content(expreList, Regions(childCtx, GetScopeItems(childCtx, this_.ReportItems), false, true));
 				var data = customData.DataRows.Select(dataRow => new DataEngine.Definitions.TablixRow(dataRow.DataCells.Select(dataCell => new DataEngine.Definitions.Content(EnumerableExtensions2.Uniq(Concat(
 						Fields(dataCell.ReportItems),
 						dataCell.DataValues.SelectMany(dataValue => Concat(Fields(dataValue.Name), Fields(dataValue.Value))))),

@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				var columnMembers = customData.DataColumnGroupings.SelectMany(grouping => Members(ctx, grouping), (grouping, member) => member);
 				var rowMembers = customData.DataRowGroupings.SelectMany(grouping => Members(ctx, grouping), (grouping, member) => member);
 				var content = new Content(fields,
-									 ReportBuilder.Regions(ctx, ReportBuilder.GetScopeItems(context, item.ReportItems), false, true));
+									 ReportBuilder.Regions(ctx, ReportBuilder.GetScopeItems(ctx, item.ReportItems), false, true));
 				var rows = customData.DataRows.Select(row => new TablixRow(row.DataCells.Select(cell => new Content(EnumerableExtensions2.Uniq(ReportBuilder.Concat(new IEnumerable<ExpressionInfo>[]
 												  {
 													  ReportBuilder.Fields(cell.ReportItems),
