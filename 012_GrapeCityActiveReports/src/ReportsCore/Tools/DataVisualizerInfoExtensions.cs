@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 				dpiY = 96;
 			}
 
-			return GetImageWithGcDoc(buffer, width, height, dpiX, dpiY, repeatOption);
+			return GetImageWithGcDoc(buffer, width, height, dpiX, dpiY, repeatOption, fonts);
 
 		}
 
@@ -48,14 +48,14 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 		/// written as PNG.
 		/// </summary>
 		private static Extensibility.Rendering.ImageInfo GetImageWithGcDoc(ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo buffer,
-			int width, int height, float dpiX, float dpiY, ActiveReports.Rendering.GraphicalRenderers.BackgroundRepeatOption? repeatOption = null)
+			int width, int height, float dpiX, float dpiY, ActiveReports.Rendering.GraphicalRenderers.BackgroundRepeatOption? repeatOption = null, Drawing.Core.IFontsFactory fonts = null)
 		{
 			using (var gcBitmap = new GcBitmap(width, height, false, dpiX, dpiY, false))
 			{
 				gcBitmap.ApplyLicenseKey(GcBitmapHelper.LicenseKey);
 				using (var graphics = gcBitmap.CreateGraphics(Color.Transparent))
 				using (var imageManager = new ImageManager(ImageConverterService.InstanceExport))
-				using (var canvas = new GraphicsCanvas(graphics, GlobalFonts.Fonts, new GraphicsCanvas.CanvasSettings { ImageManager = imageManager }))
+				using (var canvas = new GraphicsCanvas(graphics, fonts ?? GlobalFonts.Fonts, new GraphicsCanvas.CanvasSettings { ImageManager = imageManager }))
 				{
 					ActiveReports.Rendering.GraphicalRenderers.DataVisualizerRenderer.Render(buffer, canvas,
 						new RectangleF(0, 0, width * 1440 / dpiX, height * 1440 / dpiY), null, repeatOption);

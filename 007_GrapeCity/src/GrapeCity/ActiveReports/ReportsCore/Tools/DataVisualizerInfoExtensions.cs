@@ -34,10 +34,10 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
             // falls back to 96 DPI.
             if (dpiX <= 0) dpiX = 96f;
             if (dpiY <= 0) dpiY = 96f;
-            return GetImageWithGcDoc(buffer, width, height, dpiX, dpiY, repeatOption);
+            return GetImageWithGcDoc(buffer, width, height, dpiX, dpiY, repeatOption, fonts);
         }
 
-        static ImageInfo GetImageWithGcDoc(DataVisualizerInfo buffer, int width, int height, float dpiX, float dpiY, BackgroundRepeatOption? repeatOption = null)
+        static ImageInfo GetImageWithGcDoc(DataVisualizerInfo buffer, int width, int height, float dpiX, float dpiY, BackgroundRepeatOption? repeatOption = null, IFontsFactory fonts = null)
         {
             // The bitmap is created without an opaque background, so areas the renderer leaves
             // untouched stay transparent in the PNG.
@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
                     {
                         // The canvas, image manager and graphics must all be disposed before the
                         // bitmap is saved, so drawing is complete when the PNG is written.
-                        using (var canvas = new GraphicsCanvas(g, fonts: GlobalFonts.Fonts, settings: new GraphicsCanvas.CanvasSettings { ImageManager = mng }))
+                        using (var canvas = new GraphicsCanvas(g, fonts: fonts ?? GlobalFonts.Fonts, settings: new GraphicsCanvas.CanvasSettings { ImageManager = mng }))
                             DataVisualizerRenderer.Render(
                                 buffer,
                                 canvas,
