@@ -55,8 +55,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
                     hidden, multiValue, usedInQuery, multiline, dateOnly, reportParameter?.ValidValues?.OrderBy?.Condition ?? default(OrderByCondition), 
                     reportParameter?.ValidValues?.OrderBy?.Direction ?? default(OrderByDirection), reportParameter.DisplayFormat);
 
-                // Enumerating a null DefaultValue or Values here throws; the null-conditional
-                // yields null, not an empty sequence.
+                // A null DefaultValue or Values adds no default values.
+                if (reportParameter?.DefaultValue?.Values != null)
                 foreach (ExpressionInfo defaultValue in reportParameter?.DefaultValue?.Values)
                 {
                     var item = new GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue();
@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 
                 // Matching compares ExpressionInfo with ==, which is reference equality unless
                 // ExpressionInfo overloads the operator.
-                if(p.ValidValues.ParameterValues != null && p.ValidValues.ParameterValues.Count > 0 && p.ValidValues.ParameterValues.FirstOrDefault((e) => e.Value == value) == null)
+                if(p.ValidValues?.ParameterValues != null && p.ValidValues.ParameterValues.Count > 0 && p.ValidValues.ParameterValues.FirstOrDefault((e) => e.Value == value) == null)
                     state = ParameterState.MissingValidValue;
 
                 if (!value.IsValid())
