@@ -639,6 +639,19 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 					return expression;
 				});
 
+				// The rewritten datasets and parameters take the place of the ones added above.
+				foreach (var dataSet in childReport.DataSets)
+				{
+					finalReport.DataSets.Remove(finalReport.DataSets.First(existing => existing.Name == dataSet.Name));
+					finalReport.DataSets.Add(dataSet);
+				}
+
+				foreach (var parameter in childReport.ReportParameters)
+				{
+					finalReport.ReportParameters.Remove(finalReport.ReportParameters.First(existing => existing.Name == parameter.Name));
+					finalReport.ReportParameters.Add(parameter);
+				}
+
 				foreach (var reportItem in childReport.GetAllReportItems())
 				{
 					if (reportItem is OverflowPlaceHolder phr)
@@ -1197,7 +1210,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 			{"Avg", 1},
 			{"Count", 1},
 			{"CountDistinct", 1},
-			{"CountRows", 1},
+			{"CountRows", 0},
 			{"DistinctSum", 2},
 			{"First", 1},
 			{"Last", 1},
