@@ -984,22 +984,22 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 						removeList.Remove(key);
 					}
 				}
+			}
 
-				//Remove any components on the remove list
-				if (removeList.Count > 0)
+			//Remove any components on the remove list
+			if (removeList.Count > 0)
+			{
+				IDictionaryEnumerator remove = removeList.GetEnumerator();
+
+				while (remove.MoveNext())
 				{
-					IDictionaryEnumerator remove = removeList.GetEnumerator();
-
-					while (remove.MoveNext())
+					if (List.Contains(remove.Value))
 					{
-						if (List.Contains(remove.Current))
-						{
-							List.Remove(remove.Current);
-						}
+						List.Remove(remove.Value);
 					}
-					if (Modified_Event != null)
-						Modified_Event(this, new ParameterCollectionModifiedEventArgs(true));
 				}
+				if (Modified_Event != null)
+					Modified_Event(this, new ParameterCollectionModifiedEventArgs(true));
 			}
 			_parseResult = ParseResultCode.Success;
 		}
