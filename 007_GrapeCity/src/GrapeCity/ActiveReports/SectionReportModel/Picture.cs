@@ -896,9 +896,10 @@ namespace GrapeCity.ActiveReports.SectionReportModel
             // QuickLoad uses to restore the image.
             binWriter.Write(_currentIdentity);
 
-            // The image is stored for a new identity or when the identity changed since the last
-            // load. Otherwise the existing entry is kept.
-            if (!_imagesMap.ContainsKey(_currentIdentity) || _currentIdentity != _previousIdentity)
+            // The image is stored for a new identity, when the identity changed since the last
+            // load, or when the image was replaced. Otherwise the existing entry is kept.
+            if (!_imagesMap.ContainsKey(_currentIdentity) || _currentIdentity != _previousIdentity
+                || !ReferenceEquals(_imagesMap[_currentIdentity], _image))
                 _imagesMap[_currentIdentity] = _image;
         }
 
