@@ -230,15 +230,21 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 			if (_oleHandler == null)
 				CreateOleHandler();
 
-			// The whole stream is read from its current position. The position is then moved back
-			// by the full length, so the caller's stream ends where it started.
-			byte[] buffer = new byte[value.Length] ;
-			value.Read( buffer, 0, global::System.Convert.ToInt32( value.Length ) ) ;
-			value.Seek( -value.Length, global::System.IO.SeekOrigin.Current ) ;
+			// The rest of the stream is read from its current position. The position is then moved
+			// back to where it was, so the caller's stream ends where it started.
+			long startPos = value.Position ;
+			byte[] buffer = new byte[global::System.Convert.ToInt32( value.Length - startPos )] ;
+			int total = 0 ;
+			int count ;
+			while( total < buffer.Length && ( count = value.Read( buffer, total, buffer.Length - total ) ) > 0 )
+				total += count ;
+			if( total < buffer.Length )
+				global::System.Array.Resize( ref buffer, total ) ;
+			value.Seek( startPos, global::System.IO.SeekOrigin.Begin ) ;
 			// The bytes are copied into an array created with a long length before they go to
 			// SetData. A stream longer than int.MaxValue fails in Convert.ToInt32.
 			global::System.Array tmpArray = global::System.Array.CreateInstance
-					( typeof( byte ), new long[]{value.Length} ) ;
+					( typeof( byte ), new long[]{buffer.Length} ) ;
 			buffer.CopyTo( tmpArray, 0 ) ;
 			try
 			{
