@@ -29,6 +29,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 		public Action<PrinterSettings> AdvancedButtonAction { get; set; }
 
 		private readonly Button _propertiesButton = new Button();
+		private EventHandler _propertiesClickHandler;
+		private EventHandler _advancedClickHandler;
 		private nint _defaultControlHwnd;
 
 		private nint PrintCustomizationMethod(nint hdlg, int msg, nint wparam, nint lparam)
@@ -72,7 +74,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 					_propertiesButton.Visible = true;
 					_propertiesButton.Text = text;
 					_propertiesButton.Font = SystemFonts.DialogFont;
-					_propertiesButton.Click += (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+					_propertiesButton.Click -= _propertiesClickHandler;
+					_propertiesClickHandler = (sender, args) => OnPropertiesButtonClick(hdlg, lparam);
+					_propertiesButton.Click += _propertiesClickHandler;
 
 					//add advanced button
 					var okButton = GetDlgItem(hdlg, RESID_OK);
@@ -92,7 +96,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 					_advancedButton.Visible = AdvancedButtonAction != null;
 					_advancedButton.Text = Resources.CustomPrintDialog_AdvancedButtonText;
 					_advancedButton.Font = SystemFonts.DialogFont;
-					_advancedButton.Click += (sender, args) => AdvancedButtonAction(CustomPrinterSettings.PrinterSettingsTemp);
+					_advancedButton.Click -= _advancedClickHandler;
+					_advancedClickHandler = (sender, args) => AdvancedButtonAction(CustomPrinterSettings.PrinterSettingsTemp);
+					_advancedButton.Click += _advancedClickHandler;
 					break;
 				}
 			}
