@@ -231,9 +231,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         void OnLoadFinished(bool cancelled, SectionDocumentModel model, PagesCollection pages, ChangedEventHandler h, bool isFirstPageReady)
         {
             _consumer.ShowWaitMessage = false;
-            // A cancelled load is marked Interrupted only when more pages exist than the set
+            // A cancelled load is marked Interrupted only when the page count has reached the set
             // limit; any other cancellation counts as Loaded.
-            LoadState = cancelled && pages.Count > NumberOfPages && NumberOfPages != 0 ? LoadState.Inerrupted : LoadState.Loaded;
+            LoadState = cancelled && pages.Count >= NumberOfPages && NumberOfPages != 0 ? LoadState.Inerrupted : LoadState.Loaded;
             ExtractBookmarksAction();
 
             // Replaces the preset MaxTotalPageCount with the real page count.
