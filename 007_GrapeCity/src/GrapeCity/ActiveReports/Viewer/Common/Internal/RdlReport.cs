@@ -418,7 +418,12 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			_document = rr;
 			_doDocumentDisposing = doDocumentDisposing;
 			ViewerType = _document?.PageReport?.Report?.ViewerType ?? ViewerType.Report;
-			_renderingSettings.Add(GetSettings());
+			var defaultSettings = GetSettings();
+			foreach (var key in defaultSettings.AllKeys)
+			{
+				if (_renderingSettings[key] == null)
+					_renderingSettings.Set(key, defaultSettings[key]);
+			}
 			SetPaginationSettings(_renderingSettings, GalleyMode);
 			_disposablesCollection.Add(WireDatasourceEvents(_document));
 
