@@ -31,7 +31,13 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Views.PageSetupViews
 
 			// One callback for all three properties, so any of them changing rebuilds the whole
 			// image.
-			Action cb = () => UpdatePicture(CreatePreviewImage(model.PagePreview, model.PaperSizeIn, model.PaperOrientation));
+			Action cb = () =>
+			{
+				if (model.PagePreview != null)
+				{
+					UpdatePicture(CreatePreviewImage(model.PagePreview, model.PaperSizeIn, model.PaperOrientation));
+				}
+			};
 			model.Listen(m => m.PagePreview, cb);
 			model.Listen(m => m.PaperSizeIn, cb);
 			model.Listen(m => m.PaperOrientation, cb);
