@@ -153,6 +153,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 			protected override void OnCheckedChanged(EventArgs e)
 			{
 				BackColor = Checked ? CheckedItemBackground : Color.Transparent;
+				base.OnCheckedChanged(e);
 			}
 
 			protected override void OnPaint( PaintEventArgs e)

@@ -87,6 +87,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 				// Only the checked item gets a fill; unchecked items stay transparent so the strip
 				// background shows through.
 				BackColor = Checked ? CheckedItemBackground : Color.Transparent;
+				base.OnCheckedChanged(e);
 			}
 
 			protected override void OnPaint(PaintEventArgs e)
