@@ -21,7 +21,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 				{
 					// The previous pan settings are saved so they can be restored once a gesture
 					// targets another window.
-					_originalConfig = NativeMethods.GetPanGestureConfig(Handle);
+					if (_originalConfig == null)
+						_originalConfig = NativeMethods.GetPanGestureConfig(Handle);
 					// block all pan-interactions
 					// protect from touch pan gesture using on this splitter to move the panel divider
 					NativeMethods.SetHWndTouchInfo(NativeMethods.GestureConfigBlockPan, Handle);

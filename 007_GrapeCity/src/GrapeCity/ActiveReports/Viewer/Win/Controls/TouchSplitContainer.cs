@@ -23,7 +23,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 					{
 						// Settings are saved before blocking so the later restore puts back
 						// whatever was in effect.
-						_originalConfig = NativeMethods.GetPanGestureConfig(Handle);
+						if (_originalConfig == null)
+							_originalConfig = NativeMethods.GetPanGestureConfig(Handle);
 						NativeMethods.SetHWndTouchInfo(NativeMethods.GestureConfigBlockPan, Handle);
 					}
 					else if (_originalConfig != null)
