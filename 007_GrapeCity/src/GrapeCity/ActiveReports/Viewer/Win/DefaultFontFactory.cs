@@ -18,9 +18,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win
 		{
 			get
 			{
-				// The size comes from a resource string parsed with the current culture, so a
-				// culture that uses a decimal comma changes how "8.25"-style text is read.
-				return GetApplicationDefaultFont(float.Parse(Properties.Resources.DefaultWinFormsNetFrameworkFontSize), System.Drawing.FontStyle.Regular);
+				// The size comes from a resource string parsed with the invariant culture, so
+				// "8.25"-style text is read the same way under every culture.
+				return GetApplicationDefaultFont(float.Parse(Properties.Resources.DefaultWinFormsNetFrameworkFontSize, System.Globalization.CultureInfo.InvariantCulture), System.Drawing.FontStyle.Regular);
 			}
 		}
 
