@@ -9,8 +9,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
     internal class ToolbarShortcutsStorage
     {
         /// <summary>
-        /// Holds at most one entry per command, so later key bindings for the same command are
-        /// dropped.
+        /// Holds at most one entry per key combination; a command can have several.
         /// </summary>
         private List<ViewerShortcut> _viewerShortcuts;
 
@@ -46,8 +45,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win
 
         private void InitializeShortcutTable()
         {
-            // Order matters: for a command listed twice only the first key is kept, because
-            // AddShortcutCommand skips duplicates by command.
+            // Order matters: for keys listed twice only the first command is kept, because
+            // AddShortcutCommand skips duplicates by keys.
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.P, ViewerCommand.Print, GetShortcutCommand(ViewerCommand.Print),true));
             AddShortcutCommand(new ViewerShortcut(Keys.PageUp, ViewerCommand.GoPreviousPage, GetShortcutCommand(ViewerCommand.GoPreviousPage), true));
             AddShortcutCommand(new ViewerShortcut(Keys.PageDown, ViewerCommand.GoNextPage, GetShortcutCommand(ViewerCommand.GoNextPage), true));
@@ -58,13 +57,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.Right, ViewerCommand.GoHistoryNext, GetShortcutCommand(ViewerCommand.GoHistoryNext), true));
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.Left, ViewerCommand.GoHistoryBack, GetShortcutCommand(ViewerCommand.GoHistoryBack), true));
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.Add, ViewerCommand.ZoomIn, GetShortcutCommand(ViewerCommand.ZoomIn), true));
-            // Dropped in favour of the Add key above, since ZoomIn is already registered.
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.Oemplus, ViewerCommand.ZoomIn, GetShortcutCommand(ViewerCommand.ZoomIn), true));
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.Subtract, ViewerCommand.ZoomOut, GetShortcutCommand(ViewerCommand.ZoomOut), true));
-            // Dropped in favour of the Subtract key above, since ZoomOut is already registered.
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.OemMinus, ViewerCommand.ZoomOut, GetShortcutCommand(ViewerCommand.ZoomOut), true));
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.D0, ViewerCommand.ZoomReset, GetShortcutCommand(ViewerCommand.ZoomReset), true));
-            // Dropped in favour of the D0 key above, since ZoomReset is already registered.
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.NumPad0, ViewerCommand.ZoomReset, GetShortcutCommand(ViewerCommand.ZoomReset), true));
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.M, ViewerCommand.SetViewTypeContinuous, GetShortcutCommand(ViewerCommand.SetViewTypeContinuous), true));
             AddShortcutCommand(new ViewerShortcut(Keys.Control | Keys.S, ViewerCommand.SetViewTypeSinglePage, GetShortcutCommand(ViewerCommand.SetViewTypeSinglePage), true));
@@ -100,29 +96,25 @@ namespace GrapeCity.ActiveReports.Viewer.Win
         }
 
         /// <summary>
-        /// Disabling keeps the entry, so the key stays bound but is skipped by the key lookup;
+        /// Disabling keeps the entries, so the keys stay bound but are skipped by the key lookup;
         /// unknown commands are ignored.
         /// </summary>
         internal void EnableShortcutCommand(ViewerCommand viewerCommand, bool enable)
         {
-
-            var itemToEdit = _viewerShortcuts.FirstOrDefault(c => c.ViewerCommand == viewerCommand);
-
-            if (itemToEdit == null)
+            foreach (var itemToEdit in _viewerShortcuts.Where(c => c.ViewerCommand == viewerCommand))
             {
-                return;
+                itemToEdit.Enable = enable;
             }
-            itemToEdit.Enable = enable;
         }
 
         /// <summary>
-        /// Registration is unique by command, not by key; a second binding for a command already
+        /// Registration is unique by key, not by command; a second binding for keys already
         /// present is silently ignored.
         /// </summary>
         private void AddShortcutCommand(ViewerShortcut viewerShortcut)
         {
             var shortcutCommand =
-                _viewerShortcuts.FirstOrDefault(c => c.ViewerCommand == viewerShortcut.ViewerCommand);
+                _viewerShortcuts.FirstOrDefault(c => c.Keys == viewerShortcut.Keys);
             if (shortcutCommand == null)
             {
                 _viewerShortcuts.Add(viewerShortcut);

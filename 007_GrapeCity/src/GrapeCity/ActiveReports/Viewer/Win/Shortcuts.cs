@@ -124,19 +124,17 @@ namespace GrapeCity.ActiveReports.Viewer.Win
 		/// </summary>
 		internal void EnableShortcutCommand(ViewerCommand command, bool value)
 		{
-			var shortcut = _viewerShortcuts.FirstOrDefault(by => by.ViewerCommand == command);
-			if(shortcut == null)
-				return;
-			shortcut.Enable = value;
+			foreach (var shortcut in _viewerShortcuts.Where(by => by.ViewerCommand == command))
+				shortcut.Enable = value;
 		}
 
 		/// <summary>
-		/// Only the first shortcut for each command is stored. A later one with the same command is
-		/// not added, whatever its keys.
+		/// Only the first shortcut for each key combination is stored. A later one with the same keys
+		/// is not added, whatever its command.
 		/// </summary>
 		void AddShortcutCommand(ViewerShortcut viewerShortcut)
 		{
-			if (_viewerShortcuts.FirstOrDefault(by => by.ViewerCommand == viewerShortcut.ViewerCommand) == null)
+			if (_viewerShortcuts.FirstOrDefault(by => by.Keys == viewerShortcut.Keys) == null)
 				_viewerShortcuts.Add(viewerShortcut);
 		}
 
