@@ -89,8 +89,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win
                             }
                         }
 
-                        // Case-sensitive parse of the names taken from the enum itself.
-                        value = Enum.Parse(value.GetType(), temp, false);
+                        // Case-sensitive parse of the names taken from the enum itself; nothing
+                        // checked in an enum without a zero member gives zero.
+                        value = temp.Length == 0 ? Enum.ToObject(value.GetType(), 0) : Enum.Parse(value.GetType(), temp, false);
                         return value;
                     }
                 }

@@ -81,9 +81,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win
                     }
                 }
 				// If nothing is checked and the enum has no zero member, sValue stays empty and
-				// Enum.Parse throws. Otherwise names joined with ", ", such as "A, B", parse to
+				// the value becomes zero. Otherwise names joined with ", ", such as "A, B", parse to
 				// the combined flags.
-				value = Enum.Parse(value.GetType(), sValue); //get the value from the new string
+				value = sValue.Length == 0 ? Enum.ToObject(value.GetType(), 0) : Enum.Parse(value.GetType(), sValue); //get the value from the new string
 
 				return value;
 			}
