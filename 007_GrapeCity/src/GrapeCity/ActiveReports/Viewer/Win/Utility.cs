@@ -13,9 +13,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win
         {
             switch (state)
             {
-                // Auto maps to true, and True falls to the default, which keeps the previous
+                // True maps to true, and Auto falls to the default, which keeps the previous
                 // value.
-                case TouchMode.Auto:
+                case TouchMode.True:
                     return true;
                 case TouchMode.False:
                     return false;
