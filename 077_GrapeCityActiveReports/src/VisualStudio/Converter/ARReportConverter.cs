@@ -483,14 +483,14 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 					testItem = CreateConvertableItem(item, GetProjectItemEncoding(item, _encodingToWrite));
 				}
 
-				// Items that produced no conversion are kept only when they are unsaved. The
-				// caller then saves them before conversion starts.
+				// Unsaved items, converted or not, are recorded. The caller then saves them before
+				// conversion starts.
+				if (!item.Saved)
+				{
+					unsavedItems.Add(item);
+				}
 				if (testItem == null)
 				{
-					if (!item.Saved)
-					{
-						unsavedItems.Add(item);
-					}
 					continue;
 				}
 

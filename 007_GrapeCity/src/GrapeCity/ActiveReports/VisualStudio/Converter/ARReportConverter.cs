@@ -486,6 +486,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                         }
                         else
                         {
+                            if (!item.Saved)
+                            {
+                                unsavedItems.Add(item);
+                            }
+
                             foreach (var childFile in convertedItem.ChildFiles)
                             {
                                 foreach (IConvertableProjectItem convertableItem in convertableProjectItems)
