@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 
             // This is a substring test on the full path, so any path containing the service name
             // is deleted. The method returns true even when nothing is deleted.
-            if (_mainFilePath != null && _mainFilePath.Contains(projectWebService))
+            if (_mainFilePath != null && projectWebService.Length > 0 && _mainFilePath.Contains(projectWebService))
             {
                 File.Delete(_mainFilePath);
             }

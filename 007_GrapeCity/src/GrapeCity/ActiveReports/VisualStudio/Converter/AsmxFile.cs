@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 
             // Deletes this file only when its name contains the configured service file name;
             // always returns true either way.
-            if (ToString().Contains(serviceUri))
+            if (serviceUri.Length > 0 && ToString().Contains(serviceUri))
             {
                 Delete();
             }
