@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                             }
 
                             // Every reference is moved to the cc4967777c49a3ff token.
-                            newImport = newImport.Replace("d557f2f30a260da2", "cc3b692c8fd27fdb");
+                            newImport = newImport.Replace("d557f2f30a260da2", "cc4967777c49a3ff");
                             // Replaces every identical occurrence of the directive, not just this
                             // match.
                             content = content.Replace(oldImport, newImport);
