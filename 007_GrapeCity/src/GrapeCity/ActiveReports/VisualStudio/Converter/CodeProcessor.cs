@@ -382,10 +382,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 						CodeParameter codeFunctionParameter = keyValuePair.Value;
 						string fullTypeName2 = codeFunctionParameter.Type.AsString;
 						string typeName2 = ConvertType(fullTypeName2, processingMode);
+						string parameterName = codeFunctionParameter.Name;
 						codeFunction.RemoveParameter(keyValuePair.Value);
 						// Re-adding at the saved index keeps the parameter in its original
 						// position.
-						codeFunction.AddParameter(codeFunctionParameter.Name, assemblyAlias + typeName2, keyValuePair.Key);
+						codeFunction.AddParameter(parameterName, assemblyAlias + typeName2, keyValuePair.Key);
 					}
 
 					if (changeText)
@@ -453,7 +454,10 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 						if (convertedType != nspName)
 						{
 							oldImports.Add(codeImport);
-							newAliases[alias] = convertedType;
+							if (string.IsNullOrEmpty(alias))
+								newImports.Add(convertedType);
+							else
+								newAliases[alias] = convertedType;
 						}
 					}
 					break;
