@@ -77,6 +77,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
             catch (Exception ce)
             {
                 _errors.Add(ce.Message);
+                host.EndLoad(null, false, _errors);
+                return;
             }
 
             string root = rootComponent.Site.Name;
