@@ -1082,7 +1082,10 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                 // The component's assembly is referenced before ComponentAdded fires. Exceptions
                 // thrown by listeners are swallowed.
                 ITypeResolutionService trs = ((IServiceProvider)this).GetService(typeof(ITypeResolutionService)) as ITypeResolutionService;
-                trs.ReferenceAssembly(ce.Component.GetType().Assembly.GetName());
+                if (trs != null)
+                {
+                    trs.ReferenceAssembly(ce.Component.GetType().Assembly.GetName());
+                }
                 try
                 {
                     ComponentAdded(this, ce);
