@@ -927,9 +927,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 				case (int) ArReportCommands.CmdIdSaveLayout:
 					((IARDesignerService)this).SaveLayout();
 					return VSConstants.S_OK;
+				default:
+					return VSConstants.E_NOTIMPL;
 			}
 
-			return VSConstants.E_NOTIMPL;
+			return VSConstants.S_OK;
 		}
 
 		/// <summary>
@@ -1188,13 +1190,13 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
 		int IVsWindowPane.CreatePaneWindow(IntPtr hwndParent, int x, int y, int cx, int cy, out IntPtr hwnd)
 		{
 			ThreadHelper.ThrowIfNotOnUIThread();
-			// The change subscription is made before loading. OnReportChanged is attached only
-			// after a successful load, so a broken file is never written back.
+			// The change subscription and OnReportChanged are attached before loading, so a file
+			// fixed in the text view after a failed load still gets designer edits written back.
 			AdviseTextLinesEvents(true);
+			ReportChanged += OnReportChanged;
 			try
 			{
 				LoadFromText();
-				ReportChanged += OnReportChanged;
 			}
 			catch (XmlException xmlException)
 			{

@@ -1095,9 +1095,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
                 case 1344:
                     ((IARDesignerService)this).SaveLayout();
                     return VSConstants.S_OK;
+                default:
+                    return VSConstants.E_NOTIMPL;
             }
 
-            return VSConstants.E_NOTIMPL;
+            return VSConstants.S_OK;
         }
 
         /// <summary>
@@ -1411,11 +1413,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
         int IVsWindowPane.CreatePaneWindow(IntPtr hwndParent, int x, int y, int cx, int cy, out IntPtr hwnd)
         {
             this.AdviseTextLinesEvents(true);
+            ReportChanged += new EventHandler(this.OnReportChanged);
             try
             {
                 var newText = this.GetText();
                 this.LoadFromText(newText);
-                ReportChanged += new EventHandler(this.OnReportChanged);
             }
             catch (XmlException xmlException)
             {
