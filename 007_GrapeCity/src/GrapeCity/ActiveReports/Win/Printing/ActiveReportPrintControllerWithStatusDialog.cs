@@ -81,6 +81,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		{
 			// Only this hook passes true, so only start-up errors show a message box and stop the
 			// status window. The page and end hooks drop the same errors silently.
+			bool startFailed = true;
 			this.WithTryCatch(true, a =>
 			{
 				if (!prnDoc.PrinterSettings.IsValid)
@@ -120,7 +121,10 @@ namespace GrapeCity.ActiveReports.Win.Printing
 
 					base.OnStartPrint(prnDoc, ppea);
 				}
+				startFailed = false;
 			});
+			if (startFailed)
+				ppea.Cancel = true;
 		}
 
 		/// <summary>Called immediately before the <paramref name="prnDoc" /> property invokes the <see cref="PrintPage" /> event.</summary>
