@@ -271,10 +271,9 @@ namespace GrapeCity.ActiveReports.Win.Printing
 					{
 						pDevMode.dmFields = DM_PAPERSIZE | DM_PAPERWIDTH | DM_PAPERLENGTH;
 						pDevMode.dmPaperSize = DMPAPER_USER;
-						// Uses the same units as the form size, then truncates to short, so a
-						// value over 32767 wraps around.
-						pDevMode.dmPaperWidth = (short)(width * 2.54 * 10000.0);
-						pDevMode.dmPaperLength = (short)(height * 2.54 * 10000.0);
+						// Device mode sizes are measured in 0.1 mm units.
+						pDevMode.dmPaperWidth = (short)(width * 2.54 * 100.0);
+						pDevMode.dmPaperLength = (short)(height * 2.54 * 100.0);
 						ResetDC(hdc, ref pDevMode);
 						// The device context only exists to apply the new mode and is deleted
 						// right away; it is deleted only when CreateDC succeeded.

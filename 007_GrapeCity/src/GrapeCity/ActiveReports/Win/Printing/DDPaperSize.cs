@@ -282,11 +282,10 @@ namespace GrapeCity.ActiveReports.Win.Printing
 						// and width members.
 						ph.dmFields = ph.dmFields | /*DM_PAPERSIZE | DM_PAPERLENGTH | DM_PAPERWIDTH */0x00000002 | 0x00000004 | 0x00000008;
 						ph.dmPaperSize = /*DMPAPER_USER*/256;
-						// This uses the same thousandths-of-a-millimetre scale as the form path,
-						// and the cast to Int16 truncates large values: 8.5 inches gives 215900,
-						// which does not fit in 16 bits.
-						ph.dmPaperWidth = (Int16)(paperWidth * 2.54 * 10000);
-						ph.dmPaperLength = (Int16)(paperHeight * 2.54 * 10000);
+						// Device mode sizes use tenths of a millimetre: 8.5 inches gives 2159,
+						// which fits in 16 bits.
+						ph.dmPaperWidth = (Int16)(paperWidth * 2.54 * 100);
+						ph.dmPaperLength = (Int16)(paperHeight * 2.54 * 100);
 						ResetDC(hDC, ref ph);
 						// The DC is deleted only when it was created, since it is released right
 						// after the reset.
