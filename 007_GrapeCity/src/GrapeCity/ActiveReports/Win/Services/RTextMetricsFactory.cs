@@ -156,6 +156,9 @@ namespace GrapeCity.ActiveReports.Win.Services
 					stringFormat.MeasureTrailingSpaces = true;
 				}
 
+				// Null text is measured as empty text.
+				text = text ?? string.Empty;
+
 				// Negative bounds are clamped to zero; in MeasureStringImpl a zero width means
 				// unbounded.
 				if (boundWidth < 0)
@@ -272,7 +275,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 					throw new InvalidOperationException(ex.Message, ex);
 				}
 
-				// Null text counts as length 0, but the TrimEnd below still needs a non-null text.
+				// Null text counts as length 0, also for the TrimEnd below.
 				var textLength = string.IsNullOrEmpty(text) ? 0 : text.Length;
 				//related to UNBOUNDED
 				firstSplitPosition = Math.Min(textLength, firstSplitPosition);
