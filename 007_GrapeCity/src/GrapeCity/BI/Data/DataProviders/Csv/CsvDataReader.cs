@@ -323,8 +323,12 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 
 		public override bool HasRows
 		{ 
-			// hasRows is never assigned here, so this is always false.
-			get { return hasRows; }
+			// True once a row was read, or while the source still has data left to read.
+			get
+			{
+				EnsureSource();
+				return hasRows || curValues != null || !csvReader.IsEndOfStream;
+			}
 		}
 
 		/// <summary>
