@@ -20,7 +20,7 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 	{
 		#region Fields
 
-		private static readonly Regex _regexNamespaceRemover = new Regex(@"(^|\W)(\w+):", RegexOptions.Compiled);
+		private static readonly Regex _regexNamespaceRemover = new Regex(@"(^|\W)(\w+):(?!:)", RegexOptions.Compiled);
 
 		private readonly Uri _dataSourceUri;
 		private readonly Uri _xsltSourceUri;
@@ -106,9 +106,11 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 					}
 				}
 
-				XmlTextReader dataReader = CreateXmlDataReader();
 				Stream output = new MemoryStream();
-				transform.Transform(new XPathDocument(dataReader), new XsltArgumentList(), output);
+				using (XmlTextReader dataReader = CreateXmlDataReader())
+				{
+					transform.Transform(new XPathDocument(dataReader), new XsltArgumentList(), output);
+				}
 				output.Seek(0, SeekOrigin.Begin);
 				return System.Xml.XmlReader.Create(output);
 			}
@@ -120,9 +122,11 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 				XmlReader xsltReader = XmlReader.Create(new StringReader(_xsltSource));
 				transform.Load(xsltReader, settings, resolver);
 
-				XmlTextReader dataReader = CreateXmlDataReader();
 				Stream output = new MemoryStream();
-				transform.Transform(new XPathDocument(dataReader), new XsltArgumentList(), output);
+				using (XmlTextReader dataReader = CreateXmlDataReader())
+				{
+					transform.Transform(new XPathDocument(dataReader), new XsltArgumentList(), output);
+				}
 				output.Seek(0, SeekOrigin.Begin);
 				return XmlReader.Create(output);
 			}
@@ -137,7 +141,7 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 				return new NamespacelessXmlReader(new StringReader(_dataSource));
 			}
 
-			if (LocatorFunc != null)
+			if (_dataSourceUri != null)
 			{
 				Stream dataStream;
 				if (IsUriOverInternet(_dataSourceUri))
@@ -227,7 +231,18 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 			else if (_dataSourceUri == null && String.IsNullOrEmpty(_dataSource)) throw XmlDataProviderException.InvalidStateException;
 			else reader = CreateXmlReader();
 
-			XPathDocument doc = new XPathDocument(reader);
+			XPathDocument doc;
+			try
+			{
+				doc = new XPathDocument(reader);
+			}
+			finally
+			{
+				if (data == null)
+				{
+					reader.Close();
+				}
+			}
 			XPathNavigator nav = doc.CreateNavigator();
 
 			XmlNamespaceManager mgr = CreateNamespaceManager(nav);
