@@ -34,9 +34,9 @@ namespace GrapeCity.BI.Data.DataProviders.Xml
 			var reader = new StringReader( str );
 			while( reader.Peek() >= 0 )
 			{
-				// Keys are matched case-insensitively, with trailing whitespace dropped before the
+				// Keys are matched case-insensitively, with surrounding whitespace dropped before the
 				// lookup.
-				var key = reader.ReadTo( '=' ).TrimEnd( strTrim.ToArray() );
+				var key = reader.ReadTo( '=' ).Trim( strTrim.ToArray() );
 				// Skips the '=' itself so the value starts at the next character.
 				reader.Read();
                 switch (key.ToLower())
