@@ -128,5 +128,16 @@ namespace GrapeCity.Tests
             var e = Assert.Throws<PersistenceException>(() => Filter(file).DeserializeRoot(new FileInfo(file)));
             Assert.Equal(PersistenceException.ErrorCodes.UnrecognizedFileFormat, e.ErrorCode);
         }
+
+#pragma warning disable CS0618
+        [Fact]
+        public void ClearingABandsStartBreakKeepsItsEndBreak()
+        {
+            var band = new Band();
+            band.PageBreak.BreakLocation = BreakLocation.End;
+            band.PageBreakAtStart = false;
+            Assert.Equal(BreakLocation.End, band.PageBreak.BreakLocation);
+        }
+#pragma warning restore CS0618
     }
 }
