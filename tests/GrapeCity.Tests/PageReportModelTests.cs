@@ -139,5 +139,13 @@ namespace GrapeCity.Tests
             Assert.Equal(BreakLocation.End, band.PageBreak.BreakLocation);
         }
 #pragma warning restore CS0618
+
+        [Fact]
+        public void ChartCategoriesMadeOfStaticCategoriesOnlyAreValid()
+        {
+            var grouping = new CategoryGrouping();
+            grouping.StaticCategories.Add(new StaticMember { Label = "North" });
+            Assert.Empty(grouping.Validate(new ValidationContext(ValidationMode.DesignTime)));
+        }
     }
 }
