@@ -147,5 +147,15 @@ namespace GrapeCity.Tests
             grouping.StaticCategories.Add(new StaticMember { Label = "North" });
             Assert.Empty(grouping.Validate(new ValidationContext(ValidationMode.DesignTime)));
         }
+
+        [Fact]
+        public void ChoosingAThemeKeepsAnotherThemeWhoseNameHoldsIt()
+        {
+            var report = new Report();
+            report.Themes.Add("darkblue.rdlx-theme");
+            report.Themes.Add("blue.rdlx-theme");
+            report.ThemeUri = "blue.rdlx-theme";
+            Assert.Equal(new[] { "blue.rdlx-theme", "darkblue.rdlx-theme" }, report.Themes.Cast<string>());
+        }
     }
 }
