@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 				throw new FileNotFoundException(filePath);
 
 			var fileName = Path.GetFileName(filePath);
-			return LoadSharedDataSource(new DefaultResourceLocator(new Uri(filePath)), fileName);
+			return LoadSharedDataSource(new DefaultResourceLocator(new Uri(Path.GetFullPath(filePath))), fileName);
 		}
 
 		/// <summary>
