@@ -84,7 +84,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 					firstTable: new DbName(record.GetString(FKInfo.FirstTable), ""),
 					firstColumn: record.GetString(FKInfo.FirstColumn),
 					secondTable: new DbName(record.GetString(FKInfo.SecondTable), ""),
-					secondColumn: record.GetString(FKInfo.SecondColumn)
+					secondColumn: record.IsDBNull(record.GetOrdinal(FKInfo.SecondColumn))
+						? columns.First(c => c.Name == record.GetString(FKInfo.SecondTable) && c.IsPrimary).Column
+						: record.GetString(FKInfo.SecondColumn)
 				)).Select(i => new ForeignKey(
 					tables.First(t => t.Name.Equals(i.firstTable)),
 					tables.First(t => t.Name.Equals(i.secondTable)),

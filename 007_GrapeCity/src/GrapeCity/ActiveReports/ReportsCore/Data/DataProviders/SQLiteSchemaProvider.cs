@@ -74,7 +74,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 					FirstTableName = new DbName(a.GetString(ForeignKeyQuery.FirstTable), ""),
 					FirstColumn = a.GetString(ForeignKeyQuery.FirstColumn),
 					SecondTableName = new DbName(a.GetString(ForeignKeyQuery.SecondTable), ""),
-					SecondColumn = a.GetString(ForeignKeyQuery.SecondColumn)
+					SecondColumn = a.IsDBNull(a.GetOrdinal(ForeignKeyQuery.SecondColumn))
+						? query.First(q => q.Name == a.GetString(ForeignKeyQuery.SecondTable) && q.IsPrimary).Column
+						: a.GetString(ForeignKeyQuery.SecondColumn)
 				}).Select(key => new ForeignKey(tables.First(t => t.Name.Equals(key.FirstTableName)), tables.First(t => t.Name.Equals(key.SecondTableName)), new[]
 					{
 						tables.First(t => t.Name.Equals(key.FirstTableName)).Columns.First(c => c.Name == key.FirstColumn)
