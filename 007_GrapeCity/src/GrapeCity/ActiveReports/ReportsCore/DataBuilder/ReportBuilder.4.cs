@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 			private static IEnumerable<DataEngine.Definitions.TablixMember> Members(Context ctx, DataGrouping x, ActiveReports.PageReportModel.BandedList bl)
 			{
 				var sort = Sort(x.Sorting);
-				var subheader = bl.Groups.FirstOrDefault(by => by.Name == x.Grouping.Name);
+				var subheader = x.Grouping == null ? null : bl.Groups.FirstOrDefault(by => by.Name == x.Grouping.Name);
 				var content = GetScopeItems(ctx, x.ReportItems).ToList();
 				ctx.RegisterToggleAndSort(content);
 				// A grouping whose name matches a banded-list group uses that group's header and
