@@ -149,5 +149,21 @@ namespace GrapeCity.Tests
 
             Assert.Equal("2 seats", parameters["Title"].CurrentValue);
         }
+
+        /// <summary>
+        /// The evaluation context's parameters are built for a parameter with no default values and for one whose
+        /// defaults have no valid-values list.
+        /// </summary>
+        [Fact]
+        public void ParametersWithoutDefaultsOrValidValues_AreCreated()
+        {
+            var plain = new ReportParameter { Name = "Plain", DataType = ReportParameterDataType.String };
+            var open = new ReportParameter { Name = "Open", DataType = ReportParameterDataType.String, DefaultValue = new DefaultValue(), ValidValues = null };
+            open.DefaultValue.Values.Add("=\"x\"");
+
+            var created = GrapeCity.ActiveReports.ReportsCore.Tools.ParametersHelper.CreateParameters(new[] { plain, open }, null);
+
+            Assert.Equal(2, created.Count);
+        }
     }
 }
