@@ -154,5 +154,26 @@ namespace GrapeCity.Tests
             Assert.Equal(names, all.Cast<Field>().Select(f => f.Name));
             Assert.Equal(names, names.Select(name => all[name]?.Name));
         }
+
+        /// <summary>
+        /// A shared data source file named by a path relative to the working folder is loaded like one named by its
+        /// full path.
+        /// </summary>
+        [Fact]
+        public void SharedDataSourceLoadsFromARelativePath()
+        {
+            var path = "DataLayerTests-" + Guid.NewGuid().ToString("N") + ".rds";
+            File.WriteAllText(path, "<RptDataSource><Name>Cars</Name><ConnectionProperties><DataProvider>CSV</DataProvider>"
+                + "<ConnectString>Path=cars.csv</ConnectString></ConnectionProperties></RptDataSource>");
+            try
+            {
+                var source = GrapeCity.ActiveReports.Rendering.Tools.DataSourceTools.LoadSharedDataSource(path);
+                Assert.Equal("Cars", source.Name);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
