@@ -175,10 +175,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 			g.Font = editorFont;
 			var strs = result.Strings;
-			// With no laid-out strings nothing is drawn, but the render hint changed above must
-			// still be put back before returning.
+			// With no laid-out strings nothing is drawn, but the angle, vertical text and render
+			// hint changed above must still be put back before returning.
 			if (strs == null)
 			{
+				g.VerticalText = false;
+				g.TextAngle = 0;
 				if (ShrinkToFit && !VerticalText && angle == 0 && MinCondenseRate == MinCondenseRateDefault)
 					g.TextRenderHint = orig;
 				return;
