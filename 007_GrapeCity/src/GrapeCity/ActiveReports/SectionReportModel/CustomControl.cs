@@ -27,6 +27,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			: this()
 		{
 			_type = type;
+			_isDerivedFromARControl = _type != null && _type.IsSubclassOf(typeof(ARControl));
 			if (_type == null)
 				return;
 			_control = CreateControl(_type);
@@ -61,6 +62,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			set
 			{
 				_type = value;
+				_isDerivedFromARControl = _type != null && _type.IsSubclassOf(typeof(ARControl));
 				if (_type == null)
 					return;
 				_control = CreateControl(_type);
@@ -431,6 +433,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			_type = control.GetType();
 			if (_type != null)
 			{
+				_isDerivedFromARControl = _type.IsSubclassOf(typeof(ARControl));
 				_control = CreateControl(_type);
 			}
 
