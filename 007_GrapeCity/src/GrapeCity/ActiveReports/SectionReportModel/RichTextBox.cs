@@ -815,7 +815,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				case RichTextType.Text:
 				{
 					// Plain text is wrapped in html and body tags and shown through the HTML path.
-					var html = "<html><body>" + System.Net.WebUtility.HtmlEncode(new StreamReader(stream, Encoding.UTF8, true, 4096, true).ReadToEnd()) + "</body></html>";
+					var html = "<html><body>" + System.Net.WebUtility.HtmlEncode(new StreamReader(stream, Encoding.UTF8, true, 4096, true).ReadToEnd()).Replace("\r\n", "<br/>").Replace("\n", "<br/>") + "</body></html>";
 					LoadHtmlData(html);
 					break;
 				}
@@ -1697,7 +1697,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				} 
 				else
 				{
-					if (!ReportUtilities.IsWindows || CompatibilityMode == CompatibilityModes.CrossPlatform)
+					if (!ReportUtilities.IsWindows || CompatibilityMode == CompatibilityModes.CrossPlatform || DDWord == null)
 						return;
 				
 					_selectionLength = value;
