@@ -1032,7 +1032,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			{
 				ARControl ctrl = (ARControl)controlList[i];
 				float rectTop = ctrl.GetBounds().Top;
-				float localTop = fromTop - rectTop;
+				float localTop = cutPosition - rectTop;
 				if (!ctrl.CanCut(localTop))
 					return -1;
 			}
@@ -3556,7 +3556,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			}
 			prop = propglobal["BackColor"];
 			// BackStyle 0 or missing means transparent. Otherwise BackColor is read, with a
-			// missing value also giving transparent.
+			// missing value giving white.
 			if (backStyle == 0)
 			{
 				prop.SetValue(this, System.Drawing.Color.Transparent);
@@ -3570,7 +3570,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				}
 				else
 				{
-					prop.SetValue(this, System.Drawing.Color.Transparent);
+					prop.SetValue(this, System.Drawing.Color.White);
 				}
 			}
 
