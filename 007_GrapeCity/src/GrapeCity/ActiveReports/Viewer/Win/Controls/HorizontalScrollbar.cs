@@ -362,6 +362,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 					{
 						//it needs to end right before the scroll bar ends
 						_moThumbLeft = startFrom = goAroundWidth;
+						_scrolledControl.AutoScrollPosition = new Point(_moMaximum - _scrolledControl.Width, _scrolledControl.AutoScrollPosition.Y);
 					}
 					else
 					{
