@@ -284,5 +284,20 @@ namespace Sample {
             Assert.Equal(new[] { "First", "Second" },
                 loaded.Pages[0].Annotations.Cast<GrapeCity.ActiveReports.Document.Section.Annotations.AnnotationText>().Select(a => a.Text));
         }
+
+        [Fact]
+        public void WhiteSectionIsStillWhiteAfterItsLayoutIsSavedAndLoaded()
+        {
+            var report = new SectionReport();
+            report.Sections.Add(SectionType.Detail, "Detail").BackColor = Color.White;
+            var rpx = new MemoryStream();
+            report.SaveLayout(rpx);
+            rpx.Position = 0;
+
+            var loaded = new SectionReport();
+            loaded.LoadLayout(rpx);
+
+            Assert.Equal(Color.White.ToArgb(), loaded.Sections["Detail"].BackColor.ToArgb());
+        }
     }
 }
