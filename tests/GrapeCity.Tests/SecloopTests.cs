@@ -299,5 +299,20 @@ namespace Sample {
 
             Assert.Equal(Color.White.ToArgb(), loaded.Sections["Detail"].BackColor.ToArgb());
         }
+
+        [Fact]
+        public void PictureKeepsItsImageThroughAQuickSaveAndLoad()
+        {
+            var picture = new Picture { Name = "pic1", Image = new Bitmap(8, 8) };
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            typeof(Picture).GetMethod("QuickSave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { writer });
+            writer.Flush();
+            stream.Position = 0;
+
+            typeof(Picture).GetMethod("QuickLoad", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(picture, new object[] { new BinaryReader(stream) });
+
+            Assert.NotNull(picture.Image);
+        }
     }
 }
