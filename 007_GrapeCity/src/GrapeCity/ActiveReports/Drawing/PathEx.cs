@@ -612,7 +612,7 @@ namespace GrapeCity.ActiveReports.Drawing
                     continue;
                 }
                 _pathSegments.Add(prevSegment.Type == SegmentType.BezierTo ? Segment.BezierTo(prevSegment.Point2, prevSegment.Point1, segment.LastPoint)
-                    : (prevSegment.Type == SegmentType.LineTo ? Segment.LineTo(segment.Point1) : Segment.MoveTo(segment.Point1)));
+                    : (prevSegment.Type == SegmentType.LineTo ? Segment.LineTo(segment.LastPoint) : Segment.MoveTo(segment.LastPoint)));
                 prevSegment = segment;
             }
             if (closed)
