@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
 				_currentDevice = targetDevice;
 			}
 
-			if (reportItem.IsDynamicallyHidden)
+			if (reportItem.IsDynamicallyHidden && _delayedContent != null)
 			{
 				// The returned id marks the visibility group in the output, so the hidden state
 				// can be resolved once layout is finished.
