@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Linq;
+using System.Numerics;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using Xunit;
@@ -105,6 +106,18 @@ namespace GrapeCity.Tests
 
             Assert.True(region.IsVisible(new PointF(2, 2)));
             Assert.True(region.Compile().Entities.Any(e => e.IsRect && e.Rectangle.Contains(new PointF(2, 2))));
+        }
+
+        [Fact]
+        public void ReversingAPathEndsTheLineAfterACurveAtTheCurvesEndPoint()
+        {
+            var path = new PathEx();
+            path.AddBeziers(new Vector2(0, 0), new Vector2(1, 5), new Vector2(4, 5), new Vector2(5, 0));
+            path.AddLineTo(new Vector2(9, 0));
+
+            path.Reverse();
+
+            Assert.Equal(new[] { new Vector2(9, 0), new Vector2(5, 0), new Vector2(4, 5), new Vector2(1, 5), new Vector2(0, 0) }, path.PathPoints);
         }
     }
 }
