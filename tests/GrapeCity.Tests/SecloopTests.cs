@@ -314,5 +314,20 @@ namespace Sample {
 
             Assert.NotNull(picture.Image);
         }
+
+        [Fact]
+        public void WholeWordFindPassesOverTheTextInsideALongerWordToTheWordItself()
+        {
+            var document = new GrapeCity.ActiveReports.Document.SectionDocument();
+            var page = new GrapeCity.ActiveReports.Document.Section.Page { Units = GrapeCity.ActiveReports.Document.Section.Units.Inches, Width = 8.5f, Height = 11f };
+            document.Pages.Add(page);
+            page.DrawText("carpet car", 0, 0, 5, 0.5f);
+            int index = 0;
+            float offset = 0;
+
+            var result = document.Find("car", new GrapeCity.ActiveReports.Core.Document.FindOptions { MatchWholeWord = true, MatchCase = true }, ref index, ref offset);
+
+            Assert.Equal(FindResult.Found, result);
+        }
     }
 }
