@@ -329,5 +329,18 @@ namespace Sample {
 
             Assert.Equal(FindResult.Found, result);
         }
+
+        [Fact]
+        public void AnImageDrawnWithATitleAndADescriptionKeepsBothAndGetsNoLink()
+        {
+            var page = new GrapeCity.ActiveReports.Document.Section.Page();
+
+            page.DrawImage(new Bitmap(8, 8), 0, 0, 1, 1, "Logo", "Company logo");
+
+            var image = page.CanvasItems.OfType<ResourcedCanvasItem>().Single();
+            Assert.Equal("Logo", image.Title);
+            Assert.Equal("Company logo", image.Desc);
+            Assert.False(image is ILinkItem);
+        }
     }
 }
