@@ -377,10 +377,8 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			string codeFileName = string.Format("{0}\\{1}.vb", directoryName, typeName);
 			using (var fileStream = new FileStream(codeFileName, FileMode.Create, FileAccess.Write, FileShare.Read))
 			{
-				using (var writer = new BinaryWriter(fileStream, encoding))
+				using (var writer = new StreamWriter(fileStream, encoding))
 				{
-					// BinaryWriter.Write(string) writes a length prefix before the characters, so
-					// the file starts with those extra bytes.
 					writer.Write(code);
 				}
 			}
