@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.VisualStudio
                 {
                     frameworks[i] = "net462";
                 }
-                else if (oldNetcoreFrameworks.Any(x => x.StartsWith(frameworks[i])))
+                else if (oldNetcoreFrameworks.Any(x => frameworks[i].StartsWith(x)))
                 {
                     frameworks[i] = "net6.0";
                 }
@@ -421,9 +421,9 @@ namespace GrapeCity.ActiveReports.VisualStudio
                 var multiFrameworks = GetTargetFrameworks(project);
                 for (int i = 0; i < multiFrameworks.Length; i++)
                 {
-                    // The check is x.StartsWith(entry), so a short entry such as "net5" also
-                    // matches "net5.0", and an empty entry matches every old .NET Core name.
-                    if (oldNetcoreFrameworks.Any(x => x.StartsWith(multiFrameworks[i])))
+                    // The check is entry.StartsWith(x), so a suffixed entry such as
+                    // "net5.0-windows" also matches "net5.0".
+                    if (oldNetcoreFrameworks.Any(x => multiFrameworks[i].StartsWith(x)))
                     {
                         return true;
                     }
