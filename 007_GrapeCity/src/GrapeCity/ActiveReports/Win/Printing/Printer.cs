@@ -316,8 +316,9 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		{
 			get
 			{
-				// Reads the backend's default paper size, not the currently assigned PaperSize.
-				return this.DefaultPaperSize.Kind;
+				// Reads the currently assigned PaperSize, preferring a DDPaperSize's own Kind.
+				DDPaperSize ddPaperSize = this.PaperSize as DDPaperSize;
+				return (ddPaperSize != null) ? ddPaperSize.Kind : this.PaperSize.Kind;
 			}
 			set
 			{
