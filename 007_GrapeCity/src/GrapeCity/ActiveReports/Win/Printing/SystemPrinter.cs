@@ -397,11 +397,11 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		{
 			const int PASSTHROUGH = 0x13;
 			// Buffer layout is a 16-bit count followed by the ASCII bytes and one spare byte. For
-			// "AB" that gives 2 + 2 + 1 = 5 bytes: the header holds 5 and size - 1 = 4 is passed
+			// "AB" that gives 2 + 2 + 1 = 5 bytes: the header holds 2 and size - 1 = 4 is passed
 			// as the input length.
 			int size = code.Length + Marshal.SizeOf(typeof(short)) + 1;
 			IntPtr buff = Marshal.AllocHGlobal(size);
-			Marshal.WriteInt16(buff, (short)size);
+			Marshal.WriteInt16(buff, (short)code.Length);
 			Marshal.Copy(Encoding.ASCII.GetBytes(code), 0, IntPtr.Add(buff, Marshal.SizeOf(typeof(short))), code.Length);
 			Win32Printing.Escape(new HandleRef(null, Hdc), PASSTHROUGH, size - 1, buff, IntPtr.Zero);
 			Marshal.FreeHGlobal(buff);
