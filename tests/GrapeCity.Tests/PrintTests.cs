@@ -437,5 +437,22 @@ namespace GrapeCity.Tests
             Assert.Equal("First\nSecond".Length, size.CharsFitted);
             Assert.True(size.Fitted);
         }
+
+        /// <summary>A paper kind chosen on a printer that is not installed is the one read back and saved with the
+        /// printer's settings, not the first paper size of the list.</summary>
+        [Fact]
+        public void PaperKindChosenOnAVirtualPrinterIsReadBackAndSaved()
+        {
+            var printer = new GrapeCity.ActiveReports.Win.Printing.Printer { PrinterName = "<none>" };
+            printer.PaperKind = PaperKind.A4;
+            var saved = new MemoryStream();
+            printer.SaveSettings(new BinaryWriter(saved));
+            saved.Position = 0;
+            var loaded = new GrapeCity.ActiveReports.Win.Printing.Printer { PrinterName = "<none>" };
+            loaded.LoadSettings(new BinaryReader(saved));
+
+            Assert.Equal(PaperKind.A4, printer.PaperKind);
+            Assert.Equal(PaperKind.A4, loaded.PaperKind);
+        }
     }
 }
