@@ -454,5 +454,16 @@ namespace GrapeCity.Tests
             Assert.Equal(PaperKind.A4, printer.PaperKind);
             Assert.Equal(PaperKind.A4, loaded.PaperKind);
         }
+
+        /// <summary>Null text is measured as empty text: no characters fitted, and no error.</summary>
+        [Fact]
+        public void NullTextIsMeasuredAsEmptyText()
+        {
+            var metrics = GrapeCity.ActiveReports.Win.Services.RTextMetricsFactory.Instance.CreateMetricsProvider();
+            var size = metrics.MeasureString(new GrapeCity.ActiveReports.Drawing.FontInfo("DejaVu Sans", 10), null, new GrapeCity.ActiveReports.Drawing.StringFormatEx(), 5 * 1440, 0);
+            (metrics as IDisposable)?.Dispose();
+
+            Assert.Equal(0, size.CharsFitted);
+        }
     }
 }
