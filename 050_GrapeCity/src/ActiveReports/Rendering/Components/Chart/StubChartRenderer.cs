@@ -1174,10 +1174,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 						_valueIndex = valueIndex - 1;
 						break;
 					default:
-						// Any valueIndex above 3 falls back to valueIndex modulo the row bound of
-						// the shared table, which is 24 for 25 rows. For example, valueIndex 5
-						// gives column 5.
-						_valueIndex = (valueIndex % _data.GetUpperBound(0));
+						// Any valueIndex above 3 wraps by the column count. For example,
+						// valueIndex 5 gives column 1.
+						_valueIndex = (valueIndex % VALUE_COUNT);
 						break;
 				}
 			}

@@ -833,10 +833,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 						_valueIndex = seriesIndex - 1;
 						break;
 					default:
-						// Series beyond the four price columns wrap by GetUpperBound(0), which is
-						// POINT_COUNT - 1 = 24. That value indexes the inner 4-value array, so a
-						// caller must keep seriesIndex within range.
-						_valueIndex = seriesIndex%_data.GetUpperBound(0);
+						// Series beyond the four price columns wrap by VALUE_COUNT, so they reuse
+						// one of the columns of the inner 4-value array.
+						_valueIndex = seriesIndex%VALUE_COUNT;
 						break;
 				}
 			}
