@@ -157,5 +157,18 @@ namespace GrapeCity.Tests
             report.ThemeUri = "blue.rdlx-theme";
             Assert.Equal(new[] { "blue.rdlx-theme", "darkblue.rdlx-theme" }, report.Themes.Cast<string>());
         }
+
+        [Fact]
+        public void ParameterComesAfterEveryParameterItsDefaultNames()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<ReportParameters>"
+                + "<ReportParameter Name=\"C\"><DataType>String</DataType><DefaultValue><Values><Value>=Parameters!A.Value &amp; Parameters!B.Value</Value>"
+                + "</Values></DefaultValue></ReportParameter>"
+                + "<ReportParameter Name=\"A\"><DataType>String</DataType></ReportParameter>"
+                + "<ReportParameter Name=\"B\"><DataType>String</DataType></ReportParameter>"
+                + "</ReportParameters><Body><Height>1in</Height></Body><Width>6.5in</Width></Report>"), null);
+            var sorted = GrapeCity.ActiveReports.Rdl.Tools.ParameterCollectionExtensions.Sort(report.ReportParameters);
+            Assert.Equal(new[] { "A", "B", "C" }, sorted.Keys.Cast<ReportParameter>().Select(p => p.Name));
+        }
     }
 }
