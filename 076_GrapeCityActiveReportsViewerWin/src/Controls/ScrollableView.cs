@@ -651,6 +651,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
           this.InsertVScrollBar();
         if (size2.Width < this.ScrollableArea.Width)
           this.InsertHScrollBar();
+        if (this._vscroll != null && !this._vscroll.Visible)
+          this._vscroll.Visible = true;
+        if (this._hscroll != null && !this._hscroll.Visible)
+          this._hscroll.Visible = true;
         // Each bar's length depends on whether the other bar exists, so both recalculations run
         // after all insertions are final.
         this.RecalcVScrollBar();

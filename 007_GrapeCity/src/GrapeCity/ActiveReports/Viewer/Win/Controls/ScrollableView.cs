@@ -644,6 +644,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 				InsertHScrollBar();
 			}
 
+			if (_vscroll != null && !_vscroll.Visible)
+				_vscroll.Visible = true;
+			if (_hscroll != null && !_hscroll.Visible)
+				_hscroll.Visible = true;
 			RecalcVScrollBar();
 			RecalcHScrollBar();
 			OnScrollChanged(EventArgs.Empty);
