@@ -457,5 +457,16 @@ namespace GrapeCity.Tests
             Assert.Equal("18.0.1.0", new GrapeCity.ActiveReports.Web.Design.Packages.PackageInfo("SOLDENIX.ActiveReports.Web.18.0.1.nupkg").AssemblyVersion);
             Assert.Equal("18.0.1.2", new GrapeCity.ActiveReports.Web.Design.Packages.PackageInfo("SOLDENIX.ActiveReports.Web.18.0.1.2.nupkg").AssemblyVersion);
         }
+
+        // The converter's old web service file (AsmxFile): a web.config whose report web service accessPoint ends with a
+        // slash names no service file, so the project's own web service file is kept.
+        [Fact]
+        public void AccessPointEndingInASlashKeepsTheProjectsWebServiceFile()
+        {
+            Write("web.config", "<?xml version=\"1.0\"?>\r\n<configuration>\r\n<ActiveReports13><WebService accessPoint=\"Services/\" /></ActiveReports13>\r\n</configuration>\r\n");
+            var asmx = Write("Orders.asmx", "<%@ WebService Language=\"C#\" Class=\"Shop.Orders\" %>\r\n");
+            Assert.True(new AsmxFile(ProcessingMode.FullUpdate, asmx, "Shop", Path.Combine(_dir, "Shop.csproj"), Kind).Modify(Context("Shop")));
+            Assert.True(File.Exists(asmx));
+        }
     }
 }
