@@ -817,5 +817,27 @@ namespace GrapeCity.Tests
             Assert.Equal("Car7", section.Parameters["Make"].Value);
             Assert.Equal("Car7", ((GrapeCity.ActiveReports.SectionReportModel.TextBox)detail.Controls["txtMake"]).Value);
         }
+
+        /// <summary>
+        /// The viewer's shortcut table (made over the toolbar's model as the Viewer's constructor makes it): Ctrl with the
+        /// main keyboard's plus key zooms in, as Ctrl with the keypad's plus does.
+        /// </summary>
+        [Fact]
+        public void CtrlWithTheMainKeyboardsPlusZoomsIn() => OnUiThread(() =>
+        {
+            using (var viewer = new ViewerParts())
+            {
+                viewer.Api.LoadDocument(CarsDocument(40));
+                Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
+                var shortcuts = Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Viewer.Win.ToolbarShortcutsStorage", true), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { viewer.ViewModel.Toolbar }, null);
+                var shortcut = (ViewerShortcut)shortcuts.GetType().GetMethod("GetViewerShortcut", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(Keys) }, null)
+                    .Invoke(shortcuts, new object[] { Keys.Control | Keys.Oemplus });
+                Assert.NotNull(shortcut);
+                double start = viewer.Model.CurrentPane.ZoomValue;
+                ((Action)typeof(ViewerShortcut).GetField("Action", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shortcut))();
+                Pump(() => viewer.Model.CurrentPane.ZoomValue > start);
+                Assert.True(viewer.Model.CurrentPane.ZoomValue > start);
+            }
+        });
     }
 }
