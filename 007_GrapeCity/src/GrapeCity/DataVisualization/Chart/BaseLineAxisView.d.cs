@@ -100,7 +100,10 @@ namespace GrapeCity.DataVisualization.Chart
             if (value.HasValue)
             {
                 _RotatedLine line = CreateRotatedLine(value.Value, height);
-                return new _AxisGroupGridLineView(this, line);
+                if (line != null)
+                {
+                    return new _AxisGroupGridLineView(this, line);
+                }
             }
 
             return null;
