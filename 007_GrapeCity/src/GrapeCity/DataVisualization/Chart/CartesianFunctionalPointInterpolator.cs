@@ -101,6 +101,11 @@ namespace GrapeCity.DataVisualization.Chart
                     // Example: step 0.3 gives 0.6 at i=0 and 0.15 as i/count nears 1.
                     sweep = this._scaleStep(step, (double)i / count);
                 }
+                // A step that is not positive cannot advance, so that gap is left unsampled.
+                if (!(sweep > 0d))
+                {
+                    continue;
+                }
 
                 if (isLogarithmic)
                 {
