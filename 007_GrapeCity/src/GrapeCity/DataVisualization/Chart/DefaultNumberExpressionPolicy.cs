@@ -74,6 +74,11 @@ namespace GrapeCity.DataVisualization.Chart
             double l = Math.floor(-_log(10, value));
             value *= Math.pow(10, l);
             string r = NumberExtension.toFixed(value, precision);
+            if (l > 0 && Functions.parseFloat(r) >= 1)
+            {
+                l--;
+                r = NumberExtension.toFixed(Functions.parseFloat(r) / 10, precision);
+            }
             string zeros = "";
             while (l > 0)
             {
