@@ -84,12 +84,11 @@ namespace GrapeCity.DataVisualization.Chart
             _applyBackgroundStyle(render);
             var rectangle = _getRectangle().clone();
 
-            // Drawn only when the border has a visible fill or a positive stroke. If the stroke
-            // width is null here, reading Value throws, so a non-transparent fill with no stroke
-            // width set is not covered by this branch.
+            // Drawn only when the border has a visible fill or a positive stroke. A stroke width
+            // that is not set counts as zero.
             if (!_ColorUtility._isTransparent(render.fill) || (render.strokeWidth.HasValue && render.strokeWidth > 0))
             {
-                double strokeWidth = render.strokeWidth.Value;
+                double strokeWidth = render.strokeWidth ?? 0;
                 // The border is drawn only on the pass for this view's own z-level, but the
                 // rectangle still shrinks on every pass, so content lands in the same place
                 // whatever the level.
