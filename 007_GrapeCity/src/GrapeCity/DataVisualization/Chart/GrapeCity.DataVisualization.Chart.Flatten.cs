@@ -217,8 +217,18 @@ namespace GrapeCity.DataVisualization.Chart
             IExpressionSyntaxTree result = _parsePropertyAccess(lexer);
             // Brackets chain: "a[1][2]" indexes the result of "a[1]". The index is a full
             // expression, including conditionals.
-            while (lexer._token() == _Token.OpenBracket)
+            while (lexer._token() == _Token.OpenBracket || lexer._token() == _Token.Dot)
             {
+                if (lexer._token() == _Token.Dot)
+                {
+                    lexer._nextToken();
+                    _expect(lexer, _TokenKind.Identifier);
+                    IToken name = lexer._token();
+                    lexer._nextToken();
+                    result = _ExpressionSyntaxTreeFactory._propertyAccess(result, name._text);
+                    continue;
+                }
+
                 lexer._nextToken();
                 IExpressionSyntaxTree index = _parseExpression(lexer);
                 _expect(lexer, _Token.CloseBracket);
@@ -232,9 +242,8 @@ namespace GrapeCity.DataVisualization.Chart
         private IExpressionSyntaxTree _parsePropertyAccess(ILexer lexer)
         {
             IExpressionSyntaxTree result = _parsePrimary(lexer);
-            // Member access binds tighter than indexing: "a.b[0].c" parses as ".c" applied after
-            // "a.b[0]" only if another "." follows the bracket, which this loop never sees, so
-            // "[0].c" leaves ".c" unconsumed and fails at the EOF check.
+            // Member access binds tighter than indexing: in "a.b[0].c" the ".c" that follows the
+            // bracket is consumed by the element-access loop and applied after "a.b[0]".
             while (lexer._token() == _Token.Dot)
             {
                 lexer._nextToken();
