@@ -32,9 +32,12 @@ namespace GrapeCity.DataVisualization.Chart
                     }
                 }
                 // Repeating the first vertex closes the ring. If no point has a location, _xs is
-                // empty and get(0) has no element to read.
-                _xs.push(_xs.get(0));
-                _ys.push(_ys.get(0));
+                // empty and no ring is closed.
+                if (_xs.Count > 0)
+                {
+                    _xs.push(_xs.get(0));
+                    _ys.push(_ys.get(0));
+                }
             }
         }
 
