@@ -550,6 +550,9 @@ namespace GrapeCity.DataVisualization.Chart {
         }
         private void _collectStackedValues(ICartesianGroupView groupView, ITraverseContext context) {
             foreach (ICartesianSeriesView barCartesianSeriesView in groupView._getCartesianSeriesViews()) {
+                if (barCartesianSeriesView._isFiltered()) {
+                    continue;
+                }
                 ICartesianSeriesDataModel model = barCartesianSeriesView._getCartesianSeriesDataModel();
                 IValueEncodingDefinition valueDef = model._valueDefinition();
                 if (valueDef != null && valueDef._excludeNulls && model._isNulls()) {
