@@ -296,11 +296,13 @@ namespace GrapeCity.DataVisualization.Chart
 
         public void _translate(double dx, double dy)
         {
-            // The text rectangle is moved in place without changing the stored text location used
-            // as the rotation centre.
+            // The text rectangle is moved in place, and the stored text location used as the
+            // rotation centre moves with it.
             IRectangle textRectangle = _textView()._getRectangle();
             textRectangle.left = textRectangle.left + dx;
             textRectangle.top = textRectangle.top + dy;
+            if(textLocation != null)
+                _setTextLocation(new Point(textLocation.x + dx, textLocation.y + dy));
         }
 
         public IShape _shape()
