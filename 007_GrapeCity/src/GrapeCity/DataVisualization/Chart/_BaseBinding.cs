@@ -114,7 +114,12 @@ namespace GrapeCity.DataVisualization.Chart
                         double componentIndex = Functions.parseInt(path, 10);
                         if (!Functions.isNaN(componentIndex))
                         {
-                            obj = ArrayExtension.get(Extensions.asArray<object>(obj), componentIndex);
+                            List<object> arr = Extensions.asArray<object>(obj);
+                            if (componentIndex < 0 || componentIndex >= arr.Count)
+                            {
+                                return;
+                            }
+                            obj = ArrayExtension.get(arr, componentIndex);
                         }
                         else
                         {
