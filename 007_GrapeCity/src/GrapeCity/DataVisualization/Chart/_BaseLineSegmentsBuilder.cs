@@ -58,8 +58,8 @@ namespace GrapeCity.DataVisualization.Chart
 			// The remaining points from start to the end always form a final segment, even when no
 			// style change was found.
 			var lastLinePoints = ArrayExtension.slice(symbolPoints, start);
-			var lastPreLinePoint = _getPrePointOfLinePoints(start, symbolPoints);
-			var lastNextLinePoint = _getNextPointOfLinePoints(start, symbolPoints);
+			var lastPreLinePoint = _getPrePointOfLinePoints(start, symbolPoints, lineAspect);
+			var lastNextLinePoint = _getNextPointOfLinePoints(symbolPointsCount - 1, symbolPoints, lineAspect);
 			var lastStyle = ArrayExtension.get(styles, symbolPointsCount - 1);
 			var lastLineSegment = _createLineSegment(lastLinePoints, lastPreLinePoint, lastNextLinePoint, lastStyle);
 			ArrayExtension.push(lineSegments, lastLineSegment);
