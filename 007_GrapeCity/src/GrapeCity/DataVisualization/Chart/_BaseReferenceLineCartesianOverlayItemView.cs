@@ -11,6 +11,8 @@ namespace GrapeCity.DataVisualization.Chart
     {
         private string labelText;
 
+        private string labelTemplate;
+
         private string legendLabel;
 
         private string legendText;
@@ -87,7 +89,7 @@ namespace GrapeCity.DataVisualization.Chart
         public string _label(string value = null)
         {
             // A null argument reads the label, so this accessor can never clear the label text.
-            if (value != null) { return (this.labelText = value); }
+            if (value != null) { this.labelTemplate = value; return (this.labelText = value); }
             return this.labelText;
         }
 
@@ -117,10 +119,9 @@ namespace GrapeCity.DataVisualization.Chart
         public void _updateData(double? value)
         {
             this.currentValue = value;
-            // The label template is evaluated in place and the result overwrites the stored label
-            // text, so tokens already resolved on an earlier call are not available to a later
-            // call.
-            this.labelText = this.evaluateTemplate(this.labelText);
+            // The label is always evaluated from labelTemplate, which stays untouched, so it follows
+            // each new value.
+            this.labelText = this.evaluateTemplate(this.labelTemplate);
             // The legend is always evaluated from legendText, which stays untouched, so it follows
             // each new value.
             this.legendLabel = this.evaluateTemplate(this.legendText);
