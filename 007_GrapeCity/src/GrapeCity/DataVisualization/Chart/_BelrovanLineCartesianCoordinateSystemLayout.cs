@@ -592,10 +592,10 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     offsetRef = otherSideAxisView._scaleModel._value(origin);
                 }
-                // The Rect constructor arguments are ordered here as left, top, height, width. The
+                // The Rect constructor arguments are ordered here as left, top, width, height. The
                 // axis band is as tall as the scale and as wide as the measured label space.
-                axisRc = new Rect(0, scaleRc.top, scaleRc.height, labelLeftWidth);
-                Rect otherSideRect = hasOtherSide ? new Rect(0, scaleRc.top, scaleRc.height, labelRightWidth) : null;
+                axisRc = new Rect(0, scaleRc.top, labelLeftWidth, scaleRc.height);
+                Rect otherSideRect = hasOtherSide ? new Rect(0, scaleRc.top, labelRightWidth, scaleRc.height) : null;
                 // When the origin maps onto the other axis, the axis is placed at that coordinate
                 // instead of at the content edge, so it crosses the plot.
                 if (offsetRef != null)
