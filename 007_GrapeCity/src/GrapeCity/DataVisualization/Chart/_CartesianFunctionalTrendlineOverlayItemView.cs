@@ -28,7 +28,7 @@ namespace GrapeCity.DataVisualization.Chart
 		
 		/// <summary>
 		/// Returns early, leaving XValues and YValues unset, when there is no trendline, no
-		/// extracted data, or the fit yields no function.
+		/// extracted data, the fit yields no function, or the function has no value at any data x.
 		/// </summary>
 		public void _prepareTrendline()
 		{
@@ -55,8 +55,12 @@ namespace GrapeCity.DataVisualization.Chart
 			// The sort must come before the y mapping and the extension steps, which read xs[0]
 			// and the last element as the current bounds.
 			GrapeCity.DataVisualization.TypeScript.ArrayExtension.sort<double>(xs, (double x1, double x2) => x1 - x2);
-			// Throws if the function gives no value at a data x, because the nullable result is
-			// unwrapped without a check.
+			// Data x values where the function gives no value are dropped before the y mapping.
+			xs.RemoveAll((double x) => !_function.Evaluate(x).HasValue);
+			if (xs.Count == 0)
+			{
+				return;
+			}
 			List<double> ys = GrapeCity.DataVisualization.TypeScript.ArrayExtension.map<double, double>(xs, EvaluateFunction);
 			// Axis extension runs before the forecast, so the forecast periods are measured from
 			// the already extended ends.
