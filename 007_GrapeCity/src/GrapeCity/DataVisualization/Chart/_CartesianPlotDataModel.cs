@@ -183,6 +183,10 @@ namespace GrapeCity.DataVisualization.Chart{
                         for(var __i339=0;(__i339) < (__len339);++__i339)
                         {
                             ICartesianPointDataModel p=(ICartesianPointDataModel)__iter339[__i339];
+                            if (p._group()!=point._group())
+                            {
+                                continue;
+                            }
                             // A point without a detail value is summed only with other points
                             // without one, while a point with a detail value is summed with points
                             // whose detail value compares equal.
@@ -195,8 +199,8 @@ namespace GrapeCity.DataVisualization.Chart{
                             }
                             else
                             {
-                                // This sum is not limited to the group of the point, so matching
-                                // points from every group add to a total that is cached under this
+                                // This sum is limited to the group of the point, so only matching
+                                // points from this group add to the total cached under this
                                 // group's index.
                                 if ((p._detailValue()==default(IDetailValue))||(!(_DetailValueEqualityComparer._detailValueEqualityComparer._equalsWith(p._detailValue(),detailValue))))
                                 {
