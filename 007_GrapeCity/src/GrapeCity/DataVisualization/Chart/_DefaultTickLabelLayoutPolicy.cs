@@ -80,7 +80,8 @@ namespace GrapeCity.DataVisualization.Chart
         }
         public virtual ISize _measure(IAxisView axis, List<IAxisTickLabelView> labels, IAxisLabelLayoutPolicy axisLabelLayoutPolicy, IRender render, ISize suggestedSize) {
             render.beginTransform();
-            // Only labelStyle is applied here, while the other methods also apply textStyle first.
+            // Text style, then label style, are applied here, as in the other methods.
+            _OptionUtility._applyTextStyleOption(render, axis._getDefinition()._option.textStyle);
             _OptionUtility._applyTextStyleOption(render, axis._getDefinition()._option.labelStyle);
             // For a vertical axis, width and height are swapped so that width always runs along
             // the axis; _calculateMaxLabelSize then works in the same frame for both orientations.
@@ -90,9 +91,8 @@ namespace GrapeCity.DataVisualization.Chart
             }
             ISize labelsSizes = this._calculateMaxLabelSize(axis, labels, axisLabelLayoutPolicy, render, suggestedSize);
             var angle = axis._getCorrectAngle();
-            // Unlike the other methods, this reads angle.Value with no null check, so
-            // _getCorrectAngle must return a value here.
-            double labelAngle = angle.Value;
+            // As in the other methods, a missing angle counts as 0.
+            double labelAngle = angle != null ? angle.Value : 0;
             double width = labelsSizes.width;
             double height = labelsSizes.height;
             // The rotated label's bounding box is w*|cos a| + h*|sin a| wide and w*|sin a| +
