@@ -217,9 +217,11 @@ namespace GrapeCity.DataVisualization.Chart
                     // and the result is no longer flagged as single lines.
                     if (!useDefaultSeparators)
                     {
-                        results.push(last);
+                        _Utility._assignValueToArray<string>(results, lineIndex, last, null);
+                        lineIndex++;
                         singleLines = false;
                         partIndex++;
+                        shrinking = false;
                         continue;
                     }
                     var wrapped = this.WrapWord(last, size, renderEngine, isVertical);
