@@ -167,10 +167,11 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 else if (hasBottomAxis)
                 {
-                    // When the space above is shorter than the shortfall, the top stays put and
-                    // the whole growth goes downward.
+                    // When the space above is shorter than the shortfall, the top moves up by all
+                    // of it and the remainder goes downward.
                     if (diffTop < value)
                     {
+                        plotArea.top -= diffTop;
                         plotArea.height += value;
                     }
                     else
