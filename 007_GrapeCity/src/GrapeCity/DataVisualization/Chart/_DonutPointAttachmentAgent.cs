@@ -142,7 +142,7 @@ namespace GrapeCity.DataVisualization.Chart
                 double f;
                 // Right maps to the outer radius unless the horizontal axis is reversed, which
                 // swaps it to the inner radius.
-                if (!(view._getCartesianSeriesView()._getCartesianGroupView()._horizontalAxisView() as IRadialAxisView)._scaleModel._getReversed() != isRight) {
+                if ((view._getCartesianSeriesView()._getCartesianGroupView()._horizontalAxisView() as IRadialAxisView)._scaleModel._getReversed() != isRight) {
                     f = view._getRadius();
                     vector = new Vector(Math.cos(d + Math.PI / 2), Math.sin(new double?(d + Math.PI / 2)));
                     vector2 = new Vector(Math.cos(d), Math.sin(new double?(d)));
