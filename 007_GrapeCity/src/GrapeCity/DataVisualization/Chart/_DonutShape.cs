@@ -204,6 +204,10 @@ namespace GrapeCity.DataVisualization.Chart
 			// The start is reduced into one turn so it can be compared with the reduced angle. A
 			// sweep that runs past 2π wraps around to the low angles.
 			start %= _Utility._PI2;
+			if (start < 0)
+			{
+				start += _Utility._PI2;
+			}
 			angle %= _Utility._PI2;
 			var end = start + sweep;
 			// A full turn or more covers every angle.
