@@ -36,10 +36,12 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         private bool _notRootKeywordAtBeginOfPath;
 
+        private object _lastSegmentValue;
+
         protected override dynamic? _getValueFromPath(object obj, string path)
         {
             object value;
-            if (_notRootKeywordAtBeginOfPath)
+            if (_notRootKeywordAtBeginOfPath && ReferenceEquals(obj, _lastSegmentValue))
             {
                 // The previous segment was "items" on a point or plot model, so this segment
                 // indexes or maps over that list.
@@ -60,6 +62,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 _notRootKeywordAtBeginOfPath = false;
             }
+            _lastSegmentValue = value;
             return value;
         }
 
