@@ -43,7 +43,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     // Values beyond the long range would overflow in Convert.ToInt64, so they are
                     // printed plainly instead.
-                    if ((num > 9.223372036854776e+18) || (num < -9.223372036854776e+18))
+                    if (double.IsNaN(num) || (num > 9.223372036854776e+18) || (num < -9.223372036854776e+18))
                     {
                         return num.ToString();
                     }
