@@ -93,7 +93,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Throws if called before _refresh has built the list.
             for (int i = 0; i < this.__hitRectangles.Count; i++)
             {
-                if (this.__hitRectangles[i].contains(point) == true)
+                if (this.__hitRectangles[i] != null && this.__hitRectangles[i].contains(point) == true)
                 {
                     return true;
                 }
