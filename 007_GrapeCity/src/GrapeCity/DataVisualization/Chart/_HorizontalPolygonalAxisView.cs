@@ -9,6 +9,9 @@ namespace GrapeCity.DataVisualization.Chart
 {
 	public class _HorizontalPolygonalAxisView : _PolygonalAxisView
 	{
+		// Scale extent used to size the bands when they were created.
+		private double _bandExtent;
+
 		public _HorizontalPolygonalAxisView(ICoordinateSystemView coordinateSystemView, IAxisDefinition definition) : base(coordinateSystemView, definition)
 		{
 		}
@@ -41,6 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
 			}
 			// Radial length available for bands, split evenly over the scale extent. Example:
 			// radius 100, inner ratio 0.2, extent 4 gives (100 - 20) / 4 = 20 per band.
+			_bandExtent = ext;
 			double perSweepLength = (this._radius - this._innerRadius * this._radius) / ext;
 
 			foreach (double tick in scale._dataTicks())
@@ -103,9 +107,9 @@ namespace GrapeCity.DataVisualization.Chart
 
 			double startAngle = _startAngle();
 
-			// Bands are spaced by the number of views built, not by the scale extent used when
-			// they were created, so after a resize the widths can differ from the first layout.
-			double perSweepLength = (this._radius - this._innerRadius * this._radius) / ___categoryValueViews.Count;
+			// Bands are spaced by the scale extent used when they were created, so their widths
+			// match the first layout.
+			double perSweepLength = (this._radius - this._innerRadius * this._radius) / (_bandExtent > 0 ? _bandExtent : ___categoryValueViews.Count);
 			foreach (ICategoryValueView dataValueView in ___categoryValueViews)
 			{
 				double? valueOrND = scale._value(dataValueView._getTick());

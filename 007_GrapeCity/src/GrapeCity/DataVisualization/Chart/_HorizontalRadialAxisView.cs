@@ -7,6 +7,9 @@ namespace GrapeCity.DataVisualization.Chart
     /// <internalonly/>
     public class _HorizontalRadialAxisView : _RadialAxisView
     {
+        // Scale range used to size the bands when they were created.
+        private double _bandRange;
+
         public _HorizontalRadialAxisView(ICoordinateSystemView coordinateSystemView, IAxisDefinition definition) :
             base(coordinateSystemView, definition)
         {
@@ -42,6 +45,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Each band's radial thickness is the ring depth split evenly across the range. For
             // example, radius 100, innerRadius 0.2 and range 4 give 20.
+            _bandRange = range;
             var width = (_radius - _innerRadius * _radius) / range;
 
             foreach (var tick in scale._dataTicks())
@@ -103,9 +107,9 @@ namespace GrapeCity.DataVisualization.Chart
             IAxisScaleModel scale = _scaleModel;
 
             var startAngle = this._startAngle();
-            // Layout divides the ring by the number of views, not by the scale range used at
-            // creation, so band widths can differ between the two steps.
-            var width = (_radius - _innerRadius * _radius) / views.Count;
+            // Layout divides the ring by the scale range used at creation, so band widths match
+            // between the two steps.
+            var width = (_radius - _innerRadius * _radius) / (_bandRange > 0 ? _bandRange : views.Count);
             foreach (var view in views)
             {
                 double? tick = scale._value(view._getTick());
