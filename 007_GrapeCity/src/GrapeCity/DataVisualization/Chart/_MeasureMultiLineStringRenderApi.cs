@@ -162,11 +162,11 @@ namespace GrapeCity.DataVisualization.Chart
 
             var vertical = renderEngine.textWritingMode == TextWritingMode.Vertical;
 
-            // An empty string yields one empty line rather than none. Because Measure is given
-            // "A", the size is a full glyph, not zero width.
+            // An empty string yields one empty line rather than none. It keeps the line thickness
+            // with a zero advance, like any other empty line.
             if (s.Length == 0)
             {
-                var emptyLineResult = new _LineStringMetricsResult("", this.Measure(renderEngine, "A"));
+                var emptyLineResult = new _LineStringMetricsResult("", this.Measure(renderEngine, ""));
                 return new _MultiLineStringMetricsResult(new List<ILineStringMetricsResult> { emptyLineResult }, emptyLineResult.size);
             }
 
