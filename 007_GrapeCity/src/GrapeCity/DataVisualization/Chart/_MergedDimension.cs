@@ -185,6 +185,11 @@ namespace GrapeCity.DataVisualization.Chart
                     if (found != null)
                     {
                         parent = found;
+                        if (i == count - 1 && found is _DimensionValueGroup foundGroup)
+                        {
+                            foundGroup._dimensionValues().push(value);
+                        }
+
                         continue;
                     }
 
@@ -197,7 +202,7 @@ namespace GrapeCity.DataVisualization.Chart
                         if (i == count - 1)
                         {
                             // Only the deepest group of a chain holds the value. A value whose
-                            // chain already exists in full is not attached to any group.
+                            // chain already exists in full is attached to the existing deepest group.
                             group._dimensionValues().push(value);
                         }
 
