@@ -218,12 +218,12 @@ namespace GrapeCity.DataVisualization.Chart
 
         void _resetSymbolIterator()
         {
-            _getSymbolIterator().reset();
+            _getSymbolIterator()?.reset();
         }
 
         string _nextShape()
         {
-            return _getSymbolIterator().next(true).type;
+            return _getSymbolIterator()?.next(true).type;
         }
 
         ISymbolDefinitionIterator _getSymbolIterator()

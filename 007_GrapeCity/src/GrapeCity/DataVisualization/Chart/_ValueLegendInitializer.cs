@@ -208,11 +208,11 @@ namespace GrapeCity.DataVisualization.Chart
         }
         private string NextShape()
         {
-            return this.GetSymbolDefinitionIterator().next(true).type;
+            return this.GetSymbolDefinitionIterator()?.next(true).type;
         }
         private void ResetSymbolIterator()
         {
-            this.GetSymbolDefinitionIterator().reset();
+            this.GetSymbolDefinitionIterator()?.reset();
         }
         private ISymbolDefinitionIterator GetSymbolDefinitionIterator()
         {
