@@ -74,6 +74,7 @@ namespace GrapeCity.DataVisualization.Chart
             // The label text style must be applied before measuring so sizes match the drawn text.
             // The transform is restored after the loop, so the style does not leak out.
             render.beginTransform();
+            _OptionUtility._applyTextStyleOption(render, axis._getDefinition()._option.textStyle);
             _OptionUtility._applyTextStyleOption(render, axis._getDefinition()._option.labelStyle);
 
             var maps = new _Map<int, List<IAxisTickLabelView>>();
