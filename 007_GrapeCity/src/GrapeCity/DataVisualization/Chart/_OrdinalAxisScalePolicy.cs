@@ -10,10 +10,10 @@ namespace GrapeCity.DataVisualization.Chart
         public static readonly _OrdinalAxisScalePolicy _ordinalAxisScalePolicy = new _OrdinalAxisScalePolicy();
         public IAxisScalePolicy buildAxisScalePolicy(IAxisModel owner, ValueScaleType scaleType)
         {
-            // Only the Linear scale type gets this policy, and every other type gets null.
+            // Only the Ordinal scale type gets this policy, and every other type gets null.
             switch (scaleType)
             {
-                case ValueScaleType.Linear:
+                case ValueScaleType.Ordinal:
                     return this;
             }
             return null;
