@@ -515,7 +515,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else if (start.x <= 0 && start.y > 0)
             {
-                if (end.x > start.x && end.y >= 0)
+                if (end.x <= 0 && end.x > start.x && end.y >= 0)
                 {
                     rectangle = this.ExtendRectangle(rectangle, transformedAt90.x, transformedAt90.y);
                 }
