@@ -123,7 +123,7 @@ namespace GrapeCity.DataVisualization.Chart
                 if (swapAxes)
                 {
                     /* var */
-                    double symbolCount = GrapeCity.DataVisualization.TypeScript.Math.ceil(new System.Nullable<double>(rect.width / symbolWidth));
+                    double symbolCount = GrapeCity.DataVisualization.TypeScript.Math.ceil(new System.Nullable<double>(symbolWidth + sum > 0 ? rect.width / (symbolWidth + sum) : rect.width / symbolWidth));
 
                     for (double index = 0; index < symbolCount; index++)
                     {
@@ -171,7 +171,7 @@ namespace GrapeCity.DataVisualization.Chart
                 else
                 {
                     /* var */
-                    double symbolCount = GrapeCity.DataVisualization.TypeScript.Math.ceil(new System.Nullable<double>(rect.height / symbolHeight));
+                    double symbolCount = GrapeCity.DataVisualization.TypeScript.Math.ceil(new System.Nullable<double>(symbolHeight + sum > 0 ? rect.height / (symbolHeight + sum) : rect.height / symbolHeight));
 
                     for (double index = 0; index < symbolCount; index++)
                     {
