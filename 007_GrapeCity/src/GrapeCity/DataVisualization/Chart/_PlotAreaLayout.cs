@@ -40,22 +40,21 @@ namespace GrapeCity.DataVisualization.Chart
 
                 if (double.IsNaN(preColumn))
                 {
-                    // Reads Value directly, so every view must have row and column set during this
-                    // pass.
-                    preColumn = plotAreaOption.column.Value;
+                    // A missing row or column counts as zero, as in the second pass.
+                    preColumn = plotAreaOption.column ?? 0;
                 }
                 else
                 {
-                    preColumn = Math.Max(preColumn, plotAreaOption.column.Value);
+                    preColumn = Math.Max(preColumn, plotAreaOption.column ?? 0);
                 }
 
                 if (double.IsNaN(preRow))
                 {
-                    preRow = plotAreaOption.row.Value;
+                    preRow = plotAreaOption.row ?? 0;
                 }
                 else
                 {
-                    preRow = Math.Max(preRow, plotAreaOption.row.Value);
+                    preRow = Math.Max(preRow, plotAreaOption.row ?? 0);
                 }
             }
 
@@ -93,7 +92,7 @@ namespace GrapeCity.DataVisualization.Chart
                     vTile += index2 < row ? rows.get(index2) : 0d;
                 }
 
-                plotAreaView2._updateRectangle(new Rect(rectangle.left + hTile, rectangle.top + vTile, colums.get(plotAreaOption2.column), rows.get(plotAreaOption2.row)));
+                plotAreaView2._updateRectangle(new Rect(rectangle.left + hTile, rectangle.top + vTile, colums.get(column), rows.get(row)));
             }
         }
 
