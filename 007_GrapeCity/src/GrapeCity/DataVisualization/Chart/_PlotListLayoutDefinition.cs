@@ -175,9 +175,12 @@ public class _PlotListLayoutDefinition : _BaseLayoutDefinition , IPlotListLayout
 						}
 						if (xAxisDefinition != null)
 						{
-							// No duplicate check is done here, unlike the explicit-axis loop
-							// above.
-							ArrayExtension.push<IAxisDefinition>(coordinateSystemDefinition._axisDefinitions, xAxisDefinition);
+							// As in the explicit-axis loop above, a reused definition is added
+							// only once.
+							if (ArrayExtension.indexOf<IAxisDefinition>(coordinateSystemDefinition._axisDefinitions, xAxisDefinition) == -1)
+							{
+								ArrayExtension.push<IAxisDefinition>(coordinateSystemDefinition._axisDefinitions, xAxisDefinition);
+							}
 							ArrayExtension.push<IAxisOption>(plotDefinition._axisOptions, xAxisOption);
 						}
 					}
@@ -190,7 +193,10 @@ public class _PlotListLayoutDefinition : _BaseLayoutDefinition , IPlotListLayout
 						}
 						if (yAxisDefinition != null)
 						{
-							ArrayExtension.push<IAxisDefinition>(coordinateSystemDefinition._axisDefinitions, yAxisDefinition);
+							if (ArrayExtension.indexOf<IAxisDefinition>(coordinateSystemDefinition._axisDefinitions, yAxisDefinition) == -1)
+							{
+								ArrayExtension.push<IAxisDefinition>(coordinateSystemDefinition._axisDefinitions, yAxisDefinition);
+							}
 							ArrayExtension.push<IAxisOption>(plotDefinition._axisOptions, yAxisOption);
 						}
 					}
