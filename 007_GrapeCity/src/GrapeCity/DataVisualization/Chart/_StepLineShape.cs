@@ -27,7 +27,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 		public override List<List<double>> _getSegmentYs()
 		{
-			if (this.segmentPoints.Count > 1 && this._segmentYs.Count == 0)
+			if (this.segmentPoints.Count > 0 && this._segmentYs.Count == 0)
 			{
 				this._initSegmentInfo();
 			}
