@@ -290,7 +290,7 @@ namespace GrapeCity.DataVisualization.Chart
 			else
 			{
 				// 常规圆环
-				render.drawDonut(_getCenter().x, _getCenter().y, _getRadius(), _getInnerRadius() * (1 - (_scale - 1) / 2), _getStartAngle(), _getSweep(), null, null);
+				render.drawDonut(_getCenter().x, _getCenter().y, r, r2, _getStartAngle(), _getSweep(), null, null);
 			}
 		}
 
