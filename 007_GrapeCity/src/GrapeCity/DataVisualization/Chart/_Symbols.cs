@@ -258,10 +258,10 @@ namespace GrapeCity.DataVisualization.Chart
 
         private IMatrix calcMatrix(IRectangle baseRect, IRectangle rectangle, double? angle)
         {
-            // Scale factors map the path bounds onto the target; an empty path bound of zero width
-            // or height gives infinite scale.
-            var scaleX = (rectangle.width / baseRect.width);
-            var scaleY = (rectangle.height / baseRect.height);
+            // Scale factors map the path bounds onto the target; a path bound of zero width or
+            // height takes the scale of the other axis, or 1 when both are zero.
+            var scaleX = baseRect.width != 0 ? (rectangle.width / baseRect.width) : (baseRect.height != 0 ? rectangle.height / baseRect.height : 1);
+            var scaleY = baseRect.height != 0 ? (rectangle.height / baseRect.height) : scaleX;
 
 
             IMatrix matrix = new Matrix();
