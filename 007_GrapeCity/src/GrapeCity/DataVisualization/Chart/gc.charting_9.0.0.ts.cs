@@ -171,17 +171,17 @@ namespace GrapeCity.DataVisualization.Chart
             this._renderSeriesSegments(render, context, this.seriesSegments);
         }
         /// <summary>
-        /// Returns true only when every shape reports that it contains the point. With no shapes it
-        /// returns true.
+        /// Returns true when any shape reports that it contains the point. With no shapes it
+        /// returns false.
         /// </summary>
         public bool _contains(GrapeCity.DataVisualization.Chart.IPoint point)
         {
-            bool result = true;
+            bool result = false;
             foreach (var shape in this.BuildPolylineShapes(this.seriesSegments, this.lineAspect))
             {
-                if (!_ShapeUtil._shapeContainsPoint(shape, point))
+                if (_ShapeUtil._shapeContainsPoint(shape, point))
                 {
-                    result = false;
+                    result = true;
                 }
             }
             return result;
