@@ -376,7 +376,7 @@ namespace GrapeCity.DataVisualization.Options
             // Turns a lower-case side or corner such as "to top right" into "ToTopRight" so it can
             // be matched against the GradientSideOrCorner names. Words are joined with no space,
             // and the check is case-sensitive, so "TO ..." is not converted.
-            if (TS.StringExtension.slice(TS.ArrayExtension.@get<string>(args, 0), 0d, 2d) == "to")
+            if (TS.StringExtension.match(TS.ArrayExtension.@get<string>(args, 0), new TS.RegExp("^to\\s", "")) != null)
             {
                 List<string> firstPositions = TS.StringExtension.split(TS.StringExtension.toLowerCase(TS.ArrayExtension.@get<string>(args, 0)), " ");
                 string transformedStr = "";
@@ -423,9 +423,12 @@ namespace GrapeCity.DataVisualization.Options
             List<IColorStopOption> colorStops = new List<IColorStopOption>();
             for (int i = 0; i < colorStopArgs.Count; i++)
             {
-                // Unlike the radial parser, this adds every converted stop, including ones the
-                // stop converter does not return.
-                TS.ArrayExtension.push<IColorStopOption>(colorStops, new IColorStopOption[] { _ColorStopOptionConverter._toColorStopOptionFromString(TS.ArrayExtension.@get<string>(colorStopArgs, i), settings) });
+                // Like the radial parser, this adds only the stops the stop converter returns.
+                IColorStopOption colorStopOption = _ColorStopOptionConverter._toColorStopOptionFromString(TS.ArrayExtension.@get<string>(colorStopArgs, i), settings);
+                if (colorStopOption != null)
+                {
+                    TS.ArrayExtension.push<IColorStopOption>(colorStops, new IColorStopOption[] { colorStopOption });
+                }
             }
 
             linearGradientOption.colorStops = colorStops;
