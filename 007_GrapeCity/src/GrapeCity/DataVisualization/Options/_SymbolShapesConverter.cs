@@ -50,7 +50,7 @@ public class _SymbolShapesConverter : JsonConverter<List<ISymbolItemOption>> {
                         // A data entry is kept only when its shape has content or was given as a
                         // bare string name. An object shape with no content is dropped here
                         // without an error.
-                        if (item.content != null || _JsonElementUtility._isString(_JsonElementUtility._getProperty(element, "shape"))) {
+                        if (item != null && (item.content != null || _JsonElementUtility._isString(_JsonElementUtility._getProperty(element, "shape")))) {
                             option = new _SymbolItemOption(null, settings.strictMode == true) {
                                 data = new _DataValueTypeConverter(false).fromJson(_JsonElementUtility._getProperty(element, "data"), settings),
                                 shape = item,
