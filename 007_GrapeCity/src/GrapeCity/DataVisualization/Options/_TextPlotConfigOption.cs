@@ -62,7 +62,7 @@ namespace GrapeCity.DataVisualization.Options
             {
                 // Reassigning the same instance returns early; a null value is replaced with a
                 // fresh default style, so after construction this property is never null.
-                if (_categoryStyle == value)
+                if (_categoryStyle == value && value != null)
                 {
                     return;
                 }
