@@ -296,6 +296,7 @@ namespace GrapeCity.DataVisualization.Options
       _size = new _SizeEncodingOption();
       _shape = new _ShapeEncodingOption();
       _backgroundColor = new _BackgroundColorEncodingOption();
+      _lightness = new _LightnessEncodingOption();
       _text = new List<IContentEncodingOption>();
       _tooltip = new List<IContentEncodingOption>();
       _layout = null ;
