@@ -360,8 +360,11 @@ namespace GrapeCity.DataVisualization.TypeScript
 			if((v == null) || (v == 0))
 				v = 0;
 
-			// Sign returns -1, 0 or 1 as a double; a NaN input makes System.Math.Sign throw
-			// instead of returning NaN.
+			// Sign returns -1, 0 or 1 as a double; a NaN input returns NaN, since
+			// System.Math.Sign would throw on it.
+			if(double.IsNaN(v.Value))
+				return double.NaN;
+
 			return System.Math.Sign(v.Value);
 		}
 
