@@ -21,7 +21,7 @@ namespace GrapeCity.DataVisualization.TypeScript
 
 		public static Boolean isFinite(double num)
         {
-            return num != Double.PositiveInfinity && num != Double.NegativeInfinity;
+            return !Double.IsNaN(num) && num != Double.PositiveInfinity && num != Double.NegativeInfinity;
         }
 
         /// <summary>
