@@ -435,8 +435,8 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
         public override int GetHashCode()
         {
-            // EvalHashCode enumerates its argument, so a DataSet with null FieldNames throws here.
-            return ((base.GetHashCode() ^ ArrayComparer.EvalHashCode(FieldNames)) ^ ArrayComparer.EvalHashCode(Parameters));
+            // EvalHashCode enumerates its argument, so null FieldNames contribute 0 instead.
+            return ((base.GetHashCode() ^ (FieldNames != null ? ArrayComparer.EvalHashCode(FieldNames) : 0)) ^ ArrayComparer.EvalHashCode(Parameters));
         }
     }
 
@@ -465,8 +465,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
         /// <summary>
         /// This constructor leaves Group, Sort and GroupContent null, so the null checks in
-        /// GetHashCode and ShouldSerializeGroupContent are needed. ShouldSerializeSort reads
-        /// Sort.Length, so it throws for a list built this way.
+        /// GetHashCode, ShouldSerializeSort and ShouldSerializeGroupContent are needed.
         /// </summary>
         public List(string name, Content content, IEnumerable<Filter> filters)
             : base(name, filters, content)
@@ -489,7 +488,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Definitions;
             // Sort order matters: the same sorts in a different order give an unequal list.
             if (object.Equals(Group, by.Group) && ArrayComparer.SequenceEqual(Sort, by.Sort))
             {
-                return object.Equals(GroupContent, by.GroupContent);
+                return object.Equals(GroupContent, by.GroupContent) && HandleEmptyGroups == by.HandleEmptyGroups;
             }
 
             return false;
@@ -504,7 +503,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Definitions;
         [EditorBrowsable(EditorBrowsableState.Never)]
         public bool ShouldSerializeSort()
         {
-            return Sort.Length != 0;
+            return Sort != null && Sort.Length != 0;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
