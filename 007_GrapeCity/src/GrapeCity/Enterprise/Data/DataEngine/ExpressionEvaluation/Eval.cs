@@ -427,8 +427,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                 var timepartTK = date.TimeOfDay.Ticks;
                 // A date whose ticks are all time of day, or one on 1899-12-30, is treated as a
                 // time only and formatted with the "T" pattern. A zero time of day gives the short
-                // date. Anything else uses "G" in the current thread culture, not the context
-                // culture.
+                // date. Anything else uses "G" in the context culture.
                 if (timepartTK == date.Ticks || (date.Year == 1899 && date.Month == 12 && date.Day == 30))
                 {
                     return Variant.FromObject(date.ToString("T", curCulture));
@@ -439,7 +438,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                     return Variant.FromObject(date.ToString("d", curCulture));
                 }
 
-                return Variant.FromObject(date.ToString("G"));
+                return Variant.FromObject(date.ToString("G", curCulture));
             };
         }
 
