@@ -227,7 +227,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 
 			// note we also considers functions with optioanl **and** ParamArray parameters
 			bool hasParams = len > 0 && HasParams(paramx[len - 1]);
-			if (args.Length != len && !hasParams && !hasOptionalParams)
+			if (args.Length > len && !hasParams)
 				return NoMatch;
 
 			// For a ParamArray the element type is matched against every argument from the last
@@ -281,9 +281,9 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 			if (paramType == argType)
 				return Arg;
 
-			// A null argument can bind to any reference type but never to a value type.
+			// A null argument can bind to any reference or nullable type but never to another value type.
 			if (argType == null)
-				return paramType.GetTypeInfo().IsValueType ? NoMatch : AssignableMatch;
+				return paramType.GetTypeInfo().IsValueType && Nullable.GetUnderlyingType(paramType) == null ? NoMatch : AssignableMatch;
 
 			if (paramType.GetTypeInfo().IsAssignableFrom(argType))
 				return AssignableMatch;
@@ -380,7 +380,8 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 				if (to == typeof(char[]))
 					return ConvertibleMatch;
 
-				if (IsPrimitive(from))
+				var toType = Nullable.GetUnderlyingType(to) ?? to;
+				if (IsPrimitive(toType) || toType.GetTypeInfo().IsEnum)
 					return ConvertibleMatch;
 
 				if (HasCastOp(from, to))
@@ -545,9 +546,10 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 						continue;
 					}
 
-					// Add throws if a property name duplicates an existing method name or another
-					// property name.
-					methods.Add(prop.Name, new[] { getMethod });
+					// A property whose name duplicates an existing method name or another
+					// property name is skipped.
+					if (!methods.ContainsKey(prop.Name))
+						methods.Add(prop.Name, new[] { getMethod });
 				}
 
 				// add special indexer and Properties
