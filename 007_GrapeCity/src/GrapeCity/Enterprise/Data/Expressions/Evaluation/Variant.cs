@@ -389,8 +389,9 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
         }
 
         /// <summary>
-        /// Each kind hashes its own representation. Date and TimeSpan use the low 32 bits of their
-        /// ticks.
+        /// Numeric kinds, including Bool and Enum, hash their value widened to double, so values
+        /// that compare equal across kinds share a hash. Date and TimeSpan use the low 32 bits of
+        /// their ticks.
         /// </summary>
         public override int GetHashCode()
         {
@@ -401,21 +402,23 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
                 case VariantType.Bool:
                 case VariantType.Int32:
                 case VariantType.Int64:
+                    return ((double)Int64).GetHashCode();
                 case VariantType.TimeSpan:
                 case VariantType.Date:
                     return (int)Int64;
                 case VariantType.UInt64:
-                    return (int)UInt64;
+                    return ((double)UInt64).GetHashCode();
                 case VariantType.Double:
                     var d = Double;
                     return d.GetHashCode();
                 case VariantType.Float:
-                    var f = Float;
+                    var f = ToDouble(Float);
                     return f.GetHashCode();
                 case VariantType.Decimal:
-                    var m = Decimal;
+                    var m = (double)Decimal;
                     return m.GetHashCode();
                 case VariantType.Enum:
+                    return ((double)EnumValue).GetHashCode();
                 case VariantType.Object:
                 case VariantType.String:
                     return Object.GetHashCode();
@@ -555,7 +558,9 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
                             return default(TimeSpan).CompareTo(b.TimeSpan);
                         case VariantType.String:
                             return string.Empty.CompareTo(b.Str);
-                        // Null sorts before Enum, Object and Array values.
+                        case VariantType.Enum:
+                            return ((long)0).CompareTo(b.EnumValue);
+                        // Null sorts before Object and Array values.
                         default:
                             return -1;
                     }
