@@ -113,6 +113,12 @@ namespace GrapeCity.Enterprise.Data.Expressions
           base.OnRemoveComplete(index, value);
           OnItemRemoved(index, (ExpressionInfo)value);
         }
+        protected override void OnSetComplete(System.Int32 index,object oldValue,object newValue)
+        { 
+          base.OnSetComplete(index, oldValue, newValue);
+          OnItemRemoved(index, (ExpressionInfo)oldValue);
+          OnItemAdded(index, (ExpressionInfo)newValue);
+        }
         /// <summary>
         /// Backing fields for the events, kept separate so the accessors below can swap them
         /// atomically.
