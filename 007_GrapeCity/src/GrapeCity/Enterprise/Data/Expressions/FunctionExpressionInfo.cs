@@ -67,9 +67,8 @@ namespace GrapeCity.Enterprise.Data.Expressions
             var expr = expression as FunctionExpressionInfo;
             if (expr == null)
                 return false;
-            // Method names are compared case-insensitively, but GetHashCode uses the
-            // case-sensitive string hash, so two instances can be equal and still have different
-            // hash codes.
+            // Method names are compared case-insensitively, matching the case-insensitive
+            // string hash used in GetHashCode.
             if (string.Equals(MethodName, expr.MethodName, StringComparison.OrdinalIgnoreCase))
             {
                 if (Arguments.Length == expr.Arguments.Length)
@@ -89,7 +88,7 @@ namespace GrapeCity.Enterprise.Data.Expressions
         {
             // XOR-ing the argument hashes ignores their order, so f(a, b) and f(b, a) get the same
             // hash.
-            return (MethodName != null ? MethodName.GetHashCode() : 0) ^
+            return (MethodName != null ? StringComparer.OrdinalIgnoreCase.GetHashCode(MethodName) : 0) ^
                 (Qualifier != null ? Qualifier.GetHashCode() : 0) ^
                 Arguments.Aggregate(0, (a, b) => a ^ (b != null ? b.GetHashCode() : 0));
         }
