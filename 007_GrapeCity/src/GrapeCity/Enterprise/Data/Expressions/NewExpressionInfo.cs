@@ -59,7 +59,8 @@ namespace GrapeCity.Enterprise.Data.Expressions
             {
                 // ZipEx comes from the Tools namespace; the qualifier name is compared
                 // case-sensitively.
-                return Arguments.ZipEx(expr.Arguments, Equals).All(t => t);
+                return Arguments.Length == expr.Arguments.Length &&
+                    Arguments.ZipEx(expr.Arguments, Equals).All(t => t);
             }
             return false;
         }
