@@ -164,10 +164,9 @@ namespace GrapeCity.Viewer.Common
     /// <returns>The Color value this method creates.</returns>
     public static Color FromArgb(int value)
     {
-      // A negative int, for example opaque colours with alpha 0xFF, is stored sign-extended; the
-      // channel getters still mask to 8 bits, but Value differs from one built with the same bits
-      // as a long.
-      return new Color(value);
+      // A negative int, for example opaque colours with alpha 0xFF, is read as its unsigned 32-bit
+      // bits, so Value matches one built with the same bits as a long.
+      return new Color((long)(uint)value);
     }
 
     /// <summary>
@@ -263,9 +262,8 @@ namespace GrapeCity.Viewer.Common
       unchecked
       {
         var result = _empty.GetHashCode();
-        // Hashes the whole value, alpha included, while Equals ignores alpha, so colours that are
-        // Equal can hash differently and misbehave as dictionary keys.
-        result = (result * 397) ^ _value.GetHashCode();
+        // Hashes only the RGB part, matching Equals, which ignores alpha.
+        result = (result * 397) ^ (_value & 0xFFFFFF).GetHashCode();
         return result;
       }
     }
