@@ -22,7 +22,8 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
 
 		/// <summary>
 		/// validatePageIndex runs once here and again whenever Document or its PageCount changes.
-		/// An index left from an earlier document is therefore reset to 0.
+		/// An index left from an earlier document is therefore reset to 0, or to null when the
+		/// document has no pages.
 		/// </summary>
 		private PageSetupModel(PrinterSettings printerSettings, PageSettingsModel pageSettings, LayoutSettingsModel layoutSettings, WatermarkSettingsModel watermarkSettings)
 		{
@@ -79,10 +80,10 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
 					throw new ArgumentOutOfRangeException("Invalid page index: " + value);
 				}
 				// Out-of-range indexes become the first page instead of throwing: with 5 pages,
-				// both 7 and -1 become 0.
+				// both 7 and -1 become 0. With no pages they become null.
 				if (((value != null && value.GetValueOrDefault() < 0) || (value != null && value.GetValueOrDefault() >= this.Document.PageCount.Value)) && value != null)
 				{
-					value = 0;
+					value = this.Document.PageCount.Value > 0 ? 0 : (int?)null;
 				}
 				this.SetProperty<int?>(() => this.CurrentPageIndex, ref this._currentPageIndex, value, null);
 			}

@@ -52,8 +52,8 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
             _watermark = watermarkSettings;
 
             // Keeps the current page valid whenever the document's page count changes: it selects
-            // the first page once pages appear, and goes back to page 0 if the index is now past
-            // the end.
+            // the first page once pages appear, and goes back to page 0 (or null when no pages
+            // remain) if the index is now past the end.
             Action onDocumentPagesChanged = () =>
                 {
                     // if there are pages in the document, and the index is not set, print from first page:
@@ -67,7 +67,7 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
                     }
                     else if (CurrentPageIndex.HasValue && CurrentPageIndex >= pageCount)
                     {
-                        CurrentPageIndex = 0;
+                        CurrentPageIndex = pageCount > 0 ? 0 : (int?)null;
                     }
                 };
 
@@ -113,9 +113,9 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
                     // is the value out of range
                     if (value < 0 || value >= Document.PageCount.Value)
                     {
-                        // An out-of-range index is clamped to 0 and no exception is thrown. For
-                        // example, index 7 on a 5-page document becomes 0.
-                        value = 0;
+                        // An out-of-range index is clamped to 0 (null when there are no pages) and no
+                        // exception is thrown. For example, index 7 on a 5-page document becomes 0.
+                        value = Document.PageCount.Value > 0 ? 0 : (int?)null;
                     }
                 }
 
