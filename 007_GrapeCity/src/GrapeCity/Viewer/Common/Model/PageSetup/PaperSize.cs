@@ -66,7 +66,7 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
         {
             // 1 / 25.4. For example, a 210 mm width gives about 8.27 in.
             const double mmInInchRatio = 0.03937007874015748;
-            return Units == PaperSizeUnit.Inch ? Size : Size * mmInInchRatio;
+            return Units == PaperSizeUnit.US ? Size : Size * mmInInchRatio;
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
             {
                 otherSize = other.Size;
             }
-            else if (other.Units == PaperSizeUnit.Inch)
+            else if (other.Units == PaperSizeUnit.US)
             {
                 otherSize = other.Size * inInMmRatio;
             }
