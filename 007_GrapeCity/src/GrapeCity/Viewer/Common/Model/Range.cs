@@ -128,9 +128,9 @@ namespace GrapeCity.Viewer.Common.Model
 			}
 			int start = parts[0] ?? (isZeroBased ? 0 : 1);
 			int end = parts[1].GetValueOrDefault(int.MaxValue);
-			// With the end missing and start 0, length is int.MaxValue + 1, which wraps to a
-			// negative value, so the constructor throws.
-			int length = global::System.Math.Abs(start - end) + 1;
+			// With the end missing and start 0, length would be int.MaxValue + 1, so it is capped
+			// at int.MaxValue, which marks an open end.
+			int length = (int)global::System.Math.Min((long)global::System.Math.Abs(start - end) + 1, int.MaxValue);
 			return new global::GrapeCity.Viewer.Common.Model.Range(global::System.Math.Min(start, end), length);
 		}
 
