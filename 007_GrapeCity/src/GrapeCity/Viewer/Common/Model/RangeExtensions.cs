@@ -8,9 +8,9 @@ namespace GrapeCity.Viewer.Common.Model
     {
         public static bool Intersects(this Range r1, Range r2)
         {
-            // Strict comparisons mean ranges that only touch, where one Start equals the other
-            // End, do not intersect.
-            return r1.Start < r2.End && r2.Start < r1.End;
+            // End is inclusive, so ranges where one Start equals the other End share that value
+            // and intersect.
+            return r1.Start <= r2.End && r2.Start <= r1.End;
         }
 
         public static Range Intersect(this Range r1, Range r2)
