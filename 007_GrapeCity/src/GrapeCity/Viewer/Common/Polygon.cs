@@ -11,13 +11,14 @@ namespace GrapeCity.Viewer.Common
     internal sealed class Polygon
     {
         /// <summary>
-        /// Built by the private constructor, which leaves _points null.
+        /// Built by the private constructor, which leaves _points empty.
         /// </summary>
         public static readonly Polygon Empty = new Polygon();
         private readonly IList<PointF> _points;
 
         private Polygon()
         {
+            _points = new List<PointF>();
         }
 
         public Polygon(IList<float> coordinates)
