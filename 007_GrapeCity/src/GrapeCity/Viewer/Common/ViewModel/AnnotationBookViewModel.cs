@@ -72,9 +72,12 @@ namespace GrapeCity.Viewer.Common.ViewModel
 
                 var viewDisposables = new DisposablesCollection();
                 viewDisposables.Add(subscribeItem(view, i));
-                // Ending the page subscription drops the view from the cache but does not dispose
-                // it.
-                viewDisposables.Add(() => _cachedViews.Remove(i));
+                // Ending the page subscription drops the view from the cache and disposes it.
+                viewDisposables.Add(() =>
+                {
+                    _cachedViews.Remove(i);
+                    view.Dispose();
+                });
 
                 return viewDisposables;
             }));
