@@ -54,7 +54,12 @@ namespace GrapeCity.Viewer.Common.ViewModel
 			{
 				_disposables.Add(
 					book.Listen(b => b.Selection, () => CreateAdorners(book, pageIndex, isViewActive())),
-					_page.ListenCollection(p => p.Items, (NotifyCollectionChangedEventArgs args) => Items = _page.Items.Select(item => new AnnotationItemViewModel(item)).ToList().AsReadOnly())
+					_page.ListenCollection(p => p.Items, (NotifyCollectionChangedEventArgs args) =>
+					{
+						foreach (AnnotationItemViewModel old in Items)
+							old.Dispose();
+						Items = _page.Items.Select(item => new AnnotationItemViewModel(item)).ToList().AsReadOnly();
+					})
 				);
 				if (reportPaneModel != null)
 					_disposables.Add(
@@ -130,6 +135,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public void Dispose()
 		{
 			_disposables.Dispose();
+			foreach (AnnotationItemViewModel item in _items)
+				item.Dispose();
+			foreach (BorderedAdornerViewModel adorner in _adorners)
+				adorner.Dispose();
 		}
 	}
 }
