@@ -101,9 +101,11 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				{
 					foreach (var option in _options)
 					{
+						if (option == _selectAllParameterOptionViewModel)
+							continue;
 						// Options are matched to current values by exact label equality here,
 						// while each option's own Selected getter matches by Index and Value.
-						option.Selected = _param.Values.Any(value => string.Equals(value.Label, option.Label));
+						option.Selected = _param.Values.Any(value => string.Equals(value.Value != DBNull.Value && value.Value != null ? value.Label : "(null)", option.Label));
 					}
 				}
 				else

@@ -109,9 +109,14 @@ namespace GrapeCity.Viewer.Common.ViewModel
                 {
                     foreach (var option in _options)
                     {
+                        if (option == _selectAllParameterOptionViewModel)
+                        {
+                            continue;
+                        }
+
                         // Options are matched to current values by label only, so two options
                         // sharing a label are selected or cleared together.
-                        option.Selected = _param.Values.Any(value => string.Equals(value.Label, option.Label));
+                        option.Selected = _param.Values.Any(value => string.Equals(value.Value != DBNull.Value && value.Value != null ? value.Label : "(null)", option.Label));
                     }
                 }
                 else
