@@ -14,6 +14,7 @@ namespace GrapeCity.Viewer.Common.ViewModel {
 
         public ParametersViewModel(ViewerModel model) {
             _viewerModel = model;
+            _refreshCommand = new DoubleDelegateCommand();
             if (DesignToolState.NotInDesignTool) {
                 _viewerModel
                     .Listen(m => m.Report, () => {
@@ -42,9 +43,11 @@ namespace GrapeCity.Viewer.Common.ViewModel {
 
                 _viewerModel.AddActionHandler(new ParameterActionHandler(UpdateParameters));
             }
-            // Created after the listeners are registered; the Listen callbacks read
-            // _refreshCommand, so they must not fire before this line runs.
-            _refreshCommand = new DoubleDelegateCommand();
+            // Created before the listeners are registered, since the Listen callbacks read
+            // _refreshCommand; a report already set gets its Run action here.
+            if (_viewerModel.Report != null) {
+                _refreshCommand.Command = _viewerModel.Report.Run;
+            }
             RefreshParameters();
         }
 

@@ -19,6 +19,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		public ParametersViewModel(ViewerModel model)
 		{
 			_viewerModel = model;
+			_refreshCommand = new DoubleDelegateCommand();
 			// In a design tool nothing is subscribed, so Params shows only what the report holds
 			// at construction.
 			if (DesignModeDetector.NotInDesignTool)
@@ -48,7 +49,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				});
 				_viewerModel.AddActionHandler(new ApplyParametersActionHandler(UpdateParameters));
 			}
-			_refreshCommand = new DoubleDelegateCommand();
+			if (_viewerModel.Report != null)
+			{
+				_refreshCommand.Command = _viewerModel.Report.Run;
+			}
 			RefreshParameters();
 		}
 
