@@ -75,6 +75,7 @@ namespace  GrapeCity.Viewer.Common.ViewModel
             Highlight = new HighlightDocumentViewModel(DocumentModel.NullInstance, _reportPaneModel);
             if (DesignToolState.IsInDesignTool)
                 return;
+            _isUIEnabled = _viewerModel.Document.PageCount > 0;
             // Subscribing comes before the first refresh. The returned subscription collection is
             // not kept, so these listeners stay attached for as long as the models reference them.
             SubscribeToModelChange(refreshHighlightModel);
@@ -472,8 +473,8 @@ namespace  GrapeCity.Viewer.Common.ViewModel
         {
             var subscription = new DisposablesCollection();
 
-            // IsUIEnabled starts false. It only becomes true after the document's page count
-            // changes while subscribed.
+            // IsUIEnabled starts from the document's page count at construction. Later page-count
+            // changes update it through this subscription.
             subscription.Add(_viewerModel.Listen(m => m.Document, d => d.PageCount,
                 () => { IsUIEnabled = _viewerModel.Document.PageCount > 0; }));
             subscription.Add(_viewerModel.Listen(m => m.Margin, () => { RaisePropertyChanged(() => Margin); }));
