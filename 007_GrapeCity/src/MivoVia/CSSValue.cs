@@ -610,8 +610,10 @@ namespace MivoVia
 		/// </summary>
 		public override int GetHashCode()
 		{
-			// The unit and the whole union feed the hash. This includes slots Equals ignores, such
-			// as a colour's syntax text.
+			// Colour units hash only the unit and the colour, as Equals compares. Other units feed
+			// the unit and the whole union into the hash.
+			if (IsColorUnit())
+				return m_unit.GetHashCode() ^ m_value.ColorValue.GetHashCode();
 			return m_unit.GetHashCode() ^ m_value.GetHashCode();
 		}
 	}
