@@ -105,6 +105,7 @@ namespace MivoVia
 			// failed add leaves both collections unchanged.
 			m_stylesTable.Add(className, rule);
 			m_list.Add(rule);
+			rule.ParentStyleSheet = this;
 			return rule;
 		}
 
@@ -122,9 +123,15 @@ namespace MivoVia
 		public StyleSheetRule this[int index]
 		{
 			get { return (m_list[index] as StyleSheetRule); }
-			// This setter and the IList members below change only the list, so name lookup can
-			// disagree with index access after they are used.
-			set { m_list[index] = value; }
+			// The explicit IList indexer below changes only the list, so name lookup can
+			// disagree with index access after it is used.
+			set
+			{
+				StyleSheetRule old = m_list[index] as StyleSheetRule;
+				if (old != null && m_stylesTable[old.ClassName] == (object)old) m_stylesTable.Remove(old.ClassName);
+				m_list[index] = value;
+				if (value != null) m_stylesTable[value.ClassName] = value;
+			}
 		}
 
 		/// <summary>
@@ -258,17 +265,23 @@ namespace MivoVia
 
 		public void RemoveAt(int index)
 		{
+			StyleSheetRule rule = m_list[index] as StyleSheetRule;
 			m_list.RemoveAt(index);
+			if (rule != null && m_stylesTable[rule.ClassName] == (object)rule) m_stylesTable.Remove(rule.ClassName);
 		}
 
 		public void Insert(int index, object value)
 		{
+			StyleSheetRule rule = value as StyleSheetRule;
+			if (rule != null) m_stylesTable[rule.ClassName] = rule;
 			m_list.Insert(index, value);
 		}
 
 		public void Remove(object value)
 		{
 			m_list.Remove(value);
+			StyleSheetRule rule = value as StyleSheetRule;
+			if (rule != null && m_stylesTable[rule.ClassName] == (object)rule) m_stylesTable.Remove(rule.ClassName);
 		}
 
 		public bool Contains(object value)
