@@ -337,7 +337,16 @@ namespace MivoVia
 
 				// Re-appends the size under the new unit with the same number; the value is not
 				// converted, so 10 pt becomes 10 of the new unit.
-				m_declaration.AppendValue (eCSSProperty.Font_size, new CSSValue(this.FontSize, CssValueConverter.GetCssUnit(value)));
+				float size;
+				try
+				{
+					size = this.FontSize;
+				}
+				catch (Exception)
+				{
+					size = float.Parse (CSSResources.Default_FontSize, CultureInfo.InvariantCulture);
+				}
+				m_declaration.AppendValue (eCSSProperty.Font_size, new CSSValue(size, CssValueConverter.GetCssUnit(value)));
 			}
 		}
 		/// <summary>
