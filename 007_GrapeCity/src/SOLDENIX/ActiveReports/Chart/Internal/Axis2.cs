@@ -812,7 +812,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 										}
 										if (bounds.Right > EndPosition)
 										{
-											margins.Top = System.Math.Max(margins.Top,
+											margins.Right = System.Math.Max(margins.Right,
 															bounds.Right - EndPosition);
 										}
 									}
@@ -963,11 +963,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			// within the table's 16 rows.
 			if (angle >= 360)
 			{
-				angle = (float)System.Math.IEEERemainder(angle, 360);
+				angle = angle % 360;
 			}
 			else if (angle < 0)
 			{
-				angle = (float)(360 - System.Math.IEEERemainder(-angle, 360));
+				angle = (angle % 360 + 360) % 360;
 			}
 			// Splits the normalised angle into 16 rows of the anchor table. An exact multiple of
 			// 45 takes the even row and anything between takes the odd row. Example: 90 gives row
