@@ -23,14 +23,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         public override void DrawSeries(GraphicsStateBase graphics, ref SeriesData data)
         {
-            int maxPointCount = 0;
+            int maxPointCount = int.MaxValue;
             System.Collections.IEnumerable visibleSeries = this.GetVisibleSeries();
             this.seriesCount = 0;
             foreach (SeriesDescriptor series in visibleSeries)
             {
                 this.seriesCount++;
-                // The window is capped by the longest visible series.
-                maxPointCount = System.Math.Max(maxPointCount, series.boro.Count);
+                // The window is capped by the shortest visible series.
+                maxPointCount = System.Math.Min(maxPointCount, series.boro.Count);
             }
 
             if (this.seriesCount == 0)
