@@ -353,6 +353,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
             starting = true;
             outline.Clear();
+            list.Clear();
           }
           if (j == pointCount)
             break;
