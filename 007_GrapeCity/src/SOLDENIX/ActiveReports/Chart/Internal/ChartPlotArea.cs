@@ -605,6 +605,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					{
 						double from, to;
 						LabelLayer idGroup = idAxisInfo.SeriesByIndex[i] as LabelLayer;
+						if (!minValues.ContainsKey(idGroup))
+						{
+							continue;
+						}
 						ICoordinateConverter converter = idGroup.SeriesIndexMap as ICoordinateConverter;
 						if (converter != null)
 						{
