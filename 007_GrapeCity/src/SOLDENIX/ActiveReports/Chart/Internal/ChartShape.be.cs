@@ -100,7 +100,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 				System.Drawing.PointF[] bodyPoints=new System.Drawing.PointF[]{new System.Drawing.PointF(x - halfWidth, open), new System.Drawing.PointF(x - halfWidth, close), new System.Drawing.PointF(x + halfWidth, close), new System.Drawing.PointF(x + halfWidth, open)};
 				// A rising body (open < close) uses Background, and any other body uses Shadow.
 				BackdropElement element=open < close ? style.Background : style.Shadow;
-				if (element != null){
+				if (element != null && element.BackdropSource != null){
 					element.BackdropSource.InvertedY=true;
 					System.Drawing.RectangleF bodyBounds=new System.Drawing.RectangleF(x - halfWidth, System.Math.Min(open, close), style.Offset, System.Math.Abs(close - open));
 					element.BackdropSource.FitToRectangle(bodyBounds);
@@ -250,7 +250,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			// TopShrink and BottomShrink are converted to drawing units only after the loop. The
 			// segments read them at paint time, inside Draw, which runs after this point.
 			topShrink*=scaleX;
-			bottomShrink*=scaleY;
+			bottomShrink=origin.Y + bottomShrink * scaleY;
 			OnItemsCreated(items, graphics);
 			foreach (object entry in items){
 				((ShapeBase2)entry).Draw(graphics);
