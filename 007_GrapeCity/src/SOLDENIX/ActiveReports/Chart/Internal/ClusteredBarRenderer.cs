@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             ComputeBarLayout(r);
             // Nothing to lay out, or the category axis range is empty or inverted;
             // OnRenderFinished still runs so derived state is closed out.
-            if (VisibleBarCount == 0 || Model.HorizontalAxis.ActualMaximum <= Model.HorizontalAxis.ActualMinimum || ClusterCount == 0) {
+            if (VisibleBarCount <= 0 || Model.HorizontalAxis.ActualMaximum <= Model.HorizontalAxis.ActualMinimum || ClusterCount == 0) {
                 OnRenderFinished();
                 return;
             }
