@@ -35,8 +35,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             // Only the points inside the visible axis window are drawn, and the range is never
             // below 0.
             first = System.Math.Max((int)this.Model.HorizontalAxis.ActualMinimum, 0);
-            // The range is inclusive, so the upper end here can reach boro.Count.
-            last = System.Math.Min((int)this.Model.HorizontalAxis.ActualMaximum - 1, series.boro.Count);
+            // The range is inclusive, so the upper end here stops at boro.Count - 1.
+            last = System.Math.Min((int)this.Model.HorizontalAxis.ActualMaximum - 1, series.boro.Count - 1);
         }
 
         /// <summary>
