@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         protected override Type ObjectType { get { return typeof(Axis); } }
 
         /// <summary>
-        /// Walks up to the nearest AxesCollection and offers only its Axis items; with no such
+        /// Walks up to the nearest AxesCollection and offers only its ObjectType items; with no such
         /// ancestor it returns an empty array.
         /// </summary>
         protected override INamedComponent[] findAvailableComponents(IGraphItem startSearchItem)
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             {
                 foreach (AxisBase element in col)
                 {
-                    if (element is Axis)
+                    if (ObjectType.IsInstanceOfType(element))
                     {
                         arrList.Add(element);
                     }
@@ -55,8 +55,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     internal sealed class CustomAxisReferenceConverter : AxisReferenceConverter
     {
         /// <summary>
-        /// Only the object type changes; the candidates are still all Axis items found by the base
-        /// search.
+        /// Only the object type changes; the base search then offers the CustomAxis items.
         /// </summary>
         protected override Type ObjectType { get { return typeof(CustomAxis); } }
     }

@@ -7,7 +7,7 @@ using System.Drawing.Design;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
   /// <summary>
-  /// Lists only entries of type Axis from the nearest enclosing AxesCollection; a subclass such as
+  /// Lists only entries of type ObjectType from the nearest enclosing AxesCollection; a subclass such as
   /// CustomAxisReferenceConverter inherits this search.
   /// </summary>
   [Browsable(false)]
@@ -36,9 +36,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
           {
             foreach (AxisBase axisBase in axesCollection)
             {
-              // Entries that are not Axis are left out, so the result can be shorter than the
+              // Entries that are not of ObjectType are left out, so the result can be shorter than the
               // collection.
-              if (axisBase is Axis)
+              if (this.ObjectType.IsInstanceOfType((object) axisBase))
                 arrayList.Add((object) axisBase);
             }
           }
