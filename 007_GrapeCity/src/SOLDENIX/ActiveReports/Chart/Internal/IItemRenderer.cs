@@ -156,6 +156,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				return RectangleF.Empty;
 			
             IItemRenderer renderer = marker.Label;
+            if( renderer.Style == null )
+                return RectangleF.Empty;
             string text = series.Owner.FormatLabel( series, index, renderer.Format );
             TextLabel2 label = CreateLabel( graphics, renderer, point, text, marker.Size, clipBounds, out RectangleF labelBounds );
             
