@@ -440,10 +440,20 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             internal void ReadBytes(byte[] target, int offset, int count)
             {
-                // May copy fewer bytes than requested; the shortfall is not retried, and
-                // BitPosition only counts bytes actually read.
-                var read = stream.Read(target, offset, count);
-                BitPosition += read << 3;
+                // Reads again until count bytes have been copied, and BitPosition only counts
+                // bytes actually read.
+                while (count > 0)
+                {
+                    var read = stream.Read(target, offset, count);
+                    if (read <= 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
+
+                    BitPosition += read << 3;
+                    offset += read;
+                    count -= read;
+                }
             }
         }
 
