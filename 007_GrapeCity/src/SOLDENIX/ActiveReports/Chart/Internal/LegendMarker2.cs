@@ -210,7 +210,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         for (int i = 0; i < 1; i++)
         {
-          oldMarker.Fill.BackdropSource.InvertedY = false;
+          if (oldMarker.Fill != null)
+            oldMarker.Fill.BackdropSource.InvertedY = false;
           oldMarker.Draw(gr, offset, null);
 
           offset.X += MarkerSize.Width / 2;
@@ -657,13 +658,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                                  false);
           break;
         case SeriesMarker.MarkerType.Point:
-          // A point is a solid disc in the outline colour, so this case needs a non-null Outline.
-          gr.DrawBackdropRadialFill(null, new Graphics.Backdrop(Outline.Color), Center,
-            0, 0, /* axes radii */
-            sizeo2, sizeo2, /* arcs radii */
-            0, (float)(2 * Math.PI),
-            true
-            );
+          // A point is a solid disc in the outline colour, so without an outline it draws nothing.
+          if (outline != null)
+            gr.DrawBackdropRadialFill(null, new Graphics.Backdrop(Outline.Color), Center,
+              0, 0, /* axes radii */
+              sizeo2, sizeo2, /* arcs radii */
+              0, (float)(2 * Math.PI),
+              true
+              );
           break;
       } // switch
 
