@@ -110,6 +110,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 						bubbleStyle.Backdrop.GraphicsBackdrop.FitToRectangle(rect);
 						markerShape.FillStyle = bubbleStyle.Backdrop.GraphicsBackdrop;
 					}
+					else
+					{
+						markerShape.FillStyle = null;
+					}
 					// The marker position is shifted by half the bubble size, to the bubble's
 					// edge.
 					center.Y += markerShape.Size / 2;

@@ -154,6 +154,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                         markerStyle.Fill.bokl.FitToRectangle(bounds);
                         marker.Fill = markerStyle.Fill.bokl;
                     }
+                    else
+                    {
+                        marker.Fill = null;
+                    }
 
                     // The stored position is the bottom edge of the marker rather than its centre,
                     // so callouts sit below it.
