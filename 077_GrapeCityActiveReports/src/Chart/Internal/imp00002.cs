@@ -261,8 +261,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         public bool detachStickyPoint(StickyPoint stickyPoint, int anchorPointIndex)
         {
-            // This overload does not check for a null slot, so a slot that never had a point
-            // attached throws; a Target collected to null is skipped.
+            // A slot that never had a point attached has no list and detaches nothing; a Target
+            // collected to null is skipped.
+            if (stickyPoints[anchorPointIndex] == null)
+            {
+                return false;
+            }
             foreach (System.WeakReference wr in stickyPoints[anchorPointIndex])
             {
                 object target = wr.Target;

@@ -191,6 +191,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			// The loop returns right after removing, so the list is never changed while it is
 			// still being enumerated.
+			if (subscribers[slot] == null)
+			{
+				return false;
+			}
 			foreach (System.WeakReference weakReference in subscribers[slot])
 			{
 				object target = weakReference.Target;
