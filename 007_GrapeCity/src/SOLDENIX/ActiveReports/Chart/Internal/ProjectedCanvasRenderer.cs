@@ -672,7 +672,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 relStart = sectorStart;
             }
 
-            sectorStart = absEnd + 4 * Math.PI;
+            sectorStart = absEnd + 2 * Math.PI;
 
             if (relStart < sectorStart)
             {
@@ -1041,7 +1041,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         private void DrawShadedSlice(Line line, Backdrop backdrop, EllipticalSlice slice, SliceDrawHandler drawMethod, ShadingModel shading)
         {
-            if (this.Opacity == 0)
+            if (this.Opacity == 0 || backdrop == null)
             {
                 drawMethod(line, backdrop, slice);
                 return;
