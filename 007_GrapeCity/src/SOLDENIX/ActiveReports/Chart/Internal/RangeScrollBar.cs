@@ -500,8 +500,9 @@ internal class RangeScrollBar
 				// zero yields infinity or NaN here.
 				double raw = ((point.X - this.scrollBar.Position) * (this.scrollBar.maximum - this.scrollBar.minimum) / this.scrollBar.ThumbSize) + this.scrollBar.minimum - (this.scrollBar.ThumbSize / 2d);
 				target = raw;
-				// Only the lower bound is clamped; the upper end is not limited here.
+				// Keeps the thumb inside the range; the maximum bound is applied last.
 				target = System.Math.Max(this.scrollBar.minimum, target);
+				target = System.Math.Min(target, this.scrollBar.maximum - this.scrollBar.ThumbSize);
 				remainder = System.Math.IEEERemainder(target - this.scrollBar.minimum, this.scrollBar.StepSize);
 				if (remainder > this.scrollBar.StepSize / 2d)
 				{
