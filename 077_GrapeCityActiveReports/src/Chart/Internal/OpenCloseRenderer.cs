@@ -103,13 +103,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				double low    = lowSeries[index];
 				double high   = highSeries[index];
 
-				// Swap high and low in the first interval.
-				if( i == 0 && low > high )
+				// Swap high and low in every interval; the first one also sets the start direction.
+				if( low > high )
 				{
 					double tmp = high;
 					high = low;
 					low = tmp;
-					upswing = false;
+					if( i == 0 )
+						upswing = false;
 				}
 				
 				float xLeft, xRight;

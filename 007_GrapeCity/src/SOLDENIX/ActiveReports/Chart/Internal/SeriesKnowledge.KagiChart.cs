@@ -88,14 +88,17 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				int pointIndex = start + i;
 				double bottom = second[pointIndex];
 				double top = first[pointIndex];
-				// Only the first point is normalised so that bottom is the lower value. If its
+				// Every point is normalised so that bottom is the lower value. If the first point's
 				// series order is reversed, the whole run starts as a downswing instead.
-				if (i == 0 && bottom > top)
+				if (bottom > top)
 				{
 					double swap = top;
 					top = bottom;
 					bottom = swap;
-					upswing = !startUpswing;
+					if (i == 0)
+					{
+						upswing = !startUpswing;
+					}
 				}
 				Model.HorizontalAxis.__nf4fd3fc082dd12ae212f61d5(pointIndex, out var left, out var right);
 				float y = Model.VerticalAxis.__ncf35563bb82f59cca8962952(bottom);
@@ -521,7 +524,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			PointF location;
 			// Outlined labels sit beside the slice on a leader line. The line starts 3 pixels
 			// outside the slanted edge at mid-height and runs to the chart edge.
-			if (style.Outlined)
+			if (style != null && style.Outlined)
 			{
 				PointF[] array = new PointF[2];
 				if (style.LabelPlacement == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement.Right)
