@@ -323,5 +323,31 @@ namespace GrapeCity.Tests
         {
             Assert.Equal(-1, GrapeCity.DataVisualization.TypeScript.ObjectUtil.Compare(null, 5d));
         }
+
+        private sealed class StyledPoint : Dv.ISymbolPoint
+        {
+            private readonly double _x;
+            private readonly Dv.IStyle _style;
+            public StyledPoint(double x, double width) { _x = x; _style = new Dv._Style { strokeWidth = width }; }
+            public double? _getX() => _x;
+            public double? _getY() => _x;
+            public Dv.IStyle _getStyle() => _style;
+        }
+
+        /// <summary>
+        /// A DV Bezier line whose stroke width changes midway is split in two; the last part's next point wraps
+        /// to the line's first point, as the first part's previous point wraps to its last.
+        /// </summary>
+        [Fact]
+        public void DvBezierLine_LastStyleRunWrapsToTheFirstPoint()
+        {
+            var points = new List<Dv.ISymbolPoint> { new StyledPoint(0, 1), new StyledPoint(1, 1), new StyledPoint(2, 2), new StyledPoint(3, 2) };
+
+            var segments = new Dv._LineSegmentsBuilder()._buildLineSegments(points, GrapeCity.DataVisualization.Options.LineAspect.BezierCurve);
+
+            Assert.Equal(2, segments.Count);
+            Assert.Same(points[3], segments[0]._prePoint);
+            Assert.Same(points[0], segments[1]._nextPoint);
+        }
     }
 }
