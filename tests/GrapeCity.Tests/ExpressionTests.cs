@@ -123,5 +123,24 @@ namespace GrapeCity.Tests
             Assert.True((bool)type.GetMethod("Parse").Invoke(parser, null));
             Assert.Equal(20, type.GetMethod("Execute").Invoke(parser, null));
         }
+
+        /// <summary>
+        /// A date with a time part joined to text is written in the report's culture (here the
+        /// invariant one), whatever the culture of the thread that runs the report.
+        /// </summary>
+        [Fact]
+        public void ADateWithATimeJoinsTextInTheReportCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("01/02/2024 10:30:00", Evaluate("=CDate(\"2024-01-02 10:30:00\") & \"\""));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }
