@@ -142,5 +142,17 @@ namespace GrapeCity.Tests
                 CultureInfo.CurrentCulture = culture;
             }
         }
+
+        /// <summary>
+        /// Values that compare equal across kinds, such as 1 and 1.0, share a hash, so a hashed set
+        /// with Variant.Comparer keeps one of them.
+        /// </summary>
+        [Fact]
+        public void EqualNumbersOfDifferentKindsShareAHash()
+        {
+            var set = new HashSet<Variant>(Variant.Comparer) { new Variant(1), new Variant(1.0) };
+
+            Assert.Single(set);
+        }
     }
 }
