@@ -1693,11 +1693,11 @@ namespace MivoVia
 									// Percent values are held as a fraction and written scaled by
 									// 100. For example, 0.5 becomes "50", and the suffix switch
 									// adds "%".
-									c.Append(b.GetPercentValue() * 100f);
+									c.Append((b.GetPercentValue() * 100f).ToString(CultureInfo.InvariantCulture));
 								}
 								else if (unit > eCSSUnit.Percent)
 								{
-									c.Append(b.GetFloatValue());
+									c.Append(b.GetFloatValue().ToString(CultureInfo.InvariantCulture));
 								}
 							}
 							break;
