@@ -85,5 +85,15 @@ namespace GrapeCity.Tests
             Assert.Equal(normal.FontFamily, normalAgain.FontFamily);
             Assert.Equal(normal.VerticalAlign, normalAgain.VerticalAlign);
         }
+
+        [Fact]
+        public void TheFontUnitCanBeSetOnANewRule()
+        {
+            var rule = new StyleSheetRule();
+
+            rule.FontUnit = GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit.Pixel;
+
+            Assert.Equal(GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit.Pixel, rule.FontUnit);
+        }
     }
 }
