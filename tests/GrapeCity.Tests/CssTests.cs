@@ -95,5 +95,17 @@ namespace GrapeCity.Tests
 
             Assert.Equal(GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit.Pixel, rule.FontUnit);
         }
+
+        [Fact]
+        public void ARuleRemovedByIndexLeavesTheNameFree()
+        {
+            var sheet = new StyleSheet();
+            sheet.Add("Title", "font-size: 16pt");
+
+            sheet.RemoveAt(0);
+
+            Assert.Null(sheet.GetRuleByClassName("Title"));
+            Assert.Equal(8f, sheet.Add("Title", "font-size: 8pt").FontSize);
+        }
     }
 }
