@@ -107,5 +107,15 @@ namespace GrapeCity.Tests
             Assert.Null(sheet.GetRuleByClassName("Title"));
             Assert.Equal(8f, sheet.Add("Title", "font-size: 8pt").FontSize);
         }
+
+        [Fact]
+        public void EqualColoursWrittenDifferentlyHashAlike()
+        {
+            var red = new CSSValue(eCSSUnit.RGB, Color.Red, "red");
+            var hex = new CSSValue(eCSSUnit.RGB, Color.Red, "#f00");
+
+            Assert.Equal(red, hex);
+            Assert.Equal(red.GetHashCode(), hex.GetHashCode());
+        }
     }
 }
