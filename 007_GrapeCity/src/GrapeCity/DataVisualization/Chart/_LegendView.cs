@@ -505,7 +505,7 @@ namespace GrapeCity.DataVisualization.Chart
 			double top = contentRect.top;
 			double right = rectangle.right;
 			double bottom = rectangle.bottom;
-			ISize groupSize = _contentLogicSize;
+			ISize groupSize = _contentLogicSize.clone();
 			var groupPadding = _paddings();
 			IRectangle lastContentRectangle = contentRect.clone();
 
@@ -866,7 +866,7 @@ namespace GrapeCity.DataVisualization.Chart
 			IDomElementManager domManager = _DvViewUtility._domManager(_getPlotAreaView()._getDvView());
 			if (domManager == null)
 				return null;
-			return _ScrollUtility._buildScrollbar(orientation, _innerContentRectangle, _contentLogicSize, domManager);
+			return _ScrollUtility._buildScrollbar(orientation, _innerContentRectangle, _innerContentSize, domManager);
 		}
 
 		public void _scrollTo(double x, double y)
