@@ -137,11 +137,17 @@ namespace GrapeCity.DataVisualization.Chart
             var ratio = 0d;
             for (var i = 0; i < this._colorStops.Count; i++)
             {
-                // Stops are expected in ascending stop order. A value below the first stop leaves
-                // interval at -1, and a value past the last stop leaves it at the last stop.
+                // Stops are expected in ascending stop order. A value below the first stop takes
+                // that stop's color, and a value past the last stop leaves interval at the last
+                // stop.
                 var closure = ArrayExtension.@get<IColorStop>(this._colorStops, i);
                 if (colorStop.stop < closure.stop)
                 {
+                    if (i == 0)
+                    {
+                        colorStop.color = closure.color;
+                        return colorStop;
+                    }
                     interval = i - 1;
                     break;
                 }
