@@ -349,5 +349,17 @@ namespace GrapeCity.Tests
             Assert.Same(points[3], segments[0]._prePoint);
             Assert.Same(points[0], segments[1]._nextPoint);
         }
+
+        /// <summary>
+        /// A DV gradient color scale whose first stop is above 0 gives the domain minimum that stop's color.
+        /// </summary>
+        [Fact]
+        public void DvLinearGradientScale_BelowTheFirstStop_TakesItsColor()
+        {
+            var scale = new Dv._LinearGradientColorScale(0, 10);
+            scale._updateRange(new List<Dv.IColorStop> { new Dv._ColorStop("#ff0000", 0.2), new Dv._ColorStop("#0000ff", 1) });
+
+            Assert.Equal("#ff0000", scale._scaleValue(0).color);
+        }
     }
 }
