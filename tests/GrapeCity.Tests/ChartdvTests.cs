@@ -361,5 +361,14 @@ namespace GrapeCity.Tests
 
             Assert.Equal("#ff0000", scale._scaleValue(0).color);
         }
+
+        /// <summary>
+        /// A DV number that is NaN, written with an integer-only format such as "d", is written plainly.
+        /// </summary>
+        [Fact]
+        public void DvGlobalize_NaNWithAnIntegerFormat_IsWrittenPlainly()
+        {
+            Assert.Equal(double.NaN.ToString(), Dv._Globalize._format(double.NaN, "d"));
+        }
     }
 }
