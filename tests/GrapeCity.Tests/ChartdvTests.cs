@@ -370,5 +370,24 @@ namespace GrapeCity.Tests
         {
             Assert.Equal(double.NaN.ToString(), Dv._Globalize._format(double.NaN, "d"));
         }
+
+        public sealed class ItemsPoint : Dv.IQueryInterface
+        {
+            public List<object> items { get; } = new List<object> { 1d };
+            public Dv.IQueryInterface queryInterface(string name) => name == "IPointModel" ? this : null;
+        }
+
+        /// <summary>
+        /// A DV expression binding that ends with "items" reads each point's own items when it is evaluated again.
+        /// </summary>
+        [Fact]
+        public void DvExcelExpressionBinding_EndingWithItems_ReadsTheNextPointToo()
+        {
+            var binding = new Dv._ExcelExpressionBinding("items");
+            var second = new ItemsPoint();
+            binding._getValue(new ItemsPoint());
+
+            Assert.Same(second.items, binding._getValue(second));
+        }
     }
 }
