@@ -389,5 +389,14 @@ namespace GrapeCity.Tests
 
             Assert.Same(second.items, binding._getValue(second));
         }
+
+        /// <summary>
+        /// A DV number's fraction that rounds up to the next tenth keeps its place: 0.0999 at two digits is 0.1.
+        /// </summary>
+        [Fact]
+        public void DvNumberToString_FractionRoundingUpToATenth_StaysATenth()
+        {
+            Assert.Equal("0.1", Dv.DefaultNumberExpressionPolicy._numberToString(0.0999, 2));
+        }
     }
 }
