@@ -398,5 +398,17 @@ namespace GrapeCity.Tests
         {
             Assert.Equal("0.1", Dv.DefaultNumberExpressionPolicy._numberToString(0.0999, 2));
         }
+
+        /// <summary>
+        /// A DV expression that reads a member of an indexed element, "a[0].c", parses to that member access.
+        /// </summary>
+        [Fact]
+        public void DvSyntaxTreeParser_MemberOfAnIndexedElement_IsParsed()
+        {
+            var access = Assert.IsAssignableFrom<Dv.IPropertyAccessExpressionSyntaxTree>(Dv._SyntaxTreeParser._defaultParser._parse("a[0].c"));
+
+            Assert.Equal("c", access._name);
+            Assert.IsAssignableFrom<Dv.IElementAccessExpressionSyntaxTree>(access._expression);
+        }
     }
 }
