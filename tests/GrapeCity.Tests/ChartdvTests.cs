@@ -410,5 +410,23 @@ namespace GrapeCity.Tests
             Assert.Equal("c", access._name);
             Assert.IsAssignableFrom<Dv.IElementAccessExpressionSyntaxTree>(access._expression);
         }
+
+        /// <summary>
+        /// The bounds of an arc that runs from 120 degrees round through 180, 270 and 0 to 60 degrees leave out the
+        /// 90-degree point, which the arc never reaches: the highest y is that of the two ends.
+        /// </summary>
+        [Fact]
+        public void DvPathBounds_AnArcFromTheSecondToTheFirstQuadrant_LeavesOutThe90DegreePoint()
+        {
+            var path = new Dv._Path(new List<Dv.IPathCommand>
+            {
+                new Dv._MoveToPathCommand(0, 0),
+                new Dv._CanvasArcPathCommand(10, 10, 0, 0, 0, 2 * Math.PI / 3, 5 * Math.PI / 3, 0),
+            });
+
+            var bounds = Dv._PathBoundRectangleBuilder._defaultPathBoundRectangleBuilder._buildPathBoundRectangle(path);
+
+            Assert.Equal(10 * Math.Sin(Math.PI / 3), bounds.top + bounds.height, 6);
+        }
     }
 }
