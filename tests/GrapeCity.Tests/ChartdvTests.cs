@@ -428,5 +428,17 @@ namespace GrapeCity.Tests
 
             Assert.Equal(10 * Math.Sin(Math.PI / 3), bounds.top + bounds.height, 6);
         }
+
+        /// <summary>
+        /// A step line of one segment gives that segment's y values, asked for before its x values.
+        /// </summary>
+        [Fact]
+        public void DvStepLineShape_OfOneSegment_GivesItsYs()
+        {
+            var points = new List<Dv.IPoint> { new Dv.Point(0, 1), new Dv.Point(5, 1), new Dv.Point(5, 3) };
+            var shape = new Dv._StepLineShape(points, new List<List<Dv.IPoint>> { points });
+
+            Assert.Equal(new List<double> { 1, 1, 3 }, shape._getSegmentYs().Single());
+        }
     }
 }
