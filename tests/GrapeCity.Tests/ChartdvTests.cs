@@ -440,5 +440,17 @@ namespace GrapeCity.Tests
 
             Assert.Equal(new List<double> { 1, 1, 3 }, shape._getSegmentYs().Single());
         }
+
+        /// <summary>
+        /// A DV linear gradient whose first stop is a colour named with "to" (tomato) keeps that stop.
+        /// </summary>
+        [Fact]
+        public void DvLinearGradient_FirstStopNamedTomato_IsKeptAsAStop()
+        {
+            var gradient = (GrapeCity.DataVisualization.Options.ILinearGradientOption)GrapeCity.DataVisualization.Options._ColorOptionConverter._toColorOptionFromString("linear-gradient(tomato, blue)");
+
+            Assert.Equal(2, gradient.colorStops.Count);
+        }
+
     }
 }
