@@ -452,5 +452,17 @@ namespace GrapeCity.Tests
             Assert.Equal(2, gradient.colorStops.Count);
         }
 
+        /// <summary>
+        /// DV symbol shapes read leniently: a data entry whose shape is a number is left out, and the rest is read.
+        /// </summary>
+        [Fact]
+        public void DvSymbolShapes_DataEntryWithANumberShape_IsLeftOut()
+        {
+            var json = System.Text.Json.JsonDocument.Parse("[{\"data\":\"a\",\"shape\":5},\"circle\"]").RootElement;
+
+            var shapes = new GrapeCity.DataVisualization.Options._SymbolShapesConverter(false).fromJson(json, new Dv.JsonSerializerSettings());
+
+            Assert.Single(shapes);
+        }
     }
 }
