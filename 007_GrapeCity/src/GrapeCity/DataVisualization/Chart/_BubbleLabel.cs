@@ -238,11 +238,12 @@ namespace GrapeCity.DataVisualization.Chart
         public override void _refresh(IRender render)
         {
             // Empty text gives zero sizes and skips measuring. pointerSize and _textHeightEst keep
-            // their earlier values.
+            // their earlier values; an unset pointerSize becomes zero.
             if (_text.Length <= 0)
             {
                 width = new Size(0,0);
                 _box = new Size(0,0);
+                this.pointerSize = this.pointerSize ?? new Size(0, 0);
                 _defaultPointerApplied = false;
                 return;
             }
