@@ -334,6 +334,10 @@ public class _CandlestickPointView : _StockPointView, ICandlestickPointView, IHo
 	}
 
 	private List<ITracker> _createCenterTrackLines(ITrackLineOption option) {
+		// Without the bands from _refresh the bounds are unset or stale, so there is no line.
+		if (this._segmentRectangles.Count < 4) {
+			return new List<ITracker>();
+		}
 		IRectangle bounds = this._boundsRectangle;
 		ILineAxisView axisView = (this._getPlotView() as ICartesianPlotView)._xAxisView() as ILineAxisView;
 		List<ITracker> list = new List<ITracker>();
