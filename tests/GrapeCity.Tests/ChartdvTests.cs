@@ -464,5 +464,35 @@ namespace GrapeCity.Tests
 
             Assert.Single(shapes);
         }
+
+        /// <summary>
+        /// A DV donut slice that starts at the top (a negative start angle) holds a point inside it just before a full
+        /// turn: start -90 degrees, sweep 180, point at -45 degrees mid-ring.
+        /// </summary>
+        [Fact]
+        public void DvDonutShape_StartingAtTheTop_ContainsAPointNearAFullTurn()
+        {
+            var donut = new Dv._DonutShape(new Dv.Point(0, 0), 100, 50, -Math.PI / 2, Math.PI);
+
+            Assert.True(donut._contains(new Dv.Point(53, -53)));
+        }
+
+        private sealed class TenPerCharEngine : Dv.BaseRenderEngine
+        {
+            public override Dv.ISize measureString(string s) { return new Dv.Size(s.Length * 10, 10); }
+            protected override Dv.IRenderEngineApi _renderEngineApi() { return null; }
+        }
+
+        /// <summary>
+        /// DV word wrap with the caller's separators keeps a piece too wide for the line as a line of its own, and the
+        /// text after it follows on the next line.
+        /// </summary>
+        [Fact]
+        public void DvWordWrap_CallerSeparators_KeepsAnOverlongPieceAndTheTextAfterIt()
+        {
+            var result = Dv._DefaultWordWrapPolicy._defaultWordWrapPolicy.buildWrappedStrings(new TenPerCharEngine(), "aaaaaa bb cc", 50, new List<string> { " " });
+
+            Assert.Equal(new[] { "aaaaaa", "bb cc" }, result.lines.Select(l => l.TrimEnd()));
+        }
     }
 }
