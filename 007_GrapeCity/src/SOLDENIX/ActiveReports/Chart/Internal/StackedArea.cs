@@ -875,10 +875,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
                 double limit = 0d;
 
-                // The limit is the largest positive axis bound that the stacked sums reach. A
-                // negative ActualMinimum can never raise it above 0 through Math.Max.
+                // The limit is the largest axis extent that the stacked sums reach. A negative
+                // ActualMinimum counts by its magnitude.
                 if (minimum < 0d && scale.ActualMinimum < 0d)
-                    limit = Math.Max(limit, scale.ActualMinimum);
+                    limit = Math.Max(limit, -scale.ActualMinimum);
 
                 if (maximum > 0d && scale.ActualMaximum > 0d)
                     limit = Math.Max(limit, scale.ActualMaximum);
@@ -942,7 +942,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             {
                 // A series counts toward the sums only if it holds a value at this index. Missing
                 // and empty entries are skipped rather than read.
-                if (descriptor.Values.Count < index)
+                if (descriptor.Values.Count <= index)
                     continue;
 
                 if (descriptor.Values.IsEmpty(index))
