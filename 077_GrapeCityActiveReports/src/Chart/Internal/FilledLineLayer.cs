@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			ExtendedLineStyle style = seriesStyle as ExtendedLineStyle;
 			ThickLine3D line = null;
 			if( style != null )
-				line = new ThickLine3D( style.Line, style.Backdrop.GraphicsBackdrop, style.Width, style.Thickness, null );
+				line = new ThickLine3D( style.Line, style.Backdrop != null ? style.Backdrop.GraphicsBackdrop : null, style.Width, style.Thickness, null );
 			return line;
 		}
 

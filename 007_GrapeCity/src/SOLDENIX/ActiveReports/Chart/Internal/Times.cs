@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       OutlineStyle os = style as OutlineStyle;
       BeveledLine line = null;
       if (os != null)
-        line = new BeveledLine(os.Stroke, os.Fill.Backdrop, os.Gap, os.Thickness, null);
+        line = new BeveledLine(os.Stroke, os.Fill != null ? os.Fill.Backdrop : null, os.Gap, os.Thickness, null);
       return line;
     }
 
