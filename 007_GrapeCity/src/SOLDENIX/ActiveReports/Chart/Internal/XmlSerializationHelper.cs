@@ -362,8 +362,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				}
 			}
 
-			var idAttribute = node.Attributes["id"];
-			// An "id" attribute registers the value in both the context and the graph, so later
+			var idAttribute = node.Attributes["id"] ?? node.Attributes["ref"];
+			// An "id" or "ref" attribute registers the value in both the context and the graph, so later
 			// "link" nodes can point to it; a repeated id throws on Add.
 			if (value != null && idAttribute != null && context.RegisteredComponents != null)
 			{
