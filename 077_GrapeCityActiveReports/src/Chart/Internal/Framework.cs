@@ -1133,11 +1133,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
       ChartUtilities.StringList argumentNames= new ChartUtilities.StringList();
       int seriesCount= seriesView.SeriesSet.Count;
-      // Slots 0..seriesCount-1 hold "Value0".."ValueN". After them come up to 8 named extras
-      // (Index, Name, Value, XValue, YValue, PTotal, PPct, Total, Pct, which never all appear
-      // together), then one slot per DataBind provider. For example, 2 series and 1 provider give
-      // 11 slots.
-      object[] arguments= new object[seriesCount+8+(seriesView.LabelsDataProviders == null ? 0 : seriesView.LabelsDataProviders.Length)];
+      // Slots 0..seriesCount-1 hold "Value0".."ValueN". After them come up to 9 named extras
+      // (Index, Name, Value, XValue, YValue, PTotal, PPct, Total, Pct), then one slot per DataBind
+      // provider. For example, 2 series and 1 provider give 12 slots.
+      object[] arguments= new object[seriesCount+9+(seriesView.LabelsDataProviders == null ? 0 : seriesView.LabelsDataProviders.Length)];
       ChartUtilities.StringList macroNames= new ChartUtilities.StringList();
       
       // A macro is a word right after '{' that ends with ':', '|' or '}'. The ':' case allows .NET

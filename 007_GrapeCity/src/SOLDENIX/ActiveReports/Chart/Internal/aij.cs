@@ -226,7 +226,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         /// argument for string.Format. The argument array holds the per-entry values at
         /// [0..entryCount), followed by the named values. Those are the point index, the optional
         /// interaction value, value, X, Y, two sum/percent pairs, and one slot per element. That
-        /// makes 8 fixed slots at most. For example, 3 entries and 2 elements give 13 slots, with
+        /// makes 9 fixed slots at most. For example, 3 entries and 2 elements give 14 slots, with
         /// the point index at slot 3.
         /// </summary>
         private string FormatLabelText(SeriesDescriptor series, int pointIndex, string format)
@@ -244,10 +244,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             var names = new ChartHelpers.StringCollection2();
             int entryCount = series.Entries.Count;
-            // The 8 covers the most named values that can be set after the entries: index,
+            // The 9 covers the most named values that can be set after the entries: index,
             // interaction, value, X, Y and the two sum/percent pairs. Adding another named value
             // here requires raising this count.
-            object[] arguments = new object[entryCount + 8 + (series.Elements == null ? 0 : series.Elements.Length)];
+            object[] arguments = new object[entryCount + 9 + (series.Elements == null ? 0 : series.Elements.Length)];
             var usedNames = new ChartHelpers.StringCollection2();
             MatchCollection matches = new Regex(ResourceStringTable.GetResourceString(26067)).Matches(format);
 
@@ -766,9 +766,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         {
             PlotInsets insets = layout.CreateContext();
             int sign = shrink ? 1 : -1;
-            bounds.Offset(insets.Left * sign, insets.Right * sign);
-            bounds.Width -= (insets.Left + insets.Top) * sign;
-            bounds.Height -= (insets.Right + insets.Bottom) * sign;
+            bounds.Offset(insets.Left * sign, insets.Top * sign);
+            bounds.Width -= (insets.Left + insets.Right) * sign;
+            bounds.Height -= (insets.Top + insets.Bottom) * sign;
         }
     }
 
