@@ -80,7 +80,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi
                     {
                         System.Windows.Forms.Design.IUIService uiService = designer.GetService(typeof(System.Windows.Forms.Design.IUIService)) as System.Windows.Forms.Design.IUIService;
                         if (uiService != null)
-                            uiService.ShowDialog(form);
+                            result = uiService.ShowDialog(form);
+                        else
+                            result = form.ShowDialog(chart);
                     }
                     else
                         result = form.ShowDialog(chart);
