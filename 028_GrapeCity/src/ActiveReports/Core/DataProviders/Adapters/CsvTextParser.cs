@@ -246,7 +246,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
 
 			ReadOnlySpan<char> span = c.AsSpan();
 			ReadOnlySpan<char> qualifierSpan = this._settings.TextQualifier.AsSpan();
-			if (span.StartsWith(qualifierSpan) && span.EndsWith(qualifierSpan))
+			if (span.Length >= 2 * qualifierSpan.Length && span.StartsWith(qualifierSpan) && span.EndsWith(qualifierSpan))
 			{
 				// Only the qualifiers are removed, so spaces inside a quoted value are kept.
 				return span.Slice(this._settings.TextQualifier.Length, span.Length - this._settings.TextQualifier.Length * 2).ToString();

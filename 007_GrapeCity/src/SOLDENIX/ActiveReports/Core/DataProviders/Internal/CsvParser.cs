@@ -218,7 +218,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 		{
 			// Only a value both starting and ending with the qualifier loses it; otherwise it is
 			// trimmed.
-			return s.StartsWith(settings.TextQualifier) && s.EndsWith(settings.TextQualifier)
+			return s.Length >= 2 * settings.TextQualifier.Length && s.StartsWith(settings.TextQualifier) && s.EndsWith(settings.TextQualifier)
 				? s.Substring(settings.TextQualifier.Length, s.Length - 2 * settings.TextQualifier.Length)
 				: s.Trim();
 		}
