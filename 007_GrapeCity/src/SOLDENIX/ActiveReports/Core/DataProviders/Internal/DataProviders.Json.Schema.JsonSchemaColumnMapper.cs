@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 				}
 			}
 
-			if (element.Type == JsonSchemaElementType.Object)
+			if (element.Type == JsonSchemaElementType.Object && element.Properties != null)
 			{
 				foreach (var prop in element.Properties)
 				{
