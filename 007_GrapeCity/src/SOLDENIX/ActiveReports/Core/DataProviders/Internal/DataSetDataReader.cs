@@ -392,12 +392,14 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 			else if(entry.Kind == OrdinalMapKind.FieldWithSingleRelation)
 			{
 				// If the row has no parent through this relation, GetParentRow returns null and
-				// the indexer throws.
-				return this.currentRow.Row.GetParentRow(entry.Relation)[entry.Column];
+				// DBNull.Value is returned.
+				DataRow parentRow = this.currentRow.Row.GetParentRow(entry.Relation);
+				return parentRow == null ? DBNull.Value : parentRow[entry.Column];
 			}
 			else
 			{
-				return TextDataSetReader.GetParentRowFromDataRowViews(this.currentRow.Row, entry.RelationPath)[entry.Column];
+				DataRow parentRow = TextDataSetReader.GetParentRowFromDataRowViews(this.currentRow.Row, entry.RelationPath);
+				return parentRow == null ? DBNull.Value : parentRow[entry.Column];
 			}
 		}
 
@@ -412,6 +414,8 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 				if(dataRelation == null)
 					return resultRow;
 				resultRow = resultRow.GetParentRow(dataRelation);
+				if(resultRow == null)
+					return null;
 			}
 			return resultRow;
 		}
