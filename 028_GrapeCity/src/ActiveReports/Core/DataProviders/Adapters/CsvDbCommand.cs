@@ -39,12 +39,12 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
         }
 
         /// <summary>
-        /// Only one reader may be open per command; the field is never cleared here, so a second
-        /// execute on the same command throws.
+        /// Only one reader may be open per command: a second execute throws while the last reader
+        /// is still open.
         /// </summary>
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            if (reader != null)
+            if (reader != null && !reader.IsClosed)
             {
                 throw new InvalidOperationException(DatareaderAlreadyOpenErrorMessage);
             }

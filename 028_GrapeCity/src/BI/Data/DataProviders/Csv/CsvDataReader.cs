@@ -21,6 +21,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 		private FieldSignature[] _columns;
 		private object[] _currentRow;
 		private bool _endReached;
+		private bool _closed;
 		private CsvTextParser _reader;
 		private IList<string> _tempData;
 		private readonly CsvConnectionString _csvConnectionString;
@@ -247,9 +248,12 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 			return ParseDataRow();
 		}
 
+		public override bool IsClosed => _closed;
+
 		public override void Close()
 		{
 			_reader?.CloseReader();
+			_closed = true;
 		}
 
 		protected override void Dispose(bool disposing)
@@ -257,6 +261,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 			if (disposing)
 				_reader?.Dispose();
 			_reader = null;
+			_closed = true;
 		}
 
 		public override int FieldCount

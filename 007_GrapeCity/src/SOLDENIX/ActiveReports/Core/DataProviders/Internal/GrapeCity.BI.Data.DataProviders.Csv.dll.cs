@@ -119,11 +119,11 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
       }
 
       /// <summary>
-      /// A command hands out one reader. A second call throws while the stored reader is still set.
+      /// A command hands out one reader. A second call throws while the stored reader is still open.
       /// </summary>
       protected override System.Data.Common.DbDataReader ExecuteDbDataReader( System.Data.CommandBehavior behavior )
       {
-        if ( dataReader != null )
+        if ( dataReader != null && !dataReader.IsClosed )
         {
           throw new System.InvalidOperationException( CsvDbCommand.DatareaderAlreadyOpenErrorMessage );
         }
@@ -500,7 +500,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
         return string.Join( map.First( )[ 0 ] , parts );
       }
 
-      static readonly System.Text.RegularExpressions.Regex SplitRegex = new System.Text.RegularExpressions.Regex( "(?:[^=;\\\\]|\\\\[^;]|\\\\;)+" , System.Text.RegularExpressions.RegexOptions.Compiled );
+      static readonly System.Text.RegularExpressions.Regex SplitRegex = new System.Text.RegularExpressions.Regex( "(?:[^;\\\\]|\\\\[^;]|\\\\;)+" , System.Text.RegularExpressions.RegexOptions.Compiled );
       /// <summary>
       /// Only the first "=" separates key and value, and ToString writes this same character.
       /// </summary>
