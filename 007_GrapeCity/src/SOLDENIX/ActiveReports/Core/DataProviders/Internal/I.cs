@@ -54,6 +54,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 			this.jsonPath = jsonPath;
 			this.columnMap = columnMap;
 			this.rowEnumerator = rows.GetEnumerator();
+			this.hasRows = rows.Any<JsonElement>();
 			// Marked initialized so EnsureInitialized never replaces the supplied rows with data
 			// read from a source.
 			this.initialized = true;
@@ -70,7 +71,14 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 			// path fails early in SingleRow mode.
 			this.ValidatePath(this.jsonPath);
 			string json = this.ReadJson();
-			this.rowEnumerator = this.SelectRows(json);
+			IEnumerator<JsonElement> selected = this.SelectRows(json);
+			List<JsonElement> rows = new List<JsonElement>();
+			while (selected.MoveNext())
+			{
+				rows.Add(selected.Current);
+			}
+			this.hasRows = rows.Count > 0;
+			this.rowEnumerator = ((IEnumerable<JsonElement>)rows).GetEnumerator();
 			if (this.columnMap == null)
 			{
 				this.BuildColumnMap(json);
@@ -340,6 +348,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 		{
 			get
 			{
+				this.EnsureInitialized();
 				return this.hasRows;
 			}
 		}
@@ -397,7 +406,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 
 		private JsonSchemaElement schema;
 
-		private readonly bool hasRows;
+		private bool hasRows;
 	}
 
 	/// <summary>
@@ -416,6 +425,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 			case JTokenType.Float:
 				return typeof(double);
 			case JTokenType.Date:
+			case JTokenType.Datetime:
 				return typeof(DateTime);
 			case JTokenType.TimeSpan:
 				return typeof(TimeSpan);
