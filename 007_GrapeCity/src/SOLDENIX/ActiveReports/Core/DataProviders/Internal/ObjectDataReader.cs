@@ -37,6 +37,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
             if ((!this.isAtEnd))
             {
                 this.itemType = this.enumerator.Current.GetType();
+                this.hasRows = true;
             }
         }
 
