@@ -31,26 +31,25 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters {
                 if (_instance == null)
                     throw ObjectProviderException.NoData;
             }
+            var source = _instance;
             // Empty text means the instance itself must be enumerable.
             if (CommandText.Length > 0) {
                 // A public instance or static property is tried first; indexed properties are
                 // rejected.
-                var property = _instance.GetType().GetProperty(CommandText, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public);
+                var property = source.GetType().GetProperty(CommandText, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public);
                 if (property != null) {
                     if (property.GetIndexParameters().Length == 0) {
-                        // The result replaces the held instance, so a later execution starts from
-                        // it rather than from the original source.
-                        _instance = property.GetValue(_instance, null);
+                        source = property.GetValue(source, null);
                     } else {
                         throw ObjectProviderException.CommandTextInvalid(CommandText);
                     }
                 } else {
                     // Otherwise a public parameterless method is tried. If neither is found, the
                     // instance is used unchanged.
-                    var method = _instance.GetType().GetMethod(CommandText, Type.EmptyTypes);
+                    var method = source.GetType().GetMethod(CommandText, Type.EmptyTypes);
                     if (method != null) {
                         if (method.GetParameters().Length == 0) {
-                            _instance = method.Invoke(_instance, null);
+                            source = method.Invoke(source, null);
                         } else {
                             throw ObjectProviderException.CommandTextInvalid(CommandText);
                         }
@@ -59,8 +58,8 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters {
             }
 
             // A null result from the property or method also fails here.
-            if (!(_instance is IEnumerable)) throw ObjectProviderException.ObjectDoesNotSupportIEnumerable;
-            return new ObjectEnumerableReader((IEnumerable)_instance);
+            if (!(source is IEnumerable)) throw ObjectProviderException.ObjectDoesNotSupportIEnumerable;
+            return new ObjectEnumerableReader((IEnumerable)source);
         }
         protected override void Dispose(bool disposing) {
             if (disposing) {

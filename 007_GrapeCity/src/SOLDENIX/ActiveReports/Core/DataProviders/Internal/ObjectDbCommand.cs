@@ -52,12 +52,14 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
                 }
             }
 
+            var source = this.dataSource;
+
             // With empty CommandText the root object itself must be the collection.
             if ((this.CommandText.Length > 0))
             {
                 // A public property, instance or static, takes precedence over a method with the
                 // same name.
-                var property = this.dataSource.GetType().GetProperty(this.CommandText,
+                var property = source.GetType().GetProperty(this.CommandText,
                     BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public);
                 if ((property != null))
                 {
@@ -65,7 +67,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
                     // command text.
                     if ((property.GetIndexParameters().Length == 0))
                     {
-                        this.dataSource = property.GetValue(this.dataSource, null);
+                        source = property.GetValue(source, null);
                     }
                     else
                     {
@@ -77,12 +79,12 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
                     // Only a public parameterless overload is looked up. If neither a property nor
                     // such a method exists, the root object is used unchanged and must itself be
                     // enumerable.
-                    var method = this.dataSource.GetType().GetMethod(this.CommandText, new Type[0]);
+                    var method = source.GetType().GetMethod(this.CommandText, new Type[0]);
                     if ((method != null))
                     {
                         if ((method.GetParameters().Length == 0))
                         {
-                            this.dataSource = method.Invoke(this.dataSource, null);
+                            source = method.Invoke(source, null);
                         }
                         else
                         {
@@ -92,7 +94,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
                 }
             }
 
-            var enumerable = this.dataSource as IEnumerable;
+            var enumerable = source as IEnumerable;
             if ((enumerable == null))
             {
                 throw ObjectProviderException.DoesNotSupportEnumerableException;
