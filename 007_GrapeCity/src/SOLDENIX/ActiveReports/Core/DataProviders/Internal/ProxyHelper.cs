@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 					Dictionary<string, string> headerValues = JsonSerializer.Deserialize<Dictionary<string, string>>(headers);
 					foreach (var header in headerValues)
 					{
-						if (header.Key.Replace(" ", "").Equals(ContentTypeHeader, StringComparison.InvariantCultureIgnoreCase))
+						if (header.Key.Replace(" ", "").Replace("-", "").Equals(ContentTypeHeader, StringComparison.InvariantCultureIgnoreCase))
 						{
 							contentType = header.Value;
 						}
