@@ -101,17 +101,16 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 		}
 		private void SaveSort(String s)
 		{
-			// The first 5 characters are removed, assuming the option starts with "sort=". The
-			// check only looks for "sort=" somewhere in the text, so leading text before it would
-			// be cut wrongly. Quotes are also stripped.
-			this.sortExpression = s.Remove(0, 5).Replace("\"", "");
+			// Everything up to and including the first "sort=" (any case) is removed. Quotes are
+			// also stripped.
+			this.sortExpression = s.Substring(s.IndexOf("sort=", StringComparison.OrdinalIgnoreCase) + 5).Replace("\"", "");
 		}
 
 		private void SaveFilter(String f)
 		{
-			// Likewise, the first 7 characters are removed, assuming a leading "filter=". Quotes
-			// are stripped.
-			this.filterExpression = f.Remove(0, 7).Replace("\"", "");
+			// Likewise, everything up to and including the first "filter=" (any case) is removed.
+			// Quotes are stripped.
+			this.filterExpression = f.Substring(f.IndexOf("filter=", StringComparison.OrdinalIgnoreCase) + 7).Replace("\"", "");
 		}
 
 		private void ParseOptions(String[] array)
@@ -133,9 +132,9 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 		}
 		private void SetInfo(DataTable dataTable)
 		{
-			// DefaultView is shared by every user of this table, so the sort and filter set here
-			// stay on it after this command.
-			this.dataView = dataTable.DefaultView;
+			// A new view is used for each run, so the sort and filter set here do not stay on the
+			// table's shared DefaultView after this command.
+			this.dataView = new DataView(dataTable);
 			SetInfo(this.dataView);
 		}
 
