@@ -25,6 +25,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 		public XmlDataReader( XPathNodeIterator nodeIterator, XmlNamespaceManager namespaceManager, IEnumerable<XmlFieldInfo> data)
 		{
 			m_nodeIterator = nodeIterator ?? throw new ArgumentNullException( nameof(nodeIterator) );
+			m_hasRows = m_nodeIterator.Clone().MoveNext();
 
 			if( namespaceManager != null )
 				m_namespaceManager = namespaceManager;
