@@ -32,8 +32,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
         /// <returns>XorCipher instance as ICryptoTransform.</returns>
         public override ICryptoTransform CreateEncryptor(byte[] key, byte[] iv)
         {
-            key.CopyTo(Key, 0);
-            iv.CopyTo(IV, 0);
+            byte[] k = Key;
+            byte[] v = IV;
+            key.CopyTo(k, 0);
+            iv.CopyTo(v, 0);
+            Key = k;
+            IV = v;
             return this;
         }
 
@@ -43,8 +47,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
         /// <returns>XorCipher instance as ICryptoTransform.</returns>
         public override ICryptoTransform CreateDecryptor(byte[] key, byte[] iv)
         {
-            key.CopyTo(Key, 0);
-            iv.CopyTo(IV, 0);
+            byte[] k = Key;
+            byte[] v = IV;
+            key.CopyTo(k, 0);
+            iv.CopyTo(v, 0);
+            Key = k;
+            IV = v;
             return this;
         }
 

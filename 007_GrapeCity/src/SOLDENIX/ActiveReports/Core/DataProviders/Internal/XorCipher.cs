@@ -24,15 +24,23 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 
     public override ICryptoTransform CreateEncryptor(byte[] rgbKey, byte[] rgbIV)
     {
-      rgbKey.CopyTo(Key, 0);
-      rgbIV.CopyTo(IV, 0);
+      byte[] key = Key;
+      byte[] iv = IV;
+      rgbKey.CopyTo(key, 0);
+      rgbIV.CopyTo(iv, 0);
+      Key = key;
+      IV = iv;
       return this;
     }
 
     public override ICryptoTransform CreateDecryptor(byte[] rgbKey, byte[] rgbIV)
     {
-      rgbKey.CopyTo(Key, 0);
-      rgbIV.CopyTo(IV, 0);
+      byte[] key = Key;
+      byte[] iv = IV;
+      rgbKey.CopyTo(key, 0);
+      rgbIV.CopyTo(iv, 0);
+      Key = key;
+      IV = iv;
       return this;
     }
 
