@@ -43,7 +43,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 
 		public override void Render(IGraphicsContext renderDevice)
 		{
-			Pen pen = new Pen(ColorConverter.FromWin32(m_logPen.Color), (float)m_logPen.WidthX);
+			bool isNullPen = (m_logPen.Style & GrapeCity.Documents.Metafile.Tools.Win32PenStyles.StyleMask) == GrapeCity.Documents.Metafile.Tools.Win32PenStyles.StyleNull;
+			Pen pen = new Pen(isNullPen ? System.Drawing.Color.Transparent : ColorConverter.FromWin32(m_logPen.Color), (float)m_logPen.WidthX);
 			pen.DashStyle = CreatePenRecord.ConvertStyle(m_logPen.Style);
 			renderDevice.HandleTable[this.m_handle] = pen;
 		}

@@ -44,7 +44,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			{
 				width = 0.25f; // sometimes line is too thick to view the char fine and not follow the GDI's behavior
 			}
-			Pen pen = new Pen(ColorConverter.FromWin32(m_extPen.Color), width);
+			bool isNullPen = (m_extPen.Style & GrapeCity.Documents.Metafile.Tools.Win32PenStyles.StyleMask) == GrapeCity.Documents.Metafile.Tools.Win32PenStyles.StyleNull;
+			Pen pen = new Pen(isNullPen ? System.Drawing.Color.Transparent : ColorConverter.FromWin32(m_extPen.Color), width);
 			pen.DashStyle = ExtCreatePenRecord.ConvertStyle(m_extPen.Style);
 			renderDevice.HandleTable[this.m_handle] = pen;
 		}
