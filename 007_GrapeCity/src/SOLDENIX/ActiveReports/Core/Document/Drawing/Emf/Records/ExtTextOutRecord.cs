@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			{
 				reader.ReadBytes(offsetString - 4 * 19);
 				text = RecordType != EmfRecordType.ExtTextOutW ? EmfReader.GetNullTermStringASCII(reader, charsCount) : EmfReader.GetNullTermString(reader, charsCount);
-				reader.ReadBytes(dxOffset - (offsetString + 2 * charsCount));
+				reader.ReadBytes(dxOffset - (offsetString + (RecordType == EmfRecordType.ExtTextOutW ? 2 : 1) * charsCount));
 				for (int i = 0; i < charsCount; i++)
 				{
 					dx[i] = (char)reader.ReadInt32();
@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 				}
 				reader.ReadBytes(offsetString - (dxOffset + 4 * charsCount));
 				text = RecordType == EmfRecordType.ExtTextOutW ? EmfReader.GetNullTermString(reader, charsCount) : EmfReader.GetNullTermStringASCII(reader, charsCount);
-				reader.ReadBytes(RecordSize - (offsetString + 2 * charsCount));
+				reader.ReadBytes(RecordSize - (offsetString + (RecordType == EmfRecordType.ExtTextOutW ? 2 : 1) * charsCount));
 			}
 			this.m_text = text;
 		}
