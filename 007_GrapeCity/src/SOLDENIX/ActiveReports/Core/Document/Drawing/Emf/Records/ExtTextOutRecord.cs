@@ -90,8 +90,10 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 				device.Rectangle(box.ToRectangle());
 			}
 			System.Drawing.Rectangle bounds = this.m_bounds.ToRectangle();
-			System.Drawing.Point point = (bounds.Width > 0 && bounds.Height > 0) ? bounds.Location : m_textData.Point;
-			device.DrawString(m_text, new System.Drawing.Rectangle(point, System.Drawing.Size.Empty));
+			// The bounds are in device units, the reference point in logical units.
+			bool logical = !(bounds.Width > 0 && bounds.Height > 0);
+			System.Drawing.Point point = logical ? m_textData.Point : bounds.Location;
+			device.DrawString(m_text, new System.Drawing.Rectangle(point, System.Drawing.Size.Empty), logical);
 			device.RestoreContext(-1);
 		}
 

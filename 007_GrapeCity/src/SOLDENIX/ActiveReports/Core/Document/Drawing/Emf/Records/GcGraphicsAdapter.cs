@@ -499,8 +499,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 
 			var transformedLocation = _state.TransformPoint(boundingBox.Location);
 			var transformedEnd = _state.TransformPoint(boundingBox.Location + boundingBox.Size);
-			// The corner size goes through the full point transform, including translation.
-			var transformedCorner = _state.TransformPoint(new PointF(cornerWidth, cornerHeight));
+			// The corner size goes through the scale part of the transform only, without translation.
+			var transformedCorner = _state.TransformPointScaleOnly(new PointF(cornerWidth, cornerHeight));
 
 			var pen = _state.Pen;
 			var penWidth = _state.TransformedPenWidth;
@@ -623,9 +623,9 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 				cropped.ApplyLicenseKey(LicenseKey);
 				using (var graphics = cropped.CreateGraphics(Color.Transparent))
 				{
-					// Drawing the bitmap with the source rectangle as the target leaves the
+					// Drawing the whole bitmap shifted back by the source offset leaves the
 					// requested region in the new canvas.
-					graphics.DrawImage(bmp, srcRect, null, ImageAlign.Default, 1f);
+					graphics.DrawImage(bmp, new RectangleF(-srcRect.X, -srcRect.Y, bmp.PixelWidth, bmp.PixelHeight), null, ImageAlign.Default, 1f);
 				}
 
 				bmp.Dispose();
@@ -988,7 +988,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			{
 				ArcSize = sweepAngle > 180 ? ArcSize.Large : ArcSize.Small,
 				Point = arcEnd,
-				RotationAngle = sweepAngle,
+				RotationAngle = 0,
 				Size = new SizeF(boxWidth, boxHeight),
 				SweepDirection = SweepDirection.CounterClockwise
 			});
@@ -1054,7 +1054,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			return result;
 		}
 
-		public void DrawString(string text, Rectangle rcl)
+		public void DrawString(string text, Rectangle rcl, bool logical)
 		{
 			if (_isDisposed)
 				return;
@@ -1076,6 +1076,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 				// captured above is restored after drawing.
 				_graphics.Transform = Matrix3x2.Multiply(_graphics.Transform, Matrix3x2.Multiply(_state.Transform, transformMatrix));
 			}
+			else if (logical)
+				location = _state.TransformPoint(location);
 
 			var transformedSize = new PointF(0, font.Size);
 			// Text in a WordPad document object keeps its nominal font size and skips the mapping

@@ -41,7 +41,10 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 		/// The image is passed as encoded bytes; srcRect picks the part drawn into destRect.
 		/// </summary>
 		void DrawImage(byte[] image, Rectangle destRect, Rectangle srcRect, bool makeTransparent);
-		void DrawString(string text, Rectangle rcl);
+		/// <summary>
+		/// rcl is in logical units when logical is set, else in device units.
+		/// </summary>
+		void DrawString(string text, Rectangle rcl, bool logical);
 		void DrawPie(DrawBox box, PointF ptStart, PointF ptEnd);
 		bool IsWordpadDocObject { get; set; }
 		/// <summary>

@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 
             public void DrawImage(byte[] image, Rectangle destRect, Rectangle srcRect, bool makeTransparent) { }
 
-            public void DrawString(string text, Rectangle rcl) { }
+            public void DrawString(string text, Rectangle rcl, bool logical) { }
             public void DrawPie(DrawBox box, PointF ptStart, PointF ptEnd) { }
 
             public bool IsWordpadDocObject
