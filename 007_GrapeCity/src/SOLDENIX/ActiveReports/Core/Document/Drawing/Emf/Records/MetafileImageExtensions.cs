@@ -74,15 +74,18 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
         /// <returns>image or metafile stream</returns>
         public static Stream ConvertToPngIfMetafile(this Stream imageOrMetafile, Color backColor, IFontProvider fonts = null)
         {
-            if (imageOrMetafile == null || imageOrMetafile.Length < 4)
+            if (imageOrMetafile == null || (imageOrMetafile.CanSeek && imageOrMetafile.Length < 4))
                 throw new ArgumentException("Invalid input stream", nameof(imageOrMetafile));
 
             //this is specific for GcWmfReader, because it requires non-read only streams
             if (!imageOrMetafile.CanSeek)
             {
-                var bytes = new byte[imageOrMetafile.Length];
-                imageOrMetafile.Read(bytes, 0, bytes.Length);
-                imageOrMetafile = new MemoryStream(bytes);
+                var buffer = new MemoryStream();
+                imageOrMetafile.CopyTo(buffer);
+                buffer.Position = 0;
+                imageOrMetafile = buffer;
+                if (imageOrMetafile.Length < 4)
+                    throw new ArgumentException("Invalid input stream", nameof(imageOrMetafile));
             }
 
             if (!imageOrMetafile.IsMetafile())
@@ -104,15 +107,18 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 
         public static void DrawImageOrMetafile(this GcGraphics graphics, Stream imageOrMetafile, RectangleF destBounds, RectangleF? clipBounds, ImageAlign align, float opacity = 1, IFontProvider fonts = null)
         {
-            if (imageOrMetafile == null || imageOrMetafile.Length < 4)
+            if (imageOrMetafile == null || (imageOrMetafile.CanSeek && imageOrMetafile.Length < 4))
                 return;
 
             //this is specific for GcWmfReader, because it requires non-read only streams
             if (!imageOrMetafile.CanSeek)
             {
-                var bytes = new byte[imageOrMetafile.Length];
-                imageOrMetafile.Read(bytes, 0, bytes.Length);
-                imageOrMetafile = new MemoryStream(bytes);
+                var buffer = new MemoryStream();
+                imageOrMetafile.CopyTo(buffer);
+                buffer.Position = 0;
+                imageOrMetafile = buffer;
+                if (imageOrMetafile.Length < 4)
+                    return;
             }
 
             if (imageOrMetafile.IsMetafile())
