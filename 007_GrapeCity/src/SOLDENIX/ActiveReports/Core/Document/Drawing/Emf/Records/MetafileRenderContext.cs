@@ -166,8 +166,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 
 		/// <summary>
 		/// Disposes every IDisposable in the live table before swapping in the saved one. Objects
-		/// that appear in both lists are therefore disposed while still referenced by the restored
-		/// table. With nothing saved, this does nothing.
+		/// that appear in both lists are kept, since the restored table still references them.
+		/// With nothing saved, this does nothing.
 		/// </summary>
 		public void RestoreHandleTable()
 		{
@@ -175,14 +175,15 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			{
 				return;
 			}
+			ArrayList saved = handleTableStack.Pop();
 			foreach (object handle in handleTable)
 			{
-				if (handle is IDisposable disposable)
+				if (handle is IDisposable disposable && !saved.Contains(handle))
 				{
 					disposable.Dispose();
 				}
 			}
-			handleTable = handleTableStack.Pop();
+			handleTable = saved;
 		}
 
 		public byte[] Mask
@@ -542,19 +543,19 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 		}
 
 		/// <summary>
-		/// For AnIsotropic, the window-to-viewport mapping is (p + viewportOrg - windowOrg) *
-		/// viewportExt / windowExt. For example, x 10, origins 0 and 5, extents 200/100 give
+		/// For AnIsotropic, the window-to-viewport mapping is (p - windowOrg) *
+		/// viewportExt / windowExt + viewportOrg. For example, x 10, origins 0 and 5, extents 200/100 give
 		/// 2*(10-5) = 10. The world transform is applied after that mapping.
 		/// </summary>
 		private PointF ApplyWorldTransform(PointF point)
 		{
 			if (MapMode == MapMode.AnIsotropic)
 			{
-				float num = (float)state.ViewportOrigin.X - (float)state.WindowOrigin.X;
-				float num2 = (float)state.ViewportOrigin.Y - (float)state.WindowOrigin.Y;
+				float num = (float)state.WindowOrigin.X;
+				float num2 = (float)state.WindowOrigin.Y;
 				float num3 = (float)state.ViewportExtent.Width / (float)state.WindowExtent.Width;
 				float num4 = (float)state.ViewportExtent.Height / (float)state.WindowExtent.Height;
-				point = new PointF((point.X + num) * num3, (point.Y + num2) * num4);
+				point = new PointF((point.X - num) * num3 + (float)state.ViewportOrigin.X, (point.Y - num2) * num4 + (float)state.ViewportOrigin.Y);
 			}
 			return DrawingExtensions.Transform(transform, point);
 		}
@@ -574,13 +575,13 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			{
 				if (MapMode == MapMode.AnIsotropic)
 				{
-					float num2 = (float)state.ViewportOrigin.X - (float)state.WindowOrigin.X;
-					float num3 = (float)state.ViewportOrigin.Y - (float)state.WindowOrigin.Y;
+					float num2 = (float)state.WindowOrigin.X;
+					float num3 = (float)state.WindowOrigin.Y;
 					float num4 = (float)state.ViewportExtent.Width / (float)state.WindowExtent.Width;
 					float num5 = (float)state.ViewportExtent.Height / (float)state.WindowExtent.Height;
 					for (int i = 0; i < num; i++)
 					{
-						points[i] = new PointF((points[i].X + num2) * num4, (points[i].Y + num3) * num5);
+						points[i] = new PointF((points[i].X - num2) * num4 + (float)state.ViewportOrigin.X, (points[i].Y - num3) * num5 + (float)state.ViewportOrigin.Y);
 					}
 				}
 				for (int j = 0; j < num; j++)
