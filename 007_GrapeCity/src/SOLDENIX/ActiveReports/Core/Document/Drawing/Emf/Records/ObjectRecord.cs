@@ -29,10 +29,16 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			objectType = (EmfPlusObjectType)((recordFlags >> 8) & 0x7F); // objectType
 			objectId = (recordFlags & 0xFF); // objectID
 			int dataSize = reader.ReadInt32();
+			int objectSize = dataSize;
+			if (isContinues)
+			{
+				reader.ReadInt32(); // totalObjectSize
+				objectSize -= 4;
+			}
 
 			if (objectType == EmfPlusObjectType.ObjectTypeImage)
-				objectData = new ImageObject(reader, objectType, dataSize);
-			else objectData = new ObjectData(reader, objectType, dataSize);
+				objectData = new ImageObject(reader, objectType, objectSize);
+			else objectData = new ObjectData(reader, objectType, objectSize);
 
 			int adiff = (int)recordSize - 12 - dataSize;
 			if (adiff > 0)
