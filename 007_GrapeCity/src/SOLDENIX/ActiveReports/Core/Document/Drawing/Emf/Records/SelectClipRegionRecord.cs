@@ -23,6 +23,11 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 
 		private void ReadRegionData(BinaryReader br, int sizeRemains)
 		{
+			if (sizeRemains >= 32)
+			{
+				br.ReadBytes(32); // region data header
+				sizeRemains -= 32;
+			}
 			int num = sizeRemains / 16; // loop num
 			Rectangle[] rects = new Rectangle[num];
 			for (int i = 0; i < num; ++i)
