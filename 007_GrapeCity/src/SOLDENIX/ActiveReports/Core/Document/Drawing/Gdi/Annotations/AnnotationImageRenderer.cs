@@ -29,11 +29,18 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 			base.FillBackground(graphics, location, printing, evaluation);
 			if (this.Annotation.BackgroundImage == null)
 			{
+				base.DrawText(graphics, location, printing, evaluation);
+				if (this.Annotation.ShowBorder)
+				{
+					base.DrawBorder(graphics, location, printing, evaluation);
+				}
 				return;
 			}
 			// The image is decoded from the stored bytes on every render. FixRotation is applied
 			// before the width and height are read, so sizes reflect the corrected orientation.
-			Image image = GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility.ImageUtils.FixRotation(Image.FromStream(new MemoryStream(this.Annotation.BackgroundImage.Data)));
+			MemoryStream imageStream = new MemoryStream(this.Annotation.BackgroundImage.Data);
+			Image sourceImage = Image.FromStream(imageStream);
+			Image image = GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility.ImageUtils.FixRotation(sourceImage);
 			// Scales pixel size by screen DPI over DeviceResolution. For example, at a 192 DPI
 			// Graphics against a 96 DotsPerInchX, a 100 px image is treated as 200 units wide.
 			float imageWidth = image.Width * (float)graphics.DpiX / DeviceResolution.DotsPerInchX;
@@ -42,6 +49,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 			// The text and border are skipped too.
 			if (imageWidth == 0f || imageHeight == 0f)
 			{
+				DisposeImages(image, sourceImage, imageStream);
 				return;
 			}
 			int offsetX = 0;
@@ -152,12 +160,23 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 				graphics.DrawImage(image, destination, new RectangleF(PointF.Empty, image.Size), GraphicsUnit.Pixel);
 			}
 			graphics.ResetClip();
+			DisposeImages(image, sourceImage, imageStream);
 			// Text is drawn after the image, so it stays on top.
 			base.DrawText(graphics, location, printing, evaluation);
 			if (this.Annotation.ShowBorder)
 			{
 				base.DrawBorder(graphics, location, printing, evaluation);
 			}
+		}
+
+		private static void DisposeImages(Image image, Image sourceImage, MemoryStream imageStream)
+		{
+			if (!object.ReferenceEquals(image, sourceImage))
+			{
+				image.Dispose();
+			}
+			sourceImage.Dispose();
+			imageStream.Dispose();
 		}
 	}
 }
