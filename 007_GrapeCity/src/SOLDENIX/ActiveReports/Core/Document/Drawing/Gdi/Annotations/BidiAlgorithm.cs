@@ -370,7 +370,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
             // A removed code takes the level of the character before it, or the paragraph level at
             // index 0. Example: types RLE, R, PDF at paragraph level 0 leave only R at level 1.
             // RLE then gets 0 and PDF gets 1.
-            if (resolvedLevels[0] == -1)
+            if (resolvedLevels.Length > 0 && resolvedLevels[0] == -1)
             {
                 resolvedLevels[0] = (int)defaultParagraphEmbeddingLevel;
             }
