@@ -109,8 +109,9 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 
 		/// <summary>
 		/// Starts from a new Border, so sides missing from the text keep its defaults, and "(None)"
-		/// or an empty string yields a default Border rather than null. Pieces without exactly one
-		/// '=' and unknown names are skipped. Names match case-sensitively and are not trimmed.
+		/// or an empty string yields a default Border rather than null. Non-empty pieces without an
+		/// '=' continue the value before them, since a custom colour holds commas. Pieces with more
+		/// than one '=' and unknown names are skipped. Names match case-sensitively and are not trimmed.
 		/// </summary>
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
@@ -118,6 +119,14 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 			{
 				Border border = new Border();
 				string[] array = ((string)value).Split(new char[1] { ',' });
+				for (int i = array.Length - 1; i > 0; i--)
+				{
+					if (array[i].Length != 0 && array[i].IndexOf('=') < 0)
+					{
+						array[i - 1] += "," + array[i];
+						array[i] = "";
+					}
+				}
 				string[] array2 = array;
 				foreach (string text in array2)
 				{
