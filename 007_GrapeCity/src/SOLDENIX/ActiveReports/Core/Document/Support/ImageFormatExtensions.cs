@@ -55,16 +55,17 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
         {
           using (var g = Graphics.FromImage(b))
           {
-            Image newImage = CreateMetafile(stream, g, image);
-
-            using (Graphics newgraph = System.Drawing.Graphics.FromImage(newImage))
+            using (Image newImage = CreateMetafile(stream, g, image))
             {
-              newgraph.DrawImageUnscaled(image, Point.Empty);
-            }
+              using (Graphics newgraph = System.Drawing.Graphics.FromImage(newImage))
+              {
+                newgraph.DrawImageUnscaled(image, Point.Empty);
+              }
 
-            // The HDC taken in CreateMetafile must be released before the Graphics is disposed.
-            g.ReleaseHdc();
-            return newImage.RawFormat;
+              // The HDC taken in CreateMetafile must be released before the Graphics is disposed.
+              g.ReleaseHdc();
+              return newImage.RawFormat;
+            }
           }
         }
       }
