@@ -114,7 +114,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 				}
 				else
 				{
-					short nLen = (short)((string)m_theTag).Length;
+					short nLen = (short)(((string)m_theTag).Length * 2);
 					writer.Write(nLen);
 					writer.Write(((string)m_theTag).ToCharArray());
 				}
