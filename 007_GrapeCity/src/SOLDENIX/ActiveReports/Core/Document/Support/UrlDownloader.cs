@@ -36,6 +36,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 					}
 					m_wr = null;
 				}
+				m_waitHandle.Reset();
 				m_wr = WebRequest.Create(uri2);
 				if (m_wr == null)
 				{
@@ -99,6 +100,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 				{
 					downloader.DownloadError(downloader, new UrlErrorEventArgs(ex));
 				}
+				downloader.m_waitHandle.Set();
 			}
 		}
 
@@ -148,7 +150,27 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 				{
 					downloader.DownloadError(downloader, new UrlErrorEventArgs(ex));
 				}
+				CloseResponse(downloader);
 			}
+			catch (Exception)
+			{
+				CloseResponse(downloader);
+			}
+		}
+
+		private static void CloseResponse(UrlDownloader downloader)
+		{
+			if (downloader.m_stream != null)
+			{
+				downloader.m_stream.Close();
+				downloader.m_stream = null;
+			}
+			if (downloader.m_resp != null)
+			{
+				downloader.m_resp.Close();
+				downloader.m_resp = null;
+			}
+			downloader.m_waitHandle.Set();
 		}
 
 		private WebRequest m_wr;
