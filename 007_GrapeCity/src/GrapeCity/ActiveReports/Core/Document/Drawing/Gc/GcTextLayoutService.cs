@@ -40,6 +40,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
 		/// </summary>
 		[ThreadStatic]
 		private static TextLayout _textLayoutsPool;
+		[ThreadStatic]
+		private static LineBreakingRules _defaultLineBreakingRules;
 
 
 
@@ -468,7 +470,10 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
 			else if (_textLayoutsPool != null)
 				tl = _textLayoutsPool;
 			else
+			{
 				tl = _textLayoutsPool = new TextLayout(dpiX);
+				_defaultLineBreakingRules = tl.LineBreakingRules;
+			}
 
 			// Only the pooled instance is cleared and reset; a new instance keeps the library
 			// defaults for these settings.
@@ -481,6 +486,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
 				tl.JustifiedTextExtension = 0.3f; // ReportingServices default value
 				tl.JustifiedSpaceExtension = 2.5f;
 				tl.Resolution = dpiX;
+				tl.LineBreakingRules = _defaultLineBreakingRules;
 			}
 
 			if (lineBreaking == LineBreakingAlgorithm.Legacy)

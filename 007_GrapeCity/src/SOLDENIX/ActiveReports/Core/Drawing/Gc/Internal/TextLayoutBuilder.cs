@@ -38,6 +38,7 @@ internal sealed class TextLayoutBuilder {
 	private readonly float fTabStopsValue;
 #pragma warning disable RS1035 // The symbol 'Environment.CurrentManagedThreadId' is banned
 	[ThreadStatic] private static TextLayout? _textLayoutsPool;
+	[ThreadStatic] private static LineBreakingRules _defaultLineBreakingRules;
 #pragma warning restore RS1035 // The symbol 'Environment.CurrentManagedThreadId' is banned
 	private readonly bool fUsePool;
 
@@ -61,7 +62,11 @@ internal sealed class TextLayoutBuilder {
 		// One layout is cached per thread and handed out on every call. A caller must finish with
 		// the previous result, and pass it to Release to clear it, before building again on the
 		// same thread.
-		return _textLayoutsPool ??= new TextLayout(fResolution);
+		if (_textLayoutsPool == null) {
+			_textLayoutsPool = new TextLayout(fResolution);
+			_defaultLineBreakingRules = _textLayoutsPool.LineBreakingRules;
+		}
+		return _textLayoutsPool;
 	}
 
 	public void Release(TextLayout textLayout) {
@@ -76,6 +81,8 @@ internal sealed class TextLayoutBuilder {
 		var tl = CreateTextLayout();
 		if (fLineBreaking == LineBreakingAlgorithm.Legacy) {
 			tl.LineBreakingRules = LineBreakingRules.Legacy;
+		} else if (fUsePool) {
+			tl.LineBreakingRules = _defaultLineBreakingRules;
 		}
 		tl.Resolution = fResolution;
 		tl.DefaultTabStops = fTabStopsValue;
