@@ -429,7 +429,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 			// cannot be created.
 			if (brushRect.Width <= 0 || brushRect.Height <= 0)
 				return new SolidBrush(Color.Transparent);
-			var ms = new MemoryStream();
+			using var ms = new MemoryStream();
 			// The brush is painted into a 96 dpi bitmap covering brushRect, rounded up. For
 			// example, a width of 30.2 and height of 5 gives a 31x5 bitmap. The translation maps
 			// the rect's top-left to pixel 0,0.
@@ -448,7 +448,8 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 			// The texture is shifted back to brushRect's origin so it lines up with the shape
 			// being filled. TileFlipXY mirrors the texture at its edges instead of repeating it
 			// hard.
-			return new TextureBrush(System.Drawing.Image.FromStream(ms))
+			using var texture = System.Drawing.Image.FromStream(ms);
+			return new TextureBrush(texture)
 			{
 				WrapMode = WrapMode.TileFlipXY,
 				Transform = new Matrix(1, 0, 0, 1, brushRect.X, brushRect.Y)
