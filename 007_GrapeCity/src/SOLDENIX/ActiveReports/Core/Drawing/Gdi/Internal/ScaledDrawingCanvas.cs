@@ -188,9 +188,8 @@ internal class ScaledDrawingCanvas : GrapeCity.ActiveReports.Drawing.IDrawingCan
 
 	public void IntersectClip(GrapeCity.ActiveReports.Drawing.PathEx path)
 	{
-		// Only the path's bounding box is clipped, so non-rectangular paths clip to a larger area
-		// than their outline.
-		_canvas.IntersectClip(ScaleRectangle(path.GetBounds()));
+		// The scaled path itself is clipped, so non-rectangular paths clip to their outline.
+		_canvas.IntersectClip(ScalePath(path));
 	}
 
 	public void PushState()
