@@ -195,7 +195,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// the element path and is written as nothing.
         /// </summary>
         public void Write(XmlWriter writer, XName name, object value) { string text; if (typeRegistry.TryWriteValue(value, out text, true)) { writer.WriteElementString(name.LocalName, name.NamespaceName, text); } else { Write(writer, value); } }
-        public void Write(XmlWriter writer, object value) { IXmlSerializer element = GetElement(value.GetType()); if (element != null) { element.Write(writer, value); } }
+        public void Write(XmlWriter writer, object value) { if (value == null) { return; } IXmlSerializer element = GetElement(value.GetType()); if (element != null) { element.Write(writer, value); } }
 
         private readonly IDictionary<Type, IXmlSerializer> elements = new Dictionary<Type, IXmlSerializer>();
         private readonly SimpleTypeRegistry typeRegistry = new SimpleTypeRegistry();
@@ -286,9 +286,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                     var value = getter(obj);
                     if (isDefaultValue(value)) { return; }
                     // Any IEnumerable is written as a wrapper element holding one mapped element
-                    // per item, and omitted when it has no items. A string is IEnumerable too, so
-                    // string values take this path.
-                    if (value is IEnumerable)
+                    // per item, and omitted when it has no items. A string is IEnumerable too, but
+                    // string values are written as text instead.
+                    if (value is IEnumerable && !(value is string))
                     {
                         var items = ((IEnumerable)value).Cast<object>().ToArray();
                         if (items.Length > 0)
