@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			// so the next group goes one level deeper. With groups A and B the chain is A > B >
 			// detail.
 			var groupings = customData.DataRowGroupings;
-			foreach (var group in source.Groups)
+			foreach (var group in source.Groups ?? new BandedListGroup[] { })
 			{
 				groupings = group.AddGroupingTo(groupings);
 			}
