@@ -5,6 +5,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
@@ -141,6 +142,11 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         #endregion
 
         #region ApplyMethods
+        private static float ParseRatio(string text)
+        {
+            float result;
+            return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : float.Parse(text);
+        }
         
 
         /// <summary>
@@ -315,7 +321,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             .AddIfNotNullOrEmpty(Symbology, from.Symbology)
             .AddIfNotNullOrEmpty(Value, from.Value)
             .AddIfNotNullOrEmpty(NarrowBarWidth, from.NarrowBarWidth)
-            .AddIfNotNullOrEmpty(NWRatio, from.NWRation.ToString())
+            .AddIfNotNullOrEmpty(NWRatio, Convert.ToString(from.NWRation, CultureInfo.InvariantCulture))
             .AddIfNotNullOrEmpty(Rotation, from.Rotation)
             .AddIfNotNullOrEmpty(CaptionGrouping, from.CaptionGrouping.ToString())
             .AddIfNotNullOrEmpty(CaptionLocation, from.CaptionLocation)
@@ -373,10 +379,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             // Length text is normalized before it is stored, so the design model holds the
             // normalized form and not the raw text from the report definition.
             from.CustomProperties.SetIfNotNullAndRemove(NarrowBarWidth, _ => to.NarrowBarWidth = (string)_.NormalizeLengthExpression());
-            // float.Parse uses the current culture and throws on text it cannot read. For example,
-            // "2.5" written under a culture that uses "." does not parse the same way under a
-            // culture that uses ",".
-            from.CustomProperties.SetIfNotNullAndRemove(NWRatio, _ => to.NWRation = float.Parse(_));
+            // The ratio is read with the invariant culture first, and text it cannot read falls
+            // back to the current culture, which throws on text neither can read.
+            from.CustomProperties.SetIfNotNullAndRemove(NWRatio, _ => to.NWRation = ParseRatio(_));
             from.CustomProperties.SetIfNotNullAndRemove(Rotation, _ => to.Rotation = _);
             // The ChartDefaults value is passed to ToBoolean together with the stored text. It is
             // the fallback that ToBoolean receives for this key.
