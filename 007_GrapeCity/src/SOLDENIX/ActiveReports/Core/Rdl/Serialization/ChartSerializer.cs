@@ -925,6 +925,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 reader.MoveToElement();
               }
 
+              if (!reader.IsEmptyElement)
               while (reader.Read())
               {
                 if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == "Property")
