@@ -27,8 +27,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			var xmlWriter = new XmlTextWriter(strWriter);
             xmlWriter.Formatting = Formatting.None;
 
-			while( reader.Read() )
+			bool advanced = false;
+			while( advanced || reader.Read() )
 			{
+				advanced = false;
 				if (reader.NodeType != XmlNodeType.Element)
 				{
 					if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)
@@ -41,6 +43,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 // WriteNode consumes the child's whole subtree, so the reader is on the node after
                 // it when the check below runs.
                 xmlWriter.WriteNode(reader, true);
+                advanced = true;
                 if (reader.NodeType == XmlNodeType.EndElement && ElementName == reader.LocalName)
 				{
 					break;
