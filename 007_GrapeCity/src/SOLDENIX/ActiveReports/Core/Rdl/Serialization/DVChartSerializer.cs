@@ -1934,12 +1934,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 writer.WriteElementString("DetailLevel", overlay.DetailLevel.ToString());
             if (overlay.AggregateType != Manager2.Defaults.OverlayReferenceLineAggregateTypeDefault)
                 writer.WriteElementString("AggregateType", overlay.AggregateType.ToString());
-            // Start and End are written with ToString, while the reader parses them with the
-            // invariant culture.
+            // Start and End are written with the invariant culture, which the reader also uses to
+            // parse them.
             if (overlay.Start != Manager2.Defaults.OverlayStartEndDefault)
-                writer.WriteElementString("Start", overlay.Start.ToString());
+                writer.WriteElementString("Start", XmlConvert.ToString(overlay.Start));
             if (overlay.End != Manager2.Defaults.OverlayStartEndDefault)
-                writer.WriteElementString("End", overlay.End.ToString());
+                writer.WriteElementString("End", XmlConvert.ToString(overlay.End));
             if (overlay.Order != Manager2.Defaults.OverlayOrderPeriodDefault)
                 writer.WriteElementString("Order", overlay.Order.ToString());
             if (overlay.Period != Manager2.Defaults.OverlayOrderPeriodDefault)
@@ -1950,7 +1950,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 writer.WriteElementString("BackwardForecastPeriod", overlay.BackwardForecastPeriod.ToString());
             // Intercept is nullable, and any value including 0 is written.
             if (overlay.Intercept.HasValue)
-                writer.WriteElementString("Intercept", overlay.Intercept.ToString());
+                writer.WriteElementString("Intercept", XmlConvert.ToString(overlay.Intercept.Value));
             writer.WriteEndElement();
         }
 
@@ -1994,7 +1994,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         {
             writer.WriteStartElement("LegendRange");
             // To is always written, and the reader parses it with the invariant culture.
-            writer.WriteElementString("To", option.To.ToString());
+            writer.WriteElementString("To", XmlConvert.ToString(option.To));
             if (!string.IsNullOrEmpty(option.Title))
                 writer.WriteElementString("Title", option.Title);
             writer.WriteEndElement();
