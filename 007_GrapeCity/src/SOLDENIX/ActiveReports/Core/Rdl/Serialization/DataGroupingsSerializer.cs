@@ -116,9 +116,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 						{
 							break;
 						}
-						// Only the first grouping of a nested DataGroupings is kept; any further
-						// siblings are dropped.
-						dataGrouping.DataGroupings.Add(dataGroupings[0]);
+						// Every grouping of a nested DataGroupings is kept.
+						dataGrouping.DataGroupings.AddRange(dataGroupings);
 						break;
 					}
 					case "Container":
