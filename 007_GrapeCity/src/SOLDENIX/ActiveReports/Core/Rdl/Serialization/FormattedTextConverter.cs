@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             if (t.Style.Format != ExpressionInfo.EmptyString)
             {
               formattedText.CustomProperties.Add(new CustomPropertyDefinition(
-                t.FieldName, ExpressionInfo.Parse(t.FieldExpression.ToString() + string.Format(".ToString(\"{0}\")", t.Style.Format))));
+                t.FieldName, ExpressionInfo.Parse(t.FieldExpression.ToString() + string.Format(".ToString(\"{0}\")", t.Style.Format.ToString().Replace("\"", "\"\"")))));
             }
             else
             {
