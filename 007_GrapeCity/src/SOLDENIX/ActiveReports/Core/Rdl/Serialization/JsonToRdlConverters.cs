@@ -55,6 +55,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 						// is still assigned (as null) when the instance is built.
 						properties.Add(member);
 					}
+					else
+						reader.Skip();
 				}
 			}
 			return (T)CreateInstance(type, properties);
