@@ -2519,7 +2519,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 
          if (item.ChildMember != null)
          {
-            WriteMember(writer, item.ChildMember);
+            this.WriteTypedElement<MapMember>(writer, item.ChildMember, WriteMember);
          }
       }
 
@@ -2607,12 +2607,19 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
       }
 
       /// <summary>
-      /// The element name is not used. Skip moves past the current element and everything inside
-      /// it.
+      /// The element name is not used. The reader is left on the element's end tag (on the element
+      /// itself when it is empty), not past it, so the caller's next Read reaches the next sibling.
       /// </summary>
       private void SkipElement(string elementName, RdlXmlReader reader)
       {
-         reader.Skip();
+         if (reader.IsEmptyElement)
+         {
+            return;
+         }
+         int depth = reader.Depth;
+         while (reader.Read() && reader.Depth > depth)
+         {
+         }
       }
 
       /// <summary>
