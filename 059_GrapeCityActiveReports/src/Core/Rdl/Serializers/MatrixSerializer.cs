@@ -704,9 +704,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
 		{
 			if ((instance == null) || (instance.Count == 0))
 				return;
-			// Only the first cell is checked here. If it has no report items, the whole
-			// MatrixCells element is omitted, even when later cells hold controls.
-			if ((instance[0].ReportItems == null) || (instance[0].ReportItems.Count == 0))
+			if (instance.Cast<MatrixCell>().All(c => (c.ReportItems == null) || (c.ReportItems.Count == 0)))
 				return;
 			writer.WriteStartElement("MatrixCells");
 			foreach (var item in instance)

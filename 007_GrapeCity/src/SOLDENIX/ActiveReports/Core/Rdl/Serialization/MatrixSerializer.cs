@@ -514,7 +514,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 return;
             }
 
-            if (cells[0].ReportItems == null || cells[0].ReportItems.Count == 0)
+            if (global::System.Linq.Enumerable.All(global::System.Linq.Enumerable.Cast<global::GrapeCity.ActiveReports.PageReportModel.MatrixCell>(cells), c => c.ReportItems == null || c.ReportItems.Count == 0))
             {
                 return;
             }
