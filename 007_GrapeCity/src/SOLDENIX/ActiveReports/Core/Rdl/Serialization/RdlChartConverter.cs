@@ -580,8 +580,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                         {
                             Items =
                             {
-                                { "lower", new FieldItem(cb.DataPoints[0].ChartDataPointValues.High ?? ExpressionInfo.EmptyString) },
-                                { "upper", new FieldItem(cb.DataPoints[0].ChartDataPointValues.Low ?? ExpressionInfo.EmptyString) }
+                                { "lower", new FieldItem(cb.DataPoints[0].ChartDataPointValues.Low ?? ExpressionInfo.EmptyString) },
+                                { "upper", new FieldItem(cb.DataPoints[0].ChartDataPointValues.High ?? ExpressionInfo.EmptyString) }
                             }
                         };
                     }
