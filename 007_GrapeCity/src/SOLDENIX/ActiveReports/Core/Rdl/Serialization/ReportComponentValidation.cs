@@ -192,9 +192,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             IReportComponent current = context.ComponentStack.Current;
             if (current != null && !allowPageReferences && expression.IsPageLevelExpression())
             {
-                // The error message needs formatArgs[0] and formatArgs[1]; with fewer than three
+                // The error message needs formatArgs[0] and formatArgs[1]; with fewer than two
                 // arguments the page reference is silently allowed.
-                if (formatArgs == null || formatArgs.Length < 3) { return; }
+                if (formatArgs == null || formatArgs.Length < 2) { return; }
                 var exception = ValidationReportException.InvalidUsingPageNumberReference(new object[] { formatArgs[1], current.GetType().Name, formatArgs[0] });
                 entries.Add(new ValidationEntry(Severity.Error, exception.Message, exception, current));
             }
