@@ -188,8 +188,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				return;
 			}
-			while (reader.Read())
+			var skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == elementName.LocalName)
 				{
 					break;
@@ -201,6 +203,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 						// Skip moves past the unhandled child and its descendants, so their inner
 						// elements are not offered to the handler.
 						reader.Skip();
+						skipped = true;
 					}
 					// The handler may consume the child's whole subtree and leave the reader on
 					// this element's end tag. Without this check the next Read would step past the
@@ -237,8 +240,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			// The name is captured before reading begins, because Read moves the reader and
 			// LocalName then refers to the current child.
 			var localName = reader.LocalName;
-			while (reader.Read())
+			var skipped = false;
+			while (skipped || reader.Read())
 			{
+				skipped = false;
 				if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == localName)
 				{
 					break;
@@ -248,6 +253,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 					if (!readNodeHandler(item, reader, this))
 					{
 						reader.Skip();
+						skipped = true;
 					}
 					if (reader.NodeType == XmlNodeType.EndElement && reader.LocalName == localName)
 					{
