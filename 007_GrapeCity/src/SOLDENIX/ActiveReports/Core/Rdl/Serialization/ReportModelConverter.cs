@@ -734,7 +734,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		{
 			var result = new Custom
 			{
-				InnerXML = custom.InnerXML == string.Empty
+				InnerXML = string.IsNullOrEmpty(custom?.InnerXML)
 					? property
 					: string.Join(Environment.NewLine, custom.InnerXML, property)
 			};
