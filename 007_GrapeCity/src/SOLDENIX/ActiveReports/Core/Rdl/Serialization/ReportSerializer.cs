@@ -981,7 +981,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			if (sc == null || sc.Count == 0)
 				return;
 			// Throw away default empty code module
-			if (sc[0].Length == 0)
+			if (sc.Cast<string>().All(s => string.IsNullOrEmpty(s)))
 				return;
 			helper.WriteStartElement("CodeModules");
 			foreach (string s in sc)
