@@ -317,6 +317,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 				}
 				defaultSettings.ValidationType = ValidationType.Schema;
 				defaultSettings.ValidationEventHandler += DefaultSettings_ValidationEventHandler;
+				_defaultSettings = defaultSettings;
 			}
 			return _defaultSettings;
 		}
@@ -469,8 +470,8 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 					// reused for later saves.
 					if (_masterContentService == null)
 					{
-						Report masterReport = GetMasterReport(LocateMasterReport(report.MasterReport, _resourceLocator));
-						_masterContentService = new MasterContentService(masterReport, report);
+						using (Stream masterReportStream = LocateMasterReport(report.MasterReport, _resourceLocator))
+							_masterContentService = new MasterContentService(GetMasterReport(masterReportStream), report);
 					}
 					return MasterMerge.UnmergeCombinedReport(report, _masterContentService);
 				}
@@ -486,7 +487,7 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 				{
 					// The located stream is not used here. The call makes loading fail early with
 					// MasterReportNotFoundException when the master cannot be found.
-					LocateMasterReport(report.MasterReport, resourceLocator);
+					LocateMasterReport(report.MasterReport, resourceLocator).Dispose();
 				}
 			}
 
@@ -730,16 +731,18 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
           // Without a locator the report is returned unmerged.
           if (_resourceLocator != null)
 					{
-						Stream masterReportStream = LocateMasterReport(name, _resourceLocator);
-						var masterReport = GetMasterReport(masterReportStream);
-						// Content is merged into the master, and the master object becomes the
-						// returned combined report. The original report instance is not the
-						// result.
-						MasterMerge.MergeSourceIntoTarget(masterReport, combinedReport);
+						using (Stream masterReportStream = LocateMasterReport(name, _resourceLocator))
+						{
+							var masterReport = GetMasterReport(masterReportStream);
+							// Content is merged into the master, and the master object becomes the
+							// returned combined report. The original report instance is not the
+							// result.
+							MasterMerge.MergeSourceIntoTarget(masterReport, combinedReport);
 
-						// Prepare MasterContentService for later use
-						UpdateMasterContentService(masterReportStream, masterReport);
-						combinedReport = masterReport;
+							// Prepare MasterContentService for later use
+							UpdateMasterContentService(masterReportStream, masterReport);
+							combinedReport = masterReport;
+						}
 					}
 				}
 			}
@@ -807,11 +810,13 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 					string name = combinedMaster.MasterReport;
 					if (_resourceLocator != null)
 					{
-						Stream masterReportStream = LocateMasterReport(name, _resourceLocator);
-						var masterReport = GetMasterReport(masterReportStream);
-						// Only the content placeholders are copied from the master into this
-						// report, which stays the returned object.
-						MasterMerge.CopyContentPlaceHolders(masterReport, combinedMaster);
+						using (Stream masterReportStream = LocateMasterReport(name, _resourceLocator))
+						{
+							var masterReport = GetMasterReport(masterReportStream);
+							// Only the content placeholders are copied from the master into this
+							// report, which stays the returned object.
+							MasterMerge.CopyContentPlaceHolders(masterReport, combinedMaster);
+						}
 					}
 				}
 			}
