@@ -200,9 +200,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		private void ReadStyleBorderWidth(RdlXmlReader rdl, BorderWidth borderWidth)
 		{
 			var localname = rdl.LocalName;
-			// No empty-element check is made here, so a self-closing <BorderWidth/> keeps reading
-			// into later siblings until some end tag named BorderWidth is reached. The same holds
-			// for the other ReadStyleBorder methods and the background image reader.
+			// A self-closing <BorderWidth/> has no children or end tag, so reading stops here. The
+			// same holds for the other ReadStyleBorder methods and the background image reader.
+			if (rdl.IsEmptyElement)
+				return;
 			while (rdl.Read())
 			{
 				if (rdl.NodeType == XmlNodeType.Element)
@@ -238,6 +239,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		private void ReadStyleBorderStyle(RdlXmlReader rdl, BorderStyle borderStyle)
 		{
 			var localname = rdl.LocalName;
+			if (rdl.IsEmptyElement)
+				return;
 			while (rdl.Read())
 			{
 				if (rdl.NodeType == XmlNodeType.Element)
@@ -284,6 +287,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		private void ReadStyleBorderColor(RdlXmlReader rdl, BorderColor borderColor)
 		{
 			var localname = rdl.LocalName;
+			if (rdl.IsEmptyElement)
+				return;
 			while (rdl.Read())
 			{
 				if (rdl.NodeType == XmlNodeType.Element)
@@ -317,6 +322,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		private void ReadStyleBackgroundImage(RdlXmlReader rdl, BackgroundImage backgroundImage)
 		{
 			var localname = rdl.LocalName;
+			if (rdl.IsEmptyElement)
+				return;
 			while (rdl.Read())
 			{
 				if (rdl.NodeType == XmlNodeType.Element)
