@@ -251,13 +251,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             // Null slots are the placeholders under merged cells. Leaving them out restores the
             // model's one-entry-per-real-cell layout.
             return tableCells.Where(cell => cell != null).Select(cell =>
-                new PageReportModel.TableCell
+            {
+                var prCell = new PageReportModel.TableCell
                 {
                     RowSpan = cell.RowSpan.GetValueOrDefault(1),
                     ColSpan = cell.ColSpan.GetValueOrDefault(1),
-                    AutoMergeMode = cell.AutoMergeMode.GetValueOrDefault(),
-                    ReportItems = { cell.Item }
-                });
+                    AutoMergeMode = cell.AutoMergeMode.GetValueOrDefault()
+                };
+                if (cell.Item != null)
+                    prCell.ReportItems.Add(cell.Item);
+                return prCell;
+            });
         }
 
         public static IEnumerable<PageReportModel.TableRow> ConvertTableRows(RdlDesign.TableRow[] tableRows)
