@@ -287,7 +287,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                                           Size = levelCount > 1
                                                      ? Enumerable.Range(0, levelCount).Select(l => levelSizes[level + l])
                                                                  .Sum()
-                                                     : levelSizes[level],
+                                                     : levelCount == 1 ? levelSizes[level] : Length.Zero,
                                           CellContents = CreateCellContents(member.Header.Item),
                                           Parent = result
                                       };
