@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				// A NaN value is replaced once at prepare time, so later draws reuse this computed
 				// value.
-				Value = (axis.Max - axis.Min) / 2d;
+				Value = axis.Min + (axis.Max - axis.Min) / 2d;
 			}
 		}
 
