@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                    (hFirst ? Arrangement2.HFirst : Arrangement2.None) |
                    (hLast ? Arrangement2.HLast : Arrangement2.None) |
                    (vFirst ? Arrangement2.VFirst : Arrangement2.None) |
-                   (vLast ? Arrangement2.HLast : Arrangement2.None));
+                   (vLast ? Arrangement2.VLast : Arrangement2.None));
         }
         
         /// <summary>
