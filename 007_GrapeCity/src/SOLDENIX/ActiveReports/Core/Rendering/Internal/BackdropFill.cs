@@ -7,8 +7,8 @@ using HatchStyle = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
-    /// Fill settings for a backdrop. The Color and Color2 getters lazily fold Alpha into the stored
-    /// colours whenever a setting has changed.
+    /// Fill settings for a backdrop. The Color and Color2 getters lazily fold Alpha into resolved
+    /// copies of the stored colours whenever a setting has changed.
     /// </summary>
     internal sealed class BackdropFill : ICloneable
     {
@@ -68,6 +68,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private Color color = Color.White;
         private Color color2 = Color.White;
+        private Color resolvedColor = Color.White;
+        private Color resolvedColor2 = Color.White;
         private bool isDirty = true;
         private RectangleF fitBounds = System.Drawing.RectangleF.Empty;
 
@@ -114,7 +116,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             get {
                 this.EnsureResolved();
-                return this.color;
+                return this.resolvedColor;
             }
             set {
                 // Empty colours are ignored, so the previous colour stays.
@@ -134,7 +136,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             get {
                 this.EnsureResolved();
-                return this.color2;
+                return this.resolvedColor2;
             }
             set {
                 if ((value.IsEmpty) || (value.ToString().Length == 0))
@@ -364,9 +366,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // The flag is cleared first because the this.Color reads below would otherwise call
             // Resolve again.
             isDirty = false;
+            resolvedColor = color;
+            resolvedColor2 = color2;
             if (this.style == BackdropStyle.Transparent)
             {
-                color = Color.Transparent;
+                resolvedColor = Color.Transparent;
                 resolvedStyle = BackdropStyle.Transparent;
                 return;
             }
@@ -374,7 +378,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // A solid fill with a transparent colour counts as fully transparent.
             if (this.style == BackdropStyle.Solid && this.Color == Color.Transparent)
             {
-                color = Color.Transparent;
+                resolvedColor = Color.Transparent;
                 resolvedStyle = BackdropStyle.Transparent;
                 return;
             }
@@ -388,22 +392,22 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             switch (this.style)
             {
                 case BackdropStyle.Solid:
-                    this.color = c1;
+                    this.resolvedColor = c1;
                     return;
                 case BackdropStyle.Pattern:
-                    this.color = c1;
-                    this.color2 = c2;
+                    this.resolvedColor = c1;
+                    this.resolvedColor2 = c2;
                     return;
                 case BackdropStyle.Gradient:
                     switch (Gradient)
                     {
                         case GradientType.Center:
-                            this.color = Gradient == GradientType.Center ? c1 : c2;
-                            this.color2 = Gradient == GradientType.Center ? c2 : c1;
+                            this.resolvedColor = Gradient == GradientType.Center ? c1 : c2;
+                            this.resolvedColor2 = Gradient == GradientType.Center ? c2 : c1;
                             break;
                         default:
-                            this.color = c1;
-                            this.color2 = c2;
+                            this.resolvedColor = c1;
+                            this.resolvedColor2 = c2;
                             break;
                     }
                     break;
