@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 string first = text.Substring(0, index);
                 first = first.TrimEnd(new char[] { ' ', '\t' });
-                string second = text.Substring(index + 1);
+                string second = text.Substring(index + (text[index] == '\\' ? 2 : 1));
                 second = second.TrimStart(new char[] { ' ', '\t' });
                 // The terminator found at index is written back as a single '\n'.
                 text = first + '\n' + second;
