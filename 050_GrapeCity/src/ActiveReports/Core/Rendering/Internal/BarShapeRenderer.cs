@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// slot, so later marker drawing finds no position for it.
 			if ((backdrop == null && borderLine == null) || this.BarWidth < float.Epsilon)
 			{
-				this.PutMarkerPosition(seriesIndex, pointIndex - this.FirstPointIndex, PointF.Empty);
+				this.PutMarkerPosition(seriesIndex - this.InitSeriesNo, pointIndex - this.FirstPointIndex, PointF.Empty);
 				shape = null;
 				markerPosition = PointF.Empty;
 				return;

@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // of the anchor.
             if (backdrop == null && line == null || BarWidth < float.Epsilon)
             {
-                PutMarkerPosition(seriesNumber, itemIndex - FirstPointIndex, System.Drawing.PointF.Empty);
+                PutMarkerPosition(seriesNumber - InitSeriesNo, itemIndex - FirstPointIndex, System.Drawing.PointF.Empty);
                 shape = null; 
                 barCenter = PointF.Empty;
                 return;

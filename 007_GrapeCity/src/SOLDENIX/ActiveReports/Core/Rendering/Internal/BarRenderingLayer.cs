@@ -444,7 +444,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// no shape.
 			if (fillParameters == null && borderLine == null || BarWidth < float.Epsilon)
 			{
-				SetMarkerPosition(initSeriesNo, dataIndex - FirstItemIndex, PointF.Empty);
+				SetMarkerPosition(initSeriesNo - InitSeriesNo, dataIndex - FirstItemIndex, PointF.Empty);
 				fig = null;
 				center = PointF.Empty;
 				return;
