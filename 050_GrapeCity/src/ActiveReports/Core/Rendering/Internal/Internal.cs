@@ -116,9 +116,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         public DataSeriesWrapper(IChartDataSeries dataProvider)
         {
-            // Bypasses the setter, so passing null here leaves _dataProvider null and later member
-            // calls throw.
-            this._dataProvider = dataProvider;
+            this.DataProvider = dataProvider;
         }
 
         internal virtual void GetMinMax(out double min, out double max)

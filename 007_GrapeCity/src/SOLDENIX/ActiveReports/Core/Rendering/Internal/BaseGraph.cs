@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private IChartValueSeries _dataProvider = EmptySeries.Instance;
         public WrappedSeries(IChartValueSeries dataProvider)
         {
-            _dataProvider = dataProvider;
+            DataProvider = dataProvider;
         }
 
         /// <summary>
