@@ -107,6 +107,7 @@ internal class BoxStyle
 		}
 		// Margins may be negative; only paddings and border widths are clamped to zero below.
 		Margins = new float[4] { top, right, bottom, left };
+		top = right = bottom = left = 0f;
 		propertyCssValue = computedStyle.GetPropertyCssValue("padding-top");
 		if (propertyCssValue != null)
 		{
@@ -188,6 +189,7 @@ internal class BoxStyle
 			}
 		}
 		Paddings = new float[4] { top, right, bottom, left };
+		top = right = bottom = left = 0f;
 		// Style is parsed before width so that a none or hidden side gets zero width whatever
 		// border-*-width says.
 		BorderStyles = new BorderStyle[4];

@@ -79,8 +79,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 r,
                 t
             };
-            // If a padding property is absent, the matching margin value from above carries over,
-            // because the locals are not reset first.
+            // The locals are reset first, so an absent padding property leaves that side at zero.
+            f = t = r = s = 0f;
             v = b.GetPropertyCssValue("padding-top");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
@@ -144,6 +144,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 r,
                 t
             };
+            f = t = r = s = 0f;
             // Border style indexes follow the same top, right, bottom, left order as the other
             // arrays.
             borderStyles = new BorderStyle[4];
@@ -157,8 +158,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     // Border widths take no percentage branch; the value always goes through GetAbsoluteValue.
                     f = (((CssNumericValue)v).GetAbsoluteValue());
-                    // If no width property is found on a styled side, the width stays at the top
-                    // padding value from the previous step.
+                    // If no width property is found on a styled side, the width stays at zero.
                     if (f < 0)
                     {
                         f = 0;
