@@ -334,10 +334,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 // Only the default "F0" is replaced. The G precision counts integer digits of the
                 // larger limit plus one, plus the decimals needed for 1/100 of the span. Example:
-                // 0..1000 gives 3 + 1 + 1, which is "G5". It reads _min and _max directly, so it
-                // does not trigger calibration.
+                // 0..1000 gives 3 + 1 + 1, which is "G5". It calibrates first when needed, then
+                // reads _min and _max.
                 if (_chart.LabelFormat.Equals("F0", StringComparison.InvariantCultureIgnoreCase)) //if user doesn't change default value for `F0`
                 {
+                    if (!_calibrated)
+                        Calibrate();
+
                     int maxPowOf10 = 0;
 
                     double v = Math.Abs(_min);
