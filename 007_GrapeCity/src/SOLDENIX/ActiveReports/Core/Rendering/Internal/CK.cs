@@ -178,7 +178,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 else
                 {
-                    delayedText.Canvas.DrawString(text, delayedText.Font, delayedText.Brush, delayedText.LayoutRectangle, delayedText.Format);
+                    delayedText.Canvas.DrawString(text, delayedText.Font, delayedText.Brush, layoutRectangle, delayedText.Format);
                 }
 
                 // Each entry restores the canvas state and disposes its brush copy; the list is
