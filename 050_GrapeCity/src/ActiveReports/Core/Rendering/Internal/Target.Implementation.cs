@@ -518,10 +518,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 var p1 = (PointVector)fillStyle.Point1;
                 var p2 = (PointVector)fillStyle.Point2;
                 var v = p2 - p1;
-                // u is a vector at right angles to p1 to p2, half as long; it is transformed with
-                // the two end points so the gradient direction can be rebuilt after a skewing
+                // u is the point at right angles to p1 to p2 from p1, half as far; it is transformed
+                // with the two end points so the gradient direction can be rebuilt after a skewing
                 // transform.
-                var u = (double)(v.Length / 2) * !v;
+                var u = p1 + (double)(v.Length / 2) * !v;
                 var points = new[] { p1, p2, u }
                 .Select(p => ToVector(p)).ToArray();
                 if (matrix.HasValue)

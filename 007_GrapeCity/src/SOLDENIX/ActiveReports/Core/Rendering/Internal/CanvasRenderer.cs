@@ -577,7 +577,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // The ! operator is taken here as yielding a unit direction from the PointVector
                 // type. Only its use is relied on: center is a point half the gradient length
                 // along that direction.
-                var center = ((double)(middle.Length / 2f) * (!middle));
+                var center = zero + ((double)(middle.Length / 2f) * (!middle));
                 PointVector[] linePoints = { zero, one, center };
 
                 var points = linePoints.Select(ToVector2).ToArray();
