@@ -10,6 +10,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
@@ -146,7 +147,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					object value = data.Evaluate(field.Value);
 					// Constant values are turned into numbers. "5" becomes the int 5, and "2.5"
-					// becomes the double 2.5. Parsing uses the current culture.
+					// becomes the double 2.5. Decimal values are parsed with the invariant culture.
 					if (field.Value.IsConstant)
 					{
 						if (int.TryParse(value.ToString(), out var intValue))
@@ -154,7 +155,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							return intValue;
 						}
 
-						if (double.TryParse(value.ToString(), out var doubleValue))
+						if (double.TryParse(value.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out var doubleValue))
 						{
 							return doubleValue;
 						}
