@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						continue;
 					}
-					string value = ExpressionEvaluator.Evaluate(property.Value).ToString();
+					string value = Convert.ToString(ExpressionEvaluator.Evaluate(property.Value));
 					yield return new KeyValuePair<string, string>(property.Name, value);
 				}
 			}
