@@ -166,7 +166,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             if ((hasBinaryValue == false && current == FUNC2) || current == FUNC3 || current == FUNC4)
                             {
                                 if (newSet != CODE_A && newSet != CODE_B)
-                                    newSet = end <= binaryData.Length && IsLowerCaseChar(binaryData[scan + 1]) ? CODE_B : CODE_A;
+                                    newSet = scan + 1 < binaryData.Length && IsLowerCaseChar(binaryData[scan + 1]) ? CODE_B : CODE_A;
                             }
                             else if ((current & 0x80) != 0)
                                 throw new GrapeCity.ActiveReports.BarCodes.BarCodeException(GrapeCity.ActiveReports.BarCodes.BarCodeException.ErrorCodes.BadValue);
