@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			// Grouping and the group number come from the Code49 options, and the text is encoded
 			// as ASCII.
-			var enc = new Pdf417Barcode();
+			var enc = new Code49Barcode();
 			GrapeCity.ActiveReports.BarCodes.Code49Options option = (GrapeCity.ActiveReports.BarCodes.Code49Options)Options;
 			enc.Grouping = option.Grouping;
 			enc.GroupNo = option.Group;
