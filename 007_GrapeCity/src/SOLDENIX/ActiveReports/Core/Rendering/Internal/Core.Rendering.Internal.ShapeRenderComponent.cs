@@ -42,15 +42,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				if (!cachedShapeStyle.HasValue || !ShapeDefinition.ShapeStyle.IsConstant)
 				{
 					string text = base.ExpressionEvaluator.Evaluate(ShapeDefinition.ShapeStyle) as string;
-					// A non-string result leaves the previous cached value in place, so the first
-					// read with no cached value throws on Value.
+					// A non-string result leaves the previous cached value in place; with no cached
+					// value the Default style is returned.
 					if (text != null)
 					{
 						// Enum.Parse throws on text that is not a ShapeStyle member name.
 						cachedShapeStyle = (ShapeStyle)Enum.Parse(typeof(ShapeStyle), text);
 					}
 				}
-				return cachedShapeStyle.Value;
+				return cachedShapeStyle ?? ShapeStyle.Default;
 			}
 		}
 
