@@ -22,6 +22,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// The sync object.
         /// </summary>
         private static readonly object _syncRootInstance = new object();
+        /// <summary>
+        /// Set once the registry has been filled.
+        /// </summary>
+        private static volatile bool _isRegistered;
 
         /// <summary>
         /// The supported properties by name.
@@ -45,19 +49,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // current reference rather than a cached one.
             get
             {
-                // This first check skips the lock once the instance exists. The second check,
+                // This first check skips the lock once the registry is filled. The second check,
                 // inside the lock, keeps two threads from both building the registry.
-                if (_instance == null)
+                if (!_isRegistered)
                 {
                     lock (_syncRootInstance)
                     {
-                        if (_instance == null)
+                        if (!_isRegistered)
                         {
                             _instance = new CssPropertyRegistry();
                             // RegisterEngineProperties adds through _instance, so the field must
                             // be assigned before it runs. Calling it first would hit a null
                             // _instance.
                             RegisterEngineProperties();
+                            _isRegistered = true;
                         }
                     }
                 }
@@ -175,8 +180,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             _instance.AddProperty("border-collapse", true, "separate", "^(collapse|separate)$");
             // One length, or two lengths separated by optional whitespace.
             _instance.AddProperty("border-spacing", true, "0", "^(" + CssPatterns.LengthPattern + "|(" + CssPatterns.LengthPattern + "\\s*){2})$");
-            _instance.AddProperty("border-spacing-vertical", true, "0", "^(" + CssPatterns.LengthPattern + "$");
-            _instance.AddProperty("border-spacing-horizontal", true, "0", "^(" + CssPatterns.LengthPattern + "$");
+            _instance.AddProperty("border-spacing-vertical", true, "0", "^(" + CssPatterns.LengthPattern + ")$");
+            _instance.AddProperty("border-spacing-horizontal", true, "0", "^(" + CssPatterns.LengthPattern + ")$");
             _instance.AddProperty("empty-cells", true, "show", "^(show|hide)$");
             _instance.AddProperty("page-break-before", true, "auto", "^(auto|always|avoid|left|right)$");
             _instance.AddProperty("page-break-after", false, "auto", "^(auto|always|avoid|left|right)$");
