@@ -117,8 +117,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		}
 
 		/// <summary>
-		/// Yields a, then steps of (b-a)/(c+1) while not past b; for a=0, b=1, c=1 it yields 0, 0.5
-		/// and 1 unless float rounding drops the last one. An empty or reversed range yields
+		/// Yields a, then steps of (b-a)/(c+1) up to b; for a=0, b=1, c=1 it yields 0, 0.5
+		/// and 1. An empty or reversed range yields
 		/// nothing.
 		/// </summary>
 		public static IEnumerable<float> Range(float a, float b, int c)
@@ -126,11 +126,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			if (!(b - a < double.Epsilon))
 			{
 				float step = (b - a) / (float)(c + 1);
-				float value = a;
-				while (value <= b)
+				for (int i = 0; i <= c + 1; i++)
 				{
-					yield return value;
-					value += step;
+					yield return (i == c + 1) ? b : a + step * i;
 				}
 			}
 		}
