@@ -1166,11 +1166,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         break;
                 }
             }
-            // Bytes that did not fit in EDIFACT are finished in ASCII from num3 to the end of the
-            // whole input, not just to the end of this segment.
+            // Bytes that did not fit in EDIFACT are finished in ASCII from num3 to the end of
+            // this segment.
             if (num3 < start + length)
             {
-                EncodeAscii(num3, binaryData.Length - num3, ref encodedCount);
+                EncodeAscii(num3, start + length - num3, ref encodedCount);
             }
             else if (!flag && encodedCount < CurrentSymbol.SymbolDataCapacity - 2)
             {
