@@ -192,6 +192,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // v = 4537078 gives x = 1 and w = 1, which gives x1 = 0, x2 = 1, w1 = 0, w2 = 1.
             long v = long.Parse(strVal);
             if (RequiresGs1Encoding) v += 10000000000000L;
+            if (v >= 4537077L * 4537077L)
+                throw new BarCodeException(BarCodeException.ErrorCodes.TooBigValue);
             var x = (int)(v / 4537077L);
             var w = (int)(v % 4537077L);
             var x1 = x / 1597;
