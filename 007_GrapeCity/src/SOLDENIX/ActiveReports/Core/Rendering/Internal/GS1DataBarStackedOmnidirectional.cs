@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         DrawBar(device, offsetX + x2 + leftQuietZone, offsetY + MinHeight + topOffset, offsetX + x3 + leftQuietZone, offsetY + MinHeight + scaledModuleSize + topOffset);
                         if (GS1CompositeType != GS1CompositeType.None)
-                            DrawTrimmedBar(device, offsetX + x2 + leftQuietZone, offsetY + topOffset - ScaleByBarRatio(InnerModuleSize), offsetX + x3 + leftQuietZone, offsetY + topOffset, modulesCount, x1, ordinalPos1 - x1 + 1, fgc, fll);
+                            DrawTrimmedBar(device, offsetX + x2 + leftQuietZone, offsetY + topOffset - ScaleByBarRatio(InnerModuleSize), offsetX + x3 + leftQuietZone, offsetY + topOffset, modulesCount, x1, ordinalPos1 - x1, fgc, fll);
                     }
                 }
 
