@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					}
 					x += ScaleByBarRatio(InnerModuleSize);
 				}
-				top += ScaleByBarRatio(barHeight);
+				top += barHeight;
 			}
 		}
 	}
