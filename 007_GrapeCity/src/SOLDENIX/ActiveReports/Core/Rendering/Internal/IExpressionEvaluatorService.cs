@@ -146,6 +146,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 						if (validIndices.Count <= 0)
 						{
+							if (region.Name == regionName)
+							{
+								// With a child region name, the region of that name inside the data set is wanted.
+								var dataSetScope = FindDataScope(DataContent, Scope, i);
+								return string.IsNullOrEmpty(childRegionName) ? dataSetScope : dataSetScope.GetRegion(childRegionName);
+							}
 							continue;
 						}
 
