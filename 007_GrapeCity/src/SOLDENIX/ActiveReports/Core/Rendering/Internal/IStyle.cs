@@ -376,9 +376,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     return new[] { StartSize, EndSize };
                 default:
                     var start = StartSize.ToTwips();
-                    // The step divides by count rather than count - 1, so the last step stays
-                    // below EndSize: 5pt to 30pt in 5 steps gives 5, 10, 15, 20 and 25pt.
-                    var step = (EndSize.ToTwips() - start) / count;
+                    // The step divides by count - 1, so the last step reaches EndSize:
+                    // 5pt to 30pt in 6 steps gives 5, 10, 15, 20, 25 and 30pt.
+                    var step = (EndSize.ToTwips() - start) / (count - 1);
                     var result = new List<Length>();
                     for (int i = 0; i < count; ++i)
                     {
