@@ -432,8 +432,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           rect.X += (float)((ICssPrimitiveValue)parent.GetPropertyCssValue("margin-left")).GetFloatValue(CssPrimitiveType.Px) * TwipsPerPx;
         }
         // In left-to-right text the label is drawn to the left of its location by its own label
-        // width. GetLabelSize must already have been called, or this shift is zero.
-        rect.X -= labelSize.Width;
+        // width.
+        rect.X -= GetLabelSize().Width;
       }
 
       var text = ict.Text;
