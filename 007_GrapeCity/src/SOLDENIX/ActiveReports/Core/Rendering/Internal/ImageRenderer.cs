@@ -240,9 +240,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // The clip is pushed and popped around the draw so the cropping does not leak
                     // into later drawing.
                     canvas.PushState();
-                    canvas.IntersectClip(new RectangleF(rectangle.Left, rectangle.Top, nw, nh));
-                    canvas.DrawImage(img, rectangle.Left - xpos, rectangle.Top - ypos, iw, ih);
-                    canvas.PopState();
+                    try
+                    {
+                        canvas.IntersectClip(new RectangleF(rectangle.Left, rectangle.Top, nw, nh));
+                        canvas.DrawImage(img, rectangle.Left - xpos, rectangle.Top - ypos, iw, ih);
+                    }
+                    finally
+                    {
+                        canvas.PopState();
+                    }
                 }
             }
         }
