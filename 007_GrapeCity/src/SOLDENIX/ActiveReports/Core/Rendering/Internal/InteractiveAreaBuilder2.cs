@@ -450,11 +450,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 float num3 = (float)(rectangleShape.leftTop.x + (rectangleShape.rightTop.x - rectangleShape.leftTop.x) / 2.0) - 1f;
                 // A lifted comparison with a null high is false, so no upper wick is added when
                 // high is missing. The same holds for low below.
-                if (num < high)
+                if (Math.Max(num, num2) < high && num != num2)
                 {
                     double y = rectangleShape.leftTop.y;
                     double num4 = Math.Abs(rectangleShape.leftTop.y - rectangleShape.rightBottom.y);
-                    double? num5 = high - num;
+                    double? num5 = high - Math.Max(num, num2);
                     double? num6 = num4 * num5;
                     double num7 = Math.Abs(num - num2);
                     double? num8 = num6 / num7;
@@ -462,19 +462,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     float num10 = (float)num9.Value;
                     // The wick is a 45-twip (3 px) wide strip. It runs from the high-value y up to
                     // the body's top edge. Example: body 20 px tall, open 10, close 20, high 25
-                    // gives 20 * 15 / 10 = 30 px above leftTop.y.
+                    // gives 20 * 5 / 10 = 10 px above leftTop.y.
                     pathEx.AddRectangle(new RectangleF(num3 * 15f + area.Left, num10 * 15f + area.Top, 45f, ((float)rectangleShape.leftTop.y - num10) * 15f));
                 }
-                if (num2 > low)
+                if (Math.Min(num, num2) > low && num != num2)
                 {
                     double y2 = rectangleShape.rightBottom.y;
                     double num11 = Math.Abs(rectangleShape.leftTop.y - rectangleShape.rightBottom.y);
-                    double? num12 = num2 - low;
+                    double? num12 = Math.Min(num, num2) - low;
                     double? num13 = num11 * num12;
                     double num14 = Math.Abs(num - num2);
                     // Dividing by |open - close| scales the body height to the wick length. When
-                    // open equals close, the divisor is 0 and the double result is infinite or
-                    // NaN, not an exception.
+                    // open equals close, no wick strip is added, since the divisor would be 0.
                     double? num15 = num13 / num14;
                     double? num16 = y2 + num15;
                     float num10 = (float)num16.Value;
