@@ -294,7 +294,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			if (generator is IBookmarkRenderer bookmarkRenderer && generator.InteractivitySupport == InteractivityType.InteractivityAreas)
 			{
-				bookmarkRenderer.AddBookmark(bookmark, pageNumber, area);
+				pageNumber = GetActualPageNumber(pageNumber);
+				if (pageNumber > 0)
+				{
+					bookmarkRenderer.AddBookmark(bookmark, pageNumber, area);
+				}
 			}
 		}
 	}
