@@ -171,10 +171,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				interactiveAreaRenderer.RenderInteractiveArea(area);
 			}
-			else if (_innerCanvas is InteractiveReportCanvas)
+			else if (!(_innerCanvas is IInteractiveAreaRenderer))
 			{
-				// Used only when the inner canvas is itself an InteractiveReportCanvas and the
-				// collector cannot take areas directly.
+				// Used only when neither the inner canvas nor the collector can take areas
+				// directly.
 				RenderAction(area.Action, area.Region.GetBounds(), area.PageNumber);
 			}
 		}
@@ -204,8 +204,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						float maxX = item.Coordinates[0];
 						float maxY = item.Coordinates[1];
 						// Coordinates are read as X,Y pairs: the loop moves j forward twice per
-						// pass, so an odd-length array throws.
-						for (int j = 0; j < item.Coordinates.Length; j++)
+						// pass, and a trailing unpaired value is ignored.
+						for (int j = 0; j + 1 < item.Coordinates.Length; j++)
 						{
 							float value = item.Coordinates[j];
 							minX = Math.Min(minX, value);
