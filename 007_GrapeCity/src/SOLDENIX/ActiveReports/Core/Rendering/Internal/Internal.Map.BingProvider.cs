@@ -235,6 +235,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // every tile triggers a metadata request.
             TileUrlBuilder urlBuilder = new TileUrlBuilder(string.Format(string.Format(ServiceUrlFormat, (UseSecureConnection ? "https" : "http"), "{0}", ApiKey), GetImagerySetName(TileStyle)), Timeout);
             string tileUrlFormat = urlBuilder.GetTileUrlFormat(currentCulture);
+            if (tileUrlFormat == null)
+            {
+                error.Invoke(new WebException("Imagery metadata is not available."));
+                return;
+            }
             // The tile text has exactly one placeholder left, "{0}", and the quad key fills it.
             WebDownloader.DownloadDataAsync(string.Format(tileUrlFormat, tileKey.ToQuadKey()), Timeout, (stream, contentType) => success.Invoke(new ResolvedMapTile(tileKey, new ImageInfo(stream, contentType))), exception =>
        {
