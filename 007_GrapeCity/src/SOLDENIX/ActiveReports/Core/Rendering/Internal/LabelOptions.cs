@@ -133,7 +133,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         /// <summary>
-        /// Shifts the label sideways by its own width until it stops colliding, at most once per
+        /// Shifts the label sideways past the collided rectangles until it stops colliding, at most once per
         /// placed rectangle. Unlike PlaceWithinBounds the result is always recorded, even if
         /// collisions remain.
         /// </summary>
@@ -159,7 +159,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         num_iterations++;
 
                         // set bounds right of the collided rectangle
-                        rcc = new RectangleF(collided_bounds.Left + rcc.Width, rcc.Top, rcc.Width, rcc.Height);
+                        rcc = new RectangleF(collided_bounds.Left + collided_bounds.Width, rcc.Top, rcc.Width, rcc.Height);
                     }
                 }
             }
