@@ -318,9 +318,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
       }
       i = length - 1;
-      // Leading zero limbs are trimmed. A zero result ends with an empty Digits list, which
+      // Leading zero limbs are trimmed. A zero result keeps a single [0] limb, which
       // ToString prints as "0".
-      while (i >= 0 && result.Digits[i] == 0)
+      while (i > 0 && result.Digits[i] == 0)
       {
         i--;
         length--;
@@ -681,7 +681,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       }
       // Leading zero limbs are trimmed so Compare, which relies on limb counts, stays correct.
       i = leftCount - 1;
-      while (i >= 0 && result.Digits[i] == 0)
+      while (i > 0 && result.Digits[i] == 0)
       {
         i--;
         leftCount--;
@@ -738,9 +738,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         quotient = LargeInteger.AddMagnitudes(quotient, estimate);
       }
       LargeInteger result = returnQuotient ? quotient : remainder;
-      // The sign follows both the quotient rule and the remainder, so -7 % 3 gives -1 and 7 % -3
-      // also gives -1.
-      result.IsNegative = dividend.IsNegative != divisor.IsNegative;
+      // The quotient sign follows both operands and the remainder follows the dividend, so -7 % 3
+      // gives -1 and 7 % -3 gives 1.
+      result.IsNegative = (returnQuotient ? dividend.IsNegative != divisor.IsNegative : dividend.IsNegative) && result.Digits.Any(d => d != 0);
       return result;
     }
   }
