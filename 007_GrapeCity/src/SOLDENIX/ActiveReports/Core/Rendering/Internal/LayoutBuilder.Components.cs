@@ -65,13 +65,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// For example, a width of 6000 with 3 columns gives cells 2000 wide.
 			if (source is IListGrid ig && ig.RowsOrColumnsCount > 1)
 			{
-				var contentWidth = !firstContent.Width.IsZero && firstContent.Width.IsValid
+				var contentWidth = firstContent != null && !firstContent.Width.IsZero && firstContent.Width.IsValid
 					? firstContent.Width.ToLayoutUnits()
 					: ig.GrowDirection == GrowDirection.Column || ig.GrowDirection == GrowDirection.ColumnReverse
 						? rowSize.Width / ig.RowsOrColumnsCount
 						: rowSize.Width;
 
-				var contentHeight = !firstContent.Height.IsZero && firstContent.Height.IsValid
+				var contentHeight = firstContent != null && !firstContent.Height.IsZero && firstContent.Height.IsValid
 					? firstContent.Height.ToLayoutUnits()
 					: ig.GrowDirection == GrowDirection.Row || ig.GrowDirection == GrowDirection.RowReverse
 						? rowSize.Height / ig.RowsOrColumnsCount
