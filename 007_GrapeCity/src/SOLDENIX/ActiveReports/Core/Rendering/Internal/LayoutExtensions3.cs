@@ -920,7 +920,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
           while (raw != null && left_space > 0)
           {
-            var partial = takeColumn(left_space, raw.Head, taken.Count, taken.LastOrDefault(), out var failed, out pageBreakAfter, out var endSectionPrev);
+            var partial = takeColumn(left_space, raw.Head, taken.Count, taken.LastOrDefault(), out var failed, out var columnPageBreakAfter, out var endSectionPrev);
+            pageBreakAfter |= columnPageBreakAfter;
 
             if (partial.IsFailed)
             {
