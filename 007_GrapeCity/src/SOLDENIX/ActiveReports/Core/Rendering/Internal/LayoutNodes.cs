@@ -378,10 +378,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public int Count => _cells.OfType<ILayoutArea>().Count();
 
 		/// <summary>
-		/// The indexer works on the raw array, so its positions can differ from the filtered
-		/// enumeration and a non-area entry reads as null.
+		/// The indexer follows the filtered enumeration, so its positions match Count and the
+		/// generic enumerator.
 		/// </summary>
-		public ILayoutArea this[int index] => _cells[index] as ILayoutArea;
+		public ILayoutArea this[int index] => _cells.OfType<ILayoutArea>().ElementAt(index);
 
 		public IEnumerator<ILayoutArea> GetEnumerator()
 		{
