@@ -451,10 +451,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			SmoothLineStyle lstyle = sheet as SmoothLineStyle;
 			var spline = new SplineCurve();
-			// Tension is read before the null check, so the style must be a SmoothLineStyle.
-			spline.Tension = lstyle.Tension;
+			// Tension and line are taken only when the style is a SmoothLineStyle.
 			if (lstyle != null)
 			{
+				spline.Tension = lstyle.Tension;
 				spline.LineStyle = lstyle.Line;
 			}
 			return spline;
@@ -492,7 +492,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		protected override void AddSeriesViewGraphics(Viewport3D gr, Drawable graphics, PointF[] pts)
 		{
 			SplineRibbon spline = graphics as SplineRibbon;
-			if (pts.Length > 1)
+			if (spline != null && pts.Length > 1)
 			{
 				spline.PointData = pts;
 				gr.Draw(spline);
@@ -505,9 +505,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		protected override Drawable CreateLineShape(SeriesStyle2 sheet)
 		{
 			SmoothThickLineStyle sStyle = sheet as SmoothThickLineStyle;
-			// Width is capped at Layer.drawWidth * Layer.drawHeight; sStyle is used before its
-			// null check.
-			var width = Math.Min(sStyle.Width, Layer.drawWidth * Layer.drawHeight);
+			// Width is capped at Layer.drawWidth * Layer.drawHeight.
+			var width = sStyle != null ? Math.Min(sStyle.Width, Layer.drawWidth * Layer.drawHeight) : 0f;
 			Drawable gPrim = null;
 			if (sStyle != null)
 				gPrim = new SplineRibbon(sStyle.Line, sStyle.Backdrop.GraphicsBackdrop, width, sStyle.Tension, null);
