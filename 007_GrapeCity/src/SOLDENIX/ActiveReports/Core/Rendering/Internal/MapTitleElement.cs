@@ -61,7 +61,7 @@ internal sealed class MapTitleElement : IMapMeasurableElement
     float height = textSize.Height;
     // Angles within 0.1 degrees of zero are treated as unrotated, avoiding rotation work for float
     // noise.
-    if (Math.Abs(this.title.Angle - 0.0) > 0.10000000149011612)
+    if (Math.Abs(this.ResolveAngle(this.title.Angle) - 0.0) > 0.10000000149011612)
     {
       // The size becomes the bounding box of the rotated text: a 100 by 20 block at 90 degrees
       // measures 20 by 100.
@@ -108,7 +108,7 @@ internal sealed class MapTitleElement : IMapMeasurableElement
       };
       // Same threshold as Measure, so measured and drawn sizes agree on whether the title is
       // rotated.
-      if (Math.Abs(this.title.Angle - 0.0) > 0.10000000149011612)
+      if (Math.Abs(this.ResolveAngle(this.title.Angle) - 0.0) > 0.10000000149011612)
       {
         try
         {
