@@ -180,8 +180,8 @@ i]=a[row,i]/val;}}private void SubtractRow(double[,]a,int r1,int r2,double val){
 private double[,]SwapRows(double[,]a,int r1,int r2){double c;for(int i=0;
 i<4;i++){c=a[r1,i];a[r1,i]=a[r2,i];a[r2,i]=c;}return a;}
 /// <summary>
-/// Gauss-Jordan elimination on double copies. Only row 0 is ever swapped to find a pivot, which
-/// flips the sign of det. It throws System.Exception when no row has a nonzero first entry or the
+/// Gauss-Jordan elimination on double copies. A zero pivot is replaced by swapping in a lower row,
+/// which flips the sign of det. It throws System.Exception when no row has a nonzero first entry or the
 /// tracked det is zero.
 /// </summary>
 public Matrix4 Inverse(){
@@ -194,8 +194,8 @@ double[,]ders=new double[,]{{m11,m12,m13,m14},{m21,m22,m23,m24},{m31,m32
 // Each step updates inv before ders because the factor is read from ders, and updating ders first
 // would turn that factor into 0 or 1. The same order holds in the back-substitution loop.
 DivideRow(inv,0,ders[0,0]);DivideRow(ders,0,ders[0,0]);for(int r=1;r<4;r++){for(int
-i=0;i<r;i++){SubtractRow(inv,r,i,ders[r,i]);SubtractRow(ders,r,i,ders[r,i]);}if(ders[r,r]!=0
-){det*=ders[r,r];DivideRow(inv,r,ders[r,r]);DivideRow(ders,r,ders[r,r]);}}if(det==0)
+i=0;i<r;i++){SubtractRow(inv,r,i,ders[r,i]);SubtractRow(ders,r,i,ders[r,i]);}if(ders[r,r]==0){for(int k=r+1;k<4;k++){for(int i=0;i<r;i++){SubtractRow(inv,k,i,ders[k,i]);SubtractRow(ders,k,i,ders[k,i]);}if(ders[k,r]!=0){SwapRows(ders,r,k);SwapRows(inv,r,k);det*=-1;break;}}}if(ders[r,r]!=0
+){det*=ders[r,r];DivideRow(inv,r,ders[r,r]);DivideRow(ders,r,ders[r,r]);}else{det=0;}}if(det==0)
 {throw new Exception("Unable to deteremine the Matrix.Inverse()!");}for(int r=3;r>
 0;r--){for(int i=r-1;i>=0;i--){SubtractRow(inv,i,r,ders[i,r]);SubtractRow(ders,i,r,ders[i,r])
 ;}}float[]o=new float[16];for(int r=0;r<4;r++){for(int c
