@@ -40,15 +40,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			)).ToArray();
 
 			var copy = CreateCopyFunction(report);
+			var rowNodes = rowHierarchy.ToArray();
 
 			// Each leaf row pairs with every column in column order, and every report item in the
 			// matching cell is copied.
-			var rows = rowHierarchy.Flatten(z => z.Children).Where(z => z.IsLeaf).Select(z => new
+			var rows = rowNodes.Flatten(z => z.Children).Where(z => z.IsLeaf).Select(z => new
 			{
 				member = z,
 
 				// Final subtotal-grouping to retrieve subtotal from, may be responsible for multiple final rows.
-				subtotal = z.Subtotal,
+				subtotal = FindSubtotal(rowNodes, z),
 			}).Select(z => new
 			{
 				entry = z,
