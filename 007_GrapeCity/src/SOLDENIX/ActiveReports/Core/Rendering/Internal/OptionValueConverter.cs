@@ -76,11 +76,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		public static IColorOption CreateColorOption(string c)
 		{
-			// Alpha is written in its 0–255 byte range, not the 0–1 range of CSS rgba.
+			// Alpha is written in the 0–1 range of CSS rgba.
 			Color color = c.ToColor();
 			return new _CssColorOption
 			{
-				color = String.Format("rgba({0},{1},{2},{3})", color.R, color.G, color.B, color.A)
+				color = String.Format(CultureInfo.InvariantCulture, "rgba({0},{1},{2},{3})", color.R, color.G, color.B, color.A / 255.0)
 			};
 		}
 	}
