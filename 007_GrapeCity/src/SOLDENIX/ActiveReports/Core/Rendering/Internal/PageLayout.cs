@@ -300,7 +300,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					if (pageSize.Width == 0 || pageSize.Height == 0 || RenderParams.Sizing == PageSizing.Clip)
 						return Matrix3x2.Identity;
 
-					float scaleX = (RenderParams.PageWidth - RenderParams.MarginLeft - RenderParams.MarginRight) / pageSize.Width;
+					float scaleX = ((RenderParams.PageWidth > 0 ? RenderParams.PageWidth : pageSize.Width) - RenderParams.MarginLeft - RenderParams.MarginRight) / pageSize.Width;
 					// When PageHeight is not set, the vertical scale follows the horizontal one,
 					// so the page keeps its aspect ratio.
 					float scaleY = RenderParams.PageHeight > 0
