@@ -118,6 +118,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			_errorMessage = string.Empty;
 			_validationState = ParameterValidationError.NoErrors;
+			_isValid = true;
 
 			var dataType = parameter.DataType;
 			var validValues = parameter.ValidValues.Cast<ParameterValue>().ToList();
@@ -220,7 +221,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// does not throw.
 				key = convertValue(value, dataType);
 			}
-			catch (FormatException)
+			catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException)
 			{
 				return false;
 			}
@@ -283,7 +284,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         return Convert.ToInt64(left) == Convert.ToInt64(right);
                 }
             }
-            catch (FormatException) { }
+            catch (Exception e) when (e is FormatException || e is OverflowException || e is InvalidCastException) { }
 
 			return false;
 		}
