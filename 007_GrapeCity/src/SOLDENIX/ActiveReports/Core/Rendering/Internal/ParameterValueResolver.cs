@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 // With nothing selected, a nullable or single-value parameter still gets one
                 // placeholder value; a non-nullable multi-value parameter is left empty.
-                if (paramValues.Count == 0 && (parameter.Nullable || !parameter.MultiValue))
+                if (paramValues.Count == 0 && parameter.CurrentValue == null && (parameter.Nullable || !parameter.MultiValue))
                 {
                     var value = new ParameterValue(parameter);
                     // A non-nullable string that allows blanks starts as "" rather than null, so
