@@ -12,11 +12,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         public static float GetTotalLength(this PathEx path)
         {
-            path.Clone().Flatten(SplineApproximatePrecision);
+            var flat = path.Clone();
+            flat.Flatten(SplineApproximatePrecision);
 
             float total = 0;
             Vector2 p = Vector2.Zero;
-            foreach (var s in path.Segments)
+            foreach (var s in flat.Segments)
             {
                 switch (s.Type)
                 {
