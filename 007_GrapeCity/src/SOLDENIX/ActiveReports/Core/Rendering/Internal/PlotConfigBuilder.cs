@@ -84,8 +84,8 @@ internal static class PlotConfigBuilder
 		}
 		else
 		{
-			// The width is in twips, so 1pt gives 20.
-			lineStyleOption.strokeWidth = new GrapeCity.ActiveReports.PageReportModel.Length("1pt").ToTwips();
+			// The width is in pixels like GetStrokeWidth's, so 1pt gives 20 / 15.
+			lineStyleOption.strokeWidth = new GrapeCity.ActiveReports.PageReportModel.Length("1pt").ToTwips() / OptionValueConverter.TwipsPerPx;
 			lineStyleOption.stroke = new _CssColorOption(null, strictMode: false)
 			{
 				color = "Black"
