@@ -151,6 +151,34 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A DV chart whose value field is the constant 2.5 reads it as two and a half under a culture with a decimal
+        /// comma: the value axis ends below 10.
+        /// </summary>
+        [Fact]
+        public void DvColumnChart_ConstantDecimalValue_IsReadTheSameUnderACommaDecimalCulture()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rdlx");
+            File.WriteAllText(file, File.ReadAllText(Path.Combine(DataFolder, "dvchart.rdlx")).Replace("=Sum(Fields!Seats.Value)", "2.5"));
+            var german = System.Globalization.CultureInfo.GetCultureInfo("de-DE");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = german;
+            try
+            {
+                var page = Assert.Single(Render(file).Pages);
+                var numbers = page.Items.OfType<MetaCanvas.DrawStringCanvasItem>()
+                    .Select(i => double.TryParse(i.Value, System.Globalization.NumberStyles.Float, german, out var d) ? d : double.NaN)
+                    .Where(d => !double.IsNaN(d)).ToList();
+                Assert.NotEmpty(numbers);
+                Assert.True(numbers.Max() < 10, string.Join(" ", numbers));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
         /// A stroke hit test on a line that runs from the current point to where a canvas arc starts: a point far
         /// from the line and from the arc is no hit.
         /// </summary>
