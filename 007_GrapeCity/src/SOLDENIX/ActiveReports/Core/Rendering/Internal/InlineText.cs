@@ -363,9 +363,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						{
 							TextMetrics metrics = RenderContext.MetricsProvider.MeasureString(font, firstLine, StringFormatEx.GetGenericTypographic, float.MaxValue, float.MaxValue);
 							_minimumWidth = metrics.Width;
-							// In pre mode the minimum content width holds the measured height of
+							// In pre mode the minimum content width holds the measured width of
 							// the first line, and the maximum content width is copied from it.
-							_minimumContentWidth = metrics.Height;
+							_minimumContentWidth = metrics.Width;
 						}
 						if (_maximumContentWidth == 0f && font != null)
 						{
