@@ -76,10 +76,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							usedSize += computed.Head.Size;
 							current = ~current;
 						}
-						// Every result in the batch was accepted. The loop header then moves on
-						// again before the next item is considered.
-						if (computed == null)
-							continue;
+						// Every result in the batch was accepted. When items remain, the next one
+						// is laid out below before the loop header moves on.
+						if (computed == null && current == null)
+							break;
 					}
 
 					var status = current.Head(allotedSize - usedSize);
