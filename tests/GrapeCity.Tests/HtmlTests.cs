@@ -70,6 +70,18 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void ATableCellWithPreformattedTextIsAsWideAsItsLine()
+        {
+            var block = Create("<html><body><table><tr><td style='white-space: pre'>a line that must not wrap</td></tr></table></body></html>");
+
+            block.Measure(new SizeF(5000, 5000));
+
+            var cell = Boxes(block).First(b => b.GetType().Name == "TableCell2");
+            var text = Leaves(block).First(b => b.GetType().Name == "InlineText");
+            Assert.True(((SizeF)Get(cell, "Size")).Width >= ((SizeF)Get(text, "Size")).Width);
+        }
+
+        [Fact]
         public void ATableWithAnEmptyBorderAttributeLaysOutItsCells()
         {
             var block = Create("<html><body><table border=''><tr><td>a</td></tr></table></body></html>");
@@ -165,6 +177,13 @@ namespace GrapeCity.Tests
             {
                 yield return leaf;
             }
+        }
+
+        /// <summary>The box and all the boxes under it, in document order.</summary>
+        private static IEnumerable<object> Boxes(object box)
+        {
+            var children = (IEnumerable)Get(box, "Children");
+            return new[] { box }.Concat((children?.Cast<object>() ?? Enumerable.Empty<object>()).SelectMany(Boxes));
         }
 
         private static string Style(object box, string property)
