@@ -947,11 +947,13 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
     {
       var list = new CustomPaletteColorsCollection();
       var entryName = reader.LocalName;
+      if (reader.IsEmptyElement)
+        return list;
 
       while (reader.Read())
       {
         if (reader.IsEmptyElement)
-          return list;
+          continue;
 
         switch (reader.NodeType)
         {
