@@ -67,11 +67,16 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         {
           int i = stack.Peek().Level;
           // Opens one list element per missing level, so going from level 1 to 3 opens two; each
-          // entry is pushed with the paragraph's own level.
+          // entry is recorded with the level it opens.
           do
           {
+            int count = stack.Count;
             StartList(settings);
             i++;
+            if (stack.Count > count)
+            {
+              stack.Push(new ListLevelInfo(stack.Pop().Style, i));
+            }
           }
           while (settings.ListLevel > i);
         }
@@ -208,7 +213,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
       result.Append("\r\n<span ");
       WriteTextRunStyle(settings);
       result.Append(">");
-      result.Append(settings.Value);
+      result.Append(settings.FieldExpression == null ? System.Net.WebUtility.HtmlEncode(settings.Value) : settings.Value);
       result.Append("</span>");
     }
 
