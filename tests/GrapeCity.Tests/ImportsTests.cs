@@ -360,6 +360,24 @@ namespace GrapeCity.Tests
             Assert.Contains("top", item.CustomProperties.Cast<rdl.CustomPropertyDefinition>().Single(p => p.Name == "Html").Value.ToString());
         }
 
+        [Fact]
+        public void RdlImportReopensAListLevelAfterSteppingBackFromASkippedOne()
+        {
+            string Item(string text, int level) => "<Paragraph><TextRuns><TextRun><Value>" + text + "</Value></TextRun></TextRuns>"
+                + "<ListStyle>Bulleted</ListStyle><ListLevel>" + level + "</ListLevel></Paragraph>";
+            var options = new GrapeCity.ActiveReports.Rdl.Import.ImportOptions();
+            options.TextBoxOptions.ConversionType = GrapeCity.ActiveReports.Rdl.Import.TextBoxConversionType.ConvertAll;
+            var report = new GrapeCity.ActiveReports.Rdl.Import.ReportImporter().ImportRdl(new StringReader(
+                "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2008/01/reportdefinition\"><Body><ReportItems>"
+                + "<Textbox Name=\"List\"><Paragraphs>" + Item("one", 1) + Item("three", 3) + Item("two", 2) + Item("three again", 3)
+                + "</Paragraphs></Textbox></ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>"), options);
+
+            var item = Assert.IsType<rdl.CustomReportItem>(report.Body.ReportItems.Cast<rdl.ReportItem>().Single());
+            var html = item.CustomProperties.Cast<rdl.CustomPropertyDefinition>().Single(p => p.Name == "Html").Value.ToString();
+            // Levels 1, 2 and 3 open a list each, and level 3 opens one again after level 2.
+            Assert.Equal(4, html.Split(new[] { "<ul>" }, StringSplitOptions.None).Length - 1);
+        }
+
         /// <summary>
         /// The Access importer keeps a record source that begins with SELECT and reads any other one as a table
         /// name, also a name with "select" inside it.

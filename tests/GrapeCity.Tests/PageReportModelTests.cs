@@ -122,6 +122,29 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void CustomElementKeepsChildrenThatFollowEachOtherDirectly()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<Custom><A>1</A><B>2</B></Custom>"
+                + "<Body><Height>1in</Height></Body><Width>6.5in</Width></Report>"), null);
+            Assert.Contains(">1</A>", report.Custom.InnerXML);
+            Assert.Contains(">2</B>", report.Custom.InnerXML);
+        }
+
+        [Fact]
+        public void NestedDataGroupingsKeepEverySiblingOnLoad()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<Body><ReportItems>"
+                + "<CustomReportItem Name=\"C\"><Type>Sample</Type><CustomData><DataSetName>D</DataSetName><DataRowGroupings><DataGroupings>"
+                + "<DataGrouping><Static>true</Static><DataGroupings><DataGrouping><Static>true</Static></DataGrouping>"
+                + "<DataGrouping><Static>true</Static></DataGrouping></DataGroupings></DataGrouping>"
+                + "</DataGroupings></DataRowGroupings></CustomData></CustomReportItem>"
+                + "</ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>"), null);
+            var item = Assert.IsType<CustomReportItem>(report.Body.ReportItems.Cast<ReportItem>().Single());
+            var top = Assert.Single(item.CustomData.DataRowGroupings.Cast<DataGrouping>());
+            Assert.Equal(2, top.DataGroupings.Count);
+        }
+
+        [Fact]
         public void FileThatIsNoReportEndsInPersistenceException()
         {
             var file = DataFile("notareport.rdlx");
