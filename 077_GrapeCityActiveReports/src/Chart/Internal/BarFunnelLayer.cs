@@ -145,7 +145,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       // The neck is converted to pixels only after the loop, because the slice math above needs it
       // in unit space.
       neckWidth *= scaleX;
-      neckHeight *= scaleY;
+      neckHeight = center.Y + neckHeight * scaleY;
       // Shapes are ordered before drawing so solid subclasses can draw them back to front; the
       // base keeps the insertion order.
       OrderShapes(shapes, renderer);

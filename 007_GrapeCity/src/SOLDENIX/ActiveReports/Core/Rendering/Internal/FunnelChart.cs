@@ -115,10 +115,10 @@ yOff) / 2f, origin.Y + scaleY * pos, scaleX * yOff, scaleY * ptValWidth);
 				pos += ptValWidth + (float)total * fpGap;
 			}
 
-			// After this the neck values are in pixels. Segments read them when they draw, which
-			// happens after this point, so they compare against pixel frames.
+			// After this the neck values are in pixels, the height as a frame Y. Segments read
+			// them when they draw, which happens after this point, so they compare against pixel frames.
 			neckWidth *= scaleX;
-			neckHeight *= scaleY;
+			neckHeight = origin.Y + neckHeight * scaleY;
 
 			// Segments are sorted before drawing so that 3D slices overlap correctly. The flat
 			// renderer keeps the order in which they were added.
