@@ -2100,7 +2100,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // set.
             if ( string.Compare( source.PrepareText( null ), text, false, System.Globalization.CultureInfo.InvariantCulture ) != 0 )
             {
-                replacement = ( LayoutBox2.Create( new UnboundTextContentRange( text, 0, charTypes.Length, source.Content.Element ), source.Container, renderer ) as InlineText );
+                replacement = ( LayoutBox2.Create( new UnboundTextContentRange( text, 0, text.Length, source.Content.Element ), source.Container, renderer ) as InlineText );
                 BackgroundParser.CopyLayoutState( replacement, source );
             }
             // When the slice holds several level runs, one InlineText per run is returned. Each
