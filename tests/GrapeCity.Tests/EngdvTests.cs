@@ -70,6 +70,18 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void CurveLength_OfAStraightLineTakesTheLastSampleAtTheRangeEnd()
+        {
+            var assembly = typeof(BarcodeUtils).Assembly;
+            var length = assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.CurveExtremums", true)
+                .GetMethod("Length", new[] { typeof(Func<float, System.Drawing.PointF>), typeof(float), typeof(float), typeof(int) })
+                .Invoke(null, new object[] { (Func<float, System.Drawing.PointF>)(x => new System.Drawing.PointF(x, 0)), 0f, 1f, 9 });
+
+            // Nine inner samples split 0 to 1 into ten steps of 0.1; the line sampled up to 1 is 1 long.
+            Assert.Equal(1f, (float)length, 4);
+        }
+
+        [Fact]
         public void RenkoBoxes_TooManyBoxesGrowTheBoxSizeToTheLimit()
         {
             var assembly = typeof(BarcodeUtils).Assembly;

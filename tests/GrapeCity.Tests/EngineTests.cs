@@ -148,6 +148,16 @@ namespace GrapeCity.Tests
             Assert.Contains("Total 120", page);
         }
 
+        [Fact]
+        public void ShapeStyleThatEvaluatesToNothing_RendersTheShapeWithThePage()
+        {
+            var report = Load("pages.rdlx");
+            report.Body.ReportItems.Add(new GrapeCity.ActiveReports.PageReportModel.Shape { Name = "Frame", Width = "0.1in", Height = "0.1in",
+                ShapeStyle = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.Parse("=Nothing") });
+            var page = Assert.Single(Render(report, Cars(3)));
+            Assert.Contains("Total 120", page);
+        }
+
         /// <summary>
         /// A table group with PageBreakAtEnd (read as BreakLocation Between) breaks between its instances only: the
         /// table goes on under the text box on page 1 with the first group's rows, one page a group.

@@ -93,6 +93,18 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void ATableWithABorderSpacingVerticalStyleLaysOutItsCells()
+        {
+            var block = Create("<html><body><table style='border-spacing-vertical: 4px'><tr><td>a</td></tr></table></body></html>");
+
+            block.Measure(new SizeF(5000, 5000));
+
+            var text = Leaves(block).First(b => b.GetType().Name == "InlineText");
+            Assert.Equal("a", (string)Get(text, "Text"));
+            Assert.Equal("4px", Style(text, "border-spacing-vertical"));
+        }
+
+        [Fact]
         public void MarkupWithoutABodyGivesNoBlock()
         {
             var factory = Library.GetType("GrapeCity.ActiveReports.FormattedText.Layout.Boxes.ContainingBlockFactory", true);
