@@ -193,5 +193,49 @@ namespace GrapeCity.Tests
             var sorted = GrapeCity.ActiveReports.Rdl.Tools.ParameterCollectionExtensions.Sort(report.ReportParameters);
             Assert.Equal(new[] { "A", "B", "C" }, sorted.Keys.Cast<ReportParameter>().Select(p => p.Name));
         }
+
+        private static string Save(Report report)
+        {
+            var text = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(text))
+                Filter(DataFile("cars.rdlx")).SerializeRoot(report, writer);
+            return text.ToString();
+        }
+
+        [Fact]
+        public void MatrixRowWhoseFirstCellIsEmptyKeepsItsOtherCellsOnSave()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<Body><ReportItems><Matrix Name=\"M\">"
+                + "<Corner><ReportItems><Textbox Name=\"Corner\"><Value>c</Value></Textbox></ReportItems></Corner>"
+                + "<ColumnGroupings><ColumnGrouping><Height>0.25in</Height><StaticColumns>"
+                + "<StaticColumn><ReportItems><Textbox Name=\"Col1\"><Value>a</Value></Textbox></ReportItems></StaticColumn>"
+                + "<StaticColumn><ReportItems><Textbox Name=\"Col2\"><Value>b</Value></Textbox></ReportItems></StaticColumn>"
+                + "</StaticColumns></ColumnGrouping></ColumnGroupings>"
+                + "<RowGroupings><RowGrouping><Width>1in</Width><StaticRows><StaticRow><ReportItems><Textbox Name=\"Row1\"><Value>r</Value></Textbox>"
+                + "</ReportItems></StaticRow></StaticRows></RowGrouping></RowGroupings>"
+                + "<MatrixColumns><MatrixColumn><Width>1in</Width></MatrixColumn><MatrixColumn><Width>1in</Width></MatrixColumn></MatrixColumns>"
+                + "<MatrixRows><MatrixRow><Height>0.25in</Height><MatrixCells><MatrixCell></MatrixCell>"
+                + "<MatrixCell><ReportItems><Textbox Name=\"Cell2\"><Value>x</Value></Textbox></ReportItems></MatrixCell>"
+                + "</MatrixCells></MatrixRow></MatrixRows></Matrix></ReportItems><Height>1in</Height></Body><Width>6.5in</Width></Report>"), null);
+            Assert.Contains("\"Cell2\"", Save(report));
+        }
+
+        [Fact]
+        public void CodeModulesAfterAnEmptyFirstEntryAreSaved()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<Body><Height>1in</Height></Body><Width>6.5in</Width></Report>"), null);
+            report.CodeModules.Add("");
+            report.CodeModules.Add("System.Web");
+            Assert.Contains(">System.Web</CodeModule>", Save(report));
+        }
+
+        [Fact]
+        public void UnknownElementDoesNotHideTheSiblingRightAfterIt()
+        {
+            var report = PersistenceFilter.DeserializeRoot(new StringReader(Rdl2005 + "<Body>"
+                + "<rd:Note xmlns:rd=\"http://schemas.microsoft.com/SQLServer/reporting/reportdesigner\">n</rd:Note><Height>2in</Height>"
+                + "</Body><Width>6.5in</Width></Report>"), null);
+            Assert.Equal("2in", report.Body.Height.ToString());
+        }
     }
 }
