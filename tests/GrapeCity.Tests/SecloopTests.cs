@@ -342,5 +342,37 @@ namespace Sample {
             Assert.Equal("Company logo", image.Desc);
             Assert.False(image is ILinkItem);
         }
+
+        [Fact]
+        public void PageTagTextSavedInAnOldFileVersionLoadsBackWhole()
+        {
+            var tagType = typeof(CorePage).Assembly.GetType("GrapeCity.ActiveReports.Core.Document.Support.ObjectTag", true);
+            var tag = System.Activator.CreateInstance(tagType, true);
+            tagType.GetField("m_theTag").SetValue(tag, "Hello");
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            tagType.GetMethod("Save").Invoke(tag, new object[] { writer, (short)2 });
+            writer.Write(42);
+            stream.Position = 0;
+
+            var loaded = System.Activator.CreateInstance(tagType, true);
+            var reader = new BinaryReader(stream);
+            tagType.GetMethod("Load").Invoke(loaded, new object[] { reader, (short)2 });
+
+            Assert.Equal("Hello", tagType.GetField("m_theTag").GetValue(loaded));
+            Assert.Equal(42, reader.ReadInt32());
+        }
+
+        [Fact]
+        public void BorderWithACustomColourComesBackFromItsText()
+        {
+            var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Border));
+            var border = new Border { TopColor = Color.FromArgb(10, 20, 30), TopStyle = BorderLineStyle.Solid };
+
+            var back = (Border)converter.ConvertFromInvariantString(converter.ConvertToInvariantString(border));
+
+            Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), back.TopColor.ToArgb());
+            Assert.Equal(BorderLineStyle.Solid, back.TopStyle);
+        }
     }
 }
