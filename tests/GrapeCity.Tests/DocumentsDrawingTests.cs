@@ -107,5 +107,28 @@ namespace GrapeCity.Tests
                     Assert.True(inked.Min() > 200);
             }
         }
+
+        [Fact]
+        public void MetafileAnsiTextRecordReadsItsTextAndEndsAtTheRecordEnd()
+        {
+            var type = typeof(GrapeCity.ActiveReports.SectionReport).Assembly.GetType("GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records.ExtTextOutRecord", true);
+            var constructor = type.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Single();
+            var stream = new System.IO.MemoryStream();
+            var writer = new System.IO.BinaryWriter(stream);
+            // The record after its type and size: no bounds, graphics mode, scales, then the text object with the
+            // string at offset 76 (one byte a character) and the spacing at offset 80.
+            foreach (var value in new[] { 0, 0, 0, 0, 1, 0, 0, 10, 20, 4, 76, 0, 0, 0, 0, 0, 80 })
+                writer.Write(value);
+            writer.Write(System.Text.Encoding.ASCII.GetBytes("Abcd"));
+            foreach (var value in new[] { 8, 8, 8, 8 })
+                writer.Write(value);
+            stream.Position = 0;
+            var reader = new System.IO.BinaryReader(stream);
+
+            var record = constructor.Invoke(new object[] { reader, System.Enum.Parse(constructor.GetParameters()[1].ParameterType, "ExtTextOutA"), 96 });
+
+            Assert.Equal("Abcd", type.GetProperty("TextToRender").GetValue(record));
+            Assert.Equal(88, stream.Position);
+        }
     }
 }
