@@ -215,9 +215,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// always stays.
 			if (colorScale.LabelInterval > 1)
 			{
-				labelItems = ExtremeFinder.Step(labelItems, colorScale.LabelInterval);
+				labelItems = ExtremeFinder.Step(labelItems.Where((object item) => item != null), colorScale.LabelInterval);
 			}
-			// Null values are dropped after the stepping, so they still take up a slot in the
+			// Null values are dropped before any stepping, so they take up no slot in the
 			// interval count.
 			return (from item in labelItems.Where((object item) => item != null)
 				select FormatLabel(item)).ToArray();
