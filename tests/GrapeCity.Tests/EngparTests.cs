@@ -84,6 +84,40 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// An integer too large for the 64-bit integer of an Integer parameter (ulong.MaxValue) is reported as not valid, for a
+        /// single-value and for a multi-value parameter, rather than ending validation in an exception.
+        /// </summary>
+        [Fact]
+        public void IntegerValueTooLargeForInt64_IsReportedNotValid()
+        {
+            var seats = Parameters().Parameters["Seats"];
+            seats.CurrentValue = ulong.MaxValue;
+            Assert.Equal(ParameterValidationError.ParameterValueIsNotValid, seats.ValidationState);
+
+            var many = Parameters(report => report.ReportParameters.First(p => p.Name == "Seats").MultiValue = true).Parameters["Seats"];
+            many.CurrentValue = new object[] { ulong.MaxValue };
+            Assert.Equal(ParameterValidationError.ParameterValueIsNotValid, many.ValidationState);
+        }
+
+        /// <summary>
+        /// Refreshing a nullable multi-value parameter's values keeps the values the caller has set instead of
+        /// replacing them with an empty placeholder.
+        /// </summary>
+        [Fact]
+        public void RefreshParameterValues_KeepsTheValuesTheCallerSet()
+        {
+            var seats = Parameters(report =>
+            {
+                var definition = report.ReportParameters.First(p => p.Name == "Seats");
+                definition.MultiValue = true;
+                definition.Nullable = true;
+            }).Parameters["Seats"];
+            seats.CurrentValue = new object[] { 5L };
+            seats.RefreshParameterValues();
+            Assert.Equal(new object[] { 5L }, seats.CurrentValue);
+        }
+
+        /// <summary>
         /// The configuration file beside the library reaches its users: its font folder and substitutes through
         /// GlobalFonts, its settings through SettingsExtensions (the line breaking that text layout reads).
         /// </summary>
