@@ -63,7 +63,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 			switch (m.Msg)
 			{
 				case 0x000f:		// WM_PAINT
-					Paint(Graphics.FromHwnd(m.HWnd));
+					using (Graphics g = Graphics.FromHwnd(m.HWnd))
+						Paint(g);
 					break;
 				case 0x0200:		// WM_MOUSEMOVE
 					// The low word of LParam is x and the high word is y, in client coordinates of
