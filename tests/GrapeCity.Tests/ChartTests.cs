@@ -52,6 +52,28 @@ namespace GrapeCity.Tests
             return chart;
         }
 
+        /// <summary>The chart as a series sees it under the mouse, keeping the tooltip text it is given.</summary>
+        private sealed class TooltipCatcher : ISharpGraph
+        {
+            private readonly ISharpGraph _chart;
+            public string Tooltip;
+            public TooltipCatcher(ISharpGraph chart) { _chart = chart; }
+            public void Invalidate() { }
+            public System.Collections.Generic.IDictionary<object, string> RegisteredComponents => _chart.RegisteredComponents;
+            public ChartAreasCollection ChartAreas => _chart.ChartAreas;
+            public LegendsCollection Legends => _chart.Legends;
+            public SeriesCollection Series => _chart.Series;
+            public GridLayout GridLayout => _chart.GridLayout;
+            public UIOptions UIOptions => _chart.UIOptions;
+            public object DataSource => _chart.DataSource;
+            public bool IsDesignMode => _chart.IsDesignMode;
+            public System.Globalization.CultureInfo GetCultureInfo() => _chart.GetCultureInfo();
+            public void FixReferences() => _chart.FixReferences();
+            public void SetDirty(bool f) => _chart.SetDirty(f);
+            public void SetTooltipText(string tooltipText) => Tooltip = tooltipText;
+            public void TransferToCore(object engine) => _chart.TransferToCore(engine);
+        }
+
         [Fact]
         public void BarSeriesDrawsItsBarsInTheSeriesColour()
         {
@@ -177,6 +199,20 @@ namespace GrapeCity.Tests
 
             Assert.Equal(4, border.ShadowWeight);
             Assert.Equal(3, border.Line.Weight);
+        }
+
+        [Fact]
+        public void TooltipWithThePointTotalAndTheSeriesTotalShowsBoth()
+        {
+            var chart = BarChart(Color.Red, 2, 3);
+            var series = chart.Series[0];
+            series.Properties["Tooltip"] = new LabelInfo { Format = "{PTotal} of {Total}" };
+            CountPixels(chart, Color.Red); // drawing hands the series to the engine
+            var graph = new TooltipCatcher(chart);
+
+            series.OnMouseMove(new GraphMouseEventArgs(graph, null, Point.Empty, false, 0));
+
+            Assert.Equal("2 of 5", graph.Tooltip);
         }
     }
 }

@@ -71,6 +71,7 @@ namespace GrapeCity.Tests
         [InlineData("hasheaders=False;columns=A[2],B[3]", "12345\n67890\n", "A,B", "12|345", "67|890")]
         [InlineData("columnsseparator=,;hasheaders=True", "A,A,\n1,2,3\n", "A,A1,Column1", "1|2|3")]
         [InlineData("columnsseparator=,;hasheaders=True", "A,B\n\"a\"\"b\",2\n", "A,B", "a\"b|2")]
+        [InlineData("columnsseparator=,;hasheaders=True", "Size,Unit\n12,\"", "Size,Unit", "12|\"")]
         public void CsvSettingsShapeTheRows(string connectionString, string data, string expectedNames, params string[] expectedRows)
         {
             var rows = ReadCsv(connectionString, data, out var names);
