@@ -51,9 +51,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// instead.
 				if (GroupHeader.RepeatOnNewPage)
 				{
-					// GroupFooter is still unset at this point, so only the header check can take
-					// effect here.
-					if (GroupHeader?.PageBreak == PageBreakLocation.End || GroupFooter?.PageBreak == PageBreakLocation.StartAndEnd)
+					// Both break locations that include the end are rejected for the header.
+					if (GroupHeader?.PageBreak == PageBreakLocation.End || GroupHeader?.PageBreak == PageBreakLocation.StartAndEnd)
 					{
 						throw new System.InvalidOperationException($"HeaderBand of '{((HeaderBand)GroupHeader).DataScope.Name}' cannot force a page break at end and repeat on each page.");
 					}
