@@ -8,8 +8,8 @@ using GrapeCity.ActiveReports.Rendering.Components.Map.Data;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
-	/// Produces one entry per region member; members whose value is not a GeoShape still produce an
-	/// entry with a null shape.
+	/// Produces one entry per region member whose value is a GeoShape; other members produce no
+	/// entry.
 	/// </summary>
 	internal class ScopeSpatialDataProvider : ISpatialDataProvider
 	{
@@ -21,6 +21,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				member = matrix,
 				shape = (matrix.Evaluate(dataExp) as GeoShape)
 			} into e
+			where e.shape != null
 			select new SpatialData(e.shape, e.member, true)).ToArray<SpatialData>();
 		}
 
