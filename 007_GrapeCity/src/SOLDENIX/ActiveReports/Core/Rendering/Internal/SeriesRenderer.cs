@@ -863,23 +863,26 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					if (prop.Key == "ReversalAmount")
 					{
+						ReversalStyle.ReversalAmountType reversalType;
+						float reversalAmount;
 						if (val.EndsWith("%"))
 						{
-							result.ReversalType = ReversalStyle.ReversalAmountType.Percentage;
-							result.ReversalAmount = Convert.ToSingle(val.TrimEnd('%'));
+							reversalType = ReversalStyle.ReversalAmountType.Percentage;
+							reversalAmount = Convert.ToSingle(val.TrimEnd('%'));
 						}
 						else
 						{
-							result.ReversalType = ReversalStyle.ReversalAmountType.Fixed;
-							result.ReversalAmount = Convert.ToSingle(val);
+							reversalType = ReversalStyle.ReversalAmountType.Fixed;
+							reversalAmount = Convert.ToSingle(val);
 						}
-						// Zero or negative amounts are rejected. The catch below swallows the
-						// exception, but ReversalType and ReversalAmount have already been
-						// assigned, so the bad value is not rolled back.
-						if (result.ReversalAmount < float.Epsilon)
+						// Zero or negative amounts are rejected before anything is assigned, so
+						// the catch below keeps the previous ReversalType and ReversalAmount.
+						if (reversalAmount < float.Epsilon)
 						{
 							throw new InvalidOperationException("invalid ReversalAmount value");
 						}
+						result.ReversalType = reversalType;
+						result.ReversalAmount = reversalAmount;
 					}
 				}
 				catch (FormatException) { }
@@ -920,13 +923,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					if (prop.Key == "BoxSize")
 					{
-						result.BoxSize = Convert.ToSingle(val);
-						// A BoxSize that is zero or negative throws after it has been assigned, so
-						// the catch below leaves the bad size in place.
-						if (result.BoxSize < float.Epsilon)
+						var boxSize = Convert.ToSingle(val);
+						// A BoxSize that is zero or negative throws before it is assigned, so the
+						// catch below keeps the previous size.
+						if (boxSize < float.Epsilon)
 						{
 							throw new InvalidOperationException("invalid BoxSize value");
 						}
+						result.BoxSize = boxSize;
 					}
 				}
 				catch (FormatException) { }
@@ -978,11 +982,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					switch (prop.Key)
 					{
 						case "BoxSize":
-							result.BoxSize = Convert.ToSingle(val);
-							if (result.BoxSize < float.Epsilon)
+							var boxSize = Convert.ToSingle(val);
+							if (boxSize < float.Epsilon)
 							{
 								throw new InvalidOperationException("invalid BoxSize value");
 							}
+							result.BoxSize = boxSize;
 							break;
 						case "ReversalAmount":
 							// Reversal is a whole number of boxes in 1..100. Anything else leaves
