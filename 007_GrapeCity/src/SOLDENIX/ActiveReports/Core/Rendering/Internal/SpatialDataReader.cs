@@ -24,8 +24,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private readonly IDataReader _sqlDataReader;
 
         /// <summary>
-        /// The marker types are never instantiated; GetFieldType returns them only so that GetValue
-        /// can tell geometry from geography by type identity.
+        /// The marker types are never instantiated.
         /// </summary>
         private class SpatialTypeBase { }
 
@@ -137,8 +136,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// -->
         public string GetDataTypeName(int i)
         {
-            // GetFieldType never returns GeoShape, only the marker types, so as written this
-            // branch is not taken and spatial columns still report the server's type name.
+            // GetFieldType returns GeoShape for spatial columns, so they report its full name.
             Type dataType = GetFieldType(i);
             if (dataType == typeof(GeoShape))
             {
@@ -204,7 +202,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <inheritdoc />
         public int GetValues(object[] values)
         {
-            return _sqlDataReader.GetValues(values);
+            int count = _sqlDataReader.GetValues(values);
+            for (int i = 0; i < count; i++)
+                values[i] = GetValue(i);
+            return count;
         }
 
         /// <inheritdoc />
@@ -216,13 +217,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <inheritdoc />
         public object this[string name]
         {
-            get { return _sqlDataReader[name]; }
+            get { return GetValue(_sqlDataReader.GetOrdinal(name)); }
         }
 
         /// <inheritdoc />
         public object this[int i]
         {
-            get { return _sqlDataReader[i]; }
+            get { return GetValue(i); }
         }
 
         #endregion IDataRecord Members
@@ -255,7 +256,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             get { return _sqlDataReader.FieldCount; }
         }
 
-        /// <!-- Returns a marker type for SQL Server geometry and geography columns. -->
+        /// <!-- Returns GeoShape for SQL Server geometry and geography columns. -->
         public Type GetFieldType(int i)
         {
             // The server type name is matched as a substring, so any name containing
@@ -263,8 +264,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var name = _sqlDataReader.GetDataTypeName(i);
             // Geometry is tested before geography; the two names do not contain each other, so the
             // order does not change the result.
-            if (name.Contains("sys.geometry")) return typeof(GeometryMarker);
-            if (name.Contains("sys.geography")) return typeof(GeographyMarker);
+            if (name.Contains("sys.geometry")) return typeof(GeoShape);
+            if (name.Contains("sys.geography")) return typeof(GeoShape);
             return _sqlDataReader.GetFieldType(i);
         }
 
@@ -283,23 +284,23 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <!-- Decodes geometry and geography values read from SQL Server. -->
         public object GetValue(int i)
         {
-            // GetFieldType queries the wrapped reader's type name on every call, so each GetValue
+            // The wrapped reader's type name is queried on every call, so each GetValue
             // on a spatial column pays that lookup again.
-            Type ft = GetFieldType(i);
-            bool isGeometry = (ft == typeof(GeometryMarker));
-            bool isGeography = (ft == typeof(GeographyMarker));
+            var name = _sqlDataReader.GetDataTypeName(i);
+            bool isGeometry = name.Contains("sys.geometry");
+            bool isGeography = name.Contains("sys.geography");
 
             if (isGeometry || isGeography)
             {
                 // Spatial decoding needs GetSqlBytes, which exists only on SqlDataReader; any
                 // other wrapped reader falls through and returns its own raw value.
                 SqlDataReader reader = _sqlDataReader as SqlDataReader;
-                if (reader != null)
+                if (reader != null && !reader.IsDBNull(i))
                 {
                     try
                     {
                         // The whole stored value is handed to the decoder, which chooses its
-                        // geometry or geography handling from the marker type found above.
+                        // geometry or geography handling from the type name found above.
                         return WkbDecoder2.Decode(isGeometry ? WkbDecoder2.SpatialDataType.Geometry : WkbDecoder2.SpatialDataType.Geography,
                             reader.GetSqlBytes(i).Buffer);
                     }
