@@ -49,9 +49,8 @@ internal sealed class StyleWrapper: IStyleExtended, IUprightTextStyle
     internal void SetFontSizePoints(float points)
     {
         FontSize = new(points, Length.Unit.Points);
-        // Captures the current font info before changing size; without this, a later FontInfo read
-        // would rebuild from the overridden family, style and weight rather than the wrapped
-        // style's cached font.
+        // Captures the current font info before changing size, so the family, style and weight in
+        // effect at this call carry over to the resized font.
         _fontInfo ??= FontInfo;
         // Only the size changes; family, style, weight and decoration come from the captured font
         // info, so font overrides set after this call are not reflected in FontInfo.
@@ -204,12 +203,13 @@ internal sealed class StyleWrapper: IStyleExtended, IUprightTextStyle
     private CultureInfo CreateCulture() => (CultureHelper.CultureFromLanguage(Language) ?? CultureInfo.CurrentCulture).SetCalendar(Calendar);
 
     /// <summary>
-    /// The extended style's cached font info is reused only when the font size has not been
-    /// overridden, since that cache was built for the original size.
+    /// The extended style's cached font info is reused only when neither the font size nor any
+    /// font override has been set, since that cache was built for the original font.
     /// </summary>
     public FontInfo FontInfo =>
         _fontInfo ??
         (ExtendedStyle != null && FontSize == ExtendedStyle.FontSize
+            && _fontFamily == null && _fontStyle == null && _fontWeight == null && _textDecoration == null
             ? ExtendedStyle.FontInfo
             : new FontInfo(FontFamily, FontSize.ToPoints(), FontStyle, FontWeight, TextDecoration));
 }
