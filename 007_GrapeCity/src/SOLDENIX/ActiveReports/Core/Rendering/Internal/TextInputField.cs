@@ -39,10 +39,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         public int MaxLength { get { return CustomItem.GetCustomPropertyAsInteger(CustomPropertyNames.MaxLength, 0); } }
 
         /// <summary>
-        /// Hides the base member; it calls ToString on Value with no null check, so it depends on
-        /// Evaluate not returning null.
+        /// Hides the base member; it returns null when Value is null, and otherwise the ToString
+        /// result of Value.
         /// </summary>
-        public new string DataElementValue { get { return Value.ToString(); } }
+        public new string DataElementValue { get { return Value?.ToString(); } }
 
         /// <summary>
         /// Converts the value to its display text, using the extended style formatting when IStyleExtended is available
