@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					return (T)(object)(GrapeCity.ActiveReports.PageReportModel.Length)sValue;
 				}
-				if (!(value is IConvertible))
+				if (!typeof(IConvertible).IsAssignableFrom(vt))
 				{
 					var converter = TypeDescriptor.GetConverter(vt);
 					return (T)converter.ConvertFromString(sValue);
