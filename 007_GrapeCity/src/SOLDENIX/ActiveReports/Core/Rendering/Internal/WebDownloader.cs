@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Threading;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -25,19 +26,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				request.Timeout = b;
 			}
-			request.BeginGetResponse(delegate(IAsyncResult result)
+			IAsyncResult asyncResult = request.BeginGetResponse(delegate(IAsyncResult result)
 			{
 				MemoryStream memoryStream = null;
+				WebResponse response = null;
 				try
 				{
-					WebResponse response = request.EndGetResponse(result);
+					response = request.EndGetResponse(result);
 					memoryStream = new MemoryStream();
 					System.IO.Stream responseStream = response.GetResponseStream();
 					if (responseStream != null)
 					{
 						responseStream.CopyTo(memoryStream);
 						// The stream is passed positioned at its end after the copy, so readers
-						// must rewind it; the response is not disposed here.
+						// must rewind it; the response is disposed once the callback returns.
 						c(memoryStream, response.ContentType);
 					}
 					else
@@ -50,7 +52,24 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					d(obj);
 				}
+				finally
+				{
+					if (response != null)
+					{
+						response.Close();
+					}
+				}
 			}, null);
+			if (b > 0)
+			{
+				ThreadPool.RegisterWaitForSingleObject(asyncResult.AsyncWaitHandle, delegate(object state, bool timedOut)
+				{
+					if (timedOut)
+					{
+						request.Abort();
+					}
+				}, null, b, true);
+			}
 		}
 	}
 }
