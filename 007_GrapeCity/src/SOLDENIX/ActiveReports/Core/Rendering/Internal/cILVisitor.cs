@@ -567,7 +567,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // So a single isolated point draws nothing in this mode.
                     if (isFirstItem)
                     {
-                        if (!GetMarkerInfo(pi + 1, nMin, seriesNo, view, out nextPointMarker, out nextPointMarkerInfo))
+                        if (pi >= (nLim - 1) || !GetMarkerInfo(pi + 1, nMin, seriesNo, view, out nextPointMarker, out nextPointMarkerInfo))
                             continue;
                     }
                     else if (pi < (nLim - 1) && GetMarkerInfo(pi + 1, nMin, seriesNo, view, out nextPointMarker, out nextPointMarkerInfo))
