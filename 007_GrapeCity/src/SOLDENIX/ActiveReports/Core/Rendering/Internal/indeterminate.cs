@@ -216,9 +216,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
             if (formattingService == null)
             {
-                // With no formatting service, the format string is ignored. A null value would
-                // throw here.
-                return value.ToString();
+                // With no formatting service, the format string is ignored. A null value gives
+                // empty text.
+                return (value != null) ? value.ToString() : string.Empty;
             }
             valueFormatter = formattingService as IValueFormatter;
             if (valueFormatter != null)
@@ -300,8 +300,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         try
                         {
                             // A format string is applied only after the value is converted to a
-                            // date or a number. If conversion fails, an empty name is returned
-                            // rather than the raw value.
+                            // date or a number. If conversion fails, explicit label text is shown
+                            // as is; otherwise an empty name is returned rather than the raw value.
                             if (labelValue.GetType() == typeof(DateTime) || labelValue.GetType() == typeof(TimeSpan))
                                 result = FormatLabel(Convert.ToDateTime(labelValue), format);
                             else
@@ -312,6 +312,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         catch (FormatException)
                         {
+                            if (!string.IsNullOrEmpty(labelText))
+                                result = labelText;
                         }
                     }
                 }
