@@ -29,7 +29,7 @@ internal sealed class ScriptObject : MarshalByRefObject, IDynamicObject
 		this.instance = instance;
 		// Every named value is wrapped up front so lookups return it directly; a duplicate key
 		// makes ToDictionary throw.
-		this.instances = instances.ToDictionary((KeyValuePair<string, object> kvp) => kvp.Key, (KeyValuePair<string, object> kvp) => InstanceWrapper.Wrap(kvp.Value));
+		this.instances = instances.ToDictionary((KeyValuePair<string, object> kvp) => kvp.Key, (KeyValuePair<string, object> kvp) => InstanceWrapper.Wrap(kvp.Value), StringComparer.OrdinalIgnoreCase);
 		this.module = module;
 	}
 
