@@ -156,9 +156,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// ToDictionary throws on duplicate parameter names, so two parameters with the same
 			// name stop validation here.
-			var paramDictionary = _getParameters().ToDictionary(a => a.Name, a => new ParameterProxy(a.Name, a.TestingValue));
-			var evaluationContext = new ExpressionEvaluator(new ParameterDynamicObject(paramDictionary));
-			var validationResult = await _dataWizardService.ValidateAsync(settings, evaluationContext, _getIntegratedSecurity());
+			OperationResult validationResult;
+			try
+			{
+				var paramDictionary = _getParameters().ToDictionary(a => a.Name, a => new ParameterProxy(a.Name, a.TestingValue));
+				var evaluationContext = new ExpressionEvaluator(new ParameterDynamicObject(paramDictionary));
+				validationResult = await _dataWizardService.ValidateAsync(settings, evaluationContext, _getIntegratedSecurity());
+			}
+			catch (Exception e)
+			{
+				_validationError = e.Message;
+				SetState(GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ValidationState.Error, wasBusy, true);
+				return;
+			}
 
 			if (validationResult.IsSuccess)
 			{
