@@ -184,11 +184,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         {
             // Null leaves the selection as is. A name with no matching row also changes nothing.
             if (value == null) return;
-            if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells?[0].OwningRow.Cells[0].Value.ToString())
+            if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells[0].OwningRow.Cells[0].Value?.ToString())
             {
                 for (int i = 0; i < _grid.Rows.Count; i++) 
                 {
-                    if (_grid.Rows[i].Cells[0].Value.ToString() == value.ToString())
+                    if (_grid.Rows[i].Cells[0].Value?.ToString() == value.ToString())
                     {
                         _grid.Rows[i].Selected = true;
                         _grid.CurrentCell = _grid.Rows[i].Cells[0];

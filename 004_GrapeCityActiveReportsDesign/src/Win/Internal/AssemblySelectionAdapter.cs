@@ -45,11 +45,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // The grid is searched only when the value differs from the current selection. Without
             // a matching row, the selection stays as it is.
-            if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells?[0].Value.ToString())
+            if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells[0].Value?.ToString())
             {
                 for (int i = 0; i < _grid.Rows.Count; ++i)
                 {
-                    if (_grid.Rows[i].Cells[0].Value.ToString() == value.ToString())
+                    if (_grid.Rows[i].Cells[0].Value?.ToString() == value.ToString())
                     {
                         _grid.Rows[i].Selected = true;
                         _grid.CurrentCell = _grid.Rows[i].Cells[0];

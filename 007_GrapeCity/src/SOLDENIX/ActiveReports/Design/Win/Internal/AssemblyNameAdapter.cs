@@ -34,11 +34,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			// Skipping a value the grid already shows stops a SelectionChanged echo back to the
 			// model. A name with no row leaves the selection unchanged.
-			if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells?[0].Value.ToString())
+			if (_grid.SelectedCells.Count == 0 || value != _grid.SelectedCells[0].Value?.ToString())
 			{
 				for (int i = 0; i < _grid.Rows.Count; i++)
 				{
-					if (_grid.Rows[i].Cells[0].Value.ToString() == value.ToString())
+					if (_grid.Rows[i].Cells[0].Value?.ToString() == value.ToString())
 					{
 						_grid.Rows[i].Selected = true;
 						_grid.CurrentCell = _grid.Rows[i].Cells[0];
