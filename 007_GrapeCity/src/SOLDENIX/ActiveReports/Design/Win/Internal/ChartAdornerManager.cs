@@ -1319,11 +1319,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 				Rectangle bounds = Rectangle.Round(this._chartUI.designer.ConversionService.Scale(rect));
 				this._firstEnd = bounds.Location;
-				// The second end holds width and height rather than a corner. Bounds adds the
-				// client offset to both values and ConvertToLTRB reorders them, so this works only
-				// while the chart client rectangle sits near the origin. Keep the pair as it is
-				// unless Bounds changes with it.
-				this._secondEnd = new Point(bounds.Width, bounds.Height);
+				// The second end holds the opposite corner. Bounds adds the client offset to both
+				// ends and ConvertToLTRB reorders them.
+				this._secondEnd = new Point(bounds.Right, bounds.Bottom);
 			}
 		}
 
