@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 					break;
 
 				case ListChangedType.ItemChanged:
-					_itemsList.Items[args.OldIndex] = _viewModel.Items[args.OldIndex];
+					_itemsList.Items[args.NewIndex] = _viewModel.Items[args.NewIndex];
 					break;
 
 				case ListChangedType.ItemDeleted:

@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 					break;
 				case ListChangedType.ItemChanged:
-					_itemsList.Items[args.OldIndex] = _viewModel.Items[args.OldIndex];
+					_itemsList.Items[args.NewIndex] = _viewModel.Items[args.NewIndex];
 					break;
 				case ListChangedType.ItemDeleted:
 					_itemsList.Items.RemoveAt(args.NewIndex);

@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     _itemsList.Items.Add(_viewModel.Items[args.NewIndex]);
                     break;
                 case ListChangedType.ItemChanged:
-                    _itemsList.Items[args.OldIndex] = _viewModel.Items[args.OldIndex];
+                    _itemsList.Items[args.NewIndex] = _viewModel.Items[args.NewIndex];
                     break;
                 case ListChangedType.ItemDeleted:
                     // For a deletion, NewIndex holds the removed position.
