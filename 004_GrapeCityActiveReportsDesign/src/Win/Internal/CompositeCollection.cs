@@ -165,6 +165,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			else
 				HasPendingChanges = true;
 		}
+
+		protected override void OnClearComplete()
+		{
+			base.OnClearComplete();
+			if (AutoCommitChanges)
+			{
+				CommitAll();
+				UpdateProperty();
+				HasPendingChanges = false;
+			}
+			else
+				HasPendingChanges = true;
+		}
 		#endregion
 
 		protected virtual void UpdateProperty()

@@ -253,6 +253,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 HasPendingChanges = true;
         }
 
+        protected override void OnClearComplete()
+        {
+            base.OnClearComplete();
+            if (AutoCommitChanges)
+            {
+                CommitAll();
+                UpdateProperty();
+                HasPendingChanges = false;
+            }
+            else
+                HasPendingChanges = true;
+        }
+
         #endregion
 
         protected virtual void UpdateProperty()
