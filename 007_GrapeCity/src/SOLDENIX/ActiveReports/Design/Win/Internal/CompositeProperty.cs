@@ -458,7 +458,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 }
                 else
                 {
-                    propertyInfo.SetValue(this.compositeProperty.wrappedObject, currentValue, null);
+                    propertyInfo.SetValue(this.owner, currentValue, null);
                 }
                 pendingCommit = false;
                 return true;
