@@ -374,9 +374,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private ExpressionInfo BuildExpression()
 		{
-			// Splits on ';' without regard to quotes, so a quoted value containing ';' is cut into
-			// several segments here.
-			var parameters = ConnectionString.Split(new[] { ParametersSeparator }, StringSplitOptions.RemoveEmptyEntries);
+			// Splits on ';' outside quotes, so a quoted value containing ';' stays in one segment.
+			var parameters = ConnectionStringBuilderWrapper.SplitConnectionString(ConnectionString);
 			for (var i = 0; i < parameters.Length; i++)
 			{
 				var parameter = parameters[i];
