@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _rowDelimiters = CsvSettingsViewModel.PredefinedValues.RowSeparators;
             _columnDelimiters = CsvSettingsViewModel.PredefinedValues.ColumnSeparators;
             // Setting Delimited runs UpdateValuesToDelimitedMode, which picks the comma, CRLF and
-            // single-quote keys and turns headers on.
+            // double-quote keys and turns headers on.
             Delimited = true;
             // Throws if no encoding is named "utf-8".
             Encoding = _encodings.Where(a => a.Name == "utf-8").First();
@@ -147,7 +147,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             ReadFieldsFromFirstRow = false;
             if (_columnDelimiters != null)
             {
-                // First throws if the predefined tables lack a comma, CRLF or single-quote entry.
+                // First throws if the predefined tables lack a comma, CRLF or double-quote entry.
                 ColumnDelimiter = _columnDelimiters.Where(a => a.Value == ",").Select(a => a.Key).First();
             }
 
@@ -158,7 +158,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             if (_textQualifiers != null)
             {
-                TextQualifier = _textQualifiers.Where(a => a.Value == "'").Select(a => a.Key).First();
+                TextQualifier = _textQualifiers.Where(a => a.Value == "\"").Select(a => a.Key).First();
             }
 
             MergeConsecutiveColumnDelimiters = true;
