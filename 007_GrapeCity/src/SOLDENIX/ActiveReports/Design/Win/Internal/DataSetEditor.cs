@@ -107,7 +107,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
             else
             {
-                // This only clears the visible text. Any earlier view model receives nothing here.
+                // This clears the visible text and detaches the query editor. Any earlier view model receives nothing here.
+                _queryEditor.ViewModel = null;
                 _nameTextBox.Text = string.Empty;
                 _nameTextBox.BackColor = ControlFactory.ValidBackgroundColor;
                 _queryTextBox.Text = string.Empty;
