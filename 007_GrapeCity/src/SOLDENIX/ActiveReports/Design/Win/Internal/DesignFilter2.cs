@@ -50,8 +50,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			: this()
 		{
 			this.ownerInstance = owner;
-			// Runs before the handlers are attached; pendingChanges is still false, so the setters
-			// here commit nothing.
+			// Runs before the handlers are attached; the fields are set directly, so nothing is
+			// committed here.
 			SynchronizeWithFilter(filter);
 			// Changes to the filter values go straight to the model list, and these handlers only
 			// forward the change notice to the owner.
@@ -218,15 +218,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		void UpdateProperty()
 		{
-			// With no open batch, the change commits at once, but Commit returns early unless
-			// pendingChanges was set by a change inside an earlier batch.
+			// With no open batch, the change commits at once.
+			pendingChanges = true;
 			if (AutoCommitChanges)
 			{
 				Commit();
 				return;
 			}
 			// Only reached inside a batch; the final EndUpdate then writes the values.
-			pendingChanges = true;
 		}
 		#endregion
 
@@ -252,10 +251,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		void SynchronizeWithFilter(Filter filter)
 		{
 			wrappedInstance = filter;
-			// pendingChanges is false during construction, so these setters do not write back to
-			// the model.
-			this.FilterExpression = wrappedInstance.FilterExpression;
-			this.Operator = wrappedInstance.Operator;
+			// The fields are set directly, so nothing is written back to the model.
+			this.filterExpression = wrappedInstance.FilterExpression;
+			this.filterOperator = wrappedInstance.Operator;
 		}
 
 		/// <summary>
