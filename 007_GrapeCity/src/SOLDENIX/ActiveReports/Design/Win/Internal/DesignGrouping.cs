@@ -376,9 +376,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			wrappedInstance.Custom = Custom;
 			wrappedInstance.Label = Label;
-			// The break location is always written as StartAndEnd; PageBreakAtStart and
-			// PageBreakAtEnd are not used here.
-			wrappedInstance.PageBreak.BreakLocation = BreakLocation.StartAndEnd;
+			// The break location is built from PageBreakAtStart and PageBreakAtEnd; with neither
+			// set, a Between break is kept.
+			BreakLocation breakLocation = PageBreakAtStart || PageBreakAtEnd ? BreakLocation.None : wrappedInstance.PageBreak.BreakLocation & ~(BreakLocation.Start | BreakLocation.End);
+			if (PageBreakAtStart)
+				breakLocation |= BreakLocation.Start;
+			if (PageBreakAtEnd)
+				breakLocation |= BreakLocation.End;
+			wrappedInstance.PageBreak.BreakLocation = breakLocation;
 			wrappedInstance.Name = Name;
 			wrappedInstance.Parent = Parent;
 			wrappedInstance.DataCollectionName = DataCollectionName;
