@@ -45,8 +45,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// <param name="info">The SortBy info.</param>
 		public DesignSortBy(DesignSortByCollection owner, SortBy info) : this()
 		{
-			// The owner is set before synchronizing; at that point pendingChanges is false, so the
-			// setters commit nothing.
+			// The owner is set before synchronizing; the fields are assigned directly, so nothing
+			// is committed.
 			this.ownerInstance = owner;
 			this.SynchronizeWithSortBy(info);
 		}
@@ -202,15 +202,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		void UpdateProperty()
 		{
-			// With no open batch, this commits only if an earlier batched change left
-			// pendingChanges set.
+			// With no open batch, the change is committed at once.
+			pendingChanges = true;
 			if (AutoCommitChanges)
 			{
 				Commit();
 				return;
 			}
 			// Only reached inside a batch; the outermost EndUpdate writes the values.
-			pendingChanges = true;
 		}
 		#endregion
 
@@ -224,8 +223,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		void SynchronizeWithSortBy(SortBy info)
 		{
 			wrappedInstance = info;
-			this.SortExpression = wrappedInstance.SortExpression;
-			this.Direction = wrappedInstance.Direction;
+			this.sortExpression = wrappedInstance.SortExpression;
+			this.direction = wrappedInstance.Direction;
 		}
 
 		/// <summary>
