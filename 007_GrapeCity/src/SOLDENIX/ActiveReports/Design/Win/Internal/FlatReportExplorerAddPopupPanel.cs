@@ -34,6 +34,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		[DllImport("User32.dll")]
 		internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hrgnClip, int flags);
 
+		[DllImport("User32.dll")]
+		private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
+
 		protected override void OnPaint(PaintEventArgs e)
 		{
 			base.OnPaint(e);
@@ -44,7 +47,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// area, so the border can be drawn over the FixedSingle frame and not just inside the
 			// client area.
 			const uint flags = (uint)(DeviceContextValues.DCX_WINDOW | DeviceContextValues.DCX_CACHE | DeviceContextValues.DCX_LOCKWINDOWUPDATE);
-			using (var graphics = Graphics.FromHdc(GetDCEx(hWnd, hrgnClip, (int)flags)))
+			var hdc = GetDCEx(hWnd, hrgnClip, (int)flags);
+			using (var graphics = Graphics.FromHdc(hdc))
 			{
 				// Width - 1 and Height - 1 keep the one-pixel outline inside the window; for a
 				// 200x150 panel it runs from (0,0) to (199,149).
@@ -54,6 +58,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					graphics.DrawRectangle(pen, itemRectangle);
 				}
 			}
+			ReleaseDC(hWnd, hdc);
 		}
 
 		internal FlatReportExplorerAddPopupPanel(ExplorerModelBase model = null)
