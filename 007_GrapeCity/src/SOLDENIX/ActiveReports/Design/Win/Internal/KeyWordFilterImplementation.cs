@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				if (item != null && !string.IsNullOrWhiteSpace(item.TestingValue))
 				{
 					string text = "Parameters!" + item.Name + ".Value";
-					// Only the first occurrence of each reference is replaced on each pass.
+					// Every occurrence of each reference is replaced on each pass.
 					int num = expressionInfo.Expression.IndexOf(text);
 					if (num != -1)
 					{
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							testingValue = "\"" + testingValue + "\"";
 						}
 
-						expressionInfo = expressionInfo.Expression.Remove(num, text.Length).Insert(num, testingValue);
+						expressionInfo = expressionInfo.Expression.Replace(text, testingValue);
 					}
 				}
 			}
