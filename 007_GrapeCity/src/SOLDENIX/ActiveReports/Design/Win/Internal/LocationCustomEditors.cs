@@ -443,7 +443,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (customProperty.PropertyType == typeof(ExpressionInfo))
                 {
                     ExpressionInfo expressionInfo = (ExpressionInfo)value;
-                    collection.Set(customProperty.Name, expressionInfo.ToString());
+                    if (expressionInfo != null)
+                        collection.Set(customProperty.Name, expressionInfo.ToString());
                 }
                 else if (customProperty.PropertyType.IsSubclassOf(typeof(CustomPropertyGroup)))
                 {
