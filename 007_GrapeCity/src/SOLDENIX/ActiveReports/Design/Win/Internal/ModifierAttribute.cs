@@ -108,6 +108,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			ModifierAttribute d = new ModifierAttribute();
 			d.Name = name;
 			d.Value = Value;
+			d.Position = position;
 			return d;
 		}
 	}
