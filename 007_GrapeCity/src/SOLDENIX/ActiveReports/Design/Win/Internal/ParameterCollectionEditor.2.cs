@@ -123,17 +123,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				var savedState = state.Value;
 				if (parameter is null)
 				{
-					// Saved items that were deleted come back as their snapshot object, not as the
-					// original instance.
-					Items.Add(savedState);
+					// Saved items that were deleted come back as the original instance, with the
+					// saved values put back.
+					parameter = state.Key;
+					Items.Add(parameter);
 				}
-				else
-				{
-					parameter.DataType = savedState.DataType;
-					parameter.InputSource = savedState.InputSource;
-					parameter.Name = savedState.Name;
-					parameter.TestingValue = savedState.TestingValue;
-				}
+				parameter.DataType = savedState.DataType;
+				parameter.InputSource = savedState.InputSource;
+				parameter.Name = savedState.Name;
+				parameter.TestingValue = savedState.TestingValue;
 			}
 
 			// Items whose last validation failed are dropped after the restore.
