@@ -56,8 +56,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					var parameterExpr = "=Parameters!" + parameter.Name + ".Value";
 					// Linking the same report parameter twice reuses its existing query parameter
-					// rather than adding a duplicate.
-					var queryParameter = QueryParameters.FirstOrDefault(par => par.Value == parameterExpr);
+					// rather than adding a duplicate, except in dialects with unnamed parameters,
+					// where each marker needs its own query parameter.
+					var queryParameter = _sqlDialect.UnnamedParameters
+						? null
+						: QueryParameters.FirstOrDefault(par => par.Value == parameterExpr);
 					if (queryParameter == null)
 					{
 						queryParameter = new QueryParameter
