@@ -647,9 +647,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				valueExpression = GetFieldValue(dataContainer ?? designer.ReportItem, navigator, false, false,
 					out nameExpr, out currentDataSetName, out currentFieldName);
 				var f = navigator.Nodes[0].GetObject() as SchemaField;
-				// A scalar field that is not an array is bound as Embedded, and an array field
-				// such as byte[] is bound as Database.
-				source = f != null && !f.DataType.IsArray ? ImageSource.Embedded : ImageSource.Database;
+				// A field that is not an array, or whose type is unset, is bound as Embedded, and an
+				// array field such as byte[] is bound as Database.
+				source = f != null && (f.DataType == null || !f.DataType.IsArray) ? ImageSource.Embedded : ImageSource.Database;
 			}
 
 			designer.StartTransaction();
