@@ -316,8 +316,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         return name + "1";
       }
 
+      string ShortTypeName(string type) {
+        if (string.IsNullOrEmpty(type)) {
+          return string.Empty;
+        }
+        var index = type.IndexOf(",");
+        if (index > 0) {
+          type = type.Substring(0, index).Trim();
+        }
+        index = type.LastIndexOf(".");
+        return index > 0 ? type.Substring(index + 1) : type;
+      }
+
       //Collecting all new item custom fields
-      var inputFields = host.Container.Components.OfType<CustomReportItem>().Where(item => item.Type == "InputField").ToList();
+      var inputFields = host.Container.Components.OfType<CustomReportItem>().Where(item => ShortTypeName(item.Type) == "InputField").ToList();
 
       string fn = fieldName;
       while (ExistsFieldName(inputFields, fn)) {
