@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			TableOfContents tocWithFixedSize = reportItem as TableOfContents;
 			if (tocWithFixedSize != null)
 			{
-				width = defaultSize.Width;
+				width = Length.Empty;
 				height = tocWithFixedSize.FixedHeight;
 			}
 

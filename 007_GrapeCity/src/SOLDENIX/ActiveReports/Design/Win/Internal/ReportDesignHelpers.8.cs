@@ -340,7 +340,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 // A table of contents keeps the proposed width, so its width term falls through to
                 // the proposed size.
-                fixedWidth = size.Width;
+                fixedWidth = Length.Empty;
                 fixedHeight = tableOfContents.FixedHeight;
             }
             CustomReportItem customReportItem = reportItem as CustomReportItem;
@@ -402,6 +402,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             if (item is DataRegion dataRegion)
             {
                 dataRegion.OverflowName = name;
+                return;
+            }
+            if (item is Subreport subreport)
+            {
+                subreport.OverflowName = name;
                 return;
             }
             if (item is TableOfContents tableOfContents)
