@@ -167,9 +167,8 @@ namespace GrapeCity.ActiveReports.Design
         }
 
         /// <summary>
-        /// Adds the left of the component and of each ancestor up to the body; the component's own
-        /// left is added twice, once before and once inside the loop. Loops past a null parent if
-        /// no BodyDesigner is found.
+        /// Adds the left of the component and of each ancestor below the body to both the left and
+        /// the right edge. Loops past a null parent if no BodyDesigner is found.
         /// </summary>
         internal static SnapPoint2 SetColumnItemSize(SnapPoint2 point, ReportComponentDesigner comp)
         {
@@ -177,16 +176,16 @@ namespace GrapeCity.ActiveReports.Design
             var currentComponent = comp;
             while (!(currentComponent.Parent is BodyDesigner))
             {
-                point.ComponentLeft = point.ComponentLeft + currentComponent.ComponentLeft;
                 currentComponent = currentComponent.Parent;
+                point.ComponentLeft = point.ComponentLeft + currentComponent.ComponentLeft;
+                point.ComponentRight = point.ComponentRight + currentComponent.ComponentLeft;
             }
             point.ComponentRight += comp.ComponentLeft;
             return point;
         }
 
         /// <summary>
-        /// Same as SetColumnItemSize but on the vertical axis, and it also adds the component's own
-        /// top twice.
+        /// Same as SetColumnItemSize but on the vertical axis.
         /// </summary>
         internal static SnapPoint2 SetRowItemSize(SnapPoint2 point, ReportComponentDesigner comp)
         {
@@ -194,8 +193,9 @@ namespace GrapeCity.ActiveReports.Design
             var currentComponent = comp;
             while (!(currentComponent.Parent is BodyDesigner))
             {
-                point.ComponentTop = point.ComponentTop + currentComponent.ComponentTop;
                 currentComponent = currentComponent.Parent;
+                point.ComponentTop = point.ComponentTop + currentComponent.ComponentTop;
+                point.ComponentBottom = point.ComponentBottom + currentComponent.ComponentTop;
             }
             point.ComponentBottom += comp.ComponentTop;
             return point;

@@ -128,15 +128,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         internal static SnapPoint2 SetColumnItemSize(SnapPoint2 point, ReportComponentDesigner designer)
         {
             point.ComponentLeft += designer.ComponentLeft;
-            // The designer's own left is added once above and again on the first pass of this
-            // loop, so it is counted twice. The loop expects a body ancestor; a null parent before
-            // one would throw.
+            // The designer's own left is added once above; this loop adds each parent's left below
+            // the body. The loop expects a body ancestor; a null parent before one would throw.
             for (ReportComponentDesigner reportItem = designer; !(reportItem.Parent is BodyDesigner); reportItem = reportItem.Parent)
             {
-                point.ComponentLeft += reportItem.ComponentLeft;
+                point.ComponentLeft += reportItem.Parent.ComponentLeft;
+                point.ComponentRight += reportItem.Parent.ComponentLeft;
             }
-            // Only the right edge is shifted, by the designer's own left; the parent offsets added
-            // to the left edge are not added to it.
+            // The right edge is shifted by the designer's own left as well as the parent offsets.
             point.ComponentRight += designer.ComponentLeft;
             return point;
         }
@@ -144,10 +143,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             point.ComponentTop += designer.ComponentTop;
             // Same walk as the column case, applied vertically: the designer's top is counted
-            // twice and the bottom is shifted only by its own top.
+            // once and the bottom is shifted by the same offsets as the top.
             for (ReportComponentDesigner reportItem = designer; !(reportItem.Parent is BodyDesigner); reportItem = reportItem.Parent)
             {
-                point.ComponentTop += reportItem.ComponentTop;
+                point.ComponentTop += reportItem.Parent.ComponentTop;
+                point.ComponentBottom += reportItem.Parent.ComponentTop;
             }
             point.ComponentBottom += designer.ComponentTop;
             return point;
