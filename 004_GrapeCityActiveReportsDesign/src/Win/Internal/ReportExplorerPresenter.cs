@@ -383,7 +383,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					section.RemoveControl((System.ComponentModel.IComponent)item.Tag, host);
 
 					if(this.SelectionService != null)
-						this.SelectionService.SetSelectedComponents(new object[] { section }, SelectionTypes.Replace);
+						this.SelectionService.SetSelectedComponents(new object[] { section.Component }, SelectionTypes.Replace);
 
 					if (designer != null)
 					{
@@ -960,7 +960,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		protected override void OnContentsVisibilityChanged()
 		{
 			this.RaiseContentsVisibleChangedEvent();
-			this.Roots = this.CreateRoots().ToArray();
+			if(this._report == null)
+				this.Roots = NoItems;
+			else
+				this.Roots = this.CreateRoots().ToArray();
 			this.Refresh();
 		}
 

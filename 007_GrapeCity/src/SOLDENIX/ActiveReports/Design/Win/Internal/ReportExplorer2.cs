@@ -343,7 +343,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						// After the delete, the owning section is selected so the selection does
 						// not point at a removed control.
 						if (SelectionService != null)
-							SelectionService.SetSelectedComponents(new object[] { section }, SelectionTypes.Replace);
+							SelectionService.SetSelectedComponents(new object[] { section.Component }, SelectionTypes.Replace);
 						service?.OnLayoutChanged(LayoutChangeType.ControlDelete);
 					},
 					"Controls", CommonResources.DeleteControl);
@@ -1016,7 +1016,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		protected override void OnContentsVisibilityChanged()
 		{
 			RaiseContentsVisibleChangedEvent();
-			Roots = CreateRoots().ToArray();
+			if (_report == null)
+				Roots = NoItems;
+			else
+				Roots = CreateRoots().ToArray();
 			Refresh();
 		}
 
