@@ -203,6 +203,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private void EnqueueGenericAdd(object parent, ReportItem child)
 		{
+			if (child == null)
+				return;
 			// The queue key joins the parent's and the child's string forms.
 			EnqueueUpdateAction(parent.ToString() + child.ToString(), () => GenericAdd(parent, child));
 		}
