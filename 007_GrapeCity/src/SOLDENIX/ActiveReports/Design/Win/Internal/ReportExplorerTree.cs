@@ -157,8 +157,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			else
 			{
-				// Throws when nothing is selected or the selected node has no parent.
-				object parent = SelectedItem.Parent.Tag;
+				// Null when nothing is selected or the selected node has no parent.
+				object parent = SelectedItem?.Parent?.Tag;
 				OpenSmartPanel();
 			}
 
