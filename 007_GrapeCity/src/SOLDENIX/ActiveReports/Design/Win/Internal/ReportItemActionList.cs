@@ -86,10 +86,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					return CommandStatus.NoError;
 				}
 
-				// Unlike the Color handler, the color is stored by its Name, with no conversion
-				// through ToDdrColor.
-				param = new[] { backColor.Name };
-				output = ReportDesignerCommandHandler.StringToOutputParams(backColor.Name);
+				// Unlike the Color handler, the color is stored by its Name when it has one and as an
+				// HTML color string otherwise, with no conversion through ToDdrColor.
+				string colorName = backColor.IsNamedColor ? backColor.Name : ColorTranslator.ToHtml(backColor);
+				param = new[] { colorName };
+				output = ReportDesignerCommandHandler.StringToOutputParams(colorName);
 			}
 
 			if (param == null)
