@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -28,6 +29,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			RegexOptions.Compiled);
 
 		private readonly object _syncObj = new object();
+
+		private readonly ConditionalWeakTable<DependentNode, HashSet<string>> _parametersInProgress = new ConditionalWeakTable<DependentNode, HashSet<string>>();
 
 		public LibraryNode Root { get; }
 
@@ -369,6 +372,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (parameter == null)
 				return;
 
+			var inProgress = _parametersInProgress.GetOrCreateValue(parent);
+			if (!inProgress.Add(reportParameterName))
+				return;
+
 			if (parameter.ValidValues != null
 				&& parameter.ValidValues.DataSetReference != null
 				&& !string.IsNullOrEmpty(parameter.ValidValues.DataSetReference.DataSetName))
@@ -384,8 +391,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					// Each valid value's label and value may each reference another parameter. The
 					// duplicate check at the top stops a parameter seen again from being processed
-					// twice only after it has been added, so a parameter that refers back to
-					// itself before being serialized recurses again.
+					// twice, and a parameter already in progress for this entry is skipped, so a
+					// parameter that refers back to itself does not recurse again.
 					var parameterName = GetParameterName(value.Label);
 					if (!string.IsNullOrEmpty(parameterName))
 						ProcessReportParameterDependency(parameterName, parent, provider, report);
@@ -415,6 +422,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// The parameter is serialized after all of its nested dependencies, so it ends up
 			// after them in the list.
+			inProgress.Remove(reportParameterName);
 			IComponentSerializationService serializer = provider.GetSerializer(parameter.GetType()) as IComponentSerializationService;
 			if (serializer == null)
 				return;
