@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     public virtual ISyntaxBlock InsertLexSyntaxBlock(int index)
     {
-      ISyntaxBlock block = new SyntaxBlock();
+      ISyntaxBlock block = new SyntaxBlock(state);
       Insert(index, block);
       return block;
     }
