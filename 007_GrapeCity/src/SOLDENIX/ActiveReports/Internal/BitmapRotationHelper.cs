@@ -29,12 +29,12 @@ namespace GrapeCity.ActiveReports.Internal
             // upright.
             switch(orientation)
             {
-                case ExifOrientation.TopRight: action = FlipRotateAction.RotateNone_FlipV; break;
+                case ExifOrientation.TopRight: action = FlipRotateAction.FlipHorizontal; break;
                 case ExifOrientation.BottomRight: action = FlipRotateAction.Rotate180_FlipNone; break;
-                case ExifOrientation.BottomLeft: action = FlipRotateAction.Rotate270_FlipV; break;
-                case ExifOrientation.LeftTop: action = FlipRotateAction.Rotate90_FlipV; break;
+                case ExifOrientation.BottomLeft: action = FlipRotateAction.FlipVertical; break;
+                case ExifOrientation.LeftTop: action = FlipRotateAction.Transpose; break;
                 case ExifOrientation.RightTop: action = FlipRotateAction.Rotate90_FlipNone; break;
-                case ExifOrientation.RightBottom: action = FlipRotateAction.Rotate180_FlipV; break;
+                case ExifOrientation.RightBottom: action = FlipRotateAction.Transverse; break;
                 case ExifOrientation.LeftBottom: action = FlipRotateAction.Rotate270_FlipNone; break;
                 default: action = FlipRotateAction.RotateNone_FlipNone; break;
             }
