@@ -118,9 +118,9 @@ namespace GrapeCity.ActiveReports.Internal {
 			throw (new ApplicationException(Resources.CSSException9));
 		}
 		/// <summary>
-		/// Keeps only the four units a font can carry directly. Everything else, including percent,
-		/// em and centimeter, becomes Point, matching sizes that were already resolved to points or
-		/// scaled from the parent.
+		/// Keeps only the four units a font can carry directly. Percent and em take the parent's
+		/// unit, matching sizes scaled from the parent. Everything else, including centimeter,
+		/// becomes Point, matching sizes that were already resolved to points.
 		/// </summary>
 		public static eCSSUnit FontUnitFromCSSValue(CSSValue value, IStyleSheetRule parentRule) {
 			switch (value.Unit) {
@@ -129,6 +129,14 @@ namespace GrapeCity.ActiveReports.Internal {
 				case eCSSUnit.Inch:
 				case eCSSUnit.Millimeter: {
 					return value.Unit;
+				}
+
+				case eCSSUnit.Percent:
+				case eCSSUnit.EM: {
+					if (parentRule != null) {
+						return GetCssUnit(parentRule.FontUnit);
+					}
+					break;
 				}
 			}
 			return eCSSUnit.Point;
@@ -574,9 +582,8 @@ namespace GrapeCity.ActiveReports.Internal {
 					rule.TextDecoration = rule.TextDecoration | ddTextDecorationTypes.Linethrough;
 				}
 				else {
-					// XOR flips the Linethrough bit, so it ends up cleared only when the rule's
-					// current decoration already has it set.
-					rule.TextDecoration = rule.TextDecoration ^ ddTextDecorationTypes.Linethrough;
+					// Clears the Linethrough bit whatever the rule's current decoration holds.
+					rule.TextDecoration = rule.TextDecoration & ~ddTextDecorationTypes.Linethrough;
 				}
 			}
 			if (baseFont.Underline != newFont.Underline) {
@@ -584,9 +591,8 @@ namespace GrapeCity.ActiveReports.Internal {
 					rule.TextDecoration = rule.TextDecoration | ddTextDecorationTypes.Underline;
 				}
 				else {
-					// Same flip as for strikeout. The result depends on the rule's Underline bit
-					// at the time of the call, not on the base font.
-					rule.TextDecoration = rule.TextDecoration ^ ddTextDecorationTypes.Underline;
+					// Same clearing as for strikeout, here for the Underline bit.
+					rule.TextDecoration = rule.TextDecoration & ~ddTextDecorationTypes.Underline;
 				}
 			}
 			if (baseFont.Name != newFont.Name) {
