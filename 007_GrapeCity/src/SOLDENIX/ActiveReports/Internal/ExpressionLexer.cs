@@ -410,6 +410,7 @@ namespace GrapeCity.ActiveReports.Internal
 									m_curPos++;
 									return TokType.String;
 								}
+								continue;
 							}
 						}
 						else if (m_exp[m_curPos] == '"')
@@ -599,32 +600,33 @@ namespace GrapeCity.ActiveReports.Internal
 						{
 							// Lookup uses the default ordinal, case-sensitive comparer, so "True"
 							// or "INT" come back as identifiers rather than keywords.
-							__keywords = new Dictionary<string, TokType>();
-							__keywords.Add("as",		TokType.As);
-							__keywords.Add("bool",		TokType.Bool);
-							__keywords.Add("byte",		TokType.Byte);
-							__keywords.Add("char",		TokType.Char);
-							__keywords.Add("double",	TokType.Double);
-							__keywords.Add("decimal",	TokType.Decimal);
-							__keywords.Add("false",		TokType.False);
-							__keywords.Add("float",		TokType.Float);
-							__keywords.Add("is",		TokType.Is);
-							__keywords.Add("int",		TokType.Int);
-							__keywords.Add("long",		TokType.Long);
-							__keywords.Add("new",		TokType.New);
-							__keywords.Add("null",		TokType.Null);
-							__keywords.Add("object",	TokType.Object);
-							__keywords.Add("sbyte",		TokType.SByte);
-							__keywords.Add("short",		TokType.Short);
-							__keywords.Add("sizeof",	TokType.SizeOf);
-							__keywords.Add("string",	TokType.StringType);
-							__keywords.Add("this",		TokType.This);
-							__keywords.Add("true",		TokType.True);
-							__keywords.Add("typeof",	TokType.TypeOf);
-							__keywords.Add("uint",		TokType.Uint);
-							__keywords.Add("ulong",		TokType.Ulong);
-							__keywords.Add("ushort",	TokType.UShort);
-							__keywords.Add("void",		TokType.Void);
+							var keywords = new Dictionary<string, TokType>();
+							keywords.Add("as",		TokType.As);
+							keywords.Add("bool",		TokType.Bool);
+							keywords.Add("byte",		TokType.Byte);
+							keywords.Add("char",		TokType.Char);
+							keywords.Add("double",	TokType.Double);
+							keywords.Add("decimal",	TokType.Decimal);
+							keywords.Add("false",		TokType.False);
+							keywords.Add("float",		TokType.Float);
+							keywords.Add("is",		TokType.Is);
+							keywords.Add("int",		TokType.Int);
+							keywords.Add("long",		TokType.Long);
+							keywords.Add("new",		TokType.New);
+							keywords.Add("null",		TokType.Null);
+							keywords.Add("object",	TokType.Object);
+							keywords.Add("sbyte",		TokType.SByte);
+							keywords.Add("short",		TokType.Short);
+							keywords.Add("sizeof",	TokType.SizeOf);
+							keywords.Add("string",	TokType.StringType);
+							keywords.Add("this",		TokType.This);
+							keywords.Add("true",		TokType.True);
+							keywords.Add("typeof",	TokType.TypeOf);
+							keywords.Add("uint",		TokType.Uint);
+							keywords.Add("ulong",		TokType.Ulong);
+							keywords.Add("ushort",	TokType.UShort);
+							keywords.Add("void",		TokType.Void);
+							System.Threading.Volatile.Write(ref __keywords, keywords);
 						}
 					}
 				}
@@ -825,7 +827,7 @@ namespace GrapeCity.ActiveReports.Internal
 						if (ch1 == 'L' || ch1 == 'l')
 						{
 							m_curPos += 2;
-							ulong ulLL = uint.Parse(strInt);
+							ulong ulLL = ulong.Parse(strInt);
 							m_tokenValue = ulLL;
 							return TokType.Integer;
 						}
@@ -858,20 +860,20 @@ namespace GrapeCity.ActiveReports.Internal
 						if (ch1 == 'L' || ch1 == 'l')
 						{
 							m_curPos += 2;
-							ulong ulLL = uint.Parse(strInt);
+							long ulLL = long.Parse(strInt);
 							m_tokenValue = ulLL;
 							return TokType.Integer;
 						}
 					}
 					m_curPos++;
-					ulong ull = uint.Parse(strInt);
+					long ull = long.Parse(strInt);
 					m_tokenValue = ull;
 					return TokType.Integer;
 
 				case 'F' :
 				case 'f' :
 					// The text is rebuilt from its parts. ".5e-3f" has no integer part, so it
-					// becomes ".5e-3". float.TryParse applies the current culture's number format.
+					// becomes ".5e-3". float.TryParse applies the invariant culture's number format.
 					string strFloat = strInt==null ? "" : strInt;
 
 					if (strDecFrac != null)
@@ -884,7 +886,7 @@ namespace GrapeCity.ActiveReports.Internal
 					}
 					m_curPos++;
 					// A failed parse returns Error without setting an error message.
-					if (! float.TryParse(strFloat, out var ret))
+					if (! float.TryParse(strFloat, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var ret))
 						return TokType.Error ;
 					m_tokenValue = ret;
 					return TokType.Real;
@@ -902,7 +904,7 @@ namespace GrapeCity.ActiveReports.Internal
 						strDouble = strDouble + strExp;
 					}
 					m_curPos++;
-					if (! double.TryParse(strDouble, out var ret2))
+					if (! double.TryParse(strDouble, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var ret2))
 						return TokType.Error;
 					m_tokenValue = ret2;
 					return TokType.Real;
@@ -923,7 +925,7 @@ namespace GrapeCity.ActiveReports.Internal
 						return TokType.Error;
 					}
 					m_curPos++;
-					if (! decimal.TryParse(strDecimal, out var ret3))
+					if (! decimal.TryParse(strDecimal, NumberStyles.Number, CultureInfo.InvariantCulture, out var ret3))
 						return TokType.Error;
 					m_tokenValue = ret3;
 					return TokType.Real;
@@ -942,7 +944,7 @@ namespace GrapeCity.ActiveReports.Internal
 						{
 							strPlainReal = strPlainReal + strExp;
 						}
-						m_tokenValue = double.Parse(strPlainReal);
+						m_tokenValue = double.Parse(strPlainReal, CultureInfo.InvariantCulture);
 						return TokType.Real;
 					}
 					else
