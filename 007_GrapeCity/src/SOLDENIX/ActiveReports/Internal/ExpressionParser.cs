@@ -512,14 +512,14 @@ namespace GrapeCity.ActiveReports.Internal
                 case ExpressionLexer.TokType.SizeOf:
                     return ParseSizeOf();
                 case ExpressionLexer.TokType.TypeOf:
-                    ParseTypeOf();
+                    if (!ParseTypeOf()) return false;
                     break;
                 case ExpressionLexer.TokType.This:
                     m_lexer.GetToken();
                     m_eval.PushOp(CalroRenamics.JaldaFen.DDExpression.Opcodes.This);
                     break;
                 case ExpressionLexer.TokType.New:
-                    ParseObjectCreationExpression();
+                    if (!ParseObjectCreationExpression()) return false;
                     break;
                 case ExpressionLexer.TokType.OpenParen:
                     m_lexer.GetToken();
@@ -675,6 +675,7 @@ namespace GrapeCity.ActiveReports.Internal
                     AddSyntaxError("Expecting primary expression");
                     return false;
             }
+            if (dataType != null) m_lexer.GetToken();
             t = m_lexer.Peek();
 
             // Element access: the pending identifier is resolved before the index expressions are
