@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Internal
 			int index = 0;
 			foreach (MimeHeader currHeader in this)
 			{
-				if (string.Compare(header, currHeader.ToString(), ignoreCase) == 0)
+				if (string.Compare(header, currHeader.Name, ignoreCase) == 0)
 					return index;
 				index++;
 			}
@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Internal
 
 			foreach (MimeHeader currHeader in this)
 			{
-				if (string.Compare(currHeader.ToString(), header, ignoreCase) == 0)
+				if (string.Compare(currHeader.Name, header, ignoreCase) == 0)
 					return true;
 			}
 			return false;
