@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Internal
                             var propertyElements =
                                 node.ChildNodes.Cast<XmlNode>()
                                     .Where(y => y.Name == SettingsNodeName)
-                                    .SelectMany(y => y.ChildNodes.Cast<XmlNode>())
+                                    .SelectMany(y => y.ChildNodes.OfType<XmlElement>())
                                     .Select(y => new 
                                     {
                                         Name = y.Attributes[NameAttributeName], 
