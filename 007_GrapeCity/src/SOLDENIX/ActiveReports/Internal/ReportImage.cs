@@ -65,7 +65,10 @@ namespace GrapeCity.ActiveReports.Internal
 		public
 		GrapeCity.ActiveReports.Document.Drawing.Image GetImage()
 		{
-			return GrapeCity.ActiveReports.Document.Drawing.Image.FromStream(Image.Stream);
+			var result = GrapeCity.ActiveReports.Document.Drawing.Image.FromStream(Image.Stream);
+			// Rewind so later readers such as Size start from the first byte.
+			Image.Stream.Position = 0;
+			return result;
 		}
 
 		private
