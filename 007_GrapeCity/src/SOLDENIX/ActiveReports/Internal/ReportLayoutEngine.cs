@@ -239,7 +239,7 @@ namespace GrapeCity.ActiveReports.Internal
             }
 
             this.pPageHeaderSection = this.pageHeaderIndex == -1 ? null : this.m_sections[this.pageHeaderIndex];
-            this.pPageFooterSection = this.pageHeaderIndex == -1 ? null : this.m_sections[this.pageFooterIndex];
+            this.pPageFooterSection = this.pageFooterIndex == -1 ? null : this.m_sections[this.pageFooterIndex];
             this.pReportHeaderSection = this.reportHeaderIndex == -1 ? null : this.m_sections[this.reportHeaderIndex];
             this.pReportFooterSection = this.reportFooterIndex == -1 ? null : this.m_sections[this.reportFooterIndex];
 
@@ -1381,7 +1381,7 @@ namespace GrapeCity.ActiveReports.Internal
                 {
                     pageFooterBindingCache = new FieldValueCache();
                     pageFooterBindingCache.PrepareCache(pPageFooterSection);
-                    pageHeaderBindingCache.Update(m_report);
+                    pageFooterBindingCache.Update(m_report);
                 }
             }
             else if (this.pPageFooterSection != null && this.m_report.m_bindingLayer != null)
