@@ -381,8 +381,8 @@ namespace GrapeCity.ActiveReports.Internal
 			}
 			public static byte[] ConvertToBytes(string s)
 			{
-				// The buffer is sized for the whole string, so whitespace or an early stop leaves
-				// zero bytes at the end.
+				// The buffer is sized for the whole string and trimmed to the decoded length
+				// before it is returned.
 				byte[] bytes = new byte[s.Length >> 1];
 				byte c, val_hi;
 				int val_lo;
@@ -406,6 +406,7 @@ namespace GrapeCity.ActiveReports.Internal
 							default:
 								// Any other non-hex character ends decoding and returns the bytes
 								// decoded so far, but a bad second digit returns null.
+								Array.Resize(ref bytes, j);
 								return bytes;
 						}
 					}
@@ -421,6 +422,7 @@ namespace GrapeCity.ActiveReports.Internal
 					bytes[j++] = val_hi;
 					i++;
 				}
+				Array.Resize(ref bytes, j);
 				return bytes;
 			}
 			public static MemoryStream ConvertToStream(string s, int sz = 0)
