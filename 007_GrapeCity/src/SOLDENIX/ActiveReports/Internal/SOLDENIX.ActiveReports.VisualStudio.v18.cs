@@ -46,10 +46,10 @@ namespace GrapeCity.ActiveReports.Internal {
             // Stores the query name so the report's identity matches the name that decides which
             // context is reused.
             pageReport.InternalName = reportQuery.Name;
-            // The data-set lookup ignores reportName and always returns the top-level definition's
-            // data sets, sources and parameters, even for nested reports.
+            // The data-set lookup resolves reportName through the report store and returns that
+            // report's own data sets, sources and parameters, including for nested reports.
             return EngineDataProcessor.FetchData(reportQuery, reportName => {
-                var parent = reportDef;
+                var parent = reportStore.GetReport(reportName);
                 return new EngineDataProcessor.DataExecutionContext {
                     DataSets = parent.DataSets.OfType<GrapeCity.ActiveReports.PageReportModel.DataSet>().ToArray(),
                     DataSources = parent.DataSources.OfType<GrapeCity.ActiveReports.PageReportModel.DataSource>().ToArray(),
