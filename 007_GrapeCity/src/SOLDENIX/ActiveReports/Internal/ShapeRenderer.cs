@@ -86,9 +86,8 @@ namespace GrapeCity.ActiveReports.Internal
             // pixel size is rounded up, so a fractional edge is never lost. For example, 1.01 in
             // at 96 DPI gives 96.96, which becomes 97 px.
             var pixelBounds = new Rectangle(0, 0, (int)Math.Ceiling(bounds.Width * shape.DeviceInfo.DpiX), (int)Math.Ceiling(bounds.Height * shape.DeviceInfo.DpiY));
-            // The bitmap is always created at 96 DPI, whatever the device resolution was that
-            // sized it.
-            var bitmap = new GrapeCity.Documents.Imaging.GcBitmap(pixelBounds.Width, pixelBounds.Height, false, 96f, 96f);
+            // The bitmap is created at the same device resolution that sized it.
+            var bitmap = new GrapeCity.Documents.Imaging.GcBitmap(pixelBounds.Width, pixelBounds.Height, false, shape.DeviceInfo.DpiX, shape.DeviceInfo.DpiY);
             bitmap.ApplyLicenseKey(LicenseKey);
             using (var graphics = bitmap.CreateGraphics(Color.Transparent))
             {
