@@ -336,7 +336,11 @@ namespace GrapeCity.ActiveReports.Internal
         /// </summary>
         internal static T ParseValue<T>(object value) where T : struct
         {
-            var parameters = new[] { value, default(T) };
+            if (value is T)
+            {
+                return (T)value;
+            }
+            var parameters = new object[] { value == null ? null : value.ToString(), default(T) };
             var method = typeof(T).GetMethod("TryParse", new[] { typeof(string), typeof(T).MakeByRefType() });
             if (method != null && (bool)method.Invoke(null, parameters))
             {
