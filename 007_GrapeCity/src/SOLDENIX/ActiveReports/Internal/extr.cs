@@ -559,6 +559,7 @@ namespace GrapeCity.ActiveReports.Internal {
             }
             set {
                 m_parentStyle = value;
+                m_isFontDirty = true;
                 ResetCachedData();
             }
         }
