@@ -411,11 +411,11 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       {
         var right = node.Right.Remove(predicate);
         var left = node.Left.Remove(predicate);
-        // When both sides survive, the original node is returned unchanged, even if something
-        // deeper inside was removed; only a side that vanished entirely causes the node to
-        // collapse into the remaining side.
+        // When both sides survive, a node rebuilt from the pruned sides is returned, so a removal
+        // deeper inside is kept; a side that vanished entirely causes the node to collapse into
+        // the remaining side.
         if (right != null && left != null)
-          return node;
+          return left == node.Left && right == node.Right ? node : new BinaryExpression(node.NodeType, left, right, node.IsBracketed);
         else
           return left ?? right;
       }

@@ -399,7 +399,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
                     if (right == null)
                         return left;
                     if (left != null)
-                        return bin;
+                        return left == bin.Left && right == bin.Right ? bin : new BinaryExpression(bin.NodeType, left, right, bin.IsBracketed);
                     return right;
                 default:
                     return root;
