@@ -133,13 +133,13 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
                 // literals containing " and " are split as well.
                 foreach (var item in value.Split(' '))
                 {
-                    if (item.ToLower() == "or")
+                    if (item.ToLower() == "or" || item.ToLower() == "between")
                     {
                         switchBool = 1;
                     }
                     if (item.ToLower() == "and")
                     {
-                        // An AND seen while no OR is pending starts a new condition. An AND right
+                        // An AND seen while no OR or BETWEEN is pending starts a new condition. An AND right
                         // after an OR is kept in the text, so "> 1 or < 5 and > 2" stays one
                         // condition.
                         if (switchBool == 0)
@@ -160,12 +160,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
                 conditions.Add(con.ToString());
 
                 // Each condition is prefixed with the column, so "> 5 and < 9" on column X becomes
-                // "X > 5 X < 9". This is joined with spaces only and handed to the parser as one
+                // "X > 5 AND X < 9". This is joined with AND and handed to the parser as one
                 // string.
                 var conditionFilters = from s in conditions
                                        select columnName + " " + s;
 
-                string conditonsString = string.Join(" ", conditionFilters);
+                string conditonsString = string.Join(" AND ", conditionFilters);
 
                 Expresion = SqlExpression.Parse(conditonsString, SqlDialect.MsSql);
             }
