@@ -391,7 +391,16 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 			}
 			internal void ReadRawBytes(byte[] buffer, int offset, int count)
 			{
-				int read = this.stream.Read(buffer, offset, count);
+				int read = 0;
+				while (read < count)
+				{
+					int n = this.stream.Read(buffer, offset + read, count - read);
+					if (n <= 0)
+					{
+						throw new InvalidDataException("Unexpected end of stored block in compressed data.");
+					}
+					read += n;
+				}
 				checked
 				{
 					this.totalBitsRead += (long)((long)read << 3);
