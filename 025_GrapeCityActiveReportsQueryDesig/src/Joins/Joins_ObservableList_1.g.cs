@@ -77,8 +77,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins {
         }
         
         protected override void SetItem(int index, T item) {
+            T oldItem = this[index];
             base.SetItem(index, item);
-            this.OnCollectionChanged(new CollectionChangedArgs(GrapeCity.ActiveReports.QueryDesigner.Implementation.NotifyCollectionChangedAction.Replace, item, index));
+            this.OnCollectionChanged(new CollectionChangedArgs(GrapeCity.ActiveReports.QueryDesigner.Implementation.NotifyCollectionChangedAction.Replace, item, oldItem, index));
         }
         
         protected override void InsertItem(int index, T item) {

@@ -41,8 +41,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 
 		protected override void SetItem(int index, T item)
 		{
+			T oldItem = this[index];
 			base.SetItem(index, item);
-			RaiseCollectionChanged(new CollectionChangedArgs(NotifyCollectionChangedAction.Replace, item, index));
+			RaiseCollectionChanged(new CollectionChangedArgs(NotifyCollectionChangedAction.Replace, item, oldItem, index));
 		}
 
 		protected override void InsertItem(int index, T item)
