@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             while (elementEnumerator.MoveNext())
             {
                 string current = (string)elementEnumerator.Current;
-                if (ISO.GetByteCount(current) != 1)
+                if (current.Length != 1 || current[0] > '\u00ff')
                 {
                     string str = current;
                     for (int index = 0; index < str.Length; ++index)
@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
                     continue;
                 }
                 char first = current[0];
-                if (first == '#' || first == '!' || first == '=' || first == ':')
+                if (first == '#' || first == '!' || first == '=' || first == ':' || first == '\\')
                     output.Append('\\');
                 output.Append(current[0]);
             }
