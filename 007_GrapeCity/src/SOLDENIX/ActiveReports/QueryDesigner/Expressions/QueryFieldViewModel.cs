@@ -280,7 +280,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 				{
 					if (!expr.Contains(s))
 						continue;
-					expr = expr.Replace(s, $"{@"\b("}{s}{@")\b"}");
+					expr = expr.Replace(s, $"[{s}]");
 					break;
 				}
 			}
@@ -711,11 +711,10 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 						var old = Query.OrderBy[res];
 						var index = value - 1;
 						// The entry is removed before it is reinserted, so the list is one
-						// shorter. Moving to Count+1 is then out of range and throws after the
-						// removal.
+						// shorter. A position past the end then moves the entry to the end.
 						Query.OrderBy.RemoveAt(res);
 						if (index > Query.OrderBy.Count)
-							throw new ArgumentOutOfRangeException(@"value");
+							index = Query.OrderBy.Count;
 						Query.OrderBy.Insert(index, old);
 					}
 				}
