@@ -56,6 +56,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                 // Pixel size is the page size times resolution, rounded up so no edge is clipped;
                 // for example, a width of 8.5 at 96 gives 816.
                 _cachedImage = new Bitmap((int)System.Math.Ceiling(Size.Width * _resolution.X), (int)System.Math.Ceiling(Size.Height * _resolution.Y));
+                ((Bitmap)_cachedImage).SetResolution(_resolution.X, _resolution.Y);
                 using (var g = Graphics.FromImage(_cachedImage))
                 {
                     _originalPage.Render(g);
