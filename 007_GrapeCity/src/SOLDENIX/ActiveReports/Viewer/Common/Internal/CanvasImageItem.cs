@@ -62,6 +62,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                         {
                             g.DrawImage(img, new Rectangle(Point.Empty, size));
                         }
+                        img.Dispose();
                     }
                     return result;
                 };
