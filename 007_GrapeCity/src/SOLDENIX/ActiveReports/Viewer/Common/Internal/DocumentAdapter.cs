@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                     }
                     rdfDoc.Pages.AddRange(generatePages(count));
                     // Pages only grow here; a smaller total never removes any.
-                    _doc.PageCount = hostDocument.PageCount;
+                    _doc.PageCount = rdfDoc.Pages.Count;
                 };
             // Run once now so a total already known at construction is applied before anyone
             // listens.
