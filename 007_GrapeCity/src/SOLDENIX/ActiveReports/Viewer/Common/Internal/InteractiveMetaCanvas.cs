@@ -123,6 +123,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		public override void PostRender(ILayoutArea layoutArea)
 		{
 			base.PostRender(layoutArea);
+			var renderedForViewer = (_currentDevice & TargetDeviceKind.Viewer) > 0;
 			if (_areas.Count > 0 && _areas.Peek() == layoutArea)
 			{
 				_areas.Pop();
@@ -133,7 +134,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 				_currentDevice = expectedTarget;
 			}
 
-			if ((_currentDevice & TargetDeviceKind.Viewer) > 0)
+			if (renderedForViewer)
 			{
 				var layoutAreaArea = new RectangleF(layoutArea.Left, layoutArea.Top,
 					layoutArea.Width, layoutArea.Height);
