@@ -73,6 +73,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                 var imageHeight = (int)(renderItem.Height.ToInches() * dpiY);
 
                 var bitmap = new Bitmap(imageWidth, imageHeight);
+                bitmap.SetResolution(dpiX, dpiY);
                 using (var graphics = Graphics.FromImage(bitmap))
                 {
                     var imageItem = renderItem as IImage;
