@@ -264,9 +264,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             {
                 getLayout = Combine(getLayout, (index, pages) => pages.Select(item =>
                 {
-                    // Here index is the sheet index passed through Combine, so the page info used
-                    // is that of the sheet index, not of each item.
-                    int rotation = GetRotation(_paperInfo.IsLandscape, _getPageInfo(index).IsLandscape);
+                    // Here index is the sheet index passed through Combine; the page info used is
+                    // that of each item's own page.
+                    int rotation = GetRotation(_paperInfo.IsLandscape, _getPageInfo(item.PageIndex).IsLandscape);
                     return item.RotateBy(rotation);
                 }));
             }
