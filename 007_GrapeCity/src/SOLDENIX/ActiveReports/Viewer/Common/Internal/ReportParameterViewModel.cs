@@ -415,7 +415,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 					}
 					// From here on, adds and removes write to the caller's collection.
 					this._values = values;
-					if (availableValues == null)
+					bool useDefaults = values.Count == 0;
+					if (useDefaults && availableValues == null)
 					{
 						foreach (GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue current2 in from GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue pv in defaults
 						where !this._values.Contains(pv)
@@ -424,7 +425,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 							this.Add(new ReportParameterViewModel.ParameterValueItem(current2, index++));
 						}
 					}
-					else
+					else if (useDefaults)
 					{
 						using (IEnumerator<GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue> enumerator4 = (from GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue pv in defaults
 						where !this._values.Contains(pv)
