@@ -173,22 +173,22 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
 		public HtmlDecoder(string filePath)
 		{
+			Initialize();
 			if (!Init (filePath))
 			{
 				throw(new ApplicationException("Couldnt initialize the HtmlDecoder"));
 			}
-			Initialize();
 		}
 
 		public HtmlDecoder(Stream stream, Encoding encoding)
 		{
 			if(encoding == null)
 				encoding = Encoding.UTF8;
+			Initialize();
 			if (!Init (stream, encoding))
 			{
 				throw(new ApplicationException("Couldnt initialize the HtmlDecoder"));
 			}
-			Initialize();
 		}
 
 		#endregion Constructors 
@@ -1969,7 +1969,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			tmpPadding.Value = 0.002f;
 			tmpSpacing.Value = 0.002f;
 			float tWidth = -1;
-			float tHeight =0f;
+			float tHeight =-1f;
 
 			char charSeparator = ';';
 			char paramSeparator = ':';
@@ -2128,8 +2128,6 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						break;
 					case CssEnum.Width:
 						tWidth = ConvertHtmlUnitsToTwips(stylevalue);
-						if( stylevalue != null && stylevalue.TrimEnd().EndsWith("%"))
-							break;
 						tWidth/=TWIPS_PER_INCH;
 						break;
 					case CssEnum.Height:
@@ -2206,12 +2204,18 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			{
 				if(_table != null && _cell == null)
 				{
-					_table.Attributes.Width.Value= tWidth;
-					_table.Attributes.Width.Type=GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.UnitType.Inches;
-					_table.RealWidth.Value=(float)_width;
-					_table.RealWidth.Type=GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.UnitType.Inches;
-					_table.Attributes.Height.Value=tHeight;
-					_table.Attributes.Height.Type=GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.UnitType.Inches;
+					if(tWidth != -1)
+					{
+						_table.Attributes.Width.Value= tWidth;
+						_table.Attributes.Width.Type=GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.UnitType.Inches;
+						_table.RealWidth.Value=(float)_width;
+						_table.RealWidth.Type=GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.UnitType.Inches;
+					}
+					if(tHeight != -1)
+					{
+						_table.Attributes.Height.Value=tHeight;
+						_table.Attributes.Height.Type=GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.UnitType.Inches;
+					}
 
 					// sets the individual side border light/dark color
 					if(border.Top > 0)
@@ -2326,10 +2330,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
 								}
 								else
 								{
-									borderInfo.Top = width / TWIPS_PER_INCH;
-									borderInfo.Right = width / TWIPS_PER_INCH;
-									borderInfo.Bottom = width / TWIPS_PER_INCH;
-									borderInfo.Left = width / TWIPS_PER_INCH;
+									borderInfo.Top = width;
+									borderInfo.Right = width;
+									borderInfo.Bottom = width;
+									borderInfo.Left = width;
 								}
 								break;
 						}
@@ -2342,7 +2346,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					}
 					else
 					{
-						borderInfo.Top = width / TWIPS_PER_INCH ;
+						borderInfo.Top = width;
 					}
 					break;
 				case CssEnum.BorderRightWidth:
@@ -2353,7 +2357,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					}
 					else
 					{
-						borderInfo.Right = width / TWIPS_PER_INCH ;
+						borderInfo.Right = width;
 					}
 					break;
 				case CssEnum.BorderBottomWidth:
@@ -2363,7 +2367,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					}
 					else
 					{
-						borderInfo.Bottom = width / TWIPS_PER_INCH ;
+						borderInfo.Bottom = width;
 					}
 					break;
 				case CssEnum.BorderLeftWidth:
@@ -2373,7 +2377,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					}
 					else
 					{
-						borderInfo.Left = width / TWIPS_PER_INCH ;
+						borderInfo.Left = width;
 					}
 					break;
 				case CssEnum.BorderColor:
@@ -2638,6 +2642,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				else
 				{
 					val = float.Parse(strConvert, CultureInfo.InvariantCulture);
+					if(strConvert.StartsWith("+") || strConvert.StartsWith("-"))
+						val += iHTagSize;
 				}
 
 				int temp = 0;
