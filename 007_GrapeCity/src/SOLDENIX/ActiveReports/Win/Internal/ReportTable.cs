@@ -488,8 +488,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		}
 
 		/// <summary>
-		/// When a cell spans several rows, the index returned is the largest RowSpan minus 1, not
-		/// an offset from the given row. newRowIndex reports the index that was actually used.
+		/// When a cell spans several rows, the index returned is the given row plus the largest
+		/// RowSpan minus 1. newRowIndex reports the index that was actually used.
 		/// </summary>
 		internal LayoutRow GetLayoutRow(int row, out int newRowIndex)
 		{
@@ -505,9 +505,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					noOfRowSpanRows = tempRowSpan;
 				}
 			}
-			// For example, a row with a cell that has RowSpan 3 gives layout row 2, whatever the
-			// value of row is.
-			int i = (noOfRowSpanRows == 1) ? row : (noOfRowSpanRows - 1);
+			// For example, row 4 with a cell that has RowSpan 3 gives layout row 6.
+			int i = (noOfRowSpanRows == 1) ? row : (row + noOfRowSpanRows - 1);
 			LayoutRow tempLayoutRow = LayoutRows[i];
 			newRowIndex = i;
 			return tempLayoutRow;
@@ -568,7 +567,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				}
 				else
 				{
-					remainingWidth = RealWidth.Value;
+					remainingWidth = CalculateValue(null, RealWidth.Value, RealWidth.Type);
 				}
 				remainingWidth -= sumWidthValue;
 
