@@ -141,6 +141,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			// CellPadding or CellSpacing object shows in the other.
 			newRow.padding = padding;
 			newRow.spacing = spacing;
+			newRow.m_tableRowInfo = m_tableRowInfo;
+			newRow.m_borderWidth = m_borderWidth;
 			// A row without attributes leaves the copy with the border set in its constructor.
 			if (Attributes != null)
 			{
