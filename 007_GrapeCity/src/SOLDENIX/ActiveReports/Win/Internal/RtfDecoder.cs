@@ -409,7 +409,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
           }
         }
         else {
-          throw new RenderException("test");
+          // Any other character between entries is ignored.
         }
         return RTFResCode.ecOK;
       case RDS.rdsStyleSheet:
@@ -2174,7 +2174,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
           borderLineStyle = BorderLineStyle.Solid;
           break;
         case 1:	// Single
-          borderLineStyle = BorderLineStyle.ThickDouble;
+          borderLineStyle = BorderLineStyle.Solid;
           break;
         case 2:	// Thick
           borderLineStyle = BorderLineStyle.Solid;
@@ -2323,15 +2323,15 @@ namespace GrapeCity.ActiveReports.Win.Internal {
           break;
 
         case TopLeftBotRight.Left:
-          m_Row.BorderWidth.Top = borderWidth / (float)1440;
+          m_Row.BorderWidth.Left = borderWidth / (float)1440;
           break;
 
         case TopLeftBotRight.Bottom:
-          m_Row.BorderWidth.Top = borderWidth / (float)1440;
+          m_Row.BorderWidth.Bottom = borderWidth / (float)1440;
           break;
 
         case TopLeftBotRight.Right:
-          m_Row.BorderWidth.Top = borderWidth / (float)1440;
+          m_Row.BorderWidth.Right = borderWidth / (float)1440;
           break;
         }
         break;
@@ -2738,7 +2738,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
 
       case PictureHeader.PictureType.PNG:
         pict.m_stream.Seek(0, SeekOrigin.Begin);
-        return Image.FromStream(pict.m_stream);
+        return Image.FromStream(CreateStreamFromStream(pict.m_stream));
 
       case PictureHeader.PictureType.DIBITMAP:
         pict.m_stream.Seek(0, SeekOrigin.Begin);
@@ -2768,6 +2768,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
       {
         Stream result = new MemoryStream();
         image.Save(result, ImageFormat.Png);
+        result.Position = 0;
         return result;
       }
     }
@@ -3348,7 +3349,14 @@ namespace GrapeCity.ActiveReports.Win.Internal {
 
       int codepage = GetCodePageFromCharSet(fontInfo.charSet);
       // Single-byte code pages never have lead bytes, even for fonts with a non-default charset.
-      if (Encoding.GetEncoding(codepage).IsSingleByte) {
+      Encoding encoding;
+      try {
+        encoding = Encoding.GetEncoding(codepage);
+      }
+      catch (ArgumentException) {
+        return false;
+      }
+      if (encoding.IsSingleByte) {
         return false;
       }
 
