@@ -613,9 +613,9 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				{
 					string pszParaChars = run.GetText(rc);
 
-					// A brace is opened for null or non-empty text, but the closing brace is
+					// A brace is opened only for non-empty text, matching the closing brace
 					// written only for non-empty text.
-					if (pszParaChars == null || pszParaChars.Length != 0)
+					if (!string.IsNullOrEmpty(pszParaChars))
 					{
 						Output("{");
 						bSpaceNeeded = true;
@@ -631,12 +631,15 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					{
                         // The hyperlink field opens two groups that stay open across the run's
                         // text; they are closed together with "}}" after it.
-                        Output(String.Format("{{\\field{{\\*\\fldinst HYPERLINK \"{0}\"}}{{\\fldrslt", m_doc.GetHyperlink(diff.CharFormat.hrefIndex)));
+                        Output("{\\field{\\*\\fldinst HYPERLINK \"");
+                        foreach (char c in m_doc.GetHyperlink(diff.CharFormat.hrefIndex) ?? string.Empty)
+                            OutputString(c, cp);
+                        Output("\"}{\\fldrslt");
 					}
 
 					WriteCharFormatDiff(diff, ref bSpaceNeeded);
 					PrettyLine();
-					int tb = pszParaChars.Length;
+					int tb = pszParaChars == null ? 0 : pszParaChars.Length;
 					for (int k=0;k<tb;k++)
 					{
 						char cChar = pszParaChars[k];
@@ -1478,8 +1481,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			Output("\\pich" + pi.height);
 			Output("\\picwgoal" + pi.goalWidth);					
 			Output("\\pichgoal" + pi.goalHeight);
-			Output("\\wmetaFile" + pi.mapMode);
-			Output("\\emfblip");
+			Output("\\wmetafile" + pi.mapMode);
 			// The hex data starts on its own line; readers ignore the line break inside the \pict
 			// group.
 			Output("\r\n");
