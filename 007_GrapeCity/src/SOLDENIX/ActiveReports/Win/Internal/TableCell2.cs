@@ -832,6 +832,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
 
 					}
+					else
+					{
+						format.FormatFlags &= ~StringFormatFlags.DirectionRightToLeft;
+					}
 					if(stg.pictureIndex == -1)
 					{
 						float oldY = drawingRect.Y;
@@ -946,7 +950,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
             {
                 using (Brush tbrush = new SolidBrush(stg.backColor))
                 {
-                    dc.FillRectangle(tbrush, x, oldY, stg.width, lt.lineHeight);
+                    dc.FillRectangle(tbrush, x, oldY, stg.width * dc.DpiX, lt.lineHeight * dc.DpiY);
                 }
             }
         }
@@ -1051,7 +1055,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 							{
 								section.BackColor = stg.backColor;
 							}
-							section.FillRect(bounds);
+							float fillOffset = lt.justify == JustifyCenter ? (rect.Width - lt.contentWidth - firstOffsetX) / 2 : 0;
+							section.FillRect(new RectangleF(drawingRect.Left + fillOffset, drawingRect.Top, stg.width, drawingRect.Height));
 						}
 						if (stg.Text.TrimEnd(Array.Empty<char>()).Length != 0)
 						{
