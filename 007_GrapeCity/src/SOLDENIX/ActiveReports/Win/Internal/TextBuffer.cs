@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			{
 				while (pos < bufferLength)
 				{
-					int found = Array.IndexOf(_buffer, str[0], pos, bufferLength - pos);
+					int found = matchCase ? Array.IndexOf(_buffer, str[0], pos, bufferLength - pos) : Array.FindIndex(_buffer, pos, bufferLength - pos, ch => char.ToUpper(ch) == char.ToUpper(str[0]));
 					if (found == -1)
 					{
 						break;
@@ -66,17 +66,17 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					{
 						if (wholeWord)
 						{
-							// Whole word: the match must be followed by punctuation, a separator
-							// or a symbol. When it is not, the scan moves one position on and
-							// retries.
-							if (i + pos + 1 < bufferLength && !char.IsPunctuation(_buffer[i + pos]) && !char.IsSeparator(_buffer[i + pos]) && !char.IsSymbol(_buffer[i + pos]))
+							// Whole word: the match must be followed by punctuation, a separator,
+							// a symbol or a control character. When it is not, the scan moves one
+							// position on and retries.
+							if (i + pos + 1 < bufferLength && !char.IsPunctuation(_buffer[i + pos]) && !char.IsSeparator(_buffer[i + pos]) && !char.IsSymbol(_buffer[i + pos]) && !char.IsControl(_buffer[i + pos]))
 							{
 								pos++;
 								continue;
 							}
 							// Positions 0 and 1 both count as a word start without their preceding
 							// character being checked.
-							if (pos <= 1 || char.IsPunctuation(_buffer[pos - 1]) || char.IsSeparator(_buffer[pos - 1]) || char.IsSymbol(_buffer[pos - 1]))
+							if (pos <= 1 || char.IsPunctuation(_buffer[pos - 1]) || char.IsSeparator(_buffer[pos - 1]) || char.IsSymbol(_buffer[pos - 1]) || char.IsControl(_buffer[pos - 1]))
 							{
 								return pos;
 							}
@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				do
 				{
 					// For a reverse search, LastIndexOf scans from pos toward index 0.
-					int found = Array.LastIndexOf(_buffer, str[0], pos);
+					int found = matchCase ? Array.LastIndexOf(_buffer, str[0], pos) : Array.FindLastIndex(_buffer, pos, ch => char.ToUpper(ch) == char.ToUpper(str[0]));
 					if (found == -1)
 					{
 						break;
@@ -118,13 +118,13 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					{
 						if (wholeWord)
 						{
-							if (i + pos + 1 < bufferLength && !char.IsPunctuation(_buffer[i + pos]) && !char.IsSeparator(_buffer[i + pos]) && !char.IsSymbol(_buffer[i + pos]))
+							if (i + pos + 1 < bufferLength && !char.IsPunctuation(_buffer[i + pos]) && !char.IsSeparator(_buffer[i + pos]) && !char.IsSymbol(_buffer[i + pos]) && !char.IsControl(_buffer[i + pos]))
 							{
 								pos--;
 							}
 							else
 							{
-								if (pos <= 1 || char.IsPunctuation(_buffer[pos - 1]) || char.IsSeparator(_buffer[pos - 1]) || char.IsSymbol(_buffer[pos - 1]))
+								if (pos <= 1 || char.IsPunctuation(_buffer[pos - 1]) || char.IsSeparator(_buffer[pos - 1]) || char.IsSymbol(_buffer[pos - 1]) || char.IsControl(_buffer[pos - 1]))
 								{
 									return pos;
 								}
