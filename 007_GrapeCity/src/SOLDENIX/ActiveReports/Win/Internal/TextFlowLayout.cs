@@ -573,8 +573,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
                         table.SuspendLayout();
                         // FormatTableRegion returns the index of the end marker, or the buffer
                         // length when no marker was found before the buffer ends.
-                        segmentStart = FormatTableRegion(table, location, width - papCached.dxaRight, segmentStart, -1,
-                            false, true);
+                        segmentStart = FormatTableRegion(table, location, width - papCached.dxaRight / TwipsPerInch,
+                            segmentStart, -1, false, true);
                         if (_textBuffer.GetChar(segmentStart) == 6)
                         {
                             table.ResumeLayout();
@@ -607,8 +607,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
                         if (table == null)
                             break;
                         _genTableStripes = true;
-                        segmentStart = FormatTableRegion(table, location, width - papCached.dxaRight, segmentStart, -1,
-                            true, true);
+                        segmentStart = FormatTableRegion(table, location, width - papCached.dxaRight / TwipsPerInch,
+                            segmentStart, -1, true, true);
                         // A table that ends without its end marker cannot be laid out, so
                         // formatting stops with an exception.
                         if (_textBuffer.GetChar(segmentStart) != 6)
@@ -991,7 +991,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                 var tabX = tabPos - lineStartX;
                                 var regionLocation = location;
                                 regionLocation.X = posX;
-                                var regionSize = FormatRegion(regionLocation, width - papCached.dxaRight - posX,
+                                var regionSize = FormatRegion(regionLocation, width - papCached.dxaRight / TwipsPerInch - posX,
                                     segmentStart + tabIndex + 1, nextStop, false, false);
                                 if (regionSize.Width <= tabX - posX)
                                 {
@@ -1079,7 +1079,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                 var tabX = tabPos - lineStartX;
                                 var regionLocation = location;
                                 regionLocation.X = posX;
-                                var regionSize = FormatRegion(regionLocation, width - papCached.dxaRight - posX,
+                                var regionSize = FormatRegion(regionLocation, width - papCached.dxaRight / TwipsPerInch - posX,
                                     segmentStart + tabIndex + 1, nextStop, false, false);
                                 // Centered stop: the next text is centered on the stop, so x moves
                                 // back by half the text width.
@@ -1126,12 +1126,12 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                 SizeF regionSize;
                                 if (hasDecimal)
                                 {
-                                    regionSize = FormatRegion(regionLocation, width - papCached.dxaRight - posX,
+                                    regionSize = FormatRegion(regionLocation, width - papCached.dxaRight / TwipsPerInch - posX,
                                         segmentStart + tabIndex + 1, decimalPos + 1, false, false);
                                 }
                                 else
                                 {
-                                    regionSize = FormatRegion(regionLocation, width - papCached.dxaRight - posX,
+                                    regionSize = FormatRegion(regionLocation, width - papCached.dxaRight / TwipsPerInch - posX,
                                         segmentStart + tabIndex + 1, nextStop, false, false);
                                 }
 
