@@ -174,7 +174,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				new GrapeCity.ActiveReports.Win.Printing.DDPaperSize(
 					PaperKind.Number12Envelope,
 					GrapeCity.ActiveReports.Win.Printing.PrintingResources.Number12Envelope,
-					450,
+					475,
 					1100),
 				new GrapeCity.ActiveReports.Win.Printing.DDPaperSize(
 					PaperKind.Number14Envelope,
@@ -419,8 +419,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				new GrapeCity.ActiveReports.Win.Printing.DDPaperSize(
 					PaperKind.A5Rotated,
 					GrapeCity.ActiveReports.Win.Printing.PrintingResources.A5Rotated,
-					1012,
-					717),
+					827,
+					583),
 				new GrapeCity.ActiveReports.Win.Printing.DDPaperSize(
 					PaperKind.B4JisRotated,
 					GrapeCity.ActiveReports.Win.Printing.PrintingResources.B4JisRotated,
