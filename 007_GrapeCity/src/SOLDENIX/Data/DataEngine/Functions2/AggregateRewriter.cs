@@ -456,9 +456,9 @@ namespace GrapeCity.Data.DataEngine.Functions2
         private static AggregateRegion FindScope(AggregateRegion scope, string scopeName, out int traverse)
         {
             traverse = 0;
-            // scope.Name is called without a null check. If no scope matches, the walk ends at
+            // Unnamed scopes never match. If no scope matches, the walk ends at
             // null, so the caller must check for that.
-            while (scope != null && !scope.Name.Equals(scopeName, StringComparison.OrdinalIgnoreCase))
+            while (scope != null && !string.Equals(scope.Name, scopeName, StringComparison.OrdinalIgnoreCase))
             {
                 scope = scope.Parent;
                 traverse++;
