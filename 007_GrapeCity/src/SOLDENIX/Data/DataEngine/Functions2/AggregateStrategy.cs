@@ -1108,10 +1108,14 @@ namespace GrapeCity.Data.DataEngine.Functions2
 					throw new ArgumentNullException("agg2");
 				}
 				// If agg1 never matched a row, agg2 is returned as it is. If agg2 never matched,
-				// its Null state goes to the inner Combine.
+				// agg1 is returned as it is.
 				if (agg1.VariantData.IsNull)
 				{
 					return agg2;
+				}
+				if (agg2.VariantData.IsNull)
+				{
+					return agg1;
 				}
 				Aggregate aggregate = (Aggregate)agg1.VariantData.ToObject();
 				Aggregate agg3 = (Aggregate)agg2.VariantData.ToObject();
