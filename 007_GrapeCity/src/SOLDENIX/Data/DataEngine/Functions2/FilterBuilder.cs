@@ -120,7 +120,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
 
 		public static RowFilterFn<QueryContext> MakeGroupFilter(Group def, Content content, DataSet dataSet = null)
 		{
-			if (def == null || def.Filters.Length == 0)
+			if (def?.Filters == null || def.Filters.Length == 0)
 			{
 				return Empty<QueryContext>;
 			}
