@@ -458,8 +458,8 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 var offsetIn = (int)(v[1]);
                 var length = (int)(v[2]);
                 var offsetOut = (int)(v[3]);
-                // The output buffer is sized from the whole input array, not from the length
-                // argument: 1.3333333333333333 times the byte count, truncated to a whole number.
+                // The output buffer is sized from offsetOut plus the whole input array, not from the
+                // length argument: 1.3333333333333333 times the byte count, truncated to a whole number.
                 // For 10 bytes that gives 13, which the next line pads up to 16. The slice written
                 // at offsetOut must fit in that buffer, or the system converter throws.
                 var outLength = (long)(1.3333333333333333 * (bytes.Length)); // base64 string length
@@ -469,7 +469,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 if (outLength % 4 != 0) outLength += 4 - (outLength % 4); // Add padding (if needed)
                 // Characters not written by the converter stay '\0'. The caller gets the whole
                 // buffer, including any unwritten head before offsetOut and any tail after it.
-                var res = new char[outLength];
+                var res = new char[outLength + offsetOut];
                 System.Convert.ToBase64CharArray(
                     bytes,
                     offsetIn, // Offset
