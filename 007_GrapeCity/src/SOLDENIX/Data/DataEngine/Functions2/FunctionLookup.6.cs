@@ -25,9 +25,9 @@ namespace GrapeCity.Data.DataEngine.Functions2
                     // The string must contain exactly one character. Empty or longer text throws
                     // FormatException, and null throws ArgumentNullException.
                     case VariantType.String: return new Variant(Convert.ToChar((string)v0));
-                    case VariantType.Float: return new Variant(Convert.ToChar((float)v0));
-                    case VariantType.Double: return new Variant(Convert.ToChar((double)v0));
-                    case VariantType.Decimal: return new Variant(Convert.ToChar((decimal)v0));
+                    case VariantType.Float: return new Variant(Convert.ToChar(Convert.ToUInt16((float)v0)));
+                    case VariantType.Double: return new Variant(Convert.ToChar(Convert.ToUInt16((double)v0)));
+                    case VariantType.Decimal: return new Variant(Convert.ToChar(Convert.ToUInt16((decimal)v0)));
                     case VariantType.Date: return new Variant(Convert.ToChar((DateTime)v0));
                     default: return new Variant(Convert.ToChar(v0.ToObject()));
                 }
