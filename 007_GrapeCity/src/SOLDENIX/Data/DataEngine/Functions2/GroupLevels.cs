@@ -112,11 +112,11 @@ namespace GrapeCity.Data.DataEngine.Functions2
 				// proven to end outside a cycle.
 				while (current.ParentKey.HasValue && lookup.ContainsKey(current.ParentKey.Value) && !valid.Contains(current.ParentKey))
 				{
-					// Only the starting node is marked; for a -> b -> a, a is marked when walked
-					// first, and b then stops at a, already valid.
+					// Only the node closing the cycle is marked; for a -> b -> a, b is marked when a
+					// is walked first, and b then stops at a, already valid.
 					if (keys.Contains(current.ParentKey))
 					{
-						invalid.Add(node.Key); // cycled reference (a -> b -> a)
+						invalid.Add(current.Key); // cycled reference (a -> b -> a)
 						break;
 					}
 					current = lookup[current.ParentKey.Value];
