@@ -853,7 +853,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 // level is taken from the column. Outside a column the level is 0.
                 if (scope == null || scope.Scope.IsEmpty)
                 {
-                    if (((RegionCompiler.TablixEvalScope)this).Column == null)
+                    if ((this as RegionCompiler.TablixEvalScope)?.Column == null)
                         return Variant.Zero;
                     return new Variant(this.GetColumnLevel());
                 }
