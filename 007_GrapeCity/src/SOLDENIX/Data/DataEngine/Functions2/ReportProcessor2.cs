@@ -100,9 +100,9 @@ namespace GrapeCity.Data.DataEngine.Functions2
 
 		private static Func<Pair<Region>> CreateDataSetProcessor(Region region, DataSet dataSet, AggregateRegion scope, Func<Pair<Content>> contentFn, Filter[] filters)
 		{
-			// Parameters are rewritten before the closure runs. Select is lazy, so the rewrite
-			// actually happens when the result DataSet enumerates it.
-			var parameterRes = dataSet.Parameters.Select(p => new Parameter(p.Name, AggregateRewriter.RequestExpression(scope, p.Value)));
+			// Parameters are rewritten before the closure runs. The rewrite is materialized at
+			// once, so its requests are registered before MakeFields runs.
+			var parameterRes = dataSet.Parameters.Select(p => new Parameter(p.Name, AggregateRewriter.RequestExpression(scope, p.Value))).ToArray();
 			Func<Pair<Region>> result = () =>
 			{
 				var content = contentFn();
