@@ -400,7 +400,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     continue;
                 if (tablixMember.MemberCellIndex >= 0)
                 {
-                    yield return pageBreak;
+                    yield return tablixMember.PageBreak;
                     continue;
                 }
                 var childBreaks = ExpressionTools.EnumerableExtensions.Select(GetPageBreaks(tablixMember.Children, tablixMember.PageBreak),
