@@ -223,6 +223,30 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A tablix column group on the make that breaks at its start, two columns a car (make and price): the break
+        /// comes before each car, not before each of its columns, so a car's make and price share a page.
+        /// </summary>
+        [Fact]
+        public void TablixColumnGroupWithAPageBreak_KeepsTheColumnsOfAnInstanceOnOnePage()
+        {
+            string Cell(string name, string value) => "<TablixCell><CellContents><Textbox Name=\"" + name + "\"><Value>" + value + "</Value></Textbox></CellContents></TablixCell>";
+            var xml = File.ReadAllText(Path.Combine(DataFolder, "pages.rdlx"));
+            int start = xml.IndexOf("<Table "), end = xml.IndexOf("</Table>") + "</Table>".Length;
+            xml = xml.Substring(0, start) + "<Tablix Name=\"CarTablix\"><DataSetName>CarList</DataSetName><Top>0.25in</Top><Width>2in</Width><TablixBody><TablixColumns>" +
+                "<TablixColumn><Width>1in</Width></TablixColumn><TablixColumn><Width>1in</Width></TablixColumn></TablixColumns><TablixRows><TablixRow><Height>0.25in</Height>" +
+                "<TablixCells>" + Cell("MakeCell", "=Fields!Make.Value") + Cell("PriceCell", "=Fields!Price.Value") + "</TablixCells></TablixRow></TablixRows></TablixBody>" +
+                "<TablixColumnHierarchy><TablixMembers><TablixMember><Group Name=\"Car\"><GroupExpressions><GroupExpression>=Fields!Make.Value</GroupExpression></GroupExpressions>" +
+                "<PageBreak><BreakLocation>Start</BreakLocation></PageBreak></Group><TablixMembers><TablixMember /><TablixMember /></TablixMembers></TablixMember></TablixMembers>" +
+                "</TablixColumnHierarchy><TablixRowHierarchy><TablixMembers><TablixMember /></TablixMembers></TablixRowHierarchy></Tablix>" + xml.Substring(end);
+            Report report = null;
+            new PersistenceFilter(ReportComponentFactory.Instance, null, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)))
+                .DeserializeRoot(new StringReader(xml), r => report = r);
+            var pages = Render(report, Cars(3));
+
+            Assert.All(new[] { 1, 2, 3 }, i => Assert.Contains((i * 10).ToString(), Assert.Single(pages, p => p.Contains("Car" + i))));
+        }
+
+        /// <summary>
         /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
         /// </summary>
         private sealed class TextRecorder : IGenerator

@@ -78,6 +78,28 @@ namespace GrapeCity.Tests
             }
         }
 
+        /// <summary>
+        /// An instance of a class the report declares (Classes, instance name Notes) is found from an expression as
+        /// Code.notes: names in expressions are not case-sensitive.
+        /// </summary>
+        [Fact]
+        public void PageReport_FindsAClassInstanceWhateverTheCaseOfItsName()
+        {
+            // Beside cars.csv, which the data source names by a relative path.
+            var name = DataFile("EngrestTests-" + Guid.NewGuid().ToString("N") + ".rdlx");
+            File.WriteAllText(name, File.ReadAllText(DataFile("cars.rdlx"))
+                .Replace("<Body>", "<Classes><Class><ClassName>System.Text.StringBuilder</ClassName><InstanceName>Notes</InstanceName></Class></Classes><Body>")
+                .Replace("<Value>=Fields!Price.Value * 2</Value>", "<Value>=\"Capacity \" &amp; Code.notes.Capacity</Value>"));
+            try
+            {
+                Assert.Contains("Capacity 16", PdfText(name));
+            }
+            finally
+            {
+                File.Delete(name);
+            }
+        }
+
         private static string PdfText(string file)
         {
             var document = new PageDocument(new PageReport(new FileInfo(file)));
