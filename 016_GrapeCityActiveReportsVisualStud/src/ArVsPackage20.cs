@@ -1211,17 +1211,19 @@ namespace GrapeCity.ActiveReports.VisualStudio
 
 		void ICodeDomPackageService.RunInSystemAwareDpiScope(Action action)
 		{
+			bool started = false;
 			try
 			{
-				// When the DPI scope is unavailable or throws, the action runs without it. If the
-				// action itself threw inside the scope, it runs a second time.
+				// When the DPI scope is unavailable or throws before the action starts, the action
+				// runs without it. An exception from the action itself propagates.
 				RunInSystemAwareDpiScopeImpl(() =>
 				{
+					started = true;
 					action();
 					return (object?)null;
 				});
 			}
-			catch
+			catch when (!started)
 			{
 				action();
 			}
