@@ -241,8 +241,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
         private IInteractivityProvider GetInteractivity(int pageIndex)
         {
-            // No null check on the renderer here, so HitTest relies on a renderer being present.
-            return this._renderer.GetPage(pageIndex).Interactivity;
+            // Without a renderer there is no interactivity, and HitTest returns an empty result.
+            return this._renderer?.GetPage(pageIndex).Interactivity;
         }
 
         private bool IsActionEnabled(IAction action)
