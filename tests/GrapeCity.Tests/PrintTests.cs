@@ -465,5 +465,25 @@ namespace GrapeCity.Tests
 
             Assert.Equal(0, size.CharsFitted);
         }
+
+        /// <summary>Pages laid two to a sheet without auto-rotate turn by their own orientation: on portrait paper the
+        /// landscape page 2 turns a quarter further than the portrait pages, beside it and on the next sheet.</summary>
+        [Fact]
+        public void PagesLaidTwoToASheetTurnByTheirOwnOrientation()
+        {
+            var options = GrapeCity.ActiveReports.Printing.PrintOptions.CreateDefault();
+            options.PageScaling = GrapeCity.ActiveReports.Printing.PageScaling.MultiplePages;
+            var portrait = new DocumentModel.PaperInfo(new GrapeCity.Viewer.Common.Size(8.5, 11), false);
+            var landscape = new DocumentModel.PaperInfo(new GrapeCity.Viewer.Common.Size(11, 8.5), true);
+            Func<int, DocumentModel.PaperInfo> pages = i => i == 1 ? landscape : portrait;
+            var layout = Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.MultiPageLayout", true),
+                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { options, portrait, pages }, null);
+
+            var rotations = new[] { 0, 1 }
+                .SelectMany(sheet => ((System.Collections.IEnumerable)layout.GetType().GetMethod("GetPageLayout").Invoke(layout, new object[] { sheet })).Cast<object>())
+                .Select(item => (int)item.GetType().GetField("Rotate").GetValue(item));
+
+            Assert.Equal(new[] { 3, 0, 3, 3 }, rotations.ToArray());
+        }
     }
 }

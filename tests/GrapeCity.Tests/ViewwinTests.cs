@@ -129,6 +129,23 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// HTML font sizes given relative to the base size 3: size "+1" gives larger text than size 3, "-1" smaller.
+        /// </summary>
+        [Fact]
+        public void RichTextServiceTakesARelativeHtmlFontSizeFromTheBaseSize()
+        {
+            var services = new object[6];
+            typeof(GrapeCity.ActiveReports.Tools.WinCoreTools).GetMethod("GetServices", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, services);
+            using (var rich = ((IRichTextService)services[2]).CreateRichText())
+            {
+                rich.Html = "<p><font size='3'>a</font><font size='+1'>b</font><font size='-1'>c</font></p>";
+                Assert.Equal("\rabc\r", rich.Text);
+                Assert.True(rich.GetFont(2, 1).Size > rich.GetFont(1, 1).Size);
+                Assert.True(rich.GetFont(3, 1).Size < rich.GetFont(1, 1).Size);
+            }
+        }
+
+        /// <summary>
         /// Example.exe viewer from its start, in a process of its own, its licence dialog answered OK as a user does (a
         /// small host compiled here runs the program's Main and presses the dialog's OK): the licence provider ends the
         /// program, exit 0. At that end Mono finalizes the toolbar's zoom box host, which disposed the box: the relayout
