@@ -226,6 +226,7 @@ namespace GrapeCity.ActiveReports.Internal
           Close();
 
         // clear previous settings
+        _listDataSource = null;
         _dataSet = null;
         _dataSource = null;
         _dataTable = null;
@@ -1407,23 +1408,24 @@ namespace GrapeCity.ActiveReports.Internal
       var connectionProperties = new ConnectionProperties { ConnectString = (ExpressionInfo)dataSource.ConnectionString, DataProvider = dataSource.ProviderName };
       var query = new Query { CommandText = (ExpressionInfo)dataSource.CommandText };
 
-      // The schema is read only when no fields exist yet. Field i is then updated by position, so
-      // a duplicate name overwrites the type and ordinal of the field at that index.
+      // The schema is read only when no fields exist yet. Each field is updated through the index
+      // of its name, so a duplicate name updates the field that already has that name.
       if (this.m_fields.Count == 0)
       {
         var dataTable = dataProviderConnectionManager.GetQuerySchema(connectionProperties, query, null);
         var i = 0;
         foreach (IFieldInfo item in dataTable.Fields)
         {
-          if (this.m_fields.IndexOf(item.Name) == -1)
+          var fieldIndex = this.m_fields.IndexOf(item.Name);
+          if (fieldIndex == -1)
           {
-            this.m_fields.Add(item.Name, true);
+            fieldIndex = this.m_fields.Add(item.Name, true);
           }
           else
           {
             this._duplicatedFieldNames.Add(item.Name);
           }
-          var f = this.m_fields[i];
+          var f = this.m_fields[fieldIndex];
           f.type = Field.Type.Default;
           f.ordinal = i;
           ++i;
