@@ -308,9 +308,10 @@ namespace GrapeCity.ActiveReports.Internal
 										globalTotal.m_smRunning = SummaryRunning.None;
 										// the final value will get stored with this item instead below
 										AddItemToTotals(globalTotal);
-										// m_totalsInfo is always non-null here, because a total
-										// with level 0 does not set it and only a ReportInfo is
-										// expected to reach this point with level -1.
+										// A total with level 0 does not create m_totalsInfo, so it
+										// is created here when still missing.
+										if(section.m_totalsInfo == null)
+											section.m_totalsInfo = new ArrayList();
 										section.m_totalsInfo.Add(globalTotal);
 									}
 								}
