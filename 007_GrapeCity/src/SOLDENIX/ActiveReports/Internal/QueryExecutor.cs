@@ -171,16 +171,19 @@ namespace GrapeCity.ActiveReports.Internal {
 		
 		/// <summary>
 		/// The command text is passed through the expression evaluator, so an expression in the
-		/// query becomes literal text; the other settings are copied unchanged.
+		/// query becomes literal text; the other settings and the query parameters are copied
+		/// unchanged.
 		/// </summary>
 		internal Query EvaluateQuery(Query queryInfo) {
 			if (_evaluatorService == null) return queryInfo;
-			return new Query {
+			var result = new Query {
 				CommandText = _evaluatorService.Evaluate(queryInfo.CommandText).ToString(),
 				CommandType = queryInfo.CommandType,
 				DataSourceName = queryInfo.DataSourceName,
 				Timeout = queryInfo.Timeout
 			};
+			foreach (var p in queryInfo.QueryParameters) result.QueryParameters.Add(p);
+			return result;
 		}
 
 		/// <summary>
