@@ -175,5 +175,24 @@ namespace GrapeCity.Tests
                 File.Delete(path);
             }
         }
+
+        /// <summary>
+        /// A query with a parameter made into a command by the section report's query executor (its chart and Excel
+        /// data): the command carries the parameter and its value (the evaluated query had lost its parameters).
+        /// </summary>
+        [Fact]
+        public void QueryExecutorsCommandCarriesTheQueryParameters()
+        {
+            var query = new GrapeCity.ActiveReports.PageReportModel.Query { CommandText = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Cars") };
+            query.QueryParameters.Add(new GrapeCity.ActiveReports.PageReportModel.QueryParameter { Name = "@Make", Value = "Ford" });
+            var connection = new GrapeCity.ActiveReports.PageReportModel.ConnectionProperties { DataProvider = "DATASET", ConnectString = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("") };
+            var executorType = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Internal.QueryExecutor", true);
+            var executor = Activator.CreateInstance(executorType, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { new CustomDataProvidersFactory(new DataProviderInfo[0]), null }, null);
+
+            var command = (IDbCommand)executorType.GetMethod("CreateCommand", new[] { connection.GetType(), query.GetType(), typeof(Tuple<string, string>) })
+                .Invoke(executor, new object[] { connection, query, null });
+
+            Assert.Equal("Ford", ((IDataParameter)command.Parameters["@Make"])?.Value);
+        }
     }
 }

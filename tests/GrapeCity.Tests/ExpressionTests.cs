@@ -154,5 +154,19 @@ namespace GrapeCity.Tests
 
             Assert.Single(set);
         }
+
+        /// <summary>
+        /// The section report's expression parser: a method called on a keyword type runs (the keyword was left
+        /// unread, so the call after it was never parsed).
+        /// </summary>
+        [Fact]
+        public void SectionReportExpression_CallsAMethodOfAKeywordType()
+        {
+            var type = typeof(Eval).Assembly.GetType("GrapeCity.ActiveReports.Internal.ExpressionParser", true);
+            var parser = Activator.CreateInstance(type, "int.Parse(\"5\") + 1");
+
+            Assert.True((bool)type.GetMethod("Parse").Invoke(parser, null));
+            Assert.Equal(6, type.GetMethod("Execute").Invoke(parser, null));
+        }
     }
 }
