@@ -218,7 +218,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					return hasLoginResult;
 				}
-				// Throws FormatException when the value is not "true" or "false".
+				// Throws FormatException when the value is not "true", "false", "yes" or "no".
 				if(PersistSecurityInfo == true)
 				{
 					if(Provider != null && (Provider.IndexOf("Microsoft.Jet.OLEDB.4.0", StringComparison.InvariantCultureIgnoreCase) >= 0 || Provider.IndexOf("Microsoft.ACE.OLEDB.12.0", StringComparison.InvariantCultureIgnoreCase) >= 0))
@@ -404,6 +404,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			get
 			{
 				string text = this[Translate("persist security info")];
+				if(string.Equals(text, "yes", StringComparison.OrdinalIgnoreCase))
+					return true;
+				if(string.Equals(text, "no", StringComparison.OrdinalIgnoreCase))
+					return false;
 				if(!string.IsNullOrEmpty(text))
 				{
 					return Convert.ToBoolean(text);

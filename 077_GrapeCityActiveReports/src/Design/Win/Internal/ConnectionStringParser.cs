@@ -379,8 +379,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       get
       {
         string str = this[this.Translate("persist security info")];
-        // Any non-empty value that is not "true" or "false" makes Convert.ToBoolean throw, for
-        // example "yes".
+        // "yes" and "no" are read as true and false; any other value that is not "true" or
+        // "false" makes Convert.ToBoolean throw.
+        if (string.Equals(str, "yes", StringComparison.OrdinalIgnoreCase))
+          return new bool?(true);
+        if (string.Equals(str, "no", StringComparison.OrdinalIgnoreCase))
+          return new bool?(false);
         if (!string.IsNullOrEmpty(str))
           return new bool?(Convert.ToBoolean(str));
         return new bool?();

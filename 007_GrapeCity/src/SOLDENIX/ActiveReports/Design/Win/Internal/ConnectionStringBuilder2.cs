@@ -261,7 +261,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     return result;
                 }
                 // Reading PersistSecurityInfo throws FormatException when the stored value is not
-                // "true" or "false".
+                // "true", "false", "yes" or "no".
                 if (PersistSecurityInfo == true)
                 {
                     if (Provider != null && (Provider.IndexOf("Microsoft.Jet.OLEDB.4.0", StringComparison.InvariantCultureIgnoreCase) >= 0 || Provider.IndexOf("Microsoft.ACE.OLEDB.12.0", StringComparison.InvariantCultureIgnoreCase) >= 0))
@@ -460,6 +460,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             get
             {
                 var val = this[Translate("persist security info")];
+                if (string.Equals(val, "yes", StringComparison.OrdinalIgnoreCase))
+                    return true;
+                if (string.Equals(val, "no", StringComparison.OrdinalIgnoreCase))
+                    return false;
                 return string.IsNullOrEmpty(val) ? (bool?)null : Convert.ToBoolean(val);
             }
         }
