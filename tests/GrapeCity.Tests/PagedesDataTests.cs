@@ -622,5 +622,53 @@ namespace GrapeCity.Tests
                 Assert.Equal(path, box.Text);
             }
         });
+
+        /// <summary>
+        /// A connection value holding a ';' (the builder stores it quoted), set through the SQL connection pages' builder
+        /// (ConnectionStringWrapper): the connection expression it builds keeps the value whole.
+        /// </summary>
+        [Fact]
+        public void SqlPagesConnectionValueHoldingASemicolonBuildsItsExpression()
+        {
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ConnectionStringWrapper", true);
+            var ctor = type.GetConstructors().Single();
+            var parameters = Array.CreateInstance(ctor.GetParameters()[1].ParameterType.GetGenericArguments()[0], 0);
+            var builder = ctor.Invoke(new object[] { new System.Data.Common.DbConnectionStringBuilder(), parameters, (Func<string, string>)(s => s) });
+            type.GetProperty("Item").SetValue(builder, "a;b", new object[] { "Password" });
+            Assert.Contains("\"a;b\"", type.GetProperty("ConnectionExpression").GetValue(builder).ToString());
+        }
+
+        /// <summary>
+        /// An OLE DB connection string whose Persist Security Info is "yes", read by the designer's connection string
+        /// parsers: its login information is found.
+        /// </summary>
+        [Fact]
+        public void OleDbPersistSecurityInfoYesGivesTheLoginInformation()
+        {
+            foreach (var name in new[] { "ConnectionStringBuilder2", "ConnectionStringBuilder", "ConnectionStringParser" })
+            {
+                var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal." + name, true);
+                var parser = Activator.CreateInstance(type, "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=cars.mdb;Persist Security Info=yes;Password=p");
+                Assert.Equal("True", type.GetMethod("HasLoginInformation").Invoke(parser, new object[] { "OLEDB" }).ToString());
+            }
+        }
+
+        private sealed class SortingOwner
+        {
+            public object Sorting { get; set; }
+        }
+
+        /// <summary>
+        /// A sorting wrapper (DesignSortByCollection) cleared with no update batch open: the model's sorting is cleared too.
+        /// </summary>
+        [Fact]
+        public void ClearingTheSortingWrapperClearsTheModelsSorting()
+        {
+            var sorting = new GrapeCity.ActiveReports.PageReportModel.SortByCollection { new GrapeCity.ActiveReports.PageReportModel.SortBy(), new GrapeCity.ActiveReports.PageReportModel.SortBy() };
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.DesignSortByCollection", true);
+            var wrapper = (System.Collections.IList)Activator.CreateInstance(type, sorting, "Sorting", new SortingOwner());
+            wrapper.Clear();
+            Assert.Empty(sorting);
+        }
     }
 }
