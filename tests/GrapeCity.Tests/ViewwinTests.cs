@@ -227,5 +227,54 @@ static class Host
             finally { Console.SetError(old); }
             Assert.Contains(notes + ": Could not find file", error.ToString());
         }
+
+        /// <summary>
+        /// Find in rich text: a search that ignores case finds a word whose first letter is of the other case, and a
+        /// whole-word search (its flags take in reverse and case) finds the words before and after a line break and the
+        /// text's last word.
+        /// </summary>
+        [Fact]
+        public void RichTextServiceFindsAWordOfAnyCaseAndAWholeWordAtALineBreak()
+        {
+            var services = new object[6];
+            typeof(GrapeCity.ActiveReports.Tools.WinCoreTools).GetMethod("GetServices", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, services);
+            using (var rich = ((IRichTextService)services[2]).CreateRichText())
+            {
+                rich.Text = "Hello world\r\nnext line";
+                var none = GrapeCity.ActiveReports.SectionReportModel.RichTextBox.FindOptions.None;
+                var wholeWord = GrapeCity.ActiveReports.SectionReportModel.RichTextBox.FindOptions.WholeWord;
+                Assert.Equal(0, rich.Find("hello", 0, none));
+                Assert.Equal(6, rich.Find("WORLD", 0, none));
+                var end = rich.Text.Length - 1;
+                Assert.Equal(6, rich.Find("world", end, wholeWord));
+                Assert.Equal(12, rich.Find("next", end, wholeWord));
+                Assert.Equal(17, rich.Find("line", end, wholeWord));
+            }
+        }
+
+        /// <summary>
+        /// RTF with a JPEG picture and a colour table that has a space between its entries reads in: the text round the
+        /// picture stays and the colour is the table's.
+        /// </summary>
+        [Fact]
+        public void RichTextServiceReadsAJpegPictureAndASpaceInTheColourTable()
+        {
+            string hex;
+            using (var bitmap = new System.Drawing.Bitmap(4, 4))
+            using (var jpeg = new MemoryStream())
+            {
+                bitmap.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+                hex = BitConverter.ToString(jpeg.ToArray()).Replace("-", "");
+            }
+            var services = new object[6];
+            typeof(GrapeCity.ActiveReports.Tools.WinCoreTools).GetMethod("GetServices", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, services);
+            using (var rich = ((IRichTextService)services[2]).CreateRichText())
+            {
+                rich.RTF = @"{\rtf1\ansi\deff0{\fonttbl{\f0\fswiss Arial;}}{\colortbl; \red255\green0\blue0;}\f0 before \cf1 red\cf0{\pict\jpegblip\picw4\pich4 " + hex + @"}after\par}";
+                Assert.StartsWith("before red", rich.Text);
+                Assert.Contains("after", rich.Text);
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((System.Drawing.Color)rich.GetTextColor(7, 3)).ToArgb());
+            }
+        }
     }
 }
