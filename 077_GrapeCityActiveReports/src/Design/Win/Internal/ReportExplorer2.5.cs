@@ -118,9 +118,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				fields.Add(field);
 			}
-			// The whole combined list is appended to dataSet.Fields, so any field that was already
-			// there without a DataField appears in it a second time.
-			dataSet.Fields.AddRange(fields);
+			// Only fields of the list that are not already in dataSet.Fields are appended to it.
+			dataSet.Fields.AddRange(fields.Where(f => !dataSet.Fields.Contains(f)).ToList());
 			return fields;
 		}
 

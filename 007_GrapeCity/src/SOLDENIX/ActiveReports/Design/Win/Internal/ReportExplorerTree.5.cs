@@ -136,8 +136,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         /// <summary>
         /// Builds fields from the schema and keeps any existing fields that have no DataField, such
-        /// as calculated fields. The combined list is appended to the data set and returned. For
-        /// example, 3 schema fields plus 1 calculated field gives a list of 4.
+        /// as calculated fields. The fields of the combined list not yet in the data set are appended
+        /// to it, and the list is returned. For example, 3 schema fields plus 1 calculated field
+        /// gives a list of 4.
         /// </summary>
         internal List<Field> GenerateFields(DataSet dataSet, DataSchemaResult schema)
         {
@@ -147,7 +148,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 fields.Add(field);
             }
 
-            dataSet.Fields.AddRange(fields);
+            dataSet.Fields.AddRange(fields.Where(f => !dataSet.Fields.Contains(f)).ToList());
             return fields;
         }
 
