@@ -66,12 +66,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         internal System.Drawing.Image ReportsLibraryNodeImage
         {
             get { return _images[rootImageKey]; }
-            set { _images[rootImageKey] = value; }
+            set { _images[rootImageKey] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(rootImageKey)] = value; }
         }
         internal System.Drawing.Image PageNodeImage
         {
             get { return _images["Page"]; }
-            set { _images["Page"] = value; }
+            set { _images["Page"] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey("Page")] = value; }
         }
         internal Func<string, Image> GetImageFunction;
         private readonly SizeF _initialScaleDimensions;
