@@ -117,5 +117,15 @@ namespace GrapeCity.Tests
             Assert.Equal(red, hex);
             Assert.Equal(red.GetHashCode(), hex.GetHashCode());
         }
+
+        [Fact]
+        public void AFontSizeInPercentOfItsParentsIsInTheParentsUnit()
+        {
+            var parent = new StyleSheetRule("font-size: 20px", "Parent");
+            var child = new StyleSheetRule("font-size: 150%", "Child") { ParentStyleSheetRule = parent };
+
+            Assert.Equal(30f, child.FontSize);
+            Assert.Equal(GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit.Pixel, child.FontUnit);
+        }
     }
 }

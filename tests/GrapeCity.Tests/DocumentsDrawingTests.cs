@@ -130,5 +130,27 @@ namespace GrapeCity.Tests
             Assert.Equal("Abcd", type.GetProperty("TextToRender").GetValue(record));
             Assert.Equal(88, stream.Position);
         }
+
+        /// <summary>
+        /// A picture whose EXIF orientation says it was stored transverse (mirrored and turned) is turned upright as
+        /// the report's image converter does it: its sides are swapped and its top left corner ends at the right,
+        /// half way down. A 20 x 30 picture marked at its top left corner.
+        /// </summary>
+        [Fact]
+        public void FixRotation_TurnsATransversePictureUpright()
+        {
+            var bitmap = new GcBitmap(20, 30, true, 96, 96);
+            using (var graphics = bitmap.CreateGraphics(Color.White))
+                graphics.FillRectangle(new RectangleF(0, 0, 10, 10), Color.Red);
+            bitmap.ExifProfile = new GrapeCity.Documents.Imaging.Exif.ExifProfile { Orientation = GrapeCity.Documents.Imaging.Exif.ExifOrientation.RightBottom };
+            var type = typeof(GrapeCity.ActiveReports.SectionReport).Assembly.GetType("GrapeCity.ActiveReports.Internal.BitmapRotationHelper", true);
+
+            using (var upright = (GcBitmap)type.GetMethod("FixRotation", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).Invoke(null, new object[] { bitmap }))
+            {
+                Assert.Equal(30, upright.PixelWidth);
+                Assert.Equal(20, upright.PixelHeight);
+                Assert.Equal(Color.Red.ToArgb(), upright.GetPixel(25, 15).ToArgb());
+            }
+        }
     }
 }

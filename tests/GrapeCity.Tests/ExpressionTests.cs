@@ -168,5 +168,28 @@ namespace GrapeCity.Tests
             Assert.True((bool)type.GetMethod("Parse").Invoke(parser, null));
             Assert.Equal(6, type.GetMethod("Execute").Invoke(parser, null));
         }
+
+        /// <summary>
+        /// The section report's expression parser reads a real literal with a point for its decimal
+        /// separator whatever the culture of the thread (under a comma culture "1.5" read as 15).
+        /// </summary>
+        [Fact]
+        public void SectionReportExpression_ReadsARealLiteralInACommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var type = typeof(Eval).Assembly.GetType("GrapeCity.ActiveReports.Internal.ExpressionParser", true);
+                var parser = Activator.CreateInstance(type, "1.5 * 2");
+
+                Assert.True((bool)type.GetMethod("Parse").Invoke(parser, null));
+                Assert.Equal(3.0, Convert.ToDouble(type.GetMethod("Execute").Invoke(parser, null), CultureInfo.InvariantCulture));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }
