@@ -670,5 +670,25 @@ namespace GrapeCity.Tests
             wrapper.Clear();
             Assert.Empty(sorting);
         }
+
+        /// <summary>
+        /// The data source wizard's expressions (ExpressionParameterBinder) take a parameter's testing value in place of
+        /// each of its references: a query naming the parameter twice gets the value twice.
+        /// </summary>
+        [Fact]
+        public void WizardTestingValueReplacesEachReferenceOfItsParameter()
+        {
+            var library = typeof(PageReport).Assembly;
+            var itemType = library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ParameterViewModel2", true);
+            var item = Activator.CreateInstance(itemType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { null }, null);
+            itemType.GetProperty("Name").SetValue(item, "P");
+            itemType.GetProperty("TestingValue").SetValue(item, "x");
+            var items = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(itemType));
+            items.Add(item);
+            var evaluate = library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ExpressionParameterBinder", true).GetMethod("EvaluateExpression",
+                BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(Enterprise.Data.Expressions.ExpressionInfo), typeof(IEnumerable<>).MakeGenericType(itemType) }, null);
+            var result = evaluate.Invoke(null, new object[] { Enterprise.Data.Expressions.ExpressionInfo.FromString("=Parameters!P.Value & \"-\" & Parameters!P.Value"), items });
+            Assert.Equal("=\"x\" & \"-\" & \"x\"", result.ToString());
+        }
     }
 }

@@ -534,5 +534,20 @@ namespace GrapeCity.Tests
                 Assert.False(string.IsNullOrEmpty((string)formatString.GetValue(format)));
             }
         });
+
+        /// <summary>The section report explorer's tree with no report yet: its contents shown again give an empty tree.</summary>
+        [Fact]
+        public void ExplorerContentsShownWithoutAReportGiveAnEmptyTree() => OnUiThread(() =>
+        {
+            var type = typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerPresenter", true);
+            using (var owner = new Control())
+            {
+                var presenter = Activator.CreateInstance(type, owner, null, null);
+                var contentsVisible = type.GetProperty("ContentsVisible");
+                contentsVisible.SetValue(presenter, false);
+                contentsVisible.SetValue(presenter, true);
+                Assert.Empty((System.Collections.IEnumerable)type.GetProperty("Roots").GetValue(presenter));
+            }
+        });
     }
 }
