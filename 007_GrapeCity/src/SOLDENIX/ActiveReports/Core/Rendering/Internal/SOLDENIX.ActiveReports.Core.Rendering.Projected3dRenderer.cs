@@ -1692,6 +1692,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 using (new Viewport3D.StateScope(renderer))
                 {
                     ArrayList parts = CreateParts(sectors);
+                    if (parts.Count == 0) return;
                     ArrayList frontParts = new ArrayList();
                     ArrayList backParts = new ArrayList();
                     double secantStart, secantEnd;
