@@ -1061,7 +1061,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     BlockContainerBox currentRow = row;
                     if (cell.RowSpan > 1)
                     {
-                        row = rows[rowIndex + cell.RowSpan - 1] as BlockContainerBox;
+                        row = rows[Math.Min(rowIndex + cell.RowSpan - 1, rows.Count - 1)] as BlockContainerBox;
                     }
                     cellBorder = new BorderSegment(((HtmlBox)cell).Spacing, BoxSide.Bottom);
                     if (rowIndex + cell.RowSpan - 1 >= rows.Count - 1)

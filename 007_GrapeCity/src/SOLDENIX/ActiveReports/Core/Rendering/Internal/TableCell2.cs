@@ -644,7 +644,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					spacing.Left = ((InlineBox2)ParentTable.Columns[columnIndex]).BorderWidth;
 					spacing.Right = ((InlineBox2)ParentTable.Columns[columnIndex + colSpan - 1]).Spacing;
 					spacing.Top = TableBox.GetRowAt(ParentTable, rowIndex).ContentTop;
-					spacing.Bottom = TableBox.GetRowAt(ParentTable, rowIndex + rowSpan - 1).RowSpacing;
+					spacing.Bottom = (TableBox.GetRowAt(ParentTable, rowIndex + rowSpan - 1) ?? TableBox.FindLastRow(ParentTable)).RowSpacing;
 				}
 				else
 				{
