@@ -16,6 +16,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             MemorySegment last = null;
             int readResult;
             int offset;
+            int endOffset = 0;
             do
             {
                 var newSegment = new MemorySegment(bufferSize, last);
@@ -37,14 +38,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     last?.SetNext(newSegment);
                     last = newSegment;
+                    endOffset = offset;
                 }
                 else
                     newSegment.Owner.Dispose();
             } while (readResult != 0);
 
-            // offset is the byte count in the last linked segment, so it marks where the sequence
+            // endOffset is the byte count in the last linked segment, so it marks where the sequence
             // ends; an empty stream links no segment and gives an empty sequence.
-            return last == null ? ReadOnlySequence<byte>.Empty : new ReadOnlySequence<byte>(first, 0, last, offset);
+            return last == null ? ReadOnlySequence<byte>.Empty : new ReadOnlySequence<byte>(first, 0, last, endOffset);
         }
 
         private static int ReadSpan(this Stream stream, Span<byte> span)
