@@ -145,6 +145,19 @@ namespace GrapeCity.Tests
             Assert.True(generator.Pages > 1);
         }
 
+        [Fact]
+        public void AFormattedTextTableCellSpanningPastTheLastRowIsDrawnWithTheOtherCells()
+        {
+            var item = new CustomReportItem { Name = "Ft", Type = "FormattedText", Width = "4in", Height = "1in" };
+            item.CustomProperties.Add(new CustomPropertyDefinition("Html", ExpressionInfo.Parse("<html><body><table style='border-collapse: collapse'><tr><td rowspan='3'>a</td><td>b</td></tr><tr><td>c</td></tr></table></body></html>")));
+            var report = new Report { PageWidth = "8.5in", PageHeight = "11in", Width = "6in" };
+            report.Body.ReportItems.Add(item);
+
+            var texts = Render(report).Take(3).Select(t => t.Value).ToArray();
+
+            Assert.Equal(new[] { "a", "b", "c" }, texts);
+        }
+
         /// <summary>The page report run by the engine (ReportProcessor) and drawn page by page by its DocumentRenderer; the texts drawn, in order.</summary>
         private static List<MetaCanvas.DrawStringCanvasItem> Render(Report report, Recorder generator = null)
         {
