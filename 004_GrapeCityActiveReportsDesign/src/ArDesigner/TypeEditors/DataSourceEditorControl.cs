@@ -277,7 +277,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
             var host = _site.GetService(typeof(IDesignerHost)) as IDesignerHost;
             var containerComponent = host.Container.Components;
 
-            // CMP1668: Toolbox a recent control - no runtime child components are included.
+            // Toolbox a recent control - no runtime child components are included.
 
             foreach (IComponent component in containerComponent)
             {
