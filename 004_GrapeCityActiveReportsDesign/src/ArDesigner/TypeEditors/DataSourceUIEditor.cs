@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 				{
 					// On cancel the report's current source is returned rather than the value
 					// passed in.
-					return sectionReport.DataSource;        //relates to CMP69 bug
+					return sectionReport.DataSource;
 				}
 			}
 			else
