@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		}
 
 		/// <summary>
-		/// Fixes the size in B#191957
+		/// Fixes the size.
 		/// </summary>
 		/// <param name="fixedSize">Size of the fixed.</param>
 		/// <returns>DesignSize.</returns>
@@ -182,7 +182,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		}
 
 		/// <summary>
-		/// Fixes the size in B#191957
+		/// Fixes the size.
 		/// </summary>
 		/// <param name="fixedSize">Size of the fixed.</param>
 		/// <param name="componentSize">Size of the component.</param>
@@ -204,7 +204,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		}
 
 		/// <summary>
-		/// Invalidates the old bounds of fixed size and covers in B#191957
+		/// Invalidates the old bounds of fixed size.
 		/// </summary>
 		/// <param name="e">The e.</param>
 		/// <param name="component">The component.</param>
