@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                             }
                             else
                             {
-                                // DS#687943 When the border is drawn, it goes beyond the sizing handles. We need to restrict the clip rect.
+                                // When the border is drawn, it goes beyond the sizing handles. We need to restrict the clip rect.
                                 var selection = Bounds;
                                 // Widening by one unit keeps the right and bottom border lines
                                 // inside the clip; 100x20 becomes 101x21.
