@@ -490,7 +490,7 @@ namespace GrapeCity.ActiveReports.Design
 			{
 				switch (action)
 				{
-					// #416971 These actions should always be enabled
+					// These actions should always be enabled
 					case DesignerAction.EditDesigner:
 					case DesignerAction.EditScript:
 					case DesignerAction.EditPreview:
