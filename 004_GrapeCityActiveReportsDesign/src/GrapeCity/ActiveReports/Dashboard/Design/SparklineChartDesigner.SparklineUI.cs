@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
                     {
                         if (glyph == chartUI.ControlGlyph)
                         {
-                            //control glyph cannot be moved when chart is in edit mode (AR-5953)
+                            //control glyph cannot be moved when chart is in edit mode
                             return !chartUI.Designer.BehaviorService.Adorners.Contains(chartUI.Adorner);
                         }
                     }
@@ -303,7 +303,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 
                 public override void SelectObjectAtPoint(Point p)
                 {
-                    //should select object even when AreAdornersVisible == false (AR-6398)
+                    //should select object even when AreAdornersVisible == false
                     if (itemRect.Contains(p))
                     {
                         ChartUI.SelectedItem = new SelectedObject(SelectedObjectType.SeriesValue, -1);
@@ -351,7 +351,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 
                 public override void SelectObjectAtPoint(Point p)
                 {
-                    //should select object even when AreAdornersVisible == false (AR-6398)
+                    //should select object even when AreAdornersVisible == false
 
                     Rectangle itemRect = Bounds;
                     // These offsets must match the way the labels are drawn: 2px inset, 2px
