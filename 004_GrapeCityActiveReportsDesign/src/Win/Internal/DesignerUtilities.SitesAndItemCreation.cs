@@ -20,20 +20,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		public static void HackSiteName(this ISite site, string newName)
 		{
-			bool flag = site == null || newName == null || site.Name == null;
-			if (!flag)
+			bool nothingToRename = site == null || newName == null || site.Name == null;
+			if (!nothingToRename)
 			{
 				IDesignerHost designerHost = site.GetService(typeof(IDesignerHost)) as IDesignerHost;
-				bool flag2 = designerHost == null;
-				if (!flag2)
+				bool noHost = designerHost == null;
+				if (!noHost)
 				{
 					string name = site.Name;
 					// Only a public method named "SetName" on the concrete site type is found. If
 					// there is none, the method returns before the host's table is touched, so the
 					// two are never out of step.
 					MethodInfo method = site.GetType().GetMethod("SetName");
-					bool flag3 = method == null;
-					if (!flag3)
+					bool noSetName = method == null;
+					if (!noSetName)
 					{
 						method.Invoke(site, new object[]
 						{
@@ -43,12 +43,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						// rekeying it, lookups by the new name would fail and the old name would
 						// stay taken.
 						FieldInfo field = designerHost.GetType().GetField("sites", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-						bool flag4 = field == null;
-						if (!flag4)
+						bool noSitesField = field == null;
+						if (!noSitesField)
 						{
 							Hashtable hashtable = field.GetValue(designerHost) as Hashtable;
-							bool flag5 = hashtable != null;
-							if (flag5)
+							bool hasSitesTable = hashtable != null;
+							if (hasSitesTable)
 							{
 								// The old name was captured before SetName ran, so it is still the
 								// key to remove.
@@ -68,8 +68,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private static void CleanReportParts(string reportItemName, IDesignerHost host)
 		{
 			Report reportFromServiceProvider = DesignerUtilities.GetReportFromServiceProvider(host);
-			bool flag = reportFromServiceProvider == null;
-			if (!flag)
+			bool noReport = reportFromServiceProvider == null;
+			if (!noReport)
 			{
 				ReportDesigner dataSourcesDesigner = host.GetDesigner(reportFromServiceProvider) as ReportDesigner;
 				PropertyDescriptor propertyDescriptor = TypeDescriptor.GetProperties(reportFromServiceProvider)["ReportParts"];
@@ -77,19 +77,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// visited.
 				for (int i = dataSourcesDesigner.DesignerProperties.ReportParts.Count - 1; i >= 0; i--)
 				{
-					bool flag2 = dataSourcesDesigner.DesignerProperties.ReportParts[i].Component.ReportItemName == reportItemName;
-					if (flag2)
+					bool referencesItem = dataSourcesDesigner.DesignerProperties.ReportParts[i].Component.ReportItemName == reportItemName;
+					if (referencesItem)
 					{
 						// Snapshots of the list before and after the removal become the old and
 						// new values of the change event. For example, 3 parts before gives an
 						// array of 3, and 2 after gives an array of 2.
-						DesignReportPart[] array = new DesignReportPart[dataSourcesDesigner.DesignerProperties.ReportParts.Count];
-						dataSourcesDesigner.DesignerProperties.ReportParts.CopyTo(array, 0);
+						DesignReportPart[] partsBefore = new DesignReportPart[dataSourcesDesigner.DesignerProperties.ReportParts.Count];
+						dataSourcesDesigner.DesignerProperties.ReportParts.CopyTo(partsBefore, 0);
 						((IComponentChangeService)host).OnComponentChanging(dataSourcesDesigner.Component, propertyDescriptor);
 						dataSourcesDesigner.DesignerProperties.ReportParts.RemoveAt(i);
-						DesignReportPart[] array2 = new DesignReportPart[dataSourcesDesigner.DesignerProperties.ReportParts.Count];
-						dataSourcesDesigner.DesignerProperties.ReportParts.CopyTo(array2, 0);
-						((IComponentChangeService)host).OnComponentChanged(dataSourcesDesigner.Component, propertyDescriptor, array, array2);
+						DesignReportPart[] partsAfter = new DesignReportPart[dataSourcesDesigner.DesignerProperties.ReportParts.Count];
+						dataSourcesDesigner.DesignerProperties.ReportParts.CopyTo(partsAfter, 0);
+						((IComponentChangeService)host).OnComponentChanged(dataSourcesDesigner.Component, propertyDescriptor, partsBefore, partsAfter);
 						break;
 					}
 				}
@@ -102,17 +102,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		internal static string GetDesignPaperSizeName(IDesignerHost designerHost, Report report)
 		{
-			bool flag = designerHost == null || report == null;
+			bool missingArgument = designerHost == null || report == null;
 			string result;
-			if (flag)
+			if (missingArgument)
 			{
 				result = string.Empty;
 			}
 			else
 			{
 				ReportDesigner reportDesigner = designerHost.GetDesigner(report) as ReportDesigner;
-				bool flag2 = reportDesigner != null;
-				if (flag2)
+				bool isReportDesigner = reportDesigner != null;
+				if (isReportDesigner)
 				{
 					result = reportDesigner.DesignPaperSizeName;
 				}
@@ -130,25 +130,25 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		public static bool ReinitializeComponentDesigner(ReportItemDesigner itemDesigner, ReportItem component, bool cancelled)
 		{
-			bool flag = cancelled || component == null;
+			bool cancelledOrNoComponent = cancelled || component == null;
 			bool result;
-			if (flag)
+			if (cancelledOrNoComponent)
 			{
 				result = false;
 			}
 			else
 			{
 				TablixDesigner tablixDesigner = itemDesigner as TablixDesigner;
-				bool flag2 = tablixDesigner != null;
-				if (flag2)
+				bool isTablix = tablixDesigner != null;
+				if (isTablix)
 				{
 					DesignerUtilities.ReinitializeTablixDesigner(component as Tablix, tablixDesigner);
 				}
 				else
 				{
 					DvChartDesigner dvChartDesigner = itemDesigner as DvChartDesigner;
-					bool flag3 = dvChartDesigner != null;
-					if (flag3)
+					bool isDvChart = dvChartDesigner != null;
+					if (isDvChart)
 					{
 						DesignerUtilities.ReinitializeChartDesigner(component, dvChartDesigner);
 					}
@@ -177,16 +177,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		public static ReportItem CreateReportItem(this IDesignerHost designerHost, Type reportItemType)
 		{
-			bool flag = designerHost == null || reportItemType == null;
+			bool missingArgument = designerHost == null || reportItemType == null;
 			ReportItem result;
-			if (flag)
+			if (missingArgument)
 			{
 				result = null;
 			}
 			else
 			{
-				bool flag2 = DesignerUtilities.IsIntrinsicReportItem(reportItemType);
-				if (flag2)
+				bool isIntrinsic = DesignerUtilities.IsIntrinsicReportItem(reportItemType);
+				if (isIntrinsic)
 				{
 					ReportItem reportItem = designerHost.CreateComponent(reportItemType) as ReportItem;
 					reportItem.Style.FontFamily = (ExpressionInfo)CommonResources.DefaultFontFamily;
@@ -199,15 +199,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					DisplayNameAttribute displayNameAttribute = (DisplayNameAttribute)reportItemType.GetCustomAttribute(typeof(DisplayNameAttribute));
 					string displayName = displayNameAttribute?.DisplayName;
 					// A display name is stored only when the attribute gives a non-empty value.
-					bool flag3 = !string.IsNullOrEmpty(displayName);
-					if (flag3)
+					bool hasDisplayName = !string.IsNullOrEmpty(displayName);
+					if (hasDisplayName)
 					{
 						customReportItem.CustomProperties.Add(new CustomPropertyDefinition(DisplayName, ExpressionInfo.FromString(displayName)));
 					}
 					customReportItem.Style.FontFamily = (ExpressionInfo)CommonResources.DefaultFontFamily;
 					IEnumerable<KeyValuePair<string, ExpressionInfo>> customItemStyleDefaults = DesignerUtilities.GetCustomItemStyleDefaults(reportItemType);
-					bool flag4 = customItemStyleDefaults != null;
-					if (flag4)
+					bool hasStyleDefaults = customItemStyleDefaults != null;
+					if (hasStyleDefaults)
 					{
 						Style style = customReportItem.Style;
 						PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(style);
@@ -215,8 +215,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						{
 							// Style default keys that do not match a Style property are skipped.
 							PropertyDescriptor propertyDescriptor = properties[keyValuePair.Key];
-							bool flag5 = propertyDescriptor != null;
-							if (flag5)
+							bool isStyleProperty = propertyDescriptor != null;
+							if (isStyleProperty)
 							{
 								propertyDescriptor.SetValue(style, keyValuePair.Value);
 							}
