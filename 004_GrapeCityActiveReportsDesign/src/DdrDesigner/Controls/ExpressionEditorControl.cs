@@ -397,29 +397,29 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
     private void PopulateFieldsTree(ReportItem reportItem, ICollection constants, string[] filter = null)
     {
       XElement root = XDocument.Parse(CommonResources.ExpressionFields).Root;
-      bool flag1 = this._reportDesigner?.SlicersEnabled ?? false;
+      bool showSlicers = this._reportDesigner?.SlicersEnabled ?? false;
       // A null filter shows every optional section. Filtered names must match the Nodes constants
       // exactly.
-      bool flag2 = filter == null || !filter.Contains("Document Map");
-      bool flag3 = filter == null || !filter.Contains("Fields");
-      bool flag4 = filter == null || !filter.Contains("DataSets");
-      bool flag5 = filter == null || !filter.Contains("Common Values");
+      bool showDocumentMap = filter == null || !filter.Contains("Document Map");
+      bool showFields = filter == null || !filter.Contains("Fields");
+      bool showDataSets = filter == null || !filter.Contains("DataSets");
+      bool showCommonValues = filter == null || !filter.Contains("Common Values");
       // The order of additions here sets the order of top-level nodes in the tree.
       if (constants != null && constants.Count > 0)
         tvFields.Nodes.Add(FillConstantsNode(constants));
-      if (flag5)
+      if (showCommonValues)
         tvFields.Nodes.Add(CreateExpressionNode(root, "Globals", ExpressionEditorResources.ExpressionEditorCommonValues));
       // Parameters, operations and common functions are always added, whatever the filter says.
       tvFields.Nodes.Add(FillParametersNode());
-      if (flag1)
+      if (showSlicers)
         tvFields.Nodes.Add(FillSlicersNode());
-      if (flag3)
+      if (showFields)
         tvFields.Nodes.Add(FillFieldsNode(reportItem));
-      if (flag4)
+      if (showDataSets)
         tvFields.Nodes.Add(FillDatasetsNode());
       tvFields.Nodes.Add(CreateExpressionNode(root, "Operations", null));
       tvFields.Nodes.Add(CreateExpressionNode(root, "Common Functions", null, filter));
-      if (flag2)
+      if (showDocumentMap)
         tvFields.Nodes.Add(CreateExpressionNode(root, "Document Map", ExpressionEditorResources.ExpressionEditorDocumentMap, filter));
       TreeNode node = this.FillThemeConstantsNode();
       if (node != null)
@@ -452,18 +452,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
         return treeNode1;
       foreach (object constant in constants)
       {
-        string str1 = constant.ToString();
-        string str2 = str1;
+        string caption = constant.ToString();
+        string expression = caption;
         // Constants that don't match the field pattern are shown and inserted exactly as their
         // ToString text.
-        Match match = ExpressionEditorControl.constantFieldRegex.Match(str1);
+        Match match = ExpressionEditorControl.constantFieldRegex.Match(caption);
         if (match.Success)
         {
-          str2 = match.Groups["FieldExpression"].Value;
-          str1 = match.Groups["FieldName"].Value;
+          expression = match.Groups["FieldExpression"].Value;
+          caption = match.Groups["FieldName"].Value;
         }
-        TreeNode treeNode2 = new TreeNode(str1);
-        ExpressionEditorControl.ExpressionNodeInfo nodeInfo = new ExpressionEditorControl.ExpressionNodeInfo(str2);
+        TreeNode treeNode2 = new TreeNode(caption);
+        ExpressionEditorControl.ExpressionNodeInfo nodeInfo = new ExpressionEditorControl.ExpressionNodeInfo(expression);
         treeNode2.Tag = nodeInfo;
         treeNode1.Nodes.Add(treeNode2);
       }
@@ -721,14 +721,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
       // Every node built by this control has an ExpressionNodeInfo tag or no tag at all. With no
       // tag, the cast yields null and all three rows fall back to resource lookups.
       ExpressionEditorControl.ExpressionNodeInfo? tag = (ExpressionEditorControl.ExpressionNodeInfo?) selectedNode.Tag;
-      string str1 = string.IsNullOrEmpty(tag?.Syntax) ? _resources.FirstOrDefault(p => p.Key.ToLower().Contains(":" + functionName + ":syntax")).Value : tag?.Syntax;
-      string str2 = string.IsNullOrEmpty(tag?.Description) ? _resources.FirstOrDefault(p => p.Key.ToLower().Contains(":" + functionName + ":description")).Value : tag?.Description;
+      string syntax = string.IsNullOrEmpty(tag?.Syntax) ? _resources.FirstOrDefault(p => p.Key.ToLower().Contains(":" + functionName + ":syntax")).Value : tag?.Syntax;
+      string description = string.IsNullOrEmpty(tag?.Description) ? _resources.FirstOrDefault(p => p.Key.ToLower().Contains(":" + functionName + ":description")).Value : tag?.Description;
       // The example is looked up in resources only when the node's description is empty, not its
       // example. A node with a description but no example therefore shows an empty example row.
-      string str3 = string.IsNullOrEmpty(tag?.Description) ? _resources.FirstOrDefault(p => p.Key.ToLower().Contains(":" + functionName + ":example")).Value : tag?.Example;
-      PutRowValue(0, str1);
-      PutRowValue(1, str2);
-      PutRowValue(2, str3);
+      string example = string.IsNullOrEmpty(tag?.Description) ? _resources.FirstOrDefault(p => p.Key.ToLower().Contains(":" + functionName + ":example")).Value : tag?.Example;
+      PutRowValue(0, syntax);
+      PutRowValue(1, description);
+      PutRowValue(2, example);
       exprHelp.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.DisplayedCellsExceptHeaders;
       exprHelp.Refresh();
     }
