@@ -307,30 +307,30 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             private bool CanRepositionEvent(int startIndex, ComponentChangedEventArgs e)
             {
-                var flag1 = false;
-                var flag2 = false;
-                var flag3 = false;
+                var laterAddition = false;
+                var laterRename = false;
+                var laterSameChange = false;
                 for (var index = startIndex + 1; index < _events.Count; ++index)
                 {
                     // NextUndoAdds false marks an event that recorded an addition.
                     if (_events[index] is ComponentAddRemoveEvent l && !l.NextUndoAdds)
                     {
-                        flag1 = true;
+                        laterAddition = true;
                     }
                     else if (_events[index] is ComponentChangeEvent n && ChangeEventsSymmetric(n.ComponentChangingEventArgs, e))
                     {
-                        flag3 = true;
+                        laterSameChange = true;
                     }
                     else if (_events[index] is ComponentRenameEvent)
                     {
-                        flag2 = true;
+                        laterRename = true;
                     }
                 }
 
                 // Repositioning is allowed only when some later event recorded an addition, and no
                 // later rename or later change of the same component and member would be reordered
                 // around it.
-                return flag1 && !flag2 && !flag3;
+                return laterAddition && !laterRename && !laterSameChange;
             }
 
             public override void ComponentChanged(ComponentChangedEventArgs e)
@@ -1051,10 +1051,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         // direction.
                         designerEngine._componentChangeService.OnComponentChanging(component1, null);
                         component1.Site.Name = _before;
-                        var str1 = _before;
-                        var str2 = _after;
-                        _after = str1;
-                        _before = str2;
+                        var oldBefore = _before;
+                        var oldAfter = _after;
+                        _after = oldBefore;
+                        _before = oldAfter;
                     }
                 }
             }
