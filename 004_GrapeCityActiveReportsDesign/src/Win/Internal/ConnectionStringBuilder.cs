@@ -28,20 +28,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Parts without '=' are skipped. A repeated key makes StringDictionary.Add throw, and
 			// so does two synonyms of the same canonical name, since translationTable.Add throws
 			// too.
-			foreach(string text6 in ExtractParts(connectionString))
+			foreach(string part in ExtractParts(connectionString))
 			{
-				int index = text6.IndexOf('=');
+				int index = part.IndexOf('=');
 				if(index != -1)
 				{
-					string key = text6.Substring(0, index).Trim();
-					string text4 = text6.Substring(index + 1).Trim();
-					propertyTable.Add(key, text4);
-					string text5 = Synonym(key);
-					if(text5 != null)
+					string key = part.Substring(0, index).Trim();
+					string value = part.Substring(index + 1).Trim();
+					propertyTable.Add(key, value);
+					string canonicalName = Synonym(key);
+					if(canonicalName != null)
 					{
 						// Maps the canonical name back to the key as the user wrote it, so
 						// Translate("data source") finds a value stored under "server".
-						translationTable.Add(text5, key);
+						translationTable.Add(canonicalName, key);
 					}
 				}
 			}
@@ -156,26 +156,26 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private string[] ExtractParts(string connectionString)
 		{
 			ArrayList arrayList = new ArrayList();
-			int length = 0;
-			int num = 0;
-			int num2 = connectionString.Length;
-			bool flag = false;
-			for(num = 0; num < num2; num++)
+			int partStart = 0;
+			int index = 0;
+			int stringLength = connectionString.Length;
+			bool inQuotes = false;
+			for(index = 0; index < stringLength; index++)
 			{
-				char c = connectionString[num];
+				char c = connectionString[index];
 				if(c == '"')
 				{
-					flag = !flag;
+					inQuotes = !inQuotes;
 				}
-				if(c == ';' && !flag)
+				if(c == ';' && !inQuotes)
 				{
-					arrayList.Add(connectionString.Substring(length, num - length));
-					length = num + 1;
+					arrayList.Add(connectionString.Substring(partStart, index - partStart));
+					partStart = index + 1;
 				}
 			}
-			if(length < num2)
+			if(partStart < stringLength)
 			{
-				arrayList.Add(connectionString.Substring(length, num2 - length));
+				arrayList.Add(connectionString.Substring(partStart, stringLength - partStart));
 			}
 			return (string[])arrayList.ToArray(typeof(string));
 		}
@@ -262,39 +262,39 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		public override string ToString()
 		{
-			string text = "";
-			string[] array = new string[Count];
-			string[] array2 = new string[Count];
-			propertyTable.Keys.CopyTo(array, 0);
-			propertyTable.Values.CopyTo(array2, 0);
+			string result = "";
+			string[] keys = new string[Count];
+			string[] values = new string[Count];
+			propertyTable.Keys.CopyTo(keys, 0);
+			propertyTable.Values.CopyTo(values, 0);
 			for(int i = 0; i < Count; i++)
 			{
-				if(text.Length != 0)
+				if(result.Length != 0)
 				{
-					text += ";";
+					result += ";";
 				}
-				text = text + array[i] + "=" + array2[i];
+				result = result + keys[i] + "=" + values[i];
 			}
-			return text;
+			return result;
 		}
 		public string ToStringUsing(string[] keywords)
 		{
-			string text = "";
+			string result = "";
 			string[] array = keywords;
 			// Keywords without a value are skipped, so the result holds only the pairs that exist.
 			foreach(string key in array)
 			{
-				string text2 = this[key];
-				if(text2 != null)
+				string value = this[key];
+				if(value != null)
 				{
-					if(text.Length != 0)
+					if(result.Length != 0)
 					{
-						text += ";";
+						result += ";";
 					}
-					text = text + key + "=" + text2;
+					result = result + key + "=" + value;
 				}
 			}
-			return text;
+			return result;
 		}
 		/// <summary>
 		/// Returns the key as the user wrote it when a synonym of it was parsed, otherwise the
