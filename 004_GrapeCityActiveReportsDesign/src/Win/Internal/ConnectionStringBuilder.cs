@@ -280,9 +280,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public string ToStringUsing(string[] keywords)
 		{
 			string result = "";
-			string[] array = keywords;
 			// Keywords without a value are skipped, so the result holds only the pairs that exist.
-			foreach(string key in array)
+			foreach(string key in keywords)
 			{
 				string value = this[key];
 				if(value != null)
