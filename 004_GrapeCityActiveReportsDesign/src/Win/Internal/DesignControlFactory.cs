@@ -436,26 +436,26 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				tableLayoutPanel.ColumnStyles.Add(item);
 			}
-			// Two counters are kept: num2 indexes the caller's rows and num indexes the panel's
+			// Two counters are kept: callerRow indexes the caller's rows and panelRow indexes the panel's
 			// rows. A 4px spacer row goes between the caller's rows, so caller row k lands in
 			// panel row 2k. For example, three input rows fill panel rows 0, 2 and 4.
-			int num = 0;
-			int num2 = 0;
+			int panelRow = 0;
+			int callerRow = 0;
 			// Each entry of controls is one grid row. Null entries leave that cell empty but still
 			// keep their column position.
-			while (num2 < controls.Length)
+			while (callerRow < controls.Length)
 			{
 				// No spacer is added before the first row. RowCount is set to controls.Length, but
 				// the panel grows past it as spacer rows and controls are added.
 				if (tableLayoutPanel.RowStyles.Count > 0)
 				{
 					tableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 4f));
-					num++;
+					panelRow++;
 				}
 				tableLayoutPanel.RowStyles.Add(new RowStyle(SizeType.Absolute, 25f));
-				for (int j = 0; j < controls[num2].Length; j++)
+				for (int j = 0; j < controls[callerRow].Length; j++)
 				{
-					Control control = controls[num2][j];
+					Control control = controls[callerRow][j];
 					if (control == null)
 					{
 						continue;
@@ -480,7 +480,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 									margin.Left = button.Margin.Left + 6;
 									obj2.Margin = margin;
 								}
-								if (j < controls[num2].Length - 1)
+								if (j < controls[callerRow].Length - 1)
 								{
 									Button obj3 = button;
 									Padding margin = button.Margin;
@@ -496,10 +496,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							comboBox.Margin = new Padding(1, DefaultMarginValue, 1, DefaultMarginValue);
 							break;
 					}
-					tableLayoutPanel.Controls.Add(control, j, num);
+					tableLayoutPanel.Controls.Add(control, j, panelRow);
 				}
-				num2++;
-				num++;
+				callerRow++;
+				panelRow++;
 			}
 			return tableLayoutPanel;
 		}
