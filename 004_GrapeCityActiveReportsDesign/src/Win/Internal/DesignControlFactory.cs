@@ -431,8 +431,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				Margin = Padding.Empty,
 				Font = _textFont
 			};
-			ColumnStyle[] array = columnStyles;
-			foreach (ColumnStyle item in array)
+			foreach (ColumnStyle item in columnStyles)
 			{
 				tableLayoutPanel.ColumnStyles.Add(item);
 			}
@@ -475,17 +474,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 								// middle gets +6 on both sides, and the last gets +6 left.
 								if (j != 0)
 								{
-									Button obj2 = button;
 									Padding margin = button.Margin;
 									margin.Left = button.Margin.Left + 6;
-									obj2.Margin = margin;
+									button.Margin = margin;
 								}
 								if (j < controls[callerRow].Length - 1)
 								{
-									Button obj3 = button;
 									Padding margin = button.Margin;
 									margin.Right = button.Margin.Right + 6;
-									obj3.Margin = margin;
+									button.Margin = margin;
 								}
 								break;
 							}
