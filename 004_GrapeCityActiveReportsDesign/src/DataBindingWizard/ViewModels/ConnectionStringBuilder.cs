@@ -91,23 +91,23 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
 		private ExpressionInfo BuildExpression()
 		{
-			string[] array = GrapeCity.ActiveReports.Design.Win.Internal.ConnectionStringBuilderWrapper.SplitConnectionString(ConnectionString);
-			for (int i = 0; i < array.Length; i++)
+			string[] parts = GrapeCity.ActiveReports.Design.Win.Internal.ConnectionStringBuilderWrapper.SplitConnectionString(ConnectionString);
+			for (int i = 0; i < parts.Length; i++)
 			{
-				string text = array[i];
-				if (!string.IsNullOrWhiteSpace(text))
+				string part = parts[i];
+				if (!string.IsNullOrWhiteSpace(part))
 				{
-					string key = text.Substring(0, text.IndexOf('='));
-					string text2 = _parameterValues.Keys.FirstOrDefault((string k) => KeywordsAreEqual(k, key));
-					if (!string.IsNullOrEmpty(text2))
+					string key = part.Substring(0, part.IndexOf('='));
+					string storedKey = _parameterValues.Keys.FirstOrDefault((string k) => KeywordsAreEqual(k, key));
+					if (!string.IsNullOrEmpty(storedKey))
 					{
 						// Parts whose key has a stored raw value are swapped back to it, giving
 						// e.g. "Server=...;Timeout=" plus the unevaluated expression.
-						array[i] = string.Format("{0}{1}{2}", text2, "=", _parameterValues[text2]);
+						parts[i] = string.Format("{0}{1}{2}", storedKey, "=", _parameterValues[storedKey]);
 					}
 				}
 			}
-			string connectionString = string.Join(";", array);
+			string connectionString = string.Join(";", parts);
 			_needBuild = false;
 			return ExpressionInfo.FromString(connectionString);
 		}
@@ -224,12 +224,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 			key = null;
 			// Aliases are resolved on the space-free name, then matched against the builder's keys
 			// ignoring spaces and case.
-			string text = _replaceAlias(propertyName.Replace(" ", "")).Replace(" ", "");
-			foreach (string key2 in _builder.Keys)
+			string compactName = _replaceAlias(propertyName.Replace(" ", "")).Replace(" ", "");
+			foreach (string builderKey in _builder.Keys)
 			{
-				if (key2.Replace(" ", "").Equals(text, StringComparison.InvariantCultureIgnoreCase))
+				if (builderKey.Replace(" ", "").Equals(compactName, StringComparison.InvariantCultureIgnoreCase))
 				{
-					key = key2;
+					key = builderKey;
 					return true;
 				}
 			}
@@ -246,8 +246,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 		{
 			// Matches the keyword one character at a time, skipping whitespace; a mismatch
 			// restarts the match from zero.
-			string text = keyword.Replace(" ", "").ToLowerInvariant();
-			int num = 0;
+			string compactKeyword = keyword.Replace(" ", "").ToLowerInvariant();
+			int matched = 0;
 			for (int i = 0; i < connectionString.Length; i++)
 			{
 				char c = connectionString[i];
@@ -255,22 +255,22 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 				{
 					continue;
 				}
-				if (char.ToLowerInvariant(c) != text[num++])
+				if (char.ToLowerInvariant(c) != compactKeyword[matched++])
 				{
-					num = 0;
+					matched = 0;
 					continue;
 				}
-				if (num < text.Length)
+				if (matched < compactKeyword.Length)
 				{
 					continue;
 				}
-				int num2 = connectionString.IndexOf("=", i);
-				if (num2 < 0)
+				int equalsIndex = connectionString.IndexOf("=", i);
+				if (equalsIndex < 0)
 				{
 					break;
 				}
 				// Reading starts just past the next '=' after the keyword.
-				return ParseValueFromConnectionString(connectionString, num2 + 1);
+				return ParseValueFromConnectionString(connectionString, equalsIndex + 1);
 			}
 			return null;
 		}
@@ -278,29 +278,29 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 		private static string ParseValueFromConnectionString(string connectionString, int startValueIndex)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			// num is the last counted quote and num2 the open-quote parity; a quote directly after
+			// lastQuoteIndex is the last counted quote and openQuotes the open-quote parity; a quote directly after
 			// a counted one is an escaped pair and is not counted.
-			int num = -1;
-			int num2 = 0;
+			int lastQuoteIndex = -1;
+			int openQuotes = 0;
 			for (int i = startValueIndex; i < connectionString.Length; i++)
 			{
 				char c = connectionString[i];
 				if (c == '"')
 				{
-					if (num < 0 || i - num >= 2)
+					if (lastQuoteIndex < 0 || i - lastQuoteIndex >= 2)
 					{
-						if (num2 % 2 == 0)
+						if (openQuotes % 2 == 0)
 						{
-							num2++;
+							openQuotes++;
 						}
 						else
 						{
-							num2--;
+							openQuotes--;
 						}
-						num = i;
+						lastQuoteIndex = i;
 					}
 				}
-				else if (num2 == 0 && c.ToString() == ";")
+				else if (openQuotes == 0 && c.ToString() == ";")
 				{
 					break;
 				}
