@@ -33,16 +33,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         private static Length CalculateTablixHeight(int reportWorkspaceHeight, int rows, int height)
         {
-            float num1 = ReportDefaults.RowHeight.ToTwips();
+            float defaultRowHeight = ReportDefaults.RowHeight.ToTwips();
             // A zero height or row count falls back to the default row height and avoids a divide
             // by zero.
-            float num2 = height == 0 || rows == 0 ? num1 : (float)(height / rows);
-            if ((double)num2 < (double)num1)
-                num2 = num1;
-            float val1 = (float)(rows * (int)num2);
-            if ((double)val1 > (double)reportWorkspaceHeight)
-                val1 = (float)reportWorkspaceHeight;
-            return Length.FromTwips(val1, Length.Unit.Inches);
+            float rowHeight = height == 0 || rows == 0 ? defaultRowHeight : (float)(height / rows);
+            if ((double)rowHeight < (double)defaultRowHeight)
+                rowHeight = defaultRowHeight;
+            float totalHeight = (float)(rows * (int)rowHeight);
+            if ((double)totalHeight > (double)reportWorkspaceHeight)
+                totalHeight = (float)reportWorkspaceHeight;
+            return Length.FromTwips(totalHeight, Length.Unit.Inches);
         }
 
         internal static Length CalculateTablixHeight(Report report, Tablix tablix, int columnLevelsCount, int rowsCount, ReportWizardReportType reportType, PageLayoutSettings pageSettings, Length tablixHeight, out Length rowHeight)
@@ -57,12 +57,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 reportWorkspaceHeight = Length.Empty;
             // Header levels count as rows alongside the data rows.
             int rows = columnLevelsCount + rowsCount;
-            Length tablixHeight1 = TablixSizing.CalculateTablixHeight((int)reportWorkspaceHeight.ToTwips(), rows, (int)tablixHeight.ToTwips());
+            Length cappedHeight = TablixSizing.CalculateTablixHeight((int)reportWorkspaceHeight.ToTwips(), rows, (int)tablixHeight.ToTwips());
             // Integer division, so the total becomes rows times a whole-twip row height and may
             // come out slightly below the capped height.
-            rowHeight = Length.FromTwips((float)(rows > 0 ? (int)tablixHeight1.ToTwips() / rows : 0), Length.Unit.Inches);
+            rowHeight = Length.FromTwips((float)(rows > 0 ? (int)cappedHeight.ToTwips() / rows : 0), Length.Unit.Inches);
             // With no rows, or a zero row height, the unrounded total is returned.
-            if (rowHeight.IsZero || rowHeight.IsUndefined) return tablixHeight1;
+            if (rowHeight.IsZero || rowHeight.IsUndefined) return cappedHeight;
             return Length.Multiply(rowHeight, (float)rows);
         }
     }
