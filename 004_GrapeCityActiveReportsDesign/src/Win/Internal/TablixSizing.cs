@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // A zero height or row count falls back to the default row height and avoids a divide
             // by zero.
             float rowHeight = height == 0 || rows == 0 ? defaultRowHeight : (float)(height / rows);
-            if ((double)rowHeight < (double)defaultRowHeight)
+            if (rowHeight < defaultRowHeight)
                 rowHeight = defaultRowHeight;
             float totalHeight = (float)(rows * (int)rowHeight);
             if ((double)totalHeight > (double)reportWorkspaceHeight)
