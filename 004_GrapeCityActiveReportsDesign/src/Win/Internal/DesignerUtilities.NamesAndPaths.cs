@@ -539,7 +539,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// The shared prefix is scanned only up to the shorter string; the match is ordinal and
 			// case-sensitive, so differing letter case ends the prefix early.
 			var length = Math.Min(path.Length, relativeTo.Length);
-			var num = -1;
+			var prefixEnd = -1;
 			for (var i = 0; i < length; i++)
 			{
 				if (path[i] != relativeTo[i])
@@ -550,39 +550,39 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// ends on a whole directory name rather than partway through one.
 				if (IsDirectorySeparatorChar(path[i]))
 				{
-					num = i;
+					prefixEnd = i;
 				}
 				else if (length - 1 == i)
 				{
-					num = i + 1;
+					prefixEnd = i + 1;
 				}
 			}
 			// Counts the directory levels of relativeTo that lie below the shared prefix; each
 			// becomes one ".." step. A trailing name without a separator counts as a level too, so
 			// relativeTo is read as a directory.
-			var num2 = 0;
-			var num3 = num;
+			var levelsUp = 0;
+			var num3 = prefixEnd;
 			// Example: path "C:\a\b\f.txt" and relativeTo "C:\a\c" share "C:\a\", one level "c"
 			// remains, and the result is "..\b\f.txt".
-			for (var j = num + 1; j < relativeTo.Length; j++)
+			for (var j = prefixEnd + 1; j < relativeTo.Length; j++)
 			{
 				if (IsDirectorySeparatorChar(relativeTo[j]) || j == relativeTo.Length - 1)
 				{
 					if (j > num3)
 					{
-						num2++;
+						levelsUp++;
 					}
 				}
 			}
 			var stringBuilder = new StringBuilder();
-			for (var k = 0; k < num2; k++)
+			for (var k = 0; k < levelsUp; k++)
 			{
                 stringBuilder.Append("..").Append(Path.DirectorySeparatorChar);
 			}
-			// Appends whatever of path follows the shared prefix; the Substring start is num + 1.
-			if (num < path.Length)
+			// Appends whatever of path follows the shared prefix; the Substring start is prefixEnd + 1.
+			if (prefixEnd < path.Length)
 			{
-				stringBuilder.Append(path.Substring(num + 1));
+				stringBuilder.Append(path.Substring(prefixEnd + 1));
 			}
 			return stringBuilder.ToString();
 		}
