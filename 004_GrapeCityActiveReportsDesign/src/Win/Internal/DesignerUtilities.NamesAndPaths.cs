@@ -561,14 +561,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// becomes one ".." step. A trailing name without a separator counts as a level too, so
 			// relativeTo is read as a directory.
 			var levelsUp = 0;
-			var num3 = prefixEnd;
 			// Example: path "C:\a\b\f.txt" and relativeTo "C:\a\c" share "C:\a\", one level "c"
 			// remains, and the result is "..\b\f.txt".
 			for (var j = prefixEnd + 1; j < relativeTo.Length; j++)
 			{
 				if (IsDirectorySeparatorChar(relativeTo[j]) || j == relativeTo.Length - 1)
 				{
-					if (j > num3)
+					if (j > prefixEnd)
 					{
 						levelsUp++;
 					}
