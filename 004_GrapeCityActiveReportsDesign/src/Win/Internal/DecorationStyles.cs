@@ -60,10 +60,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		private static double CompareColors(Color color1, Color color2)
 		{
-			double num = Math.Pow(Convert.ToDouble(color2.R) - Convert.ToDouble(color1.R), 2.0);
-			double num2 = Math.Pow(Convert.ToDouble(color2.G) - Convert.ToDouble(color1.G), 2.0);
-			double num3 = Math.Pow(Convert.ToDouble(color2.B) - Convert.ToDouble(color1.B), 2.0);
-			return Math.Sqrt(num + num3 + num2);
+			double redSquared = Math.Pow(Convert.ToDouble(color2.R) - Convert.ToDouble(color1.R), 2.0);
+			double greenSquared = Math.Pow(Convert.ToDouble(color2.G) - Convert.ToDouble(color1.G), 2.0);
+			double blueSquared = Math.Pow(Convert.ToDouble(color2.B) - Convert.ToDouble(color1.B), 2.0);
+			return Math.Sqrt(redSquared + blueSquared + greenSquared);
 		}
 
 		public static Color GetBoundsSnapLineColor(Color backColor)
