@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return GetRealTypeConverter(context).ConvertTo(context, culture, value, destinationType);
 			}
-			string text = null;
+			string commonText = null;
 			// With a multi-selection, context.Instance is an array. Text is returned only when
 			// every selected item gives the same string. Any null or mismatch gives null, which
 			// leaves the field blank.
@@ -67,15 +67,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				// The style converter must implement IExpressionStringConverter. Otherwise this
 				// cast yields null.
-				string text2 = (_styleTypeConverter as IExpressionStringConverter).ConvertToString(context, item, culture, value);
-				if (text2 == null || (text != null && !text.Equals(text2)))
+				string itemText = (_styleTypeConverter as IExpressionStringConverter).ConvertToString(context, item, culture, value);
+				if (itemText == null || (commonText != null && !commonText.Equals(itemText)))
 				{
-					text = null;
+					commonText = null;
 					break;
 				}
-				text = text2;
+				commonText = itemText;
 			}
-			return text;
+			return commonText;
 		}
 
 		public System.ComponentModel.TypeConverter GetRealTypeConverter(ITypeDescriptorContext context)
