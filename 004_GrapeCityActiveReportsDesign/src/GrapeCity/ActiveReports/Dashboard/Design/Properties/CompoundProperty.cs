@@ -211,16 +211,16 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
 
 					for (int i = 0; i < props.Count; i++)
 					{
-						object obj2 = props[i].GetValue(value);
+						object subValue = props[i].GetValue(value);
 
 						// Null sub-values are skipped, and separators go only between written
 						// values, so "a, , b" never appears.
-						if (obj2 != null)
+						if (subValue != null)
 						{
 							if (stringBuilder.Length > 0)
 								stringBuilder.Append(separator);
 
-							stringBuilder.Append(props[i].Converter.ConvertToString(context, culture, obj2));
+							stringBuilder.Append(props[i].Converter.ConvertToString(context, culture, subValue));
 						}
 					}
 
