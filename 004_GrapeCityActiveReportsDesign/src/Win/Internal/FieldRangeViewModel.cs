@@ -77,9 +77,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private string GetCaption(ISchemaField startField, ISchemaField endField)
 		{
-			string text = TitleCaseConverter.Convert(startField?.Name);
-			string text2 = TitleCaseConverter.Convert(endField?.Name);
-			string name = $"{text}, {text2}";
+			string startName = TitleCaseConverter.Convert(startField?.Name);
+			string endName = TitleCaseConverter.Convert(endField?.Name);
+			string name = $"{startName}, {endName}";
 			// The count skips this item, so regenerating its own caption never counts itself. It
 			// matches by prefix, so with two other items captioned "Low, High" the result is "Low,
 			// High2".
