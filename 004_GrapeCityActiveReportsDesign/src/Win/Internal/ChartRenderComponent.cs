@@ -380,14 +380,14 @@ internal sealed class ChartRenderComponent : IChart, IDataRegion, IOverflowItem,
 			drawingCanvas.SmoothingMode = SmoothingModeEx.AntiAlias;
 			// Pixels are turned into twips (1440 per inch), so at 96 DPI a 200-pixel-wide bitmap
 			// gives a width of 200 * 15 = 3000.
-			float num = 1440f / result.DpiX;
-			float num2 = 1440f / result.DpiY;
+			float twipsPerPixelX = 1440f / result.DpiX;
+			float twipsPerPixelY = 1440f / result.DpiY;
 			// The target is the offscreen bitmap, so drawing starts at its own origin and not at
 			// the control's position on the surface.
 			bounds.X = 0;
 			bounds.Y = 0;
-			bounds.Width = (int)((float)bounds.Width * num);
-			bounds.Height = (int)((float)bounds.Height * num2);
+			bounds.Width = (int)((float)bounds.Width * twipsPerPixelX);
+			bounds.Height = (int)((float)bounds.Height * twipsPerPixelY);
 			TextLayoutService textLayoutService = new TextLayoutService(LanguageFrodalteVik(ChartDefinition, _services));
 			_chartParts = StubChartRenderer.Render(this, bounds, result.DpiX, result.DpiY, ChartDefinition, _services, _expressionEvaluator, drawingCanvas, textMetricsProvider, textLayoutService);
 		}
