@@ -22,24 +22,24 @@ internal static class ChartSizeCalculator
 
 	internal static (Length Width, Length Height) CalculateChartSize(Report report, DesignSize? size, bool useDefaultSize, PageLayoutSettings pageSettings, ReportWizardReportType reportType, Chart chart)
 	{
-		Length tuple, item2;
+		Length width, height;
 		if (useDefaultSize)
 		{
 			Length defaultWidth = GetDefaultWidth();
 			// A zero or negative width or height falls back to its default independently, so a
 			// size of (5 cm, 0) gives 5 cm by 7.4 cm.
-			tuple = (size.HasValue ? ((size.Value.Width <= Length.Zero) ? defaultWidth : size.Value.Width) : defaultWidth);
+			width = (size.HasValue ? ((size.Value.Width <= Length.Zero) ? defaultWidth : size.Value.Width) : defaultWidth);
 			Length defaultHeight = GetDefaultHeight();
-			item2 = (size.HasValue ? ((size.Value.Height <= Length.Zero) ? defaultHeight : size.Value.Height) : defaultHeight);
+			height = (size.HasValue ? ((size.Value.Height <= Length.Zero) ? defaultHeight : size.Value.Height) : defaultHeight);
 		}
 		else
 		{
 			// Without a given size the chart spans the full workspace width and the remaining
 			// height.
-			tuple = ReportLayoutHelper.CalculateReportWorkspaceWidth(report);
-			item2 = CalculateChartHeight(report, chart, reportType, pageSettings);
+			width = ReportLayoutHelper.CalculateReportWorkspaceWidth(report);
+			height = CalculateChartHeight(report, chart, reportType, pageSettings);
 		}
-		return (tuple, item2);
+		return (width, height);
 	}
 
 	internal static Length CalculateChartHeight(Report report, ReportWizardReportType reportType, PageLayoutSettings pageSettings)
