@@ -392,9 +392,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     // service, and the whole owner is recorded with a null member.
                     if (GetService(typeof(IReferenceService)) is IReferenceService service)
                     {
-                        var component2 = service.GetComponent(e.Component);
-                        if (component2 != null)
-                            changeEvent = new ComponentChangeEvent(UndoEngine, new ComponentChangingEventArgs(component2, null), serializeBeforeState);
+                        var owner = service.GetComponent(e.Component);
+                        if (owner != null)
+                            changeEvent = new ComponentChangeEvent(UndoEngine, new ComponentChangingEventArgs(owner, null), serializeBeforeState);
                     }
                 }
 
@@ -1043,14 +1043,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     var designerEngine = (DesignerUndoEngine)engine;
                     // The component currently carries _after, since every successful call swaps
                     // the two names.
-                    var component1 = designerEngine._host.Container.Components[_after];
-                    if (component1 != null)
+                    var renamedComponent = designerEngine._host.Container.Components[_after];
+                    if (renamedComponent != null)
                     {
                         // The change service is notified before the name changes. The names swap
                         // only when the component is found, so a missed lookup keeps the
                         // direction.
-                        designerEngine._componentChangeService.OnComponentChanging(component1, null);
-                        component1.Site.Name = _before;
+                        designerEngine._componentChangeService.OnComponentChanging(renamedComponent, null);
+                        renamedComponent.Site.Name = _before;
                         var oldBefore = _before;
                         var oldAfter = _after;
                         _after = oldBefore;
