@@ -156,8 +156,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						// The name starts where the 30-pixel sample column ends. Its width is the
 						// item width minus _abWidth, e.g. 180 - 30 = 150.
-						RectangleF value3 = new RectangleF(30f, (float)e.Bounds.Y, (float)(e.Bounds.Width - _abWidth), (float)e.Bounds.Height);
-						e.Graphics.DrawString(text, e.Font, brush, value3);
+						RectangleF nameBounds = new RectangleF(30f, (float)e.Bounds.Y, (float)(e.Bounds.Width - _abWidth), (float)e.Bounds.Height);
+						e.Graphics.DrawString(text, e.Font, brush, nameBounds);
 					}
 				}
 			}
