@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Tools {
 
 		/// <summary>
 		/// Rdl is folded into RdlMultiSection at the position of whichever came first. For [Page,
-		/// Rdl, Section, RdlMultiSection], i1 = 1 and i2 = 3: Rdl is removed, the entry now at
+		/// Rdl, Section, RdlMultiSection], rdlIndex = 1 and multiSectionIndex = 3: Rdl is removed, the entry now at
 		/// index 2 is removed, and RdlMultiSection goes in at 1, giving [Page, RdlMultiSection,
 		/// Section].
 		/// </summary>
@@ -84,19 +84,19 @@ namespace GrapeCity.ActiveReports.Design.Tools {
 				if (_cachedReportTypes == null) {
 					_cachedReportTypes = _configuration.ReportTypes.ToList();
 				}
-				var i1 = _cachedReportTypes.IndexOf(ReportTypes.Rdl);
-				var i2 = _cachedReportTypes.IndexOf(ReportTypes.RdlMultiSection);
-				if (i1 >= 0) {
-					_cachedReportTypes.RemoveAt(i1);
+				var rdlIndex = _cachedReportTypes.IndexOf(ReportTypes.Rdl);
+				var multiSectionIndex = _cachedReportTypes.IndexOf(ReportTypes.RdlMultiSection);
+				if (rdlIndex >= 0) {
+					_cachedReportTypes.RemoveAt(rdlIndex);
 					// After removing Rdl, a later RdlMultiSection has moved down one place, so it
-					// is removed at i2 - 1.
-					if (i1 < i2) {
-						_cachedReportTypes.RemoveAt(i2 - 1);
+					// is removed at multiSectionIndex - 1.
+					if (rdlIndex < multiSectionIndex) {
+						_cachedReportTypes.RemoveAt(multiSectionIndex - 1);
 					}
 					// If RdlMultiSection came before Rdl it stays where it is and nothing is
 					// inserted.
-					if (i2 < 0 || i1 < i2) {
-						_cachedReportTypes.Insert(i1, ReportTypes.RdlMultiSection);
+					if (multiSectionIndex < 0 || rdlIndex < multiSectionIndex) {
+						_cachedReportTypes.Insert(rdlIndex, ReportTypes.RdlMultiSection);
 					}
 				}
 				return _cachedReportTypes;
