@@ -265,7 +265,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public static Button Button(string text)
 		{
-			Button obj = new Button
+			return new Button
 			{
 				Text = text,
 				Font = _buttonFont,
@@ -274,7 +274,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				Margin = Padding.Empty,
 				Padding = LayoutConstants.ButtonPadding
 			};
-			return obj;
 		}
 
 		public static Button Button(string text, Action<Button> configure)
