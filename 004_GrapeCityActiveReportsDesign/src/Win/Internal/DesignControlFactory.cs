@@ -278,16 +278,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public static Button Button(string text, Action<Button> configure)
 		{
-			Button obj = Button(text);
-			configure(obj);
-			return obj;
+			Button button = Button(text);
+			configure(button);
+			return button;
 		}
 
 		public static Button WideButton(string text)
 		{
-			Button obj = Button(text);
-			obj.Width = 125;
-			return obj;
+			Button button = Button(text);
+			button.Width = 125;
+			return button;
 		}
 
 		public static RadioButton RadioButton(string text, Action<RadioButton> setup)
@@ -566,19 +566,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			panel.RowCount = controls.Length;
 			panel.ColumnCount = 1;
 			TableLayoutColumnStyleCollection columnStyles = panel.ColumnStyles;
-			ColumnStyle obj = new ColumnStyle();
-			obj.SizeType = SizeType.Percent;
-			obj.Width = 100f;
-			columnStyles.Add(obj);
+			ColumnStyle columnStyle = new ColumnStyle();
+			columnStyle.SizeType = SizeType.Percent;
+			columnStyle.Width = 100f;
+			columnStyles.Add(columnStyle);
 			for (int i = 0; i < controls.Length; i++)
 			{
 				Control control = controls[i];
 				// A Panel with no children is treated as a spacer, as returned by RowGap. It gets
 				// a fixed row of its own height and is never added to the grid, so its row stays
 				// empty.
-				if (control is Panel panel2 && !control.HasChildren)
+				if (control is Panel spacer && !control.HasChildren)
 				{
-					panel.RowStyles.Add(new RowStyle(SizeType.Absolute, panel2.Height));
+					panel.RowStyles.Add(new RowStyle(SizeType.Absolute, spacer.Height));
 					continue;
 				}
 				// A control docked Fill takes a 100% row and absorbs the spare height. Every other
