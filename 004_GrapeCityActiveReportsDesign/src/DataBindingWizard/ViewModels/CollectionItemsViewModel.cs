@@ -110,13 +110,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 			{
 				// Index is taken before removal so the item that slides into the same slot becomes
 				// the new selection.
-				int num = Items.IndexOf(_selectedItem);
-				if (num >= 0)
+				int index = Items.IndexOf(_selectedItem);
+				if (index >= 0)
 				{
 					Items.Remove(_selectedItem);
 					// Example: removing index 2 of 3 leaves 2 items, so the last one is selected;
 					// emptying the list selects null.
-					SelectedItem = ((num < Items.Count) ? Items[num] : Items.LastOrDefault());
+					SelectedItem = ((index < Items.Count) ? Items[index] : Items.LastOrDefault());
 					((DelegateCommand<object>)DeleteCommand).RaiseCanExecuteChanged();
 				}
 			}
@@ -124,15 +124,15 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
 		private void MoveUp()
 		{
-			int num = Items.IndexOf(SelectedItem);
+			int index = Items.IndexOf(SelectedItem);
 			// Already first or not in the list: nothing to move.
-			if (num != 0 && num >= 0)
+			if (index != 0 && index >= 0)
 			{
 				TViewModel selectedItem = SelectedItem;
 				// Remove then reinsert keeps the same instance, so SelectedItem is unchanged but
 				// its position differs, hence the explicit notification.
-				Items.RemoveAt(num);
-				Items.Insert(num - 1, selectedItem);
+				Items.RemoveAt(index);
+				Items.Insert(index - 1, selectedItem);
 				RaisePropertyChanged("SelectedItem");
 				((DelegateCommand<object>)MoveUpCommand).RaiseCanExecuteChanged();
 				((DelegateCommand<object>)MoveDownCommand).RaiseCanExecuteChanged();
@@ -141,13 +141,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
 		private void MoveDown()
 		{
-			int num = Items.IndexOf(SelectedItem);
+			int index = Items.IndexOf(SelectedItem);
 			// Already last or not in the list: nothing to move.
-			if (num != Items.Count - 1 && num >= 0)
+			if (index != Items.Count - 1 && index >= 0)
 			{
 				TViewModel selectedItem = SelectedItem;
-				Items.RemoveAt(num);
-				Items.Insert(num + 1, selectedItem);
+				Items.RemoveAt(index);
+				Items.Insert(index + 1, selectedItem);
 				RaisePropertyChanged("SelectedItem");
 				((DelegateCommand<object>)MoveUpCommand).RaiseCanExecuteChanged();
 				((DelegateCommand<object>)MoveDownCommand).RaiseCanExecuteChanged();
