@@ -90,13 +90,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
 		private void UpdateAvailableKeys()
 		{
-			string[] array = AllAvailableKeys.Where((string key) => Keys.All((ConnectionStringKeyViewModel x) => x.Name != key)).ToArray();
+			string[] unusedKeys = AllAvailableKeys.Where((string key) => Keys.All((ConnectionStringKeyViewModel x) => x.Name != key)).ToArray();
 			// The collection is rebuilt only when its contents differ, which avoids needless
 			// change notifications to bound lists.
-			if (array.Length != AvailableKeys.Count || array.Any((string x) => !AvailableKeys.Contains(x)))
+			if (unusedKeys.Length != AvailableKeys.Count || unusedKeys.Any((string x) => !AvailableKeys.Contains(x)))
 			{
 				AvailableKeys.Clear();
-				AvailableKeys.AddRange(array);
+				AvailableKeys.AddRange(unusedKeys);
 			}
 		}
 
