@@ -181,14 +181,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 
     private void tvFields_AfterSelect(object sender, TreeViewEventArgs e)
     {
-      bool flag = false;
+      bool hasValue = false;
       if (e.Node.Tag != null)
       {
         _nodeInfo = (ExpressionEditorControl.ExpressionNodeInfo) e.Node.Tag;
         // Nodes with an empty value, such as category headers, keep the insert buttons disabled.
-        flag = _nodeInfo.Value.Length > 0;
+        hasValue = _nodeInfo.Value.Length > 0;
       }
-      EnableExpressionButtons(flag);
+      EnableExpressionButtons(hasValue);
       UpdateExpressionHelper();
     }
 
