@@ -114,12 +114,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		private void SetInitialValues()
 		{
-			object obj = Properties["Columns"];
-			if (obj != null)
+			object columns = Properties["Columns"];
+			if (columns != null)
 			{
 				// A stored count outside the range is clamped before it reaches the control: 150
 				// becomes 100 and 0 becomes 1.
-				_numericNumberOfColumns.Value = GetSafeNumberOfColumns((int)obj);
+				_numericNumberOfColumns.Value = GetSafeNumberOfColumns((int)columns);
 			}
 		}
 
