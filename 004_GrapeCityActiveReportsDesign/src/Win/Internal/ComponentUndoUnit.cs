@@ -138,16 +138,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return false;
 			}
-			bool flag = false;
+			bool deleted = false;
 			if (Component is ReportItem)
 			{
-				flag = DesignerUtilities.DeleteReportItem(DesignerHost.GetDesigner(Component) as ReportComponentDesigner);
+				deleted = DesignerUtilities.DeleteReportItem(DesignerHost.GetDesigner(Component) as ReportComponentDesigner);
 			}
-			if (flag)
+			if (deleted)
 			{
 				SetComponent(null);
 			}
-			return flag;
+			return deleted;
 		}
 
 		private bool AddItem()
