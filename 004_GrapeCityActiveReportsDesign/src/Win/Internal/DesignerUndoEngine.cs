@@ -361,14 +361,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // Components without a name are not recorded.
                 if (UndoEngine.GetName(e.Component, false) == null)
                     return;
-                var flag = false;
+                var alreadyRecorded = false;
                 ComponentChangeEvent changeEvent;
                 for (var index = 0; index < _changeEvents.Count; ++index)
                 {
                     changeEvent = _changeEvents[index];
                     if (changeEvent.OpenComponent == e.Component && changeEvent.ContainsChange(e.Member))
                     {
-                        flag = true;
+                        alreadyRecorded = true;
                         break;
                     }
                 }
@@ -376,7 +376,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // An open event already covering this component and member is kept as is, since
                 // its before state is the one to restore; an event with a null member covers every
                 // member. Content members, such as collections, still get a new event.
-                if (flag && (e.Member?.Attributes == null || !e.Member.Attributes.Contains(DesignerSerializationVisibilityAttribute.Content)))
+                if (alreadyRecorded && (e.Member?.Attributes == null || !e.Member.Attributes.Contains(DesignerSerializationVisibilityAttribute.Content)))
                     return;
                 changeEvent = null;
                 var serializeBeforeState = true;
@@ -409,39 +409,39 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (_events == null || e == null)
                     return;
                 ComponentChangeEvent lastChange = null;
-                var num = -1;
+                var lastChangeIndex = -1;
                 for (var index = _events.Count - 1; index >= 0; --index)
                 {
-                    // lastChange and num settle on the highest-indexed change event. If the
+                    // lastChange and lastChangeIndex settle on the highest-indexed change event. If the
                     // matching add/remove event is reached first, lastChange stays null and
                     // nothing moves.
                     if (lastChange == null)
                     {
                         lastChange = _events[index] as ComponentChangeEvent;
-                        num = index;
+                        lastChangeIndex = index;
                     }
                     if (_events[index] is ComponentAddRemoveEvent addRemoveEvent && addRemoveEvent.OpenComponent == e.Component)
                     {
                         addRemoveEvent.Commit();
                         // A remove event followed only by change events up to the last change is
                         // moved just after that change, so in reverse replay the component is
-                        // recreated before those changes are restored. With [Remove, C1, C2], num
+                        // recreated before those changes are restored. With [Remove, C1, C2], lastChangeIndex
                         // is 2 and the list becomes [C1, C2, Remove].
                         if (index != _events.Count - 1 && lastChange != null)
                         {
-                            var flag = true;
-                            for (var index2 = index + 1; index2 < num; ++index2)
+                            var onlyChangesBetween = true;
+                            for (var index2 = index + 1; index2 < lastChangeIndex; ++index2)
                             {
                                 if (!(_events[index2] is ComponentChangeEvent))
                                 {
-                                    flag = false;
+                                    onlyChangesBetween = false;
                                     break;
                                 }
                             }
-                            if (flag)
+                            if (onlyChangesBetween)
                             {
                                 _events.RemoveAt(index);
-                                _events.Insert(num, addRemoveEvent);
+                                _events.Insert(lastChangeIndex, addRemoveEvent);
                             }
                         }
 
