@@ -78,17 +78,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
             }
             else {
                 if (@object is EmbeddedImageCollection) {
-                    object obj = navigator.Nodes[0].GetObject();
-                    if (obj == null) {
+                    object droppedObject = navigator.Nodes[0].GetObject();
+                    if (droppedObject == null) {
                         return false;
                     }
-                    if (obj is EmbeddedImage) {
+                    if (droppedObject is EmbeddedImage) {
                         source = ImageSource.Embedded;
-                        mimeType = ExpressionInfo.FromString((obj as EmbeddedImage).MIMEType);
-                        expressionInfo = ExpressionInfo.FromString((obj as EmbeddedImage).Name);
+                        mimeType = ExpressionInfo.FromString((droppedObject as EmbeddedImage).MIMEType);
+                        expressionInfo = ExpressionInfo.FromString((droppedObject as EmbeddedImage).Name);
                     }
                     else {
-                        if (!(obj is GrapeCity.ActiveReports.Rdl.Themes.Image image)) {
+                        if (!(droppedObject is GrapeCity.ActiveReports.Rdl.Themes.Image image)) {
                             return false;
                         }
                         source = ImageSource.Database;
