@@ -51,12 +51,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
-			object obj = null;
+			object converted = null;
 			try
 			{
 				// Unlike ExpressionValueConverter, parse errors from the proxy are reworded here
 				// too.
-				obj = ConverterWrapper.ConvertFrom(context, culture, value);
+				converted = ConverterWrapper.ConvertFrom(context, culture, value);
 			}
 			catch (Exception ex)
 			{
@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			// A null from the proxy means the input was not a string, so the base conversion is
 			// used.
-			return obj ?? base.ConvertFrom(context, culture, value);
+			return converted ?? base.ConvertFrom(context, culture, value);
 		}
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, System.Type destinationType)
