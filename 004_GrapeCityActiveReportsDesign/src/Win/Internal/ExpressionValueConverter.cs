@@ -89,12 +89,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			// For an inherited value, show the external style's value. When none is found, the raw
 			// value itself is formatted.
-			object obj = ExternalStyleResolver.GetExternalStyleValue(this, context, instance);
-			if (obj == null)
+			object externalValue = ExternalStyleResolver.GetExternalStyleValue(this, context, instance);
+			if (externalValue == null)
 			{
 				return (string)ConverterWrapper.GetRealTypeConverter(context).ConvertTo(context, culture, value, typeof(string));
 			}
-			return (string)ConverterWrapper.GetRealTypeConverter(context).ConvertTo(context, culture, obj, typeof(string));
+			return (string)ConverterWrapper.GetRealTypeConverter(context).ConvertTo(context, culture, externalValue, typeof(string));
 		}
 
 		public virtual object ConvertFromString(ITypeDescriptorContext context, string value)
