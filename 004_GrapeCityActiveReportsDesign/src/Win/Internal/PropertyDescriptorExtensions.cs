@@ -17,11 +17,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       /// </summary>
       public static T GetConvertedValue<T>(this PropertyDescriptor descriptor, object component)
       {
-          var obj = descriptor.GetValue(component);
+          var rawValue = descriptor.GetValue(component);
 
-          if (obj is T)
+          if (rawValue is T)
           {
-              return (T)obj;
+              return (T)rawValue;
           }
 
           var converter = descriptor.Converter;
@@ -30,10 +30,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
           {
               // The converter gets a context carrying the component and descriptor so
               // type-dependent converters can inspect them; the current UI culture is used.
-              return (T)converter.ConvertTo(new DescriptorContext(component, descriptor), CultureInfo.CurrentCulture, obj, typeof(T));
+              return (T)converter.ConvertTo(new DescriptorContext(component, descriptor), CultureInfo.CurrentCulture, rawValue, typeof(T));
           }
 
-          return (T)obj;
+          return (T)rawValue;
       }
 
       /// <summary>
