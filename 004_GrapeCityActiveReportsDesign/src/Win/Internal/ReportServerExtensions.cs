@@ -100,11 +100,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // Counting starts past the current count and climbs until unused; with two sources
             // named DataSource1 and DataSource3 the first try is DataSource3, which exists, so
             // DataSource4 is returned.
-            int num = report.DataSources.Count + 1;
+            int number = report.DataSources.Count + 1;
             string dataSourceName;
             do
             {
-                dataSourceName = string.Format("DataSource{0}", num++);
+                dataSourceName = string.Format("DataSource{0}", number++);
             }
             while (DataSourceExists(report, dataSourceName));
             return dataSourceName;
