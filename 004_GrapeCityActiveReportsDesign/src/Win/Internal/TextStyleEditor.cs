@@ -245,16 +245,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			_fontFamily.Items.Add(ExpressionInfo.FromString(string.Empty));
 			TypeConverter.StandardValuesCollection standardValues = _fontFamilyConverter.GetStandardValues(null);
-			bool flag = false;
+			bool currentFound = false;
 			foreach (ExpressionInfo expressionInfo in standardValues)
 			{
 				_fontFamily.Items.Add(expressionInfo);
 				if (expressionInfo == _fontFamilyExpression)
 				{
-					flag = true;
+					currentFound = true;
 				}
 			}
-			if (!flag)
+			if (!currentFound)
 			{
 				_fontFamily.Items[0] = _fontFamilyExpression;
 			}
