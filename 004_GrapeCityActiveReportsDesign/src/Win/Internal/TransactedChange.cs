@@ -186,12 +186,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return;
 			}
-			int num = fixedPage.Pages.IndexOf(pageDescriptor.Page);
+			int pageIndex = fixedPage.Pages.IndexOf(pageDescriptor.Page);
 			// Switches tabs only when the page was found and is not already shown, avoiding a
 			// needless tab change.
-			if (num >= 0 && num != tabPagesService.SelectedTabIndex)
+			if (pageIndex >= 0 && pageIndex != tabPagesService.SelectedTabIndex)
 			{
-				tabPagesService.SelectTab(num);
+				tabPagesService.SelectTab(pageIndex);
 			}
 		}
 
