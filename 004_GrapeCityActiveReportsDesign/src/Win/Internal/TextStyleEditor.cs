@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         using (abBrush = new SolidBrush(ControlRendering.Colors.SelectedText))
                         {
                             e.Graphics.TextRenderingHint = TextRenderingHint.SystemDefault;
-                            RectangleF abBounds = new RectangleF((float)e.Bounds.X, (float)e.Bounds.Y, 30f, (float)e.Bounds.Height);
+                            RectangleF abBounds = new RectangleF((float)e.Bounds.X, (float)e.Bounds.Y, _abWidth, (float)e.Bounds.Height);
 
                             DrawSampleText(text, e, _sampleText, abBrush, abBounds);
                         }
@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						// The name starts where the 30-pixel sample column ends. Its width is the
 						// item width minus _abWidth, e.g. 180 - 30 = 150.
-						RectangleF nameBounds = new RectangleF(30f, (float)e.Bounds.Y, (float)(e.Bounds.Width - _abWidth), (float)e.Bounds.Height);
+						RectangleF nameBounds = new RectangleF(_abWidth, (float)e.Bounds.Y, (float)(e.Bounds.Width - _abWidth), (float)e.Bounds.Height);
 						e.Graphics.DrawString(text, e.Font, brush, nameBounds);
 					}
 				}
