@@ -57,29 +57,29 @@ internal sealed class SmartPanelDataProviderManager
   private void AddDictionaryEntry(string providerType)
   {
     if (string.Equals(providerType, "XML", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Xml;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Xml;
     else if (string.Equals(providerType, "JSON", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Json;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Json;
     else if (string.Equals(providerType, "SQL", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.SqlClient;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.SqlClient;
     else if (string.Equals(providerType, "OLEDB", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.OleDb;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.OleDb;
     else if (string.Equals(providerType, "ORACLE", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Oracle;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Oracle;
     else if (string.Equals(providerType, "POSTGRESQL", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.PostgreSql;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.PostgreSql;
     else if (string.Equals(providerType, "CSV", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Csv;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Csv;
     else if (string.Equals(providerType, "ODBC", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Odbc;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Odbc;
     else if (string.Equals(providerType, "SQLITE", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Sqlite;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Sqlite;
     else if (string.Equals(providerType, "EXCEL", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Excel;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Excel;
     else if (string.Equals(providerType, "MYSQL", StringComparison.InvariantCultureIgnoreCase))
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.MySql;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.MySql;
     else
-      this._providerTypeMap[(object) providerType] = (object) SmartPanelProviderType.Other;
+      this._providerTypeMap[providerType] = SmartPanelProviderType.Other;
   }
 
   public DataProviderInfo[] AvailableDataProviders => this._dataProviderInfos;
@@ -91,7 +91,7 @@ internal sealed class SmartPanelDataProviderManager
     if (string.IsNullOrEmpty(dataProvider))
       dataProvider = "SQL";
     // Unknown names return Other rather than throwing.
-    return this._providerTypeMap.Contains((object) dataProvider) ? (SmartPanelProviderType) this._providerTypeMap[(object) dataProvider] : SmartPanelProviderType.Other;
+    return this._providerTypeMap.Contains(dataProvider) ? (SmartPanelProviderType) this._providerTypeMap[dataProvider] : SmartPanelProviderType.Other;
   }
 
   public static SmartPanelDataProviderManager Create(IServiceProvider serviceProvider)
