@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       EventHandler disposed = this.Disposed;
       if (disposed == null)
         return;
-      disposed((object) this, EventArgs.Empty);
+      disposed(this, EventArgs.Empty);
     }
 
     public ISite Site
