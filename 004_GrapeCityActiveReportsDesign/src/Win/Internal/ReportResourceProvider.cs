@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			HybridDictionary hybridDictionary = new HybridDictionary(includedExtensions.Length, true);
 			foreach (string str in includedExtensions)
 			{
-				hybridDictionary[str] = (object)str;
+				hybridDictionary[str] = str;
 			}
 			ArrayList arrayList = new ArrayList();
 			foreach (FileInfo file in files)
@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// The resource name drops the extension, so files that differ only by
 					// extension get the same name.
 					string name = Path.GetFileNameWithoutExtension(file.Name);
-					arrayList.Add((object)new ReportResource(name, file.FullName));
+					arrayList.Add(new ReportResource(name, file.FullName));
 				}
 			}
 			return (ICollection)arrayList.ToArray();
