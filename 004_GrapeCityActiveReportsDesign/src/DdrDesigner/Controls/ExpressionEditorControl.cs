@@ -428,8 +428,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
       // report part.
       if (reportItem == null)
         return;
-      ReportPartsCollection reportParts1 = this._report.Report.ReportParts;
-      ReportPart reportPart = reportParts1 != null ? reportParts1.FirstOrDefault(x => x.ReportItemName == reportItem.Name) : null;
+      ReportPartsCollection reportParts = this._report.Report.ReportParts;
+      ReportPart reportPart = reportParts != null ? reportParts.FirstOrDefault(x => x.ReportItemName == reportItem.Name) : null;
       if (reportPart == null)
         return;
       this.tvFields.Nodes.Add(this.FillReportPartProperties(reportPart));
@@ -447,9 +447,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 
     private TreeNode FillConstantsNode(ICollection constants)
     {
-      TreeNode treeNode1 = new TreeNode(ExpressionEditorResources.ExpressionEditorConstants);
+      TreeNode constantsNode = new TreeNode(ExpressionEditorResources.ExpressionEditorConstants);
       if (constants == null || constants.Count == 0)
-        return treeNode1;
+        return constantsNode;
       foreach (object constant in constants)
       {
         string caption = constant.ToString();
@@ -462,27 +462,27 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
           expression = match.Groups["FieldExpression"].Value;
           caption = match.Groups["FieldName"].Value;
         }
-        TreeNode treeNode2 = new TreeNode(caption);
+        TreeNode constantNode = new TreeNode(caption);
         ExpressionEditorControl.ExpressionNodeInfo nodeInfo = new ExpressionEditorControl.ExpressionNodeInfo(expression);
-        treeNode2.Tag = nodeInfo;
-        treeNode1.Nodes.Add(treeNode2);
+        constantNode.Tag = nodeInfo;
+        constantsNode.Nodes.Add(constantNode);
       }
-      return treeNode1;
+      return constantsNode;
     }
 
     private TreeNode FillParametersNode()
     {
-      TreeNode treeNode1 = new TreeNode(CommonResources.Parameters);
+      TreeNode parametersNode = new TreeNode(CommonResources.Parameters);
       if (_report.Report.ReportParameters.Count == 0)
-        return treeNode1;
+        return parametersNode;
       foreach (ReportParameter reportParameter in _report.Report.ReportParameters)
       {
-        TreeNode treeNode2 = new TreeNode(reportParameter.Name);
+        TreeNode parameterNode = new TreeNode(reportParameter.Name);
         ExpressionEditorControl.ExpressionNodeInfo nodeInfo = new ExpressionEditorControl.ExpressionNodeInfo(string.Format(CultureInfo.InvariantCulture, "Parameters!{0}.Value", reportParameter.Name));
-        treeNode2.Tag = nodeInfo;
-        treeNode1.Nodes.Add(treeNode2);
+        parameterNode.Tag = nodeInfo;
+        parametersNode.Nodes.Add(parameterNode);
       }
-      return treeNode1;
+      return parametersNode;
     }
 
     private TreeNode FillSlicersNode()
@@ -560,9 +560,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
         // the loop stops there. Data sets after it are not listed.
         if (GetDataSource(dataSet) == null && !isSharedDatasetReference)
           return treeNode;
-        TreeNode treeNode1 = new TreeNode(dataSet.Name);
-        FillFieldsNodeImpl(treeNode1, dataSet, DatasetsNode);
-        treeNode.Nodes.Add(treeNode1);
+        TreeNode dataSetNode = new TreeNode(dataSet.Name);
+        FillFieldsNodeImpl(dataSetNode, dataSet, DatasetsNode);
+        treeNode.Nodes.Add(dataSetNode);
       }
       return treeNode;
     }
@@ -598,9 +598,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
       Theme theme = service.Theme;
       if (theme == null || theme.ConstantsDictionary.Count == 0)
         return null;
-      TreeNode treeNode1 = new TreeNode(ExpressionEditorResources.ExpressionEditorTheme);
-      TreeNode treeNode2 = new TreeNode(ExpressionEditorResources.ExpressionEditorConstants);
-      treeNode1.Nodes.Add(treeNode2);
+      TreeNode themeNode = new TreeNode(ExpressionEditorResources.ExpressionEditorTheme);
+      TreeNode constantsNode = new TreeNode(ExpressionEditorResources.ExpressionEditorConstants);
+      themeNode.Nodes.Add(constantsNode);
       foreach (KeyValuePair<string, ThemeConstant> constant in theme.ConstantsDictionary)
       {
         string str = string.Format(CultureInfo.InvariantCulture, "Theme.Constants(\"{0}\")", constant.Key);
@@ -608,9 +608,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
         {
           Tag = new ExpressionEditorControl.ExpressionNodeInfo(str, constant.Value.Description)
         };
-        treeNode2.Nodes.Add(node);
+        constantsNode.Nodes.Add(node);
       }
-      return treeNode1;
+      return themeNode;
     }
 
     private static TreeNode CreateExpressionNode(
