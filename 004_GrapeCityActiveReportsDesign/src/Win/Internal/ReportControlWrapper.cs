@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       {
         IComponent component = this.Component;
         // With no wrapped component there is no site, and a value set is dropped.
-        return component != null ? component.Site : (ISite) null;
+        return component != null ? component.Site : null;
       }
       set
       {
