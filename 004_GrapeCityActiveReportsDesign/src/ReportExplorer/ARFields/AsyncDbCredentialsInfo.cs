@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
             {
               Type type = control.GetType();
               PropertyInfo property = type.GetProperty("DataSource");
-              if (property != (PropertyInfo) null)
+              if (property != null)
               {
                 object dataSource = property.GetValue(control, (object[]) null);
                 if (dataSource != null)
@@ -61,9 +61,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
       Expression<Func<TSource, TProperty>> propertyLambda)
     {
       if (!(propertyLambda.Body is MemberExpression body))
-        return (PropertyInfo) null;
+        return null;
       if (!(body.Member is PropertyInfo member))
-        return (PropertyInfo) null;
+        return null;
       Type type = component.GetType();
       return type.GetProperty(member.Name);
     }
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
       if (component == null)
         return default (TProperty);
       PropertyInfo propertyInfo = AsyncDbCredentialsInfo.GetPropertyInfo<TSource, TProperty>(component, propertyLambda);
-      return propertyInfo != (PropertyInfo) null ? (TProperty) propertyInfo.GetValue(component) : default (TProperty);
+      return propertyInfo != null ? (TProperty) propertyInfo.GetValue(component) : default (TProperty);
     }
   }
 }
