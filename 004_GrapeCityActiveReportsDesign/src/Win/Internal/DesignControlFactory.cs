@@ -677,7 +677,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			tableLayoutPanel.ColumnStyles.Add(ColumnAuto());
 			tableLayoutPanel.ColumnStyles.Add(ColumnFill());
 			tableLayoutPanel.BackColor = Color.Transparent;
-			TableLayoutPanel tableLayoutPanel2 = tableLayoutPanel;
 			Label control = Label(caption, delegate(Label x)
 			{
 				// A new bold Font is created for each panel built.
@@ -692,10 +691,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				x.AutoEllipsis = true;
 				x.TabStop = false;
 			});
-			tableLayoutPanel2.Controls.Add(pictureBox, 0, 0);
-			tableLayoutPanel2.SetRowSpan(pictureBox, 4);
-			tableLayoutPanel2.Controls.Add(control, 1, 1);
-			tableLayoutPanel2.Controls.Add(control2, 1, 2);
+			tableLayoutPanel.Controls.Add(pictureBox, 0, 0);
+			tableLayoutPanel.SetRowSpan(pictureBox, 4);
+			tableLayoutPanel.Controls.Add(control, 1, 1);
+			tableLayoutPanel.Controls.Add(control2, 1, 2);
 			// The link row is added only when the hint text has non-whitespace content. Otherwise
 			// row 3 stays empty and takes no height as an auto row.
 			if (!string.IsNullOrWhiteSpace(hint?.Hint))
@@ -713,9 +712,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					x.Links[0].Start = hint?.StartOfLinkName ?? 0;
 					x.Links[0].Length = hint?.LengthOfLinkName ?? 0;
 				});
-				tableLayoutPanel2.Controls.Add(control3, 1, 3);
+				tableLayoutPanel.Controls.Add(control3, 1, 3);
 			}
-			return tableLayoutPanel2;
+			return tableLayoutPanel;
 		}
 	}
 }
