@@ -598,7 +598,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public static DataGridView DataGridView(object dataSource)
 		{
-			DataGridView obj = new DataGridView
+			return new DataGridView
 			{
 				BackgroundColor = SystemColors.ControlLight,
 				BorderStyle = BorderStyle.None,
@@ -611,7 +611,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				},
 				Font = _textFont
 			};
-			return obj;
 		}
 
 		public static Control RowGap(int height = 0)
