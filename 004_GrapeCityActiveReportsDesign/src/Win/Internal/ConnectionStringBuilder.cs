@@ -301,13 +301,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		public string Translate(string key)
 		{
-			string key2 = key.Trim();
-			string text = translationTable[key2];
-			if(text == null)
+			string trimmedKey = key.Trim();
+			string userKey = translationTable[trimmedKey];
+			if(userKey == null)
 			{
-				return key2;
+				return trimmedKey;
 			}
-			return text;
+			return userKey;
 		}
 		public string Catalog
 		{
@@ -402,14 +402,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			get
 			{
-				string text = this[Translate("persist security info")];
-				if(string.Equals(text, "yes", StringComparison.OrdinalIgnoreCase))
+				string setting = this[Translate("persist security info")];
+				if(string.Equals(setting, "yes", StringComparison.OrdinalIgnoreCase))
 					return true;
-				if(string.Equals(text, "no", StringComparison.OrdinalIgnoreCase))
+				if(string.Equals(setting, "no", StringComparison.OrdinalIgnoreCase))
 					return false;
-				if(!string.IsNullOrEmpty(text))
+				if(!string.IsNullOrEmpty(setting))
 				{
-					return Convert.ToBoolean(text);
+					return Convert.ToBoolean(setting);
 				}
 				return null;
 			}
