@@ -202,8 +202,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.TablixGenera
         /// </summary>
         internal TablixCorner GetOrCreateCorner()
         {
-            var result = _designer?.ReportItem?.TablixCorner ?? new TablixCorner();
-            return result;
+            return _designer?.ReportItem?.TablixCorner ?? new TablixCorner();
         }
     }
 }
