@@ -92,9 +92,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardView
             if (!nextState)
                 return false;
 
-            var res = SaveStepResult(this.Model, this._wizardManager.CurrentStep);
-
-            return res;
+            return SaveStepResult(this.Model, this._wizardManager.CurrentStep);
         }
 
         private bool SaveStepResult(AIBasedViewModel model, IStep<INotifyPropertyChanged> step)
