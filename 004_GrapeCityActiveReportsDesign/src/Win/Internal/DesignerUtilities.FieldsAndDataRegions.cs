@@ -574,8 +574,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     stringBuilder.Append(")");
             }
 
-            ExpressionInfo value = ExpressionInfo.FromString(stringBuilder.ToString());
-            return value;
+            return ExpressionInfo.FromString(stringBuilder.ToString());
         }
 
         public static string GetFieldAggregate(PageReportModel.ReportItem reportItem, DataObjectNavigator navigator, bool isNumeral)
@@ -674,8 +673,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     stringBuilder.Append(")");
             }
 
-            ExpressionInfo value = ExpressionInfo.FromString(stringBuilder.ToString());
-            return value;
+            return ExpressionInfo.FromString(stringBuilder.ToString());
         }
     }
 }
