@@ -218,8 +218,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // A null provider yields null rather than an exception, so callers must check the
             // result.
             if (serviceProvider == null) return null;
-            T instance = serviceProvider.GetService(typeof(T)) as T;
-            return instance;
+            return serviceProvider.GetService(typeof(T)) as T;
         }
 
         public static void DrawDraggedDataObject(IComponent container, Rectangle frame, Type objectType, Color backColor)
