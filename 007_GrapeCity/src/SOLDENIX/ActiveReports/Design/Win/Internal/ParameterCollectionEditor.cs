@@ -1,165 +1,178 @@
-using System;
+using GrapeCity.ActiveReports.Design.DataBindingWizard;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+using GrapeCity.Viewer.Common;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.ComponentModel.Design;
-using System.Drawing.Design;
 using System.Linq;
-using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UITypeEditors.ActionTypeEditor;
-using GrapeCity.ActiveReports.Design.Resources.Dashboard;
-using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Enterprise.Data.Expressions;
+using System.Threading.Tasks;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
-	/// <summary>
-	/// Grid wrapper for a data set Parameter; Context is the report component that
-	/// ExpressionActionEditor needs to open the expression dialog.
-	/// </summary>
-	internal sealed class ParameterItem2
+	internal class ParameterCollectionEditor : CollectionEditorBase<ParameterViewModel2>
 	{
-		public readonly Parameter Parameter;
-		public readonly IComponent Context;
+		private Dictionary<ParameterViewModel2, ParameterViewModel2> _initialState;
 
-		public ParameterItem2(Parameter parameter, IComponent context = null)
+		public string DefaultParameterName
 		{
-			Parameter = parameter;
-			Context = context;
+			get => _defaultParameterName;
+			set => _defaultParameterName = string.IsNullOrWhiteSpace(value) ? "Parameter" : value;
 		}
 
-		[LocalizedDescription("ParameterNameDescription")]
-		public string Name
+		private int _lastNameIndex = 1;
+		private string _defaultParameterName = "Parameter";
+		private readonly NullParameterValidator _fakeValidator;
+		private readonly ParentViewModel _validator;
+
+		public override CollectionEditorAction AvailableActions { get; } = CollectionEditorAction.Add;
+
+		public ParameterCollectionEditor(ParentViewModel validator)
 		{
-			get { return Parameter.Name; }
-			set { Parameter.Name = value; }
+			_validator = validator;
+			_fakeValidator = new NullParameterValidator();
+			_initialState = new Dictionary<ParameterViewModel2, ParameterViewModel2>();
+			AddCommand = new DelegateCommand(AddParameter);
 		}
 
-		[LocalizedDescription("ParameterValueDescription")]
-		[Editor(typeof(ExpressionActionEditor), typeof(UITypeEditor))]
-		[TypeConverter(typeof(StringExpressionInfoConverter))]
-		public ExpressionInfo Value
-		{
-			get { return Parameter.Value; }
-			set { Parameter.Value = value; }
-		}
-	}
-
-	internal sealed class ParameterItemList : List<ParameterItem2>
-	{
-		public ParameterItemList(IEnumerable<Parameter> parameters, IComponent context)
-		{
-			var component = context;
-			AddRange(parameters.Select(parameter => new ParameterItem2(parameter, component)));
-		}
-	}
-
-	/// <summary>
-	/// A basic collection editor for the parameters.
-	/// </summary>
-	internal sealed class ParameterCollectionEditor2 : CollectionEditor
-	{
-		protected override CollectionForm CreateCollectionForm()
-		{
-			// The help button is hidden, but the grid's help pane is turned on so each item's
-			// LocalizedDescription text shows.
-			var form = base.CreateCollectionForm();
-			form.HelpButton = false;
-
-			// Finds the grid inside the form's first control; if the layout differs nothing is
-			// found and the help pane stays as it was.
-			var propertyGrid = form.Controls[0].Controls.OfType<PropertyGrid>().FirstOrDefault();
-
-			if (propertyGrid != null)
-			{
-				// It requires to get help attributes for the items of the collection.
-				propertyGrid.HelpVisible = true;
-			}
-			return form;
-		}
-
-		public ParameterCollectionEditor2(Type itemType)
-			: base(itemType)
-		{
-		}
-
-		/// <inheritdoc />
-		protected override object CreateInstance(Type itemType)
-		{
-			// The parameter is added to the data set list immediately with a name not yet used.
-			var customData = (CustomReportItem)Context.Instance;
-			IList<Parameter> dataSetParameters = customData.CustomData.DataSetParameters;
-			var parameter = new Parameter { Name = GetNextParameterName(dataSetParameters) };
-			dataSetParameters.Add(parameter);
-			var objParameter = new ParameterItem2(parameter, customData);
-			return objParameter;
-		}
-
-		/// <inheritdoc />
-		protected override void DestroyInstance(object instance)
-		{
-			var item = (ParameterItem2)instance;
-			var context = (CustomReportItem)Context.Instance;
-			var dataSetParameters = context.CustomData.DataSetParameters;
-			dataSetParameters.Remove(item.Parameter);
-			base.DestroyInstance(instance);
-		}
 
 		/// <summary>
-		/// Returns the first free "ParameterN" name, counting from 1 and ignoring case: with
-		/// "parameter1" and "Parameter2" present it returns "Parameter3".
+		/// Keeps each item's IsSelected flag in step so that exactly the selected item, or none, is
+		/// flagged.
 		/// </summary>
-		private static string GetNextParameterName(IList<Parameter> parameters)
+		public override ParameterViewModel2 SelectedItem
 		{
-			int nextParameter = 1;
-			string name;
-			do
+			get => _selectedItem;
+			set
 			{
-				name = "Parameter" + nextParameter++;
+				SetProperty(ref _selectedItem, value);
+				for (int i = 0; i < Items.Count; i++)
+				{
+					Items[i].IsSelected = Items[i] == _selectedItem;
+				}
 			}
-			while (parameters.Any(par => string.Equals(name, par.Name, StringComparison.InvariantCultureIgnoreCase)));
-			return name;
 		}
-	}
-	#region - ParameterTypeEditor -
-	internal class ExpressionActionEditor : ActionDropDownTypeEditor
-	{
-		protected override IEnumerable<TypeEditorAction> GetActions(ITypeDescriptorContext context, IServiceProvider provider)
+
+		public void AddParameter()
 		{
-			return new SimpleTypeEditorAction[]
+			if (!AvailableActions.HasFlag(CollectionEditorAction.Add))
 			{
-				new SimpleTypeEditorAction(Resources.ValueExpression, ShowExpressionForm)
+				return;
+			}
+
+			var parameter = new ParameterViewModel2(_validator)
+			{
+				DataType = GrapeCity.ActiveReports.PageReportModel.ReportParameterDataType.String,
+				InputSource = InputSource.Programmatic,
 			};
+			parameter.Name = GetNextName();
+			Items.Add(parameter);
+			SelectedItem = parameter;
+			DeleteCommand.RaiseCanExecuteChanged();
 		}
 
-		/// <summary>
-		/// Opens the expression dialog; returns the value unchanged if there is no converter, no
-		/// owning component, or the user cancels.
-		/// </summary>
-		object ShowExpressionForm(ITypeDescriptorContext context, IServiceProvider arg2, object value)
+		public void SaveState()
 		{
-			var typeConverter = context.PropertyDescriptor.Converter;
-			if (typeConverter == null)
-				return value;
+			_initialState.Clear();
+			foreach (var parameter in Items)
+			{
+				// The snapshot copies use a validator that does nothing, so restoring them never
+				// triggers real validation.
+				_initialState.Add(parameter, new ParameterViewModel2(_fakeValidator)
+				{
+					DataType = parameter.DataType,
+					InputSource = parameter.InputSource,
+					Name = parameter.Name,
+					TestingValue = parameter.TestingValue,
+				});
+			}
+		}
 
-			var component = ((ParameterItem2)context.Instance).Context;
-			if (component == null)
-				return value;
+		public bool Validate()
+		{
+			foreach (var parameter in Items)
+			{
+				parameter.Validate(false);
+			}
+			// The selection moves to the first invalid item only when the current selection is
+			// valid, so a selected invalid item keeps focus.
+			var firstInvalid = Items.FirstOrDefault(a => !a.IsValid);
+			if ((SelectedItem?.IsValid ?? true) && firstInvalid != null)
+			{
+				SelectedItem = firstInvalid;
+			}
+			// The final check runs with specifyName true on the selected item only, and its result
+			// is the return value.
+			SelectedItem?.Validate();
+			return SelectedItem?.IsValid ?? true;
 
-			var form = new ExpressionForm((IDesignerHost)component.Site.Container);
-			string stringValue = value == null ? string.Empty : typeConverter.ConvertToString(context, value);
+		}
 
-			form.Expression = stringValue;
-			if (form.ShowDialog() == DialogResult.Cancel)
-				return value;
-			// An unchanged default value is returned as is, so it is not replaced by a converted
-			// copy.
-			if ((form.Expression ?? string.Empty).Equals(stringValue) && IsDefaultValue(value))
-				return value;
+		public void CancelChanges()
+		{
+			// Items added since SaveState are removed first. Walking backwards keeps the indices
+			// valid while removing.
+			for (int i = Items.Count - 1; i >= 0; i--)
+			{
+				if (!_initialState.ContainsKey(Items[i]))
+				{
+					Items.RemoveAt(i);
+				}
+			}
 
-			return typeConverter.ConvertFromString(context, form.Expression);
+			foreach (var state in _initialState)
+			{
+				var parameter = Items.FirstOrDefault(a => a == state.Key);
+				var savedState = state.Value;
+				if (parameter is null)
+				{
+					// Saved items that were deleted come back as the original instance, with the
+					// saved values put back.
+					parameter = state.Key;
+					Items.Add(parameter);
+				}
+				parameter.DataType = savedState.DataType;
+				parameter.InputSource = savedState.InputSource;
+				parameter.Name = savedState.Name;
+				parameter.TestingValue = savedState.TestingValue;
+			}
+
+			// Items whose last validation failed are dropped after the restore.
+			for (int i = Items.Count - 1; i >= 0; i--)
+			{
+				if (!Items[i].IsValid)
+					Items.RemoveAt(i);
+			}
+
+			if (!Items.Any(a => a.IsSelected))
+			{
+				SelectedItem = Items.FirstOrDefault();
+			}
+		}
+
+		public void Clear()
+		{
+			SelectedItem = null;
+			Items.Clear();
+			// Restarting the counter means the next added name is "Parameter1", or the current
+			// default name followed by 1.
+			_lastNameIndex = 1;
+		}
+
+		private string GetNextName() => $"{_defaultParameterName}{_lastNameIndex++}";
+
+		private class NullParameterValidator : ParentViewModel
+		{
+			public void ValidateDataSet(IDataSetItem dataSet)
+			{
+			}
+
+			public void ValidateParameter(IParameterViewModel parameter, bool specifyName)
+			{
+			}
+
+			public Task ValidateQueryAsync(DataSourceWizard.QueryValidationSettings settings) => Task.CompletedTask;
+
+			public bool ValidateResource(string resource) => true;
+
+			public ValidationState ValidationState { get; set; } = ValidationState.Validated;
 		}
 	}
-	#endregion
 }
