@@ -183,7 +183,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 		}
 		private static int AdjustForNewLine(string text, int position)
 		{
-			// #1501081: the assumption that "\n" or "\r\n" is always 
+			// The assumption that "\n" or "\r\n" is always 
 			// at the end of the line was wrong. The original problem
 			// was because of wrong interpretation of the GetLineBreak 
 			// contract by the ReportParser when it wasn't taking into
