@@ -384,7 +384,6 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 				// except Flat.
 				if (pen.LineCap != PenLineCap.Flat)
 				{
-					// Patch HD-4270
 					// Draw dashes inclusive of end points
 					// Spaces are inclusive of one of the end points to get the same total length
 					var adjustedDashPattern = new float[dashPattern.Length];
