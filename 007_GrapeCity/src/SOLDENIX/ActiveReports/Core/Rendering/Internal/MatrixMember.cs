@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             get
             {
                 var visibility = Definition.Visibility;
-                //Related to issue 1882, fix for Crosstab. Matrix group should not gather expression from MatrixRow
+                //Matrix group should not gather expression from MatrixRow
                 if (visibility == null || DataMember.IsCollection)
                     return false;
                 // When a toggle item has been clicked, it flips the evaluated Hidden value instead
@@ -394,7 +394,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // name, or to an empty string.
                 if (!IsStatic && GroupingDefinition is { } group)
                 {
-                    // #553 fix for static subtotal
                     //RDL2016 support define DataElementName by subtotal
                     if (IsTotal && SubtotalDefinition is { } subtotal)
                         return subtotal.DataElementName;
@@ -415,7 +414,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 if (!IsStatic && GroupingDefinition is { } group)
                 {
-                    // #553 fix for static subtotal
                     // RDL 2016 support DataElementOutput by subtotal
                     if (IsTotal)
                     {
