@@ -282,7 +282,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 				service.Refresh();
 			}
 			// Workaround: stylesheet styles do not trigger ComponentChanged
-			// (03.12.2009) Bug #509448: StyleSheet data binding expression is changed after Apply Stylesheet style
+			// StyleSheet data binding expression is changed after Apply Stylesheet style
 			if (e.Component is StyleSheetDesigner && _primarySelection?.Component is ReportItem reportItem && reportItem.Style.StyleName != Style.DefaultStyle.StyleName) {
 				service.Refresh();
 			}
