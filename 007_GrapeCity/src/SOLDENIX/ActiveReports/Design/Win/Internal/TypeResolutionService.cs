@@ -31,7 +31,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 				_init = true;
 
 				var currentAssemblyReferences = Assembly.GetExecutingAssembly().GetReferencedAssemblies();
-				//Bug#919349
 				var referencedAssemblies = currentAssemblyReferences
 					.Union(FindOrLoadAssemblyAndReferences("SOLDENIX.ActiveReports"))
 					.Union(FindOrLoadAssemblyAndReferences("SOLDENIX.ActiveReports.Core.Rdl"))
@@ -65,7 +64,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
 				// A null result or a load failure both give an empty sequence.
 				return asm?.GetReferencedAssemblies().Concat(new[] { asm.GetName() }) ?? Enumerable.Empty<AssemblyName>();
 			} catch(Exception ex) {
-				//Bug#929890 
 				Console.WriteLine(ex);
 			}
 			return Enumerable.Empty<AssemblyName>();
