@@ -796,7 +796,7 @@ namespace GrapeCity.ActiveReports.Internal
 				}
 
 			}
-			// for handling doc.Pages.Clear in AfterSection event    CR13087
+			// for handling doc.Pages.Clear in AfterSection event
 			public void UndoQueueVal(double f)
 			{
 				// Drops the most recently queued value. The argument is not used, and an empty or
