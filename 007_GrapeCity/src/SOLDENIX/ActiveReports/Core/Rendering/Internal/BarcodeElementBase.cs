@@ -204,7 +204,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				result.Width = usedSize.Width;
 			}
-			//[DI-8981]AR9.1.2_FW_Mono_Linux_バーコードの高さがデザインより大きくなってしまう
 			// Reason not strictly comparing float number, casing appearance difference among platforms.
 			if (usedSize == System.Drawing.SizeF.Empty || System.Math.Abs(usedSize.Width - result.Width) > .005 || System.Math.Abs(usedSize.Height - result.Height) > .005)
 			{
