@@ -2134,7 +2134,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
             public static Func<DataTree<Aggregate>.TablixMember, DataTree<Aggregate>.Scope> headerScopeSelector;
             public static Func<KeyValuePair<int, DataTree<Aggregate>.TablixMember>, DataTree<Aggregate>.TablixMember> pairMemberSelector;
             public static Converter<KeyValuePair<int, DataTree<Aggregate>.TablixMember>, int> pairMemberKeySelector;
-            public static Func<RegionCompiler.TablixEvalScope, nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>> memberIdPairSelector;
+            public static Func<RegionCompiler.TablixEvalScope, ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>> memberIdPairSelector;
 
             public DelegateCache()
             {
@@ -2276,9 +2276,9 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 return pair.Key;
             }
 
-            internal nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember> MakeIdPair(RegionCompiler.TablixEvalScope scope)
+            internal ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember> MakeIdPair(RegionCompiler.TablixEvalScope scope)
             {
-                return new nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>(scope, scope.Member);
+                return new ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>(scope, scope.Member);
             }
         }
 
@@ -2842,7 +2842,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 scopes = this.owner.sortFn(this.owner.filterFn(scopes)).Cast<RegionCompiler.TablixEvalScope>();
                 // Reset before each enumeration, so sub-member chaining starts from the beginning.
                 builder.prevCell = (RegionCompiler.TablixEvalScope)null;
-                return scopes.Select<RegionCompiler.TablixEvalScope, nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>>(RegionCompiler.DelegateCache.memberIdPairSelector ?? (RegionCompiler.DelegateCache.memberIdPairSelector = new Func<RegionCompiler.TablixEvalScope, nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>>(RegionCompiler.DelegateCache.Instance15.MakeIdPair))).Select<nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>, RegionCompiler.MemberNode>(new Func<nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>, RegionCompiler.MemberNode>(builder.BuildMemberNodeFromPair));
+                return scopes.Select<RegionCompiler.TablixEvalScope, ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>>(RegionCompiler.DelegateCache.memberIdPairSelector ?? (RegionCompiler.DelegateCache.memberIdPairSelector = new Func<RegionCompiler.TablixEvalScope, ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>>(RegionCompiler.DelegateCache.Instance15.MakeIdPair))).Select<ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>, RegionCompiler.MemberNode>(new Func<ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember>, RegionCompiler.MemberNode>(builder.BuildMemberNodeFromPair));
             }
 
             internal IEnumerable<RegionCompiler.MemberNode> BuildSubMembers()
@@ -2865,7 +2865,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
             {
             }
 
-            internal RegionCompiler.MemberNode BuildMemberNodeFromPair(nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember> pair)
+            internal RegionCompiler.MemberNode BuildMemberNodeFromPair(ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember> pair)
             {
                 RegionCompiler.CellMemberBinder binder = new RegionCompiler.CellMemberBinder();
                 binder.owner = this;
@@ -2876,7 +2876,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
 
         private sealed class CellMemberBinder
         {
-            public nfj<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember> pair;
+            public ScopeMemberPair<RegionCompiler.TablixEvalScope, DataTree<Aggregate>.TablixMember> pair;
             public RegionCompiler.TablixMemberCellBuilder owner;
             public Func<RegionCompiler.MemberFn2, DataTree<Aggregate>.TablixMember, RegionCompiler.MemberNode> memberFn;
 

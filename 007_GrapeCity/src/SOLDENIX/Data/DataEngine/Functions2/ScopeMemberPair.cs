@@ -4,13 +4,13 @@ namespace GrapeCity.Data.DataEngine.Functions2
 	/// A pair of a cell scope (mx) and its tablix member (m), as the member builders of
 	/// RegionCompiler pass them on. Written from its callers, under the name they use.
 	/// </summary>
-	internal struct nfj<TScope, TMember>
+	internal struct ScopeMemberPair<TScope, TMember>
 	{
 		public readonly TScope mx;
 
 		public readonly TMember m;
 
-		public nfj(TScope mx, TMember m)
+		public ScopeMemberPair(TScope mx, TMember m)
 		{
 			this.mx = mx;
 			this.m = m;
