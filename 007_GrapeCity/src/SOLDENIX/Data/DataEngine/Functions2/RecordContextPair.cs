@@ -4,13 +4,13 @@ namespace GrapeCity.Data.DataEngine.Functions2
 	/// A record and the expression context made for it, as GroupFactory passes them on. Written
 	/// from its callers, under the name they use.
 	/// </summary>
-	internal struct nfn<TRecord, TContext>
+	internal struct RecordContextPair<TRecord, TContext>
 	{
 		public readonly TRecord record;
 
 		public readonly TContext tx;
 
-		public nfn(TRecord record, TContext tx)
+		public RecordContextPair(TRecord record, TContext tx)
 		{
 			this.record = record;
 			this.tx = tx;
