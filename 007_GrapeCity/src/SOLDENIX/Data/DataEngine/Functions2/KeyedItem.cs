@@ -4,13 +4,13 @@ namespace GrapeCity.Data.DataEngine.Functions2
 	/// An item and the group key computed from it, as GroupFactory groups them. Written from its
 	/// callers, under the name they use.
 	/// </summary>
-	internal struct nfo<TItem, TKey>
+	internal struct KeyedItem<TItem, TKey>
 	{
 		public readonly TItem item;
 
 		public readonly TKey key;
 
-		public nfo(TItem item, TKey key)
+		public KeyedItem(TItem item, TKey key)
 		{
 			this.item = item;
 			this.key = key;
