@@ -16,6 +16,6 @@ namespace GrapeCity.Data.DataEngine.Functions2
 			this.key = key;
 		}
 
-		public TItem bkbf() => item;
+		public TItem GetItem() => item;
 	}
 }
