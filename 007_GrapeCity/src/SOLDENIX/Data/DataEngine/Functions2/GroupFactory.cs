@@ -46,7 +46,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
 				.Select((Record rec) => new RecordContextPair<Record, Eval.IContext>(rec, Eval.CreateContext(rec, ctx.ExpressionContext, null, rowNumber++)))
 				.Select((RecordContextPair<Record, Eval.IContext> row) => new ScopedArgs<RecordContextPair<Record, Eval.IContext>, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant[]>(row, ArrayExtensions.ConvertArray<Eval.EvalFn, Eval.IContext, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant>(fields, row.tx, (Eval.EvalFn fn, Eval.IContext context) => fn(context))))
 				.Select((ScopedArgs<RecordContextPair<Record, Eval.IContext>, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant[]> item) => new KeyedItem<ScopedArgs<RecordContextPair<Record, Eval.IContext>, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant[]>, object>(item, (item.vals.Length == 1) ? item.vals[0].ToObject() : new GroupFactory.VariantArrayKey(item.vals)))
-				.GroupBy((KeyedItem<ScopedArgs<RecordContextPair<Record, Eval.IContext>, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant[]>, object> keyed) => keyed.key, (KeyedItem<ScopedArgs<RecordContextPair<Record, Eval.IContext>, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant[]>, object> keyed) => keyed.GetItem().bkba().record)
+				.GroupBy((KeyedItem<ScopedArgs<RecordContextPair<Record, Eval.IContext>, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant[]>, object> keyed) => keyed.key, (KeyedItem<ScopedArgs<RecordContextPair<Record, Eval.IContext>, GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant[]>, object> keyed) => keyed.GetItem().GetRow().record)
 				.Select((IGrouping<object, Record> grouping) => ctx.MakeContext(new RecordSet(grouping, null), null));
 		}
 

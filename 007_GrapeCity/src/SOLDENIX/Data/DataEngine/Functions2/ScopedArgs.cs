@@ -16,6 +16,6 @@ namespace GrapeCity.Data.DataEngine.Functions2
 			this.vals = vals;
 		}
 
-		public TRow bkba() => row;
+		public TRow GetRow() => row;
 	}
 }
