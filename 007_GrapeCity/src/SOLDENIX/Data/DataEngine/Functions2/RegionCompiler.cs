@@ -2870,7 +2870,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 RegionCompiler.CellMemberBinder binder = new RegionCompiler.CellMemberBinder();
                 binder.owner = this;
                 binder.pair = pair;
-                return RegionCompiler.MemberNode.Create(binder.pair.mx, this.owner.owner.headerFn(binder.pair.mx), false, this.owner.owner.defIndex, binder.pair.m.Id, this.owner.idFn, new RegionCompiler.MemberListFn(binder.ZipSubMembers));
+                return RegionCompiler.MemberNode.Create(binder.pair.scope, this.owner.owner.headerFn(binder.pair.scope), false, this.owner.owner.defIndex, binder.pair.member.Id, this.owner.idFn, new RegionCompiler.MemberListFn(binder.ZipSubMembers));
             }
         }
 
@@ -2886,7 +2886,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
 
             internal IEnumerable<RegionCompiler.MemberNode> ZipSubMembers()
             {
-                return ((IEnumerable<RegionCompiler.MemberFn2>)this.owner.owner.owner.membersFn).ZipEx<RegionCompiler.MemberFn2, DataTree<Aggregate>.TablixMember, RegionCompiler.MemberNode>((IEnumerable<DataTree<Aggregate>.TablixMember>)this.pair.m.Members, this.memberFn ?? (this.memberFn = new Func<RegionCompiler.MemberFn2, DataTree<Aggregate>.TablixMember, RegionCompiler.MemberNode>(this.ZipSubMember)));
+                return ((IEnumerable<RegionCompiler.MemberFn2>)this.owner.owner.owner.membersFn).ZipEx<RegionCompiler.MemberFn2, DataTree<Aggregate>.TablixMember, RegionCompiler.MemberNode>((IEnumerable<DataTree<Aggregate>.TablixMember>)this.pair.member.Members, this.memberFn ?? (this.memberFn = new Func<RegionCompiler.MemberFn2, DataTree<Aggregate>.TablixMember, RegionCompiler.MemberNode>(this.ZipSubMember)));
             }
 
             internal RegionCompiler.MemberNode ZipSubMember(RegionCompiler.MemberFn2 fn, DataTree<Aggregate>.TablixMember subMember)
@@ -2894,7 +2894,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
                 // prevCell is shared by every instance of this collection, so sub-members of
                 // consecutive instances are chained as siblings and carry running values across
                 // group instances.
-                return fn(this.owner.prevCell = new RegionCompiler.TablixEvalScope(subMember, (RegionCompiler.EvalScope)this.pair.mx, (RegionCompiler.EvalScope)this.owner.prevCell), this.owner.owner.idFn);
+                return fn(this.owner.prevCell = new RegionCompiler.TablixEvalScope(subMember, (RegionCompiler.EvalScope)this.pair.scope, (RegionCompiler.EvalScope)this.owner.prevCell), this.owner.owner.idFn);
             }
         }
 

@@ -1,19 +1,19 @@
 namespace GrapeCity.Data.DataEngine.Functions2
 {
 	/// <summary>
-	/// A pair of a cell scope (mx) and its tablix member (m), as the member builders of
+	/// A pair of a cell scope (scope) and its tablix member (member), as the member builders of
 	/// RegionCompiler pass them on. Written from its callers, under the name they use.
 	/// </summary>
 	internal struct ScopeMemberPair<TScope, TMember>
 	{
-		public readonly TScope mx;
+		public readonly TScope scope;
 
-		public readonly TMember m;
+		public readonly TMember member;
 
-		public ScopeMemberPair(TScope mx, TMember m)
+		public ScopeMemberPair(TScope scope, TMember member)
 		{
-			this.mx = mx;
-			this.m = m;
+			this.scope = scope;
+			this.member = member;
 		}
 	}
 }
