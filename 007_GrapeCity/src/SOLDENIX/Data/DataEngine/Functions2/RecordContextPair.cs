@@ -8,12 +8,12 @@ namespace GrapeCity.Data.DataEngine.Functions2
 	{
 		public readonly TRecord record;
 
-		public readonly TContext tx;
+		public readonly TContext context;
 
-		public RecordContextPair(TRecord record, TContext tx)
+		public RecordContextPair(TRecord record, TContext context)
 		{
 			this.record = record;
-			this.tx = tx;
+			this.context = context;
 		}
 	}
 }
