@@ -1437,11 +1437,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // pass above; moving this line earlier would compare the new selection with itself.
             gridSelection = GridAdapter.GetSelection();
             bool empty = gridSelection.Cells == null || gridSelection.Cells.Length == 0;
-            bool flag = gridSelection.Columns != null && gridSelection.Columns.Length != 0;
-            bool flag2 = gridSelection.Rows != null && gridSelection.Rows.Length != 0;
-            if (empty == false || flag || flag2)
+            bool columnsSelected = gridSelection.Columns != null && gridSelection.Columns.Length != 0;
+            bool rowsSelected = gridSelection.Rows != null && gridSelection.Rows.Length != 0;
+            if (empty == false || columnsSelected || rowsSelected)
             {
-                AddHeaderAdorner(flag, flag2);
+                AddHeaderAdorner(columnsSelected, rowsSelected);
                 AddSelectionAdorner();
             }
             else
