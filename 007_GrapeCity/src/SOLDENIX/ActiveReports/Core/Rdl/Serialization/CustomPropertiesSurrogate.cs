@@ -68,8 +68,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// </summary>
         private CustomPropertyDefinition ReadCustomProperty( RdlXmlReader reader )
         {
-            string text = "";
-            string text2 = "";
+            string name = "";
+            string value = "";
 
             while ( reader.Read() )
             {
@@ -79,10 +79,10 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                     switch ( localName )
                     {
                         case "Name":
-                            text = reader.ReadString();
+                            name = reader.ReadString();
                             break;
                         case "Value":
-                            text2 = reader.ReadString();
+                            value = reader.ReadString();
                             break;
                         default:
                             reader.Skip();
@@ -95,18 +95,18 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 }
             }
 
-            if ( string.IsNullOrEmpty( text ) )
+            if ( string.IsNullOrEmpty( name ) )
             {
                 return null;
             }
 
             // A missing value becomes an empty expression so the constructor always gets a string.
-            if ( text2 == null )
+            if ( value == null )
             {
-                text2 = "";
+                value = "";
             }
 
-            return new CustomPropertyDefinition( text, ExpressionInfo.FromString( text2 ) );
+            return new CustomPropertyDefinition( name, ExpressionInfo.FromString( value ) );
         }
 
         protected override void WriteCore( object value, XmlWriter writer )
