@@ -48,16 +48,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		public static void ConvertToLTRB(ref PointF left_top, ref PointF right_bottom)
 		{
-			float X = left_top.X;
-			float Y = left_top.Y;
-			float num = right_bottom.X;
-			float num2 = right_bottom.Y;
+			float left = left_top.X;
+			float top = left_top.Y;
+			float right = right_bottom.X;
+			float bottom = right_bottom.Y;
 
-			if (X > num) Swap(ref X, ref num);
-			if (Y > num2) Swap(ref Y, ref num2);
+			if (left > right) Swap(ref left, ref right);
+			if (top > bottom) Swap(ref top, ref bottom);
 
-			left_top = new PointF(X, Y);
-			right_bottom = new PointF(num, num2);
+			left_top = new PointF(left, top);
+			right_bottom = new PointF(right, bottom);
 		}
 	}
 }
