@@ -87,17 +87,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					componentChangeService.OnComponentChanging(Component, PropertyDescriptor);
 				}
 				// _flip false applies the old value, and true applies the new one.
-				IList list2 = (_flip ? _newValue : _oldValue) as IList;
-				if (PropertyDescriptor.PropertyType == typeof(ReportSectionsCollection) && list is ReportSectionsCollection sections && list2 is ReportSectionsCollection collectionToSwap)
+				IList appliedList = (_flip ? _newValue : _oldValue) as IList;
+				if (PropertyDescriptor.PropertyType == typeof(ReportSectionsCollection) && list is ReportSectionsCollection sections && appliedList is ReportSectionsCollection collectionToSwap)
 				{
 					SwapReportSections(sections, collectionToSwap);
 				}
 				else
 				{
 					list.Clear();
-					if (list2 != null)
+					if (appliedList != null)
 					{
-						foreach (object item in list2)
+						foreach (object item in appliedList)
 						{
 							list.Add(item);
 						}
@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				if (componentChangeService != null)
 				{
-					componentChangeService.OnComponentChanged(Component, PropertyDescriptor, _flip ? _oldValue : _newValue, list2);
+					componentChangeService.OnComponentChanged(Component, PropertyDescriptor, _flip ? _oldValue : _newValue, appliedList);
 				}
 			}
 			else
