@@ -1273,7 +1273,7 @@ namespace GrapeCity.Enterprise.Data.Expressions {
             bool leftOperandInError = true;
             ExpressionInfo left = GenerateExpressionInfo(expression.LeftOperand, originalExpression);
             ExpressionInfo right = GenerateExpressionInfo(expression.RightOperand, originalExpression);
-            bool flag2 = false;
+            bool hasOperandErrors = false;
             Span span = expression.Span;
             // This node is only a carrier for child errors. It keeps a Variant result type because
             // no type check has run yet. When both operands are valid, a fresh node with the
@@ -1283,23 +1283,23 @@ namespace GrapeCity.Enterprise.Data.Expressions {
             // Errors from both operands are gathered before returning, so one invalid side does
             // not hide errors on the other side.
             if ((left != null) && !left.IsValid) {
-                flag2 = true;
+                hasOperandErrors = true;
                 expressionInfo.AddErrors(left._errors);
             }
             else if (left == null) {
-                flag2 = true;
+                hasOperandErrors = true;
                 expressionInfo.SetErrorInfo("Expression Expected", span);
             }
 
             if ((right != null) && !right.IsValid) {
-                flag2 = true;
+                hasOperandErrors = true;
                 expressionInfo.AddErrors(right._errors);
             }
             else if (right == null) {
-                flag2 = true;
+                hasOperandErrors = true;
                 expressionInfo.SetErrorInfo("Expression Expected", span);
             }
-            if (flag2)
+            if (hasOperandErrors)
                 return expressionInfo;
 
             // This is reached only when both operands parsed cleanly, so the type check runs on
