@@ -327,46 +327,46 @@ namespace GrapeCity.Data.DataEngine.Functions2
 		private static IEnumerable<T> SelectRanked<T>(this IEnumerable<T> source, EvalFn<T> eval, bool descending, bool isPercent)
 		{
 			SortedList<Variant, OrderedItem<T>> sortedList = new SortedList<Variant, OrderedItem<T>>(descending ? VariantOrder.Descending : VariantOrder.Ascending);
-			int num = 0;
-			long num2 = 0L;
-			bool flag = true;
-			long num3 = 0L;
+			int index = 0;
+			long limit = 0L;
+			bool isFirstRow = true;
+			long rowCount = 0L;
 			// Percent needs the total row count before ranking, so the source is materialized once
 			// and not enumerated twice.
 			if (isPercent)
 			{
 				List<T> list = source.ToList();
-				num3 = list.Count;
+				rowCount = list.Count;
 				source = list;
 			}
 			foreach (T item in source)
 			{
 				Variant[] array = eval(item);
-				if (flag)
+				if (isFirstRow)
 				{
 					if (isPercent)
 					{
 						// The limit comes from the first row only; for example 25 percent of 10
 						// rows gives 2.5, rounded to 2 by Convert.ToInt64's banker's rounding.
-						num2 = Convert.ToInt64((decimal)array[1] * (decimal)num3 / 100m);
+						limit = Convert.ToInt64((decimal)array[1] * (decimal)rowCount / 100m);
 					}
 					else
 					{
-						num2 = (long)array[1];
+						limit = (long)array[1];
 					}
 					// A limit of zero or less returns no rows at all, and an empty source never
 					// reaches this and yields an empty result.
-					if (num2 <= 0)
+					if (limit <= 0)
 					{
 						return Enumerable.Empty<T>();
 					}
-					flag = false;
+					isFirstRow = false;
 				}
 				Variant key = array[0];
-				sortedList.Add(key, new OrderedItem<T>(num++, item));
-				// Only the best num2 entries are kept; the last entry in sort order is the worst,
+				sortedList.Add(key, new OrderedItem<T>(index++, item));
+				// Only the best limit entries are kept; the last entry in sort order is the worst,
 				// so it is removed as soon as the list overflows.
-				if (sortedList.Count > num2)
+				if (sortedList.Count > limit)
 				{
 					sortedList.RemoveAt(sortedList.Count - 1);
 				}
