@@ -165,12 +165,12 @@ namespace GrapeCity.ActiveReports.Internal
                 {
                     string s1 = subRange.Substring(0, dashPos);
                     string s2 = subRange.Substring(dashPos + 1);
-                    int num1;
-                    int num2;
+                    int rangeStart;
+                    int rangeEnd;
                     try
                     {
-                        num1 = Convert.ToInt32(s1, CultureInfo.InvariantCulture);
-                        num2 = Convert.ToInt32(s2, CultureInfo.InvariantCulture);
+                        rangeStart = Convert.ToInt32(s1, CultureInfo.InvariantCulture);
+                        rangeEnd = Convert.ToInt32(s2, CultureInfo.InvariantCulture);
                     }
                     catch (System.FormatException)
                     {
@@ -184,8 +184,8 @@ namespace GrapeCity.ActiveReports.Internal
                     }
 
                     // Reversed bounds such as "5-3" are accepted and give 3,4,5.
-                    int firstPage = Math.Max(Math.Min(num1, num2), minPage);
-                    int lastPage = Math.Min(Math.Max(num1, num2), maxPage);
+                    int firstPage = Math.Max(Math.Min(rangeStart, rangeEnd), minPage);
+                    int lastPage = Math.Min(Math.Max(rangeStart, rangeEnd), maxPage);
                     for (
                         int pageNo = firstPage;
                         pageNo <= lastPage;
