@@ -72,12 +72,12 @@ class SankeyViewComparer : GrapeCity.DataVisualization.Chart.IComparer<IView>
 {
     public double _compare(IView a, IView b)
     {
-        int num1 = 0;
-        num1 = this._compareSelection(a, b);
-        if (num1 != 0)
-            return num1;
-        num1 = this._compareIndex(a, b);
-        return num1;
+        int result = 0;
+        result = this._compareSelection(a, b);
+        if (result != 0)
+            return result;
+        result = this._compareIndex(a, b);
+        return result;
     }
 
     /// <summary>
