@@ -650,38 +650,38 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     {
                         // This is true only for a container edge whose type is among the requested
                         // snapLineTypes.
-                        bool flag = (fpp.SnapLineType & SnapLineType.Container) == SnapLineType.Container && ((int)fpp.SnapLineType & (int)snapLineTypes) > 0;
+                        bool isRequestedContainerEdge = (fpp.SnapLineType & SnapLineType.Container) == SnapLineType.Container && ((int)fpp.SnapLineType & (int)snapLineTypes) > 0;
                         if ((fpp.SnapDirection & SnapDirection.Horizontal) != 0)
                         {
-                            float num = fpp.X - fpt.X;
+                            float dx = fpp.X - fpt.X;
                             // An edge already aligned with a requested container edge sets the
                             // axis to negative infinity. It then becomes 0 below, so the step
                             // stops at that container edge.
-                            if (Math.Abs(num) < 0.001f)
+                            if (Math.Abs(dx) < 0.001f)
                             {
-                                if (flag)
+                                if (isRequestedContainerEdge)
                                 {
                                     empty.Width = float.NegativeInfinity;
                                 }
                             }
-                            else if (Math.Sign(num) == delta.Width)
+                            else if (Math.Sign(dx) == delta.Width)
                             {
-                                empty.Width = Math.Min(empty.Width, Math.Abs(num));
+                                empty.Width = Math.Min(empty.Width, Math.Abs(dx));
                             }
                         }
                         if ((fpp.SnapDirection & SnapDirection.Vertical) != 0)
                         {
-                            float num2 = fpp.Y - fpt.Y;
-                            if (Math.Abs(num2) < 0.001f)
+                            float dy = fpp.Y - fpt.Y;
+                            if (Math.Abs(dy) < 0.001f)
                             {
-                                if (flag)
+                                if (isRequestedContainerEdge)
                                 {
                                     empty.Height = float.NegativeInfinity;
                                 }
                             }
-                            else if (Math.Sign(num2) == delta.Height)
+                            else if (Math.Sign(dy) == delta.Height)
                             {
-                                empty.Height = Math.Min(empty.Height, Math.Abs(num2));
+                                empty.Height = Math.Min(empty.Height, Math.Abs(dy));
                             }
                         }
                     }
