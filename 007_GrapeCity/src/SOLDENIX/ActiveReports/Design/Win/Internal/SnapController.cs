@@ -735,8 +735,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
             // SnapMatchDistance is tiny, so a line is drawn only for edges that already coincide,
             // which is the case once MoveControls has applied its snap.
-            float num = SnapMatchDistance * this.Sensitivity; // dragging horizontally, show vertical lines
-            float num2 = SnapMatchDistance * this.Sensitivity; // dragging vertically, show horizontal lines
+            float xMatchDistance = SnapMatchDistance * this.Sensitivity; // dragging horizontally, show vertical lines
+            float yMatchDistance = SnapMatchDistance * this.Sensitivity; // dragging vertically, show horizontal lines
             GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportComponentDesigner reportComponentDesigner = this._designSurface.ComponentDesigner as GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportComponentDesigner;
             Color lineColor = (reportComponentDesigner != null) ? reportComponentDesigner.GetDesignerBackColor() : this._designSurface.ComponentDesigner.BackColor;
             ReportDesignHelpers.GetService<GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ConversionService>(this.ServiceProvider, "ConversionService");
@@ -751,7 +751,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         {
                             if (SnapController.IsHorizontalSnapDirection(fpp.SnapDirection))
                             {
-                                if (Math.Abs(fpt.X - fpp.X) < num)
+                                if (Math.Abs(fpt.X - fpp.X) < xMatchDistance)
                                 {
                                     PointF location = (PointF)fpp;
                                     PointF location2 = (PointF)fpt;
@@ -768,7 +768,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         {
                             if (SnapController.IsVerticalSnapDirection(fpp.SnapDirection))
                             {
-                                if (Math.Abs(fpt.Y - fpp.Y) < num2)
+                                if (Math.Abs(fpt.Y - fpp.Y) < yMatchDistance)
                                 {
                                     PointF location3 = (PointF)fpp;
                                     PointF location4 = (PointF)fpt;
