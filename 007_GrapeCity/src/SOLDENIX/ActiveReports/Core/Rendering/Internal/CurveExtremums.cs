@@ -11,131 +11,131 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 	internal static class CurveExtremums
 	{
 		/// <summary>
-		/// Walks from a+d to b in steps of d and yields a point wherever the slope changes sign by
-		/// more than e; flat runs are merged into one point at their midpoint.
+		/// Walks from rangeStart+step to rangeEnd in steps of step and yields a point wherever the slope changes sign by
+		/// more than precision; flat runs are merged into one point at their midpoint.
 		/// </summary>
-		public static IEnumerable<PointF> Extremums(float a, float b, Func<float, float> c, float d, float e)
+		public static IEnumerable<PointF> Extremums(float rangeStart, float rangeEnd, Func<float, float> function, float step, float precision)
 		{
 			bool? rising = default(bool?);
 			float plateauX = 0f;
 			float plateauY = 0f;
-			float x = a + d;
+			float x = rangeStart + step;
 			float y;
 			float delta;
 			// The guards compare against double.Epsilon, so any positive range, step and precision
 			// are accepted.
-			if (b - a < double.Epsilon)
+			if (rangeEnd - rangeStart < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("rangeEnd");
 			}
-			if (d < double.Epsilon)
+			if (step < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("step");
 			}
-			if (e < double.Epsilon)
+			if (precision < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("precision");
 			}
-			float previous = c(a);
-			bool flag = false;
-			while (x <= b)
+			float previous = function(rangeStart);
+			bool inPlateau = false;
+			while (x <= rangeEnd)
 			{
-				y = c(x);
+				y = function(x);
 				delta = y - previous;
-				float num2 = Math.Abs(delta);
+				float absDelta = Math.Abs(delta);
 				if (rising.HasValue)
 				{
-					if (num2 > e)
+					if (absDelta > precision)
 					{
 						// A turning point is reported only after a rise is followed by a fall
-						// beyond e, or the reverse; a flat stretch alone never yields one.
-						if (rising.Value != delta > e)
+						// beyond precision, or the reverse; a flat stretch alone never yields one.
+						if (rising.Value != delta > precision)
 						{
 							// After a plateau the point is the midpoint of the whole flat run,
-							// otherwise the midpoint of the last step, e.g. x=3, d=1 gives x=2.5.
-							yield return flag ? new PointF((x + plateauX) / 2f, (y + plateauY) / 2f) : new PointF(x - d / 2f, (y + previous) / 2f);
+							// otherwise the midpoint of the last step, e.g. x=3, step=1 gives x=2.5.
+							yield return inPlateau ? new PointF((x + plateauX) / 2f, (y + plateauY) / 2f) : new PointF(x - step / 2f, (y + previous) / 2f);
 						}
-						flag = false;
+						inPlateau = false;
 					}
-					else if (!flag)
+					else if (!inPlateau)
 					{
-						flag = true;
-						plateauX = x - d;
+						inPlateau = true;
+						plateauX = x - step;
 						plateauY = previous;
 					}
 				}
 				// Direction is only updated outside a plateau, so a flat run keeps the slope from
 				// before it.
-				if (!flag)
+				if (!inPlateau)
 				{
-					if (delta > e)
+					if (delta > precision)
 					{
 						rising = true;
 					}
-					else if (delta < 0f - e)
+					else if (delta < 0f - precision)
 					{
 						rising = false;
 					}
 				}
 				previous = y;
-				x += d;
+				x += step;
 			}
 		}
 
-		public static PointF Min(float a, float b, Func<float, float> c, float d)
+		public static PointF Min(float rangeStart, float rangeEnd, Func<float, float> function, float step)
 		{
-			if (b - a < double.Epsilon)
+			if (rangeEnd - rangeStart < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("rangeEnd");
 			}
-			if (d < double.Epsilon)
+			if (step < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("step");
 			}
-			float num = a;
+			float minX = rangeStart;
 			// NaN makes the first comparison false, so the first sample always becomes the current
 			// minimum.
-			float num2 = float.NaN;
-			for (float num3 = a; num3 <= b; num3 += d)
+			float minY = float.NaN;
+			for (float x = rangeStart; x <= rangeEnd; x += step)
 			{
-				float num4 = c(num3);
+				float y = function(x);
 				// Written as !(>=) so a NaN sample replaces the minimum; equal values keep the
 				// earliest x.
-				if (!(num4 >= num2))
+				if (!(y >= minY))
 				{
-					num = num3;
-					num2 = num4;
+					minX = x;
+					minY = y;
 				}
 			}
-			return new PointF(num, num2);
+			return new PointF(minX, minY);
 		}
 
-		public static float Length(Func<float, PointF> a, float b, float c, int d)
+		public static float Length(Func<float, PointF> curve, float rangeStart, float rangeEnd, int innerPointsCount)
 		{
-			return PolylineLength(from v in Range(b, c, d)
-				select a(v));
+			return PolylineLength(from v in Range(rangeStart, rangeEnd, innerPointsCount)
+				select curve(v));
 		}
 
 		/// <summary>
-		/// Yields a, then steps of (b-a)/(c+1) up to b; for a=0, b=1, c=1 it yields 0, 0.5
+		/// Yields rangeStart, then steps of (rangeEnd-rangeStart)/(innerPointsCount+1) up to rangeEnd; for rangeStart=0, rangeEnd=1, innerPointsCount=1 it yields 0, 0.5
 		/// and 1. An empty or reversed range yields
 		/// nothing.
 		/// </summary>
-		public static IEnumerable<float> Range(float a, float b, int c)
+		public static IEnumerable<float> Range(float rangeStart, float rangeEnd, int innerPointsCount)
 		{
-			if (!(b - a < double.Epsilon))
+			if (!(rangeEnd - rangeStart < double.Epsilon))
 			{
-				float step = (b - a) / (float)(c + 1);
-				for (int i = 0; i <= c + 1; i++)
+				float step = (rangeEnd - rangeStart) / (float)(innerPointsCount + 1);
+				for (int i = 0; i <= innerPointsCount + 1; i++)
 				{
-					yield return (i == c + 1) ? b : a + step * i;
+					yield return (i == innerPointsCount + 1) ? rangeEnd : rangeStart + step * i;
 				}
 			}
 		}
 
-		private static float PolylineLength(IEnumerable<PointF> a)
+		private static float PolylineLength(IEnumerable<PointF> points)
 		{
-			using IEnumerator<PointF> enumerator = a.GetEnumerator();
+			using IEnumerator<PointF> enumerator = points.GetEnumerator();
 			if (!enumerator.MoveNext())
 			{
 				return 0f;
@@ -153,55 +153,55 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		/// <summary>
 		/// Refines a polyline by inserting a midpoint into every segment until the length changes
-		/// by no more than e. Each pass doubles the segment count.
+		/// by no more than maxDelta. Each pass doubles the segment count.
 		/// </summary>
-		public static float Length(Func<float, PointF> a, float b, float c, int d, float e)
+		public static float Length(Func<float, PointF> curve, float rangeStart, float rangeEnd, int startPointsCount, float maxDelta)
 		{
-			if (c - b < double.Epsilon)
+			if (rangeEnd - rangeStart < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("rangeEnd");
 			}
-			if (d < 0)
+			if (startPointsCount < 0)
 			{
 				throw new ArgumentOutOfRangeException("startPoinsCount");
 			}
-			if (e < double.Epsilon)
+			if (maxDelta < double.Epsilon)
 			{
 				throw new ArgumentOutOfRangeException("maxDelta");
 			}
 			List<PointF> list = new List<PointF>();
 			// Evenly spaced samples including both ends.
-			list.AddRange(from i in Enumerable.Range(0, d + 2)
-				select a(i == d + 1 ? c : b + (c - b) * i / (d + 1)));
-			float num = PolylineLength(list);
-			float num2 = 0f;
+			list.AddRange(from i in Enumerable.Range(0, startPointsCount + 2)
+				select curve(i == startPointsCount + 1 ? rangeEnd : rangeStart + (rangeEnd - rangeStart) * i / (startPointsCount + 1)));
+			float length = PolylineLength(list);
+			float change = 0f;
 			do
 			{
-				List<PointF> list2 = new List<PointF> { list[0] };
-				// Assumes evenly spaced samples spanning b to c; with a single sample this divides
+				List<PointF> refined = new List<PointF> { list[0] };
+				// Assumes evenly spaced samples spanning rangeStart to rangeEnd; with a single sample this divides
 				// by zero.
-				float num3 = (c - b) / (float)(list.Count - 1);
-				float num4 = b + num3 / 2f;
+				float spacing = (rangeEnd - rangeStart) / (float)(list.Count - 1);
+				float sampleX = rangeStart + spacing / 2f;
 				for (int i = 1; i < list.Count; i++)
 				{
-					list2.Add(a(num4));
-					list2.Add(list[i]);
-					num4 += num3;
+					refined.Add(curve(sampleX));
+					refined.Add(list[i]);
+					sampleX += spacing;
 				}
-				float num5 = PolylineLength(list2);
-				num2 = Math.Abs(num - num5);
-				num = num5;
-				list = list2;
+				float refinedLength = PolylineLength(refined);
+				change = Math.Abs(length - refinedLength);
+				length = refinedLength;
+				list = refined;
 			}
-			while (num2 > e);
-			return num;
+			while (change > maxDelta);
+			return length;
 		}
 
 		private static float Distance(PointF a, PointF b)
 		{
-			float num = b.X - a.X;
-			float num2 = b.Y - a.Y;
-			return (float)Math.Sqrt(num * num + num2 * num2);
+			float dx = b.X - a.X;
+			float dy = b.Y - a.Y;
+			return (float)Math.Sqrt(dx * dx + dy * dy);
 		}
 	}
 }
