@@ -496,7 +496,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				}
 			}
 			string text = GetProcessedText(lineStart);
-			string text2 = string.Empty;
+			string tailText = string.Empty;
 			switch (_whiteSpace)
 			{
 				case WhiteSpace.Pre:
@@ -509,7 +509,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							// is one character wide.
 							if (text.Length > lineBreakIndex + 2)
 							{
-								text2 = text.Substring(lineBreakIndex + 2);
+								tailText = text.Substring(lineBreakIndex + 2);
 							}
 							text = text.Substring(0, lineBreakIndex);
 							if (lineBreakIndex == 0)
@@ -528,7 +528,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							{
 								if (text.Length > lineBreakIndex + 1)
 								{
-									text2 = text.Substring(lineBreakIndex + 1);
+									tailText = text.Substring(lineBreakIndex + 1);
 								}
 								text = text.Substring(0, lineBreakIndex);
 								if (lineBreakIndex == 0)
@@ -596,7 +596,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							{
 								// When flag is false the tail is the whole text, not just the part
 								// after the split.
-								text2 = (flag ? text.Substring(position + skipped) : text);
+								tailText = (flag ? text.Substring(position + skipped) : text);
 							}
 							text = text.Substring(0, position + 1);
 						}
@@ -609,7 +609,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 								{
 									if (text.Length > breakIndex)
 									{
-										text2 = text.Substring(breakIndex).TrimStart();
+										tailText = text.Substring(breakIndex).TrimStart();
 										if (breakIndex > 0)
 										{
 											text = text.Substring(0, breakIndex);
@@ -643,16 +643,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 			// The tail box has IsFlagOne cleared and the head has IsFlagTwo cleared, so leading
 			// spacing is applied only to the first piece and trailing spacing only to the last.
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(tailText))
 			{
-				// head is dereferenced here, so text2 must only be non-empty when text is
+				// head is dereferenced here, so tailText must only be non-empty when text is
 				// non-empty too.
 				head.IsFlagTwo = false;
-				LayoutBox2 obj = LayoutBox2.Create(new UnboundTextContentRange(text2, 0, text2.Length, Content.Element), Container, RenderContext);
-				BackgroundParser.CopyLayoutState(obj as InlineText, this);
-				obj.IsFlagOne = false;
-				((InlineText)obj).PrepareText(font);
-				return obj;
+				LayoutBox2 tail = LayoutBox2.Create(new UnboundTextContentRange(tailText, 0, tailText.Length, Content.Element), Container, RenderContext);
+				BackgroundParser.CopyLayoutState(tail as InlineText, this);
+				tail.IsFlagOne = false;
+				((InlineText)tail).PrepareText(font);
+				return tail;
 			}
 			return null;
 		}
