@@ -441,43 +441,43 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // throws InvalidCastException.
                 _RectangleShape rectangleShape = (_RectangleShape)cartesianPointView._shape();
                 // A missing open or close counts as 0 in the proportion.
-                double num = stockValuePointModel.open ?? 0.0;
-                double num2 = stockValuePointModel.close ?? 0.0;
+                double open = stockValuePointModel.open ?? 0.0;
+                double close = stockValuePointModel.close ?? 0.0;
                 double? high = stockValuePointModel.high;
                 double? low = stockValuePointModel.low;
                 // The strip starts 1 px left of the body's horizontal centre, so the 3 px wide
                 // wick sits about centred on it.
-                float num3 = (float)(rectangleShape.leftTop.x + (rectangleShape.rightTop.x - rectangleShape.leftTop.x) / 2.0) - 1f;
+                float wickX = (float)(rectangleShape.leftTop.x + (rectangleShape.rightTop.x - rectangleShape.leftTop.x) / 2.0) - 1f;
                 // A lifted comparison with a null high is false, so no upper wick is added when
                 // high is missing. The same holds for low below.
-                if (Math.Max(num, num2) < high && num != num2)
+                if (Math.Max(open, close) < high && open != close)
                 {
                     double y = rectangleShape.leftTop.y;
-                    double num4 = Math.Abs(rectangleShape.leftTop.y - rectangleShape.rightBottom.y);
-                    double? num5 = high - Math.Max(num, num2);
-                    double? num6 = num4 * num5;
-                    double num7 = Math.Abs(num - num2);
-                    double? num8 = num6 / num7;
-                    double? num9 = y - num8;
-                    float num10 = (float)num9.Value;
+                    double bodyHeight = Math.Abs(rectangleShape.leftTop.y - rectangleShape.rightBottom.y);
+                    double? highAboveBody = high - Math.Max(open, close);
+                    double? scaledHigh = bodyHeight * highAboveBody;
+                    double bodyRange = Math.Abs(open - close);
+                    double? wickHeight = scaledHigh / bodyRange;
+                    double? wickTop = y - wickHeight;
+                    float wickY = (float)wickTop.Value;
                     // The wick is a 45-twip (3 px) wide strip. It runs from the high-value y up to
                     // the body's top edge. Example: body 20 px tall, open 10, close 20, high 25
                     // gives 20 * 5 / 10 = 10 px above leftTop.y.
-                    pathEx.AddRectangle(new RectangleF(num3 * 15f + area.Left, num10 * 15f + area.Top, 45f, ((float)rectangleShape.leftTop.y - num10) * 15f));
+                    pathEx.AddRectangle(new RectangleF(wickX * 15f + area.Left, wickY * 15f + area.Top, 45f, ((float)rectangleShape.leftTop.y - wickY) * 15f));
                 }
-                if (Math.Min(num, num2) > low && num != num2)
+                if (Math.Min(open, close) > low && open != close)
                 {
                     double y2 = rectangleShape.rightBottom.y;
-                    double num11 = Math.Abs(rectangleShape.leftTop.y - rectangleShape.rightBottom.y);
-                    double? num12 = Math.Min(num, num2) - low;
-                    double? num13 = num11 * num12;
-                    double num14 = Math.Abs(num - num2);
+                    double bodyHeight = Math.Abs(rectangleShape.leftTop.y - rectangleShape.rightBottom.y);
+                    double? lowBelowBody = Math.Min(open, close) - low;
+                    double? scaledLow = bodyHeight * lowBelowBody;
+                    double bodyRange = Math.Abs(open - close);
                     // Dividing by |open - close| scales the body height to the wick length. When
                     // open equals close, no wick strip is added, since the divisor would be 0.
-                    double? num15 = num13 / num14;
-                    double? num16 = y2 + num15;
-                    float num10 = (float)num16.Value;
-                    pathEx.AddRectangle(new RectangleF(num3 * 15f + area.Left, (float)rectangleShape.rightBottom.y * 15f + area.Top, 45f, (num10 - (float)rectangleShape.rightBottom.y) * 15f));
+                    double? wickHeight = scaledLow / bodyRange;
+                    double? wickBottom = y2 + wickHeight;
+                    float wickY = (float)wickBottom.Value;
+                    pathEx.AddRectangle(new RectangleF(wickX * 15f + area.Left, (float)rectangleShape.rightBottom.y * 15f + area.Top, 45f, (wickY - (float)rectangleShape.rightBottom.y) * 15f));
                 }
             }
             return pathEx;
