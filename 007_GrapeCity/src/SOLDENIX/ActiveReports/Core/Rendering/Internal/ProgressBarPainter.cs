@@ -17,22 +17,22 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				return;
 			}
-			int num = oa.Length;
-			if (num < 5 || num > 8)
+			int count = oa.Length;
+			if (count < 5 || count > 8)
 			{
 				return;
 			}
-			float num2 = ToSingle(oa[0]);
-			float num3 = ToSingle(oa[1]);
-			float num4 = ToSingle(oa[2]);
-			float num5 = ToSingle(oa[3]);
-			if (num4 <= num3)
+			float value = ToSingle(oa[0]);
+			float min = ToSingle(oa[1]);
+			float max = ToSingle(oa[2]);
+			float midPoint = ToSingle(oa[3]);
+			if (max <= min)
 			{
 				return;
 			}
 			// The mid point is clamped into [min, max] so the bar's anchor stays inside the cell.
-			num5 = Math.Min(num5, num4);
-			num5 = Math.Max(num5, num3);
+			midPoint = Math.Min(midPoint, max);
+			midPoint = Math.Max(midPoint, min);
 			FColor color = FColor.Green;
 			if (IsValidColor(oa[4]))
 			{
@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				return;
 			}
 			// A value below the mid point uses the negative color when one is given.
-			if (num2 < num5)
+			if (value < midPoint)
 			{
 				FColor fColor = GetNegativeColor(oa);
 				if (!fColor.IsEmpty)
@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 			int width = (int)sizeF.Width;
 			int height = (int)sizeF.Height;
-			DefinePoints(num2, num3, num4, num5, width, out var startX, out var endX);
+			DefinePoints(value, min, max, midPoint, width, out var startX, out var endX);
 			using (global::GrapeCity.ActiveReports.Drawing.BrushEx brushEx = g.CreateSolidBrush(color))
 			{
 				// The bar runs between the mid point and the value, whichever is left; the factor
@@ -116,16 +116,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		public static void DefinePoints(float value, float min, float max, float midPoint, float size, out float midX, out float valueX)
 		{
-			float num = max - min;
-			float num2 = Math.Min(value, max) - min;
-			if (num2 < 0f)
+			float range = max - min;
+			float clampedValue = Math.Min(value, max) - min;
+			if (clampedValue < 0f)
 			{
-				num2 = 0f;
+				clampedValue = 0f;
 			}
-			float num3 = num2 / num;
-			float num4 = (midPoint - min) / num;
-			midX = num4 * size;
-			valueX = num3 * size;
+			float valueRatio = clampedValue / range;
+			float midRatio = (midPoint - min) / range;
+			midX = midRatio * size;
+			valueX = valueRatio * size;
 		}
 
 		/// <summary>
