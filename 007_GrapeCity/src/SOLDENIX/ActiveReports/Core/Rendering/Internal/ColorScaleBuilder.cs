@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		private static string Interpolate(double value, double[] values, FColor[] colors)
 		{
-			int num = values.Length;
+			int count = values.Length;
 			// Any value outside the range, and any unsorted threshold list, yields transparent
 			// instead of a clamped color.
 			if (values.Length == 0 || colors.Length != values.Length)
@@ -100,33 +100,33 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				return FColor.Transparent.ToRgbString();
 			}
-			if (value > values[num - 1])
+			if (value > values[count - 1])
 			{
 				return FColor.Transparent.ToRgbString();
 			}
 			// An exact threshold hit returns that threshold's color; otherwise the complement
 			// gives the index of the first threshold above the value, which is at least 1 because
 			// value >= values[0].
-			int num2 = Array.BinarySearch(values, value);
-			if (num2 >= 0)
+			int index = Array.BinarySearch(values, value);
+			if (index >= 0)
 			{
-				return colors[num2].ToRgbString();
+				return colors[index].ToRgbString();
 			}
-			num2 = ~num2;
-			double num3 = values[num2];
-			double num4 = values[num2 - 1];
-			FColor fColor = colors[num2];
-			FColor fColor2 = colors[num2 - 1];
+			index = ~index;
+			double upperValue = values[index];
+			double lowerValue = values[index - 1];
+			FColor upperColor = colors[index];
+			FColor lowerColor = colors[index - 1];
 			// Equal neighbouring thresholds would divide by zero, so the fraction drops to 0.
 			// Example: thresholds 0 and 10 with value 2.5 give 0.25, so each channel moves a
 			// quarter of the way toward the upper color.
-			double num5 = ((!(Math.Abs(num3 - num4) < float.Epsilon)) ? ((value - num4) / (num3 - num4)) : 0.0);
+			double fraction = ((!(Math.Abs(upperValue - lowerValue) < float.Epsilon)) ? ((value - lowerValue) / (upperValue - lowerValue)) : 0.0);
 			// The cast truncates instead of rounding, and alpha blends too, so partly transparent
 			// ends fade.
-			int alpha = (int)((double)(int)fColor2.A + (double)(fColor.A - fColor2.A) * num5);
-			int red = (int)((double)(int)fColor2.R + (double)(fColor.R - fColor2.R) * num5);
-			int green = (int)((double)(int)fColor2.G + (double)(fColor.G - fColor2.G) * num5);
-			int blue = (int)((double)(int)fColor2.B + (double)(fColor.B - fColor2.B) * num5);
+			int alpha = (int)((double)(int)lowerColor.A + (double)(upperColor.A - lowerColor.A) * fraction);
+			int red = (int)((double)(int)lowerColor.R + (double)(upperColor.R - lowerColor.R) * fraction);
+			int green = (int)((double)(int)lowerColor.G + (double)(upperColor.G - lowerColor.G) * fraction);
+			int blue = (int)((double)(int)lowerColor.B + (double)(upperColor.B - lowerColor.B) * fraction);
 			return FColor.FromArgb(alpha, red, green, blue).ToRgbString();
 		}
 	}
