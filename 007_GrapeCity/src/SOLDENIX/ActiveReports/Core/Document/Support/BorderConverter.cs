@@ -118,61 +118,60 @@ namespace GrapeCity.ActiveReports.Core.Document.Support
 			if (value.GetType() == typeof(string))
 			{
 				Border border = new Border();
-				string[] array = ((string)value).Split(new char[1] { ',' });
-				for (int i = array.Length - 1; i > 0; i--)
+				string[] pieces = ((string)value).Split(new char[1] { ',' });
+				for (int i = pieces.Length - 1; i > 0; i--)
 				{
-					if (array[i].Length != 0 && array[i].IndexOf('=') < 0)
+					if (pieces[i].Length != 0 && pieces[i].IndexOf('=') < 0)
 					{
-						array[i - 1] += "," + array[i];
-						array[i] = "";
+						pieces[i - 1] += "," + pieces[i];
+						pieces[i] = "";
 					}
 				}
-				string[] array2 = array;
-				foreach (string text in array2)
+				foreach (string piece in pieces)
 				{
-					string[] array3 = text.Split(new char[1] { '=' });
-					if (array3.Length == 2)
+					string[] nameAndValue = piece.Split(new char[1] { '=' });
+					if (nameAndValue.Length == 2)
 					{
-						switch (array3[0])
+						switch (nameAndValue[0])
 						{
 							case "TopColor":
 							{
-								border.TopColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(array3[1]);
+								border.TopColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 							case "LeftColor":
 							{
-								border.LeftColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(array3[1]);
+								border.LeftColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 							case "BottomColor":
 							{
-								border.BottomColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(array3[1]);
+								border.BottomColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 							case "RightColor":
 							{
-								border.RightColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(array3[1]);
+								border.RightColor = (Color)TypeDescriptor.GetConverter(typeof(Color)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 							case "TopStyle":
 							{
-								border.TopStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(array3[1]);
+								border.TopStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 							case "LeftStyle":
 							{
-								border.LeftStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(array3[1]);
+								border.LeftStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 							case "BottomStyle":
 							{
-								border.BottomStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(array3[1]);
+								border.BottomStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 							case "RightStyle":
 							{
-								border.RightStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(array3[1]);
+								border.RightStyle = (BorderLineStyle)TypeDescriptor.GetConverter(typeof(BorderLineStyle)).ConvertFromString(nameAndValue[1]);
 								break;
 							}
 						}
