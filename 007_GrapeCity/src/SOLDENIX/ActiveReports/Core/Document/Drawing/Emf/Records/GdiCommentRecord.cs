@@ -352,18 +352,18 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 
         public override void Render(IGraphicsContext renderDevice)
         {
-            // num1 is the running position in the shared point array. Polygon i uses the next
+            // pointIndex is the running position in the shared point array. Polygon i uses the next
             // polygonPointCounts[i] points.
-            var num1 = 0;
+            var pointIndex = 0;
             var shapes = new PolyPath[polygonCount];
             for (var index1 = 0; index1 < polygonCount; ++index1)
             {
-                var num2 = polygonPointCounts[index1];
-                var polygonPoints = new PointF[num2];
-                for (var index2 = 0; index2 < num2; ++index2)
+                var polygonPointCount = polygonPointCounts[index1];
+                var polygonPoints = new PointF[polygonPointCount];
+                for (var index2 = 0; index2 < polygonPointCount; ++index2)
                 {
-                    polygonPoints[index2] = points[num1];
-                    ++num1;
+                    polygonPoints[index2] = points[pointIndex];
+                    ++pointIndex;
                 }
 
                 shapes[index1] = new PolyPath(polygonPoints);
