@@ -554,9 +554,9 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
             if (recordType != EmfRecordType.RoundRect)
                 throw new ArgumentException("Invalid record type.", nameof(recordType));
             box = DrawBox.Read(reader);
-            var num1 = reader.ReadInt32();
-            var num2 = reader.ReadInt32();
-            corner = new Size(num1, num2);
+            var width = reader.ReadInt32();
+            var height = reader.ReadInt32();
+            corner = new Size(width, height);
         }
 
         public override void Render(IGraphicsContext renderDevice)
