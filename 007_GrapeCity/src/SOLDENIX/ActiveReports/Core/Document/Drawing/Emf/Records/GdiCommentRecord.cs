@@ -813,9 +813,9 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
                 throw new ArgumentException("Invalid record type.", nameof(recordType));
             // The two 32-bit values become X and Y, and are used for either the window origin or
             // the viewport origin depending on the record type.
-            var num1 = reader.ReadInt32();
-            var num2 = reader.ReadInt32();
-            origin = new Point(num1, num2);
+            var x = reader.ReadInt32();
+            var y = reader.ReadInt32();
+            origin = new Point(x, y);
         }
 
         public override void Render(IGraphicsContext renderDevice)
