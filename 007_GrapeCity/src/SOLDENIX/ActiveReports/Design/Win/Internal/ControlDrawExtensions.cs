@@ -1317,28 +1317,28 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				if(string.IsNullOrEmpty(text)) return;
 
-				var text2 = new RText(RText.NormalizeLineFeeds(text), FontConverter3.ToGdi(control.Font), control.ForeColor);
-				text2.Alignment = control.Alignment;
-				text2.VertAlignment = control.VerticalAlignment;
-				text2.MultiLine = control.MultiLine;
-				text2.WrapMode = control.WrapMode;
-				text2.Kinsoku = control.Kinsoku;
-				text2.RightToLeft = control.RightToLeft;
+				var formattedText = new RText(RText.NormalizeLineFeeds(text), FontConverter3.ToGdi(control.Font), control.ForeColor);
+				formattedText.Alignment = control.Alignment;
+				formattedText.VertAlignment = control.VerticalAlignment;
+				formattedText.MultiLine = control.MultiLine;
+				formattedText.WrapMode = control.WrapMode;
+				formattedText.Kinsoku = control.Kinsoku;
+				formattedText.RightToLeft = control.RightToLeft;
 
 				control.CompensateForBorder(out float borderWidth, out float borderHeight);
 
 				controlBounds.Inflate(-PADDING * borderWidth, -PADDING * borderHeight);
-				text2.FormatText(graphicsCache, controlBounds.Width);
+				formattedText.FormatText(graphicsCache, controlBounds.Width);
 				// ReportInfo has no TextJustify setting here, so any single justified line falls
 				// back to left.
-				if((text2.GetLines() ?? new string[0]).Length == 1 && text2.Alignment == TextAlignment.Justify)
+				if((formattedText.GetLines() ?? new string[0]).Length == 1 && formattedText.Alignment == TextAlignment.Justify)
 				{
-					text2.Alignment = TextAlignment.Left;
+					formattedText.Alignment = TextAlignment.Left;
 				}
 				// The formatted flag is cleared after FormatText and after the alignment change,
 				// so it reads as unformatted when Render runs.
-				text2.m_bFormatted = false;
-				text2.Render(graphicsCache, controlBounds);
+				formattedText.m_bFormatted = false;
+				formattedText.Render(graphicsCache, controlBounds);
 			}
 
 			public override void RenderInputField(InputField control, IARControlSite controlSite, GraphicsCache graphicsCache, PointF originOffset)
