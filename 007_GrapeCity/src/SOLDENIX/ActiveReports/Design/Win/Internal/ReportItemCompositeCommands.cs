@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                                                            select ce.Site.Name).ToArray()))
                 return CommandStatus.NoError;
 
-            bool flag = false;
+            bool anyDeleted = false;
             IMasterContentService masterContentService = this.GetService(typeof(IMasterContentService)) as IMasterContentService;
             designer.StartTransaction();
             try
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     ReportItemDesigner designer2 = this.DesignerHost.GetDesigner(reportItem) as ReportItemDesigner;
                     if (designer2 != null && this._designer.Contains(designer2) && this._designer.Delete(reportItem))
                     {
-                        flag = true;
+                        anyDeleted = true;
                         // Components are destroyed only after the container has accepted the
                         // delete.
                         ReportDesignHelpers.DestroyRecursively(this.DesignerHost, reportItem, null, true);
@@ -141,7 +141,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 designer.EndTransaction();
             }
-            if (flag)
+            if (anyDeleted)
             {
                 // Selection moves to a nearby active item so that it does not refer to deleted
                 // components.
@@ -519,12 +519,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         private CommandState UpdateOnAlign(int _)
         {
-            bool flag = false;
+            bool enabled = false;
             if (this.SelectionService != null && this.SelectionService.SelectionCount > 1 && this.SelectionService.PrimarySelection != this.Component)
             {
-                flag = true;
+                enabled = true;
             }
-            return new CommandState(true, flag, false);
+            return new CommandState(true, enabled, false);
         }
 
         /// <summary>
@@ -533,42 +533,42 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         private CommandState UpdateOnDelete(int _)
         {
-            bool flag = false;
+            bool enabled = false;
             if (this.SelectionService != null && this.SelectionService.SelectionCount > 0)
             {
                 IMasterContentService masterService = this.GetService(typeof(IMasterContentService)) as IMasterContentService;
-                flag = this.SelectionService.GetSelectedComponents().Cast<object>().All((object o) => ReportDesignHelpers.CanDeleteComponent(masterService, o) && o != this._designer.Component);
+                enabled = this.SelectionService.GetSelectedComponents().Cast<object>().All((object o) => ReportDesignHelpers.CanDeleteComponent(masterService, o) && o != this._designer.Component);
             }
-            return new CommandState(true, flag, false);
+            return new CommandState(true, enabled, false);
         }
 
         private CommandState UpdateOnCenter(int _)
         {
-            bool flag = false;
+            bool enabled = false;
             if (this.SelectionService != null && this.SelectionService.SelectionCount > 0 && this.SelectionService.PrimarySelection != this.Component)
             {
-                flag = true;
+                enabled = true;
                 foreach (object obj in this.SelectionService.GetSelectedComponents())
                 {
                     if (!(obj is ReportItem))
                     {
-                        flag = false;
+                        enabled = false;
                         break;
                     }
                 }
             }
-            return new CommandState(true, flag, false);
+            return new CommandState(true, enabled, false);
         }
 
         private CommandState UpdateCopyCutStatus(int _)
         {
-            bool flag = false;
+            bool enabled = false;
             if (this.SelectionService != null && this.SelectionService.SelectionCount > 0 && this.SelectionService.PrimarySelection != this.Component)
             {
                 IMasterContentService masterContentService = this.GetService(typeof(IMasterContentService)) as IMasterContentService;
-                flag = this.SelectionService.GetSelectedComponents().Cast<object>().All((object cb) => ReportDesignHelpers.CanCutCopyComponent(masterContentService, cb));
+                enabled = this.SelectionService.GetSelectedComponents().Cast<object>().All((object cb) => ReportDesignHelpers.CanCutCopyComponent(masterContentService, cb));
             }
-            return new CommandState(true, flag, false);
+            return new CommandState(true, enabled, false);
         }
 
         /// <summary>
@@ -577,27 +577,27 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         private CommandState UpdateChangeZindexStatus(int _)
         {
-            bool flag = false;
+            bool enabled = false;
             if (this.SelectionService is not null && this.SelectionService.SelectionCount > 0 && this.DesignerHost is not null)
             {
-                flag = true;
+                enabled = true;
                 foreach (object obj in this.SelectionService.GetSelectedComponents())
                 {
                     ReportItem reportItem = obj as ReportItem;
                     if (reportItem is null || reportItem.Parent is null || !(this.DesignerHost.GetDesigner(reportItem.Parent) is IReportItemContainerDesigner))
                     {
-                        flag = false;
+                        enabled = false;
                         break;
                     }
                 }
             }
-            return new CommandState(true, flag, false);
+            return new CommandState(true, enabled, false);
         }
 
         private CommandState UpdatePasteStatus(int _)
         {
-            bool flag = this.DataObjectService != null && this.DataObjectService.CheckDataObjectCategory(Clipboard.GetDataObject(), DataObjectNavigator.Category.ReportItem);
-            return new CommandState(true, flag, false);
+            bool enabled = this.DataObjectService != null && this.DataObjectService.CheckDataObjectCategory(Clipboard.GetDataObject(), DataObjectNavigator.Category.ReportItem);
+            return new CommandState(true, enabled, false);
         }
 
         /// <summary>
@@ -673,7 +673,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 designerTransaction = this.TransactionService.CreateTransaction(Guid.NewGuid().ToString());
             }
-            bool flag = false;
+            bool anyMoved = false;
             try
             {
                 foreach (ReportItem reportItem in from cs in selectedComponents.OfType<ReportItem>()
@@ -693,7 +693,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     ContainerSelection items = (ContainerSelection)obj;
                     if (this.MoveDesignerItems(items, moveUp))
                     {
-                        flag = true;
+                        anyMoved = true;
                     }
                 }
             }
@@ -701,7 +701,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 // The transaction is committed only if at least one group actually moved.
                 // Otherwise it is cancelled so that no empty undo step is left behind.
-                if (designerTransaction is not null && flag)
+                if (designerTransaction is not null && anyMoved)
                 {
                     designerTransaction.Commit();
                 }
@@ -961,14 +961,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             IEnumerable<RectangleF> enumerable = from dy in this.GetContainerChildren(skipOver).Except(items)
                                                  select ReportItemCompositeCommands.ItemToRectangleF(dy);
             float defaultIncrement = reportComponentDesigner.ReportDesigner.GridSpacing.ToTwips();
-            bool flag = true;
+            bool hasVisibleArea = true;
             // The visible area is preferred. Only when it is empty does the full container size
             // apply, and in that case the band limit below is skipped.
             SizeF containerSize = reportComponentDesigner.GetVisibleArea();
             if (containerSize.IsEmpty)
             {
                 containerSize = this.GetContainerSize(skipOver);
-                flag = false;
+                hasVisibleArea = false;
             }
             SizeF sizeF = PasteLayout.Paste(cannotPositionOver, primaryIndex, containerSize, enumerable, new SizeF(defaultIncrement, defaultIncrement), 0.001f);
             Length length = Length.FromTwips(sizeF.Width, reportComponentDesigner.ComponentWidth.OriginalUnit);
@@ -976,7 +976,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // The lower limit starts out as effectively unlimited. Only a banded list with a
             // visible area replaces it with the height of the active band.
             Length length3 = Length.FromTwips(float.MaxValue, reportComponentDesigner.ComponentHeight.OriginalUnit);
-            if (flag)
+            if (hasVisibleArea)
             {
                 BandedListDesigner bandedListDesigner = reportComponentDesigner as BandedListDesigner;
                 if (bandedListDesigner is not null)
