@@ -390,24 +390,24 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 }
                 // A value of -1 marks "not set yet". This assumes that item positions are never
                 // negative.
-                float num = -1f;
-                float num2 = -1f;
+                float boxLeft = -1f;
+                float boxRight = -1f;
                 foreach (ReportItem reportItem2 in sortedItems)
                 {
-                    if (num < 0f || num > reportItem2.Left.ToTwips())
+                    if (boxLeft < 0f || boxLeft > reportItem2.Left.ToTwips())
                     {
-                        num = reportItem2.Left.ToTwips();
+                        boxLeft = reportItem2.Left.ToTwips();
                     }
-                    float num3 = reportItem2.Left.ToTwips() + reportItem2.Width.ToTwips();
-                    if (num2 < 0f || num2 < num3)
+                    float itemRight = reportItem2.Left.ToTwips() + reportItem2.Width.ToTwips();
+                    if (boxRight < 0f || boxRight < itemRight)
                     {
-                        num2 = num3;
+                        boxRight = itemRight;
                     }
                 }
                 // This is the width of the bounding box, from the leftmost left edge to the
                 // rightmost right edge.
-                float num4 = num2 - num;
-                if (num4 < 0f)
+                float boxWidth = boxRight - boxLeft;
+                if (boxWidth < 0f)
                 {
                     return CommandStatus.NoError;
                 }
@@ -415,7 +415,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // The list is sorted by Left, so sortedItems[0].Left is the bounding box's left
                 // edge. Example: a component width of 1440 and a box of 400 starting at 100 give
                 // an offset of (1440-400)/2-100 = 420.
-                Length length = Length.FromTwips((width.ToTwips() - num4) / 2f - sortedItems[0].Left.ToTwips(), width.OriginalUnit);
+                Length length = Length.FromTwips((width.ToTwips() - boxWidth) / 2f - sortedItems[0].Left.ToTwips(), width.OriginalUnit);
                 bool fplReport = ReportDesignHelpers.IsFplReport(designer.Component);
                 foreach (ReportItem reportItem3 in sortedItems)
                 {
@@ -463,28 +463,28 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 {
                     return CommandStatus.NoError;
                 }
-                float num = -1f;
-                float num2 = -1f;
+                float boxTop = -1f;
+                float boxBottom = -1f;
                 foreach (ReportItem reportItem2 in sortedItems)
                 {
-                    if (num < 0f || num > reportItem2.Top.ToTwips())
+                    if (boxTop < 0f || boxTop > reportItem2.Top.ToTwips())
                     {
-                        num = reportItem2.Top.ToTwips();
+                        boxTop = reportItem2.Top.ToTwips();
                     }
-                    float num3 = reportItem2.Top.ToTwips() + reportItem2.Height.ToTwips();
-                    if (num2 < 0f || num2 < num3)
+                    float itemBottom = reportItem2.Top.ToTwips() + reportItem2.Height.ToTwips();
+                    if (boxBottom < 0f || boxBottom < itemBottom)
                     {
-                        num2 = num3;
+                        boxBottom = itemBottom;
                     }
                 }
-                float num4 = num2 - num;
-                if (num4 < 0f)
+                float boxHeight = boxBottom - boxTop;
+                if (boxHeight < 0f)
                 {
                     return CommandStatus.NoError;
                 }
                 Length height = this.GetComponentSize().Height;
                 // The same centering arithmetic as the horizontal case, using Top and Height.
-                Length length = Length.FromTwips((height.ToTwips() - num4) / 2f - sortedItems[0].Top.ToTwips(), height.OriginalUnit);
+                Length length = Length.FromTwips((height.ToTwips() - boxHeight) / 2f - sortedItems[0].Top.ToTwips(), height.OriginalUnit);
                 bool fplReport = ReportDesignHelpers.IsFplReport(designer.Component);
                 foreach (ReportItem reportItem3 in sortedItems)
                 {
