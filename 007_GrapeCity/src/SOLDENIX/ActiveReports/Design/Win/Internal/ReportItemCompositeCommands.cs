@@ -1145,18 +1145,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // before it opens a transaction.
                 return Array.Empty<ReportItem>();
             }
-            float num = 0f;
+            float totalWidth = 0f;
             for (int i = 0; i < sortedItems.Count; i++)
             {
                 if (i != sortedItems.Count - 1)
                 {
-                    num += sortedItems[i].Width.ToTwips();
+                    totalWidth += sortedItems[i].Width.ToTwips();
                 }
             }
-            float num2 = sortedItems[sortedItems.Count - 1].Left.ToTwips() - sortedItems[0].Left.ToTwips() - num;
+            float freeSpace = sortedItems[sortedItems.Count - 1].Left.ToTwips() - sortedItems[0].Left.ToTwips() - totalWidth;
             // The gap is clamped at zero, so overlapping items end up edge to edge and never get a
             // negative gap.
-            increment = Length.FromTwips(Math.Max(0f, num2 / (float)(sortedItems.Count - 1)), sortedItems[0].Left.OriginalUnit);
+            increment = Length.FromTwips(Math.Max(0f, freeSpace / (float)(sortedItems.Count - 1)), sortedItems[0].Left.OriginalUnit);
             return sortedItems;
         }
 
@@ -1172,16 +1172,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 return Array.Empty<ReportItem>();
             }
-            float num = 0f;
+            float totalHeight = 0f;
             for (int i = 0; i < sortedItems.Count; i++)
             {
                 if (i != sortedItems.Count - 1)
                 {
-                    num += sortedItems[i].Height.ToTwips();
+                    totalHeight += sortedItems[i].Height.ToTwips();
                 }
             }
-            float num2 = sortedItems[sortedItems.Count - 1].Top.ToTwips() - sortedItems[0].Top.ToTwips() - num;
-            increment = Length.FromTwips(Math.Max(0f, num2 / (float)(sortedItems.Count - 1)), sortedItems[0].Top.OriginalUnit);
+            float freeSpace = sortedItems[sortedItems.Count - 1].Top.ToTwips() - sortedItems[0].Top.ToTwips() - totalHeight;
+            increment = Length.FromTwips(Math.Max(0f, freeSpace / (float)(sortedItems.Count - 1)), sortedItems[0].Top.OriginalUnit);
             return sortedItems;
         }
 
