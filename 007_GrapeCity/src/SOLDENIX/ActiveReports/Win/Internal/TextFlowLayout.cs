@@ -1527,7 +1527,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
         private static float CalculateYOffset(float ascent, float descent, int valign, ref float eyAscent,
             ref float eyDescent)
         {
-            var num = ascent;
+            var baselineOffset = ascent;
             if (valign != 0)
             {
                 var yOffset = valign / 72f;
@@ -1541,10 +1541,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
                     eyDescent = descent - yOffset;
                 }
 
-                num += yOffset;
+                baselineOffset += yOffset;
             }
 
-            return num;
+            return baselineOffset;
         }
 
         /// <summary>
@@ -1908,8 +1908,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
                             else if (line.justify == 1)
                             {
                                 stringFormat.Alignment = StringAlignment.Center;
-                                var text2 = piece.Text.TrimEnd(Array.Empty<char>());
-                                if (text2.Length != 0)
+                                var trimmedText = piece.Text.TrimEnd(Array.Empty<char>());
+                                if (trimmedText.Length != 0)
                                 {
                                     stringFormat = new StringFormat(StringFormat.GenericTypographic)
                                     {
@@ -1933,7 +1933,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                         brush4.Dispose();
                                     }
 
-                                    g.DrawString(text2, piece.font, brush2, layoutRectangle, stringFormat);
+                                    g.DrawString(trimmedText, piece.font, brush2, layoutRectangle, stringFormat);
                                     brush2.Dispose();
                                 }
                             }
@@ -2031,12 +2031,12 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
                                             for (var m = 0; m < spaceCount; m++)
                                             {
-                                                var text2 = text.Substring(textStart, spacePositions[m] - textStart);
-                                                if (text2.Length != 0)
+                                                var word = text.Substring(textStart, spacePositions[m] - textStart);
+                                                if (word.Length != 0)
                                                 {
-                                                    ranges = new[] {new CharacterRange(0, text2.Length)};
+                                                    ranges = new[] {new CharacterRange(0, word.Length)};
                                                     stringFormat.SetMeasurableCharacterRanges(ranges);
-                                                    bounds = g.MeasureCharacterRanges(text2, piece.font, layoutRectangle,
+                                                    bounds = g.MeasureCharacterRanges(word, piece.font, layoutRectangle,
                                                             stringFormat)[0]
                                                         .GetBounds(g);
                                                     freeWidth -= bounds.Width;
@@ -2045,12 +2045,12 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                                 textStart = spacePositions[m];
                                             }
 
-                                            var text3 = text.Substring(textStart);
-                                            if (text3.Length != 0)
+                                            var lastWord = text.Substring(textStart);
+                                            if (lastWord.Length != 0)
                                             {
-                                                ranges = new[] {new CharacterRange(0, text3.Length)};
+                                                ranges = new[] {new CharacterRange(0, lastWord.Length)};
                                                 stringFormat.SetMeasurableCharacterRanges(ranges);
-                                                bounds = g.MeasureCharacterRanges(text3, piece.font, layoutRectangle,
+                                                bounds = g.MeasureCharacterRanges(lastWord, piece.font, layoutRectangle,
                                                     stringFormat)[0].GetBounds(g);
                                                 freeWidth -= bounds.Width;
                                                 textStart = 0;
@@ -2059,15 +2059,15 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                                 // so the line ends flush.
                                                 for (var n = 0; n < spaceCount; n++)
                                                 {
-                                                    var text4 = text.Substring(textStart, spacePositions[n] - textStart);
-                                                    if (text4.Length != 0)
+                                                    var word = text.Substring(textStart, spacePositions[n] - textStart);
+                                                    if (word.Length != 0)
                                                     {
-                                                        ranges = new[] {new CharacterRange(0, text4.Length)};
+                                                        ranges = new[] {new CharacterRange(0, word.Length)};
                                                         stringFormat.SetMeasurableCharacterRanges(ranges);
-                                                        var bounds2 = g.MeasureCharacterRanges(text4, piece.font,
+                                                        var bounds2 = g.MeasureCharacterRanges(word, piece.font,
                                                                 layoutRectangle, stringFormat)[0]
                                                             .GetBounds(g);
-                                                        g.DrawString(text4, piece.font, brush2,
+                                                        g.DrawString(word, piece.font, brush2,
                                                             new PointF(left, layoutRectangle.Top), stringFormat);
                                                         left += bounds2.Width + freeWidth / spaceCount;
                                                     }
@@ -2078,13 +2078,13 @@ namespace GrapeCity.ActiveReports.Win.Internal
                                                 stringFormat.FormatFlags = formatFlags;
                                                 if (pieceCount == 1)
                                                 {
-                                                    g.DrawString(text3, piece.font, brush2,
+                                                    g.DrawString(lastWord, piece.font, brush2,
                                                         new PointF(pixelArea.Right - bounds.Width,
                                                             layoutRectangle.Top), stringFormat);
                                                 }
                                                 else
                                                 {
-                                                    g.DrawString(text3, piece.font, brush2,
+                                                    g.DrawString(lastWord, piece.font, brush2,
                                                         new PointF(layoutRectangle.Right - bounds.Width,
                                                             layoutRectangle.Top), stringFormat);
                                                 }
