@@ -469,17 +469,17 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 		{
 			get
 			{
-				double num = Pen.Width;
+				double width = Pen.Width;
 				if (MapMode == MapMode.AnIsotropic)
 				{
-					num = num * (double)ViewportExtent.Width / (double)WindowExtent.Width;
+					width = width * (double)ViewportExtent.Width / (double)WindowExtent.Width;
 				}
-				num = num * (double)Transform.M11 * (double)GetScaleX();
-				if (num < 1.0)
+				width = width * (double)Transform.M11 * (double)GetScaleX();
+				if (width < 1.0)
 				{
-					num = 1.0;
+					width = 1.0;
 				}
-				return (float)num;
+				return (float)width;
 			}
 		}
 
@@ -535,10 +535,10 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			{
 				point = ApplyWorldTransform(point);
 			}
-			float num = GetScaleX();
-			float num2 = GetScaleY();
-			point.X *= num;
-			point.Y *= num2;
+			float scaleX = GetScaleX();
+			float scaleY = GetScaleY();
+			point.X *= scaleX;
+			point.Y *= scaleY;
 			return point;
 		}
 
@@ -551,11 +551,11 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 		{
 			if (MapMode == MapMode.AnIsotropic)
 			{
-				float num = (float)state.WindowOrigin.X;
-				float num2 = (float)state.WindowOrigin.Y;
-				float num3 = (float)state.ViewportExtent.Width / (float)state.WindowExtent.Width;
-				float num4 = (float)state.ViewportExtent.Height / (float)state.WindowExtent.Height;
-				point = new PointF((point.X - num) * num3 + (float)state.ViewportOrigin.X, (point.Y - num2) * num4 + (float)state.ViewportOrigin.Y);
+				float windowX = (float)state.WindowOrigin.X;
+				float windowY = (float)state.WindowOrigin.Y;
+				float ratioX = (float)state.ViewportExtent.Width / (float)state.WindowExtent.Width;
+				float ratioY = (float)state.ViewportExtent.Height / (float)state.WindowExtent.Height;
+				point = new PointF((point.X - windowX) * ratioX + (float)state.ViewportOrigin.X, (point.Y - windowY) * ratioY + (float)state.ViewportOrigin.Y);
 			}
 			return DrawingExtensions.Transform(transform, point);
 		}
@@ -566,8 +566,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 		/// </summary>
 		public void TransformPoints(PointF[] points)
 		{
-			int num = points.Length;
-			if (num == 0)
+			int count = points.Length;
+			if (count == 0)
 			{
 				return;
 			}
@@ -575,26 +575,26 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 			{
 				if (MapMode == MapMode.AnIsotropic)
 				{
-					float num2 = (float)state.WindowOrigin.X;
-					float num3 = (float)state.WindowOrigin.Y;
-					float num4 = (float)state.ViewportExtent.Width / (float)state.WindowExtent.Width;
-					float num5 = (float)state.ViewportExtent.Height / (float)state.WindowExtent.Height;
-					for (int i = 0; i < num; i++)
+					float windowX = (float)state.WindowOrigin.X;
+					float windowY = (float)state.WindowOrigin.Y;
+					float ratioX = (float)state.ViewportExtent.Width / (float)state.WindowExtent.Width;
+					float ratioY = (float)state.ViewportExtent.Height / (float)state.WindowExtent.Height;
+					for (int i = 0; i < count; i++)
 					{
-						points[i] = new PointF((points[i].X - num2) * num4 + (float)state.ViewportOrigin.X, (points[i].Y - num3) * num5 + (float)state.ViewportOrigin.Y);
+						points[i] = new PointF((points[i].X - windowX) * ratioX + (float)state.ViewportOrigin.X, (points[i].Y - windowY) * ratioY + (float)state.ViewportOrigin.Y);
 					}
 				}
-				for (int j = 0; j < num; j++)
+				for (int j = 0; j < count; j++)
 				{
 					points[j] = DrawingExtensions.Transform(transform, points[j]);
 				}
 			}
-			float num6 = GetScaleX();
-			float num7 = GetScaleY();
-			for (int k = 0; k < num; k++)
+			float scaleX = GetScaleX();
+			float scaleY = GetScaleY();
+			for (int k = 0; k < count; k++)
 			{
-				points[k].X *= num6;
-				points[k].Y *= num7;
+				points[k].X *= scaleX;
+				points[k].Y *= scaleY;
 			}
 		}
 
@@ -605,13 +605,13 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 		/// </summary>
 		public RectangleF TransformRectangle(RectangleF rect)
 		{
-			PointF[] array = new PointF[2]
+			PointF[] corners = new PointF[2]
 			{
 				rect.Location,
 				new PointF(rect.Right, rect.Bottom)
 			};
-			TransformPoints(array);
-			return RectangleF.FromLTRB(array[0].X, array[0].Y, array[1].X, array[1].Y);
+			TransformPoints(corners);
+			return RectangleF.FromLTRB(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
 		}
 
 		/// <summary>
@@ -619,23 +619,23 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 		/// </summary>
 		public RectangleF TransformRectangleToInches(RectangleF rect)
 		{
-			PointF[] array = new PointF[2]
+			PointF[] corners = new PointF[2]
 			{
 				rect.Location,
 				new PointF(rect.Right, rect.Bottom)
 			};
-			ScalePoints(array);
-			return RectangleF.FromLTRB(array[0].X, array[0].Y, array[1].X, array[1].Y);
+			ScalePoints(corners);
+			return RectangleF.FromLTRB(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y);
 		}
 
 		private void ScalePoints(PointF[] points)
 		{
-			float num = GetScaleX();
-			float num2 = GetScaleY();
+			float scaleX = GetScaleX();
+			float scaleY = GetScaleY();
 			for (int i = 0; i < points.Length; i++)
 			{
-				points[i].X *= num;
-				points[i].Y *= num2;
+				points[i].X *= scaleX;
+				points[i].Y *= scaleY;
 			}
 		}
 
