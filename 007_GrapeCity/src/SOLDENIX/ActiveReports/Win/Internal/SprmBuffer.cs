@@ -695,15 +695,15 @@ namespace GrapeCity.ActiveReports.Win.Internal
                     case sprmPdyaLine:
                         int lineSpace = GetI4(i + 2);
 
-                        short num3 = (short)((lineSpace >> 16) & 0xffff);
+                        short operand = (short)((lineSpace >> 16) & 0xffff);
                         // In multiple mode the height is in 240ths of a line, so 360 prints as 1.5
                         // Lines.
                         if ((lineSpace & 0x1) != 0)
                         {
-                            float nl= (((float)num3) / 240);
+                            float nl= (((float)operand) / 240);
                             arrList.Add (string.Format("LineSpacing = {0} Lines", nl.ToString()));
                         }
-                        else if (num3 == 0)
+                        else if (operand == 0)
                         {
                             arrList.Add("LineSpacing = Single");
                         }
@@ -712,38 +712,38 @@ namespace GrapeCity.ActiveReports.Win.Internal
                             // Otherwise the value is in twips (1/20 pt), and the sign picks the
                             // wording. For example, -240 prints as Exactly -12 pt and 240 as At
                             // least 12 pt.
-                            float num6 = ((float)num3) / 20;
-                            if (num6 < 0)
-                                arrList.Add (string.Format("LineSpacing = Exactly {0} pt", num6.ToString()));
+                            float points = ((float)operand) / 20;
+                            if (points < 0)
+                                arrList.Add (string.Format("LineSpacing = Exactly {0} pt", points.ToString()));
                             else
-                                arrList.Add (string.Format("LineSpacing = At least {0} pt", num6.ToString()));
+                                arrList.Add (string.Format("LineSpacing = At least {0} pt", points.ToString()));
                             
                         }
                         break;
                     case sprmPDxaLeft:
-                        num3 = GetShort(i + 2);
+                        operand = GetShort(i + 2);
                         // Divides twips by 1440, so the value prints in inches. For example, 720
                         // prints as 0.5.
-                        float num7 = ((float)num3) / 1440;
-                        arrList.Add (string.Format("Left indent= {0}", num7.ToString()));
+                        float inches = ((float)operand) / 1440;
+                        arrList.Add (string.Format("Left indent= {0}", inches.ToString()));
                         break;
                     case sprmPDxaRight:
-                        num3 = GetShort(i + 2);
-                        num7 = ((float)num3) / 1440;
-                        arrList.Add (string.Format("Right indent= {0}", num7.ToString()));
+                        operand = GetShort(i + 2);
+                        inches = ((float)operand) / 1440;
+                        arrList.Add (string.Format("Right indent= {0}", inches.ToString()));
                         break;
                     case sprmPDxaLeft1:
-                        num3 = GetShort(i + 2);
-                        num7 = ((float)num3) / 1440;
-                        arrList.Add (string.Format("First line indent= {0}", num7.ToString()));
+                        operand = GetShort(i + 2);
+                        inches = ((float)operand) / 1440;
+                        arrList.Add (string.Format("First line indent= {0}", inches.ToString()));
                         break;
                     case sprmPDyaBefore:
-                        num3 = GetShort(i + 2);
-                        arrList.Add (string.Format("Space before= {0}", num3.ToString()));
+                        operand = GetShort(i + 2);
+                        arrList.Add (string.Format("Space before= {0}", operand.ToString()));
                         break;
                     case sprmPDyaAfter:
-                        num3 = GetShort(i + 2);
-                        arrList.Add (string.Format("Space after= {0}", num3.ToString()));
+                        operand = GetShort(i + 2);
+                        arrList.Add (string.Format("Space after= {0}", operand.ToString()));
                         break;
                     case sprmPChgTabs:
                         // This case reads its counts at i+3 and i+4 + delcount*4, one byte later
@@ -783,8 +783,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
                             builder.Append("Add tabs: ");
                             for (j = 0; j < tbdDex; j++)
                             {
-                                num7 = ((float)addDxTab[j]) / 1440;
-                                builder.Append(num7.ToString());
+                                inches = ((float)addDxTab[j]) / 1440;
+                                builder.Append(inches.ToString());
                                 builder.Append(string.Format("[{0}]",addDescTab[j]));
                                 if (j != (tbdDex - 1))
                                 {
@@ -804,8 +804,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
                         builder.Append("Delete tabs: ");
                         for (j = 0; j < delcount; j++)
                         {
-                            num7 = ((float)delTab[j]) / 1440;
-                            builder.Append(num7.ToString());
+                            inches = ((float)delTab[j]) / 1440;
+                            builder.Append(inches.ToString());
                             if (j != (delcount - 1))
                             {
                                 builder.Append(", ");
