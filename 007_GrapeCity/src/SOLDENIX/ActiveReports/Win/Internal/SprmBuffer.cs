@@ -1026,12 +1026,12 @@ namespace GrapeCity.ActiveReports.Win.Internal
         }
 		
         // Set line spacing information
-        public void SetLineSpace(LineSpacing2 a)
+        public void SetLineSpace(LineSpacing2 lineSpacing)
         {
             // Packs the flag into bit 0 and dyaLine into the high 16 bits. For example, dyaLine
             // 240 with multiple spacing gives 0x00F00001, the layout ApplyParaFormat decodes.
-            int num = (a.fMultLinespace ? 1 : 0) + (a.dyaLine << 16);
-            AddI4(sprmPdyaLine, num);
+            int packed = (lineSpacing.fMultLinespace ? 1 : 0) + (lineSpacing.dyaLine << 16);
+            AddI4(sprmPdyaLine, packed);
         }
 		
         // Language code for paragraph
