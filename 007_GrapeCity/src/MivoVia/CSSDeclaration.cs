@@ -792,21 +792,21 @@ namespace MivoVia
 		/// <summary>
 		/// Summary description for remove property value
 		/// </summary>
-		internal void Remove(int a)
+		internal void Remove(int property)
 		{
 			// Only the position in the order is dropped. The stored value stays, and GetValue
 			// still returns it.
-			int num = this.m_alOrder.IndexOf(a);
-            if (num != -1)
+			int index = this.m_alOrder.IndexOf(property);
+            if (index != -1)
 			{
-				this.m_alOrder.RemoveAt(num);
+				this.m_alOrder.RemoveAt(index);
 			}
 		}
 
 		/// <summary>
 		/// Summary description for new added property order
 		/// </summary>
-		internal void AddPropertyToOrder(int a)
+		internal void AddPropertyToOrder(int property)
 		{
 			// The list is created here as well so the order can be rebuilt even if the field was
 			// cleared.
@@ -816,12 +816,12 @@ namespace MivoVia
 			}
 			// A property set again moves to the end of the order instead of appearing twice. For
 			// example, order [color, width] followed by setting color gives [width, color].
-			int num = this.m_alOrder.IndexOf(a);
-			if (-1 != num)
+			int index = this.m_alOrder.IndexOf(property);
+			if (-1 != index)
 			{
-				this.m_alOrder.RemoveAt(num);
+				this.m_alOrder.RemoveAt(index);
 			}
-			this.m_alOrder.Add(a);
+			this.m_alOrder.Add(property);
 		}
 
 		/// <summary>
