@@ -2554,17 +2554,17 @@ namespace MivoVia
 			List<string> list = new List<string>(count);
 			for (int i = 0; i < count; i++)
 			{
-				int num = (int)this.m_alOrder[i];
+				int property = (int)this.m_alOrder[i];
 				// A negative entry is an unknown property and is written back with its original
 				// name and value.
-				if (num < 0)
+				if (property < 0)
 				{
-					PropertyEntry entry = (PropertyEntry)this.m_unknownPropTable[num];
+					PropertyEntry entry = (PropertyEntry)this.m_unknownPropTable[property];
 					list.Add(entry.sPropName + ": " + entry.sPropValue);
 				}
 				else
 				{
-					eCSSProperty eCSSProperty = (eCSSProperty)num;
+					eCSSProperty eCSSProperty = (eCSSProperty)property;
 					if (0 <= eCSSProperty)
 					{
 						string value = "";
