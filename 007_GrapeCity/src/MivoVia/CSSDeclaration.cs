@@ -1915,7 +1915,7 @@ namespace MivoVia
 						// entry is written as colour, x, y, radius, each followed by a space.
 						if (cSSShadow.m_vColor.Unit != eCSSUnit.Null && cSSShadow.m_vRadius.Unit != eCSSUnit.Null && cSSShadow.m_vXOffset.Unit != eCSSUnit.Null && cSSShadow.m_vYOffset.Unit != eCSSUnit.Null)
 						{
-							bool flag = true;
+							bool hasNextShadow = true;
 							do
 							{
 								if (this.AppendValueToString(eCSSProperty.Text_shadow_color, cSSShadow.m_vColor, ref stringBuilder))
@@ -1934,7 +1934,7 @@ namespace MivoVia
 								}
 								if (cSSShadow.m_oNext == null)
 								{
-									flag = false;
+									hasNextShadow = false;
 								}
 								else
 								{
@@ -1943,7 +1943,7 @@ namespace MivoVia
 									cSSShadow = (CSSShadow)cSSShadow.m_oNext;
 								}
 							}
-							while (flag);
+							while (hasNextShadow);
 						}
 					}
 					else
@@ -2099,24 +2099,24 @@ namespace MivoVia
 						// Cursor values are written as a space-separated list with no trailing
 						// space. A single unset head writes nothing.
 						CSSValueList next5 = this.m_pColor.m_vlCursor;
-						bool flag7 = true;
+						bool hasNextCursor = true;
 						do
 						{
 							this.AppendValueToString(eCSSProperty.Cursor, next5.m_vValue, ref stringBuilder);
 							if (next5.m_oNext == null)
 							{
-								flag7 = false;
+								hasNextCursor = false;
 							}
 							else
 							{
 								next5 = (CSSValueList)next5.m_oNext;
 							}
-							if (flag7)
+							if (hasNextCursor)
 							{
 								stringBuilder.Append(' ');
 							}
 						}
-						while (flag7);
+						while (hasNextCursor);
 						break;
 					}
 				case eCSSProperty.Quotes:
@@ -2124,7 +2124,7 @@ namespace MivoVia
 						// Each quote pair is written as open, space, close; pairs are separated by
 						// a single space.
 						CSSQuotes cSSQuotes = this.m_pContent.m_Quotes;
-						bool flag2 = true;
+						bool hasNextQuote = true;
 						do
 						{
 							this.AppendValueToString(eCSSProperty.Quotes_open, cSSQuotes.m_vOpen, ref stringBuilder);
@@ -2132,18 +2132,18 @@ namespace MivoVia
 							this.AppendValueToString(eCSSProperty.Quotes_close, cSSQuotes.m_vClose, ref stringBuilder);
 							if (cSSQuotes.m_oNext == null)
 							{
-								flag2 = false;
+								hasNextQuote = false;
 							}
 							else
 							{
 								cSSQuotes = (CSSQuotes)cSSQuotes.m_oNext;
 							}
-							if (flag2)
+							if (hasNextQuote)
 							{
 								stringBuilder.Append(' ');
 							}
 						}
-						while (flag2);
+						while (hasNextQuote);
 						break;
 					}
 				case eCSSProperty.Background:
@@ -2232,7 +2232,7 @@ namespace MivoVia
 						CSSCounterData next = this.m_pContent.m_cdCounterIncrement;
 						CSSValue m_vValue = this.m_pContent.m_cdCounterIncrement.m_vValue;
 						next.m_vValue = m_vValue;
-						bool flag3 = true;
+						bool hasNextIncrement = true;
 						do
 						{
 							// Each counter is written as its name, then its number if one is set.
@@ -2244,18 +2244,18 @@ namespace MivoVia
 							}
 							if (next.m_oNext == null)
 							{
-								flag3 = false;
+								hasNextIncrement = false;
 							}
 							else
 							{
 								next = (CSSCounterData)next.m_oNext;
 							}
-							if (flag3)
+							if (hasNextIncrement)
 							{
 								stringBuilder.Append(' ');
 							}
 						}
-						while (flag3);
+						while (hasNextIncrement);
 						break;
 					}
 				case eCSSProperty.Counter_reset:
@@ -2263,7 +2263,7 @@ namespace MivoVia
 						CSSCounterData next2 = this.m_pContent.m_cdCounterReset;
 						CSSValue m_vValue = this.m_pContent.m_cdCounterReset.m_vValue;
 						next2.m_vValue = m_vValue;
-						bool flag4 = true;
+						bool hasNextReset = true;
 						do
 						{
 							// The number after a reset counter is written only when its unit is
@@ -2275,18 +2275,18 @@ namespace MivoVia
 							}
 							if (next2.m_oNext == null)
 							{
-								flag4 = false;
+								hasNextReset = false;
 							}
 							else
 							{
 								next2 = (CSSCounterData)next2.m_oNext;
 							}
-							if (flag4)
+							if (hasNextReset)
 							{
 								stringBuilder.Append(' ');
 							}
 						}
-						while (flag4);
+						while (hasNextReset);
 						break;
 					}
 				case eCSSProperty.Play_during:
@@ -2305,47 +2305,47 @@ namespace MivoVia
 				case eCSSProperty.Key_equivalent:
 					{
 						CSSValueList next3 = this.m_pUserInterface.m_vlKeyEquivalent;
-						bool flag5 = true;
+						bool hasNextKey = true;
 						do
 						{
 							this.AppendValueToString(eCSSProperty.Key_equivalent, next3.m_vValue, ref stringBuilder);
 							if (next3.m_oNext == null)
 							{
-								flag5 = false;
+								hasNextKey = false;
 							}
 							else
 							{
 								next3 = (CSSValueList)next3.m_oNext;
 							}
-							if (flag5)
+							if (hasNextKey)
 							{
 								stringBuilder.Append(' ');
 							}
 						}
-						while (flag5);
+						while (hasNextKey);
 						break;
 					}
 				case eCSSProperty.Content:
 					{
 						CSSValueList next4 = this.m_pContent.m_vlContent;
-						bool flag6 = true;
+						bool hasNextContent = true;
 						do
 						{
 							this.AppendValueToString(eCSSProperty.Content, next4.m_vValue, ref stringBuilder);
 							if (next4.m_oNext == null)
 							{
-								flag6 = false;
+								hasNextContent = false;
 							}
 							else
 							{
 								next4 = (CSSValueList)next4.m_oNext;
 							}
-							if (flag6)
+							if (hasNextContent)
 							{
 								stringBuilder.Append(' ');
 							}
 						}
-						while (flag6);
+						while (hasNextContent);
 						break;
 					}
 				case eCSSProperty.Font_size:
