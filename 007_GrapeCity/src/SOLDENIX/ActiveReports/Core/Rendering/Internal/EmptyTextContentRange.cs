@@ -214,10 +214,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				throw new InvalidOperationException();
 			}
-			int num = style.PaddingTop.ToLayoutUnits() + style.PaddingBottom.ToLayoutUnits();
+			int verticalPadding = style.PaddingTop.ToLayoutUnits() + style.PaddingBottom.ToLayoutUnits();
 			if (!range.CanGrow())
 			{
-				return num >= range.Height;
+				return verticalPadding >= range.Height;
 			}
 			return false;
 		}
