@@ -370,19 +370,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			PointF pointF4 = default(PointF);
 			PointF pointF5 = default(PointF);
 			PointF pointF6 = default(PointF);
-			double num = Math.Cos(angle * Math.PI / 180.0);
-			double num2 = Math.Sin(angle * Math.PI / 180.0);
-			pointF4.X = (float)((double)pointF.X * num - (double)pointF.Y * num2);
-			pointF4.Y = (float)((double)pointF.X * num2 + (double)pointF.Y * num);
-			pointF5.X = (float)((double)pointF2.X * num - (double)pointF2.Y * num2);
-			pointF5.Y = (float)((double)pointF2.X * num2 + (double)pointF2.Y * num);
-			pointF6.X = (float)((double)pointF3.X * num - (double)pointF3.Y * num2);
-			pointF6.Y = (float)((double)pointF3.X * num2 + (double)pointF3.Y * num);
-			float num3 = Math.Min(0f, Math.Min(pointF4.X, Math.Min(pointF5.X, pointF6.X)));
-			float num4 = Math.Max(0f, Math.Max(pointF4.X, Math.Max(pointF5.X, pointF6.X))) - num3;
-			float num5 = Math.Min(0f, Math.Min(pointF4.Y, Math.Min(pointF5.Y, pointF6.Y)));
-			float height2 = Math.Max(0f, Math.Max(pointF4.Y, Math.Max(pointF5.Y, pointF6.Y))) - num5;
-			return new RectangleF(num3, num5, num4, height2);
+			double cos = Math.Cos(angle * Math.PI / 180.0);
+			double sin = Math.Sin(angle * Math.PI / 180.0);
+			pointF4.X = (float)((double)pointF.X * cos - (double)pointF.Y * sin);
+			pointF4.Y = (float)((double)pointF.X * sin + (double)pointF.Y * cos);
+			pointF5.X = (float)((double)pointF2.X * cos - (double)pointF2.Y * sin);
+			pointF5.Y = (float)((double)pointF2.X * sin + (double)pointF2.Y * cos);
+			pointF6.X = (float)((double)pointF3.X * cos - (double)pointF3.Y * sin);
+			pointF6.Y = (float)((double)pointF3.X * sin + (double)pointF3.Y * cos);
+			float left = Math.Min(0f, Math.Min(pointF4.X, Math.Min(pointF5.X, pointF6.X)));
+			float rotatedWidth = Math.Max(0f, Math.Max(pointF4.X, Math.Max(pointF5.X, pointF6.X))) - left;
+			float top = Math.Min(0f, Math.Min(pointF4.Y, Math.Min(pointF5.Y, pointF6.Y)));
+			float rotatedHeight = Math.Max(0f, Math.Max(pointF4.Y, Math.Max(pointF5.Y, pointF6.Y))) - top;
+			return new RectangleF(left, top, rotatedWidth, rotatedHeight);
 		}
 
 		private static float MeasureInteractiveElements(ITextItem item, bool rendererSupportsInteractivity, bool rendererSupportsInteractiveSorting)
