@@ -387,16 +387,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		private static float MeasureInteractiveElements(ITextItem item, bool rendererSupportsInteractivity, bool rendererSupportsInteractiveSorting)
 		{
-			float num = 0f;
+			float width = 0f;
 			if (rendererSupportsInteractivity && item is IToggleController toggleController && toggleController.IsToggle)
 			{
-				num = num + (float)RenderHelpers2.ToggleImageLeftOffset + (float)RenderHelpers2.ToggleImageWidth;
+				width = width + (float)RenderHelpers2.ToggleImageLeftOffset + (float)RenderHelpers2.ToggleImageWidth;
 			}
 			if (rendererSupportsInteractiveSorting && item is ISortingController sortingController && sortingController.CanSort)
 			{
-				num = num + (float)RenderHelpers2.SortingImageTextSpacing + (float)RenderHelpers2.SortingImageWidth;
+				width = width + (float)RenderHelpers2.SortingImageTextSpacing + (float)RenderHelpers2.SortingImageWidth;
 			}
-			return num;
+			return width;
 		}
 	}
 	internal class ShrinkToFitMeasurer
