@@ -597,10 +597,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			float originalFontSize = settings.OriginalFontSize;
 			ITextContentRange textContentRange = new TextContentRange2(settings.TextBox, range.Width, range.Height, range.HorizontalOffset, range.StartPosition, range.EndPosition, false, 1f);
 			ShrinkToFitResult result = new ShrinkToFitResult(textContentRange, default(TextMeasureResult), 0);
-			int num = 0;
+			int iterationsCount = 0;
 			while (originalFontSize > 1f)
 			{
-				num++;
+				iterationsCount++;
 				originalFontSize -= 0.5f;
 				result = TryMeasureAndCreateContainerRange(settings, originalFontSize, textContentRange, text);
 				if (result.TextMetrics.Fitted && result.TextMetrics.Height <= settings.Size.Height && result.TextMetrics.LinesFilled >= settings.LinesCount)
@@ -608,7 +608,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					break;
 				}
 			}
-			return new ShrinkToFitResult(result.ContentRange, result.TextMetrics, num);
+			return new ShrinkToFitResult(result.ContentRange, result.TextMetrics, iterationsCount);
 		}
 
 		/// <summary>
