@@ -623,28 +623,28 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			float originalFontSize = settings.OriginalFontSize;
 			ITextContentRange contentRange = TryMeasureAndCreateContainerRange(settings, originalFontSize, range, text).ContentRange;
 			ShrinkToFitResult result = new ShrinkToFitResult(contentRange, default(TextMeasureResult), 0);
-			float num = 0.5f;
-			float num2 = originalFontSize;
-			bool flag = false;
-			int num3 = 0;
-			while ((!(num2 - num <= 0.5f) || !flag) && num2 >= 1f)
+			float lowFontSize = 0.5f;
+			float highFontSize = originalFontSize;
+			bool fitted = false;
+			int iterationsCount = 0;
+			while ((!(highFontSize - lowFontSize <= 0.5f) || !fitted) && highFontSize >= 1f)
 			{
-				originalFontSize = (num + num2) / 2f;
+				originalFontSize = (lowFontSize + highFontSize) / 2f;
 				// Sizes below 1 pt are clamped to 1 before measuring, but the unclamped midpoint
 				// is what moves the bounds.
 				result = TryMeasureAndCreateContainerRange(settings, Math.Max(1f, originalFontSize), range, text);
-				flag = result.TextMetrics.Fitted;
-				if (flag)
+				fitted = result.TextMetrics.Fitted;
+				if (fitted)
 				{
-					num = originalFontSize;
+					lowFontSize = originalFontSize;
 				}
 				else
 				{
-					num2 = originalFontSize;
+					highFontSize = originalFontSize;
 				}
-				num3++;
+				iterationsCount++;
 			}
-			return new ShrinkToFitResult(result.ContentRange, result.TextMetrics, num3);
+			return new ShrinkToFitResult(result.ContentRange, result.TextMetrics, iterationsCount);
 		}
 	}
 	/// <summary>
