@@ -239,31 +239,31 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				throw new InvalidOperationException();
 			}
 			FontInfo drawingFont = style.GetDrawingFont();
-			int num = (string.IsNullOrEmpty(text) ? 0 : text.Length);
+			int length = (string.IsNullOrEmpty(text) ? 0 : text.Length);
 			// This rough check rejects text when size × 20 × length × 2 exceeds the width, that
 			// is, two font-sizes in twips per character. A 10 pt font with 5 characters needs
 			// 2000.
-			if (drawingFont.Size * 20f * (float)num * 2f > width)
+			if (drawingFont.Size * 20f * (float)length * 2f > width)
 			{
 				return new TextMeasureResult(0, 0, 0, 0, fitted: false);
 			}
-			float num2 = height;
-			float num3 = width;
-			float num4 = style.HorzMarginsAndBorders();
+			float availableHeight = height;
+			float availableWidth = width;
+			float horizontalExtras = style.HorzMarginsAndBorders();
 			// Toggle and sort images are counted only for the range that starts at the first
 			// character, where they are drawn.
 			if (range.StartPosition == 0)
 			{
-				num4 += MeasureInteractiveElements(textItem, rendererCaps.SupportsInteractivity, rendererCaps.SupportsInteractiveSorting);
+				horizontalExtras += MeasureInteractiveElements(textItem, rendererCaps.SupportsInteractivity, rendererCaps.SupportsInteractiveSorting);
 			}
-			float num5 = style.VertMarginsAndBorders();
+			float verticalExtras = style.VertMarginsAndBorders();
 			if (string.IsNullOrEmpty(text))
 			{
-				return new TextMeasureResult((int)Math.Ceiling(num4), (int)Math.Ceiling(num5), 0, 0, fitted: true);
+				return new TextMeasureResult((int)Math.Ceiling(horizontalExtras), (int)Math.Ceiling(verticalExtras), 0, 0, fitted: true);
 			}
-			num3 -= num4;
-			num2 -= num5;
-			if (num2 <= 0f)
+			availableWidth -= horizontalExtras;
+			availableHeight -= verticalExtras;
+			if (availableHeight <= 0f)
 			{
 				return new TextMeasureResult(0, 0, 0, 0, fitted: false);
 			}
