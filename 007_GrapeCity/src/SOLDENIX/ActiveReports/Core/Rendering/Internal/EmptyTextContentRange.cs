@@ -286,54 +286,54 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				throw new InvalidOperationException();
 			}
-			float num = height;
-			float num2 = width / range.ScaleX;
+			float boxHeight = height;
+			float boxWidth = width / range.ScaleX;
 			// When measuring the minimum width, horizontal margins and borders are left out.
 			// Interactive images are still added for the first range of the text.
-			float num3 = (isMeasureMinWidth ? 0f : (style.HorzMarginsAndBorders() / range.ScaleX));
+			float horizontalExtras = (isMeasureMinWidth ? 0f : (style.HorzMarginsAndBorders() / range.ScaleX));
 			if (range.StartPosition == 0)
 			{
-				num3 += MeasureInteractiveElements(textItem, rendererCaps.SupportsInteractivity, rendererCaps.SupportsInteractiveSorting);
+				horizontalExtras += MeasureInteractiveElements(textItem, rendererCaps.SupportsInteractivity, rendererCaps.SupportsInteractiveSorting);
 			}
-			float num4 = style.VertMarginsAndBorders();
+			float verticalExtras = style.VertMarginsAndBorders();
 			if (string.IsNullOrEmpty(text))
 			{
-				return new TextMeasureResult((int)Math.Ceiling(num3), (int)Math.Ceiling(num4), 0, 0, fitted: true);
+				return new TextMeasureResult((int)Math.Ceiling(horizontalExtras), (int)Math.Ceiling(verticalExtras), 0, 0, fitted: true);
 			}
-			num2 -= num3;
-			num -= num4;
+			boxWidth -= horizontalExtras;
+			boxHeight -= verticalExtras;
 			// A zero or negative height means no height limit. Only when a positive height is used
 			// up by vertical margins does the method stop without measuring.
-			if (num <= 0f && height > 0f)
+			if (boxHeight <= 0f && height > 0f)
 			{
-				return new TextMeasureResult((int)Math.Ceiling(num2), 0, 0, 0, fitted: false);
+				return new TextMeasureResult((int)Math.Ceiling(boxWidth), 0, 0, 0, fitted: false);
 			}
 			ITextBox textBox = textItem as ITextBox;
-			bool flag = textBox.IsVerticalAngled();
+			bool isVertical = textBox.IsVerticalAngled();
 			// Vertically angled text is measured with width and height swapped.
-			SizeF availableTextSize = (flag ? new SizeF(num, num2) : new SizeF(num2, num));
+			SizeF availableTextSize = (isVertical ? new SizeF(boxHeight, boxWidth) : new SizeF(boxWidth, boxHeight));
 			FontInfo drawingFont = style.GetDrawingFont();
 			ITextLayoutService textLayoutService = textItem.GetService(typeof(ITextLayoutService)) as ITextLayoutService;
 			TextMetrics textMetrics = textMetricsProvider.MeasureString(drawingFont, text, style, availableTextSize.Width, availableTextSize.Height, textLayoutService?.CurrentCulture);
 			// If the vertical layout comes out wider than maxWidth, the text is measured again
 			// horizontally, and all later steps treat it as horizontal.
-			if (flag && (float)textMetrics.Width > maxWidth)
+			if (isVertical && (float)textMetrics.Width > maxWidth)
 			{
-				flag = false;
-				availableTextSize = new SizeF(num2, num);
+				isVertical = false;
+				availableTextSize = new SizeF(boxWidth, boxHeight);
 				textMetrics = textMetricsProvider.MeasureString(drawingFont, text, style, availableTextSize.Width, availableTextSize.Height, textLayoutService?.CurrentCulture);
 			}
-			num = (float)(flag ? textMetrics.Width : textMetrics.Height) + num4;
-			num2 = (float)(flag ? textMetrics.Height : textMetrics.Width) + num3;
-			RotateBoundsForAngle(textBox, flag, ref num2, ref num);
+			boxHeight = (float)(isVertical ? textMetrics.Width : textMetrics.Height) + verticalExtras;
+			boxWidth = (float)(isVertical ? textMetrics.Height : textMetrics.Width) + horizontalExtras;
+			RotateBoundsForAngle(textBox, isVertical, ref boxWidth, ref boxHeight);
 			// Rotated text that can grow or shrink is capped at the available area plus margins,
 			// so rotation never reports a box larger than the space offered.
 			if (textBox != null && textBox.Style.Angle != 0f && (textBox.CanGrow || textBox.CanShrink))
 			{
-				num = Math.Min(num, availableTextSize.Height + num4);
-				num2 = Math.Min(num2, availableTextSize.Width + num3);
+				boxHeight = Math.Min(boxHeight, availableTextSize.Height + verticalExtras);
+				boxWidth = Math.Min(boxWidth, availableTextSize.Width + horizontalExtras);
 			}
-			return new TextMeasureResult((int)Math.Ceiling(num2), (int)Math.Ceiling(num), textMetrics.CharsFitted, textMetrics.LinesFilled, textMetrics.Fitted);
+			return new TextMeasureResult((int)Math.Ceiling(boxWidth), (int)Math.Ceiling(boxHeight), textMetrics.CharsFitted, textMetrics.LinesFilled, textMetrics.Fitted);
 		}
 
 		/// <summary>
