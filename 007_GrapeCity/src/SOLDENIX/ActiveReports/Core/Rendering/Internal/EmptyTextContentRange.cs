@@ -537,14 +537,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// If more than 40% of the characters already fit (for example 50 of 100), the size
 			// needed is close to the current one, so small linear steps are used. Text that cannot
 			// wrap also takes the linear path. Otherwise the binary search is used.
-			bool flag = (float)textMetrics.CharactersFitted / (float)textContentRange.Text.Length > 0.4f;
+			bool mostlyFits = (float)textMetrics.CharactersFitted / (float)textContentRange.Text.Length > 0.4f;
 			ITextBox textBox = (ITextBox)textContentRange.Owner;
 			IStyle style = textBox.Style;
 			if (style == null)
 			{
 				return default(ShrinkToFitResult);
 			}
-			float num = style.FontSize.ToPoints();
+			float fontSize = style.FontSize.ToPoints();
 			IExpressionEvaluatorService expressionEvaluator = (IExpressionEvaluatorService)textBox.GetService(typeof(IExpressionEvaluatorService));
 			ShrinkToFitContext context = new ShrinkToFitContext
 			{
@@ -552,14 +552,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				TextMetricsProvider = measuringSettings.TextMetricsProvider,
 				ExpressionEvaluator = expressionEvaluator,
 				LinesCount = lineCount,
-				OriginalFontSize = num,
+				OriginalFontSize = fontSize,
 				Size = new SizeF(width, height),
 				TextBox = textBox
 			};
 			// The iteration count is written to the dump dictionary only when the text box offers
 			// an IDumpable service with a "ShrinkToFitMeasurings" entry of type
 			// IDictionary<string, int>; otherwise nothing is recorded.
-			ShrinkToFitResult result = (flag || !textContentRange.CanWrap()) ? LinearDecreaseMeasuringContainerRange(context, textContentRange, text) : BinaryDecreaseMeasuringContainerRange(context, textContentRange, text);
+			ShrinkToFitResult result = (mostlyFits || !textContentRange.CanWrap()) ? LinearDecreaseMeasuringContainerRange(context, textContentRange, text) : BinaryDecreaseMeasuringContainerRange(context, textContentRange, text);
 			VisualizeMeasurings(textBox, result.IterationsCount);
 			return result;
 		}
