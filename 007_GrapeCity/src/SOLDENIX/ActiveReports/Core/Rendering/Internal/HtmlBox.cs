@@ -407,26 +407,26 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 ICssStyleDeclaration style = ComputedStyle();
                 string propertyValue = style.GetPropertyValue( "position" );
-                // For absolute or fixed boxes, num and num4 are the top and bottom edges, and num2
-                // and num3 the left and right. Example: top 100 and height 300 give a bottom of
+                // For absolute or fixed boxes, top, bottom, left and right are edge coordinates.
+                // Example: top 100 and height 300 give a bottom of
                 // 400 and a cap of 300.
                 if ( "absolute".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase ) || "fixed".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase ) )
                 {
-                    float num = 0f;
-                    float num2 = 0f;
-                    float num3 = 0f;
-                    float num4 = 0f;
+                    float top = 0f;
+                    float left = 0f;
+                    float right = 0f;
+                    float bottom = 0f;
                     ICssValue propertyCssValue = style.GetPropertyCssValue( "top" );
                     if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
-                            num = (float) ( ( double ) Container.MaxSize.Height * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
-                            num /= 100f;
+                            top = (float) ( ( double ) Container.MaxSize.Height * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
+                            top /= 100f;
                         }
                         else
                         {
-                            num = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            top = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     // bottom is stored as an edge coordinate, like top. When bottom is missing,
@@ -436,12 +436,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
-                            num4 = (float) ( ( double ) Container.MaxSize.Height * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
-                            num4 /= 100f;
+                            bottom = (float) ( ( double ) Container.MaxSize.Height * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
+                            bottom /= 100f;
                         }
                         else
                         {
-                            num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            bottom = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     else
@@ -451,13 +451,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         {
                             if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                             {
-                                num4 = (float) ( ( double ) Container.MaxSize.Height * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
-                                num4 /= 100f;
-                                num4 += num;
+                                bottom = (float) ( ( double ) Container.MaxSize.Height * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
+                                bottom /= 100f;
+                                bottom += top;
                             }
                             else
                             {
-                                num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num;
+                                bottom = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + top;
                             }
                         }
                     }
@@ -466,12 +466,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
-                            num2 = (float) ( ( double ) Container.MaxSize.Width * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
-                            num2 /= 100f;
+                            left = (float) ( ( double ) Container.MaxSize.Width * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
+                            left /= 100f;
                         }
                         else
                         {
-                            num2 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            left = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     propertyCssValue = style.GetPropertyCssValue( "right" );
@@ -479,12 +479,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
-                            num3 = (float) ( ( double ) Container.MaxSize.Width * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
-                            num3 /= 100f;
+                            right = (float) ( ( double ) Container.MaxSize.Width * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
+                            right /= 100f;
                         }
                         else
                         {
-                            num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            right = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     else
@@ -494,25 +494,25 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         {
                             if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                             {
-                                num3 = (float) ( ( double ) Container.MaxSize.Width * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
-                                num3 /= 100f;
-                                num3 += num2;
+                                right = (float) ( ( double ) Container.MaxSize.Width * ( double ) ( ( CssNumericValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Percentage ) );
+                                right /= 100f;
+                                right += left;
                             }
                             else
                             {
-                                num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num2;
+                                right = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + left;
                             }
                         }
                     }
                     // A cap applies only when the span is positive and smaller than the inherited
                     // size. Unset offsets give a span of 0 and no cap.
-                    if ( num3 - num2 > 0f && result.Width > num3 - num2 )
+                    if ( right - left > 0f && result.Width > right - left )
                     {
-                        result.Width = num3 - num2;
+                        result.Width = right - left;
                     }
-                    if ( num4 - num > 0f && result.Height > num4 - num )
+                    if ( bottom - top > 0f && result.Height > bottom - top )
                     {
-                        result.Height = num4 - num;
+                        result.Height = bottom - top;
                     }
                 }
                 else
