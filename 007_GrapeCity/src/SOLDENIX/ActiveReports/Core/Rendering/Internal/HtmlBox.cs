@@ -340,20 +340,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             get
             {
-                float num = -1f;
+                float widest = -1f;
                 using ( IEnumerator<LayoutBox2> enumerator = Children.GetEnumerator() )
                 {
                     while ( enumerator.MoveNext() )
                     {
                         LayoutBox2 current = enumerator.Current;
-                        num = Math.Max( num, current.MinimumWidth );
+                        widest = Math.Max( widest, current.MinimumWidth );
                     }
                 }
-                if ( num == -1f )
+                if ( widest == -1f )
                 {
                     return Size.Width;
                 }
-                return num;
+                return widest;
             }
         }
 
@@ -361,16 +361,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             get
             {
-                float num = 0f;
+                float widest = 0f;
                 using ( IEnumerator<LayoutBox2> enumerator = Children.GetEnumerator() )
                 {
                     while ( enumerator.MoveNext() )
                     {
                         LayoutBox2 current = enumerator.Current;
-                        num = Math.Max( current.MinimumContentWidth, num );
+                        widest = Math.Max( current.MinimumContentWidth, widest );
                     }
                 }
-                return num;
+                return widest;
             }
         }
 
