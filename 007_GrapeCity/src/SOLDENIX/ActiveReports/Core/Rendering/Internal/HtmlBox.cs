@@ -648,26 +648,26 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 color = GetColor( propertyCssValue );
             }
-            bool flag = true;
-            bool flag2 = true;
+            bool startsOnPage = true;
+            bool endsOnPage = true;
             if ( SortedChildren.Count > 0 )
             {
                 if ( !BorderPainter.IsLayoutExhausted( this, currentBoxStatus ) )
                 {
-                    flag = false;
+                    startsOnPage = false;
                 }
                 if ( !BorderPainter.HasAllBoxesStatus( currentBoxStatus ) )
                 {
-                    flag2 = false;
+                    endsOnPage = false;
                 }
             }
             RectangleF rect = new RectangleF( 0f, 0f, Size.Width, Size.Height );
             // When the layout continues from an earlier page, the fill and borders start at the
             // first child not yet laid out. Its Y offset is summed up to this box.
-            if ( !flag )
+            if ( !startsOnPage )
             {
                 LayoutBox2 boxContent = BorderPainter.FindFirstUnlaidChild( this, currentBoxStatus );
-                float num = boxContent.Location.Y;
+                float offsetY = boxContent.Location.Y;
                 boxContent = boxContent.Container as LayoutBox2;
                 while ( boxContent != null )
                 {
@@ -675,19 +675,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         break;
                     }
-                    num += boxContent.Location.Y;
+                    offsetY += boxContent.Location.Y;
                     boxContent = boxContent.Container as LayoutBox2;
                 }
-                rect.Y += num;
-                rect.Height -= num;
+                rect.Y += offsetY;
+                rect.Height -= offsetY;
             }
             // When the layout continues on a later page, the rectangle ends at the bottom of the
             // last child laid out on this page.
-            if ( !flag2 )
+            if ( !endsOnPage )
             {
                 LayoutBox2 boxContent2 = BorderPainter.FindLastUnlaidChild( this, currentBoxStatus );
-                float num2 = boxContent2.Location.Y;
-                num2 += boxContent2.Size.Height;
+                float lastChildBottom = boxContent2.Location.Y;
+                lastChildBottom += boxContent2.Size.Height;
                 boxContent2 = boxContent2.Container as LayoutBox2;
                 while ( boxContent2 != null )
                 {
@@ -695,19 +695,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         break;
                     }
-                    num2 += boxContent2.Location.Y;
+                    lastChildBottom += boxContent2.Location.Y;
                     boxContent2 = boxContent2.Container as LayoutBox2;
                 }
-                rect.Height -= Size.Height - num2;
+                rect.Height -= Size.Height - lastChildBottom;
             }
             // Margins are applied to the fill rect. Top and bottom margins only apply on the pages
             // where the box starts and ends.
             if ( !spacing.IsEmpty )
             {
                 rect.X += spacing.margins[3];
-                rect.Y += ( flag ? spacing.margins[0] : 0f );
+                rect.Y += ( startsOnPage ? spacing.margins[0] : 0f );
                 rect.Width -= spacing.margins[1] + spacing.margins[3];
-                rect.Height -= ( flag2 ? spacing.margins[2] : 0f ) + ( flag ? spacing.margins[0] : 0f );
+                rect.Height -= ( endsOnPage ? spacing.margins[2] : 0f ) + ( startsOnPage ? spacing.margins[0] : 0f );
             }
             // A background image takes precedence over the background color.
             if ( !string.IsNullOrEmpty( BackgroundImageUrl ) )
@@ -723,27 +723,27 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     context.Canvas.FillRectangle( brushEx, rect );
                 }
             }
-            bool flag3 = false;
+            bool clipped = false;
             string propertyValue = ComputedStyle().GetPropertyValue( "overflow" );
             // overflow hidden clips children to the background rect. The clip is popped before
             // borders are drawn, so borders are not clipped.
             if ( "hidden".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase ) )
             {
-                flag3 = true;
+                clipped = true;
                 context.Canvas.PushState();
                 context.Canvas.IntersectClip( rect );
             }
-            int num3 = 0;
+            int statusIndex = 0;
             for ( int i = 0; i < SortedChildren.Count; i++ )
             {
                 var childRules = SortedChildren[i] as IPageBreakRules;
                 // Children with page-break rules take the next status node in order. This matches
                 // the order that AddChildStatuses and the pagination layout build.
-                if ( childRules != null && childRules.SortedChildren.Count > 0 && currentBoxStatus.HasChildren && currentBoxStatus.Children.Count > num3 )
+                if ( childRules != null && childRules.SortedChildren.Count > 0 && currentBoxStatus.HasChildren && currentBoxStatus.Children.Count > statusIndex )
                 {
-                    state.CurrentBoxStatus = state.CurrentBoxStatus.Children[num3];
+                    state.CurrentBoxStatus = state.CurrentBoxStatus.Children[statusIndex];
                     ( (LayoutBox2) childRules ).Draw( context, state );
-                    num3++;
+                    statusIndex++;
                     state.CurrentBoxStatus = currentBoxStatus;
                 }
                 else if ( i >= currentBoxStatus.StartIndex && ( i <= currentBoxStatus.EndIndex || currentBoxStatus.Status == GrapeCity.ActiveReports.FormattedText.BoxLayoutStatus.All ) )
@@ -756,11 +756,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     SortedChildren[i].Draw( context, state2 );
                 }
             }
-            if ( flag3 )
+            if ( clipped )
             {
                 context.Canvas.PopState();
             }
-            BorderRenderer2 borderDrawingContext = new BorderRenderer2( spacing, rect, context.Canvas, flag, flag2 );
+            BorderRenderer2 borderDrawingContext = new BorderRenderer2( spacing, rect, context.Canvas, startsOnPage, endsOnPage );
             borderDrawingContext.ProcessDrawBorders();
             // The caller's status is restored, since child draws replaced it temporarily.
             state.CurrentBoxStatus = currentBoxStatus;
