@@ -1235,17 +1235,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
             // center shifts by half the free width and right shifts by all of it. Example: line
             // 1000, content 600 gives an offset of 200 for center and 400 for right.
-            float num = 0f;
+            float offset = 0f;
             if ( "center".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase ) )
             {
-                num = line.Size.Width;
-                num -= line.Measure( MaxSize ).Width;
-                num /= 2f;
+                offset = line.Size.Width;
+                offset -= line.Measure( MaxSize ).Width;
+                offset /= 2f;
             }
             else if ( "right".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase ) )
             {
-                num = line.Size.Width;
-                num -= line.Measure( MaxSize ).Width;
+                offset = line.Size.Width;
+                offset -= line.Measure( MaxSize ).Width;
             }
             else if ( "justify".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase ) )
             {
@@ -1260,11 +1260,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 Justify( line );
             }
-            if ( num != 0f )
+            if ( offset != 0f )
             {
                 foreach ( LayoutBox2 current in line.Boxes )
                 {
-                    current.Location = new PointF( current.Location.X + num, current.Location.Y );
+                    current.Location = new PointF( current.Location.X + offset, current.Location.Y );
                 }
             }
         }
