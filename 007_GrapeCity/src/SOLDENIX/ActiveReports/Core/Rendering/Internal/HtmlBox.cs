@@ -1275,40 +1275,40 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// </summary>
         private void Justify( LineBox line )
         {
-            float num = line.Size.Width;
-            num -= line.Measure( MaxSize ).Width;
+            float freeWidth = line.Size.Width;
+            freeWidth -= line.Measure( MaxSize ).Width;
             // Lines without collapsing text are left unjustified.
             if ( !line.Boxes.OfType<InlineText>().Any( ( InlineText x ) => x.CollapsesWhiteSpace ) )
             {
                 return;
             }
-            float num2 = 0f;
-            int num3 = line.Boxes.OfType<InlineText>().Where( ( InlineText x ) => x.CollapsesWhiteSpace ).Count();
-            float num4 = num / (float) num3;
-            int num5 = line.Boxes.OfType<InlineText>().Where( ( InlineText x ) => x.CollapsesWhiteSpace ).Select( ( InlineText x ) => x.Text ).Sum( ( string x ) => x.Count( new Func<char, bool>( char.IsWhiteSpace ) ) );
+            float shift = 0f;
+            int textCount = line.Boxes.OfType<InlineText>().Where( ( InlineText x ) => x.CollapsesWhiteSpace ).Count();
+            float growth = freeWidth / (float) textCount;
+            int whitespaceCount = line.Boxes.OfType<InlineText>().Where( ( InlineText x ) => x.CollapsesWhiteSpace ).Select( ( InlineText x ) => x.Text ).Sum( ( string x ) => x.Count( new Func<char, bool>( char.IsWhiteSpace ) ) );
             // When whitespace exists, each text box grows in proportion to its own whitespace
             // count. Example: 30 free twips and 6 spaces give a box with 2 spaces 10 extra twips.
-            if ( num5 > 0 )
+            if ( whitespaceCount > 0 )
             {
                 foreach ( LayoutBox2 box in line.Boxes )
                 {
                     InlineText text = box as InlineText;
                     if ( text != null && text.CollapsesWhiteSpace )
                     {
-                        num4 = (float) text.Text.Count( new Func<char, bool>( char.IsWhiteSpace ) ) * ( num / (float) num5 );
+                        growth = (float) text.Text.Count( new Func<char, bool>( char.IsWhiteSpace ) ) * ( freeWidth / (float) whitespaceCount );
                         InlineText text2 = text;
                         SizeF sizeF = text.Size;
-                        float width = sizeF.Width + num4;
+                        float width = sizeF.Width + growth;
                         sizeF = text.Size;
                         text2.ApplySize( new SizeF( width, sizeF.Height ) );
                     }
                     else
                     {
-                        num4 = 0f;
+                        growth = 0f;
                     }
-                    box.Location = new PointF( box.Location.X + num2, box.Location.Y );
+                    box.Location = new PointF( box.Location.X + shift, box.Location.Y );
                     // Only text boxes that grew add to the running shift.
-                    num2 += num4;
+                    shift += growth;
                 }
                 return;
             }
@@ -1321,13 +1321,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     InlineText text4 = text3;
                     SizeF sizeF = text3.Size;
-                    float width = sizeF.Width + num4;
+                    float width = sizeF.Width + growth;
                     sizeF = text3.Size;
                     text4.ApplySize( new SizeF( width, sizeF.Height ) );
                 }
-                box2.Location = new PointF( box2.Location.X + num2, box2.Location.Y );
+                box2.Location = new PointF( box2.Location.X + shift, box2.Location.Y );
                 if ( text3 != null && text3.CollapsesWhiteSpace )
-                    num2 += num4;
+                    shift += growth;
             }
         }
 
