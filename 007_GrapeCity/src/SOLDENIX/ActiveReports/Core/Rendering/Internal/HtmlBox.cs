@@ -1560,22 +1560,22 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
             // A block-level descendant at any depth makes this box a block container. Its inline
             // runs are then wrapped in anonymous blocks in document order.
-            bool flag = ContainsBlockLevel( Content.Element.ChildNodes );
-            isBlockContainer = flag;
-            if ( flag )
+            bool hasBlockLevel = ContainsBlockLevel( Content.Element.ChildNodes );
+            isBlockContainer = hasBlockLevel;
+            if ( hasBlockLevel )
             {
                 // Block-level content forces this box to Block even if it was created as inline.
                 BoxType = GrapeCity.ActiveReports.FormattedText.Layout.Boxes.BoxType.Block;
                 LayoutBox2 runInBox = null;
                 List<LayoutBox2> list = new List<LayoutBox2>();
-                List<System.Xml.XmlNode> list2 = Content.Element.ChildNodes.Cast<System.Xml.XmlNode>().ToList<System.Xml.XmlNode>();
+                List<System.Xml.XmlNode> childNodes = Content.Element.ChildNodes.Cast<System.Xml.XmlNode>().ToList<System.Xml.XmlNode>();
                 // Trailing empty br elements are dropped so they do not create an empty anonymous
                 // block at the end.
-                while ( list2.Count > 0 && list2[list2.Count - 1].LocalName == "br" && string.IsNullOrEmpty( list2[list2.Count - 1].InnerXml ) )
+                while ( childNodes.Count > 0 && childNodes[childNodes.Count - 1].LocalName == "br" && string.IsNullOrEmpty( childNodes[childNodes.Count - 1].InnerXml ) )
                 {
-                    list2.RemoveAt( list2.Count - 1 );
+                    childNodes.RemoveAt( childNodes.Count - 1 );
                 }
-                foreach ( System.Xml.XmlNode xmlNode in list2 )
+                foreach ( System.Xml.XmlNode xmlNode in childNodes )
                 {
                     if ( xmlNode.NodeType != System.Xml.XmlNodeType.Comment )
                     {
