@@ -1800,26 +1800,26 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     var text = current as InlineText;
                     if ( text != null )
                     {
-                        int num = 1;
+                        int firstLetterLength = 1;
                         // The first-letter range stretches over leading non-letters, stopping
-                        // after the first letter or digit. Example: "\"Hello" gives num 2, so the
+                        // after the first letter or digit. Example: "\"Hello" gives firstLetterLength 2, so the
                         // range is the quote and H.
-                        string text2 = text.Text;
-                        // The loop never lets num reach the full length. A text of only
-                        // punctuation keeps its last character in num, and then no rest box is
+                        string textValue = text.Text;
+                        // The loop never lets firstLetterLength reach the full length. A text of only
+                        // punctuation keeps its last character in firstLetterLength, and then no rest box is
                         // created.
-                        while ( text2.Length > num && !char.IsLetterOrDigit( text2[num - 1] ) )
+                        while ( textValue.Length > firstLetterLength && !char.IsLetterOrDigit( textValue[firstLetterLength - 1] ) )
                         {
-                            num++;
+                            firstLetterLength++;
                         }
-                        LayoutBox2 firstLetter = LayoutBox2.Create( new TextContentRange( text.Content.Element, 0, num ), text.Container, RenderContext );
+                        LayoutBox2 firstLetter = LayoutBox2.Create( new TextContentRange( text.Content.Element, 0, firstLetterLength ), text.Container, RenderContext );
                         firstLetter.PseudoContext |= PseudoSelectors.FirstLetter;
                         firstLetter.Layer = Layer;
                         firstLetter.DirectionalOverride = DirectionalOverride;
                         Children.Add( firstLetter );
-                        if ( text2.Length > num )
+                        if ( textValue.Length > firstLetterLength )
                         {
-                            LayoutBox2 rest = LayoutBox2.Create( new TextContentRange( text.Content.Element, num, text2.Length - num ), text.Container, RenderContext );
+                            LayoutBox2 rest = LayoutBox2.Create( new TextContentRange( text.Content.Element, firstLetterLength, textValue.Length - firstLetterLength ), text.Container, RenderContext );
                             rest.Layer = Layer;
                             rest.DirectionalOverride = DirectionalOverride;
                             Children.Add( rest );
