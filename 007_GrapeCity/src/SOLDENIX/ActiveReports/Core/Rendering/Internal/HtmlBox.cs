@@ -1897,16 +1897,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     ICssValue propertyCssValue3 = StyleResolver.ResolveStyle( element, PseudoSelectors.Before, true ).GetPropertyCssValue( "content" );
                     if ( propertyCssValue3 != null )
                     {
-                        string text5 = string.Empty;
+                        string beforeContent = string.Empty;
                         if ( ( ( CssNumericValue ) propertyCssValue3 ).PrimitiveType == CssPrimitiveType.String )
                         {
-                            text5 = ( ( CssNumericValue ) propertyCssValue3 ).GetStringValue();
+                            beforeContent = ( ( CssNumericValue ) propertyCssValue3 ).GetStringValue();
                         }
                         // A content value that is not a string primitive leaves the text empty, so
                         // nothing is inserted.
-                        if ( !"normal".Equals( text5, StringComparison.InvariantCultureIgnoreCase ) && text5 != null && text5.Length > 0 )
+                        if ( !"normal".Equals( beforeContent, StringComparison.InvariantCultureIgnoreCase ) && beforeContent != null && beforeContent.Length > 0 )
                         {
-                            InlineText beforeText = new InlineText( new UnboundTextContentRange( text5, 0, text5.Length, element ), Container, RenderContext );
+                            InlineText beforeText = new InlineText( new UnboundTextContentRange( beforeContent, 0, beforeContent.Length, element ), Container, RenderContext );
                             beforeText.Layer = Layer;
                             beforeText.DirectionalOverride = DirectionalOverride;
                             // Before content goes at index 0, ahead of any first-letter boxes
@@ -1920,14 +1920,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     ICssValue propertyCssValue4 = StyleResolver.ResolveStyle( element, PseudoSelectors.After, true ).GetPropertyCssValue( "content" );
                     if ( propertyCssValue4 != null )
                     {
-                        string text6 = string.Empty;
+                        string afterContent = string.Empty;
                         if ( ( ( CssNumericValue ) propertyCssValue4 ).PrimitiveType == CssPrimitiveType.String )
                         {
-                            text6 = ( ( CssNumericValue ) propertyCssValue4 ).GetStringValue();
+                            afterContent = ( ( CssNumericValue ) propertyCssValue4 ).GetStringValue();
                         }
-                        if ( !"normal".Equals( text6, StringComparison.InvariantCultureIgnoreCase ) && text6 != null && text6.Length > 0 )
+                        if ( !"normal".Equals( afterContent, StringComparison.InvariantCultureIgnoreCase ) && afterContent != null && afterContent.Length > 0 )
                         {
-                            InlineText afterText = new InlineText( new UnboundTextContentRange( text6, 0, text6.Length, element ), Container, RenderContext );
+                            InlineText afterText = new InlineText( new UnboundTextContentRange( afterContent, 0, afterContent.Length, element ), Container, RenderContext );
                             afterText.Layer = Layer;
                             afterText.DirectionalOverride = DirectionalOverride;
                             Children.Add( (LayoutBox2) afterText );
@@ -1941,20 +1941,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // box's slice recorded as a MapEntry. Bidi levels are resolved over the whole
                 // block at once, not per box.
                 List<MapEntry> list = new List<MapEntry>();
-                string text7 = string.Empty;
+                string blockText = string.Empty;
                 // CollectText wraps each embed or bidi-override box in control characters. The
                 // entries keep their offsets into this combined string, including those controls.
-                CollectText( this, list, ref text7 );
+                CollectText( this, list, ref blockText );
                 LevelOverride levelOverride = new LevelOverride( Layer, DirectionalOverride );
-                List<CharType> charTypeList = Helper.CreateCharTypesFromTextInternal( text7, levelOverride );
+                List<CharType> charTypeList = Helper.CreateCharTypesFromTextInternal( blockText, levelOverride );
                 // Any of these bidi codes in the gathered text means the text is split by MapEntry
                 // ranges instead of by resolved embedding levels. SplitTextByBidi consumes the
                 // entries and shortens the text as it goes, so the method returns straight after
                 // it.
-                if ( Helper.GetCodes( text7 ).Any( ( byte code ) => code == 4 || code == 6 ) )
+                if ( Helper.GetCodes( blockText ).Any( ( byte code ) => code == 4 || code == 6 ) )
                 {
-                    int num2 = 0;
-                    SplitTextByBidi( Children, list, RenderContext, ref text7, ref num2 );
+                    int offset = 0;
+                    SplitTextByBidi( Children, list, RenderContext, ref blockText, ref offset );
                     return;
                 }
                 CharType[] charTypes = BiDiHelper.ResolveEmbeddingLevels( charTypeList, levelOverride, list );
