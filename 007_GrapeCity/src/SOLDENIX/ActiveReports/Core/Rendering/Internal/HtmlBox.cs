@@ -2010,21 +2010,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private static CharType[] SliceCharTypes( CharType[] charTypes, int start, int length )
         {
             List<CharType> list = new List<CharType>();
-            int num = 0;
-            int num2 = start;
-            // num counts source code units and num2 walks charTypes. A high surrogate counts as
+            int units = 0;
+            int index = start;
+            // units counts source code units and index walks charTypes. A high surrogate counts as
             // two units but yields one CharType. Example: length 3 holding one surrogate pair plus
             // one letter produces 2 CharTypes.
-            while ( num < length )
+            while ( units < length )
             {
-                CharType charType = charTypes[num2];
+                CharType charType = charTypes[index];
                 if ( char.IsHighSurrogate( charType.HighValue ) )
                 {
-                    num++;
+                    units++;
                 }
                 list.Add( charType );
-                num++;
-                num2++;
+                units++;
+                index++;
             }
             return list.ToArray();
         }
