@@ -2041,46 +2041,46 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 else if ( box is InlineText )
                 {
                     MapEntry mapEntry = entries[0];
-                    char[] array = text.ToCharArray();
-                    int num = mapEntry.Length;
+                    char[] chars = text.ToCharArray();
+                    int sliceLength = mapEntry.Length;
                     // offset is the number of characters already cut from the front of text, so
                     // this maps the entry's position in the original combined string to its
                     // position in the shortened one.
-                    int num2 = mapEntry.Start - offset;
+                    int sliceStart = mapEntry.Start - offset;
                     // A box that starts right after an embedding or override opener takes that
                     // opener with it. The control then travels with the box text it applies to.
-                    if ( num2 > 0 )
+                    if ( sliceStart > 0 )
                     {
-                        UnicodeClass unicodeClass = BidiClassTable.GetUnicodeClass( array[num2 - 1] );
+                        UnicodeClass unicodeClass = BidiClassTable.GetUnicodeClass( chars[sliceStart - 1] );
                         if ( unicodeClass == UnicodeClass.OverrideRtl || unicodeClass == UnicodeClass.OverrideLtr || unicodeClass == UnicodeClass.EmbedRtl || unicodeClass == UnicodeClass.EmbedLtr )
                         {
-                            num2--;
-                            num++;
+                            sliceStart--;
+                            sliceLength++;
                         }
                     }
-                    int num3 = num2 + num;
+                    int sliceEnd = sliceStart + sliceLength;
                     // A closing control directly after the slice is also taken, so the opener and
                     // its closer stay in the same box.
-                    if ( num3 < array.Length && BidiClassTable.GetUnicodeClass( array[num3] ) == UnicodeClass.Pop )
+                    if ( sliceEnd < chars.Length && BidiClassTable.GetUnicodeClass( chars[sliceEnd] ) == UnicodeClass.Pop )
                     {
-                        num++;
+                        sliceLength++;
                     }
-                    char[] array2 = new char[num];
-                    Array.Copy( array, num2, array2, 0, num );
+                    char[] slice = new char[sliceLength];
+                    Array.Copy( chars, sliceStart, slice, 0, sliceLength );
                     // The string is rebuilt from the full array before removal. The copied slice,
                     // including any captured controls, is dropped from text for the following
                     // boxes.
-                    string str = new string( array );
-                    text = str.Remove( num2, num );
+                    string str = new string( chars );
+                    text = str.Remove( sliceStart, sliceLength );
                     // The offset grows by the widened length, which includes any captured
                     // controls, so later entry starts still line up. Example: offset 0, slice of 5
                     // plus an opener gives offset 6.
-                    offset = num + offset;
-                    IList<LayoutBox2> list = CreateTextBox( (InlineText) box, renderer, array2 );
-                    if ( list != null )
+                    offset = sliceLength + offset;
+                    IList<LayoutBox2> textBoxes = CreateTextBox( (InlineText) box, renderer, slice );
+                    if ( textBoxes != null )
                     {
                         boxes.RemoveAt( i );
-                        foreach ( LayoutBox2 current in list )
+                        foreach ( LayoutBox2 current in textBoxes )
                         {
                             boxes.Insert( i++, current );
                         }
