@@ -2167,15 +2167,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if ( box.HasChildren )
             {
                 string propertyValue = box.ComputedStyle().GetPropertyValue( "unicode-bidi" );
-                bool flag = "embed".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase );
-                bool flag2 = "bidi-override".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase );
+                bool isEmbed = "embed".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase );
+                bool isBidiOverride = "bidi-override".Equals( propertyValue, StringComparison.InvariantCultureIgnoreCase );
                 string propertyValue2 = box.ComputedStyle().GetPropertyValue( "direction" );
-                bool flag3 = !"rtl".Equals( propertyValue2, StringComparison.InvariantCultureIgnoreCase );
+                bool isLeftToRight = !"rtl".Equals( propertyValue2, StringComparison.InvariantCultureIgnoreCase );
                 // embed takes precedence over bidi-override. A box that is neither adds no control
                 // characters, but its children are still visited.
-                if ( flag )
+                if ( isEmbed )
                 {
-                    if ( flag3 )
+                    if ( isLeftToRight )
                     {
                         text += char.ConvertFromUtf32( 8234 );
                     }
@@ -2184,9 +2184,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         text += char.ConvertFromUtf32( 8235 );
                     }
                 }
-                else if ( flag2 )
+                else if ( isBidiOverride )
                 {
-                    if ( flag3 )
+                    if ( isLeftToRight )
                     {
                         text += char.ConvertFromUtf32( 8237 );
                     }
@@ -2201,7 +2201,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 // The closing control is appended only for boxes that added an opener, so openers
                 // and closers stay balanced in the combined text.
-                if ( flag || flag2 )
+                if ( isEmbed || isBidiOverride )
                 {
                     text += char.ConvertFromUtf32( 8236 );
                     return;
