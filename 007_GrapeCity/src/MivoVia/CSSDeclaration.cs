@@ -1584,14 +1584,14 @@ namespace MivoVia
 		/// <summary>
 		/// Summary description for apend css value by string
 		/// </summary>
-		/// <param name="a">property</param>
-		/// <param name="b">value</param>
-		/// <param name="c">return value</param>
-		private bool AppendValueToString(eCSSProperty a, CSSValue b, ref StringBuilder c)
+		/// <param name="property">property</param>
+		/// <param name="value">value</param>
+		/// <param name="builder">return value</param>
+		private bool AppendValueToString(eCSSProperty property, CSSValue value, ref StringBuilder builder)
 		{
 			// Returns false for Null and writes nothing. Shorthand writers use the result to
 			// decide whether a separating space is needed.
-			eCSSUnit unit = b.Unit;
+			eCSSUnit unit = value.Unit;
 			if (unit == eCSSUnit.Null)
 			{
 				return false;
@@ -1608,42 +1608,42 @@ namespace MivoVia
 					switch (unit)
 					{
 						case eCSSUnit.URL:
-							c.Append("url(");
+							builder.Append("url(");
 							break;
 						case eCSSUnit.Attr:
-							c.Append("attr(");
+							builder.Append("attr(");
 							break;
 						case eCSSUnit.Counter:
-							c.Append("counter(");
+							builder.Append("counter(");
 							break;
 						case eCSSUnit.Counters:
-							c.Append("counters(");
+							builder.Append("counters(");
 							break;
 					}
-					c.Append(b.GetStringValue());
+					builder.Append(value.GetStringValue());
 					break;
 				default:
 					switch (unit)
 					{
 						case eCSSUnit.Integer:
-							if (a == eCSSProperty.Background_color ||
-								a == eCSSProperty.Color)
+							if (property == eCSSProperty.Background_color ||
+								property == eCSSProperty.Color)
 							{
 								string str = "";
 								// An integer colour is written by name when the name table knows
 								// it, otherwise as the plain integer.
-								if (CssNameTable.GetColorName(b.GetIntValue(), ref str))
-								c.Append(str);
+								if (CssNameTable.GetColorName(value.GetIntValue(), ref str))
+								builder.Append(str);
 								else
-								c.Append(b.GetIntValue());
+								builder.Append(value.GetIntValue());
 							}
 							else
-							c.Append(b.GetIntValue());
+							builder.Append(value.GetIntValue());
 							break;
 						case eCSSUnit.Enumerated:
-							if (eCSSProperty.Text_decoration == a)
+							if (eCSSProperty.Text_decoration == property)
 							{
-								int i = b.GetIntValue();
+								int i = value.GetIntValue();
 								if (i != 0)
 								{
 									// Text decoration is a bit set. Bits 1, 2, 4 and 8 are tested
@@ -1655,21 +1655,21 @@ namespace MivoVia
 									{
 										if ((j & i) == j)
 										{
-											c.Append(CssNameTable.LookupPropertyValue(a, j));
+											builder.Append(CssNameTable.LookupPropertyValue(property, j));
 											// Clearing each bit once written lets the check below
 											// know whether another name follows, so a space goes
 											// only between names.
 											i &= ~j;
 											if (i != 0)
 											{
-												c.Append(' ');
+												builder.Append(' ');
 											}
 										}
 									}
 								}
 								else
 								{
-									c.Append(CssNameTable.LookupPropertyValue(a, 0));
+									builder.Append(CssNameTable.LookupPropertyValue(property, 0));
 								}
 							}
 							else
@@ -1677,14 +1677,14 @@ namespace MivoVia
 								// Other enumerated values are turned into text through the
 								// property's own name table, so the same number can give different
 								// words for different properties.
-								string str = CssNameTable.LookupPropertyValue(a, b.GetIntValue());
-								c.Append(str);
+								string str = CssNameTable.LookupPropertyValue(property, value.GetIntValue());
+								builder.Append(str);
 							}
 							break;
 						default:
-							if (b.IsColorUnit())
+							if (value.IsColorUnit())
 							{
-								c.Append(b.GetStringValue());
+								builder.Append(value.GetStringValue());
 							}
 							else
 							{
@@ -1693,11 +1693,11 @@ namespace MivoVia
 									// Percent values are held as a fraction and written scaled by
 									// 100. For example, 0.5 becomes "50", and the suffix switch
 									// adds "%".
-									c.Append((b.GetPercentValue() * 100f).ToString(CultureInfo.InvariantCulture));
+									builder.Append((value.GetPercentValue() * 100f).ToString(CultureInfo.InvariantCulture));
 								}
 								else if (unit > eCSSUnit.Percent)
 								{
-									c.Append(b.GetFloatValue().ToString(CultureInfo.InvariantCulture));
+									builder.Append(value.GetFloatValue().ToString(CultureInfo.InvariantCulture));
 								}
 							}
 							break;
@@ -1733,49 +1733,49 @@ namespace MivoVia
 					switch (unit)
 					{
 						case eCSSUnit.Auto:
-							c.Append("auto");
+							builder.Append("auto");
 							break;
 						case eCSSUnit.Inherit:
-							c.Append("inherit");
+							builder.Append("inherit");
 							break;
 						case eCSSUnit.None:
-							c.Append("none");
+							builder.Append("none");
 							break;
 						case eCSSUnit.Normal:
-							c.Append("normal");
+							builder.Append("normal");
 							break;
 						case eCSSUnit.URL:
 						case eCSSUnit.Attr:
 						case eCSSUnit.Counter:
 						case eCSSUnit.Counters:
-							c.Append(')');
+							builder.Append(')');
 							break;
 						case eCSSUnit.Percent:
-							c.Append("%");
+							builder.Append("%");
 							break;
 						case eCSSUnit.Inch:
-							c.Append("in");
+							builder.Append("in");
 							break;
 						case eCSSUnit.Foot:
-							c.Append("ft");
+							builder.Append("ft");
 							break;
 						case eCSSUnit.Mile:
-							c.Append("mi");
+							builder.Append("mi");
 							break;
 						case eCSSUnit.Millimeter:
-							c.Append("mm");
+							builder.Append("mm");
 							break;
 						case eCSSUnit.Centimeter:
-							c.Append("cm");
+							builder.Append("cm");
 							break;
 						case eCSSUnit.Meter:
-							c.Append("m");
+							builder.Append("m");
 							break;
 						case eCSSUnit.Kilometer:
-							c.Append("km");
+							builder.Append("km");
 							break;
 						case eCSSUnit.Point:
-							c.Append("pt");
+							builder.Append("pt");
 							break;
 					}
 					break;
@@ -1783,52 +1783,52 @@ namespace MivoVia
 					switch (unit)
 					{
 						case eCSSUnit.Pica:
-							c.Append("pc");
+							builder.Append("pc");
 							break;
 						case eCSSUnit.Didot:
-							c.Append("dt");
+							builder.Append("dt");
 							break;
 						case eCSSUnit.Cicero:
-							c.Append("cc");
+							builder.Append("cc");
 							break;
 						case eCSSUnit.EM:
-							c.Append("em");
+							builder.Append("em");
 							break;
 						case eCSSUnit.EN:
-							c.Append("en");
+							builder.Append("en");
 							break;
 						case eCSSUnit.XHeight:
-							c.Append("ex");
+							builder.Append("ex");
 							break;
 						case eCSSUnit.CapHeight:
-							c.Append("cap");
+							builder.Append("cap");
 							break;
 						case eCSSUnit.Char:
-							c.Append("ch");
+							builder.Append("ch");
 							break;
 						case eCSSUnit.Pixel:
-							c.Append("px");
+							builder.Append("px");
 							break;
 						case eCSSUnit.Degree:
-							c.Append("deg");
+							builder.Append("deg");
 							break;
 						case eCSSUnit.Grad:
-							c.Append("grad");
+							builder.Append("grad");
 							break;
 						case eCSSUnit.Radian:
-							c.Append("rad");
+							builder.Append("rad");
 							break;
 						case eCSSUnit.Hertz:
-							c.Append("Hz");
+							builder.Append("Hz");
 							break;
 						case eCSSUnit.Kilohertz:
-							c.Append("kHz");
+							builder.Append("kHz");
 							break;
 						case eCSSUnit.Seconds:
-							c.Append("s");
+							builder.Append("s");
 							break;
 						case eCSSUnit.Milliseconds:
-							c.Append("ms");
+							builder.Append("ms");
 							break;
 					}
 					break;
@@ -1839,14 +1839,14 @@ namespace MivoVia
 		/// <summary>
 		/// Summary description for apend css value by string
 		/// </summary>
-		/// <param name="a">property</param>
-		/// <param name="b">return value</param>
-		private bool AppendValueToString(eCSSProperty a, ref StringBuilder b)
+		/// <param name="property">property</param>
+		/// <param name="builder">return value</param>
+		private bool AppendValueToString(eCSSProperty property, ref StringBuilder builder)
 		{
 			// Reads through GetValue, so a shorthand passed here throws rather than returning
 			// false.
-			CSSValue v = this.GetValue(a);
-			return AppendValueToString(a, v, ref b);
+			CSSValue v = this.GetValue(property);
+			return AppendValueToString(property, v, ref builder);
 		}
 
 		/// <summary>
