@@ -12,10 +12,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <summary>
         /// The text range covers the whole expanded InnerText, from 0 to its length.
         /// </summary>
-        public EntityReferenceBox(XmlEntityReference a, ILayoutBox b, RenderContext c)
-            : base(new UnboundTextContentRange(a.InnerText, 0, a.InnerText.Length, a), b, c)
+        public EntityReferenceBox(XmlEntityReference entity, ILayoutBox container, RenderContext renderContext)
+            : base(new UnboundTextContentRange(entity.InnerText, 0, entity.InnerText.Length, entity), container, renderContext)
         {
-            entityName = a.LocalName;
+            entityName = entity.LocalName;
         }
 
         internal string EntityName
