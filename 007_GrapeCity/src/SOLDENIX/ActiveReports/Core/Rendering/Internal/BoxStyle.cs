@@ -22,217 +22,216 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Reads each side from the style declaration; a property that is missing or not a
         /// primitive value leaves the running value unchanged, so it starts at zero.
         /// </summary>
-        internal BoxStyle(ICssStyleDeclaration b, LayoutBox2 c)
+        internal BoxStyle(ICssStyleDeclaration style, LayoutBox2 box)
         {
-            // The four locals are reused for margins, paddings and border widths in turn: f is
-            // top, t left, r bottom and s right.
-            float f = 0f, t = 0f, r = 0f, s = 0f;
-            ICssValue v = b.GetPropertyCssValue("margin-top");
+            // The four locals are reused for margins, paddings and border widths in turn.
+            float top = 0f, left = 0f, bottom = 0f, right = 0f;
+            ICssValue v = style.GetPropertyCssValue("margin-top");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 // Percentages resolve against the container's maximum width for vertical sides
                 // too, so a 10% top margin in a 300-wide container gives 300 * 10 / 100 = 30.
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    f = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    f /= 100;
+                    top = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    top /= 100;
                 } else {
                     // Margins keep negative values, unlike paddings and border widths below, which
                     // are clamped to zero.
-                    f = (((CssNumericValue)v).GetAbsoluteValue());
+                    top = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
-            v = b.GetPropertyCssValue("margin-left");
+            v = style.GetPropertyCssValue("margin-left");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    t = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    t /= 100;
+                    left = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    left /= 100;
                 } else {
-                    t = (((CssNumericValue)v).GetAbsoluteValue());
+                    left = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
-            v = b.GetPropertyCssValue("margin-bottom");
+            v = style.GetPropertyCssValue("margin-bottom");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    r = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    r /= 100;
+                    bottom = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    bottom /= 100;
                 } else {
-                    r = (((CssNumericValue)v).GetAbsoluteValue());
+                    bottom = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
-            v = b.GetPropertyCssValue("margin-right");
+            v = style.GetPropertyCssValue("margin-right");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    s = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    s /= 100;
+                    right = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    right /= 100;
                 } else {
-                    s = (((CssNumericValue)v).GetAbsoluteValue());
+                    right = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
             // Stored as top, right, bottom, left even though the properties are read top, left,
             // bottom, right.
             margins = new float[] {
-                f,
-                s,
-                r,
-                t
+                top,
+                right,
+                bottom,
+                left
             };
             // The locals are reset first, so an absent padding property leaves that side at zero.
-            f = t = r = s = 0f;
-            v = b.GetPropertyCssValue("padding-top");
+            top = left = bottom = right = 0f;
+            v = style.GetPropertyCssValue("padding-top");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    f = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    f /= 100;
+                    top = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    top /= 100;
                 } else {
-                    f = (((CssNumericValue)v).GetAbsoluteValue());
+                    top = (((CssNumericValue)v).GetAbsoluteValue());
                 }
                 // Negative padding is clamped to zero; a negative margin is kept.
-                if (f < 0)
+                if (top < 0)
                 {
-                    f = 0;
+                    top = 0;
                 }
             }
-            v = b.GetPropertyCssValue("padding-left");
+            v = style.GetPropertyCssValue("padding-left");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    t = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    t /= 100;
+                    left = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    left /= 100;
                 } else {
-                    t = (((CssNumericValue)v).GetAbsoluteValue());
+                    left = (((CssNumericValue)v).GetAbsoluteValue());
                 }
-                if (t < 0)
+                if (left < 0)
                 {
-                    t = 0;
+                    left = 0;
                 }
             }
-            v = b.GetPropertyCssValue("padding-bottom");
+            v = style.GetPropertyCssValue("padding-bottom");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    r = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    r /= 100;
+                    bottom = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    bottom /= 100;
                 } else {
-                    r = (((CssNumericValue)v).GetAbsoluteValue());
+                    bottom = (((CssNumericValue)v).GetAbsoluteValue());
                 }
-                if (r < 0)
+                if (bottom < 0)
                 {
-                    r = 0;
+                    bottom = 0;
                 }
             }
-            v = b.GetPropertyCssValue("padding-right");
+            v = style.GetPropertyCssValue("padding-right");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 if (((CssNumericValue)v).PrimitiveType == CssPrimitiveType.Percentage) {
-                    s = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
-                    s /= 100;
+                    right = (float)(box.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
+                    right /= 100;
                 } else {
-                    s = (((CssNumericValue)v).GetAbsoluteValue());
+                    right = (((CssNumericValue)v).GetAbsoluteValue());
                 }
-                if (s < 0)
+                if (right < 0)
                 {
-                    s = 0;
+                    right = 0;
                 }
             }
             paddings = new float[] {
-                f,
-                s,
-                r,
-                t
+                top,
+                right,
+                bottom,
+                left
             };
-            f = t = r = s = 0f;
+            top = left = bottom = right = 0f;
             // Border style indexes follow the same top, right, bottom, left order as the other
             // arrays.
             borderStyles = new BorderStyle[4];
-            string u = b.GetPropertyValue("border-top-style");
+            string u = style.GetPropertyValue("border-top-style");
             borderStyles[0] = ParseBorderStyle(u);
             // A side styled none or hidden gets zero width whatever border width is declared.
             if (borderStyles[0] != BorderStyle.None && borderStyles[0] != BorderStyle.Hidden)
             {
-                v = b.GetPropertyCssValue("border-top-width");
+                v = style.GetPropertyCssValue("border-top-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
                     // Border widths take no percentage branch; the value always goes through GetAbsoluteValue.
-                    f = (((CssNumericValue)v).GetAbsoluteValue());
+                    top = (((CssNumericValue)v).GetAbsoluteValue());
                     // If no width property is found on a styled side, the width stays at zero.
-                    if (f < 0)
+                    if (top < 0)
                     {
-                        f = 0;
+                        top = 0;
                     }
                 }
             }
             else
             {
-                f = 0f;
+                top = 0f;
             }
-            u = b.GetPropertyValue("border-left-style");
+            u = style.GetPropertyValue("border-left-style");
             borderStyles[3] = ParseBorderStyle(u);
             if (borderStyles[3] != BorderStyle.None && borderStyles[3] != BorderStyle.Hidden)
             {
-                v = b.GetPropertyCssValue("border-left-width");
+                v = style.GetPropertyCssValue("border-left-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
-                    t = (((CssNumericValue)v).GetAbsoluteValue());
-                    if (t < 0)
+                    left = (((CssNumericValue)v).GetAbsoluteValue());
+                    if (left < 0)
                     {
-                        t = 0;
+                        left = 0;
                     }
                 }
             }
             else
             {
-                t = 0f;
+                left = 0f;
             }
-            u = b.GetPropertyValue("border-bottom-style");
+            u = style.GetPropertyValue("border-bottom-style");
             borderStyles[2] = ParseBorderStyle(u);
             if (borderStyles[2] != BorderStyle.None && borderStyles[2] != BorderStyle.Hidden)
             {
-                v = b.GetPropertyCssValue("border-bottom-width");
+                v = style.GetPropertyCssValue("border-bottom-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
-                    r = (((CssNumericValue)v).GetAbsoluteValue());
-                    if (r < 0)
+                    bottom = (((CssNumericValue)v).GetAbsoluteValue());
+                    if (bottom < 0)
                     {
-                        r = 0;
+                        bottom = 0;
                     }
                 }
             }
             else
             {
-                r = 0f;
+                bottom = 0f;
             }
-            u = b.GetPropertyValue("border-right-style");
+            u = style.GetPropertyValue("border-right-style");
             borderStyles[1] = ParseBorderStyle(u);
             if (borderStyles[1] != BorderStyle.None && borderStyles[1] != BorderStyle.Hidden)
             {
-                v = b.GetPropertyCssValue("border-right-width");
+                v = style.GetPropertyCssValue("border-right-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
-                    s = (((CssNumericValue)v).GetAbsoluteValue());
-                    if (s < 0)
+                    right = (((CssNumericValue)v).GetAbsoluteValue());
+                    if (right < 0)
                     {
-                        s = 0;
+                        right = 0;
                     }
                 }
             }
             else
             {
-                s = 0f;
+                right = 0f;
             }
             borderWidths = new float[] {
-                f,
-                s,
-                r,
-                t
+                top,
+                right,
+                bottom,
+                left
             };
             // Text colour is the fallback for every border side; it is transparent when the style
             // gives no colour.
             Color w = Color.Transparent;
-            v = b.GetPropertyCssValue("color");
+            v = style.GetPropertyCssValue("color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 w = HtmlBox.GetColor(v);
@@ -242,7 +241,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             Color y = w;
             Color m = w;
             Color n = w;
-            v = b.GetPropertyCssValue("border-top-color");
+            v = style.GetPropertyCssValue("border-top-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 x = HtmlBox.GetColor(v);
@@ -253,7 +252,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     x = w;
                 }
             }
-            v = b.GetPropertyCssValue("border-left-color");
+            v = style.GetPropertyCssValue("border-left-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 y = HtmlBox.GetColor(v);
@@ -262,7 +261,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     y = w;
                 }
             }
-            v = b.GetPropertyCssValue("border-bottom-color");
+            v = style.GetPropertyCssValue("border-bottom-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 m = HtmlBox.GetColor(v);
@@ -271,7 +270,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     m = w;
                 }
             }
-            v = b.GetPropertyCssValue("border-right-color");
+            v = style.GetPropertyCssValue("border-right-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
                 n = HtmlBox.GetColor(v);
