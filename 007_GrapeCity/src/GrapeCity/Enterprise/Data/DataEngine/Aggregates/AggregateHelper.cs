@@ -20,7 +20,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
             return System.Linq.Enumerable.Select(System.Linq.Enumerable.Where(System.Linq.Enumerable.Select(
                 EnumerableExtensions.Flatten(e,
                     (x) => x.Children()), (f) => new ExpressionAggregatePair2<ExpressionInfo, AggregateInfo>(f, DescribeExpr(f, withFieldRefs))),
-                    (pair) => pair.a != null), (pair) => pair.a);
+                    (pair) => pair.aggregate != null), (pair) => pair.aggregate);
         }
 
         private static AggregateInfo DescribeExpr(ExpressionInfo expr, bool withFieldRefs)

@@ -6,14 +6,14 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
 	/// </summary>
 	internal struct ExpressionAggregatePair2<TExpression, TAggregate>
 	{
-		public readonly TExpression e;
+		public readonly TExpression expression;
 
-		public readonly TAggregate a;
+		public readonly TAggregate aggregate;
 
-		public ExpressionAggregatePair2(TExpression e, TAggregate a)
+		public ExpressionAggregatePair2(TExpression expression, TAggregate aggregate)
 		{
-			this.e = e;
-			this.a = a;
+			this.expression = expression;
+			this.aggregate = aggregate;
 		}
 	}
 }
