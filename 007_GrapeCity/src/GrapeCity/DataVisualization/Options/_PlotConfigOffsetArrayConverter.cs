@@ -112,18 +112,18 @@ namespace GrapeCity.DataVisualization.Options
         /// The position decides the allowed type: position 0 (X) accepts only Percentage and
         /// position 1 (Y) only Pixel; any other pairing, or a missing type or value, yields null.
         /// </summary>
-        private IValueOption _fromValueOption(JsonElement a, JsonSerializerSettings b, double c)
+        private IValueOption _fromValueOption(JsonElement json, JsonSerializerSettings settings, double position)
         {
-            if (a._hasProperty("type"))
+            if (json._hasProperty("type"))
             {
-                if (!a._hasProperty("value"))
+                if (!json._hasProperty("value"))
                 {
                     return null;
                 }
                 var by = new _EnumConverter(this._strictMode, typeof(ValueOptionType)).fromJson(
-                    a._getProperty("type"), b);
+                    json._getProperty("type"), settings);
                 var cb = new _NumberConverter(this._strictMode, null, false,
-                    ErrorCode.LegalNumberValueRequired).fromJson(a._getProperty("value"), b);
+                    ErrorCode.LegalNumberValueRequired).fromJson(json._getProperty("value"), settings);
                 if (by == null || cb == null)
                 {
                     return null;
@@ -133,14 +133,14 @@ namespace GrapeCity.DataVisualization.Options
                     return null;
                 }
                 var cc = _NativeExtension._enumValueToEnum<ValueOptionType>(by.Value, typeof(ValueOptionType));
-                if (c == 0 && cc == ValueOptionType.Percentage)
+                if (position == 0 && cc == ValueOptionType.Percentage)
                 {
-                    return new _ValueOption(null, b.strictMode != null && b.strictMode != false)
+                    return new _ValueOption(null, settings.strictMode != null && settings.strictMode != false)
                         {type = cc, value = (double) cb};
                 }
-                if (c == 1 && cc == ValueOptionType.Pixel)
+                if (position == 1 && cc == ValueOptionType.Pixel)
                 {
-                    return new _ValueOption(null, b.strictMode != null && b.strictMode != false)
+                    return new _ValueOption(null, settings.strictMode != null && settings.strictMode != false)
                         {type = cc, value = (double) cb};
                 }
                 return null;
