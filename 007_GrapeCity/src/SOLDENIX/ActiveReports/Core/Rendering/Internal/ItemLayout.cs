@@ -106,13 +106,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Re-adding an existing item only replaces its options. layouts is keyed by item index, so
         /// items must never be removed or reordered.
         /// </summary>
-        public ItemLayout AddComponent(LayoutElement2 c, LegendLayoutOptions layout)
+        public ItemLayout AddComponent(LayoutElement2 element, LegendLayoutOptions layout)
         {
-            var i = this.items.IndexOf(c);
+            var i = this.items.IndexOf(element);
             if (i < 0)
             {
-                i = this.items.Add(c);
-                c.Parent = this.Host;
+                i = this.items.Add(element);
+                element.Parent = this.Host;
             }
 
             this.layouts[i] = layout;
@@ -121,15 +121,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return this;
         }
 
-        public ItemLayout AddComponent(LayoutElement2 c, Alignment a)
+        public ItemLayout AddComponent(LayoutElement2 element, Alignment alignment)
         {
-            this.AddComponent(c, new LegendLayoutOptions(a));
+            this.AddComponent(element, new LegendLayoutOptions(alignment));
             return this;
         }
 
-        public ItemLayout AddComponent(LayoutElement2 c)
+        public ItemLayout AddComponent(LayoutElement2 element)
         {
-            this.AddComponent(c, default(LegendLayoutOptions));
+            this.AddComponent(element, default(LegendLayoutOptions));
             return this;
         }
 
