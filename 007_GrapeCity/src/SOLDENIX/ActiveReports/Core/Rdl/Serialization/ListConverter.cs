@@ -9,25 +9,25 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// </summary>
         public static GrapeCity.ActiveReports.Rdl.Json.Design.List Convert(GrapeCity.ActiveReports.PageReportModel.List list)
         {
-            GrapeCity.ActiveReports.Rdl.Json.Design.List list1 = new GrapeCity.ActiveReports.Rdl.Json.Design.List();
+            GrapeCity.ActiveReports.Rdl.Json.Design.List result = new GrapeCity.ActiveReports.Rdl.Json.Design.List();
             System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.PageReportModel.ReportItem> reportItems = list.ReportItems;
-            list1.ReportItems = System.Linq.Enumerable.ToArray(reportItems ?? System.Linq.Enumerable.Empty<GrapeCity.ActiveReports.PageReportModel.ReportItem>());
-            list1.Group = ReportModelConverter.ConvertGrouping(list.Grouping);
-            list1.SortExpressions = ReportModelConverter.ConvertSorting(list.Sorting);
-            list1.DataInstanceElementOutput = new System.Nullable<GrapeCity.ActiveReports.PageReportModel.DataElementOutput>(list.DataInstanceElementOutput);
-            list1.DataInstanceName = list.DataInstanceName;
-            list1.OverflowName = list.OverflowName;
+            result.ReportItems = System.Linq.Enumerable.ToArray(reportItems ?? System.Linq.Enumerable.Empty<GrapeCity.ActiveReports.PageReportModel.ReportItem>());
+            result.Group = ReportModelConverter.ConvertGrouping(list.Grouping);
+            result.SortExpressions = ReportModelConverter.ConvertSorting(list.Sorting);
+            result.DataInstanceElementOutput = new System.Nullable<GrapeCity.ActiveReports.PageReportModel.DataElementOutput>(list.DataInstanceElementOutput);
+            result.DataInstanceName = list.DataInstanceName;
+            result.OverflowName = list.OverflowName;
             // The cast makes the fixed size a Length in the design model; the reverse direction
             // treats a zero Length as not set.
-            list1.FixedWidth = (GrapeCity.ActiveReports.PageReportModel.Length)list.FixedWidth;
-            list1.FixedHeight = (GrapeCity.ActiveReports.PageReportModel.Length)list.FixedHeight;
-            list1.ConsumeWhiteSpace = new System.Nullable<bool>(list.ConsumeWhiteSpace);
-            list1.RowsOrColumnsCount = new System.Nullable<int>(list.RowsOrColumnsCount);
-            list1.GrowDirection = new System.Nullable<GrapeCity.ActiveReports.PageReportModel.GrowDirection>(list.GrowDirection);
+            result.FixedWidth = (GrapeCity.ActiveReports.PageReportModel.Length)list.FixedWidth;
+            result.FixedHeight = (GrapeCity.ActiveReports.PageReportModel.Length)list.FixedHeight;
+            result.ConsumeWhiteSpace = new System.Nullable<bool>(list.ConsumeWhiteSpace);
+            result.RowsOrColumnsCount = new System.Nullable<int>(list.RowsOrColumnsCount);
+            result.GrowDirection = new System.Nullable<GrapeCity.ActiveReports.PageReportModel.GrowDirection>(list.GrowDirection);
             // Report item properties are copied before the data region ones.
-            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)list1, (GrapeCity.ActiveReports.PageReportModel.ReportItem)list);
-            ReportModelConverter.ConvertDataRegion((GrapeCity.ActiveReports.Rdl.Json.Design.DataRegion)list1, (GrapeCity.ActiveReports.PageReportModel.DataRegion)list);
-            return list1;
+            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)result, (GrapeCity.ActiveReports.PageReportModel.ReportItem)list);
+            ReportModelConverter.ConvertDataRegion((GrapeCity.ActiveReports.Rdl.Json.Design.DataRegion)result, (GrapeCity.ActiveReports.PageReportModel.DataRegion)list);
+            return result;
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// </summary>
         public static GrapeCity.ActiveReports.PageReportModel.List Convert(GrapeCity.ActiveReports.Rdl.Json.Design.List list)
         {
-            GrapeCity.ActiveReports.PageReportModel.List list1 = new GrapeCity.ActiveReports.PageReportModel.List()
+            GrapeCity.ActiveReports.PageReportModel.List result = new GrapeCity.ActiveReports.PageReportModel.List()
             {
                 Grouping = ReportModelConverter.ConvertGrouping(list.Group),
                 DataInstanceElementOutput = list.DataInstanceElementOutput ?? ChartDefaults.DataInstanceElementOutput,
@@ -48,17 +48,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 RowsOrColumnsCount = list.RowsOrColumnsCount.GetValueOrDefault(1),
                 GrowDirection = list.GrowDirection.GetValueOrDefault()
             };
-            GrapeCity.ActiveReports.PageReportModel.ReportItemCollection reportItems = list1.ReportItems;
+            GrapeCity.ActiveReports.PageReportModel.ReportItemCollection reportItems = result.ReportItems;
             System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.PageReportModel.ReportItem> items = list.ReportItems;
             // A null child list is read as no children.
             if (items == null)
                 items = System.Linq.Enumerable.Empty<GrapeCity.ActiveReports.PageReportModel.ReportItem>();
             reportItems.AddRange(items);
             // SortExpressions is passed without a null check, so ConvertSorting must accept null.
-            list1.Sorting.AddRange(ReportModelConverter.ConvertSorting((System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Rdl.Json.Design.SortExpression>)list.SortExpressions));
-            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.PageReportModel.ReportItem)list1, (GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)list);
-            ReportModelConverter.ConvertDataRegion((GrapeCity.ActiveReports.PageReportModel.DataRegion)list1, (GrapeCity.ActiveReports.Rdl.Json.Design.DataRegion)list);
-            return list1;
+            result.Sorting.AddRange(ReportModelConverter.ConvertSorting((System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Rdl.Json.Design.SortExpression>)list.SortExpressions));
+            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.PageReportModel.ReportItem)result, (GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)list);
+            ReportModelConverter.ConvertDataRegion((GrapeCity.ActiveReports.PageReportModel.DataRegion)result, (GrapeCity.ActiveReports.Rdl.Json.Design.DataRegion)list);
+            return result;
         }
     }
 }
