@@ -3070,11 +3070,11 @@ namespace GrapeCity.ActiveReports.Internal
           LayoutPiece rItem = m_repeatRefs[i5];
           if ((rItem != null))
           {
-            LayoutPiece item2 = GetRepeatingPiece(m_process, rItem);
-            item2.bRepeatPiece = true;
-            if (item2.pSection.Visible)
+            LayoutPiece repeatPiece = GetRepeatingPiece(m_process, rItem);
+            repeatPiece.bRepeatPiece = true;
+            if (repeatPiece.pSection.Visible)
             {
-              m_layoutList.Insert(j3, item2);
+              m_layoutList.Insert(j3, repeatPiece);
               m_ld.m_fDirty = true;
               AddedOne = true;
             }
@@ -3145,11 +3145,11 @@ namespace GrapeCity.ActiveReports.Internal
           LayoutPiece item = GetRepeatingPiece(m_process, itemRef);
           if (item != null && (item.m_repStyle & RepeatStyle.OnColumn) != 0)
           {
-            LayoutPiece item2 = new LayoutPiece();
-            item.CopyData(item2);
-            item2.bRepeatPiece = true;
-            item2.m_bLastPiece = item.m_bLastPiece;
-            m_layoutList.Insert(layoutIndex, item2);
+            LayoutPiece repeatPiece = new LayoutPiece();
+            item.CopyData(repeatPiece);
+            repeatPiece.bRepeatPiece = true;
+            repeatPiece.m_bLastPiece = item.m_bLastPiece;
+            m_layoutList.Insert(layoutIndex, repeatPiece);
             layoutIndex++;
             m_ld.m_fDirty = true;
           }
@@ -3189,44 +3189,44 @@ namespace GrapeCity.ActiveReports.Internal
       ri.m_pReference = item;
       ri.m_autoCount = autoCount + 1;
       ri.m_bUsed = true;
-      LayoutPiece item2 = new LayoutPiece();
-      item.CopyData(item2);
-      item2.bRepeatPiece = true;
+      LayoutPiece repeatPiece = new LayoutPiece();
+      item.CopyData(repeatPiece);
+      repeatPiece.bRepeatPiece = true;
       // A repeat copy always starts on a new column unless its section already specifies a column
       // break.
-      if (item2.m_runningNewColumn == NewColumn.None)
+      if (repeatPiece.m_runningNewColumn == NewColumn.None)
       {
-        item2.m_runningNewColumn = NewColumn.Before;
+        repeatPiece.m_runningNewColumn = NewColumn.Before;
       }
-      item2.m_bLastPiece = item.m_bLastPiece;
-      item2.m_bOutputCompleted = false;
-      ri.m_pItem = item2;
+      repeatPiece.m_bLastPiece = item.m_bLastPiece;
+      repeatPiece.m_bOutputCompleted = false;
+      ri.m_pItem = repeatPiece;
 
       // The section's live state is saved before FormatSection and restored at the end, so
       // formatting the repeat copy does not change the state of the section being laid out.
-      BackupSection(item2.pSection);
-      SectionBackup thisData = item2.pSection.BackupData();
-      if (item2.m_bSaved)
+      BackupSection(repeatPiece.pSection);
+      SectionBackup thisData = repeatPiece.pSection.BackupData();
+      if (repeatPiece.m_bSaved)
       {
-        item2.pSection.RestoreData(item2.m_SectionData);
-        item.m_SectionData = item2.pSection.BackupData();
-        item2.m_SectionData = null;
+        repeatPiece.pSection.RestoreData(repeatPiece.m_SectionData);
+        item.m_SectionData = repeatPiece.pSection.BackupData();
+        repeatPiece.m_SectionData = null;
       }
       // The repeating flag is set only while the section is formatted, so the section formats its
       // repeat variant and then goes back to normal.
-      item2.pSection.m_bIsRepeating = true;
-      m_process.FormatSection(item2.pSection);
-      m_process.m_aggregator.ApplyLevel0PageCount(m_process.m_sections.IndexOf(item2.pSection));
-      item2.m_height = item2.pSection.Height;
-      item2.m_splitRange = item2.m_height;
-      item2.m_splitPoint = -1;
-      item2.m_SectionData = item2.pSection.BackupData();
-      item2.m_bSaved = true;
-      item2.pSection.m_bIsRepeating = false;
+      repeatPiece.pSection.m_bIsRepeating = true;
+      m_process.FormatSection(repeatPiece.pSection);
+      m_process.m_aggregator.ApplyLevel0PageCount(m_process.m_sections.IndexOf(repeatPiece.pSection));
+      repeatPiece.m_height = repeatPiece.pSection.Height;
+      repeatPiece.m_splitRange = repeatPiece.m_height;
+      repeatPiece.m_splitPoint = -1;
+      repeatPiece.m_SectionData = repeatPiece.pSection.BackupData();
+      repeatPiece.m_bSaved = true;
+      repeatPiece.pSection.m_bIsRepeating = false;
       m_repeatingItems.Add(ri);
-      if (item2.pSection.m_bNeedsFixUp)
+      if (repeatPiece.pSection.m_bNeedsFixUp)
         m_process.AddFixUp(true, ri.m_pItem, new RenderArgs());
-      item2.pSection.RestoreData(thisData);
+      repeatPiece.pSection.RestoreData(thisData);
       return ri.m_pItem;
     }
 
