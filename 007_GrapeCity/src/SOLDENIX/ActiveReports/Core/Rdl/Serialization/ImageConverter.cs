@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// </summary>
         public static GrapeCity.ActiveReports.Rdl.Json.Design.Image Convert(GrapeCity.ActiveReports.PageReportModel.Image image)
         {
-            GrapeCity.ActiveReports.Rdl.Json.Design.Image image1 = new GrapeCity.ActiveReports.Rdl.Json.Design.Image()
+            GrapeCity.ActiveReports.Rdl.Json.Design.Image result = new GrapeCity.ActiveReports.Rdl.Json.Design.Image()
             {
                 AccessibleDescription = image.AccessibleDescription,
                 HorizontalAlignment = image.HorizontalAlignment,
@@ -20,15 +20,15 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 Source = new System.Nullable<GrapeCity.ActiveReports.PageReportModel.ImageSource>(image.Source),
                 Value = image.Value
             };
-            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)image1, (GrapeCity.ActiveReports.PageReportModel.ReportItem)image);
-            return image1;
+            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)result, (GrapeCity.ActiveReports.PageReportModel.ReportItem)image);
+            return result;
         }
 
         public static GrapeCity.ActiveReports.PageReportModel.Image Convert(GrapeCity.ActiveReports.Rdl.Json.Design.Image image)
         {
             // Each field left empty in the design model gets an empty expression or a
             // ChartDefaults value, so the rebuilt image never holds nulls.
-            GrapeCity.ActiveReports.PageReportModel.Image image1 = new GrapeCity.ActiveReports.PageReportModel.Image()
+            GrapeCity.ActiveReports.PageReportModel.Image result = new GrapeCity.ActiveReports.PageReportModel.Image()
             {
                 AccessibleDescription = image.AccessibleDescription ?? GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.EmptyString,
                 HorizontalAlignment = image.HorizontalAlignment ?? ChartDefaults.HorizontalAlignment,
@@ -38,8 +38,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 Source = image.Source ?? ChartDefaults.Source,
                 Value = image.Value ?? GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.EmptyString
             };
-            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.PageReportModel.ReportItem)image1, (GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)image);
-            return image1;
+            ReportModelConverter.ConvertReportItem((GrapeCity.ActiveReports.PageReportModel.ReportItem)result, (GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem)image);
+            return result;
         }
     }
 }
