@@ -346,21 +346,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 if (reportItems == null)
                     return kids;
                 var hasContainers = false;
-                foreach (var item0 in reportItems) {
-                    var items1 = item0 as IOverflowPlaceHolder;
-                    if (items1 != null && overflows.ContainsKey(items1.Name))
+                foreach (var reportItem in reportItems) {
+                    var placeHolder = reportItem as IOverflowPlaceHolder;
+                    if (placeHolder != null && overflows.ContainsKey(placeHolder.Name))
                         continue;
-                    var item = PlacedItem.Create(item0, owner, dict.Count + overflows.Count);
-                    if (items1 != null)
-                        overflows.Add(items1.Name, item);
+                    var item = PlacedItem.Create(reportItem, owner, dict.Count + overflows.Count);
+                    if (placeHolder != null)
+                        overflows.Add(placeHolder.Name, item);
                     else
                         dict.Add(item);
-                    var items2 = item.ReportItem as IReportItemContainer;
-                    var list = items2 == null
+                    var container = item.ReportItem as IReportItemContainer;
+                    var list = container == null
                         ? System.Array.Empty<HierarchyNode>()
-                        : Map(items2.ReportItems, dict, overflows, depth + 1, item);
+                        : Map(container.ReportItems, dict, overflows, depth + 1, item);
                     kids.Add(new HierarchyNode(item.Id, list));
-                    hasContainers |= items2 != null;
+                    hasContainers |= container != null;
                 }
                 // A null hierarchy at the top level means a flat page with no containers, which
                 // lets Compose skip nesting.
