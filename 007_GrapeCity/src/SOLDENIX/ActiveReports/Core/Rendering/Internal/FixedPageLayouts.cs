@@ -196,8 +196,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 Height = fixedPage.Height.ToLayoutUnits() == 0 ? page.RenderingContext.Report.PageHeight : fixedPage.Height,
                 Width = fixedPage.Width.ToLayoutUnits() == 0 ? page.RenderingContext.Report.PageWidth : fixedPage.Width
             };
-            var item1 = new RenderedPage(page.RenderingContext, res, page.DataScope);
-            return new PageLayout(context, (IReportItemContainer) item1, GetSize(context, fixedPage), new ContentRange(fixedPage, 0, item1));
+            var renderedPage = new RenderedPage(page.RenderingContext, res, page.DataScope);
+            return new PageLayout(context, (IReportItemContainer) renderedPage, GetSize(context, fixedPage), new ContentRange(fixedPage, 0, renderedPage));
         }
 
         static LayoutSlot<ILayoutGroup<ILayoutGroup<ILayoutItem>>> ToSlot(PlacedItem item) {
