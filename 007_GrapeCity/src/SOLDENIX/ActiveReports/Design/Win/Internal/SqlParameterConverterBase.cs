@@ -114,18 +114,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // so @now2 is not rewritten as the now placeholder followed by 2.
                 var deepnessByName = new Dictionary<string, int>();
                 // ensure that case variables (now, now2, now3, etc) are replaced from bottom to top
-                foreach (var item1 in modelParams.Keys)
+                foreach (var name in modelParams.Keys)
                 {
                     var deepness = 0;
-                    foreach (var item2 in modelParams.Keys)
+                    foreach (var otherName in modelParams.Keys)
                     {
-                        if (item1 != item2 && item2.StartsWith(item1, StringComparison.InvariantCultureIgnoreCase))
+                        if (name != otherName && otherName.StartsWith(name, StringComparison.InvariantCultureIgnoreCase))
                         {
                             deepness++;
                         }
                     }
 
-                    deepnessByName[item1] = deepness;
+                    deepnessByName[name] = deepness;
                 }
 
                 var replaceOrder = deepnessByName.OrderBy(pair => pair.Value).Select(pair => pair.Key).ToArray();
