@@ -544,15 +544,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     PropertyDescriptorCollection properties = this.GetProperties(context, value);
                     for (int i = 0; i < properties.Count; i++)
                     {
-                        object obj2 = properties[i].GetValue(value);
+                        object propertyValue = properties[i].GetValue(value);
                         // Null children are left out, so no extra separators appear.
-                        if (obj2 != null)
+                        if (propertyValue != null)
                         {
                             if (builder.Length > 0)
                             {
                                 builder.Append(str);
                             }
-                            builder.Append(properties[i].Converter.ConvertToString(context, culture, obj2));
+                            builder.Append(properties[i].Converter.ConvertToString(context, culture, propertyValue));
                         }
                     }
                     return builder.ToString();
