@@ -510,13 +510,13 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
             var targetFn = Eval.CompileInternal(cc, id.Qualifier, scalar);
             return ctx =>
             {
-                var obj1 = targetFn(ctx);
-                if (obj1.IsNull)
+                var target = targetFn(ctx);
+                if (target.IsNull)
                 {
-                    return obj1;
+                    return target;
                 }
 
-                var obj = obj1.ToObject();
+                var obj = target.ToObject();
                 if (obj is IDynamicObject d)
                 {
                     return Variant.FromObject(d.GetValue(name));
