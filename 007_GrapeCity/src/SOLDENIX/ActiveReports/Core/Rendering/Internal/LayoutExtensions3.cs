@@ -384,8 +384,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           if (!(hClip | wClip))
             return ss;
 
-          var item1 = new FullWrapper(item, w, h, ss);
-          return item1;
+          return new FullWrapper(item, w, h, ss);
         }));
     }
 
