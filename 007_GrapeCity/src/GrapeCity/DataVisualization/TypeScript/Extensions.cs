@@ -23,9 +23,9 @@ namespace GrapeCity.DataVisualization.TypeScript
             else if (obj.GetType().Name == "List`1")
             {
                 var l = new List<T>();
-                if (obj is List<object> list1)
+                if (obj is List<object> objectList)
                 {
-                    foreach (var t in list1)
+                    foreach (var t in objectList)
                     {
                         l.Add((T)t);
                     }
