@@ -290,7 +290,6 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                 ((IGraphicsRenderer)_originalPage).Render(graphics);
             }
 
-            // DevDiv #254566
             public void Render(GrapeCity.Documents.Drawing.GcGraphics graphics, GrapeCity.ActiveReports.Rendering.Image.IImageConverterService imageConverter)
             {
                 // Pages that cannot render to GcGraphics draw nothing here.
