@@ -165,7 +165,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
             // calculate fonts count
             int fontDescriptorCount = root.Fonts.GetFontDescriptorObjectCount(renderContext.WithCIDset);
 
-            // #9736 Adding Output intent to pdf
+            // Adding Output intent to pdf
             int outputIntentCount = root.OutputIntents.Count;
 
             var tmpWriter = new PdfStreamWriter(new MemoryTributary(), _pdfRender.Version);
