@@ -1890,7 +1890,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 											continue;
 										}
 
-										// If the byte array contains multiple to be masquerade as ? (0x3F), it is removed. bug-25336
+										// If the byte array contains multiple to be masquerade as ? (0x3F), it is removed.
 										if (b.Length != 1 || b[0] == ch || codePage == 932 && b[0] != 0x3F)
 										{
 											switch (codePage)
