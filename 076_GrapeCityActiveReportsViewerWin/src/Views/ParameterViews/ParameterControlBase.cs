@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views.ParameterViews
 					{
 						// A Date value is set to the current time before IsValueNull changes.
 						if(m.ParameterType == ReportParameterType.Date)
-							m.Value = DateTime.Now; // "Bug 39434 - Calendar does not update when parameters set to null via checkbox".
+							m.Value = DateTime.Now; // So the calendar updates when the parameter is set to null via the checkbox.
 
 						m.IsValueNull = v;
 					},
