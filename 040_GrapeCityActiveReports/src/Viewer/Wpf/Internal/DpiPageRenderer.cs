@@ -25,15 +25,15 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 
         readonly IDocumentRenderer _baseRenderer;
         private readonly Func<GrapeCity.Viewer.Common.Model.ViewType> _getCurrentViewType;
-        private readonly Func<LoadState> _getCurrentLoadState;  // DevDiv 154182
+        private readonly Func<LoadState> _getCurrentLoadState;
 
         public DpiPageRenderer(IDocumentRenderer baseRenderer, Func<GrapeCity.Viewer.Common.Model.ViewType> getCurrentViewType,
-            Func<LoadState> getCurrentLoadState)    // DevDiv 154182
+            Func<LoadState> getCurrentLoadState)
         {
             if (baseRenderer == null) throw new ArgumentNullException("baseRenderer");
             this._baseRenderer = baseRenderer;
             _getCurrentViewType = getCurrentViewType;
-            _getCurrentLoadState = getCurrentLoadState; // DevDiv 154182
+            _getCurrentLoadState = getCurrentLoadState;
         }
 
         public PageView RenderPage(int index)
@@ -51,10 +51,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 
         private PageView CreatePageView(GraphicsPageView view,int index)
         {
-            return new BitmapPageView(view, new GrapeCity.Viewer.Common.Point(ScreenInfo.ScreenDpi, ScreenInfo.ScreenDpi), _getCurrentViewType,_getCurrentLoadState);  // DevDiv 154182
+            return new BitmapPageView(view, new GrapeCity.Viewer.Common.Point(ScreenInfo.ScreenDpi, ScreenInfo.ScreenDpi), _getCurrentViewType,_getCurrentLoadState);
         }
 
-        // DevDiv 303731: add public method Unwrap
         public static PageView Unwrap(PageView pageView)
         {
             var bitmapPageView = pageView as IBitmapImageSource;
@@ -69,7 +68,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
             GraphicsPageView OriginalPage { get; }
         }
 
-        // DevDiv 303731: non public class to hide public members for scripting
+        // non public class to hide public members for scripting
         /// <summary>
         /// This is an IDocumentView created by IBitmapImageSource. This class hides members that will be added
         /// if we expose IDocumentView members to public. (For example, if we override Size property with 'new' modifier, 
@@ -182,7 +181,6 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 
                 var viewType = _getCurrentViewType();
 
-                // DevDiv 154182
                 Action<Delegate> adding = _getCurrentLoadState() == LoadState.Completed
                     ? d => Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Send, d)
                     : (Action<Delegate>) (d => Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, d));
@@ -198,7 +196,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
             [DllImport("user32.dll")]
             private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
-            [System.Security.SecuritySafeCritical]  // DevDiv 1159726 - remove SecurityCritical (it's not needed and requires full-trust hosts)
+            [System.Security.SecuritySafeCritical]  // not SecurityCritical: it is not needed and requires full-trust hosts
             private BitmapSource GetImage(float scale, GrapeCity.Viewer.Common.Size pixelSize)
             {
                 // The cached bitmap is reused only while the scale is unchanged; any zoom or
@@ -216,7 +214,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                 var k = w * (float)h / LargeBitmapSize;
                 if (k > 1)
                 {
-                    // DevDiv 754975: Images are sometimes not properly redrawn.
+                    // Images are sometimes not properly redrawn.
                     // Solved by collecting objects to prevent fragmentation and memory errors
                     GC.Collect();
                     k = (float)Math.Sqrt(k);
@@ -251,7 +249,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                 }
                 finally
                 {
-                    // DevDiv 399110: memory leak on printing (HDC are not restored/deleted after printing)
+                    // memory leak on printing (HDC are not restored/deleted after printing)
                     if (hDestDC != IntPtr.Zero && hOldPen != IntPtr.Zero)
                         UnsafeNativeMethods.SelectObject(hDestDC, hOldPen);
                     if (hDestDC != IntPtr.Zero)
