@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
     /// <summary>
     /// Thread-safe context to cancel long request
     /// </summary>
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)] // AR-937
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
     public class PageViewerRenderContext
     {
         private Guid _storedViewGuid = Guid.Empty;
