@@ -492,7 +492,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			Dictionary<string, string> replacedPictureProperties,
 			HashSet<string> badXmlPrefixes)
 		{
-			// Remove bad XmlNamespaceDeclaration - in case it exists (#4974).
+			// Remove bad XmlNamespaceDeclaration - in case it exists.
 			var badXmlAttribute = element.Attributes?.Cast<XmlAttribute>()
 				.FirstOrDefault(attr => attr.Value == @"http://www.w3.org/XML/1998/namespace");
 			// Only an xmlns-prefixed declaration bound to the reserved XML namespace is dropped;
