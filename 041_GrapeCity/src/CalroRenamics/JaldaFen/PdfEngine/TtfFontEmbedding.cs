@@ -272,18 +272,18 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                     dictionary.Add(entry.TableId, entry);
             }
             var embeddingInfo = new TtfEmbeddingInfo();
-            byte[] numArray1;
-            if ((numArray1 = reader.ReadTable(TtfTableId.CMAP)) == null)
+            byte[] cmapData;
+            if ((cmapData = reader.ReadTable(TtfTableId.CMAP)) == null)
                 throw new Exception("Failed to read TTF file, or no CMAP table found");
             if (!dictionary.ContainsKey(TtfTableId.MAXP) || !dictionary.ContainsKey(TtfTableId.HEAD) || (!dictionary.ContainsKey(TtfTableId.LOCA)  || !dictionary.ContainsKey(TtfTableId.GLYF)))
                 return null;
-            CMapTable cmapTable = new CMapTable(numArray1, 0);
+            CMapTable cmapTable = new CMapTable(cmapData, 0);
             List<int> indexList = new List<int>();
             HashSet<int> intSet = new HashSet<int>();
             MaxpTable maxpTable = new MaxpTable();
-            byte[] numArray2 = reader.ReadTable(TtfTableId.MAXP);
-            maxpTable.Read(numArray2, 0);
-            int num1 = maxpTable.numGlyphs;
+            byte[] maxpData = reader.ReadTable(TtfTableId.MAXP);
+            maxpTable.Read(maxpData, 0);
+            int glyphCount = maxpTable.numGlyphs;
             // Sorting matters because the OS/2 first and last char index below are read from the
             // ends of the list. The partial cmap also expects ascending codes.
             if (charList.Count > 0)
@@ -300,7 +300,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                 int count = charList.Count;
                 if (count == 0 && !buildEmpty)
                 {
-                    for (int index = 0; index < num1; ++index)
+                    for (int index = 0; index < glyphCount; ++index)
                     {
                         indexList.Add(index);
                         intSet.Add(index);
@@ -317,9 +317,9 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                     for (int index1 = 0; index1 < count; ++index1)
                     {
                         int glyphIndex = msUnicodeFormat4.GetGlyphIndex(charList[index1]);
-                        ushort num2;
-                        if (glyphMap != null && glyphMap.TryGetValue((ushort)glyphIndex, out num2))
-                            glyphIndex = num2;
+                        ushort mappedIndex;
+                        if (glyphMap != null && glyphMap.TryGetValue((ushort)glyphIndex, out mappedIndex))
+                            glyphIndex = mappedIndex;
                         if (glyphIndex != -1 && !intSet.Contains(glyphIndex))
                         {
                             indexList.Add(glyphIndex);
@@ -344,8 +344,8 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                 var tempMemoryStream = new MemoryStream();
                 bool isLongOffset = new HeadTable(reader.ReadTable(TtfTableId.HEAD), 0).indexToLocFormat == 1;
                 var list = new List<uint>();
-                byte[] numArray3 = reader.ReadTable(TtfTableId.LOCA);
-                uint num3 = 0;
+                byte[] locaData = reader.ReadTable(TtfTableId.LOCA);
+                uint glyfOffset = 0;
                 byte[] fontProgram = charList.Count == 0 && !buildEmpty ? reader.ReadTable(TtfTableId.GLYF) : null;
                 // indexList grows inside this loop as composite components are found. Because the
                 // bound is re-read on every pass, components of components are also collected.
@@ -355,96 +355,96 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                     uint start, end;
                     if (isLongOffset)
                     {
-                        start = Mot.GetULONG(numArray3, 4 * index2);
-                        end = Mot.GetULONG(numArray3, 4 * (index2 + 1));
+                        start = Mot.GetULONG(locaData, 4 * index2);
+                        end = Mot.GetULONG(locaData, 4 * (index2 + 1));
                     }
                     else
                     {
                         // Short loca entries store offset / 2. A stored value of 0x0150 therefore
                         // means byte offset 0x02A0 in glyf.
-                        start = 2U * Mot.GetUSHORT(numArray3, 2 * index2);
-                        end = 2U * Mot.GetUSHORT(numArray3, 2 * (index2 + 1));
+                        start = 2U * Mot.GetUSHORT(locaData, 2 * index2);
+                        end = 2U * Mot.GetUSHORT(locaData, 2 * (index2 + 1));
                     }
 
                     var length1 = end - start;
                     var fontProgram1 = fontProgram ?? reader.ReadTable(TtfTableId.GLYF, (int)start, (int)length1);
                     // With the whole glyf table loaded, the glyph is read at its loca offset.
                     // Otherwise the glyph bytes were read on their own, starting at 0.
-                    var num4 = (int)(fontProgram == null ? 0U : start);
+                    var glyphPos = (int)(fontProgram == null ? 0U : start);
                     // numberOfContours == -1 marks a composite glyph. Its 10-byte header is
                     // skipped, and each component then starts with a flags word followed by a
                     // glyph index.
-                    if (fontProgram1.Length != 0 && num4 < fontProgram1.Length && Mot.GetSHORT(fontProgram1, num4) == -1)
+                    if (fontProgram1.Length != 0 && glyphPos < fontProgram1.Length && Mot.GetSHORT(fontProgram1, glyphPos) == -1)
                     {
-                        num4 += 10;
-                        short num2;
+                        glyphPos += 10;
+                        short componentFlags;
                         do
                         {
-                            num2 = Mot.GetSHORT(fontProgram1, num4);
-                            num4 += 2;
-                            ushort num5 = Mot.GetUSHORT(fontProgram1, num4);
-                            if (!intSet.Contains(num5))
+                            componentFlags = Mot.GetSHORT(fontProgram1, glyphPos);
+                            glyphPos += 2;
+                            ushort componentGlyph = Mot.GetUSHORT(fontProgram1, glyphPos);
+                            if (!intSet.Contains(componentGlyph))
                             {
-                                indexList.Add(num5);
-                                intSet.Add(num5);
+                                indexList.Add(componentGlyph);
+                                intSet.Add(componentGlyph);
                             }
-                            num4 += 2;
+                            glyphPos += 2;
                             // ARG_1_AND_2_ARE_WORDS makes the two arguments 2 bytes each (4 in
                             // total). Otherwise they take 1 byte each (2 in total).
-                            if (((int)num2 & 1) != 0)
+                            if (((int)componentFlags & 1) != 0)
                             {
-                                num4 += 4;
+                                glyphPos += 4;
                             }
                             else
                             {
-                                num4 += 2;
+                                glyphPos += 2;
                             }
                             // An optional transform follows: one F2Dot14 scale (2 bytes), separate
                             // x and y scales (4 bytes), or a 2x2 matrix (8 bytes).
-                            if (((int)num2 & 8) != 0)
+                            if (((int)componentFlags & 8) != 0)
                             {
-                                num4 += 2;
+                                glyphPos += 2;
                             }
-                            else if (((int)num2 & 64) != 0)
+                            else if (((int)componentFlags & 64) != 0)
                             {
-                                num4 += 4;
+                                glyphPos += 4;
                             }
-                            else if (((int)num2 & 128) != 0)
+                            else if (((int)componentFlags & 128) != 0)
                             {
-                                num4 += 8;
+                                glyphPos += 8;
                             }
                         }
-                        while (((int)num2 & 32) != 0);
+                        while (((int)componentFlags & 32) != 0);
                     }
                 }
                 // Glyph ids are not renumbered. Unused glyphs get a zero-length loca entry, so the
                 // original ids and the hmtx stay valid.
-                for (int index2 = 0; index2 < num1; ++index2)
+                for (int index2 = 0; index2 < glyphCount; ++index2)
                 {
                     if (intSet.Contains(index2))
                     {
                         uint start, end;
                         if (isLongOffset)
                         {
-                            start = Mot.GetULONG(numArray3, 4 * index2);
-                            end = Mot.GetULONG(numArray3, 4 * (index2 + 1));
+                            start = Mot.GetULONG(locaData, 4 * index2);
+                            end = Mot.GetULONG(locaData, 4 * (index2 + 1));
                         }
                         else
                         {
-                            start = 2U * Mot.GetUSHORT(numArray3, 2 * index2);
-                            end = 2U * Mot.GetUSHORT(numArray3, 2 * (index2 + 1));
+                            start = 2U * Mot.GetUSHORT(locaData, 2 * index2);
+                            end = 2U * Mot.GetUSHORT(locaData, 2 * (index2 + 1));
                         }
-                        uint num2 = end - start;
-                        byte[] numArray4 = reader.ReadTable(TtfTableId.GLYF, (int)start, (int)num2);
-                        list.Add(num3);
-                        num3 += num2;
-                        tempMemoryStream.Write(numArray4, 0, (int)num2);
+                        uint glyphLength = end - start;
+                        byte[] glyphData = reader.ReadTable(TtfTableId.GLYF, (int)start, (int)glyphLength);
+                        list.Add(glyfOffset);
+                        glyfOffset += glyphLength;
+                        tempMemoryStream.Write(glyphData, 0, (int)glyphLength);
                     }
                     else
-                        list.Add(num3);
+                        list.Add(glyfOffset);
                 }
                 // loca needs numGlyphs + 1 entries. The last entry marks the end of the glyf data.
-                list.Add(num3);
+                list.Add(glyfOffset);
                 TableEntry tableEntry;
                 if (dictionary.TryGetValue(TtfTableId.NAME, out tableEntry))
                 {
@@ -495,10 +495,10 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                     int uShort = Mot.GetUSHORT(data1, 34);
                     byte[] data3 = new byte[maxpTable.numGlyphs * 4];
                     Array.Copy(data2, 0, data3, 0, uShort * 4);
-                    int num2 = maxpTable.numGlyphs - uShort;
+                    int glyphsWithoutMetrics = maxpTable.numGlyphs - uShort;
                     int destinationIndex = uShort * 4;
                     int sourceIndex = (uShort - 1) * 4;
-                    for (int sourceIndex1 = 0; sourceIndex1 < num2; sourceIndex1++)
+                    for (int sourceIndex1 = 0; sourceIndex1 < glyphsWithoutMetrics; sourceIndex1++)
                     {
                         Array.Copy(data3, sourceIndex, data3, destinationIndex, 4);
                         destinationIndex += 4;
@@ -569,23 +569,23 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                     var position = (uint)memoryStream.Position;
                     // The loca length is 4 bytes per entry in long format and 2 bytes per entry in
                     // short format, matching head.indexToLocFormat, which is copied unchanged.
-                    var num2 = isLongOffset ? (uint)(list.Count * 4) : (uint)(list.Count * 2);
-                    directoryBuilder.Add(tableEntry.Tag, tableEntry.Checksum, position, num2);
+                    var locaLength = isLongOffset ? (uint)(list.Count * 4) : (uint)(list.Count * 2);
+                    directoryBuilder.Add(tableEntry.Tag, tableEntry.Checksum, position, locaLength);
                     for (int index2 = 0; index2 < list.Count; ++index2)
                     {
-                        uint num5 = list[index2];
+                        uint locaOffset = list[index2];
                         if (isLongOffset)
                         {
-                            memoryStream.WriteByte((byte)(((int)num5 >> 24) & byte.MaxValue));
-                            memoryStream.WriteByte((byte)(((int)num5 >> 16) & byte.MaxValue));
-                            memoryStream.WriteByte((byte)(((int)num5 >> 8) & byte.MaxValue));
-                            memoryStream.WriteByte((byte)((int)num5 & byte.MaxValue));
+                            memoryStream.WriteByte((byte)(((int)locaOffset >> 24) & byte.MaxValue));
+                            memoryStream.WriteByte((byte)(((int)locaOffset >> 16) & byte.MaxValue));
+                            memoryStream.WriteByte((byte)(((int)locaOffset >> 8) & byte.MaxValue));
+                            memoryStream.WriteByte((byte)((int)locaOffset & byte.MaxValue));
                         }
                         else
                         {
-                            num5 /= 2U;
-                            memoryStream.WriteByte((byte)(((int)num5 >> 8) & byte.MaxValue));
-                            memoryStream.WriteByte((byte)((int)num5 & byte.MaxValue));
+                            locaOffset /= 2U;
+                            memoryStream.WriteByte((byte)(((int)locaOffset >> 8) & byte.MaxValue));
+                            memoryStream.WriteByte((byte)((int)locaOffset & byte.MaxValue));
                         }
                     }
                     WriteDwordAlign(memoryStream);
@@ -599,9 +599,9 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                     for (int index2 = 0; index2 < charList.Count; ++index2)
                     {
                         int glyphIndex = msUnicodeFormat41.GetGlyphIndex(charList[index2]);
-                        ushort num5;
-                        if (glyphMap != null && glyphMap.TryGetValue((ushort)glyphIndex, out num5))
-                            glyphIndex = num5;
+                        ushort mappedIndex;
+                        if (glyphMap != null && glyphMap.TryGetValue((ushort)glyphIndex, out mappedIndex))
+                            glyphIndex = mappedIndex;
                         if (glyphIndex == -1)
                             glyphIndex = 0;
                         intList.Add(glyphIndex);
@@ -647,9 +647,9 @@ namespace CalroRenamics.JaldaFen.PdfEngine
                 if (dictionary.TryGetValue(TtfTableId.MAXP, out tableEntry))
                 {
                     var position = (uint)memoryStream.Position;
-                    var length2 = (uint)numArray2.Length;
+                    var length2 = (uint)maxpData.Length;
                     directoryBuilder.Add(tableEntry.Tag, tableEntry.Checksum, position, length2);
-                    memoryStream.Write(numArray2, 0, (int)length2);
+                    memoryStream.Write(maxpData, 0, (int)length2);
                     WriteDwordAlign(memoryStream);
                 }
 
