@@ -2,6 +2,6 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 {
 	internal static class BorderRemover
 	{
-		public static void RemoveBorders(cu style) => style.NoBorders = true;
+		public static void RemoveBorders(LayoutStyleOverride style) => style.NoBorders = true;
 	}
 }

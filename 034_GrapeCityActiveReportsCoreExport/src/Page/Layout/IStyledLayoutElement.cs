@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 		/// <summary>
 		/// Called through the element, which returns the style it overrides with.
 		/// </summary>
-		cu OverrideStyle();
+		LayoutStyleOverride OverrideStyle();
 		IStyle Style { get; }
 	}
 }

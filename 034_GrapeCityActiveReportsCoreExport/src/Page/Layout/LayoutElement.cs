@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 	/// </summary>
 	internal abstract class LayoutElement : IStyledLayoutElement
 	{
-		private cu _override;
+		private LayoutStyleOverride _override;
 
 		public Length Left { get; set; }
 		public Length Top { get; set; }
@@ -25,9 +25,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 		/// <summary>
 		/// The overrides of the item's style for this element (null until asked for).
 		/// </summary>
-		public cu Override => _override;
+		public LayoutStyleOverride Override => _override;
 
-		public cu OverrideStyle() => _override ?? (_override = new cu());
+		public LayoutStyleOverride OverrideStyle() => _override ?? (_override = new LayoutStyleOverride());
 
 		/// <summary>
 		/// The element takes its place and style from the report item.
