@@ -63,8 +63,7 @@ namespace GrapeCity.ActiveReports.Rendering.IO
         /// </summary>
         public override StreamInfo[] GetSecondaryStreams()
         {
-            StreamInfo[] sis = _secondaryStreams.ToArray();
-            return sis;
+            return _secondaryStreams.ToArray();
         }
 
         /// <summary>
