@@ -69,8 +69,7 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// Zero means the native call failed; RegionInfo supplies the answer instead.
 			if (i == 0)
 			{
-				var f = RegionInfo.CurrentRegion.IsMetric;
-				return f;
+				return RegionInfo.CurrentRegion.IsMetric;
 			}
 
 			// LOCALE_IMEASURE yields "0" for metric and "1" for US measurement.
