@@ -57,8 +57,7 @@ namespace CalroRenamics.JaldaFen.Ttf
             // Version 3.0 (0x00030000) declares that no glyph names follow, so the 32-byte header
             // alone is a complete table.
             Mot.SetULONG(data, 0, 0x00030000);
-            PostTableBuilder postTable = new PostTableBuilder(data);
-            return postTable;
+            return new PostTableBuilder(data);
         }
 
         #endregion
