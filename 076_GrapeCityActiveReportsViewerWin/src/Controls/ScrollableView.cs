@@ -235,14 +235,14 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
           // In paged mode LargeChange is 1, so the limit is Maximum itself; this keeps the last
           // page reachable. In pixel mode the limit is Maximum minus one screen, which keeps the
           // thumb from running past the end.
-          int num = this.IsPagedScrolling ? scrollBar.Maximum : Math.Max(0, scrollBar.Maximum - scrollBar.LargeChange);
-          // Clamps the negated value to the range [0, num]. For example, with num = 600, -700
+          int maxValue = this.IsPagedScrolling ? scrollBar.Maximum : Math.Max(0, scrollBar.Maximum - scrollBar.LargeChange);
+          // Clamps the negated value to the range [0, maxValue]. For example, with maxValue = 600, -700
           // becomes 600 and 50 becomes 0.
-          value = Math.Max(0, Math.Min(-value, num));
+          value = Math.Max(0, Math.Min(-value, maxValue));
           // In right-to-left layout the horizontal value is mirrored, so position 0 maps to the
           // far end of the bar.
           if (scrollbarDirection == ScrollableView.ScrollBarDirection.Horizontal && this.RightToLeft == RightToLeft.Yes)
-            value = num - value;
+            value = maxValue - value;
           scrollBar.Value = value;
         }
       }
@@ -252,9 +252,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
           return;
         // Both the distance and its direction are kept. The square root only takes the magnitude,
         // so the sign is restored below.
-        int scrollbarDirection1 = -value;
-        int position = ScrollableView.DampPosition(scrollbarDirection1);
-        this.SetScrollPositionForOverscroll(scrollbarDirection, scrollbarDirection1 > 0 ? position : -position);
+        int distance = -value;
+        int position = ScrollableView.DampPosition(distance);
+        this.SetScrollPositionForOverscroll(scrollbarDirection, distance > 0 ? position : -position);
         this.SetOverscrolled(scrollbarDirection);
         this.Refresh();
       }
@@ -267,27 +267,27 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
     /// </summary>
     private int GetScrollPosition(ScrollableView.ScrollBarDirection scrollbarDirection)
     {
-      int num1 = 0;
+      int position = 0;
       ScrollBar scrollBar = (ScrollBar) (scrollbarDirection == ScrollableView.ScrollBarDirection.Vertical ? (ScrollBar) this._vscroll : (ScrollBar) this._hscroll);
-      int num2 = this.GetScrollPositionForOverscroll(scrollbarDirection);
+      int overscrollOffset = this.GetScrollPositionForOverscroll(scrollbarDirection);
       if (scrollBar != null)
       {
-        if (num2 < 0)
-          num1 = -num2;
+        if (overscrollOffset < 0)
+          position = -overscrollOffset;
         else
-          num1 = -scrollBar.Value;
+          position = -scrollBar.Value;
       }
       else if (this.CanOverscroll)
-        num1 = -num2;
+        position = -overscrollOffset;
       // In right-to-left layout the result is measured from the mirrored end and overrides the
       // overscroll result. For example, with Maximum 1000, LargeChange 400 and Value 600, it
       // returns 0.
       if (scrollbarDirection == ScrollableView.ScrollBarDirection.Horizontal && this.RightToLeft == RightToLeft.Yes && scrollBar != null)
       {
-        int num3 = Math.Max(0, scrollBar.Maximum - scrollBar.LargeChange);
-        num1 = scrollBar.Value - num3;
+        int maxValue = Math.Max(0, scrollBar.Maximum - scrollBar.LargeChange);
+        position = scrollBar.Value - maxValue;
       }
-      return num1;
+      return position;
     }
 
     private void SetOriginMaxScroll(ScrollableView.ScrollBarDirection scrollbarDirection, int maxScroll)
@@ -337,36 +337,36 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
     private void SetScrollPositionCanOverscroll(int value, ScrollableView.ScrollBarDirection scrollbarDirection)
     {
       ScrollBar scrollBar = (ScrollBar) (scrollbarDirection == ScrollableView.ScrollBarDirection.Vertical ? (ScrollBar) this._vscroll : (ScrollBar) this._hscroll);
-      int num1 = Math.Max(0, scrollBar.Maximum - scrollBar.LargeChange);
+      int maxValue = Math.Max(0, scrollBar.Maximum - scrollBar.LargeChange);
       if (scrollbarDirection == ScrollableView.ScrollBarDirection.Horizontal && this.RightToLeft == RightToLeft.Yes)
-        value = -(num1 + value);
-      int num2 = -value;
-      // num1 comes from the current Maximum, which may already be enlarged by an earlier
+        value = -(maxValue + value);
+      int newValue = -value;
+      // maxValue comes from the current Maximum, which may already be enlarged by an earlier
       // overscroll. The damping below is measured from the origin max instead.
-      if (num2 > num1)
+      if (newValue > maxValue)
       {
         if (!this.IsOverscrolled(scrollbarDirection))
           this.SetOverscrolled(scrollbarDirection);
         int originMaxScroll = this.GetOriginMaxScroll(scrollbarDirection);
-        int num3 = 0;
+        int damped = 0;
         // Only the part beyond the origin max is damped. For example, with origin max 900 and
         // LargeChange 300, a request of 1000 gives excess 100, damp 10, Maximum 1210 and Value
         // 910.
-        if (num2 > originMaxScroll)
-          num3 = ScrollableView.DampPosition(num2 - originMaxScroll);
-        scrollBar.Maximum = num3 + originMaxScroll + scrollBar.LargeChange;
-        num2 = originMaxScroll + num3;
+        if (newValue > originMaxScroll)
+          damped = ScrollableView.DampPosition(newValue - originMaxScroll);
+        scrollBar.Maximum = damped + originMaxScroll + scrollBar.LargeChange;
+        newValue = originMaxScroll + damped;
       }
-      else if (num2 < 0)
+      else if (newValue < 0)
       {
         if (!this.IsOverscrolled(scrollbarDirection))
           this.SetOverscrolled(scrollbarDirection);
-        // Example: a request of 64 before the start gives num2 = -64, which damps to 8. The offset
+        // Example: a request of 64 before the start gives newValue = -64, which damps to 8. The offset
         // is stored as -8 while the scroll bar value stays at 0.
-        int num3 = ScrollableView.DampPosition(num2);
-        scrollBar.Maximum = num3 + this.GetOriginMaxScroll(scrollbarDirection) + scrollBar.LargeChange;
-        this.SetScrollPositionForOverscroll(scrollbarDirection, -num3);
-        num2 = 0;
+        int damped = ScrollableView.DampPosition(newValue);
+        scrollBar.Maximum = damped + this.GetOriginMaxScroll(scrollbarDirection) + scrollBar.LargeChange;
+        this.SetScrollPositionForOverscroll(scrollbarDirection, -damped);
+        newValue = 0;
         // An immediate repaint is needed because the scroll bar value may not change here, so
         // ValueChanged would not trigger an invalidate.
         this.Refresh();
@@ -384,7 +384,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
       }
       // Value must stay within [Minimum, Maximum]. Each branch above adjusts Maximum first so this
       // assignment fits.
-      scrollBar.Value = num2;
+      scrollBar.Value = newValue;
     }
 
     /// <summary>
@@ -506,8 +506,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
         else
         {
           // The step moves the offset toward zero whatever its sign. For example, -8 becomes -3.
-          int num = positionForOverscroll > 0 ? -5 : 5;
-          int position = positionForOverscroll + num;
+          int step = positionForOverscroll > 0 ? -5 : 5;
+          int position = positionForOverscroll + step;
           this.SetScrollPositionForOverscroll(scrollBarDirection, position);
           if (scrollBar != null)
             scrollBar.Maximum -= 5;
@@ -696,31 +696,31 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
     {
       if (this._hscroll == null)
         return;
-      int num1 = 0;
+      int x = 0;
       // Without a vertical bar the horizontal bar spans the full width. With one, it is shortened,
       // and shifted right in right-to-left layout.
-      int num2 = this.ClientRectangle.Width;
+      int width = this.ClientRectangle.Width;
       if (this._vscroll != null)
       {
         if (this.RightToLeft == RightToLeft.Yes)
-          num1 += this._vscroll.Width;
-        num2 -= this._vscroll.Width;
+          x += this._vscroll.Width;
+        width -= this._vscroll.Width;
       }
       int y = this.ClientRectangle.Height - this._hscroll.Height;
-      this._hscroll.Location = new Point(num1, y);
-      this._hscroll.Width = num2;
+      this._hscroll.Location = new Point(x, y);
+      this._hscroll.Width = width;
       this._hscroll.Minimum = 0;
       this._hscroll.Maximum = Math.Max(0, this.ScrollableArea.Width);
       // The minimum of 5 keeps LargeChange positive on tiny controls, and SmallChange is a fifth
       // of a screen. For example, a width of 400 gives steps of 400 and 80.
-      this._hscroll.LargeChange = Math.Max(5, num2);
+      this._hscroll.LargeChange = Math.Max(5, width);
       this._hscroll.SmallChange = this._hscroll.LargeChange / 5;
-      int num3 = Math.Max(0, this._hscroll.Maximum - this._hscroll.LargeChange);
+      int maxValue = Math.Max(0, this._hscroll.Maximum - this._hscroll.LargeChange);
       // The value is clamped when the content or view shrinks. The clamped limit also becomes the
       // origin max that overscroll and bouncing return to.
-      if (this._hscroll.Value > num3)
-        this._hscroll.Value = num3;
-      this.SetOriginMaxScroll(ScrollableView.ScrollBarDirection.Horizontal, num3);
+      if (this._hscroll.Value > maxValue)
+        this._hscroll.Value = maxValue;
+      this.SetOriginMaxScroll(ScrollableView.ScrollBarDirection.Horizontal, maxValue);
       this._hscroll.BringToFront();
     }
 
@@ -751,11 +751,11 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
         this._vscroll.LargeChange = 1;
         this._vscroll.SmallChange = 1;
       }
-      int num = Math.Max(0, this._vscroll.Maximum - this._vscroll.LargeChange);
-      int limit = this.IsPagedScrolling ? this._vscroll.Maximum : num;
+      int maxValue = Math.Max(0, this._vscroll.Maximum - this._vscroll.LargeChange);
+      int limit = this.IsPagedScrolling ? this._vscroll.Maximum : maxValue;
       if (this._vscroll.Value > limit)
         this._vscroll.Value = limit;
-      this.SetOriginMaxScroll(ScrollableView.ScrollBarDirection.Vertical, num);
+      this.SetOriginMaxScroll(ScrollableView.ScrollBarDirection.Vertical, maxValue);
       this._vscroll.BringToFront();
     }
 
