@@ -65,11 +65,11 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
 			{
 				size = other.Size * 0.03937007874015748;
 			}
-			int num = this.Size.Width.CompareTo(size.Width);
-			int num2 = this.Size.Height.CompareTo(size.Height);
-			if (num2 != 0 || num != 0)
+			int widthOrder = this.Size.Width.CompareTo(size.Width);
+			int heightOrder = this.Size.Height.CompareTo(size.Height);
+			if (heightOrder != 0 || widthOrder != 0)
 			{
-				if (num2 < 0 || num < 0)
+				if (heightOrder < 0 || widthOrder < 0)
 				{
 					return -1;
 				}
