@@ -138,16 +138,16 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 		/// </summary>
 		private static int FillTreeDataOnNode<T>(T node, List<T> results) where T : TreeNode<T>
 		{
-			int num = -1;
+			int rootSlot = -1;
 			// Every node is colored black. A tree that is perfectly balanced meets the red/black
 			// rules without using any red nodes.
 			node.TreeNodeColor = RedBlackColor.Black;
 			List<T> children = node.Children;
 			if (children.Count > 0)
 			{
-				foreach (T item3 in children)
+				foreach (T child in children)
 				{
-					ResetTreeData(item3);
+					ResetTreeData(child);
 				}
 				// Sorting goes through DirectoryEntry.CompareTo, so entries are ordered by name
 				// length first and then by name. The balanced layout relies on this order.
@@ -155,14 +155,14 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 				// The offset results.Count turns positions within the child list into absolute
 				// slots. For example, with 3 children appended at slot 1, the pivot child at
 				// position 1 is stored as 2.
-				num = FillTreeDataOnChildren<T>(children, results.Count, -1, 0, children.Count - 1);
+				rootSlot = FillTreeDataOnChildren<T>(children, results.Count, -1, 0, children.Count - 1);
 				results.AddRange(children);
-				foreach (T item4 in children)
+				foreach (T child in children)
 				{
-					item4.Index = TreeBuilder.FillTreeDataOnNode<T>(item4, results);
+					child.Index = TreeBuilder.FillTreeDataOnNode<T>(child, results);
 				}
 			}
-			return num;
+			return rootSlot;
 		}
 
 		private static void GetLeftSibling<T>(List<T> results, T node) where T : TreeNode<T>
@@ -199,8 +199,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 
 		private static int FillTreeDataOnChildren<T>(List<T> children, int arrSize, int returnCode, int lower, int upper) where T : TreeNode<T>
 		{
-			int num = CalculatePivotIndex(lower, upper);
-			T val = children[num];
+			int pivot = CalculatePivotIndex(lower, upper);
+			T val = children[pivot];
 			if (val.AddedToTree)
 			{
 				return returnCode;
@@ -212,28 +212,28 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 				// siblings are linked.
 				return lower + arrSize;
 			}
-			// num2 is derived from num, which is an absolute position in the list rather than an
+			// halfPivot is derived from pivot, which is an absolute position in the list rather than an
 			// offset within the range.
-			int num2 = num / 2;
-			if (num2 <= 0)
+			int halfPivot = pivot / 2;
+			if (halfPivot <= 0)
 			{
-				num2 = 1;
+				halfPivot = 1;
 			}
-			int num3 = CalculatePivotIndex(lower, num - 1);
-			int index = CalculatePivotIndex(num + 1, upper);
-			if (num2 == 1 && children[num3].AddedToTree && children[index].AddedToTree)
+			int leftPivot = CalculatePivotIndex(lower, pivot - 1);
+			int index = CalculatePivotIndex(pivot + 1, upper);
+			if (halfPivot == 1 && children[leftPivot].AddedToTree && children[index].AddedToTree)
 			{
-				return num + arrSize;
+				return pivot + arrSize;
 			}
-			if (num3 > -1 && num3 >= lower)
+			if (leftPivot > -1 && leftPivot >= lower)
 			{
-				val.LeftSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.LeftSibling, lower, num - 1);
+				val.LeftSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.LeftSibling, lower, pivot - 1);
 			}
 			if (index < children.Count && index <= upper)
 			{
-				val.RightSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.RightSibling, num + 1, upper);
+				val.RightSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.RightSibling, pivot + 1, upper);
 			}
-			return num + arrSize;
+			return pivot + arrSize;
 		}
 
 		private static int CalculatePivotIndex(int lower, int upper)
