@@ -98,28 +98,28 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			// link.
 			if (root.Index > 0)
 			{
-				T val = children[root.Index];
-				val.Parent = root;
-				root.Children.Add(val);
-				TreeBuilder.AddRange<T>(val, children);
+				T firstChild = children[root.Index];
+				firstChild.Parent = root;
+				root.Children.Add(firstChild);
+				TreeBuilder.AddRange<T>(firstChild, children);
 			}
 			if (root.LeftSibling > 0)
 			{
-				T val2 = children[root.LeftSibling];
-				val2.Parent = root.Parent;
+				T leftSibling = children[root.LeftSibling];
+				leftSibling.Parent = root.Parent;
 				// The left sibling is inserted in front of this node, and the right sibling
 				// directly after it. This keeps the parent's child list in sorted order.
-				int item = root.Parent.Children.IndexOf(root);
-				val2.Parent.Children.Insert(item, val2);
-				TreeBuilder.AddRange<T>(val2, children);
+				int insertAt = root.Parent.Children.IndexOf(root);
+				leftSibling.Parent.Children.Insert(insertAt, leftSibling);
+				TreeBuilder.AddRange<T>(leftSibling, children);
 			}
 			if (root.RightSibling > 0)
 			{
-				T val3 = children[root.RightSibling];
-				val3.Parent = root.Parent;
-				int item2 = root.Parent.Children.IndexOf(root) + 1;
-				root.Parent.Children.Insert(item2, val3);
-				TreeBuilder.AddRange<T>(val3, children);
+				T rightSibling = children[root.RightSibling];
+				rightSibling.Parent = root.Parent;
+				int insertAt = root.Parent.Children.IndexOf(root) + 1;
+				root.Parent.Children.Insert(insertAt, rightSibling);
+				TreeBuilder.AddRange<T>(rightSibling, children);
 			}
 		}
 
@@ -171,16 +171,16 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			{
 				return;
 			}
-			T item = results[node.LeftSibling];
-			if ((object)item.Parent == null)
+			T sibling = results[node.LeftSibling];
+			if ((object)sibling.Parent == null)
 			{
 				return;
 			}
-			item.Parent = node.Parent;
-			int item2 = node.Parent.Children.IndexOf(node);
-			item.Parent.Children.Insert(item2, item);
+			sibling.Parent = node.Parent;
+			int insertAt = node.Parent.Children.IndexOf(node);
+			sibling.Parent.Children.Insert(insertAt, sibling);
 			node.AddedToTree = true;
-			TreeBuilder.GetLeftSibling<T>(results, item);
+			TreeBuilder.GetLeftSibling<T>(results, sibling);
 		}
 
 		private static void GetRightSibling<T>(List<T> results, T node) where T : TreeNode<T>
@@ -189,23 +189,23 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			{
 				return;
 			}
-			T item = results[node.RightSibling];
-			item.Parent = node.Parent;
-			int item2 = node.Parent.Children.IndexOf(node) + 1;
-			node.Parent.Children.Insert(item2, item);
+			T sibling = results[node.RightSibling];
+			sibling.Parent = node.Parent;
+			int insertAt = node.Parent.Children.IndexOf(node) + 1;
+			node.Parent.Children.Insert(insertAt, sibling);
 			node.AddedToTree = true;
-			TreeBuilder.GetRightSibling<T>(results, item);
+			TreeBuilder.GetRightSibling<T>(results, sibling);
 		}
 
 		private static int FillTreeDataOnChildren<T>(List<T> children, int arrSize, int returnCode, int lower, int upper) where T : TreeNode<T>
 		{
 			int pivot = CalculatePivotIndex(lower, upper);
-			T val = children[pivot];
-			if (val.AddedToTree)
+			T pivotNode = children[pivot];
+			if (pivotNode.AddedToTree)
 			{
 				return returnCode;
 			}
-			val.AddedToTree = true;
+			pivotNode.AddedToTree = true;
 			if (lower == upper)
 			{
 				// For a single-element range, the absolute slot is returned directly and no
@@ -227,11 +227,11 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			}
 			if (leftPivot > -1 && leftPivot >= lower)
 			{
-				val.LeftSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.LeftSibling, lower, pivot - 1);
+				pivotNode.LeftSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, pivotNode.LeftSibling, lower, pivot - 1);
 			}
 			if (index < children.Count && index <= upper)
 			{
-				val.RightSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.RightSibling, pivot + 1, upper);
+				pivotNode.RightSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, pivotNode.RightSibling, pivot + 1, upper);
 			}
 			return pivot + arrSize;
 		}
