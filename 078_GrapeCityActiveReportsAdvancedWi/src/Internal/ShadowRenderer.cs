@@ -158,28 +158,28 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 					_shadowBitmap.SetPixel(m, n, color5);
 				}
 			}
-			for (int num = 0; num < 8; num++)
+			for (int x = 0; x < 8; x++)
 			{
-				for (int num2 = 0; num2 < 8; num2++)
+				for (int y = 0; y < 8; y++)
 				{
-					Color color6 = CreateShadowColorFromGradient((((Gradient[8 - num - 1] < Gradient[num2]) ? Gradient[8 - num - 1] : Gradient[num2]) * 0.8f));
-					_shadowBitmap.SetPixel(_size.Width - 8 + num, num2, color6);
+					Color color6 = CreateShadowColorFromGradient((((Gradient[8 - x - 1] < Gradient[y]) ? Gradient[8 - x - 1] : Gradient[y]) * 0.8f));
+					_shadowBitmap.SetPixel(_size.Width - 8 + x, y, color6);
 				}
 			}
-			for (int num3 = 0; num3 < 8; num3++)
+			for (int x = 0; x < 8; x++)
 			{
-				for (int num4 = 0; num4 < 8; num4++)
+				for (int y = 0; y < 8; y++)
 				{
-					Color color7 = CreateShadowColorFromGradient((((Gradient[8 - num3 - 1] < Gradient[8 - num4 - 1]) ? Gradient[8 - num3 - 1] : Gradient[8 - num4 - 1]) * 0.8f));
-					_shadowBitmap.SetPixel(_size.Width - 8 + num3, _size.Height - 8 + num4, color7);
+					Color color7 = CreateShadowColorFromGradient((((Gradient[8 - x - 1] < Gradient[8 - y - 1]) ? Gradient[8 - x - 1] : Gradient[8 - y - 1]) * 0.8f));
+					_shadowBitmap.SetPixel(_size.Width - 8 + x, _size.Height - 8 + y, color7);
 				}
 			}
-			for (int num5 = 0; num5 < 8; num5++)
+			for (int x = 0; x < 8; x++)
 			{
-				for (int num6 = 0; num6 < 8; num6++)
+				for (int y = 0; y < 8; y++)
 				{
-					Color color8 = CreateShadowColorFromGradient((((Gradient[num5] < Gradient[8 - num6 - 1]) ? Gradient[num5] : Gradient[8 - num6 - 1]) * 0.8f));
-					_shadowBitmap.SetPixel(num5, _size.Height - 8 + num6, color8);
+					Color color8 = CreateShadowColorFromGradient((((Gradient[x] < Gradient[8 - y - 1]) ? Gradient[x] : Gradient[8 - y - 1]) * 0.8f));
+					_shadowBitmap.SetPixel(x, _size.Height - 8 + y, color8);
 				}
 			}
 		}
