@@ -93,9 +93,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 		{
 			// Alpha is the gradient times 150, e.g. 0.4 gives alpha 60; colour channels are
 			// premultiplied by that alpha, which stays zero for the black frame colour.
-			byte b = (byte)(g * (float)(int)FrameColor.A);
-			float num = (float)(int)b / 255f;
-			return Color.FromArgb(b, (byte)((float)(int)FrameColor.R * num), (byte)((float)(int)FrameColor.G * num), (byte)((float)(int)FrameColor.B * num));
+			byte b = (byte)(g * FrameColor.A);
+			float num = b / 255f;
+			return Color.FromArgb(b, (byte)(FrameColor.R * num), (byte)(FrameColor.G * num), (byte)(FrameColor.B * num));
 		}
 
 		private static Color CreateShadowColorFromFrameIndex(int frameIndex)
