@@ -93,9 +93,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 		{
 			// Alpha is the gradient times 150, e.g. 0.4 gives alpha 60; colour channels are
 			// premultiplied by that alpha, which stays zero for the black frame colour.
-			byte b = (byte)(g * FrameColor.A);
-			float num = b / 255f;
-			return Color.FromArgb(b, (byte)(FrameColor.R * num), (byte)(FrameColor.G * num), (byte)(FrameColor.B * num));
+			byte alpha = (byte)(g * FrameColor.A);
+			float alphaFraction = alpha / 255f;
+			return Color.FromArgb(alpha, (byte)(FrameColor.R * alphaFraction), (byte)(FrameColor.G * alphaFraction), (byte)(FrameColor.B * alphaFraction));
 		}
 
 		private static Color CreateShadowColorFromFrameIndex(int frameIndex)
