@@ -17,9 +17,9 @@ internal static class DataSeriesFactory
             return list;
         // Time-scale series come first and value series after, so range series always precede
         // value series in the output.
-        List<ChartValue> list1 = chartWizardModel.ChartValues.Where(x => x.ValueType == ValueType.TimeScale).ToList();
-        if (list1.Count > 0)
-            list.AddRange(new RangeSeriesBuilder(list1).CreateValues());
+        List<ChartValue> timeScaleValues = chartWizardModel.ChartValues.Where(x => x.ValueType == ValueType.TimeScale).ToList();
+        if (timeScaleValues.Count > 0)
+            list.AddRange(new RangeSeriesBuilder(timeScaleValues).CreateValues());
         var half = chartWizardModel.ChartValues.Where(x => x.ValueType == ValueType.Value).ToList();
         if (half.Count > 0)
             list.AddRange(new ValueSeriesBuilder(half, chartWizardModel.ChartType).CreateValues());
