@@ -112,10 +112,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 			{
 				str = null;
 			}
-			string str1 = str;
-			if (str1 != null)
+			if (str != null)
 			{
-				string str2 = str1.Remove(str1.Length - ".resources".Length);
+				string str2 = str.Remove(str.Length - ".resources".Length);
 				resourceManager = new ResourceManager(str2, base.MainAssembly);
 				this._localizedManagers.TryAdd(cultureName, resourceManager);
 				return true;
