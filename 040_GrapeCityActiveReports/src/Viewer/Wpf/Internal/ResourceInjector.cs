@@ -96,10 +96,10 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 
 		private bool FindResourceManager(string cultureName, string localBaseName, out ResourceManager resourceManager)
 		{
-			string str;
+			string resourceName;
 			if (cultureName == "zh-CN" || cultureName == "ja")
 			{
-				str = base.MainAssembly.GetManifestResourceNames()
+				resourceName = base.MainAssembly.GetManifestResourceNames()
 					.FirstOrDefault<string>((string x) => {
 						if (!x.StartsWith(localBaseName, StringComparison.InvariantCultureIgnoreCase))
 						{
@@ -110,12 +110,12 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 			}
 			else
 			{
-				str = null;
+				resourceName = null;
 			}
-			if (str != null)
+			if (resourceName != null)
 			{
-				string str2 = str.Remove(str.Length - ".resources".Length);
-				resourceManager = new ResourceManager(str2, base.MainAssembly);
+				string resourceBaseName = resourceName.Remove(resourceName.Length - ".resources".Length);
+				resourceManager = new ResourceManager(resourceBaseName, base.MainAssembly);
 				this._localizedManagers.TryAdd(cultureName, resourceManager);
 				return true;
 			}
