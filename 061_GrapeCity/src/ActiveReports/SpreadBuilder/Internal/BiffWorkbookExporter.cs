@@ -458,16 +458,16 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         {
             if (locked)
             {
-                ushort num = 0x12;
-                ushort num2 = 2;
-                ushort num3 = 0;
+                ushort recordType = 0x12;
+                ushort recordLength = 2;
+                ushort flag = 0;
                 if (locked)
                 {
-                    num3 = 1;
+                    flag = 1;
                 }
-                writer.Write(num);
-                writer.Write(num2);
-                writer.Write(num3);
+                writer.Write(recordType);
+                writer.Write(recordLength);
+                writer.Write(flag);
             }
         }
 
@@ -477,20 +477,20 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         /// </summary>
         private void RSwriteProtectWindows(BinaryWriter writer, bool locked)
         {
-            ushort num = 0x19;
-            ushort num2 = 2;
-            ushort num3 = 0;
+            ushort recordType = 0x19;
+            ushort recordLength = 2;
+            ushort flag = 0;
             if (locked)
             {
-                num3 = 1;
+                flag = 1;
             }
             else
             {
-                num3 = 0;
+                flag = 0;
             }
-            writer.Write(num);
-            writer.Write(num2);
-            writer.Write(num3);
+            writer.Write(recordType);
+            writer.Write(recordLength);
+            writer.Write(flag);
         }
 
         private void RSwriteTabIds(BinaryWriter writer, int nSheets)
@@ -499,10 +499,10 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             // and its length is 2 bytes per sheet.
             if (nSheets > 1)
             {
-                ushort value = 0x13d;
-                ushort num2 = (ushort) (2 * nSheets);
-                writer.Write(value);
-                writer.Write(num2);
+                ushort recordType = 0x13d;
+                ushort recordLength = (ushort) (2 * nSheets);
+                writer.Write(recordType);
+                writer.Write(recordLength);
                 for (ushort i = 0; i < nSheets; i = (ushort) (i + 1))
                 {
                     writer.Write(i);
@@ -514,21 +514,21 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         {
             if (fixedValue)
             {
-                ushort num = 0x161;
-                ushort num2 = 2;
-                ushort num3 = 0;
-                writer.Write(num);
-                writer.Write(num2);
-                writer.Write(num3);
+                ushort recordType = 0x161;
+                ushort recordLength = 2;
+                ushort flag = 0;
+                writer.Write(recordType);
+                writer.Write(recordLength);
+                writer.Write(flag);
             }
         }
 
         private void RSwriteCodePage(BinaryWriter writer)
         {
-            ushort num = 0x42;
-            ushort num2 = 2;
-            writer.Write(num);
-            writer.Write(num2);
+            ushort recordType = 0x42;
+            ushort recordLength = 2;
+            writer.Write(recordType);
+            writer.Write(recordLength);
             // Uses the ANSI code page of the current thread culture, so output depends on the
             // machine's regional settings.
             ushort value = (ushort) CultureInfo.CurrentCulture.TextInfo.ANSICodePage;
@@ -551,16 +551,16 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                         return;
                     }
                 }
-                ushort num = 0x5b;
+                ushort recordType = 0x5b;
                 string str = string.IsNullOrEmpty(sharingSign) ? SheetConversions.DEFAULT_PROTECTEDBY : sharingSign;
-                ushort num2 = (ushort) Math.Min(0x6d, str.Length);
-                ushort num3 = (ushort) ((4 + (num2 * 2)) + 3);
-                writer.Write(num);
-                writer.Write(num3);
+                ushort nameLength = (ushort) Math.Min(0x6d, str.Length);
+                ushort recordLength = (ushort) ((4 + (nameLength * 2)) + 3);
+                writer.Write(recordType);
+                writer.Write(recordLength);
                 writer.Write((ushort) (shareRecommended ? 1 : 0));
-                ushort num4 = string.IsNullOrEmpty(writeProtectPassword) ? ((ushort) 0) : PasswordVerifier.CreatePasswordVerifier1(writeProtectPassword);
-                writer.Write(num4);
-                writer.Write(num2);
+                ushort passwordVerifier = string.IsNullOrEmpty(writeProtectPassword) ? ((ushort) 0) : PasswordVerifier.CreatePasswordVerifier1(writeProtectPassword);
+                writer.Write(passwordVerifier);
+                writer.Write(nameLength);
                 writer.Write((byte) 1);
                 if (str.Length > 0x6d)
                 {
@@ -582,8 +582,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             {
                 try
                 {
-                    ushort num = 0x5c;
-                    ushort num2 = 0x70;
+                    ushort recordType = 0x5c;
+                    ushort recordLength = 0x70;
                     // The string is written in UTF-16, so its character count must stay within the
                     // record: 54 characters take 3 + 108 bytes, and one space byte makes 0x70.
                     StringBuilder builder = new StringBuilder(author, 0x70);
@@ -592,8 +592,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                         builder.Length = 54;
                     }
                     builder.Append(' ', 54 - builder.Length);
-                    writer.Write(num);
-                    writer.Write(num2);
+                    writer.Write(recordType);
+                    writer.Write(recordLength);
                     writer.Write(UnicodeStringWriter.GetStringBytes(builder.ToString()));
                     writer.Write((byte) 0x20);
                 }
