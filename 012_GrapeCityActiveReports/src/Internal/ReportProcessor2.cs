@@ -689,7 +689,7 @@ namespace GrapeCity.ActiveReports.Internal
 						continue;
 
 					if ((pControl is PageBreak) && !((PageBreak)pControl).Enabled)
-						continue; //see issue 44607
+						continue;
 
 					controlList.Add(pControl);
 
@@ -1121,7 +1121,7 @@ namespace GrapeCity.ActiveReports.Internal
 						{
 							status = ExecStatus.Completed;
 						}
-						//HACK: Fix for issue 19355. Ensure, ReportEnd2 fires even after subreport finished layout.
+						//HACK: Ensure, ReportEnd2 fires even after subreport finished layout.
 						if (m_phase == 6 && IsSubReport && !m_bSubReportEndFired && ((flags & ExecMode.Render) != 0 || m_pageLayout.LayoutListIsEmpty()))
 						{
 							m_report.RaiseReportEnd2();
@@ -1631,7 +1631,7 @@ namespace GrapeCity.ActiveReports.Internal
 
 			SectionType sectType = section.Type;
 
-			// Skip the Group footer, as they should skip the CGrpNRFEntry step #22472
+			// Skip the Group footer, as they should skip the CGrpNRFEntry step
 			if (!section._bFormatCompleted)
 			{
 				// Update bound fields before processing sections so that SubReports inside the sections are able to get the correct values.
@@ -1656,12 +1656,12 @@ namespace GrapeCity.ActiveReports.Internal
 				return false;
 			}
 
-			// fix bug 22466: a blank page region is output when repeatToFill is enabled.
+			// otherwise a blank page region is output when repeatToFill is enabled.
 			if (sectType == SectionType.GroupFooter && IsRepeatDetailToFill())
 				RepeatDetailToFill(section.Height);
 
 			m_pageLayout.AddSection(section);
-			// bug 22484: After adding detail to cache, reset ---- and desc and new identity to false
+			// After adding detail to cache, reset ---- and desc and new identity to false
 			section._bFormatCompleted = false;
 
 			if (IsCancelled)
@@ -1704,7 +1704,7 @@ namespace GrapeCity.ActiveReports.Internal
 				m_report.m_bindingLayer.UpdateBoundSubReports(section);
 			FormatSection(section);
 			// recalculate bindings after formatting as data sources for sub reports may be controlled via format events
-			// and should be initialized BEFORE sub report datasets are evaluated/committed - Issue: AR20#17668 & 17669
+			// and should be initialized BEFORE sub report datasets are evaluated/committed
 			if (sectType != SectionType.GroupFooter)
 				m_report.m_bindingLayer.UpdateBoundSubReports(section);
 
@@ -1808,7 +1808,7 @@ namespace GrapeCity.ActiveReports.Internal
 				pSection.RunControlScripts(m_report);
 			}
 
-			// fix subreport HasData issue 22783
+			// fix subreport HasData
 			if (pageHeaderBindingCache != null)
 				pageHeaderBindingCache.Update(m_report);
 
@@ -2441,7 +2441,7 @@ namespace GrapeCity.ActiveReports.Internal
 					// another instance of that group's header is already in the layout.
 					if (pFixup.m_item.bRepeatPiece && pFixup.m_item.m_repStyle == RepeatStyle.OnPageIncludeNoDetail)
 					{
-						//group header has already been printed, skip the CommitTotalArray (issue 22925)
+						//group header has already been printed, skip the CommitTotalArray
 						var count = m_pageLayout.GetListCount();
 						int i;
 						for (i = 0; i < count; ++i)
