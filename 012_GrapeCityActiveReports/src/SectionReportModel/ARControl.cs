@@ -372,7 +372,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
                         };
                     }
 
-                    //do not allow sub report names in the main report. Issue5450
+                    //do not allow sub report names in the main report.
                     if (m_theReport != null && m_theReport is SectionReport && site == null && !((SectionReport) m_theReport).ValidateControlName(value))
                     {
                         throw new ReportException(string.Format(Resources.ControlException1, value)) 
@@ -381,7 +381,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
                         };
                     }
 
-                    // do not allow a sub report name that already exists in the main report. Issue5423 
+                    // do not allow a sub report name that already exists in the main report.
                     if (m_theReport != null && m_theReport is SectionReport && !((SectionReport)m_theReport).ValidateSiteName(this, value))
                     {
                         throw new ReportException(string.Format(Resources.ControlsException4, value)) 
