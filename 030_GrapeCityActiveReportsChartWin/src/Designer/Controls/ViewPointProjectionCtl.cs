@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			this.panelViewPoint.Height = Height - panelViewPoint.Top * 2;
 			// put both panels in the same location - sync is handled in the visibility change events
 			panelPerspective.Location = panelOrtho.Location;
-			// fix 87240: the nudXX controls are Validated by other controls when using arrow buttons. (event processing order in MS belongs to container, but Mono sends them to the controls)
+			// the nudXX controls are Validated by other controls when using arrow buttons. (event processing order in MS belongs to container, but Mono sends them to the controls)
 			this.nudHR.Maximum = this.nudVR.Maximum = 90;
 			this.nudHR.Minimum = this.nudVR.Minimum = -90;
 
