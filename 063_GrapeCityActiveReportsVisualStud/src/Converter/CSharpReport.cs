@@ -270,7 +270,6 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 
       var compileUnit = new CodeCompileUnit();
 
-      // [2.0] fix defect 126401
       var my_namespace = new CodeNamespace("ARTemp");
       compileUnit.Namespaces.Add(my_namespace);
       my_namespace.Types.Add(codeUnit);
@@ -336,7 +335,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
           activeReportIndex = code.IndexOf("CalroRenamics.ActiveReports.ActiveReport", sectionReportStartIndex);
           if (activeReportIndex != -1)
           {
-            // Fix bug 58870. Check that char after "ActiveReport" is '3'. If yes then this is already converted code.
+            // Check that char after "ActiveReport" is '3'. If yes then this is already converted code.
             int index = activeReportIndex + "CalroRenamics.ActiveReports.ActiveReport".Length;
             if (code.Length <= index || code[index] != '3')
             {
@@ -354,7 +353,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
         }
         else
         {
-          // Fix bug 58870. Check that char after "ActiveReport" is '3'. If yes then this is already converted code.
+          // Check that char after "ActiveReport" is '3'. If yes then this is already converted code.
           int index = activeReportIndex + "ActiveReport".Length;
           // A name at the very end of the text has no following character and counts as not
           // converted.
