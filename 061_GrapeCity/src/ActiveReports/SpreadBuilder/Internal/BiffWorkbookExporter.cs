@@ -641,14 +641,14 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         private void write_cStrA_to(BinaryWriter bw, SharedStringTable2 strTbl)
         {
             byte[] bytes = null;
-            bool flag = false;
-            bool flag2 = true;
+            bool done = false;
+            bool isFirstRecord = true;
             MemoryStream output = new MemoryStream(0x2023);
-            int num2 = 0;
+            int offset = 0;
             // This is the payload limit for the first record. The SST header adds 8 bytes of
             // counts to it, so the whole record comes to 0x201F bytes; continuations then get the
             // full 0x201F.
-            int num3 = 0x2017;
+            int limit = 0x2017;
             string current = null;
             short length = 0;
             StringEnumerator si = strTbl.Values.GetEnumerator();
@@ -658,13 +658,13 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 // The count is a short, so a string longer than 32767 characters wraps.
                 length = (short) current.Length;
                 bytes = Encoding.Unicode.GetBytes(current);
-                num2 = 0;
+                offset = 0;
             }
-            while (!flag)
+            while (!done)
             {
-                if ((bytes != null) && (num2 < bytes.Length))
+                if ((bytes != null) && (offset < bytes.Length))
                 {
-                    if (num2 == 0)
+                    if (offset == 0)
                     {
                         output.WriteByte((byte) length);
                         output.WriteByte((byte) (length >> 8));
@@ -677,42 +677,42 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                     // Takes as many bytes of the current string as fit before the limit. An odd
                     // count is trimmed by one so that a UTF-16 character is never split across
                     // records.
-                    int count = (int) Math.Min((long) (bytes.Length - num2), (long) (num3 - output.Position));
+                    int count = (int) Math.Min((long) (bytes.Length - offset), (long) (limit - output.Position));
                     if ((count > 0) && ((count % 2) != 0))
                     {
                         count--;
                     }
-                    output.Write(bytes, num2, count);
-                    num2 += count;
+                    output.Write(bytes, offset, count);
+                    offset += count;
                 }
-                bool flag3 = false;
+                bool stringDone = false;
                 // With an empty table, bytes stays null. The loop ends at once and writes an SST
                 // holding only the two zero counts.
                 if (bytes == null)
                 {
-                    flag3 = true;
+                    stringDone = true;
                 }
-                else if (num2 == bytes.Length)
+                else if (offset == bytes.Length)
                 {
-                    flag3 = true;
+                    stringDone = true;
                 }
-                if (flag3)
+                if (stringDone)
                 {
-                    flag = !si.MoveNext();
-                    if (!flag)
+                    done = !si.MoveNext();
+                    if (!done)
                     {
                         current = si.Current;
                         bytes = Encoding.Unicode.GetBytes(current);
-                        num2 = 0;
+                        offset = 0;
                         length = (short) current.Length;
                     }
                 }
                 // The chunk is flushed once fewer than 5 bytes remain, which leaves no room for a
                 // 3-byte string header plus one character. It is also flushed after the last
                 // string.
-                if ((output.Position >= (num3 - 5)) || flag)
+                if ((output.Position >= (limit - 5)) || done)
                 {
-                    if (flag2)
+                    if (isFirstRecord)
                     {
                         bw.Write((short) 0xfc);
                         bw.Write((short) (8L + output.Position));
@@ -722,8 +722,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                         bw.Write(strTbl.Values.Count);
                         // Later chunks go out as CONTINUE records without the 8-byte count prefix,
                         // so they may use the full limit.
-                        num3 = 0x201f;
-                        flag2 = false;
+                        limit = 0x201f;
+                        isFirstRecord = false;
                     }
                     else
                     {
