@@ -802,13 +802,13 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         {
             foreach (XfRecord fn in exf.WrittenRecords)
             {
-                ushort byte_50 = fn.LeftBorderColor;
-                ushort num2 = fn.RightBorderColor;
-                ushort num3 = fn.TopBorderColor;
-                ushort num4 = fn.BottomBorderColor;
-                ushort num5 = fn.PatternForeColor;
-                ushort num6 = fn.PatternBackColor;
-                ushort num7 = fn.DiagonalBorderColor;
+                ushort leftBorderColor = fn.LeftBorderColor;
+                ushort rightBorderColor = fn.RightBorderColor;
+                ushort topBorderColor = fn.TopBorderColor;
+                ushort bottomBorderColor = fn.BottomBorderColor;
+                ushort patternForeColor = fn.PatternForeColor;
+                ushort patternBackColor = fn.PatternBackColor;
+                ushort diagonalBorderColor = fn.DiagonalBorderColor;
                 fn.LeftBorderColor = (ushort) (8 + this.colorMap[fn.LeftBorderColor]);
                 fn.RightBorderColor = (ushort) (8 + this.colorMap[fn.RightBorderColor]);
                 fn.TopBorderColor = (ushort) (8 + this.colorMap[fn.TopBorderColor]);
@@ -817,13 +817,13 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 fn.PatternForeColor = (ushort) (8 + this.colorMap[fn.PatternForeColor]);
                 fn.PatternBackColor = (ushort) (8 + this.colorMap[fn.PatternBackColor]);
                 this.RSwriteStyleXFTable(bw, fn);
-                fn.LeftBorderColor = byte_50;
-                fn.RightBorderColor = num2;
-                fn.TopBorderColor = num3;
-                fn.BottomBorderColor = num4;
-                fn.PatternForeColor = num5;
-                fn.PatternBackColor = num6;
-                fn.DiagonalBorderColor = num7;
+                fn.LeftBorderColor = leftBorderColor;
+                fn.RightBorderColor = rightBorderColor;
+                fn.TopBorderColor = topBorderColor;
+                fn.BottomBorderColor = bottomBorderColor;
+                fn.PatternForeColor = patternForeColor;
+                fn.PatternBackColor = patternBackColor;
+                fn.DiagonalBorderColor = diagonalBorderColor;
             }
         }
 
