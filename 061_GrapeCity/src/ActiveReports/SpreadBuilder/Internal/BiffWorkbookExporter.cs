@@ -837,15 +837,15 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 for (int i = 8; i < count; i++)
                 {
                     string s = fmtTable.FormatStrings[i];
-                    ushort num3 = fmtTable.Ids[i];
+                    ushort formatId = fmtTable.Ids[i];
                     writer.Write((ushort) 0x41e);
                     // The length is the UTF-16 bytes plus 5: id 2, count 2, option 1. The
                     // character count is a single byte here, so format strings over 255 characters
                     // wrap.
-                    ushort num4 = (ushort) Encoding.Unicode.GetByteCount(s);
-                    num4 = (ushort) (num4 + 5);
-                    writer.Write(num4);
-                    writer.Write(num3);
+                    ushort recordLength = (ushort) Encoding.Unicode.GetByteCount(s);
+                    recordLength = (ushort) (recordLength + 5);
+                    writer.Write(recordLength);
+                    writer.Write(formatId);
                     writer.Write((byte) s.Length);
                     writer.Write((byte) 0);
                     writer.Write((byte) 1);
