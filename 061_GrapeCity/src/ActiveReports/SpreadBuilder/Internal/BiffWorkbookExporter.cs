@@ -1107,30 +1107,30 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         /// </summary>
         private void RSwriteBiff8Hyperlinks(BinaryWriter writer, DDSheet pSheet)
         {
-            int num2;
+            int next;
             int count = pSheet.m_hyperlinkStrings.Count;
-            for (int i = 0; i < count; i = num2)
+            for (int i = 0; i < count; i = next)
             {
                 string str = pSheet.m_hyperlinkStrings[i];
                 // This counts the variable part: the URL in UTF-16 plus a terminating 0, then the
                 // fixed trailer arrays. It is stored both in the record length and in the moniker
                 // length field.
-                int num3 = ((Encoding.Unicode.GetByteCount(str) + excel_hyperlink_serialGUID.Length) + excel_hyperlink_serialVersion.Length) + excel_hyperlink_uriFlags.Length;
-                num3 += 2;
+                int monikerLength = ((Encoding.Unicode.GetByteCount(str) + excel_hyperlink_serialGUID.Length) + excel_hyperlink_serialVersion.Length) + excel_hyperlink_uriFlags.Length;
+                monikerLength += 2;
                 writer.Write((ushort) 440);
-                writer.Write((ushort) (HYPERLINK_DATALEN + num3));
+                writer.Write((ushort) (HYPERLINK_DATALEN + monikerLength));
                 writer.Write((ushort) pSheet.m_hyperlinkrow[i]);
                 writer.Write((ushort) pSheet.m_hyperlinkrow[i]);
                 writer.Write((ushort) pSheet.m_hyperlinkcol[i]);
                 writer.Write((ushort) pSheet.m_hyperlinkcol[i]);
                 writer.Write(Excel_Hyperlink_Magic);
-                writer.Write((uint) num3);
+                writer.Write((uint) monikerLength);
                 writer.Write(Encoding.Unicode.GetBytes(str));
                 writer.Write((ushort) 0);
                 writer.Write(excel_hyperlink_serialGUID);
                 writer.Write(excel_hyperlink_serialVersion);
                 writer.Write(excel_hyperlink_uriFlags);
-                num2 = i + 1;
+                next = i + 1;
             }
         }
 
