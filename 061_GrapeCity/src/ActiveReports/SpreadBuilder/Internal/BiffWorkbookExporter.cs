@@ -1190,12 +1190,12 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
-                        uint num3 = 0;
-                        uint num4 = 0;
-                        uint num5 = list[i];
-                        num4 = (uint) this.workbook.WorkBookGlobalsBOFOffset;
-                        num3 = num5 - num4;
-                        writer.Write(num3);
+                        uint relativeOffset = 0;
+                        uint globalsOffset = 0;
+                        uint dbCellOffset = list[i];
+                        globalsOffset = (uint) this.workbook.WorkBookGlobalsBOFOffset;
+                        relativeOffset = dbCellOffset - globalsOffset;
+                        writer.Write(relativeOffset);
                     }
                 }
             }
