@@ -1226,20 +1226,20 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 
         private void RSwriteBiff8CellRowBlocksAtomically(BinaryWriter writer, ICollection<uint> pos, ushort[] DBcellArr, int DBcellCount)
         {
-            long item = 0L;
-            item = writer.Seek(0, SeekOrigin.Current);
+            long position = 0L;
+            position = writer.Seek(0, SeekOrigin.Current);
             // Records the DBCELL position before it is written so the INDEX patch can point at it.
-            pos.Add((uint) item);
-            int num = 0;
+            pos.Add((uint) position);
+            int rowsSize = 0;
             for (int i = 0; i < DBcellCount; i++)
             {
-                num += DBcellArr[i];
+                rowsSize += DBcellArr[i];
             }
             writer.Write((ushort) 0xd7);
             // The length is 4 plus 2 per row in the block: a full block of 32 gives 4 + 64 = 68.
-            ushort num3 = (ushort) (4 + (2 * DBcellCount));
-            writer.Write(num3);
-            writer.Write((uint) num);
+            ushort recordLength = (ushort) (4 + (2 * DBcellCount));
+            writer.Write(recordLength);
+            writer.Write((uint) rowsSize);
             int index = 0;
             while (index < DBcellCount)
             {
