@@ -1157,28 +1157,28 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         {
             this.RSwriteBiff8CellDimension(writer, this.RSswap_cellmark_from_RangeLXYXY(curSheet.GetDimensions()));
             List<uint> list = new List<uint>();
-            ushort[] numArray = new ushort[0x20];
+            ushort[] rowSizes = new ushort[0x20];
             writer.Seek(0, SeekOrigin.Current);
-            int num = 0;
+            int rowsInBlock = 0;
             long position;
             foreach (SheetRow block in curSheet.BiffRows)
             {
-                num++;
+                rowsInBlock++;
                 this.RSwriteBiff8RowBlock(writer, block);
                 // Each entry records 20, the size of one ROW record including its header. The
                 // DBCELL writer sums these entries for its first field.
-                numArray[num - 1] = 20;
+                rowSizes[rowsInBlock - 1] = 20;
                 // Thirty-two rows close a block, matching the ceil(rows/32) placeholder count
                 // reserved in the INDEX record.
-                if (0x20 == num)
+                if (0x20 == rowsInBlock)
                 {
-                    this.RSwriteBiff8CellRowBlocksAtomically(writer, list, numArray, num);
-                    num = 0;
+                    this.RSwriteBiff8CellRowBlocksAtomically(writer, list, rowSizes, rowsInBlock);
+                    rowsInBlock = 0;
                 }
             }
-            if (num > 0)
+            if (rowsInBlock > 0)
             {
-                this.RSwriteBiff8CellRowBlocksAtomically(writer, list, numArray, num);
+                this.RSwriteBiff8CellRowBlocksAtomically(writer, list, rowSizes, rowsInBlock);
             }
             position = writer.Seek(0, SeekOrigin.Current);
             // Offsets are stored relative to the workbook globals BOF. The patch is skipped when
