@@ -1283,8 +1283,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             if (this.fileFormat == FileFormat.Biff8)
             {
                 bw.Write((ushort) 0xfd);
-                ushort num = 10;
-                bw.Write(num);
+                ushort recordLength = 10;
+                bw.Write(recordLength);
                 bw.Write((ushort) rownum);
                 bw.Write((ushort) cStr.Column);
                 ushort xfindex = this.xfIndexMap[cStr.XFIndex];
@@ -1293,17 +1293,17 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 // The model's string code is translated to its position in the written SST, so
                 // this must match the order the SST was written in.
                 bw.Write(stringIndex);
-                return num;
+                return recordLength;
             }
             throw new VersionNotImplementedException(Resources.VersionNotImplBiffCellLabel);
         }
 
         private ushort write_number_cell_to(BinaryWriter bw, BiffNumberCell cNum, int rownum)
         {
-            ushort num = 0x203;
-            ushort num2 = 14;
-            bw.Write(num);
-            bw.Write(num2);
+            ushort recordType = 0x203;
+            ushort recordLength = 14;
+            bw.Write(recordType);
+            bw.Write(recordLength);
             bw.Write((ushort) rownum);
             bw.Write((ushort) cNum.Column);
             ushort xfindex = this.xfIndexMap[cNum.XFIndex];
@@ -1311,15 +1311,15 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             // Written as an 8-byte IEEE double, the record's 14-byte body.
             double valueDouble = (double) cNum.ValueNumber;
             bw.Write(valueDouble);
-            return num2;
+            return recordLength;
         }
 
         private ushort write_error_cell_to(BinaryWriter bw, BiffBoolErrCell cErr, int rownum)
         {
-            ushort num = 0x205;
-            ushort num2 = 8;
-            bw.Write(num);
-            bw.Write(num2);
+            ushort recordType = 0x205;
+            ushort recordLength = 8;
+            bw.Write(recordType);
+            bw.Write(recordLength);
             bw.Write((ushort) rownum);
             bw.Write((ushort) cErr.Column);
             ushort xfindex = this.xfIndexMap[cErr.XFIndex];
@@ -1329,15 +1329,15 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             // Error and boolean values share record 0x205. The final byte is 1 for an error and 0
             // for a boolean.
             bw.Write((byte) 1);
-            return num2;
+            return recordLength;
         }
 
         private ushort write_bool_cell_to(BinaryWriter bw, BiffBoolCell cBool, int rownum)
         {
-            ushort num = 0x205;
-            ushort num2 = 8;
-            bw.Write(num);
-            bw.Write(num2);
+            ushort recordType = 0x205;
+            ushort recordLength = 8;
+            bw.Write(recordType);
+            bw.Write(recordLength);
             bw.Write((ushort) rownum);
             bw.Write((ushort) cBool.Column);
             ushort xfindex = this.xfIndexMap[cBool.XFIndex];
@@ -1349,20 +1349,20 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             }
             bw.Write(valBool);
             bw.Write((byte) 0);
-            return num2;
+            return recordLength;
         }
 
         private ushort write_blank_cell_to(BinaryWriter bw, BiffBlankCell cBlank, int rownum)
         {
-            ushort num = 0x201;
-            ushort num2 = 6;
-            bw.Write(num);
-            bw.Write(num2);
+            ushort recordType = 0x201;
+            ushort recordLength = 6;
+            bw.Write(recordType);
+            bw.Write(recordLength);
             bw.Write((ushort) rownum);
             bw.Write((ushort) cBlank.Column);
             ushort xfindex = this.xfIndexMap[cBlank.XFIndex];
             bw.Write(xfindex);
-            return num2;
+            return recordLength;
         }
 
         private void RSwriteBiff8CellDimension(BinaryWriter writer, DimensionsRecord pCellMarks)
