@@ -1309,7 +1309,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             ushort xfindex = this.xfIndexMap[cNum.XFIndex];
             bw.Write(xfindex);
             // Written as an 8-byte IEEE double, the record's 14-byte body.
-            double valueDouble = (double) cNum.ValueNumber;
+            double valueDouble = cNum.ValueNumber;
             bw.Write(valueDouble);
             return recordLength;
         }
