@@ -1450,32 +1450,32 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                     }
                     writer.Write(pageSetup.FitToPagesWide);
                     writer.Write(pageSetup.FitToPagesTall);
-                    ushort num2 = 0;
+                    ushort flags = 0;
                     if (PagePrintOrder.OverThenDown == pageSetup.Order)
                     {
-                        num2 = (ushort) (num2 | 1);
+                        flags = (ushort) (flags | 1);
                     }
                     if (PagePrintOrientation.Portrait == pageSetup.Orientation)
                     {
-                        num2 = (ushort) (num2 | 2);
+                        flags = (ushort) (flags | 2);
                     }
                     if (pageSetup.BlackAndWhite)
                     {
-                        num2 = (ushort) (num2 | 8);
+                        flags = (ushort) (flags | 8);
                     }
                     if (pageSetup.Draft)
                     {
-                        num2 = (ushort) (num2 | 0x10);
+                        flags = (ushort) (flags | 0x10);
                     }
                     if (pageSetup.PrintNotes)
                     {
-                        num2 = (ushort) (num2 | 0x20);
+                        flags = (ushort) (flags | 0x20);
                     }
                     if (-32768 != pageSetup.FirstPageNumber)
                     {
-                        num2 = (ushort) (num2 | 0x80);
+                        flags = (ushort) (flags | 0x80);
                     }
-                    writer.Write(num2);
+                    writer.Write(flags);
                     writer.Write((ushort) 600);
                     writer.Write((ushort) 600);
                     writer.Write((double) (pageSetup.HeaderMargin / 72.0));
