@@ -1526,8 +1526,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 // 2 plus 6 per break: 3 breaks give 20.
                 pageBreaks.Sort();
                 writer.Write((ushort) recHorizontalOrVertical);
-                ushort num2 = (ushort) (2 + (6 * count));
-                writer.Write(num2);
+                ushort recordLength = (ushort) (2 + (6 * count));
+                writer.Write(recordLength);
                 writer.Write((ushort) count);
                 for (int i = 0; i < count; i++)
                 {
@@ -1545,43 +1545,43 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         /// </summary>
         private void RSwriteBiff8IndexRecord(BinaryWriter writer, DDSheet curSheet)
         {
-            ushort num = 0;
-            ushort num2 = 0;
-            ushort num3 = 4;
-            ushort num4 = 4;
-            ushort num5 = (ushort) (4 + num4 + num4 + 4);
-            ushort num6 = 0;
+            ushort firstRow = 0;
+            ushort lastRow = 0;
+            ushort entrySize = 4;
+            ushort rowFieldSize = 4;
+            ushort recordLength = (ushort) (4 + rowFieldSize + rowFieldSize + 4);
+            ushort blockCount = 0;
             RowCollection biffRows = curSheet.BiffRows;
             // Worked example: 70 rows give ceil(70/32) = 3 blocks, so the length is 16 + 3*4 = 28.
-            num6 = (ushort) Math.Ceiling((double) (((double) biffRows.Count) / 32.0));
+            blockCount = (ushort) Math.Ceiling((double) (((double) biffRows.Count) / 32.0));
             if (biffRows.Count != 0)
             {
-                num5 = (ushort) (num5 + ((ushort) (num6 * num3)));
+                recordLength = (ushort) (recordLength + ((ushort) (blockCount * entrySize)));
             }
             if (biffRows.Count != 0)
             {
-                num = (ushort) biffRows.GetFirstRowIndex();
+                firstRow = (ushort) biffRows.GetFirstRowIndex();
                 // The last row is stored one past the final used row, making the range exclusive.
                 // Both values stay 0 when the sheet has no rows.
-                num2 = (ushort) (biffRows.GetLastRowIndex() + 1);
+                lastRow = (ushort) (biffRows.GetLastRowIndex() + 1);
             }
             else
             {
-                num = 0;
-                num2 = 0;
+                firstRow = 0;
+                lastRow = 0;
             }
             writer.Write((ushort) 0x20b);
-            writer.Write(num5);
+            writer.Write(recordLength);
             writer.Write((uint) 0);
             if (this.fileFormat == FileFormat.Biff8)
             {
-                writer.Write((uint) num);
-                writer.Write((uint) num2);
+                writer.Write((uint) firstRow);
+                writer.Write((uint) lastRow);
             }
             else
             {
-                writer.Write(num);
-                writer.Write(num2);
+                writer.Write(firstRow);
+                writer.Write(lastRow);
             }
             writer.Write((uint) 0);
             // This is where the placeholder array starts. The patch step seeks back here, so no
@@ -1589,7 +1589,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             curSheet.IndexRecordOffset = (uint) writer.Seek(0, SeekOrigin.Current);
             if (biffRows.Count != 0)
             {
-                for (int i = 0; i < num6; i++)
+                for (int i = 0; i < blockCount; i++)
                 {
                     writer.Write((uint) 0);
                 }
