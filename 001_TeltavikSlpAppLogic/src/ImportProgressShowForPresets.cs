@@ -1,4 +1,4 @@
-// Written for the build: the progress window of the preset key import (TextImport.9.cs). The
+// Written for the build: the progress window of the preset key import (TextImport.AutomatedPresetKey.cs). The
 // import sets the record count, shows the window, counts each record up and stops when Cancel
 // has been pressed. Laid out as ImportProgressShow.
 using System;
