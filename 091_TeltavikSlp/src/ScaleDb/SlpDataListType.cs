@@ -1,5 +1,5 @@
 // Written for the build: the offset from the received table id to the production table id of an
-// error log entry (SlpScale.7.cs). Transactions received to production use table 200, which is
+// error log entry (SlpScale.CompareAndStatus.cs). Transactions received to production use table 200, which is
 // SlpProdTableId.IzTransaction itself, so the offset is 0.
 namespace Teltavik.Slp.ScaleDb
 {

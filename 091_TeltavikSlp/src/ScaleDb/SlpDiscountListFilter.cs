@@ -1,5 +1,5 @@
 // Written for the build: table 105, whose filter ranges tables 169 and 171 use (SlpScale.cs
-// ExcludedByFilter, SlpScale.7.cs CheckFilter).
+// ExcludedByFilter, SlpScale.CompareAndStatus.cs CheckFilter).
 namespace Teltavik.Slp.ScaleDb
 {
 	public enum SlpDiscountListFilter

@@ -1,4 +1,4 @@
-// Written for the build: the scale error code that makes a request fail for good (SlpScale.7.cs
+// Written for the build: the scale error code that makes a request fail for good (SlpScale.CompareAndStatus.cs
 // IsFatalRequestError). No file shows its number; this value is an assumption.
 namespace Teltavik.Slp.ScaleDb
 {

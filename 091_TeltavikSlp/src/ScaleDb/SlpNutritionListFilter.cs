@@ -1,5 +1,5 @@
 // Written for the build: table 171, the USA 2018 and Canada 2019 nutrition table (SlpScale.cs
-// ExcludedByFilter, SlpScale.7.cs CheckFilter).
+// ExcludedByFilter, SlpScale.CompareAndStatus.cs CheckFilter).
 namespace Teltavik.Slp.ScaleDb
 {
 	public enum SlpNutritionListFilter

@@ -1,4 +1,4 @@
-// Written for the build: the control characters the scale protocols write (SlpScale.3.cs).
+// Written for the build: the control characters the scale protocols write (SlpScale.SendData.cs).
 namespace Teltavik.Slp.ScaleDb
 {
 	public static class SlpProtocolChar

@@ -1,5 +1,5 @@
 // Written for the build: table 169, filtered by the table 105 ranges under EU comms and Finland
-// (SlpScale.cs ExcludedByFilter, SlpScale.7.cs CheckFilter).
+// (SlpScale.cs ExcludedByFilter, SlpScale.CompareAndStatus.cs CheckFilter).
 namespace Teltavik.Slp.ScaleDb
 {
 	public enum SlpRecordListFilter

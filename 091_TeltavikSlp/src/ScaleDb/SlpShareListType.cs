@@ -1,4 +1,4 @@
-// Written for the build: table 132, records of a number and a string (SlpScale.6.cs, SlpScale.7.cs).
+// Written for the build: table 132, records of a number and a string (SlpScale.ReceivedRecords.cs, SlpScale.CompareAndStatus.cs).
 namespace Teltavik.Slp.ScaleDb
 {
 	public enum SlpShareListType
