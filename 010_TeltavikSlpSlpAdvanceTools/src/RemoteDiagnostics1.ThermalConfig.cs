@@ -20,7 +20,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 {
     public partial class RemoteDiagnostics1 : FormEx
     {
-        // ref: 5099
         public void getMessage(string[] aStrings)
         {
 
@@ -35,7 +34,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
             txtHeadR.Text = aStrings[12];
             txtPrintDistance.Text = aStrings[13];
             txtPrintDensity.Text = aStrings[14];
-            // ref: Mantis 0002749
             txtLabelCheck.Text = aStrings[4];
             txtLabelLen.Text = aStrings[15];
             txtLableSensor.Text = aStrings[17];
@@ -52,7 +50,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 //	Head 2
                 nMangin = 8;
 
-                // Mantis 1870
                 txtHeadR2.Text = aStrings[12 + nMangin];
                 txtPrintDistance2.Text = aStrings[13 + nMangin];
                 txtPrintDensity2.Text = aStrings[14 + nMangin];
@@ -66,7 +63,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 //	Head 3
                 nMangin = 16;
 
-                // Mantis 1870
                 txtHeadR3.Text = aStrings[12 + nMangin];
                 txtPrintDistance3.Text = aStrings[13 + nMangin];
                 txtPrintDensity3.Text = aStrings[14 + nMangin];
@@ -78,7 +74,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 //	Head 4
                 nMangin = 24;
 
-                // Mantis 1870
                 txtHeadR4.Text = aStrings[12 + nMangin];
                 txtPrintDistance4.Text = aStrings[13 + nMangin];
                 txtPrintDensity4.Text = aStrings[14 + nMangin];
@@ -90,7 +85,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 //	Head 5
                 nMangin = 32;
 
-                // Mantis 1870
                 txtHeadR5.Text = aStrings[12 + nMangin];
                 txtPrintDistance5.Text = aStrings[13 + nMangin];
                 txtPrintDensity5.Text = aStrings[14 + nMangin];
@@ -154,7 +148,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 dlgSaveFile.Filter = "Text Files(*.txt)|*.txt|All Files(*.*)|*.*";
                 dlgSaveFile.OverwritePrompt = true;
 
-                // ref: 2031
                 //	make scale name as the default of diagnostic file,
                 //	because user doesn't remind scale name when dump the file
                 dlgSaveFile.FileName = scaleSts.m_sName + "_Diag.txt";
@@ -195,13 +188,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             try
             {
-                string[] aThermalMsg = new string[22 + aFaultyDots.Count];	//ref: 1316, 1444
+                string[] aThermalMsg = new string[22 + aFaultyDots.Count];
 
                 int k;
-                // ref: Mantis 0005206
                 double nGapLen = scaleSts.m_ScaleInfo.m_ThermConfig.m_nGapLen / 10.0;
 
-                // Mantis 1870
                 aThermalMsg[0] = "       Scale Diagnostic Data";
                 aThermalMsg[1] = "       ------------------------";
                 aThermalMsg[2] = "";
@@ -218,7 +209,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 aThermalMsg[13] = "Head resistance:       " + string.Format("{0}", txtHeadR.Text);
                 aThermalMsg[14] = "Print distance:        " + string.Format("{0}", txtPrintDistance.Text);
                 aThermalMsg[15] = "Print density:         " + string.Format("{0}", txtPrintDensity.Text) + "  (1=Light, 9=Dark)";
-                // ref: Mantis 0002749
                 aThermalMsg[16] = "label sensor check:    " + string.Format("{0}", txtLabelCheck.Text);
                 aThermalMsg[17] = "Label length:          " + string.Format("{0}", txtLabelLen.Text) + " mm";
                 // The gap line comes from the stored configuration, not from a text box, so edits
@@ -226,7 +216,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 aThermalMsg[18] = "Gap length:            " + string.Format("{0}", nGapLen) + " mm";
                 aThermalMsg[19] = "label sensor distance: " + string.Format("{0}", txtLableSensor.Text) + " mm";
                 aThermalMsg[20] = "Faulty head dots:";
-                // ref: Mantis 0002435
                 aThermalMsg[21] = "  Column (Dot No.)    Position (Distance from left end of print head)";
 
                 string[] badheads = new string[aFaultyDots.Count];
@@ -236,7 +225,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                 for (k = 0; k < aFaultyDots.Count; k++)
                 {
-                    // ref: Mantis 0002435
                     aThermalMsg[22 + k] = string.Format("{0}", badheads[k]);
                 }
 
@@ -275,7 +263,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
             Close();
         }
 
-        // ref: 5099
         private void btRefresh_Click(object sender, System.EventArgs e)
         {
             // The existing controls are kept, so only the data is reloaded.
@@ -298,7 +285,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 {
                     // 52 slots hold five 8-slot head blocks. The last block starts at 12 + 32, so
                     // its last index is 51.
-                    string[] aMsg = new string[52];	//ref:5099 ,2422
+                    string[] aMsg = new string[52];
                     double nConversionRate = 3;
                     double nUnit = 10000000;
                     double nMm = 10.0;
@@ -404,7 +391,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         //	Head 2
                         nMangin = 8;
 
-                        // Mantis 1870
                         aMsg[12 + nMangin] = string.Format("{0}", scaleInfo.m_ThermConfig2.m_nHeadResistance);
 
                         nHeadDist = scaleInfo.m_ThermConfig2.m_nHeadDist;
@@ -427,7 +413,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         //	Head 3
                         nMangin = 16;
 
-                        // Mantis 1870
                         aMsg[12 + nMangin] = string.Format("{0}", scaleInfo.m_ThermConfig3.m_nHeadResistance);
 
                         nHeadDist = scaleInfo.m_ThermConfig3.m_nHeadDist;
@@ -450,7 +435,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         //	Head 4
                         nMangin = 24;
 
-                        // Mantis 1870
                         aMsg[12 + nMangin] = string.Format("{0}", scaleInfo.m_ThermConfig4.m_nHeadResistance);
 
                         nHeadDist = scaleInfo.m_ThermConfig4.m_nHeadDist;
@@ -473,7 +457,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         //	Head 5
                         nMangin = 32;
 
-                        // Mantis 1870
                         aMsg[12 + nMangin] = string.Format("{0}", scaleInfo.m_ThermConfig5.m_nHeadResistance);
 
                         nHeadDist = scaleInfo.m_ThermConfig5.m_nHeadDist;
@@ -522,7 +505,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 nFlg = 1;
             }
 
-            // ref: Mantis 0002749
             //	apply to lablesensor distance
             if (scaleSts.m_nModel == SlpScaleModel.NET_3_D ||
                 scaleSts.m_nModel == SlpScaleModel.NET_4_D ||
@@ -532,7 +514,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 scaleSts.m_nModel == SlpScaleModel.WPFNet_D ||
                 scaleSts.m_nModel == SlpScaleModel.IL_2000SA_D)
             {
-                // ref: Mantis 0002649
                 // label sensor is removed
                 lblPeelSensorDistance.Visible = false;
                 txtPeerSensor.Visible = false;
@@ -690,7 +671,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
             //	Column count is fixed as 2 columns,
             //	because we can know from scale.
 
-            // ref: Mantis 0002435
             listViewHeadDot.Columns.Add(ResourceManage.GetString("Column (Dot No)"), 100, HorizontalAlignment.Left);
             listViewHeadDot.Columns.Add(ResourceManage.GetString("Position (Distance from left side)"), 200, HorizontalAlignment.Left);
         }
@@ -727,7 +707,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                     for (i = 0; i < nConnectedHead; i++)
                     {
-                        // ref: Mantis 0002551
                         if ((arrHeadStatus.Count > i) && (!IsNormalDotStatus((byte)arrHeadStatus[i])))
                         {
                             for (j = 0; j < 8; j++)
@@ -761,7 +740,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                                     // added.
                                     if (k == 0)
                                     {
-                                        // Mantis 1444: Checking need at the end.
+                                        // Checking need at the end.
                                         if (aFaultyDots.Count < 10)
                                         {
                                             strDot = "    " + strDotInfo[0] + "                     " + strDotInfo[1];
@@ -778,7 +757,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                                         aFaultyDots.Add(strDot);
                                     }
 
-                                    // ref: 2336
                                     //	init item
                                     vi = new ListViewItem(strDotInfo);
 
@@ -788,7 +766,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
                                     else
                                         vi.ImageIndex = 0;
 
-                                    // ref: 2336
                                     //	display the list
                                     m_HeadStatus.Items.Add(vi);
                                 }
@@ -802,7 +779,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
             }
         }
 
-        // ref: Mantis 0002551
         private bool IsNormalDotStatus(byte nDotStatus)
         {
             // For these models a status byte of 0x00 means all 8 dots are normal. Other models use
@@ -831,7 +807,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
             return bRet;
         }
 
-        // ref: Mantis 0002551
         private bool CheckBit(byte pData, int pIdx)
         {
             // The polarity matches IsNormalDotStatus, so true means bit pIdx is in its normal
