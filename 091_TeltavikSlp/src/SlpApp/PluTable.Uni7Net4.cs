@@ -511,7 +511,7 @@ namespace Teltavik.Slp.SlpApp
                     {
                         if (SlpUtils.GetSetting(SlpSettingId.EnableSupportOpenPriceRefer))
                         {
-                            // For Revision #12753 : Change "UsePluData" to "ZeroPriceInvalid" in this version.
+                            // Change "UsePluData" to "ZeroPriceInvalid" in this version.
                             nOpenPriceFlag = (int)SlpPluOpenPriceFlag.ZeroPriceInvalid;
                         }
                     }
@@ -649,7 +649,7 @@ namespace Teltavik.Slp.SlpApp
                 SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.DEPOSITFLAG, nPriceZone);
                 SkipEmzValue(ar, 1);
 
-                // #11185 No.18624 use barcode to pass the ingredient info
+                // use barcode to pass the ingredient info
                 if (SlpUtils.IsAusAlreza && ar.IsWriting)
                 {
                     // On write for this customer setting, the preparation and allergen slots carry

@@ -77,26 +77,26 @@ namespace Teltavik.Slp.SlpApp
                 // is skipped, so both paths consume two fields.
                 if (nPluFrameType == 0)
                 {
-                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	//#0019925:[074] Unit Price & Weight Shaking
+                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	// Unit Price & Weight Shaking
                     wplPriceDbTable.SkipEmzValue(ar, 1);
                 }
                 else
                 {
                     wplPriceDbTable.SkipEmzValue(ar, 1);
-                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	//#0019925:[074] Unit Price & Weight Shaking
+                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	// Unit Price & Weight Shaking
                 }
             }
             else
             {
                 if (nPluFrameType == 0)
                 {
-                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	//#0019925:[074] Unit Price & Weight Shaking
+                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	// Unit Price & Weight Shaking
                     SkipEmzValue(ar, 1);
                 }
                 else
                 {
                     SkipEmzValue(ar, 1);
-                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	//#0019925:[074] Unit Price & Weight Shaking
+                    wplPriceDbTable.SerializeEmzValue(ar, row, 62);	// Unit Price & Weight Shaking
                 }
             }
 
@@ -109,15 +109,15 @@ namespace Teltavik.Slp.SlpApp
             // through its own SerializeTareField.
             if (wplPriceTable.m_clientTable is PluTable)
             {
-              SerializeAc4000Tare(ar, row, (ArrayList)null, 64, 0);     //#0019925:[074] Unit Price & Weight Shaking
-              SerializeAc4000Tare(ar, row, (ArrayList)null, 69, 0);     //#0019925:[074] Unit Price & Weight Shaking
-              SerializeAc4000Tare(ar, row, (ArrayList)null, 70, 0);     //#0019925:[074] Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, (ArrayList)null, 64, 0);     // Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, (ArrayList)null, 69, 0);     // Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, (ArrayList)null, 70, 0);     // Unit Price & Weight Shaking
             }
             else
             {
-              ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 64);       //#0019925:[074] Unit Price & Weight Shaking
-              ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 69);       //#0019925:[074] Unit Price & Weight Shaking
-              ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 70);       //#0019925:[074] Unit Price & Weight Shaking
+              ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 64);       // Unit Price & Weight Shaking
+              ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 69);       // Unit Price & Weight Shaking
+              ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 70);       // Unit Price & Weight Shaking
             }
             // Only the first record carries columns 43, 79, 138, 152, 139, 59, 60, 147 and 183.
             // Extra price records skip the same number of positions so every record keeps the same
@@ -125,9 +125,9 @@ namespace Teltavik.Slp.SlpApp
             if (isFirst)
             {
               if (wplPriceTable.m_clientTable is PluTable)
-                SerializeAc4000Tare(ar, row, (ArrayList)null, 43, 0);     //#0019925:[074] Unit Price & Weight Shaking
+                SerializeAc4000Tare(ar, row, (ArrayList)null, 43, 0);     // Unit Price & Weight Shaking
               else
-                ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 43); //#0019925:[074] Unit Price & Weight Shaking
+                ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 43); // Unit Price & Weight Shaking
             }
             else
                 wplPriceDbTable.SkipEmzValue(ar, 1);
@@ -144,7 +144,7 @@ namespace Teltavik.Slp.SlpApp
             wplPriceDbTable.SerializeEmzValue(ar, row, 53);
             wplPriceDbTable.SerializeEmzValue(ar, row, 54);
             if (isFirst)
-              wplPriceDbTable.SerializeEmzValue(ar, row, 79);       //#0018528:[M08-005] WPL language
+              wplPriceDbTable.SerializeEmzValue(ar, row, 79);       // WPL language
             else
               wplPriceDbTable.SkipEmzValue(ar, 1);
             wplPriceDbTable.SkipEmzValue(ar, 5);
@@ -181,9 +181,9 @@ namespace Teltavik.Slp.SlpApp
             }
             else
             {
-              wplPriceDbTable.SerializeEmzValue(ar, row, 84);     //#0020883: [075-0004] Preparation & Allergen Information language
-              wplPriceDbTable.SerializeEmzValue(ar, row, 85);     //#0020883: [075-0004] Preparation & Allergen Information language
-              wplPriceDbTable.SerializeEmzValue(ar, row, 86);     //#0020883: [075-0004] Preparation & Allergen Information language
+              wplPriceDbTable.SerializeEmzValue(ar, row, 84);     // Preparation & Allergen Information language
+              wplPriceDbTable.SerializeEmzValue(ar, row, 85);     // Preparation & Allergen Information language
+              wplPriceDbTable.SerializeEmzValue(ar, row, 86);     // Preparation & Allergen Information language
             }
 
             int byteDate = 0, byteDayMInST = 0, byteDayMAddST = 0, byteDateMInST = 0, byteDateMAddST = 0, byteDayOAddST = 0, byteDateOAddST = 0, byteDayOInST = 0, byteDateOInST = 0;
@@ -222,7 +222,7 @@ namespace Teltavik.Slp.SlpApp
             if (ar.IsReading)
                 SetWPL5000PriceDateFlags(row, null, 0, byteDate, byteDayMInST, byteDateMInST, byteDayMAddST, byteDateMAddST, byteDateOInST, byteDateOAddST, byteDayOAddST, byteDayOInST, isFirst);
 
-            if (isFirst)      //#0020883: [075-0004] Preparation & Allergen Information language
+            if (isFirst)      // Preparation & Allergen Information language
             {
                 wplPriceDbTable.SerializeEmzNumStringValue(ar, row, 183);
             }
@@ -248,7 +248,7 @@ namespace Teltavik.Slp.SlpApp
 
                 SerializeEmzValue(ar, row, 0);
 
-                SerializeEmzValue(ar, row, aZoneValues, 67, nPriceZone);	//#0019692: [One Device / Gbl Canada][070-0002] Variable Information part 2 (First No.45-48)
+                SerializeEmzValue(ar, row, aZoneValues, 67, nPriceZone);	// [One Device / Gbl Canada] Variable Information part 2 (First No.45-48)
                 SkipEmzValue(ar, 11);
 
                 SerializeEmzValue(ar, row, aZoneValues, 20, nPriceZone);
@@ -258,8 +258,8 @@ namespace Teltavik.Slp.SlpApp
                 SerializeEmzValue(ar, row, aZoneValues, 59, nPriceZone);
                 SerializeEmzValue(ar, row, aZoneValues, 60, nPriceZone);
 
-                //#0020338: [075-0003] Nutritional Information language
-                SerializeEmzValue(ar, row, aZoneValues, 73, nPriceZone);	//#0019695: [070-0002] Expand Item No=>'097' * Expand Tray available=1-6
+                // Nutritional Information language
+                SerializeEmzValue(ar, row, aZoneValues, 73, nPriceZone);	// Expand Item No=>'097' * Expand Tray available=1-6
                 SerializeEmzValue(ar, row, aZoneValues, 80, nPriceZone);
                 SerializeEmzValue(ar, row, aZoneValues, 81, nPriceZone);
                 SerializeEmzValue(ar, row, aZoneValues, 82, nPriceZone);
@@ -308,7 +308,7 @@ namespace Teltavik.Slp.SlpApp
                 else
                 {
                     if (ar.IsWriting)
-                        SerializeEmzValue(ar, row, aZoneValues, 130, nPriceZone);	//#0019855: [062-0001] Freeze Expiry Date
+                        SerializeEmzValue(ar, row, aZoneValues, 130, nPriceZone);	// Freeze Expiry Date
                     else
                         SerializeEmzStringNumValue(ar, row, 130);
                 }
@@ -373,9 +373,9 @@ namespace Teltavik.Slp.SlpApp
 
                 // nMaxDescLengthAc3000Nz is passed here as the column index, so its value of 150
                 // selects the column and does not act as a length.
-                SerializeEmzValue(ar, row, aZoneValues, nMaxDescLengthAc3000Nz, nPriceZone);  //#0018666
+                SerializeEmzValue(ar, row, aZoneValues, nMaxDescLengthAc3000Nz, nPriceZone);
                 SerializeEmzNumStringValue(ar, row, 151);
-                SerializeWPL5000Description(ar, row, 94, nMaxDescLengthWpl5000);	//#0019581: [050-0001] WPL5000 Product Name is limited to 519 bytes
+                SerializeWPL5000Description(ar, row, 94, nMaxDescLengthWpl5000);	// WPL5000 Product Name is limited to 519 bytes
                 SerializePriceMasterWpl5000(ar, ar.m_Table, row, true);
 
                 // Mode 1 reserves 14 extra price records of 60 fields each (840 fields) without

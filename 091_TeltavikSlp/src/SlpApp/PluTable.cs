@@ -33,7 +33,7 @@ namespace Teltavik.Slp.SlpApp
         public const int nMaxDescLengthAc4000Emz = 1025;
         public const int nMaxDescLengthAc4000 = 2049;
         public const int nMaxDescLengthAc3000 = 1000;
-        public const int nMaxDescLengthAc3000Nz = 150;			//#0018666: [Korea][Restore] 21" Nz Korean is limited to 150 bytes. Extend 300bytes char compatibility.
+        public const int nMaxDescLengthAc3000Nz = 150;			// [Korea][Restore] 21" Nz Korean is limited to 150 bytes. Extend 300bytes char compatibility.
         public const int nMaxDescLongLengthBC4000 = 2049;
         public const int nMaxDescLengthSr2000 = 2049;
         public const int nMaxDescLengthUni7 = 5121; 
@@ -45,7 +45,7 @@ namespace Teltavik.Slp.SlpApp
         public const int nMaxDescLengthDB = 8000;
 
         public const int nMaxDescLengthUni9 = 5120;
-        public const int nMaxDescLengthWpl5000 = 519;         //#0019581: [050-0001] WPL5000 Product Name is limited to 519 bytes
+        public const int nMaxDescLengthWpl5000 = 519;         // WPL5000 Product Name is limited to 519 bytes
 
         public const string sDisablePosFileOutput = "DisablePosFileOutput";
 
