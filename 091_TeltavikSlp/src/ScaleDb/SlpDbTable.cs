@@ -1478,7 +1478,7 @@ abstract public class SlpDbTable
 
 	        // Table index 119 on these three models is written with the field-title writer and
 	        // returns early. The general description path below is skipped.
-	        if(ar.m_Table.m_clientTable.m_nTableIdx == 119) //#97472 V1.9.1
+	        if(ar.m_Table.m_clientTable.m_nTableIdx == 119)
 	        {
 	            if(ar.Model == SlpScaleModel.AstraXT || ar.Model == SlpScaleModel.AC4000XT || ar.Model == SlpScaleModel.BC4000)
 	            {
@@ -1657,7 +1657,7 @@ abstract public class SlpDbTable
 	        string sVal = String.Format("{0},", GetStringValue(dataRow, nFieldId));
 	        ar.WriteValue(sVal);
 	    }
-	    else // for fixes #86350 
+	    else
 	    {
 	        string sNumVal = "";
 	        if (ar.ReadNumStringValue(ref sNumVal))
@@ -1667,7 +1667,7 @@ abstract public class SlpDbTable
 	            {
 	                SetValue(dataRow, nFieldId, Convert.ToInt32(sNumVal));
 	            }
-	            else // for fixes #95761 V1.9.2.2
+	            else
 	            {
 	                SetValue(dataRow, nFieldId, 0);
 	            }
@@ -3892,7 +3892,7 @@ abstract public class SlpDbTable
 	                                    continue;
 	                                }
 	                            }
-	                            if (nColIdx == 18 && bUni9Series) // fix for 87851
+	                            if (nColIdx == 18 && bUni9Series)
 	                            {
 	                                if ((dbRow[nColIdx].ToString() == "0" && scaleRow[nColIdx].ToString() == "2") ||
 	                                    (dbRow[nColIdx].ToString() == "1" && scaleRow[nColIdx].ToString() == "2") ||
@@ -4414,7 +4414,7 @@ abstract public class SlpDbTable
 	                                            continue;
 	                                        }
 	                                        break;
-	                                    case SlpScaleModel.UNI7:// Fix for #87851 - many scales can't tell difference between NEVER and now.
+	                                    case SlpScaleModel.UNI7:// many scales can't tell difference between NEVER and now.
 	                                        if (dbRow[nColIdx].ToString() == "0" && (scaleRow[nColIdx].ToString() == "1"))
 	                                        {
 	                                            continue;
