@@ -204,7 +204,7 @@ namespace Teltavik.Slp.ScaleDb
             int nPrintId = 0;
 
             // For UNI-7, we need to increment m_nNumUnits by 1 to support taking off the Product Name Item
-            // and reinstating it on the scale (bug #2385)
+            // and reinstating it on the scale
             // Note that we can only use this if there is space on the label to put it back in.
             bool bAddNameItem = false;                // flag to indicate first data in buffer contains product name unit (UNI-7 only)
             try
