@@ -404,7 +404,6 @@ public class SlpEventLogForCompareSync
 				}
 				catch (Exception excep)
 				{
-					// BUG6366
 					// Logging service may not be started so if exception then use alternative log file
 					string sAltFileName = SlpApp.theApp.m_sWorkDirectory + "\\Logs\\" + Path.GetFileName(m_sLogFilePath);
 					
@@ -494,7 +493,6 @@ public class SlpEventLogForCompareSync
 					}
 					catch(Exception excep)
 					{
-						// BUG6366
 						// Logging service may not be started so if exception then use alternative log file
 						string	sAltFileName = SlpApp.theApp.m_sWorkDirectory + "\\Logs\\" + Path.GetFileName(m_sLogFilePath);
 						lock(sAltFileName)
