@@ -563,7 +563,6 @@ namespace Teltavik.Slp.SlpApp
                     svalue = "1";
                   }
                 }
-                //fix SCR#1103, dev71
                 svalue = svalue.Replace("\\\"", "");
                 svalue = svalue.Replace("\"", "");
                 m_tableNet4PresetKey.SetValue(newRow, nfieldId, svalue);
@@ -587,7 +586,6 @@ namespace Teltavik.Slp.SlpApp
             }
           }
 
-          //ID#4582.
           m_tableNet4PresetKey.SetValue(newRow, 24, Color.White.ToArgb().ToString("X"));
           m_tableNet4PresetKey.SetValue(newRow, 25, Color.Black.ToArgb().ToString("X"));
           m_tableNet4PresetKey.SetValue(newRow, 26, Color.White.ToArgb().ToString("X"));
