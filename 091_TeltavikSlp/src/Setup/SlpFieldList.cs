@@ -637,7 +637,7 @@ namespace Teltavik.Slp.Setup
                 #region [50], Subtotal Format Number
                 case 50:
                     field.m_sName = "Subtotal Format No.";
-                    field.m_nMaxValue = 99; //  CK600 Bug#5591 Subtotal Format Number max value should be 99
+                    field.m_nMaxValue = 99; //  CK600 Subtotal Format Number max value should be 99
                     break;
                 #endregion
                 #region [51], Tare1 Number
@@ -658,10 +658,10 @@ namespace Teltavik.Slp.Setup
                 #region [53], Number Of Tare2
                 case 53:
                     field.m_sName = "Number Of Tare2";
-                    field.m_nMaxValue = 99; //  Fix Bug#2785
+                    field.m_nMaxValue = 99;
                     // The minimum of 1 overrides the common default of 0, so this count cannot be
                     // entered as 0.
-                    field.m_nMinValue = 1;  //  Fix Bug#11312. It is not possible to input 0
+                    field.m_nMinValue = 1;  //  It is not possible to input 0
                     break;
                 #endregion
                 #region [54], Bar Code
@@ -726,7 +726,7 @@ namespace Teltavik.Slp.Setup
                 #region Subtotal Label Quantity	
                 case 63:
                     field.m_sName = "Sub Total Label Qty.";
-                    field.m_nMaxValue = 99; // CK900 Bug#5591 Subtotal Format Label Qty. Max value shoud be 99
+                    field.m_nMaxValue = 99; // CK900 Subtotal Format Label Qty. Max value shoud be 99
                     break;
                 #endregion
                 #region Lot1
