@@ -9,7 +9,7 @@ namespace Teltavik.Slp.Setup
 
 	/// <summary>
 	/// DBÌwèðiZbgAbvÆÜßÄj­\¦·é
-	/// BugTrak #1285 ÊMÌZeB[ÈÇ022504(SERVER)
+	/// ÊMÌZeB[ÈÇ022504(SERVER)
 	/// </summary>
 	[Serializable]
 	public class SlpDbDef : ISlpSetupItem
