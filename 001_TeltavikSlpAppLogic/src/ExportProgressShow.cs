@@ -226,14 +226,14 @@ namespace Teltavik.Slp.AppLogic
           aDataTable.Sort(new Utils.DataRowComparer());
       }
 
-      SlpDbTable tb = null; ;                     //価格ゾーンデーターテーブル #3942
-      Hashtable hash = null; ;                    //価格ゾーンハシュ #3942
-      Hashtable hash2 = null; ;                   //価格ゾーンハシュ2 #3942
-      ArrayList nPriceZoneNo = new ArrayList();   //価格ゾーン番号 #3942
+      SlpDbTable tb = null; ;                     //価格ゾーンデーターテーブル
+      Hashtable hash = null; ;                    //価格ゾーンハシュ
+      Hashtable hash2 = null; ;                   //価格ゾーンハシュ2
+      ArrayList nPriceZoneNo = new ArrayList();   //価格ゾーン番号
 
       // Zone expansion applies only when price zones are enabled and the export data id is 1.
       // Otherwise the single placeholder zone 0 makes the inner loop run once per row.
-      if (m_TextExport.m_ExportSettings.m_bPriceZone && m_TextExport.m_ExportSettings.m_nExportData == 1) //#3942
+      if (m_TextExport.m_ExportSettings.m_bPriceZone && m_TextExport.m_ExportSettings.m_nExportData == 1)
       {
           m_TextExport.GetZoneData(out hash, out hash2);
           tb = m_SlpClient.GetTable(SlpDataTableId.PLU);
@@ -304,7 +304,7 @@ namespace Teltavik.Slp.AppLogic
                   }
 
                   // The zone number column is taken from the loop, not from the row.
-                  if (field.m_nFieldId == TextExport.nZoneFieldIdx)//#3942
+                  if (field.m_nFieldId == TextExport.nZoneFieldIdx)
                   {
                       this.m_StreamWriter.Write(delim + nPriceZone.ToString() + perig);
                       bIsFirstColumn = false;
@@ -1294,7 +1294,7 @@ namespace Teltavik.Slp.AppLogic
             bool bIsNoData = true;
             if (textExport.DoExport(numCSVExportTime, ref bIsNoData) == SlpErrCode.OK)
             {
-              if (!bIsNoData) // no export data don't add value #3021 2021/07/09
+              if (!bIsNoData) // no export data don't add value
               {
                 progressBar1.Value ++;
               }
