@@ -390,7 +390,7 @@ namespace Teltavik.Slp.AppLogic
 						return SlpErrCode.MissingRow;
 					}
 
-                    // Job 1098587: Export URXs for demand generation
+                    // Export URXs for demand generation
                     GetScaleInfo(nKeyboardId, ref scaleId, ref scale);
 
                     foreach (DataRow row in tableDataChild.Rows)
