@@ -976,7 +976,7 @@ namespace Teltavik.Slp.SlpApp
                 // Reject (16)
                 SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.BCODENUM, nPriceZone);
 
-                // IDC Link (32), No.19748 SLP is unsupported for Restaurant.
+                // IDC Link (32), SLP is unsupported for Restaurant.
                 SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POSFLAGSEL, nPriceZone);
 
                 // Cancel (a-weigh) Label No (47)
@@ -1015,7 +1015,7 @@ namespace Teltavik.Slp.SlpApp
                     theApp.theSetup.m_GeneralSettings.m_nVitaminsMineralsLink == SlpDataTableId.ExtraMsg1 &&
                     GetNutrTextValue(row, aZoneValues, nPriceZone) > 0)
                 {
-                    // No.18710 ExtraMsg1/2 unused
+                    // ExtraMsg1/2 unused
                     SerializeEmzValueDirect(ar, nCategoryNo);
                 }
                 else
@@ -1041,7 +1041,7 @@ namespace Teltavik.Slp.SlpApp
                         theApp.theSetup.m_GeneralSettings.m_nVitaminsMineralsLink == SlpDataTableId.ExtraMsg2 &&
                         GetNutrTextValue(row, aZoneValues, nPriceZone) > 0)
                     {
-                        // No.18710 ExtraMsg1/2 unused
+                        // ExtraMsg1/2 unused
                         SerializeEmzValueDirect(ar, nCategoryNo);
                     }
                     else
