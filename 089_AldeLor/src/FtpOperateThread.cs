@@ -34,40 +34,40 @@ namespace AldeLor
             // Works on a clone so the file names filled in below and the CSV-to-DEL rename never
             // change the caller's shared parameters.
             FtpOperatePara para = paraCommon.Clone();
-            int num = 0;
-            bool flag = true;
+            int status = 0;
+            bool isScaleSuccess = true;
             FileNameMapping fileNameMapping = new FileNameMapping();
             fileNameMapping.setupDef = setupDef;
             fileNameMapping.processType = para.processType;
             fileNameMapping.dataType = para.dataType;
-            flag = fileNameMapping.DoAction(paraCommon);
+            isScaleSuccess = fileNameMapping.DoAction(paraCommon);
             para.receiveFileName = fileNameMapping.receiveFileName;
             para.sendFileName = fileNameMapping.sendFileName;
             para.answerFileName = fileNameMapping.answerFileName;
             // A mapping failure still lets the method run to the end, but the false flag turns off
             // every retry loop below, so no FTP transfer is attempted.
-            if (!flag)
+            if (!isScaleSuccess)
             {
                 this.LogMsg(6, setupDef, para);
-                num = 6;
+                status = 6;
             }
             Thread.Sleep(Settings.Default.INTERVAL);
             if (para.processType == TeltavikDriver.Process.download)
             {
-                int num2 = 1;
+                int downloadAttempt = 1;
                 // Each do-while runs at most EXCEPTION_COUNT times and stops at the first nonzero
                 // status or once the step clears its retry flag.
-                bool num3 = flag;
+                bool isDownloadRetry = isScaleSuccess;
                 do
                 {
-                    if (num3)
+                    if (isDownloadRetry)
                     {
-                        num = this.ReceiveFile(ReceiveFileType.DOWNLOAD, setupDef, para, num2, ref num3, ref flag);
-                        num2++;
+                        status = this.ReceiveFile(ReceiveFileType.DOWNLOAD, setupDef, para, downloadAttempt, ref isDownloadRetry, ref isScaleSuccess);
+                        downloadAttempt++;
                     }
                 }
-                while (num2 <= Settings.Default.EXCEPTION_COUNT && num == 0 && num3);
-                if (num == 0)
+                while (downloadAttempt <= Settings.Default.EXCEPTION_COUNT && status == 0 && isDownloadRetry);
+                if (status == 0)
                 {
                     this.LogMsg(17, setupDef, "Download file", para);
                 }
@@ -77,18 +77,18 @@ namespace AldeLor
                 para.answerFileName = para.answerFileName.Replace("CSV", "DEL");
                 Thread.Sleep(Settings.Default.INTERVAL);
             }
-            int num4 = 1;
-            bool num5 = flag;
+            int uploadAttempt = 1;
+            bool isUploadRetry = isScaleSuccess;
             do
             {
-                if (num5)
+                if (isUploadRetry)
                 {
-                    num = this.FileUpload(setupDef, para, num4, ref num5, ref flag);
-                    num4++;
+                    status = this.FileUpload(setupDef, para, uploadAttempt, ref isUploadRetry, ref isScaleSuccess);
+                    uploadAttempt++;
                 }
             }
-            while (num4 <= Settings.Default.EXCEPTION_COUNT && num == 0 && num5);
-            if (num == 0)
+            while (uploadAttempt <= Settings.Default.EXCEPTION_COUNT && status == 0 && isUploadRetry);
+            if (status == 0)
             {
                 this.LogMsg(17, setupDef, "Upload file", para);
             }
@@ -100,59 +100,59 @@ namespace AldeLor
                 // The fixed 3000 ms wait gives the scale time to start writing the answer file
                 // before the first SIZE poll.
                 Thread.Sleep(3000);
-                int num6 = 1;
+                int checkAttempt = 1;
                 long answerFileSize = 0L;
-                bool num7 = flag;
+                bool isCheckRetry = isScaleSuccess;
                 // The stopwatch spans every poll, so CheckAnswerFile can give up after 180000 ms
                 // no matter how many attempts have run.
                 Stopwatch stopwatch = new Stopwatch();
                 stopwatch.Start();
                 do
                 {
-                    if (num7)
+                    if (isCheckRetry)
                     {
-                        num = this.CheckAnswerFile(setupDef, para, num6, ref answerFileSize, ref num7, ref flag, stopwatch);
-                        num6++;
-                        if (num7)
+                        status = this.CheckAnswerFile(setupDef, para, checkAttempt, ref answerFileSize, ref isCheckRetry, ref isScaleSuccess, stopwatch);
+                        checkAttempt++;
+                        if (isCheckRetry)
                         {
                             Thread.Sleep(1000);
                         }
                     }
                 }
-                while (num == 0 && num7);
-                if (num == 0)
+                while (status == 0 && isCheckRetry);
+                if (status == 0)
                 {
                     this.LogMsg(17, setupDef, "Check answer file", para);
                 }
                 Thread.Sleep(Settings.Default.INTERVAL);
-                int num8 = 1;
-                bool num9 = flag;
+                int answerAttempt = 1;
+                bool isAnswerRetry = isScaleSuccess;
                 do
                 {
-                    if (num9)
+                    if (isAnswerRetry)
                     {
-                        num = this.ReceiveFile(ReceiveFileType.ANSWER, setupDef, para, num8, ref num9, ref flag);
-                        num8++;
+                        status = this.ReceiveFile(ReceiveFileType.ANSWER, setupDef, para, answerAttempt, ref isAnswerRetry, ref isScaleSuccess);
+                        answerAttempt++;
                     }
                 }
-                while (num8 <= Settings.Default.EXCEPTION_COUNT && num == 0 && num9);
-                if (num == 0)
+                while (answerAttempt <= Settings.Default.EXCEPTION_COUNT && status == 0 && isAnswerRetry);
+                if (status == 0)
                 {
                     this.LogMsg(17, setupDef, "Download answer file", para);
                 }
                 Thread.Sleep(Settings.Default.INTERVAL);
-                int num10 = 1;
-                bool num11 = flag;
+                int deleteAttempt = 1;
+                bool isDeleteRetry = isScaleSuccess;
                 do
                 {
-                    if (num11)
+                    if (isDeleteRetry)
                     {
-                        num = this.DeleteFile(setupDef, para, ref flag, num10, ref num11);
-                        num10++;
+                        status = this.DeleteFile(setupDef, para, ref isScaleSuccess, deleteAttempt, ref isDeleteRetry);
+                        deleteAttempt++;
                     }
                 }
-                while (num10 <= Settings.Default.EXCEPTION_COUNT && num == 0 && num11);
-                if (num == 0)
+                while (deleteAttempt <= Settings.Default.EXCEPTION_COUNT && status == 0 && isDeleteRetry);
+                if (status == 0)
                 {
                     this.LogMsg(17, setupDef, "Delete answer file", para);
                 }
@@ -166,8 +166,8 @@ namespace AldeLor
             // failure (6) shows here as 0 unless a later step sets its own code.
             return new FtpOperateThreadRes
             {
-                sts = num,
-                isScaleSuccess = flag
+                sts = status,
+                isScaleSuccess = isScaleSuccess
             };
         }
         /// <summary>
