@@ -570,70 +570,69 @@ namespace AldeLor
         public void LogMsg(int sts, SETUP_DEF setupDef, string str, FtpOperatePara para, FTPOPERATION FtpOp)
         {
             string format = Settings.Default.LOG_SENTENCE[sts];
-            string text = "";
-            string text2 = string.Empty;
-            string value = string.Empty;
+            string scaleName = "";
+            string processName = string.Empty;
+            string scaleNoText = string.Empty;
             if (para.processType == TeltavikDriver.Process.upload)
             {
-                text2 = "additions";
+                processName = "additions";
             }
             else if (para.processType == TeltavikDriver.Process.delete)
             {
-                text2 = "deletions";
+                processName = "deletions";
             }
             else if (para.processType == TeltavikDriver.Process.download)
             {
-                text2 = "download";
+                processName = "download";
             }
             // int.Parse throws on a non-numeric ScaleNo, and that exception is not caught in this
             // method.
             if (!string.IsNullOrEmpty(setupDef.ScaleNo) && int.Parse(setupDef.ScaleNo) > -1)
             {
-                value = "ScaleNo=" + setupDef.ScaleNo;
+                scaleNoText = "ScaleNo=" + setupDef.ScaleNo;
             }
             if (!string.IsNullOrEmpty(setupDef.ScaleName))
             {
-                text = setupDef.ScaleName;
+                scaleName = setupDef.ScaleName;
             }
             switch (sts)
             {
                 case 6:
-                    format = string.Format(format, Settings.Default.DATATYPE[(int)para.dataType], value);
+                    format = string.Format(format, Settings.Default.DATATYPE[(int)para.dataType], scaleNoText);
                     break;
                 case 7:
                     format = string.Format(format, para.originalFileName);
                     break;
                 case 9:
-                    format = string.Format(format, setupDef.Ip, setupDef.Port, "\r\n" + str, text);
+                    format = string.Format(format, setupDef.Ip, setupDef.Port, "\r\n" + str, scaleName);
                     break;
                 case 10:
                     {
-                        string[] array = str.Split('/');
-                        string text3 = string.Empty;
-                        string[] array2 = array;
-                        foreach (string text4 in array2)
+                        string[] urlParts = str.Split('/');
+                        string logUrl = string.Empty;
+                        foreach (string urlPart in urlParts)
                         {
-                            if (text4 == "ftp:")
+                            if (urlPart == "ftp:")
                             {
-                                text3 = text3 + text4 + "//" + text + "(";
+                                logUrl = logUrl + urlPart + "//" + scaleName + "(";
                             }
-                            else if (new Regex("[0-9]+.[0-9]+.[0-9]+.[0-9]+").IsMatch(text4))
+                            else if (new Regex("[0-9]+.[0-9]+.[0-9]+.[0-9]+").IsMatch(urlPart))
                             {
-                                text3 = text3 + text4 + ")/";
+                                logUrl = logUrl + urlPart + ")/";
                             }
                             else
                             {
-                                text3 += text4;
+                                logUrl += urlPart;
                             }
                         }
-                        format = string.Format(format, FtpOp, text3);
+                        format = string.Format(format, FtpOp, logUrl);
                         break;
                     }
                 case 17:
                     format = string.Format(format, str);
                     break;
                 case 18:
-                    format = string.Format(format, text);
+                    format = string.Format(format, scaleName);
                     break;
                 case 15:
                     break;
@@ -644,15 +643,15 @@ namespace AldeLor
             try
             {
                 string path = setupDef.ScaleName + "(" + setupDef.Ip + ")FtpLog.txt";
-                string text5 = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\" + path;
+                string logPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\" + path;
                 // Link mode sends every scale to one shared log file with a "G" timestamp.
                 // Otherwise each scale gets its own file with an RFC1123 stamp and a blank
                 // separating line.
                 if (para.slpLinkMode)
                 {
-                    text5 = Settings.Default.LOGFILENAME;
+                    logPath = Settings.Default.LOGFILENAME;
                 }
-                using (StreamWriter streamWriter = new StreamWriter(text5, append: true, System.Text.Encoding.Default))
+                using (StreamWriter streamWriter = new StreamWriter(logPath, append: true, System.Text.Encoding.Default))
                 {
                     Console.WriteLine(format);
                     if (!para.slpLinkMode)
