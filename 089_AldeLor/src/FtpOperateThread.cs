@@ -177,14 +177,14 @@ namespace AldeLor
         /// </summary>
         private int FileUpload(SETUP_DEF setupDef, FtpOperatePara para, int i, ref bool isRetry, ref bool isScaleSuccess)
         {
-            FTPOPERATION fTPOPERATION = FTPOPERATION.UPLOAD;
+            FTPOPERATION operation = FTPOPERATION.UPLOAD;
             int result = 0;
             FtpWebRequest ftpWebRequest = null;
             Stream requestStream = null;
             try
             {
                 ftpWebRequest = Credential(ftpWebRequest, "STOR", setupDef, para.sendFileName);
-                LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, fTPOPERATION);
+                LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, operation);
                 // The local file sits beside the executable, unless link mode is on, in which case
                 // originalFileName is used as the path itself.
                 string path = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\" + para.originalFileName;
@@ -198,12 +198,12 @@ namespace AldeLor
                     byte[] buffer = new byte[1024];
                     while (true)
                     {
-                        int num = fileStream.Read(buffer, 0, buffer.Length);
-                        if (num == 0)
+                        int bytesRead = fileStream.Read(buffer, 0, buffer.Length);
+                        if (bytesRead == 0)
                         {
                             break;
                         }
-                        requestStream.Write(buffer, 0, num);
+                        requestStream.Write(buffer, 0, bytesRead);
                     }
                 }
                 isRetry = false;
@@ -263,7 +263,7 @@ namespace AldeLor
         /// </summary>
         private int CheckAnswerFile(SETUP_DEF setupDef, FtpOperatePara para, int i, ref long answerFileSize, ref bool isRetry, ref bool isScaleSuccess, Stopwatch sw)
         {
-            FTPOPERATION fTPOPERATION = FTPOPERATION.SIZECHECK;
+            FTPOPERATION operation = FTPOPERATION.SIZECHECK;
             int result = 0;
             FtpWebRequest ftpWebRequest = null;
             FtpWebResponse ftpWebResponse = null;
@@ -284,7 +284,7 @@ namespace AldeLor
                     // the polling stops. Readings 0, 512, 1024 keep it going.
                     if (answerFileSize == ftpWebResponse.ContentLength)
                     {
-                        LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, fTPOPERATION);
+                        LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, operation);
                         isRetry = false;
                     }
                     else
@@ -352,7 +352,7 @@ namespace AldeLor
         /// </summary>
         private int ReceiveFile(ReceiveFileType type, SETUP_DEF setupDef, FtpOperatePara para, int i, ref bool isRetry, ref bool isScaleSuccess)
         {
-            FTPOPERATION fTPOPERATION = FTPOPERATION.DOWNLOAD;
+            FTPOPERATION operation = FTPOPERATION.DOWNLOAD;
             int result = 0;
             FtpWebRequest ftpWebRequest = null;
             FtpWebResponse ftpWebResponse = null;
@@ -362,30 +362,30 @@ namespace AldeLor
             {
                 string filename = (ReceiveFileType.DOWNLOAD == type) ? para.receiveFileName : para.answerFileName;
                 ftpWebRequest = Credential(ftpWebRequest, "RETR", setupDef, filename);
-                LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, fTPOPERATION);
+                LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, operation);
                 ftpWebResponse = (FtpWebResponse)ftpWebRequest.GetResponse();
                 stream = ftpWebResponse.GetResponseStream();
                 // The downloaded file gets the scale name and IP as a prefix so files from several
                 // scales can share one folder. Answer files keep their plain name and overwrite
                 // each other.
                 string path = ((ReceiveFileType.DOWNLOAD == type) ? (setupDef.ScaleName + "(" + setupDef.Ip + ")" + para.receiveFileName) : para.answerFileName);
-                string text = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\" + path;
+                string localPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\" + path;
                 if (para.slpLinkMode)
                 {
                     // Link-mode example: original "C:\d\x.csv" with answer "A.CSV" becomes
                     // "C:\d\x_A.CSV".
-                    text = Path.GetDirectoryName(para.originalFileName) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(para.originalFileName) + "_" + path;
+                    localPath = Path.GetDirectoryName(para.originalFileName) + Path.DirectorySeparatorChar.ToString() + Path.GetFileNameWithoutExtension(para.originalFileName) + "_" + path;
                 }
-                fileStream = new FileStream(text, FileMode.Create, FileAccess.Write);
+                fileStream = new FileStream(localPath, FileMode.Create, FileAccess.Write);
                 byte[] buffer = new byte[1024];
                 while (true)
                 {
-                    int num = stream.Read(buffer, 0, buffer.Length);
-                    if (num == 0)
+                    int bytesRead = stream.Read(buffer, 0, buffer.Length);
+                    if (bytesRead == 0)
                     {
                         break;
                     }
-                    fileStream.Write(buffer, 0, num);
+                    fileStream.Write(buffer, 0, bytesRead);
                 }
                 isRetry = false;
             }
@@ -440,14 +440,14 @@ namespace AldeLor
         /// </summary>
         private int DeleteFile(SETUP_DEF setupDef, FtpOperatePara para, ref bool isScaleSuccess, int i, ref bool isRetry)
         {
-            FTPOPERATION fTPOPERATION = FTPOPERATION.DELETE;
+            FTPOPERATION operation = FTPOPERATION.DELETE;
             int result = 0;
             FtpWebRequest ftpWebRequest = null;
             FtpWebResponse ftpWebResponse = null;
             try
             {
                 ftpWebRequest = Credential(ftpWebRequest, "DELE", setupDef, para.answerFileName);
-                LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, fTPOPERATION);
+                LogMsg(10, setupDef, ftpWebRequest.RequestUri.ToString(), para, operation);
                 ftpWebResponse = (FtpWebResponse)ftpWebRequest.GetResponse();
                 isRetry = false;
             }
@@ -464,7 +464,7 @@ namespace AldeLor
                 }
                 else if (ex.Message.Contains("550"))
                 {
-                    LogMsg(10, setupDef, "Normal:" + para.answerFileName + " file is not exist on sclase.", para, fTPOPERATION);
+                    LogMsg(10, setupDef, "Normal:" + para.answerFileName + " file is not exist on sclase.", para, operation);
                     isRetry = false;
                 }
                 else
