@@ -30,72 +30,72 @@ public partial class TextImport
         {
             // Only data fields count, so an index into this list is a position in each record row,
             // not in m_aImpFields.
-            ArrayList arrayList = new ArrayList();
+            ArrayList dataFields = new ArrayList();
             foreach (ImportField item in m_aImpFields)
             {
                 if (item != null && item.IsDataField)
                 {
-                    arrayList.Add(item);
+                    dataFields.Add(item);
                 }
             }
 
             // For each table, maps every key field to the index of the import column that supplies
             // it, or -1 if none does. A key taken from a related table is looked up as that
             // table's field.
-            Dictionary<SlpDataTableId, List<int>> dictionary = new Dictionary<SlpDataTableId, List<int>>();
+            Dictionary<SlpDataTableId, List<int>> keyColumnsDict = new Dictionary<SlpDataTableId, List<int>>();
             foreach (KeyValuePair<SlpDataTableId, List<int>> pair in nTableToKeysDict)
             {
-                List<int> list = new List<int>();
-                foreach (int item2 in pair.Value)
+                List<int> keyColumns = new List<int>();
+                foreach (int keyFieldId in pair.Value)
                 {
                     SlpDataTableId tableId = pair.Key;
-                    int num = item2;
-                    SlpTableRelationItem relationItem = relation.GetRelationItem((int)tableId, num);
+                    int fieldId = keyFieldId;
+                    SlpTableRelationItem relationItem = relation.GetRelationItem((int)tableId, fieldId);
                     if (relationItem != null)
                     {
                         tableId = (SlpDataTableId)relationItem.RelationTableId;
-                        num = relationItem.RelationFieldId;
+                        fieldId = relationItem.RelationFieldId;
                     }
 
-                    int num2 = -1;
+                    int columnIdx = -1;
                     // No break, so if two columns match, the last one wins.
-                    for (int i = 0; i < arrayList.Count; i++)
+                    for (int i = 0; i < dataFields.Count; i++)
                     {
-                        ImportField importField = (ImportField)arrayList[i];
-                        if ((int)tableId == importField.m_Table.m_nTableIdx && num == importField.m_DbField.m_nFieldId)
+                        ImportField importField = (ImportField)dataFields[i];
+                        if ((int)tableId == importField.m_Table.m_nTableIdx && fieldId == importField.m_DbField.m_nFieldId)
                         {
-                            num2 = i;
+                            columnIdx = i;
                         }
                     }
 
-                    list.Add(num2);
+                    keyColumns.Add(columnIdx);
                 }
 
-                dictionary.Add(pair.Key, list);
+                keyColumnsDict.Add(pair.Key, keyColumns);
             }
 
             // Every key of the imported main table must come from a column; missing keys in other
             // tables are allowed and get 0 as their value.
-            foreach (int item3 in dictionary[m_nImportData])
+            foreach (int keyColumn in keyColumnsDict[m_nImportData])
             {
-                if (0 > item3)
+                if (0 > keyColumn)
                 {
                     return SlpErrCode.OperationNotAllowed;
                 }
             }
 
             aFieldIdsDict = new Dictionary<SlpDataTableId, ArrayList>();
-            foreach (KeyValuePair<SlpDataTableId, List<int>> pair2 in nTableToKeysDict)
+            foreach (KeyValuePair<SlpDataTableId, List<int>> tableKeys in nTableToKeysDict)
             {
                 // Each table's field list starts with its key fields in key order. Later code
                 // reads the first key values of a record by position, so this order must stay.
-                aFieldIdsDict.Add(pair2.Key, new ArrayList(pair2.Value));
+                aFieldIdsDict.Add(tableKeys.Key, new ArrayList(tableKeys.Value));
             }
 
-            foreach (ImportField item4 in arrayList)
+            foreach (ImportField dataField in dataFields)
             {
-                SlpDataTableId key = (SlpDataTableId)item4.m_Table.m_nTableIdx;
-                int fieldID = item4.m_DbField.m_nFieldId;
+                SlpDataTableId key = (SlpDataTableId)dataField.m_Table.m_nTableIdx;
+                int fieldID = dataField.m_DbField.m_nFieldId;
                 if (!aFieldIdsDict[key].Contains(fieldID))
                 {
                     aFieldIdsDict[key].Add(fieldID);
@@ -104,261 +104,261 @@ public partial class TextImport
 
             aRecordsDict = new Dictionary<SlpDataTableId, ArrayList>();
             aOpsDict = new Dictionary<SlpDataTableId, ArrayList>();
-            foreach (SlpDataTableId key2 in nTableToKeysDict.Keys)
+            foreach (SlpDataTableId tableId in nTableToKeysDict.Keys)
             {
-                aRecordsDict.Add(key2, new ArrayList());
-                aOpsDict.Add(key2, new ArrayList());
+                aRecordsDict.Add(tableId, new ArrayList());
+                aOpsDict.Add(tableId, new ArrayList());
             }
 
             // aRecords and aOps are parallel: the op at index j belongs to the record at index j.
             for (int j = 0; aRecords.Count > j; j++)
             {
-                ArrayList arrayList2 = (ArrayList)aRecords[j];
+                ArrayList record = (ArrayList)aRecords[j];
                 DataOpType dataOpType = (DataOpType)aOps[j];
-                // dictionary2 holds only the key values for each table, used to skip and
-                // deduplicate. dictionary3 holds the full row: keys first, then non-key fields in
+                // keyValuesDict holds only the key values for each table, used to skip and
+                // deduplicate. rowValuesDict holds the full row: keys first, then non-key fields in
                 // data-field order, to match aFieldIdsDict.
-                Dictionary<SlpDataTableId, ArrayList> dictionary2 = new Dictionary<SlpDataTableId, ArrayList>();
-                Dictionary<SlpDataTableId, ArrayList> dictionary3 = new Dictionary<SlpDataTableId, ArrayList>();
-                foreach (SlpDataTableId key3 in nTableToKeysDict.Keys)
+                Dictionary<SlpDataTableId, ArrayList> keyValuesDict = new Dictionary<SlpDataTableId, ArrayList>();
+                Dictionary<SlpDataTableId, ArrayList> rowValuesDict = new Dictionary<SlpDataTableId, ArrayList>();
+                foreach (SlpDataTableId tableId in nTableToKeysDict.Keys)
                 {
-                    dictionary2.Add(key3, new ArrayList());
-                    dictionary3.Add(key3, new ArrayList());
+                    keyValuesDict.Add(tableId, new ArrayList());
+                    rowValuesDict.Add(tableId, new ArrayList());
                 }
 
-                foreach (SlpDataTableId key4 in nTableToKeysDict.Keys)
+                foreach (SlpDataTableId tableId in nTableToKeysDict.Keys)
                 {
-                    foreach (int item5 in dictionary[key4])
+                    foreach (int keyColumn in keyColumnsDict[tableId])
                     {
-                        object value = 0;
-                        if (0 <= item5)
+                        object keyValue = 0;
+                        if (0 <= keyColumn)
                         {
-                            value = arrayList2[item5];
+                            keyValue = record[keyColumn];
                         }
 
-                        dictionary2[key4].Add(value);
+                        keyValuesDict[tableId].Add(keyValue);
                     }
                 }
 
-                foreach (KeyValuePair<SlpDataTableId, ArrayList> item6 in dictionary2)
+                foreach (KeyValuePair<SlpDataTableId, ArrayList> tableKeyValues in keyValuesDict)
                 {
-                    foreach (object item7 in item6.Value)
+                    foreach (object keyValue in tableKeyValues.Value)
                     {
-                        dictionary3[item6.Key].Add(item7);
+                        rowValuesDict[tableKeyValues.Key].Add(keyValue);
                     }
                 }
 
-                for (int k = 0; arrayList.Count > k; k++)
+                for (int k = 0; dataFields.Count > k; k++)
                 {
-                    ImportField importField2 = (ImportField)arrayList[k];
-                    SlpDataTableId key5 = (SlpDataTableId)importField2.m_Table.m_nTableIdx;
-                    int fieldID2 = importField2.m_DbField.m_nFieldId;
-                    if (!nTableToKeysDict[key5].Contains(fieldID2))
+                    ImportField importField = (ImportField)dataFields[k];
+                    SlpDataTableId fieldTableId = (SlpDataTableId)importField.m_Table.m_nTableIdx;
+                    int fieldID = importField.m_DbField.m_nFieldId;
+                    if (!nTableToKeysDict[fieldTableId].Contains(fieldID))
                     {
-                        object obj = 0;
+                        object fieldValue = 0;
                         // A short line gives type defaults: "" for text, the current time for
                         // dates and an empty array for images. Other types stay 0.
-                        if (arrayList2.Count > k)
+                        if (record.Count > k)
                         {
-                            obj = arrayList2[k];
+                            fieldValue = record[k];
                         }
                         else
                         {
-                            switch (importField2.m_DbField.m_nType)
+                            switch (importField.m_DbField.m_nType)
                             {
                                 case dbType.dbText:
-                                    obj = "";
+                                    fieldValue = "";
                                     break;
                                 case dbType.dbDate:
-                                    obj = DateTime.Now;
+                                    fieldValue = DateTime.Now;
                                     break;
                                 case dbType.dbBinImage:
-                                    obj = new byte[0];
+                                    fieldValue = new byte[0];
                                     break;
                             }
                         }
 
-                        dictionary3[key5].Add(obj);
+                        rowValuesDict[fieldTableId].Add(fieldValue);
                     }
                 }
 
-                foreach (SlpDataTableId key6 in nTableToKeysDict.Keys)
+                foreach (SlpDataTableId tableId in nTableToKeysDict.Keys)
                 {
-                    bool flag = false;
-                    ArrayList arrayList3;
+                    bool hasEmptyKey = false;
+                    ArrayList keyValues;
                     // A table whose key holds null or 0 gets no row from this record. 0 is also
                     // the value for a key with no source column.
-                    foreach (object item8 in dictionary2[key6]) {
-                        if (item8 == null || item8.Equals(0))
+                    foreach (object keyValue in keyValuesDict[tableId]) {
+                        if (keyValue == null || keyValue.Equals(0))
                         {
-                            flag = true;
+                            hasEmptyKey = true;
                             break;
                         }
                     }
 
-                    if (flag)
+                    if (hasEmptyKey)
                     {
                         continue;
                     }
 
-                    bool flag2 = false;
-                    arrayList3 = dictionary2[key6];
+                    bool isDuplicate = false;
+                    keyValues = keyValuesDict[tableId];
                     // The first occurrence of a key wins. A later record with the same key is
                     // dropped along with its op, even if its other values differ.
-                    foreach (ArrayList item9 in aRecordsDict[key6])
+                    foreach (ArrayList existingRecord in aRecordsDict[tableId])
                     {
-                        bool flag3 = true;
-                        for (int l = 0; arrayList3.Count > l; l++)
+                        bool isSameKey = true;
+                        for (int l = 0; keyValues.Count > l; l++)
                         {
-                            object obj2 = item9[l];
-                            object obj3 = arrayList3[l];
-                            if (!obj2.Equals(obj3))
+                            object existingValue = existingRecord[l];
+                            object newValue = keyValues[l];
+                            if (!existingValue.Equals(newValue))
                             {
-                                flag3 = false;
+                                isSameKey = false;
                                 break;
                             }
                         }
 
-                        if (flag3)
+                        if (isSameKey)
                         {
-                            flag2 = true;
+                            isDuplicate = true;
                             break;
                         }
                     }
 
-                    if (!flag2)
+                    if (!isDuplicate)
                     {
-                        aRecordsDict[key6].Add(dictionary3[key6]);
-                        aOpsDict[key6].Add(dataOpType);
+                        aRecordsDict[tableId].Add(rowValuesDict[tableId]);
+                        aOpsDict[tableId].Add(dataOpType);
                     }
                 }
             }
 
             // Key field ids of the main table, in the same order as the leading values of each
             // main-table record.
-            List<int> list2 = nTableToKeysDict[m_nImportData];
-            Dictionary<SlpDataTableId, SlpDbTable> dictionary4 = new Dictionary<SlpDataTableId, SlpDbTable>();
-            foreach (SlpDataTableId key7 in nTableToKeysDict.Keys)
+            List<int> mainKeyFieldIds = nTableToKeysDict[m_nImportData];
+            Dictionary<SlpDataTableId, SlpDbTable> tablesDict = new Dictionary<SlpDataTableId, SlpDbTable>();
+            foreach (SlpDataTableId tableId in nTableToKeysDict.Keys)
             {
-                SlpDbTable table = m_SlpClient.GetTable(key7);
+                SlpDbTable table = m_SlpClient.GetTable(tableId);
                 if (table == null)
                 {
-                    throw new Exception($"m_SlpClient.GetTable({(int)key7}) returned null");
+                    throw new Exception($"m_SlpClient.GetTable({(int)tableId}) returned null");
                 }
 
-                dictionary4.Add(key7, table);
+                tablesDict.Add(tableId, table);
             }
 
-            Dictionary<SlpDataTableId, DataTable> dictionary5 = new Dictionary<SlpDataTableId, DataTable>();
-            foreach (SlpDataTableId key8 in nTableToKeysDict.Keys)
+            Dictionary<SlpDataTableId, DataTable> dataTablesDict = new Dictionary<SlpDataTableId, DataTable>();
+            foreach (SlpDataTableId tableId in nTableToKeysDict.Keys)
             {
-                SlpErrCode slpErrCode2 = dictionary4[key8].Get(out var dbTable);
-                if (slpErrCode2 != 0)
+                SlpErrCode getResult = tablesDict[tableId].Get(out var dbTable);
+                if (getResult != 0)
                 {
-                    throw new Exception($"SlpDbTable({(int)key8}).Get returned {slpErrCode2}");
+                    throw new Exception($"SlpDbTable({(int)tableId}).Get returned {getResult}");
                 }
 
-                dictionary5.Add(key8, dbTable);
+                dataTablesDict.Add(tableId, dbTable);
             }
 
             // For each other table, finds the column names whose relation points at the main
             // table's keys. A table joins only when every main key maps to one of its fields.
-            Dictionary<SlpDataTableId, List<string>> dictionary6 = new Dictionary<SlpDataTableId, List<string>>();
-            foreach (SlpDataTableId key9 in nTableToKeysDict.Keys)
+            Dictionary<SlpDataTableId, List<string>> relatedColumnsDict = new Dictionary<SlpDataTableId, List<string>>();
+            foreach (SlpDataTableId tableId in nTableToKeysDict.Keys)
             {
-                if (m_nImportData == key9)
+                if (m_nImportData == tableId)
                 {
                     continue;
                 }
 
-                SlpDbTable slpDbTable = dictionary4[key9];
-                List<string> list3 = new List<string>();
-                foreach (int relationField in list2)
+                SlpDbTable slpDbTable = tablesDict[tableId];
+                List<string> relatedColumns = new List<string>();
+                foreach (int relationField in mainKeyFieldIds)
                 {
-                    foreach (SlpTableRelationItem item10 in relation)
+                    foreach (SlpTableRelationItem relationItem in relation)
                     {
-                        if ((int)key9 == item10.TableId && (int)m_nImportData == item10.RelationTableId && relationField == item10.RelationFieldId)
+                        if ((int)tableId == relationItem.TableId && (int)m_nImportData == relationItem.RelationTableId && relationField == relationItem.RelationFieldId)
                         {
-                            SlpDbField field = slpDbTable.GetField(item10.FieldId);
-                            list3.Add(field.m_sName);
+                            SlpDbField field = slpDbTable.GetField(relationItem.FieldId);
+                            relatedColumns.Add(field.m_sName);
                             break;
                         }
                     }
                 }
 
-                if (list2.Count == list3.Count)
+                if (mainKeyFieldIds.Count == relatedColumns.Count)
                 {
-                    dictionary6.Add(key9, list3);
+                    relatedColumnsDict.Add(tableId, relatedColumns);
                 }
             }
 
-            Dictionary<SlpDataTableId, List<DataRow>> dictionary7 = new Dictionary<SlpDataTableId, List<DataRow>>();
-            foreach (SlpDataTableId key10 in dictionary6.Keys)
+            Dictionary<SlpDataTableId, List<DataRow>> relatedRowsDict = new Dictionary<SlpDataTableId, List<DataRow>>();
+            foreach (SlpDataTableId tableId in relatedColumnsDict.Keys)
             {
-                dictionary7.Add(key10, new List<DataRow>());
+                relatedRowsDict.Add(tableId, new List<DataRow>());
             }
 
-            ArrayList arrayList4 = aRecordsDict[m_nImportData];
-            ArrayList arrayList5 = aOpsDict[m_nImportData];
-            for (int m = 0; arrayList4.Count > m; m++)
+            ArrayList mainRecords = aRecordsDict[m_nImportData];
+            ArrayList mainOps = aOpsDict[m_nImportData];
+            for (int m = 0; mainRecords.Count > m; m++)
             {
-                ArrayList arrayList6 = (ArrayList)arrayList4[m];
-                DataOpType dataOpType2 = (DataOpType)arrayList5[m];
-                if (DataOpType.Add != dataOpType2)
+                ArrayList mainRecord = (ArrayList)mainRecords[m];
+                DataOpType mainOp = (DataOpType)mainOps[m];
+                if (DataOpType.Add != mainOp)
                 {
                     continue;
                 }
 
-                List<int> list4 = new List<int>();
-                for (int n = 0; list2.Count > n; n++)
+                List<int> mainKeyValues = new List<int>();
+                for (int n = 0; mainKeyFieldIds.Count > n; n++)
                 {
                     // The leading values are the main keys, so they are cast to int. A non-integer
                     // key value makes this throw and fails the whole call.
-                    list4.Add((int)arrayList6[n]);
+                    mainKeyValues.Add((int)mainRecord[n]);
                 }
 
-                foreach (SlpDataTableId key11 in dictionary6.Keys)
+                foreach (SlpDataTableId tableId in relatedColumnsDict.Keys)
                 {
-                    List<string> list5 = dictionary6[key11];
+                    List<string> relatedColumns = relatedColumnsDict[tableId];
                     StringBuilder stringBuilder = new StringBuilder();
-                    bool flag4 = true;
-                    for (int num4 = 0; list2.Count > num4; num4++)
+                    bool isFirst = true;
+                    for (int keyIdx = 0; mainKeyFieldIds.Count > keyIdx; keyIdx++)
                     {
-                        if (!flag4)
+                        if (!isFirst)
                         {
                             stringBuilder.Append(" and ");
                         }
 
                         // Builds a DataTable.Select filter such as "(PLU = 12) and (DEPT = 3)"
                         // from the related column names and the new record's key values.
-                        stringBuilder.Append(string.Format("({0} = {1})", list5[num4], list4[num4]));
-                        flag4 = false;
+                        stringBuilder.Append(string.Format("({0} = {1})", relatedColumns[keyIdx], mainKeyValues[keyIdx]));
+                        isFirst = false;
                     }
 
                     // Rows are read from the full current table contents fetched above, not from
                     // the import.
-                    DataRow[] collection = dictionary5[key11].Select(stringBuilder.ToString());
-                    dictionary7[key11].AddRange(collection);
+                    DataRow[] rows = dataTablesDict[tableId].Select(stringBuilder.ToString());
+                    relatedRowsDict[tableId].AddRange(rows);
                 }
             }
 
-            foreach (SlpDataTableId key12 in dictionary7.Keys)
+            foreach (SlpDataTableId tableId in relatedRowsDict.Keys)
             {
-                foreach (DataRow item11 in dictionary7[key12])
+                foreach (DataRow row in relatedRowsDict[tableId])
                 {
-                    ArrayList value2 = new ArrayList();
-                    foreach (int item12 in aFieldIdsDict[key12])
+                    ArrayList rowValues = new ArrayList();
+                    foreach (int fieldId in aFieldIdsDict[tableId])
                     {
-                        SlpDbField field2 = dictionary4[key12].GetField(item12);
+                        SlpDbField field = tablesDict[tableId].GetField(fieldId);
                         // Copies the row's values in aFieldIdsDict order so the row has the same
                         // layout as the imported rows. Rows found again for another added record
                         // are appended again.
-                        value2.Add(item11[field2.m_nColumnIdx]);
+                        rowValues.Add(row[field.m_nColumnIdx]);
                     }
 
-                    aRecordsDict[key12].Add(value2);
+                    aRecordsDict[tableId].Add(rowValues);
                     // Related rows found for a new main record are sent again as adds.
-                    aOpsDict[key12].Add(DataOpType.Add);
+                    aOpsDict[tableId].Add(DataOpType.Add);
                 }
             }
         }
