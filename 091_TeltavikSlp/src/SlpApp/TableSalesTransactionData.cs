@@ -467,45 +467,45 @@ namespace Teltavik.Slp.SlpApp
             SlpErrCode oK = SlpErrCode.OK;
             try
             {
-                ArrayList list = new ArrayList();
-                bool flag = false;
-                ArrayList list2 = new ArrayList();
+                ArrayList aAddedRows = new ArrayList();
+                bool bIsDuplicate = false;
+                ArrayList aSavedPayments = new ArrayList();
                 // Only payment lines are collected from the saved rows, because the comparison
                 // below looks only at receipt-level fields.
                 foreach (DataRow row in dataTable.Rows)
                 {
                     if (row.RowState == DataRowState.Added)
                     {
-                        list.Add(row);
+                        aAddedRows.Add(row);
                     }
                     if ((row.RowState == DataRowState.Unchanged) && (base.GetNumericValue(row, 1) == 1L))
                     {
-                        list2.Add(row);
+                        aSavedPayments.Add(row);
                     }
                 }
                 new ArrayList();
                 // The loop runs over a separate list, not dataTable.Rows, so removing rows inside
                 // it does not disturb the enumeration.
-                foreach (DataRow row2 in list)
+                foreach (DataRow addedRow in aAddedRows)
                 {
-                    if (base.GetNumericValue(row2, 1) == 1L)
+                    if (base.GetNumericValue(addedRow, 1) == 1L)
                     {
-                        flag = false;
-                        foreach (DataRow row3 in list2)
+                        bIsDuplicate = false;
+                        foreach (DataRow savedRow in aSavedPayments)
                         {
-                            if ((((row3.RowState == DataRowState.Unchanged) && (base.GetNumericValue(row3, 1) == 1L)) && (((base.GetNumericValue(row2, 2) == base.GetNumericValue(row3, 2)) && (base.GetStringValue(row2, 0x44) == base.GetStringValue(row3, 0x44))) && (base.GetDateValue(row2, 70) == base.GetDateValue(row3, 70)))) && (base.GetDateValue(row2, 0x47) == base.GetDateValue(row3, 0x47)))
+                            if ((((savedRow.RowState == DataRowState.Unchanged) && (base.GetNumericValue(savedRow, 1) == 1L)) && (((base.GetNumericValue(addedRow, 2) == base.GetNumericValue(savedRow, 2)) && (base.GetStringValue(addedRow, 0x44) == base.GetStringValue(savedRow, 0x44))) && (base.GetDateValue(addedRow, 70) == base.GetDateValue(savedRow, 70)))) && (base.GetDateValue(addedRow, 0x47) == base.GetDateValue(savedRow, 0x47)))
                             {
                                 // Rows in the Added state are detached outright by Remove rather
                                 // than marked deleted, so nothing is written for them on save.
-                                dataTable.Rows.Remove(row2);
-                                flag = true;
+                                dataTable.Rows.Remove(addedRow);
+                                bIsDuplicate = true;
                                 break;
                             }
                         }
                     }
-                    else if (flag)
+                    else if (bIsDuplicate)
                     {
-                        dataTable.Rows.Remove(row2);
+                        dataTable.Rows.Remove(addedRow);
                     }
                 }
             }
@@ -525,22 +525,22 @@ namespace Teltavik.Slp.SlpApp
         /// </summary>
         private string CreateBIZERBAFormat(DataRow row, SlpScale scale, SlpDbServerTable plutable)
         {
-            int num = Convert.ToInt32(row.ItemArray[7]);
-            int num2 = 0;
-            if (num == 0)
+            int nOperationFlag = Convert.ToInt32(row.ItemArray[7]);
+            int nSubType = 0;
+            if (nOperationFlag == 0)
             {
-                num2 = Convert.ToInt32(row.ItemArray[6]);
+                nSubType = Convert.ToInt32(row.ItemArray[6]);
             }
             if (base.GetNumericValue(row, 1) == 2L)
             {
                 return string.Empty;
             }
-            string text = this.CreateBIZERBAFormat(row, num, num2, scale, plutable);
-            if (num == 1)
+            string sLine = this.CreateBIZERBAFormat(row, nOperationFlag, nSubType, scale, plutable);
+            if (nOperationFlag == 1)
             {
-                this.m_aBIZERBACancelArray.Add(this.CreateBIZERBAFormat(row, num, 1, scale, plutable));
+                this.m_aBIZERBACancelArray.Add(this.CreateBIZERBAFormat(row, nOperationFlag, 1, scale, plutable));
             }
-            return text;
+            return sLine;
         }
 
         /// <summary>
@@ -551,8 +551,8 @@ namespace Teltavik.Slp.SlpApp
         /// </summary>
         private static string GetNegativeText(object value, int nWidth)
         {
-            long num = Math.Abs(Convert.ToInt64(value));
-            return "-" + num.ToString().PadLeft(nWidth, '0');
+            long nAbsValue = Math.Abs(Convert.ToInt64(value));
+            return "-" + nAbsValue.ToString().PadLeft(nWidth, '0');
         }
 
         /// <summary>
@@ -948,11 +948,11 @@ namespace Teltavik.Slp.SlpApp
         public override Teltavik.Slp.Setup.SlpErrCode ExportToText(Teltavik.Slp.ScaleDb.SlpScale scale, System.Data.DataTable dataTable, Teltavik.Slp.ScaleDb.SlpDbServerTable dbServerPlu)
         {
             SlpErrCode oK = SlpErrCode.OK;
-            ArrayList list = new ArrayList();
-            ArrayList list2 = new ArrayList();
+            ArrayList aRows = new ArrayList();
+            ArrayList aReceipts = new ArrayList();
             try
             {
-                this.CollectReceipts(dataTable.Rows.Cast<DataRow>().Where(r => this.GetNumericValue(r, 11) == scale.m_nId), list, list2);
+                this.CollectReceipts(dataTable.Rows.Cast<DataRow>().Where(r => this.GetNumericValue(r, 11) == scale.m_nId), aRows, aReceipts);
             }
             catch (Exception exception)
             {
@@ -960,7 +960,7 @@ namespace Teltavik.Slp.SlpApp
                 oK = SlpErrCode.InternalSoftError;
             }
             // With no rows for this scale, nothing is written and no folder is created.
-            if ((oK != SlpErrCode.OK) || (list.Count == 0))
+            if ((oK != SlpErrCode.OK) || (aRows.Count == 0))
             {
                 return oK;
             }
@@ -973,7 +973,7 @@ namespace Teltavik.Slp.SlpApp
                 ArrayList aDbFields = new ArrayList();
                 ArrayList aSlpFields = new ArrayList();
                 this.GetPrintFields(aDbFields, aSlpFields);
-                foreach (ArrayList receipt in list2)
+                foreach (ArrayList receipt in aReceipts)
                 {
                     if (receipt.Count == 0)
                     {
@@ -1007,8 +1007,8 @@ namespace Teltavik.Slp.SlpApp
         public override SlpErrCode ExportToTextNet4(SlpScale scale, DataTable dataTable, SlpDbServerTable dbServerSub, int nRecvReceiptNo)
         {
             SlpErrCode oK = SlpErrCode.OK;
-            ArrayList list = new ArrayList();
-            ArrayList list2 = new ArrayList();
+            ArrayList aRows = new ArrayList();
+            ArrayList aReceipts = new ArrayList();
             try
             {
                 IEnumerable<DataRow> rows;
@@ -1020,7 +1020,7 @@ namespace Teltavik.Slp.SlpApp
                 {
                     rows = dataTable.AsEnumerable().Where(x => (Convert.ToInt32(x[11]) == scale.m_nId) && (nRecvReceiptNo == Convert.ToInt32(x[12]))).OrderBy(x => x[0]);
                 }
-                this.CollectReceipts(rows, list, list2);
+                this.CollectReceipts(rows, aRows, aReceipts);
             }
             catch (Exception exception)
             {
@@ -1028,14 +1028,14 @@ namespace Teltavik.Slp.SlpApp
                 oK = SlpErrCode.InternalSoftError;
             }
             string sHostName = ((SlpStreamScale)scale).m_sHostName;
-            if ((oK != SlpErrCode.OK) || (list.Count == 0))
+            if ((oK != SlpErrCode.OK) || (aRows.Count == 0))
             {
                 theApp.m_EventLog.LogMessage("<Receive Sales Transaction Data> [IP]=" + sHostName + "  ScalesTran Export Skip: Not found Sales transaction data.");
                 return oK;
             }
             // Lines have arrived but the payment line has not, so the receipt is exported on a
             // later call. The loop below then has nothing to do.
-            if (list2.Count == 0)
+            if (aReceipts.Count == 0)
             {
                 theApp.m_EventLog.LogMessage("<Receive Sales Transaction Data> [IP]=" + sHostName + "  ScalesTran Export Skip: Payment data line have not yet been received.");
             }
@@ -1048,7 +1048,7 @@ namespace Teltavik.Slp.SlpApp
                 ArrayList aDbFields = new ArrayList();
                 ArrayList aSlpFields = new ArrayList();
                 this.GetPrintFields(aDbFields, aSlpFields);
-                foreach (ArrayList receipt in list2)
+                foreach (ArrayList receipt in aReceipts)
                 {
                     if (receipt.Count == 0)
                     {
@@ -1162,11 +1162,11 @@ namespace Teltavik.Slp.SlpApp
         /// </summary>
         public override bool GetCommandRequestData(Teltavik.Slp.Utils.SlpCommsSerialize ar, Teltavik.Slp.Setup.SlpScaleCmd cmd, out int nMsgNo)
         {
-            bool flag = false;
+            bool bRequested = false;
             nMsgNo = 0;
             if (!SlpUtils.GetSetting(SlpSettingId.ReceiveSalesTransFromSatellite) && (ar.m_Scale.m_nScaleType != 1))
             {
-                return flag;
+                return bRequested;
             }
             switch (ar.Model)
             {
@@ -1177,14 +1177,14 @@ namespace Teltavik.Slp.SlpApp
                     {
                         nMsgNo = 0x801;
                         ar.WriteValue("0,");
-                        flag = true;
+                        bRequested = true;
                     }
                     break;
 
                 case Teltavik.Slp.Setup.SlpScaleModel.UNI7:
                     nMsgNo = 0x801;
                     ar.WriteValue("0,");
-                    flag = true;
+                    bRequested = true;
                     break;
 
                 case Teltavik.Slp.Setup.SlpScaleModel.WMAI:
@@ -1203,10 +1203,10 @@ namespace Teltavik.Slp.SlpApp
                     ar.WriteValue("1");
                     ar.WriteByteValue(13);
                     ar.WriteByteValue(10);
-                    flag = true;
+                    bRequested = true;
                     break;
             }
-            return flag;
+            return bRequested;
         }
 
         /// <summary>
@@ -1351,12 +1351,12 @@ namespace Teltavik.Slp.SlpApp
                 row = dt.NewRow();
                 base.SetDefaults(row, nRecNo);
                 base.SetValue(row, 11, ar.m_Scale.m_nId);
-                string str = "";
-                string str2 = "";
-                string str3 = "";
-                string str4 = "";
-                string str5 = "";
-                string str6 = "";
+                string sProdDate = "";
+                string sProdTime = "";
+                string sStartTime = "";
+                string sEndTime = "";
+                string sSalesDate = "";
+                string sSalesTime = "";
                 for (int i = 0; i < aFieldIdList.Count; i++)
                 {
                     int fieldsIdNet = this.GetFieldsIdNet4(aFieldIdList[i].ToString());
@@ -1372,38 +1372,38 @@ namespace Teltavik.Slp.SlpApp
                         {
                             if (fieldsIdNet == 8)
                             {
-                                str = aValueList[i].ToString();
+                                sProdDate = aValueList[i].ToString();
                             }
                             else if (fieldsIdNet == 9)
                             {
                                 // Times come as HHmm without leading zeros, so they are padded.
                                 // For example, "930" becomes "0930", which is 09:30.
-                                str2 = aValueList[i].ToString().PadLeft(4, '0');
+                                sProdTime = aValueList[i].ToString().PadLeft(4, '0');
                             }
                             else if (fieldsIdNet == 70)
                             {
-                                str3 = aValueList[i].ToString();
+                                sStartTime = aValueList[i].ToString();
                             }
                             else if (fieldsIdNet == 0x47)
                             {
-                                str4 = aValueList[i].ToString();
+                                sEndTime = aValueList[i].ToString();
                             }
                             else if (fieldsIdNet == 100)
                             {
-                                str5 = aValueList[i].ToString();
+                                sSalesDate = aValueList[i].ToString();
                             }
                             else if (fieldsIdNet == 0x65)
                             {
-                                str6 = aValueList[i].ToString().PadLeft(4, '0');
+                                sSalesTime = aValueList[i].ToString().PadLeft(4, '0');
                             }
                             else
                             {
-                                string str7 = aValueList[i].ToString();
+                                string sValue = aValueList[i].ToString();
                                 // Quotes are stripped from non-text values so they can be
                                 // converted to their column type.
-                                str7 = str7.Replace(@"\""", "");
-                                str7 = str7.Replace("\"", "");
-                                base.SetValue(row, fieldsIdNet, str7);
+                                sValue = sValue.Replace(@"\""", "");
+                                sValue = sValue.Replace("\"", "");
+                                base.SetValue(row, fieldsIdNet, sValue);
                             }
                         }
                     }
@@ -1412,31 +1412,31 @@ namespace Teltavik.Slp.SlpApp
                 // either is missing, Substring throws and the line is rejected with
                 // ScaleReceiveDataInvalid. Both the date and time columns receive the combined
                 // value, for example "20210401" + "0930" gives 09:30 on that day.
-                DateTime time3 = new DateTime(Convert.ToInt32(str.Substring(0, 4)), Convert.ToInt32(str.Substring(4, 2)), Convert.ToInt32(str.Substring(6, 2)), Convert.ToInt32(str2.Substring(0, 2)), Convert.ToInt32(str2.Substring(2, 2)), 0);
+                DateTime prodTime = new DateTime(Convert.ToInt32(sProdDate.Substring(0, 4)), Convert.ToInt32(sProdDate.Substring(4, 2)), Convert.ToInt32(sProdDate.Substring(6, 2)), Convert.ToInt32(sProdTime.Substring(0, 2)), Convert.ToInt32(sProdTime.Substring(2, 2)), 0);
                 // Start and end are yyyyMMddHHmm. When a value is blank, the current time is used.
-                DateTime time = (str3.Trim() == "") ? DateTime.Now : new DateTime(Convert.ToInt32(str3.Substring(0, 4)), Convert.ToInt32(str3.Substring(4, 2)), Convert.ToInt32(str3.Substring(6, 2)), Convert.ToInt32(str3.Substring(8, 2)), Convert.ToInt32(str3.Substring(10, 2)), 0);
-                DateTime time2 = (str4.Trim() == "") ? DateTime.Now : new DateTime(Convert.ToInt32(str4.Substring(0, 4)), Convert.ToInt32(str4.Substring(4, 2)), Convert.ToInt32(str4.Substring(6, 2)), Convert.ToInt32(str4.Substring(8, 2)), Convert.ToInt32(str4.Substring(10, 2)), 0);
+                DateTime startTime = (sStartTime.Trim() == "") ? DateTime.Now : new DateTime(Convert.ToInt32(sStartTime.Substring(0, 4)), Convert.ToInt32(sStartTime.Substring(4, 2)), Convert.ToInt32(sStartTime.Substring(6, 2)), Convert.ToInt32(sStartTime.Substring(8, 2)), Convert.ToInt32(sStartTime.Substring(10, 2)), 0);
+                DateTime endTime = (sEndTime.Trim() == "") ? DateTime.Now : new DateTime(Convert.ToInt32(sEndTime.Substring(0, 4)), Convert.ToInt32(sEndTime.Substring(4, 2)), Convert.ToInt32(sEndTime.Substring(6, 2)), Convert.ToInt32(sEndTime.Substring(8, 2)), Convert.ToInt32(sEndTime.Substring(10, 2)), 0);
                 // When an end time arrives (on the payment line), it and the start time are copied
                 // to the lines of this receipt already in the table, which are the rows the
                 // duplicate check compares.
-                if (str4.Trim() != "")
+                if (sEndTime.Trim() != "")
                 {
                     int numericValue = base.GetNumericValue(row, 12);
                     foreach (DataRow row2 in dt.Select("ReciptNo = " + numericValue.ToString() + " AND ScaleId = " + ar.m_Scale.m_nId.ToString(), ""))
                     {
-                        base.SetValue(row2, 70, time);
-                        base.SetValue(row2, 0x47, time2);
+                        base.SetValue(row2, 70, startTime);
+                        base.SetValue(row2, 0x47, endTime);
                     }
                 }
                 // A value of "0" or blank in either sales production date or time makes both
                 // columns use the current time.
-                DateTime time4 = ((((!(str5 == "0") && !(str6 == "0")) && (str5.Trim() != "")) && (str6.Trim() != "")) ? new DateTime(Convert.ToInt32(str5.Substring(0, 4)), Convert.ToInt32(str5.Substring(4, 2)), Convert.ToInt32(str5.Substring(6, 2)), Convert.ToInt32(str6.Substring(0, 2)), Convert.ToInt32(str6.Substring(2, 2)), 0) : DateTime.Now);
-                base.SetValue(row, 8, time3);
-                base.SetValue(row, 9, time3);
-                base.SetValue(row, 70, time);
-                base.SetValue(row, 0x47, time2);
-                base.SetValue(row, 100, time4);
-                base.SetValue(row, 0x65, time4);
+                DateTime salesTime = ((((!(sSalesDate == "0") && !(sSalesTime == "0")) && (sSalesDate.Trim() != "")) && (sSalesTime.Trim() != "")) ? new DateTime(Convert.ToInt32(sSalesDate.Substring(0, 4)), Convert.ToInt32(sSalesDate.Substring(4, 2)), Convert.ToInt32(sSalesDate.Substring(6, 2)), Convert.ToInt32(sSalesTime.Substring(0, 2)), Convert.ToInt32(sSalesTime.Substring(2, 2)), 0) : DateTime.Now);
+                base.SetValue(row, 8, prodTime);
+                base.SetValue(row, 9, prodTime);
+                base.SetValue(row, 70, startTime);
+                base.SetValue(row, 0x47, endTime);
+                base.SetValue(row, 100, salesTime);
+                base.SetValue(row, 0x65, salesTime);
                 // bIsNew is set to true above, so the row is always added here.
                 if (bIsNew)
                 {
@@ -1458,16 +1458,16 @@ namespace Teltavik.Slp.SlpApp
         /// </summary>
         private int GetFieldsIdNet4(string sFieldId)
         {
-            int num = -1;
+            int nIndex = -1;
             for (int i = 0; i < SALESTRANSATIONFIELDSIDLIST.Length; i++)
             {
                 if (sFieldId == SALESTRANSATIONFIELDSIDLIST[i].ToString())
                 {
-                    num = i;
+                    nIndex = i;
                     break;
                 }
             }
-            return num;
+            return nIndex;
         }
 
         /// <summary>
@@ -1828,15 +1828,15 @@ namespace Teltavik.Slp.SlpApp
         {
             if (ar.IsWriting)
             {
-                string str = string.Format("{0},", base.GetDateValue(dataRow, nFieldId).ToString("yyyyMMddHHmm"));
-                ar.WriteValue(str);
+                string sDateTime = string.Format("{0},", base.GetDateValue(dataRow, nFieldId).ToString("yyyyMMddHHmm"));
+                ar.WriteValue(sDateTime);
             }
             else
             {
-                string str2 = "";
-                if (ar.ReadNumStringValue(ref str2))
+                string sDateTime = "";
+                if (ar.ReadNumStringValue(ref sDateTime))
                 {
-                    DateTime newValue = new DateTime(Convert.ToInt32(str2.Substring(0, 4)), Convert.ToInt32(str2.Substring(4, 2)), Convert.ToInt32(str2.Substring(6, 2)), Convert.ToInt32(str2.Substring(8, 2)), Convert.ToInt32(str2.Substring(10, 2)), 0);
+                    DateTime newValue = new DateTime(Convert.ToInt32(sDateTime.Substring(0, 4)), Convert.ToInt32(sDateTime.Substring(4, 2)), Convert.ToInt32(sDateTime.Substring(6, 2)), Convert.ToInt32(sDateTime.Substring(8, 2)), Convert.ToInt32(sDateTime.Substring(10, 2)), 0);
                     // The value is stored as the DateTime string, so how it reads back depends on
                     // how SetValue converts it for the date column.
                     base.SetValue(dataRow, nFieldId, newValue.ToString());
