@@ -734,10 +734,10 @@ namespace Teltavik.Slp.SlpApp
                 int m;
                 for (m = 0; m < aFieldIdList.Count; m++)
                 {
-                    int num3 = this.GetFieldsIdNet4(aFieldIdList[m].ToString());
+                    int nFieldIdx = this.GetFieldsIdNet4(aFieldIdList[m].ToString());
                     // Only Store_No (list index 0) picks the record number. If no Store_No
                     // arrives, nRecNo stays 0 and the select looks for store 0.
-                    if ((num3 != -1) && (num3 == 0))
+                    if ((nFieldIdx != -1) && (nFieldIdx == 0))
                     {
                         nRecNo = Convert.ToInt64(aValueList[m].ToString());
                         break;
@@ -787,12 +787,12 @@ namespace Teltavik.Slp.SlpApp
                             this.SetValue(row, fieldsIdNet, str);
                             continue;
                         }
-                        string str2 = aValueList[m].ToString();
+                        string sValue = aValueList[m].ToString();
                         // Escaped quotes are removed first, and then any bare quotes, so the
                         // numeric fields get clean values.
-                        str2 = str2.Replace("\\\"", "");
-                        str2 = str2.Replace("\"", "");
-                        this.SetValue(row, fieldsIdNet, str2);
+                        sValue = sValue.Replace("\\\"", "");
+                        sValue = sValue.Replace("\"", "");
+                        this.SetValue(row, fieldsIdNet, sValue);
                     }
                 }
                 // This assumes at least three values. With fewer, an exception is thrown and the
@@ -915,9 +915,9 @@ namespace Teltavik.Slp.SlpApp
                 if (field.m_nId == 2)
                 {
                     int nDefStoreAddrFont = theApp.theSetup.m_ScaleFontSettings.m_nDefStoreAddrFont;
-                    int num2 = theApp.theSetup.m_LabelSizeSettings.m_nDefaultDescWidth;
-                    string str2 = SlpDescTextUtils.AppendDescLine("", "", nDefStoreAddrFont, null, num2);
-                    this.SetValue(dataRow, field.m_nId, str2);
+                    int nDescWidth = theApp.theSetup.m_LabelSizeSettings.m_nDefaultDescWidth;
+                    string sDescText = SlpDescTextUtils.AppendDescLine("", "", nDefStoreAddrFont, null, nDescWidth);
+                    this.SetValue(dataRow, field.m_nId, sDescText);
                     continue;
                 }
                 this.SetValue(dataRow, field.m_nId, (decimal) field.m_nDefaultValue);
@@ -1146,14 +1146,14 @@ namespace Teltavik.Slp.SlpApp
                 else
                 {
                     this.SerializeBcdValue(ar, row, 0, 4);
-                    int num2 = ar.m_nOffset;
+                    int nOffset = ar.m_nOffset;
                     this.SerializeBc4000Description(ar, row, 1, 0x2a);
                     // Pads to the same 0x65-byte field as the AstraXT layout, even though the text
                     // limit here is only 0x2a for the name and 0x34 for the address.
-                    this.SerializeBcdValueDirect(ar, 0, 2 * (0x65 - (ar.m_nOffset - num2)));
-                    num2 = ar.m_nOffset;
+                    this.SerializeBcdValueDirect(ar, 0, 2 * (0x65 - (ar.m_nOffset - nOffset)));
+                    nOffset = ar.m_nOffset;
                     this.SerializeBc4000Description(ar, row, 2, 0x34);
-                    this.SerializeBcdValueDirect(ar, 0, 2 * (0x65 - (ar.m_nOffset - num2)));
+                    this.SerializeBcdValueDirect(ar, 0, 2 * (0x65 - (ar.m_nOffset - nOffset)));
                 }
             }
             catch (Exception exception)
@@ -1176,8 +1176,8 @@ namespace Teltavik.Slp.SlpApp
             SlpErrCode errCode = SlpErrCode.OK;
             try
             {
-                int num;
-                int num5;
+                int nNameMaxLen;
+                int nAddrMaxLen;
                 this.SerializeEmzValueDirect(ar, 1);
                 this.SerializeEmzValueDirect(ar, (int) this.GetNet4DeptNo(nScaleId));
                 int numericValue = this.GetNumericValue(row, 0);
@@ -1190,23 +1190,23 @@ namespace Teltavik.Slp.SlpApp
                 // These are the same length limits that IsTextLengthOk checks for the Net4 models.
                 if (((theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.USATest) || (theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.Canada)) || (ar.m_Scale.m_nModel != SlpScaleModel.UNI8))
                 {
-                    num = 0x63;
-                    num5 = 0x63;
+                    nNameMaxLen = 0x63;
+                    nAddrMaxLen = 0x63;
                 }
                 else
                 {
-                    num = 300;
-                    num5 = 300;
+                    nNameMaxLen = 300;
+                    nAddrMaxLen = 300;
                 }
                 string str;
                 if (!this.IsSkipScaleSend(ar, 1))
                 {
-                    str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 1), num);
+                    str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 1), nNameMaxLen);
                     ar.WriteUTF8Value("\"" + str + "\",");
                 }
                 if (!this.IsSkipScaleSend(ar, 2))
                 {
-                    str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 2), num5);
+                    str = SlpConvert.WriteNet4Description(this.GetStringValue(row, 2), nAddrMaxLen);
                     ar.WriteUTF8Value("\"" + str + "\",");
                 }
                 // Only fields 6 to 8 follow the text. They match the ids 2177 to 2179 sent in
