@@ -42,12 +42,12 @@ namespace Teltavik.Slp.AppLogic
 
 		protected bool IsBatchPriceImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PriceChanges); } }
 		protected bool IsKeyboardImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Keyboard); } }
-		protected bool IsUni7PresetsImport { get { return (m_ImportSettings.m_nImportData == 122); } }
-		protected bool IsUni3PresetsImport { get { return (m_ImportSettings.m_nImportData == 152); } }
-		protected bool IsUni3SelfPresetsImport { get { return (m_ImportSettings.m_nImportData == 153); } }
-		protected bool IsNet4PresetsImport { get { return (m_ImportSettings.m_nImportData == 150); } }
-		protected bool IsNet4PresetDefLayoutImport { get { return (m_ImportSettings.m_nImportData == 541); } }
-		protected bool IsCampaignImport { get { return (m_ImportSettings.m_nImportData == 107); } }
+		protected bool IsUni7PresetsImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Uni7Presets); } }
+		protected bool IsUni3PresetsImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Uni3Presets); } }
+		protected bool IsUni3SelfPresetsImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Uni3SelfPresets); } }
+		protected bool IsNet4PresetsImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Net4Presets); } }
+		protected bool IsNet4PresetDefLayoutImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Net4PresetDefLayout); } }
+		protected bool IsCampaignImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Campaigns); } }
 		protected bool IsLabelSpecifitionImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.LabelSpecificationSettings); } }
 		protected bool IsCassetteImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Cassette); } }
 		protected bool IsIzBlendImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.IzBlend); } }
