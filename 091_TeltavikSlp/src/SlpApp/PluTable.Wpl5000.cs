@@ -109,9 +109,9 @@ namespace Teltavik.Slp.SlpApp
             // through its own SerializeTareField.
             if (wplPriceTable.m_clientTable is PluTable)
             {
-              SerializeAc4000Tare(ar, row, (ArrayList)null, 64, 0);     // Unit Price & Weight Shaking
-              SerializeAc4000Tare(ar, row, (ArrayList)null, 69, 0);     // Unit Price & Weight Shaking
-              SerializeAc4000Tare(ar, row, (ArrayList)null, 70, 0);     // Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, null, 64, 0);     // Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, null, 69, 0);     // Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, null, 70, 0);     // Unit Price & Weight Shaking
             }
             else
             {
@@ -125,7 +125,7 @@ namespace Teltavik.Slp.SlpApp
             if (isFirst)
             {
               if (wplPriceTable.m_clientTable is PluTable)
-                SerializeAc4000Tare(ar, row, (ArrayList)null, 43, 0);     // Unit Price & Weight Shaking
+                SerializeAc4000Tare(ar, row, null, 43, 0);     // Unit Price & Weight Shaking
               else
                 ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 43); // Unit Price & Weight Shaking
             }
