@@ -407,23 +407,23 @@ public partial class TextImport
             // The header must be read from this same reader before the lines, because the reader's
             // buffer moves the stream position ahead.
             streamReader = new StreamReader(m_MemoryStream, encoding);
-            slpErrCode = InitImportOpProd(streamReader, out var table, out var aOut, out var ex);
+            slpErrCode = InitImportOpProd(streamReader, out var table, out var aRecordFieldIds, out var ex);
             if (ex != null)
             {
                 throw ex;
             }
 
-            ArrayList arrayList = new ArrayList();
-            ArrayList aOut2 = null;
-            ArrayList aOut3 = null;
-            ArrayList arrayList2 = new ArrayList();
+            ArrayList aRecords = new ArrayList();
+            ArrayList aPriceZones = null;
+            ArrayList aPriceZoneFlags = null;
+            ArrayList aOps = new ArrayList();
             m_nErrorLineNo = 0;
             m_sErrorLine = string.Empty;
             try
             {
                 if (slpErrCode == SlpErrCode.OK)
                 {
-                    slpErrCode = ReadImportLines(streamReader, ref arrayList, ref aOut2, ref aOut3, ref arrayList2, out var ex2);
+                    slpErrCode = ReadImportLines(streamReader, ref aRecords, ref aPriceZones, ref aPriceZoneFlags, ref aOps, out var ex2);
                     if (ex2 != null)
                     {
                         throw ex2;
@@ -447,7 +447,7 @@ public partial class TextImport
 
             if (slpErrCode == SlpErrCode.OK)
             {
-                slpErrCode = m_SlpClient.SubmitRecordAddsIzProd(m_nImportProd, aOut, arrayList, arrayList2, out aModifiedRecords, out aDeletedRecords);
+                slpErrCode = m_SlpClient.SubmitRecordAddsIzProd(m_nImportProd, aRecordFieldIds, aRecords, aOps, out aModifiedRecords, out aDeletedRecords);
             }
         }
         catch (Exception ex4)
