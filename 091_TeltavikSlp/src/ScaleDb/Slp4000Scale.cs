@@ -1322,23 +1322,23 @@ namespace Teltavik.Slp.ScaleDb
             {
                 lock (db)
                 {
-                    if (cmd.m_nTableId == 113)
+                    if (cmd.m_nTableId == (int)SlpDataTableId.SrPresets)
                     {
                         ((SlpApp.SrPresetsTable)table.m_clientTable).DeleteBlankPages(table, nBlankPageNo);
                     }
-                    else if (cmd.m_nTableId == 122)
+                    else if (cmd.m_nTableId == (int)SlpDataTableId.Uni7Presets)
                     {
                         ((SlpApp.Uni7PresetsTable)table.m_clientTable).DeleteBlankPages(table, nBlankPageNo);
                     }
-                    else if (cmd.m_nTableId == 125)
+                    else if (cmd.m_nTableId == (int)SlpDataTableId.Uni7SelfPresets)
                     {
                         ((SlpApp.Uni7SelfPresetsTable)table.m_clientTable).DeleteBlankPages(table, nBlankPageNo);
                     }
-                    else if (cmd.m_nTableId == 152)
+                    else if (cmd.m_nTableId == (int)SlpDataTableId.Uni3Presets)
                     {
                         ((SlpApp.Uni3PresetsTable)table.m_clientTable).DeleteBlankPages(table, nBlankPageNo);
                     }
-                    else if (cmd.m_nTableId == 153)
+                    else if (cmd.m_nTableId == (int)SlpDataTableId.Uni3SelfPresets)
                     {
                         ((SlpApp.Uni3SelfPresetsTable)table.m_clientTable).DeleteBlankPages(table, nBlankPageNo);
                     }
@@ -2519,7 +2519,7 @@ namespace Teltavik.Slp.ScaleDb
             {
                 nMaximumRecordPerBlockToSend = 100;
             }
-            if (cmd.m_nOp == SlpScaleOp.slpScaleOpSend && cmd.m_nTableId == 118)
+            if (cmd.m_nOp == SlpScaleOp.slpScaleOpSend && cmd.m_nTableId == (int)SlpDataTableId.Logos)
             {
                 if ((m_nModel == SlpScaleModel.BC4000) || (m_nModel == 0))
                 {
@@ -2528,10 +2528,10 @@ namespace Teltavik.Slp.ScaleDb
                 }
             }
 
-            if (cmd.m_nTableId == 113 ||
-                cmd.m_nTableId == 122 ||
-                cmd.m_nTableId == 125 ||
-                cmd.m_nTableId == 153)
+            if (cmd.m_nTableId == (int)SlpDataTableId.SrPresets ||
+                cmd.m_nTableId == (int)SlpDataTableId.Uni7Presets ||
+                cmd.m_nTableId == (int)SlpDataTableId.Uni7SelfPresets ||
+                cmd.m_nTableId == (int)SlpDataTableId.Uni3SelfPresets)
             {
                 // These preset tables go one record per block.
                 nMaximumRecordPerBlockToSend = 1;
