@@ -247,7 +247,7 @@ namespace Teltavik.Slp.AppLogic
 
 					if (field.m_sName == "ScaleId")
 					{
-						pValue = (object)nScaleId;
+						pValue = nScaleId;
 						// A boxed int is never null, so this fallback never runs; 0 comes from
 						// GetScaleInfo when no scale matches.
 						if (pValue == null)
@@ -257,7 +257,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 					else
 					{
-						pValue = (object)sScaleName;
+						pValue = sScaleName;
 						if (pValue == null)
 						{
 							pValue = "";
