@@ -160,7 +160,7 @@ namespace SlpServerHost
                         // sent, but the list and tray icon are still refreshed.
                         if (scaleSts.m_bIsEnabled)
                         {
-                            aScale.Add((object)scaleSts.m_nId);
+                            aScale.Add(scaleSts.m_nId);
                         }
                     }
                 }
