@@ -592,7 +592,7 @@ namespace SlpServerHost
 				{
 					if (scaleSts.m_bIsEnabled)
 					{
-						aScale.Add((object)scaleSts.m_nId);
+						aScale.Add(scaleSts.m_nId);
 					}
 				}
 				//send ping to scale		
