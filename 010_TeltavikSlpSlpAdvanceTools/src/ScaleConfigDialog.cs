@@ -791,7 +791,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						dataTmp.SetValue(field.m_nFieldId, nTemp);
 					}
 
-					scaleConfigTarget.m_aCassette.Add((object)dataTmp);
+					scaleConfigTarget.m_aCassette.Add(dataTmp);
 				}
 			}
 			catch(Exception ex)
