@@ -5029,7 +5029,7 @@ namespace Teltavik.Slp.AppLogic
                     return nErrCode;
 
                 bool bIsDecorate;
-                nErrCode = ((AllergenTable)(object)sdt).IsDecorationDB(nMyTableId, out bIsDecorate);
+                nErrCode = ((AllergenTable)sdt).IsDecorationDB(nMyTableId, out bIsDecorate);
 
                 if (!bIsDecorate)
                     return nErrCode;
@@ -5037,7 +5037,7 @@ namespace Teltavik.Slp.AppLogic
                 string[] sDecoration;
                 bool bAllDecoration;
 
-                nErrCode = ((AllergenTable)(object)sdt).GetAllergenDecorationStr(out sDecoration, out bAllDecoration);
+                nErrCode = ((AllergenTable)sdt).GetAllergenDecorationStr(out sDecoration, out bAllDecoration);
                 if (nErrCode == SlpErrCode.OK)
                 {
                     DataTable dt;
