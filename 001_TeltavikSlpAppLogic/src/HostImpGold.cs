@@ -199,7 +199,7 @@ namespace Teltavik.Slp.AppLogic {
             ArrayList aScaleCmds2 = new System.Collections.ArrayList();
 
             this.GetScaleList();
-            if ((object)m_ImportSettings == null) {
+            if (m_ImportSettings == null) {
                 return SlpErrCode.InvalidParameter;
             }
 
@@ -828,7 +828,7 @@ namespace Teltavik.Slp.AppLogic {
 			ArrayList aScaleCmds2 = new System.Collections.ArrayList();
 
 			this.GetScaleList();
-			if ( (object)m_ImportSettings == null ) {
+			if ( m_ImportSettings == null ) {
 				return SlpErrCode.InvalidParameter;
 			}
 
