@@ -303,16 +303,16 @@ namespace Teltavik.Slp.AppLogic
         private void DealWithPluLine(byte[] aBytes)
         {
             ArrayList aRecValues = new ArrayList();
-            int num = 0;
+            int nPluNo = 0;
             ArrayList aitems = ByteSplitter.Split(aBytes, itemSplit);
             foreach (byte[] item in aitems)
             {
-                DealWithItem(item, ref aRecValues, ref num);
+                DealWithItem(item, ref aRecValues, ref nPluNo);
             }
             // The parsed PLU number is stored twice to fill the two field ids added in DoImport;
             // it stays 0 when the record has no PLU number field.
-            aRecValues.Add(num);
-            aRecValues.Add(num);
+            aRecValues.Add(nPluNo);
+            aRecValues.Add(nPluNo);
             m_aPluRecords.Add(aRecValues);
         }
 
