@@ -4111,8 +4111,8 @@ namespace Teltavik.Slp.AppLogic
             long imageNo = 1;
             // Needs at least 8 characters after the prefix, which the watcher's length check
             // guarantees. A non-numeric value gives ERR_DB_CHANGE.
-            string num = Path.GetFileNameWithoutExtension(sFilePath).Substring(sPrefix.Length, 8);
-            if (!long.TryParse(num, out imageNo))
+            string sImageNo = Path.GetFileNameWithoutExtension(sFilePath).Substring(sPrefix.Length, 8);
+            if (!long.TryParse(sImageNo, out imageNo))
             {
                 // ファイル名の不正
                 return SlpErrCode.InvalidParameter;
