@@ -115,7 +115,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private void GetFontList()
         {
-            int num = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0, 0);
+            int nDefaultFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0, 0);
             string key;
 
             foreach (SlpScaleFont scaleFont in SlpApp.theApp.theSetup.m_ScaleFontSettings.m_aScaleFonts)
@@ -130,10 +130,10 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (!m_aFontDic.ContainsKey(F_20_10)) { m_aFontDic[F_20_10] = num; }
-            if (!m_aFontDic.ContainsKey(F_30_15)) { m_aFontDic[F_30_15] = num; }
-            if (!m_aFontDic.ContainsKey(F_40_20)) { m_aFontDic[F_40_20] = num; }
-            if (!m_aFontDic.ContainsKey(F_60_30)) { m_aFontDic[F_60_30] = num; }
+            if (!m_aFontDic.ContainsKey(F_20_10)) { m_aFontDic[F_20_10] = nDefaultFont; }
+            if (!m_aFontDic.ContainsKey(F_30_15)) { m_aFontDic[F_30_15] = nDefaultFont; }
+            if (!m_aFontDic.ContainsKey(F_40_20)) { m_aFontDic[F_40_20] = nDefaultFont; }
+            if (!m_aFontDic.ContainsKey(F_60_30)) { m_aFontDic[F_60_30] = nDefaultFont; }
         }
 
         /// <summary>
