@@ -159,12 +159,12 @@ namespace Teltavik.Slp.SlpApp
             for (int j = 0; j < aRows.Count; j++)
             {
                 DataRow dataRow = childRows[j + nSendKeyNo];
-                int num = childTable.m_clientTable.GetNumericValue(dataRow, 3);
-                if (nSendKeyNo <= num)
+                int nKeyNo = childTable.m_clientTable.GetNumericValue(dataRow, 3);
+                if (nSendKeyNo <= nKeyNo)
                 {
-                    if (num < (nSendKeyNo + Uni3SelfServicePresetKeyTable.m_nSelfKeysNum))
+                    if (nKeyNo < (nSendKeyNo + Uni3SelfServicePresetKeyTable.m_nSelfKeysNum))
                     {
-                        aRows[num - nSendKeyNo] = dataRow;
+                        aRows[nKeyNo - nSendKeyNo] = dataRow;
                     }
                 }
             }
