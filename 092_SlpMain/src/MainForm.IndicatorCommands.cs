@@ -502,26 +502,26 @@ namespace SlpMain
 					splitContainerMenu.SplitterDistance = 555;
 					buttonClose.Top = 109;
 					int width = image.Width;
-					int num = image.Height;
+					int height = image.Height;
 					// Fit inside the picture box keeping aspect ratio: width is clamped first,
 					// then height. Example: a 400x100 image in a 200x80 box becomes 200x50 after
 					// the width step and needs no height step.
 					if (image.Width > pictureBox1.Width)
 					{
-						num = (int)((double)num * ((double)pictureBox1.Width / (double)width));
+						height = (int)((double)height * ((double)pictureBox1.Width / (double)width));
 						width = pictureBox1.Width;
 					}
-					if (num > pictureBox1.Height)
+					if (height > pictureBox1.Height)
 					{
-						width = (int)((double)width * ((double)pictureBox1.Height / (double)num));
-						num = pictureBox1.Height;
+						width = (int)((double)width * ((double)pictureBox1.Height / (double)height));
+						height = pictureBox1.Height;
 					}
 					// The scaled copy outlives the source image, which is disposed in finally, so
 					// the picture box only ever holds this bitmap.
-					m_bmpLogo = new global::System.Drawing.Bitmap(width, num);
+					m_bmpLogo = new global::System.Drawing.Bitmap(width, height);
 					using (global::System.Drawing.Graphics graphics = global::System.Drawing.Graphics.FromImage(m_bmpLogo))
 					{
-						graphics.DrawImage(image, 0, 0, width, num);
+						graphics.DrawImage(image, 0, 0, width, height);
 					}
 					pictureBox1.Image = m_bmpLogo;
 				}
