@@ -131,7 +131,7 @@ namespace Teltavik.Slp.ScaleDb
             DataRow dataRow = (DataRow)x;
             DataRow dataRow2 = (DataRow)y;
             SlpDbField field = null;
-            int num = 0;
+            int nResult = 0;
             for(int i = 0; i < this.m_aKeyFieldids.Count; i++)
             {
                 // Each entry must be a boxed int, or the cast throws.
@@ -141,21 +141,21 @@ namespace Teltavik.Slp.ScaleDb
                     case dbType.dbText:
                     case dbType.dbLongBinary:
                         // Values are read by the field's own id rather than the list entry.
-                        num = this.m_DbTable.GetStringValue(dataRow, field.m_nFieldId).CompareTo(this.m_DbTable.GetStringValue(dataRow2, field.m_nFieldId));
+                        nResult = this.m_DbTable.GetStringValue(dataRow, field.m_nFieldId).CompareTo(this.m_DbTable.GetStringValue(dataRow2, field.m_nFieldId));
                         break;
                     case dbType.dbDate:
-                        num = this.m_DbTable.GetDateValue(dataRow, field.m_nFieldId).CompareTo(this.m_DbTable.GetDateValue(dataRow2, field.m_nFieldId));
+                        nResult = this.m_DbTable.GetDateValue(dataRow, field.m_nFieldId).CompareTo(this.m_DbTable.GetDateValue(dataRow2, field.m_nFieldId));
                         break;
                     default:
                         // Numeric values are used here, unlike the single-column comparer, which
                         // reads longs.
-                        num = this.m_DbTable.GetNumericValue(dataRow, field.m_nFieldId).CompareTo(this.m_DbTable.GetNumericValue(dataRow2, field.m_nFieldId));
+                        nResult = this.m_DbTable.GetNumericValue(dataRow, field.m_nFieldId).CompareTo(this.m_DbTable.GetNumericValue(dataRow2, field.m_nFieldId));
                         break;
                 }
                 // The first column that differs decides; later columns only break ties.
-                if(num != 0)
+                if(nResult != 0)
                 {
-                    return num;
+                    return nResult;
                 }
             }
             return 0;
