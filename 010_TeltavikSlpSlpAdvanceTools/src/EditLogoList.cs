@@ -402,7 +402,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			int nTitleHeight = (int)(size.Height+0.9)*6;
 			int nRectHeight = 0;
 			bool bError = false;
-			int num = 0;
+			int nRowNo = 0;
 			g.DrawString(ResourceManage.GetString("MsgLogoListTitle"), TitleFont, Brushes.Black, 320, 20);
 			g.DrawString(GetDbPathString(), DetailFont, Brushes.Black, new Point(20, y));
 			y += 15;
@@ -522,7 +522,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						g.DrawRectangles(pen, rects);
 					}
 					y += nRectHeight;
-					num++;
+					nRowNo++;
 					// Text rows are collected only on the first paint, in step with m_aImageList
 					// above.
 					if (m_bFirstDraw)
@@ -540,7 +540,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						// The "@~@" prefix marks the cell that InitDataGridView replaces with the
 						// captured image. It sits at index 1, matching the Image column and
 						// m_nImageCol = 1.
-						list.Add("@~@" + num.ToString());
+						list.Add("@~@" + nRowNo.ToString());
 						m_aDataList.Add(list);
 					}
 				}
