@@ -443,7 +443,7 @@ namespace Teltavik.Slp.AppLogic
                 {
 
                     int prevPluNo = -1;
-                    int num2 = 0;
+                    int nSumSubTotalPrice = 0;
                     TopLowestPluSalesDataForScheduler topLowestPluSales = null;
                     var todoData = new List<TopLowestPluSalesDataForScheduler>();
                     foreach (ArrayList rec in records)
@@ -483,7 +483,7 @@ namespace Teltavik.Slp.AppLogic
                         {
                             if (Convert.ToInt32(rec[6]) == 0 || Convert.ToInt32(rec[6]) == 4)
                             {
-                                num2 += Convert.ToInt32(rec[7]);
+                                nSumSubTotalPrice += Convert.ToInt32(rec[7]);
                             }
                         }
                     }
@@ -495,7 +495,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         topLowestPluSales = todoData[i].Clone();
                         topLowestPluSales.Group = TopLowestPluSalesDataForScheduler.GroupType.Top;
-                        topLowestPluSales.SumSubTotalPrice = num2;
+                        topLowestPluSales.SumSubTotalPrice = nSumSubTotalPrice;
                         topLowestPluSalesDataList.Add(topLowestPluSales);
                     }
                     // Lowest rows are the last 10 of that order and are added only when there are
@@ -509,7 +509,7 @@ namespace Teltavik.Slp.AppLogic
                             // can carry both Top and Lowest.
                             topLowestPluSales = todoData[i].Clone();
                             topLowestPluSales.Group = TopLowestPluSalesDataForScheduler.GroupType.Lowest;
-                            topLowestPluSales.SumSubTotalPrice = num2;
+                            topLowestPluSales.SumSubTotalPrice = nSumSubTotalPrice;
                             topLowestPluSalesDataList.Add(topLowestPluSales);
                         }
                     }
