@@ -1212,23 +1212,23 @@ namespace Teltavik.Slp.SlpApp
             {
                 // Each output line gets a two-digit line number and the type code; the line number
                 // keeps counting across calls because the caller passes back the returned value.
-                string str2 = sStart + string.Format("{0,2}{1}000",
+                string sLine = sStart + string.Format("{0,2}{1}000",
                                             nLineNo++, sType);
 
                 // The replacement runs before the description text is appended, so spaces inside
                 // the description are kept.
-                str2 = str2.Replace(' ', '0');
+                sLine = sLine.Replace(' ', '0');
 
                 // GetNextLineText advances nIdx past the consumed line; the loop depends on it
                 // moving forward on every call.
-                str2 += SlpDescTextUtils.GetNextLineText(chArray, ref nIdx);
+                sLine += SlpDescTextUtils.GetNextLineText(chArray, ref nIdx);
                 // Each written line is capped at 116 characters before the line ending, which can
                 // cut off the end of a long description line.
-                if (str2.Length > 116)
-                    str2 = str2.Substring(0, 116);
-                str2 += "\r\n";
+                if (sLine.Length > 116)
+                    sLine = sLine.Substring(0, 116);
+                sLine += "\r\n";
 
-                Byte[] data = encoding.GetBytes(str2);
+                Byte[] data = encoding.GetBytes(sLine);
 
                 outStream.Write(data, 0, data.Length);
             }
