@@ -483,7 +483,6 @@ namespace Teltavik.Slp.SlpApp
                         aSavedPayments.Add(row);
                     }
                 }
-                new ArrayList();
                 // The loop runs over a separate list, not dataTable.Rows, so removing rows inside
                 // it does not disturb the enumeration.
                 foreach (DataRow addedRow in aAddedRows)
