@@ -77,7 +77,7 @@ namespace Teltavik.Slp.ScaleDb
                         {
                             // Tables 117 and 165 yield only a one-byte TableId. Their rows are
                             // looked up by that id rather than built from field and value lists.
-                            if (cmd.m_nTableId == 117 || cmd.m_nTableId == 165)
+                            if (cmd.m_nTableId == (int)SlpDataTableId.ScaleConfig || cmd.m_nTableId == (int)SlpDataTableId.ScaleConfigAdjust)
                             {
                                 error = table.m_clientTable.GetReceiveDataNet4(item, out TableId);
                             }
@@ -89,7 +89,7 @@ namespace Teltavik.Slp.ScaleDb
                         var cSerialize = new SlpCommsSerialize(item, item.Length, true, this, table, SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
                         if (error == SlpErrCode.OK)
                         {
-                            if (cmd.m_nTableId == 117 || cmd.m_nTableId == 165)
+                            if (cmd.m_nTableId == (int)SlpDataTableId.ScaleConfig || cmd.m_nTableId == (int)SlpDataTableId.ScaleConfigAdjust)
                             {
                                 // Fields and Values are never cleared here, so each record of
                                 // these tables adds one more entry to the same lists.
@@ -126,7 +126,7 @@ namespace Teltavik.Slp.ScaleDb
                             bool bAdd = false;
                             // Tables 150 and 151 pass the whole Values list in one call. Every
                             // other table is processed one value row at a time.
-                            if (cmd.m_nTableId == 150 || cmd.m_nTableId == 151)
+                            if (cmd.m_nTableId == (int)SlpDataTableId.Net4Presets || cmd.m_nTableId == (int)SlpDataTableId.Net4PresetKeyConfig)
                             {
                                 DataRow dr = null;
                                 Dbpos = -1;
@@ -214,7 +214,7 @@ namespace Teltavik.Slp.ScaleDb
                     // and not cleared. In that case nothing is committed and OK is returned.
                     if (error != SlpErrCode.OperationNotSupported)
                     {
-                        if (cmd.m_nTableId == 150)
+                        if (cmd.m_nTableId == (int)SlpDataTableId.Net4Presets)
                         {
                             // Presets are assigned to the scale before the table changes are
                             // committed.
@@ -442,7 +442,7 @@ namespace Teltavik.Slp.ScaleDb
                     }
                     if (error != SlpErrCode.OperationNotSupported)
                     {
-                        if (cmd.m_nTableId == 150)
+                        if (cmd.m_nTableId == (int)SlpDataTableId.Net4Presets)
                         {
                             SlpApp.theApp.theScales.AssignNet4PresetToScale(SlpApp.theApp.theSetup.m_ScaleSettings, m_nId, m_nKeyboardId);
                         }
