@@ -107,7 +107,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     // For table index 147 this column is skipped and gets a null entry in
                     // m_aImpFields, which keeps later columns aligned with the header.
-                    if (slpTable.m_nTableIdx == 147 && fieldName == "RepeatFlag")
+                    if (slpTable.m_nTableIdx == (int)SlpDataTableId.Scheduler && fieldName == "RepeatFlag")
                     {
                         m_aImpFields.Add(null);
                         continue;

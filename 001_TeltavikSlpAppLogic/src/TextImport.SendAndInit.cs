@@ -129,7 +129,7 @@ namespace Teltavik.Slp.AppLogic
 				// For table 135 each record is a composite key. The records are sorted by elements
 				// 0, 1 and 2, then each key is flattened to a comma-joined string. For example,
 				// the key [4, 12, 3] becomes "4,12,3".
-				if ((int)m_nImportData == 135)
+				if (m_nImportData == SlpDataTableId.Traceability)
 				{
 					// Sort the delete records into groups of 3
 					ArrayComparerEx comparer = new ArrayComparerEx(new ArrayList() { 0, 1, 2 });
