@@ -1478,7 +1478,7 @@ abstract public class SlpDbTable
 
 	        // Table index 119 on these three models is written with the field-title writer and
 	        // returns early. The general description path below is skipped.
-	        if(ar.m_Table.m_clientTable.m_nTableIdx == 119)
+	        if(ar.m_Table.m_clientTable.m_nTableIdx == (int)SlpDataTableId.FieldTitles)
 	        {
 	            if(ar.Model == SlpScaleModel.AstraXT || ar.Model == SlpScaleModel.AC4000XT || ar.Model == SlpScaleModel.BC4000)
 	            {
@@ -1686,9 +1686,9 @@ abstract public class SlpDbTable
 	        {
 	            // The "#flag" suffix is added only for tables 1, 101 and 146. Other tables get
 	            // just ":id,". Nothing happens when reading.
-	            if (ar.m_Table.m_clientTable.m_nTableIdx == 1 || 
-                    ar.m_Table.m_clientTable.m_nTableIdx == 101 ||
-                    ar.m_Table.m_clientTable.m_nTableIdx == 146)
+	            if (ar.m_Table.m_clientTable.m_nTableIdx == (int)SlpDataTableId.PLU || 
+                    ar.m_Table.m_clientTable.m_nTableIdx == (int)SlpDataTableId.StoreSettings ||
+                    ar.m_Table.m_clientTable.m_nTableIdx == (int)SlpDataTableId.WMAITray)
 	            {
 	                sVal = sVal + "#" + nFlag.ToString();
 	            }
