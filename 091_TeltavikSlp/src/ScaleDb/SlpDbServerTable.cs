@@ -493,7 +493,7 @@ namespace Teltavik.Slp.ScaleDb
 		{
 			string sSelect = m_sIndexName;
 			sSelect += " >= ";
-            if (m_clientTable.m_nTableIdx == 136)
+            if (m_clientTable.m_nTableIdx == (int)SlpDataTableId.MinceTraceabilityData)
             {
 				sSelect += "'" + nStartRecNo.ToString() + "'";
             } else
@@ -503,7 +503,7 @@ namespace Teltavik.Slp.ScaleDb
 			sSelect += " AND ";
 			sSelect += m_sIndexName;
 			sSelect += " <= ";
-			if (m_clientTable.m_nTableIdx == 136)
+			if (m_clientTable.m_nTableIdx == (int)SlpDataTableId.MinceTraceabilityData)
 			{
 				sSelect += "'" + nEndRecNo.ToString() + "'";
             } else
