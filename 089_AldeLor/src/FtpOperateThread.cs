@@ -175,7 +175,7 @@ namespace AldeLor
         /// until attempt EXCEPTION_COUNT, and any other InvalidOperationException fails the upload
         /// with status 9.
         /// </summary>
-        private int FileUpload(SETUP_DEF setupDef, FtpOperatePara para, int i, ref bool isRetry, ref bool isScaleSuccess)
+        private int FileUpload(SETUP_DEF setupDef, FtpOperatePara para, int attempt, ref bool isRetry, ref bool isScaleSuccess)
         {
             FTPOPERATION operation = FTPOPERATION.UPLOAD;
             int result = 0;
@@ -216,7 +216,7 @@ namespace AldeLor
                 if (ex.Message.Contains("421"))
                 {
                     LogMsg(18, setupDef, "FileUpload:" + ex.Message, para);
-                    if (Settings.Default.EXCEPTION_COUNT == i)
+                    if (Settings.Default.EXCEPTION_COUNT == attempt)
                     {
                         isScaleSuccess = false;
                     }
@@ -261,7 +261,7 @@ namespace AldeLor
         /// Polls SIZE on the answer file until two readings in a row give the same nonzero length,
         /// which shows the scale has finished writing it.
         /// </summary>
-        private int CheckAnswerFile(SETUP_DEF setupDef, FtpOperatePara para, int i, ref long answerFileSize, ref bool isRetry, ref bool isScaleSuccess, Stopwatch sw)
+        private int CheckAnswerFile(SETUP_DEF setupDef, FtpOperatePara para, int attempt, ref long answerFileSize, ref bool isRetry, ref bool isScaleSuccess, Stopwatch sw)
         {
             FTPOPERATION operation = FTPOPERATION.SIZECHECK;
             int result = 0;
@@ -307,7 +307,7 @@ namespace AldeLor
                 isScaleSuccess = true;
                 // Within the first EXCEPTION_COUNT attempts every error is retried. After that,
                 // only a 550 reply (file not there yet) keeps the polling going.
-                if (Settings.Default.EXCEPTION_COUNT < i)
+                if (Settings.Default.EXCEPTION_COUNT < attempt)
                 {
                     if (!ex.Message.Contains("550"))
                     {
@@ -350,7 +350,7 @@ namespace AldeLor
         /// Fetches with RETR either the scale's own file (DOWNLOAD) or the answer file, writing it
         /// next to the executable, or next to originalFileName in link mode.
         /// </summary>
-        private int ReceiveFile(ReceiveFileType type, SETUP_DEF setupDef, FtpOperatePara para, int i, ref bool isRetry, ref bool isScaleSuccess)
+        private int ReceiveFile(ReceiveFileType type, SETUP_DEF setupDef, FtpOperatePara para, int attempt, ref bool isRetry, ref bool isScaleSuccess)
         {
             FTPOPERATION operation = FTPOPERATION.DOWNLOAD;
             int result = 0;
@@ -393,7 +393,7 @@ namespace AldeLor
             {
                 isScaleSuccess = true;
                 // Every error is retried, and only the last attempt turns into failure status 9.
-                if (i == Settings.Default.EXCEPTION_COUNT)
+                if (attempt == Settings.Default.EXCEPTION_COUNT)
                 {
                     isScaleSuccess = false;
                 }
@@ -438,7 +438,7 @@ namespace AldeLor
         /// Deletes the answer file with DELE. A 550 reply means it is already gone, which counts as
         /// success: status 0, no retry.
         /// </summary>
-        private int DeleteFile(SETUP_DEF setupDef, FtpOperatePara para, ref bool isScaleSuccess, int i, ref bool isRetry)
+        private int DeleteFile(SETUP_DEF setupDef, FtpOperatePara para, ref bool isScaleSuccess, int attempt, ref bool isRetry)
         {
             FTPOPERATION operation = FTPOPERATION.DELETE;
             int result = 0;
@@ -457,7 +457,7 @@ namespace AldeLor
                 if (ex.Message.Contains("421"))
                 {
                     LogMsg(18, setupDef, "DeleteFile:" + ex.Message, para);
-                    if (Settings.Default.EXCEPTION_COUNT == i)
+                    if (Settings.Default.EXCEPTION_COUNT == attempt)
                     {
                         isScaleSuccess = false;
                     }
