@@ -16,7 +16,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The rest of the engine's jobs (issues 12 and 13) as a caller runs them: PageReport saves a loaded RDLX
+    /// The rest of the engine's jobs as a caller runs them: PageReport saves a loaded RDLX
     /// definition as RDLX-JSON and loads it again through its own constructor, and ReportCombiner joins two page
     /// reports into one report with a section each.
     /// </summary>

@@ -29,7 +29,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page report exports of issue 14 (PDF, image, SVG), run as a caller does: ReportProcessor processes
+    /// The page report exports (PDF, image, SVG), run as a caller does: ReportProcessor processes
     /// Data/pages.rdlx over a DataTable, the export renders the processed report, and the output is read back by
     /// System.Drawing (images) or poppler's pdftotext (PDF).
     /// </summary>
@@ -124,7 +124,7 @@ namespace GrapeCity.Tests
 
         /// <summary>
         /// Letter pages with a page header at 150 dpi and more: the header's clip (a rectangle path) is more than libgdiplus
-        /// turns into a mask, so the stand-in sets it as a rectangle region (issue 51).
+        /// turns into a mask, so the stand-in sets it as a rectangle region.
         /// </summary>
         [Fact]
         public void ImageExport_LetterPagesWithAPageHeader_TiffHoldsAFrameAPageAt150To300Dpi()

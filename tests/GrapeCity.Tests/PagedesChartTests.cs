@@ -27,7 +27,7 @@ using DvChart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page report designer's chart (issue 17 job 6), on a shown form under Xvfb: the designer made behind its
+    /// The page report designer's chart, on a shown form under Xvfb: the designer made behind its
     /// licence check as the editor pane makes it, a report of tests/Data opened, the page toolbox's Chart item dropped on the body (the
     /// body designer's Add with the item's type, as the drop behaviour calls it), the chart wizard the new chart opens driven page by page as a
     /// user does (its buttons; the field editors take typed text as their edit controls hand it on), then the designed

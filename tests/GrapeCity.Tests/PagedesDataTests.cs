@@ -13,7 +13,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page report designer's data jobs (issue 17 jobs 2, 4 and 6) on a shown form under Xvfb. The designer control checks its
+    /// The page report designer's data jobs on a shown form under Xvfb. The designer control checks its
     /// licence when it is made: the test begins behind the check as the editor-pane variant does (its private constructor,
     /// under a design-time licence context, the licence dialog closed by a timer), with the report explorer beside it.
     /// </summary>
@@ -388,7 +388,7 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
-        /// Job 4: the preview tab makes the viewer, whose own licence check refuses it (in the program the process ends
+        /// The preview tab makes the viewer, whose own licence check refuses it (in the program the process ends
         /// there); the report's run is refused by the page report's check too. Behind both, what the preview does with
         /// the designed report (CorePreview.LoadReport: a PageReport read from the designer's RDL in the report's folder,
         /// a PageDocument over it) runs as the viewer runs it: the processed report through the viewer's rendering
@@ -446,7 +446,7 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
-        /// Job 6, as far as it runs: the designer's chart wizard (OpenChartWizard, what a chart dropped from the toolbox
+        /// As far as it runs: the designer's chart wizard (OpenChartWizard, what a chart dropped from the toolbox
         /// starts) on seats.rdlx's CSV data set walks its pages as a user does: the data set and a column plot, the
         /// value (seats, summed), the category grouping (model), the colours; Cancel there adds nothing. (Finish
         /// builds the wizard's chart model, Core.ReportItems.Chart.Definition.Chart, which the DV chart designer, on

@@ -18,7 +18,7 @@ using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// Edits in the designers (issues 16 and 17) as a user makes them, on a shown form under Xvfb: a data set renamed in
+    /// Edits in the designers as a user makes them, on a shown form under Xvfb: a data set renamed in
     /// its dialog, a nested font entry of the property grid, a style change undone. The designer checks its licence when
     /// it is made; the tests begin behind the check as the editor pane does (its private constructor, under a
     /// design-time licence context, the licence dialog closed by a timer).
@@ -232,7 +232,7 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
-        /// The section designer (issue 16 job 2): txtModel's Alignment set through its descriptor, as the grid sets it (the
+        /// The section designer: txtModel's Alignment set through its descriptor, as the grid sets it (the
         /// design surface adds its own Style notice): one EditUndo takes the alignment back, one EditRedo sets it again.
         /// </summary>
         [Fact]

@@ -19,7 +19,7 @@ using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page report designer (issue 17) as the Designer control joins it, on a shown form under Xvfb. The control is
+    /// The page report designer as the Designer control joins it, on a shown form under Xvfb. The control is
     /// made through the chain the editor pane takes (its licence check runs, shows its dialog, closed here by a timer,
     /// under a design-time licence context), then driven as a user does: open, the toolbox,
     /// save, and the data set query check.

@@ -7,9 +7,9 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page report class (issue 12 job 1 and job 4): PageReport loads an RDLX file through its
+    /// The page report class: PageReport loads an RDLX file through its
     /// own constructor, and a file that is no report ends in the library's ReportException; the
-    /// validation a run begins with notes overlapping items (issue 17: an item dropped over another).
+    /// validation a run begins with notes overlapping items (an item dropped over another).
     /// </summary>
     public class PagerepTests
     {

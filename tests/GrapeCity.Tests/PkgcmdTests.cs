@@ -14,7 +14,7 @@ using Action = System.Action;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The page designer's context menus from its command table (CommonResources.PkgCmd, issue 17), on the designer made
+    /// The page designer's context menus from its command table (CommonResources.PkgCmd), on the designer made
     /// behind its licence check as PagedesTests makes it. A menu is the one a right click gives: the table designer's UI
     /// context for the selection, the menu id ReportDesignerCommandHandler.GetMenuForContext gives for it (as
     /// CoreUIService.ShowContextMenu asks), built by the menu command service from the table into the strip it shows.

@@ -25,7 +25,7 @@ using Size = System.Drawing.Size;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// Printing (issue 15, job 3) on the machine's printer: the cups-pdf queue that .ci/run sets up as the default
+    /// Printing on the machine's printer: the cups-pdf queue that .ci/run sets up as the default
     /// printer writes each job as a PDF under $HOME/PDF, read back by pdftotext. The section report's own run and the
     /// viewer control stay behind their licence checks: the tests begin behind them, as ViewerControlTests do.
     /// </summary>

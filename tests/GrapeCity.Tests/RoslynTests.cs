@@ -16,7 +16,7 @@ using Xunit.Abstractions;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The code serializer (issue 16 job 5): a section report built in code becomes C# and VB designer code through
+    /// The code serializer: a section report built in code becomes C# and VB designer code through
     /// RoslynRpxConverter; the C# compiles with Roslyn and, run behind the licence check, gives the same report.
     /// </summary>
     public class RoslynTests

@@ -25,7 +25,7 @@ using Timer = System.Windows.Forms.Timer;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The section report designer's preview, save and code reading (issue 16 jobs 3, 4 and 5). The designer control is
+    /// The section report designer's preview, save and code reading. The designer control is
     /// built behind its licence check as the editor pane builds it (its private constructor under a design-time licence
     /// context, the licence dialog closed); the report's own check stays in force and its runs begin behind it (RunImpl).
     /// </summary>
@@ -161,7 +161,7 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
-        /// Job 3 on the designer's cars.rpx: the preview tab makes its Viewer, whose own licence check refuses it with the
+        /// On the designer's cars.rpx: the preview tab makes its Viewer, whose own licence check refuses it with the
         /// code's message (at run time the program ends there). What the preview runs past its viewer (LoadReportIntoViewer):
         /// a clone of the designed report, at most the designer's preview pages, here behind the report's check, shows its
         /// page with the CSV's rows in the viewer's parts. Back on the designer tab the report is kept as it was.

@@ -16,7 +16,7 @@ using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The section report designer (issue 16 jobs 1, 2 and 6): the Designer control with its toolbox, report explorer and
+    /// The section report designer: the Designer control with its toolbox, report explorer and
     /// property grid on a shown form under Xvfb. The designer checks its licence when it is made; the tests begin behind
     /// the check the way the editor pane does (its private constructor, under a designer's licence context, the licence
     /// dialog closed by a timer: the unlicensed designer carries the evaluation banner).

@@ -13,7 +13,7 @@ using CorePage = GrapeCity.ActiveReports.Core.Document.Page;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The section report loop (issue 13 jobs 1 and 2): a SectionReport built in code runs to pages. The licence
+    /// The section report loop: a SectionReport built in code runs to pages. The licence
     /// check stays in force: Run refuses an unlicensed caller, so each run begins behind it (RunImpl).
     /// </summary>
     public class SecloopTests

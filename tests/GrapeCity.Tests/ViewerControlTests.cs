@@ -25,7 +25,7 @@ using Size = System.Drawing.Size;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The WinForms viewer control (issue 15) on a shown form under Xvfb. The control checks its licence when it is made:
+    /// The WinForms viewer control on a shown form under Xvfb. The control checks its licence when it is made:
     /// unlicensed it shows the licence dialog and is refused. Behind the check, the tests build the control's own parts
     /// as its constructor joins them (the application context, the view model, the report pane, the main toolbar and the
     /// error panel over one ViewerModel, and the ViewerApi its LoadDocument/Export calls) and drive them as a user does.

@@ -18,7 +18,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The viewer's model layer (issue 15): a ViewerModel is the consumer of a page report (RdlReport over a
+    /// The viewer's model layer: a ViewerModel is the consumer of a page report (RdlReport over a
     /// PageDocument) and of a section report document (RdfDocumentReport over an RDF stream); each is run as the
     /// viewer runs it, and the document it hands over pages (page count, go to page) and finds a text.
     /// </summary>

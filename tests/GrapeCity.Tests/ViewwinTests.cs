@@ -18,7 +18,7 @@ using Page = GrapeCity.ActiveReports.Document.Section.Page;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The library's example program (issue 15, examples/Example): the section report it builds in code and the page
+    /// The library's example program (examples/Example): the section report it builds in code and the page
     /// report file it opens, both over the table of cars it makes. The licence checks stay in force: the section report's run
     /// begins behind it (RunImpl), as SecloopTests does, the page document's behind PageDocument.Render (GetRenderableReport).
     /// </summary>

@@ -15,7 +15,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// Issue 25: the parts Visual Studio's project system (CPS) composes for a code-based section report: the report icon
+    /// The parts Visual Studio's project system (CPS) composes for a code-based section report: the report icon
     /// provider, the Open Designer / View Code command handler and the project-specific editor provider. CPS hands in
     /// the project tree; here a small tree of a project with Report1.cs (SubType ArSectionReport) and its nested
     /// Report1.Designer.cs.

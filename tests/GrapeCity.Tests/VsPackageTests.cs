@@ -13,7 +13,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// Issue 25: the package Visual Studio loads opens a report in the designer pane
+    /// The package Visual Studio loads opens a report in the designer pane
     /// (ArVsPackage20.InitializeAsync -> RegisterEditorFactory(new EditorFactory(this)) ->
     /// EditorFactory.CreateEditorInstance -> TextProvider/XmlReportProvider -> new EditorPane(file,
     /// package) -> EditorPane.Initialize). The package itself needs Visual Studio (its static

@@ -22,7 +22,7 @@ using Xunit;
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// The new report wizard (issue 25 job 3): the item template wizard's step that runs here,
+    /// The new report wizard: the item template wizard's step that runs here,
     /// <c>WizardHelper.CreateReportUsingWizard</c> -> <c>ReportWizard.CreateReport</c> -> the <c>DataBindingWizard</c> form,
     /// driven on a shown form under Xvfb as a user clicks through its pages; and the designer's New Report action, which
     /// opens the same wizard.

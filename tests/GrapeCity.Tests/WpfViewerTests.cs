@@ -23,7 +23,7 @@ namespace GrapeCity.Tests
     using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
 
     /// <summary>
-    /// Issue 25's WPF parts where they run without WPF. The WPF viewer control builds its model chain as the WinForms
+    /// The WPF parts where they run without WPF. The WPF viewer control builds its model chain as the WinForms
     /// one does, on its own application context (ViewerApplicationContext: the WPF copy, search and print services,
     /// the report model for each document format); that chain is run here without the control. The setup wizard (017) is a Burn bootstrapper application:
     /// Burn creates ArBootstrapperApplication, hands it its engine and calls it back through IBootstrapperApplication;
