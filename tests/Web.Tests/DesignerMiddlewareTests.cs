@@ -19,7 +19,7 @@ using Microsoft.AspNetCore.Http;
 
 namespace Web.Tests
 {
-    // The report designer's web parts (issue 23 part 2). Built for net48 (Web.Tests): each host started with dotnet on a
+    // The report designer's web parts. Built for net48 (Web.Tests): each host started with dotnet on a
     // free loopback port and driven over HTTP. Built for net10.0 (Designer.Tests): the designer middleware's (049) own
     // route services in process, as DesignerRoutes calls them behind its licence gate.
     public partial class DesignerMiddlewareTests

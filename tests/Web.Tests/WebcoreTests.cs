@@ -114,7 +114,7 @@ namespace Web.Tests
         [Fact]
         public void SectionReport_InfoAnswers_AndItsExportEndsAtTheLicenceRefusal()
         {
-            // A section report without a data source (issue 52): its data cursor names the OleDb and Odbc readers, which
+            // A section report without a data source: its data cursor names the OleDb and Odbc readers, which
             // the hosts must carry. DesignerHost serves the folder of its Reports setting; WebcoreHost, which has no such setting,
             // the Reports folder beside it.
             const string layout = "<ActiveReportsLayout Version=\"3.5\" PrintWidth=\"9360\"><Sections>"

@@ -36,7 +36,7 @@ using Xunit;
 namespace Web.Tests
 {
     /// <summary>
-    /// The classic ASP.NET viewer's handler chain (issue 23): the routes that 002's ViewerRoutes registers in
+    /// The classic ASP.NET viewer's handler chain: the routes that 002's ViewerRoutes registers in
     /// System.Web's RouteTable answer requests made in process (an HttpContext over a SimpleWorkerRequest: xsp4 does not
     /// start on this Mono), for a section report (its document, run behind the section loop's own check) and a page
     /// report (pages.rdlx over a table handed in through the viewer's LocateDataSource). The viewer's licence check
