@@ -13,8 +13,8 @@ namespace TORLARA
 	{
 		private void btnDelete_Click(object sender, EventArgs e)
 		{
-			string[] array = new string[1] { logs.getMsgLogBtnName(Text, btnDelete.Text) };
-			logs.MsgLog("MWMA0003I", array, "");
+			string[] logArgs = new string[1] { logs.getMsgLogBtnName(Text, btnDelete.Text) };
+			logs.MsgLog("MWMA0003I", logArgs, "");
 			try
 			{
 				try
@@ -53,7 +53,7 @@ namespace TORLARA
 					}
 					else
 					{
-						logs.MsgLog("MWMA0007I", array, "");
+						logs.MsgLog("MWMA0007I", logArgs, "");
 						Cursor = Cursors.Default;
 						btnDelete.Enabled = true;
 					}
@@ -74,14 +74,14 @@ namespace TORLARA
 			}
 			finally
 			{
-				logs.MsgLog("MWMA0004I", array, "");
+				logs.MsgLog("MWMA0004I", logArgs, "");
 			}
 		}
 
 		private void btnClear_Click(object sender, EventArgs e)
 		{
-			string[] array = new string[1] { logs.getMsgLogBtnName(Text, btnClear.Text) };
-			logs.MsgLog("MWMA0003I", array, "");
+			string[] logArgs = new string[1] { logs.getMsgLogBtnName(Text, btnClear.Text) };
+			logs.MsgLog("MWMA0003I", logArgs, "");
 			try
 			{
 				try
@@ -122,7 +122,7 @@ namespace TORLARA
 			{
 				Cursor = Cursors.Default;
 				btnClear.Enabled = true;
-				logs.MsgLog("MWMA0004I", array, "");
+				logs.MsgLog("MWMA0004I", logArgs, "");
 			}
 		}
 
@@ -179,8 +179,8 @@ namespace TORLARA
 		private void CreateConboBox()
 		{
 			string text = "コンボ項目コントロール作成処理";
-			string[] array = new string[1] { text };
-			logs.DebugMsgLog("MWMA0001D", array, "");
+			string[] logArgs = new string[1] { text };
+			logs.DebugMsgLog("MWMA0001D", logArgs, "");
 			List<Common.codeProparties> codeList = new List<Common.codeProparties>();
 			Publics.Share.WM.Util.WMCommon.setTEISYUTSUSAKIComboBox(cmbTeisyutsusaki, RezeptDataSeikyuNengetu);
 			codeList = Common.getCodeList("CWBA004", "1", "1");
@@ -209,22 +209,22 @@ namespace TORLARA
 				dfltShussanNengetsu.year = gengoStatus.year;
 				dfltShussanNengetsu.month = gengoStatus.month;
 			}
-			logs.DebugMsgLog("MWMA0002D", array, "");
+			logs.DebugMsgLog("MWMA0002D", logArgs, "");
 		}
 
 		public void SetRezeptDataToForm()
 		{
 			string text = "請求データ設定処理";
-			string[] array = new string[1] { text };
-			logs.DebugMsgLog("MWMA0001D", array, "");
+			string[] logArgs = new string[1] { text };
+			logs.DebugMsgLog("MWMA0001D", logArgs, "");
 			objCommErr = new CommErr();
 			objCommErr.resetErrorMsg(rtbMessage);
 			objCommErr.resetError(this);
 			DataRowView dataRowView = drvRezeptData;
-			string text2 = Conversions.ToString(dataRowView["SEIKYU_YM"]);
-			lblSeikyuGengo.Text = Common.GetJGengo(Strings.Mid(text2, 1, 1));
-			lblSeikyuNen.Text = Conversions.ToString(Conversion.Val(Strings.Mid(text2, 2, 2)));
-			lblSeikyuTuki.Text = Conversions.ToString(Conversion.Val(Strings.Mid(text2, 4, 2)));
+			string seikyuYm = Conversions.ToString(dataRowView["SEIKYU_YM"]);
+			lblSeikyuGengo.Text = Common.GetJGengo(Strings.Mid(seikyuYm, 1, 1));
+			lblSeikyuNen.Text = Conversions.ToString(Conversion.Val(Strings.Mid(seikyuYm, 2, 2)));
+			lblSeikyuTuki.Text = Conversions.ToString(Conversion.Val(Strings.Mid(seikyuYm, 4, 2)));
 			cmbTeisyutsusaki.SelectedValue = dataRowView["TEISYUTSUSAKI_CD"];
 			txtHokenBango.Text = Strings.Trim(Conversions.ToString(dataRowView["HOKENSHA_NO"]));
 			cmbBunbenKbn.SelectedValue = dataRowView["BUNBEN_KBN"];
@@ -303,7 +303,7 @@ namespace TORLARA
 				txtGokeiFutan.Value = Conversions.ToString(dataRowView["NINPU_GOKEIKIN"]);
 			}
 			dataRowView = null;
-			logs.DebugMsgLog("MWMA0002D", array, "");
+			logs.DebugMsgLog("MWMA0002D", logArgs, "");
 		}
 	}
 }
