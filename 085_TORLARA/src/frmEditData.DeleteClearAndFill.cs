@@ -64,11 +64,10 @@ namespace TORLARA
 					ex.OutputErrInfo(ref richTextBox, true);
 					rtbMessage = richTextBox;
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
-					Exception ex2 = ex3;
 					RichTextBox richTextBox = rtbMessage;
-					new Publics.Share.WM.Util.WMException(ex2, "").OutputErrInfo(ref richTextBox, true);
+					new Publics.Share.WM.Util.WMException(ex, "").OutputErrInfo(ref richTextBox, true);
 					rtbMessage = richTextBox;
 				}
 			}
@@ -110,11 +109,10 @@ namespace TORLARA
 					ex.OutputErrInfo(ref richTextBox, true);
 					rtbMessage = richTextBox;
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
-					Exception ex2 = ex3;
 					RichTextBox richTextBox = rtbMessage;
-					new Publics.Share.WM.Util.WMException(ex2, "").OutputErrInfo(ref richTextBox, true);
+					new Publics.Share.WM.Util.WMException(ex, "").OutputErrInfo(ref richTextBox, true);
 					rtbMessage = richTextBox;
 				}
 			}
@@ -178,8 +176,7 @@ namespace TORLARA
 
 		private void CreateConboBox()
 		{
-			string text = "コンボ項目コントロール作成処理";
-			string[] logArgs = new string[1] { text };
+			string[] logArgs = new string[1] { "コンボ項目コントロール作成処理" };
 			logs.DebugMsgLog("MWMA0001D", logArgs, "");
 			List<Common.codeProparties> codeList = new List<Common.codeProparties>();
 			Publics.Share.WM.Util.WMCommon.setTEISYUTSUSAKIComboBox(cmbTeisyutsusaki, RezeptDataSeikyuNengetu);
@@ -214,8 +211,7 @@ namespace TORLARA
 
 		public void SetRezeptDataToForm()
 		{
-			string text = "請求データ設定処理";
-			string[] logArgs = new string[1] { text };
+			string[] logArgs = new string[1] { "請求データ設定処理" };
 			logs.DebugMsgLog("MWMA0001D", logArgs, "");
 			objCommErr = new CommErr();
 			objCommErr.resetErrorMsg(rtbMessage);
