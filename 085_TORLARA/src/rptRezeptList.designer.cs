@@ -19,11 +19,11 @@ namespace TORLARA
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                 EventHandler obj = new EventHandler(PageHeader_Format); if (_PageHeader != null)
-                    _PageHeader.Format -= obj;
+                 EventHandler handler = new EventHandler(PageHeader_Format); if (_PageHeader != null)
+                    _PageHeader.Format -= handler;
                 _PageHeader = value;
                 if (_PageHeader != null)
-                    _PageHeader.Format += obj;
+                    _PageHeader.Format += handler;
             }
         }
         private Detail Detail
@@ -38,11 +38,11 @@ namespace TORLARA
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                 EventHandler obj = new EventHandler(PageFooter_Format); if (_PageFooter != null)
-                    _PageFooter.Format -= obj;
+                 EventHandler handler = new EventHandler(PageFooter_Format); if (_PageFooter != null)
+                    _PageFooter.Format -= handler;
                 _PageFooter = value;
                 if (_PageFooter != null)
-                    _PageFooter.Format += obj;
+                    _PageFooter.Format += handler;
             }
         }
         public rptRezeptList()
