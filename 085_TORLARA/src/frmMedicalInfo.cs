@@ -32,18 +32,18 @@ namespace TORLARA
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = btnBack_Click;
+                EventHandler handler = btnBack_Click;
                 var button = _btnBack;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _btnBack = value;
                 button = _btnBack;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -60,18 +60,18 @@ namespace TORLARA
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = cmdKakute_Click;
+                EventHandler handler = cmdKakute_Click;
                 var button = _btnKakutei;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _btnKakutei = value;
                 button = _btnKakutei;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
