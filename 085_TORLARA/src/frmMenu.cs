@@ -383,15 +383,15 @@ namespace TORLARA
 					// exist the last one wins.
 					if (!Publics.Share.Util.Common.isEmpty(buff) && buff.StartsWith("'") == false) {
 						//カンマで区切って配列に格納
-						var array = buff.Split(',');
+						var fields = buff.Split(',');
 						//医療機関等情報をCommWMInfoへ格納
-						Publics.Share.WM.Util.CommWMInfo.TodofukenCd = array[0];
+						Publics.Share.WM.Util.CommWMInfo.TodofukenCd = fields[0];
 						Publics.Share.WM.Util.CommWMInfo.TodofukenName = Publics.Share.Util.Common.getCodeName("CWBA000", Publics.Share.WM.Util.CommWMInfo.TodofukenCd);
-						Publics.Share.WM.Util.CommWMInfo.IryoKikanCd = array[1];
-						Publics.Share.WM.Util.CommWMInfo.IryoKikanName = array[4];
-						Publics.Share.WM.Util.CommWMInfo.KabetsuCd = array[2];
+						Publics.Share.WM.Util.CommWMInfo.IryoKikanCd = fields[1];
+						Publics.Share.WM.Util.CommWMInfo.IryoKikanName = fields[4];
+						Publics.Share.WM.Util.CommWMInfo.KabetsuCd = fields[2];
 						Publics.Share.WM.Util.CommWMInfo.KabetsuName = Publics.Share.Util.Common.getCodeName("CWBA002", Publics.Share.WM.Util.CommWMInfo.KabetsuCd);
-						Publics.Share.WM.Util.CommWMInfo.BunbenKikanNo = array[3];
+						Publics.Share.WM.Util.CommWMInfo.BunbenKikanNo = fields[3];
 					}
 				}
 
