@@ -161,13 +161,13 @@ namespace GrapeCity.ActiveReports.Imports.Win
 		/// </summary>
 		private CheckState ChangeCheckBoxAllState(System.Collections.Generic.IEnumerable<bool> list)
 		{
-			var array = list.Distinct().ToArray();
-			if (array.Length != 1)
+			var distinctValues = list.Distinct().ToArray();
+			if (distinctValues.Length != 1)
 			{
 				return CheckState.Indeterminate;
 			}
 
-			if (!array[0])
+			if (!distinctValues[0])
 			{
 				return CheckState.Unchecked;
 			}
@@ -180,14 +180,14 @@ namespace GrapeCity.ActiveReports.Imports.Win
 		{
 			// The combo box follows the reports only when every imported report has the same
 			// conversion type. With mixed types it keeps its current value.
-			var array =
+			var distinctTypes =
 				_outputReportsBindingList.Where(r => r.Import).Select(x => x.TextBoxConversionType)
 					.Distinct()
 					.ToArray();
 
-			if (array.Length == 1)
+			if (distinctTypes.Length == 1)
 			{
-				cmbTextBoxConversion.SelectedValue = array[0];
+				cmbTextBoxConversion.SelectedValue = distinctTypes[0];
 			}
 		}
 
