@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		{
 			this.AutoSize = false;
 			this.Size = new Size(40, 20);
-			//  #2096: Chart Designer/Preview > On run time, there is no dropdown after ActiveReport is run
+			//  Chart Designer/Preview > On run time, there is no dropdown after ActiveReport is run
 			if (!(this.DesignMode || LicenseManager.UsageMode == LicenseUsageMode.Designtime))
 			{
 				// Stored as strings so SelectedItem can be matched against value.ToString() in the
