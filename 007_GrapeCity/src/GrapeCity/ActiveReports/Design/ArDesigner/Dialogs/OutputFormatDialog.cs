@@ -687,7 +687,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
                         bool foundFormat = false;
                         int i;
 
-                        // BUG 53895: need to use culture specific currency symbols when reading and parsing currency format
+                        // Need to use culture specific currency symbols when reading and parsing currency format
                         if (!string.IsNullOrEmpty(currencySymCultureString))
                         {
                             for (i = 0; i < cultures.Length; i++)
@@ -1195,7 +1195,6 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
                 return;
             }
 
-            // BUG 53895
             currencySymCultureString = cultures[cboSymbol.SelectedIndex].Name;
         }
 
