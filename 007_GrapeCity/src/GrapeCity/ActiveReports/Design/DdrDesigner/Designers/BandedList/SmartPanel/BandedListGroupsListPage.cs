@@ -680,7 +680,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
             }
         }
 
-        // AR7 issue 85519947. Make sure we have a selected index when making our list.
+        // Make sure we have a selected index when making our list.
         private void _listGroups_BindingContextChanged(object sender, EventArgs e)
         {
             // Applies the remembered index once the binding has filled the list. Setting an index
