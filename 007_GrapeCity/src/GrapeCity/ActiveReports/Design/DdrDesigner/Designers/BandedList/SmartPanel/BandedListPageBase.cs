@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
             {
                 if (_bandedListDesigner.Component.Site != null)
                 {
-                    // AR7 #86238235 add neccessary null checks.
+                    // Add neccessary null checks.
                     IComponentChangeService componentChanged = _bandedListDesigner.Component.Site.GetService(typeof(System.ComponentModel.Design.IComponentChangeService)) as System.ComponentModel.Design.IComponentChangeService;
                     if (componentChanged == null)
                     {
