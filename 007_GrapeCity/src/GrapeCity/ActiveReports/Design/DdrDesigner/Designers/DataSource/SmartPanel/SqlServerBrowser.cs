@@ -564,7 +564,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 }
 
 				// check for other errors here....
-				// Bug 17465-3 - Temp. fix for some db connections... 
+				// Temp. fix for some db connections... 
 				// 01000 standard app error token
 				string logerr;
 				NativeMethods_Odbc32.GetErrorMessageForHandle(
@@ -589,7 +589,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			finally
 			{
 				// Free handles
-				// Bug 17020 - Must deallocate connection handle
+				// Must deallocate connection handle
 				NativeMethods_Odbc32.FreeConnectionHandleSafely(handleConnection);
 				NativeMethods_Odbc32.FreeEnvironmentHandleSafely(handleEnvironment);
 			}
