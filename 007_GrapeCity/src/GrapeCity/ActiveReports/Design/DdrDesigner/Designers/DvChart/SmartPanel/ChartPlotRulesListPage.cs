@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             base.OnLayout(levent);
 
-            // [bug 92457] This is a surprise, but the layout on this panel is done in designer as well as in
+            // This is a surprise, but the layout on this panel is done in designer as well as in
             // high dpi normalization. If, in designer, it returns a size that is invalid (e.g. Control.DefaultMinimumSize
             // is returned from a singular layout), then that value gets assigned to the control's MinimumSize and will
             // affect layout on everything.  This short circuit returns but leaves the size unchanged if it is called prior to the
