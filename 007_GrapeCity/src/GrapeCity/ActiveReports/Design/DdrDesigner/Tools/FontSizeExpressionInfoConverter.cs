@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			// is rejected, so "0.5pt" or "201pt" throws.
 			if ( length.IsValid )
 			{
-				//Bug 17412:The Min size of font is 1, the max size is 200
+				//The Min size of font is 1, the max size is 200
 				if( length < MinValue || length > MaxValue )
 				{
 					throw new ArgumentException( ( GrapeCity.ActiveReports.Design.Resources.CommonResources.OutOfRangeExpressionLength ) );
