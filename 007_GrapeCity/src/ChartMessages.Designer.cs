@@ -27,8 +27,8 @@ internal class ChartMessages {
 	}
 	
 	[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-    internal static void SetCulture(global::System.Globalization.CultureInfo A_0) {
-		resourceCulture = A_0;
+    internal static void SetCulture(global::System.Globalization.CultureInfo value) {
+		resourceCulture = value;
 	}
 	
 	[global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
