@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		/// </summary>
 		internal override SizeF CalcSize(Graphics graphics, RectangleF bounds)
 		{
-			var sizeF = new SizeF(0, Size.Height);
+			var toolSize = new SizeF(0, Size.Height);
 
 			_imageBounds = RectangleF.Empty;
 			_textBounds = RectangleF.Empty;
@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 				_imageBounds.Size = Image.Size;
 			}
 
-			var sizeF2 = new SizeF(0, 0);
+			var textSize = new SizeF(0, 0);
 			// With the label hidden the text size stays zero, so the width comes from the image,
 			// padding and available bounds only.
 			if (IsTextShown)
@@ -77,48 +77,48 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 					stringFormat.FormatFlags = 0;
 					if (RectangleF.Empty == bounds)
 					{
-						sizeF2 = graphics.MeasureString(Text, Font);
+						textSize = graphics.MeasureString(Text, Font);
 					}
 					else if (_imageAlignment == ImageAlignment.Bottom || _imageAlignment == ImageAlignment.Top)
 					{
 						// Image above or below the text leaves the full width for wrapping, less
 						// the scroll bar when it is visible.
-						sizeF2 = graphics.MeasureString(Text, Font, (int)bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0), stringFormat);
+						textSize = graphics.MeasureString(Text, Font, (int)bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0), stringFormat);
 					}
 					else
 					{
 						// Image beside the text takes its width plus padding from the wrap width,
 						// e.g. 220 wide, 16px image, padding 15: 220 - (31 + 30) = 159 for text.
-						sizeF2 = graphics.MeasureString(Text, Font, (int)bounds.Width - ((Image != null ? Image.Width + HorizontalPadding : 0) + (2 * HorizontalPadding) + (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0)), stringFormat);
+						textSize = graphics.MeasureString(Text, Font, (int)bounds.Width - ((Image != null ? Image.Width + HorizontalPadding : 0) + (2 * HorizontalPadding) + (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0)), stringFormat);
 					}
 				}
 			}
 
-			_textBounds.Size = sizeF2;
+			_textBounds.Size = textSize;
 			switch (_imageAlignment)
 			{
 				case ImageAlignment.Left:
 					{
-						sizeF.Width = (Image != null ? Image.Width + HorizontalPadding : 0) + _textBounds.Width + HorizontalPadding;
+						toolSize.Width = (Image != null ? Image.Width + HorizontalPadding : 0) + _textBounds.Width + HorizontalPadding;
 						// The tool never gets narrower than the available width, so every button
 						// spans the whole row.
-						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						toolSize.Width = Math.Max(toolSize.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
 						_imageBounds.Offset(HorizontalPadding, VerticalPadding);
 						_textBounds.Offset(_imageBounds.Right, VerticalPadding);
 						_textBounds.Height = Math.Max(_textBounds.Height, _imageBounds.Height);
 						switch (_textAlignment)
 						{
 							case StringAlignment.Near:
-								SizeHitTest = new SizeF(sizeF2.Width + _imageBounds.Width + HorizontalPadding, _textBounds.Height);
+								SizeHitTest = new SizeF(textSize.Width + _imageBounds.Width + HorizontalPadding, _textBounds.Height);
 								break;
 							case StringAlignment.Center:
 								// Centred text ends halfway through the free space: text 60 in a
 								// box 100 gives 20 + 60 = 80.
-								var num = ((_textBounds.Width - sizeF2.Width) / 2f) + sizeF2.Width;
+								var num = ((_textBounds.Width - textSize.Width) / 2f) + textSize.Width;
 								SizeHitTest = new SizeF(num + _imageBounds.Width + HorizontalPadding, _textBounds.Height);
 								break;
 							case StringAlignment.Far:
-								SizeHitTest = sizeF;
+								SizeHitTest = toolSize;
 								break;
 						}
 
@@ -126,54 +126,54 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 					}
 				case ImageAlignment.Top:
 					{
-						sizeF.Width = Math.Max((Image != null ? Image.Width + HorizontalPadding : 0), _textBounds.Width + (2 * HorizontalPadding));
-						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						toolSize.Width = Math.Max((Image != null ? Image.Width + HorizontalPadding : 0), _textBounds.Width + (2 * HorizontalPadding));
+						toolSize.Width = Math.Max(toolSize.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
 						// The image is centred horizontally in the final width.
-						_imageBounds.X = (sizeF.Width - _imageBounds.Width) / 2f;
+						_imageBounds.X = (toolSize.Width - _imageBounds.Width) / 2f;
 						_imageBounds.Y = VerticalPadding;
-						_textBounds.Width = sizeF.Width;
+						_textBounds.Width = toolSize.Width;
 						// Text sits below the image, separated by two vertical paddings.
 						_textBounds.Y += _imageBounds.Height + (2 * VerticalPadding);
-						var num2 = _imageBounds.X;
+						var hitLeft = _imageBounds.X;
 						_ = VerticalPadding;
 						var sizeX = _imageBounds.Width;
-						var sizeY = sizeF.Height;
+						var sizeY = toolSize.Height;
 						switch (_textAlignment)
 						{
 							case StringAlignment.Near:
 								{
-									num2 = HorizontalPadding;
-									if (num2 + sizeF2.Width > _imageBounds.Right)
+									hitLeft = HorizontalPadding;
+									if (hitLeft + textSize.Width > _imageBounds.Right)
 									{
-										sizeX = sizeF2.Width;
+										sizeX = textSize.Width;
 									}
 									else
 									{
-										sizeX = _imageBounds.Right - num2;
+										sizeX = _imageBounds.Right - hitLeft;
 									}
 
 									break;
 								}
 							case StringAlignment.Center:
 								{
-									var num4 = (sizeF.Width - sizeF2.Width) / 2f;
-									if (num4 < num2)
+									var centeredTextLeft = (toolSize.Width - textSize.Width) / 2f;
+									if (centeredTextLeft < hitLeft)
 									{
-										num2 = num4;
-										sizeX = sizeF2.Width;
+										hitLeft = centeredTextLeft;
+										sizeX = textSize.Width;
 									}
 
 									break;
 								}
 							case StringAlignment.Far:
 								{
-									var num3 = sizeF.Width - HorizontalPadding - sizeF2.Width;
-									if (num3 < num2)
+									var farTextLeft = toolSize.Width - HorizontalPadding - textSize.Width;
+									if (farTextLeft < hitLeft)
 									{
-										num2 = num3;
+										hitLeft = farTextLeft;
 									}
 
-									sizeX = sizeF.Width - num2;
+									sizeX = toolSize.Width - hitLeft;
 									break;
 								}
 						}
@@ -184,28 +184,28 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 					}
 				case ImageAlignment.Right:
 					{
-						sizeF.Width = (Image != null ? Image.Width + HorizontalPadding : 0) + _textBounds.Width + (2 * HorizontalPadding);
-						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						toolSize.Width = (Image != null ? Image.Width + HorizontalPadding : 0) + _textBounds.Width + (2 * HorizontalPadding);
+						toolSize.Width = Math.Max(toolSize.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
 						// Image is placed from the button's right edge, one pixel inside the
 						// right padding.
-						_imageBounds.X = sizeF.Width;
+						_imageBounds.X = toolSize.Width;
 						_imageBounds.Offset(-(HorizontalPadding + _imageBounds.Width + 1), VerticalPadding);
 						_textBounds.X = HorizontalPadding;
 						_textBounds.Y = VerticalPadding;
 						_textBounds.Height = Math.Max(_textBounds.Height, _imageBounds.Height);
-						_textBounds.Width = sizeF.Width;
+						_textBounds.Width = toolSize.Width;
 						switch (_textAlignment)
 						{
 							case StringAlignment.Near:
-								SizeHitTest = sizeF;
+								SizeHitTest = toolSize;
 								break;
 							case StringAlignment.Center:
-								var sizeX3 = ((_textBounds.Width - sizeF2.Width) / 2f) + sizeF2.Width + _imageBounds.Width + HorizontalPadding;
+								var sizeX3 = ((_textBounds.Width - textSize.Width) / 2f) + textSize.Width + _imageBounds.Width + HorizontalPadding;
 								var sizeY3 = _textBounds.Height;
 								SizeHitTest = new SizeF(sizeX3, sizeY3);
 								break;
 							case StringAlignment.Far:
-								var sizeX2 = sizeF2.Width + _imageBounds.Width + HorizontalPadding;
+								var sizeX2 = textSize.Width + _imageBounds.Width + HorizontalPadding;
 								SizeHitTest = new SizeF(sizeX2, _textBounds.Height);
 								break;
 						}
@@ -214,54 +214,54 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 					}
 				case ImageAlignment.Bottom:
 					{
-						sizeF.Width = Math.Max((Image != null ? Image.Width + HorizontalPadding : 0), _textBounds.Width + (2 * HorizontalPadding));
-						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
-						_imageBounds.X = (sizeF.Width - _imageBounds.Width) / 2f;
+						toolSize.Width = Math.Max((Image != null ? Image.Width + HorizontalPadding : 0), _textBounds.Width + (2 * HorizontalPadding));
+						toolSize.Width = Math.Max(toolSize.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						_imageBounds.X = (toolSize.Width - _imageBounds.Width) / 2f;
 						// Text is on top here, so the image starts after the text height and two
 						// paddings.
 						_imageBounds.Y = _textBounds.Height + (2 * VerticalPadding);
-						_textBounds.Width = sizeF.Width;
+						_textBounds.Width = toolSize.Width;
 						_textBounds.Y = VerticalPadding;
-						var num2 = _imageBounds.X;
+						var hitLeft = _imageBounds.X;
 						_ = VerticalPadding;
 						var sizeX = _imageBounds.Width;
-						var sizeY = sizeF.Height;
+						var sizeY = toolSize.Height;
 						switch (_textAlignment)
 						{
 							case StringAlignment.Near:
 								{
-									num2 = HorizontalPadding;
-									if (num2 + sizeF2.Width > _imageBounds.Right)
+									hitLeft = HorizontalPadding;
+									if (hitLeft + textSize.Width > _imageBounds.Right)
 									{
-										sizeX = sizeF2.Width;
+										sizeX = textSize.Width;
 									}
 									else
 									{
-										sizeX = _imageBounds.Right - num2;
+										sizeX = _imageBounds.Right - hitLeft;
 									}
 
 									break;
 								}
 							case StringAlignment.Center:
 								{
-									var num5 = (sizeF.Width - sizeF2.Width) / 2f;
-									if (num5 < num2)
+									var centeredTextLeft = (toolSize.Width - textSize.Width) / 2f;
+									if (centeredTextLeft < hitLeft)
 									{
-										num2 = num5;
-										sizeX = sizeF2.Width;
+										hitLeft = centeredTextLeft;
+										sizeX = textSize.Width;
 									}
 
 									break;
 								}
 							case StringAlignment.Far:
 								{
-									var num3 = sizeF.Width - HorizontalPadding - sizeF2.Width;
-									if (num3 < num2)
+									var farTextLeft = toolSize.Width - HorizontalPadding - textSize.Width;
+									if (farTextLeft < hitLeft)
 									{
-										num2 = num3;
+										hitLeft = farTextLeft;
 									}
 
-									sizeX = sizeF.Width - num2;
+									sizeX = toolSize.Width - hitLeft;
 									break;
 								}
 						}
@@ -275,8 +275,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			// The hit area is always reset to the whole tool, overriding the per-alignment
 			// SizeHitTest set above.
 			PointHitTest = new PointF(0, 0);
-			Size = sizeF;
-			SizeHitTest = sizeF;
+			Size = toolSize;
+			SizeHitTest = toolSize;
 			return Size;
 		}
 
