@@ -1327,17 +1327,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 
       private CommandState UpdateSelectedItemCommandStatus(int id)
       {
-        bool flag1 = false;
-        bool flag2 = false;
+        bool applies = false;
+        bool allowed = false;
         TablixOperationContext context = viewModel.CreateContext();
         switch (id)
         {
           case 4097:
             // Merge needs more than one selected cell; split needs at least one.
-            flag1 = context.SelectedCells.Count > 1;
+            applies = context.SelectedCells.Count > 1;
             break;
           case 4098:
-            flag1 = context.SelectedCells.Count > 0;
+            applies = context.SelectedCells.Count > 0;
             break;
           case 4099:
           case 4100:
@@ -1345,31 +1345,31 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
           case 4102:
             // The group-relative row inserts are shown when a plain insert after is not possible,
             // and the plain inserts are shown when it is.
-            flag1 = !TablixOperations.CanAddRow(context, TablixAddOperation.After);
+            applies = !TablixOperations.CanAddRow(context, TablixAddOperation.After);
             break;
           case 4103:
           case 4104:
-            flag1 = TablixOperations.CanAddRow(context, TablixAddOperation.After);
+            applies = TablixOperations.CanAddRow(context, TablixAddOperation.After);
             break;
           case 4105:
-            flag1 = true;
+            applies = true;
             break;
           case 4112:
           case 4120:
-            flag1 = true;
+            applies = true;
             break;
           case 4113:
           case 4114:
           case 4115:
           case 4116:
-            flag1 = TablixOperations.CanAddColumn(context, TablixAddOperation.InsideCrosswiseBefore) || TablixOperations.CanAddColumn(context, TablixAddOperation.InsideAdjacentBefore);
+            applies = TablixOperations.CanAddColumn(context, TablixAddOperation.InsideCrosswiseBefore) || TablixOperations.CanAddColumn(context, TablixAddOperation.InsideAdjacentBefore);
             break;
           case 4117:
           case 4118:
-            flag1 = TablixOperations.CanAddColumn(context, TablixAddOperation.After);
+            applies = TablixOperations.CanAddColumn(context, TablixAddOperation.After);
             break;
           case 4119:
-            flag1 = true;
+            applies = true;
             break;
           case 4121:
           case 4128:
@@ -1381,123 +1381,123 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
           case 4135:
           case 4136:
           case 4144:
-            flag1 = true;
+            applies = true;
             break;
           case 4131:
           case 4137:
-            flag1 = false;
+            applies = false;
             break;
           case 4145:
           case 4146:
           case 4147:
           case 4148:
-            flag1 = true;
+            applies = true;
             break;
         }
         // Every command is shown only when something in the grid is selected: cells, members,
         // columns or rows.
-        bool flag3 = flag1 & (viewModel.SelectedCells.Cells.Count > 0 || viewModel.SelectedMembers.Count > 0 || viewModel.SelectedColumns.Count > 0 || viewModel.SelectedRows.Count > 0);
+        bool visible = applies & (viewModel.SelectedCells.Cells.Count > 0 || viewModel.SelectedMembers.Count > 0 || viewModel.SelectedColumns.Count > 0 || viewModel.SelectedRows.Count > 0);
         switch (id)
         {
           case 4097:
-            flag2 = TablixOperations.CanMerge(context);
+            allowed = TablixOperations.CanMerge(context);
             break;
           case 4098:
-            flag2 = TablixOperations.CanSplit(context);
+            allowed = TablixOperations.CanSplit(context);
             break;
           case 4099:
-            flag2 = TablixOperations.CanAddRow(context, TablixAddOperation.InsideAdjacentBefore) || TablixOperations.CanAddRow(context, TablixAddOperation.InsideCrosswiseBefore);
+            allowed = TablixOperations.CanAddRow(context, TablixAddOperation.InsideAdjacentBefore) || TablixOperations.CanAddRow(context, TablixAddOperation.InsideCrosswiseBefore);
             break;
           case 4100:
-            flag2 = TablixOperations.CanAddRow(context, TablixAddOperation.InsideAdjacentAfter) || TablixOperations.CanAddRow(context, TablixAddOperation.InsideCrosswiseAfter);
+            allowed = TablixOperations.CanAddRow(context, TablixAddOperation.InsideAdjacentAfter) || TablixOperations.CanAddRow(context, TablixAddOperation.InsideCrosswiseAfter);
             break;
           case 4101:
-            flag2 = TablixOperations.CanAddRow(context, TablixAddOperation.OutsideAdjacentBefore) || TablixOperations.CanAddRow(context, TablixAddOperation.OutsideCrosswiseBefore);
+            allowed = TablixOperations.CanAddRow(context, TablixAddOperation.OutsideAdjacentBefore) || TablixOperations.CanAddRow(context, TablixAddOperation.OutsideCrosswiseBefore);
             break;
           case 4102:
-            flag2 = TablixOperations.CanAddRow(context, TablixAddOperation.OutsideAdjacentAfter);
+            allowed = TablixOperations.CanAddRow(context, TablixAddOperation.OutsideAdjacentAfter);
             break;
           case 4103:
-            flag2 = TablixOperations.CanAddRow(context, TablixAddOperation.Before);
+            allowed = TablixOperations.CanAddRow(context, TablixAddOperation.Before);
             break;
           case 4104:
-            flag2 = TablixOperations.CanAddRow(context, TablixAddOperation.After);
+            allowed = TablixOperations.CanAddRow(context, TablixAddOperation.After);
             break;
           case 4105:
-            flag2 = TablixOperations.CanRemoveRows(context);
+            allowed = TablixOperations.CanRemoveRows(context);
             break;
           case 4112:
-            flag2 = TablixOperations.CanDistributeRows(context);
+            allowed = TablixOperations.CanDistributeRows(context);
             break;
           case 4113:
-            flag2 = TablixOperations.CanAddColumn(context, TablixAddOperation.InsideCrosswiseBefore) || TablixOperations.CanAddColumn(context, TablixAddOperation.InsideAdjacentBefore);
+            allowed = TablixOperations.CanAddColumn(context, TablixAddOperation.InsideCrosswiseBefore) || TablixOperations.CanAddColumn(context, TablixAddOperation.InsideAdjacentBefore);
             break;
           case 4114:
-            flag2 = TablixOperations.CanAddColumn(context, TablixAddOperation.InsideCrosswiseAfter) || TablixOperations.CanAddColumn(context, TablixAddOperation.InsideAdjacentAfter);
+            allowed = TablixOperations.CanAddColumn(context, TablixAddOperation.InsideCrosswiseAfter) || TablixOperations.CanAddColumn(context, TablixAddOperation.InsideAdjacentAfter);
             break;
           case 4115:
-            flag2 = TablixOperations.CanAddColumn(context, TablixAddOperation.OutsideCrosswiseBefore) || TablixOperations.CanAddColumn(context, TablixAddOperation.OutsideAdjacentBefore);
+            allowed = TablixOperations.CanAddColumn(context, TablixAddOperation.OutsideCrosswiseBefore) || TablixOperations.CanAddColumn(context, TablixAddOperation.OutsideAdjacentBefore);
             break;
           case 4116:
-            flag2 = TablixOperations.CanAddColumn(context, TablixAddOperation.OutsideAdjacentAfter);
+            allowed = TablixOperations.CanAddColumn(context, TablixAddOperation.OutsideAdjacentAfter);
             break;
           case 4117:
-            flag2 = TablixOperations.CanAddColumn(context, TablixAddOperation.Before);
+            allowed = TablixOperations.CanAddColumn(context, TablixAddOperation.Before);
             break;
           case 4118:
-            flag2 = TablixOperations.CanAddColumn(context, TablixAddOperation.After);
+            allowed = TablixOperations.CanAddColumn(context, TablixAddOperation.After);
             break;
           case 4119:
-            flag2 = TablixOperations.CanRemoveColumns(context);
+            allowed = TablixOperations.CanRemoveColumns(context);
             break;
           case 4120:
-            flag2 = TablixOperations.CanDistributeColumns(context);
+            allowed = TablixOperations.CanDistributeColumns(context);
             break;
           case 4121:
-            flag2 = TablixOperations.CanAddRowGroup(context, TablixAddOperation.ParentGroup);
+            allowed = TablixOperations.CanAddRowGroup(context, TablixAddOperation.ParentGroup);
             break;
           case 4128:
-            flag2 = TablixOperations.CanAddRowGroup(context, TablixAddOperation.ChildGroup);
+            allowed = TablixOperations.CanAddRowGroup(context, TablixAddOperation.ChildGroup);
             break;
           case 4129:
-            flag2 = TablixOperations.CanAddRowGroup(context, TablixAddOperation.AdjacentGroupBefore);
+            allowed = TablixOperations.CanAddRowGroup(context, TablixAddOperation.AdjacentGroupBefore);
             break;
           case 4130:
-            flag2 = TablixOperations.CanAddRowGroup(context, TablixAddOperation.AdjacentGroupAfter);
+            allowed = TablixOperations.CanAddRowGroup(context, TablixAddOperation.AdjacentGroupAfter);
             break;
           case 4131:
-            flag2 = context.ActiveRowGroup != null;
+            allowed = context.ActiveRowGroup != null;
             break;
           case 4132:
-            flag2 = TablixOperations.CanRemoveRowGroup(context);
+            allowed = TablixOperations.CanRemoveRowGroup(context);
             break;
           case 4133:
-            flag2 = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.ParentGroup);
+            allowed = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.ParentGroup);
             break;
           case 4134:
-            flag2 = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.ChildGroup);
+            allowed = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.ChildGroup);
             break;
           case 4135:
-            flag2 = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.AdjacentGroupBefore);
+            allowed = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.AdjacentGroupBefore);
             break;
           case 4136:
-            flag2 = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.AdjacentGroupAfter);
+            allowed = TablixOperations.CanAddColumnGroup(context, TablixAddOperation.AdjacentGroupAfter);
             break;
           case 4137:
-            flag2 = context.ActiveColumnGroup != null;
+            allowed = context.ActiveColumnGroup != null;
             break;
           case 4144:
-            flag2 = TablixOperations.CanRemoveColumnGroup(context);
+            allowed = TablixOperations.CanRemoveColumnGroup(context);
             break;
           case 4145:
           case 4146:
           case 4147:
           case 4148:
-            flag2 = TablixOperations.CanAddTotal(context);
+            allowed = TablixOperations.CanAddTotal(context);
             break;
         }
         // A command is enabled only when it is visible and its operation is allowed.
-        return new CommandState(flag3, flag2 & flag3, false);
+        return new CommandState(visible, allowed & visible, false);
       }
 
       [UICommand("5efc7975-14bc-11cf-9b2b-00aa00573819", 15, "UpdateCopyCutStatus")]
