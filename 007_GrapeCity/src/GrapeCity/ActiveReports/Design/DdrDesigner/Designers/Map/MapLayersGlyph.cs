@@ -143,46 +143,46 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				where e != null
 				select e).ToArray();
 			LayerDesigner layerDesigner = _mapUi.SelectedItem as LayerDesigner;
-			int num = ((layerDesigner != null) ? layers.IndexOf(layerDesigner) : (-1));
+			int selectedIndex = ((layerDesigner != null) ? layers.IndexOf(layerDesigner) : (-1));
 			// Width left for buttons after reserving room for the trailing caption and one
 			// spacing.
 			_itemWidths = GetItemWidths(items, leftBottomWithBorder.Width - AdornerTextReservedSpace - ItemsSpacing);
-			int num2 = leftBottomWithBorder.Left;
+			int x = leftBottomWithBorder.Left;
 			Rectangle rect = new Rectangle(0, leftBottomWithBorder.Top, 0, leftBottomWithBorder.Height);
 			for (int i = 0; i < _itemWidths.Length; i++)
 			{
-				rect.X = num2;
+				rect.X = x;
 				rect.Width = _itemWidths[i];
 				// A zero width marks the first button that did not fit; the rest are summarised as
 				// a count label instead.
 				if (rect.Width <= 0)
 				{
-					int num3 = _itemWidths.Length - i;
-					num2 += DrawLeftItemsCount(pe, num3, num2, rect.Y, rect.Height, leftBottomWithBorder.Right - num2);
+					int leftItems = _itemWidths.Length - i;
+					x += DrawLeftItemsCount(pe, leftItems, x, rect.Y, rect.Height, leftBottomWithBorder.Right - x);
 					break;
 				}
 				ControlPaint.DrawButton(pe.Graphics, rect, ButtonState.Flat);
-				if (num == i)
+				if (selectedIndex == i)
 				{
 					pe.Graphics.DrawRectangle(SelectedPen, rect);
 				}
 				Image layerIcon = GetLayerIcon(layers[i]);
 				pe.Graphics.DrawImageUnscaled(layerIcon, rect.X + IconPaddingLeft, rect.Y + (rect.Height - layerIcon.Height) / 2);
-				int num4 = layerIcon.Width + ItemTextPadding.Width;
+				int textOffset = layerIcon.Width + ItemTextPadding.Width;
 				Rectangle layout = Rectangle.Inflate(rect, -ItemTextPadding.Width, -ItemTextPadding.Height);
-				layout.X += num4;
-				layout.Width -= num4;
+				layout.X += textOffset;
+				layout.Width -= textOffset;
 				// Text is skipped when the icon leaves no more than 10 pixels for it.
 				if (layout.Width > MinWidthForText)
 				{
 					pe.Graphics.DrawString(items[i], AdornerFont, ItemTextBrush, layout, HorizontalTextFormat);
 				}
-				num2 += _itemWidths[i] + ItemsSpacing;
+				x += _itemWidths[i] + ItemsSpacing;
 			}
 			// Whatever width is left after the buttons goes to the caption, which is drawn only if
 			// more than 10 pixels remain.
-			leftBottomWithBorder.Width = leftBottomWithBorder.Right - num2;
-			leftBottomWithBorder.X = num2;
+			leftBottomWithBorder.Width = leftBottomWithBorder.Right - x;
+			leftBottomWithBorder.X = x;
 			if (leftBottomWithBorder.Width > MinWidthForText)
 			{
 				pe.Graphics.DrawString(CommonResources.MapDesigner_LayersAdornerText, LayersAdornerTextFont, TextBrush, leftBottomWithBorder, TextFormat);
@@ -192,13 +192,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		private int DrawLeftItemsCount(PaintEventArgs pe, int leftItems, int x, int y, int height, int availableWidth)
 		{
 			string text = string.Format(CommonResources.MapDesigner_LayersAdornerLeftItemsLabel, leftItems);
-			int num = Math.Min(MeasureStringHorizontally(pe.Graphics, text), availableWidth);
-			Rectangle layout = new Rectangle(x, y + ItemTextPadding.Height, num, height - 2 * ItemTextPadding.Height);
+			int labelWidth = Math.Min(MeasureStringHorizontally(pe.Graphics, text), availableWidth);
+			Rectangle layout = new Rectangle(x, y + ItemTextPadding.Height, labelWidth, height - 2 * ItemTextPadding.Height);
 			if (layout.Width > 0)
 			{
 				pe.Graphics.DrawString(text, AdornerFont, TextBrush, layout, HorizontalTextFormat);
 			}
-			return num;
+			return labelWidth;
 		}
 
 		private Image GetLayerIcon(LayerDesigner layer)
@@ -311,23 +311,23 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			{
 				return new int[0];
 			}
-			int num = MeasureItems(items, out var itemWidths);
-			int num2 = (items.Length - 1) * ItemsSpacing;
-			int num3 = Math.Max(control - num2, 0);
-			if (num >= num3)
+			int totalWidth = MeasureItems(items, out var itemWidths);
+			int spacingWidth = (items.Length - 1) * ItemsSpacing;
+			int availableWidth = Math.Max(control - spacingWidth, 0);
+			if (totalWidth >= availableWidth)
 			{
-				double num4 = (double)num3 / (double)num;
-				int num5 = num3;
+				double ratio = (double)availableWidth / (double)totalWidth;
+				int remainingWidth = availableWidth;
 				for (int i = 0; i < itemWidths.Length; i++)
 				{
-					int num6 = Math.Max((int)Math.Round((double)itemWidths[i] * num4), MinItemWidth);
-					if (num6 > num5)
+					int itemWidth = Math.Max((int)Math.Round((double)itemWidths[i] * ratio), MinItemWidth);
+					if (itemWidth > remainingWidth)
 					{
 						itemWidths[i] = 0;
 						continue;
 					}
-					itemWidths[i] = num6;
-					num5 -= num6;
+					itemWidths[i] = itemWidth;
+					remainingWidth -= itemWidth;
 				}
 			}
 			return itemWidths;
@@ -348,7 +348,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				return 0;
 			}
 			itemWidths = new int[items.Length];
-			int num = 0;
+			int totalWidth = 0;
 			Graphics adornerWindowGraphics = _mapUi.Designer.BehaviorService.AdornerWindowGraphics;
 			// The page unit is changed to pixels while measuring; restoring the state keeps the
 			// shared adorner graphics unchanged for other callers.
@@ -359,14 +359,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				for (int i = 0; i < items.Length; i++)
 				{
 					itemWidths[i] = MeasureStringHorizontally(adornerWindowGraphics, items[i]) + ItemTextPadding.Width * 2 + 16 + IconPaddingLeft;
-					num += itemWidths[i];
+					totalWidth += itemWidths[i];
 				}
 			}
 			finally
 			{
 				adornerWindowGraphics.Restore(gstate);
 			}
-			return num;
+			return totalWidth;
 		}
 
 		private int MeasureStringHorizontally(Graphics graphics, string text)
