@@ -282,14 +282,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
       Rectangle componentClientRectangle = glyph.ComponentDesigner.Bounds;
       // Half of each border width lies outside the control, so the rectangle is widened by those
       // halves to match the visible outer edge. Example: a 4-pixel left border moves X left by 2.
-      int num1 = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Left) / 2;
-      int num2 = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Top) / 2;
-      int num3 = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Right) / 2;
-      int num4 = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Bottom) / 2;
-      componentClientRectangle.X -= num1;
-      componentClientRectangle.Width += num1 + num3;
-      componentClientRectangle.Y -= num2;
-      componentClientRectangle.Height += num2 + num4;
+      int halfLeftBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Left) / 2;
+      int halfTopBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Top) / 2;
+      int halfRightBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Right) / 2;
+      int halfBottomBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Bottom) / 2;
+      componentClientRectangle.X -= halfLeftBorder;
+      componentClientRectangle.Width += halfLeftBorder + halfRightBorder;
+      componentClientRectangle.Y -= halfTopBorder;
+      componentClientRectangle.Height += halfTopBorder + halfBottomBorder;
       Rectangle rectangle1 = Rectangle.Union(componentClientRectangle, glyph.Bounds);
       Size size = rectangle1.Size;
       ConversionService service1 = ReportDesignHelpers.GetService<ConversionService>(glyph.Component.Site, "Unable to retrieve ConversionService");
@@ -346,8 +346,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         designer1.Bounds = rectangle2;
         // The move of the top-left corner, relative to the border-adjusted old rectangle, tells
         // whether the attached fixed-size glyph has to follow.
-        int x = rectangle2.Left - componentClientRectangle.Left - num1;
-        int y = rectangle2.Top - componentClientRectangle.Top - num2;
+        int x = rectangle2.Left - componentClientRectangle.Left - halfLeftBorder;
+        int y = rectangle2.Top - componentClientRectangle.Top - halfTopBorder;
         Designers.IFixedSizeDesigner fixedSizeDesigner = designer1 as Designers.IFixedSizeDesigner;
         FixedSizeGlyph fixedSizeGlyph = fixedSizeDesigner != null ? fixedSizeDesigner.FixedSizeGlyph : null;
         if (fixedSizeGlyph != null && (y != 0 || x != 0))
@@ -363,11 +363,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
           Point point1 = componentClientRectangle.Location + size;
           Size size2 = glyph.Bounds.Size;
           Point point2 = rectangle2.Location + size2;
-          int num5 = Math.Min(componentClientRectangle.Left, rectangle2.Left);
-          int num6 = Math.Min(componentClientRectangle.Top, rectangle2.Top);
-          int num7 = Math.Max(point1.X, point2.X);
-          int num8 = Math.Max(point1.Y, point2.Y);
-          Rectangle rect = Rectangle.FromLTRB(num5, num6, num7, num8);
+          int unionLeft = Math.Min(componentClientRectangle.Left, rectangle2.Left);
+          int unionTop = Math.Min(componentClientRectangle.Top, rectangle2.Top);
+          int unionRight = Math.Max(point1.X, point2.X);
+          int unionBottom = Math.Max(point1.Y, point2.Y);
+          Rectangle rect = Rectangle.FromLTRB(unionLeft, unionTop, unionRight, unionBottom);
           rect.Location = service4.MapAdornerWindowPoint(glyph.ComponentDesigner.Parent.Handle, rect.Location);
           rect.Inflate(ControlBodyGlyph.SelectionFrameSize.Width * 2, ControlBodyGlyph.SelectionFrameSize.Height * 2);
           rect.Size += FixedSizeGlyph.FixedSizeFrameSize;
@@ -719,9 +719,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         DesignSize designSize1 = service2.DisplaySizeToDesignSizeWithGridSpacing(rectangle1.Size, defaultLengthUnit);
         DesignSize designSize2 = service2.DisplaySizeToDesignSizeWithGridSpacing(glyphContainer.Bounds.Size, defaultLengthUnit);
         service2.DisplayPointToDesignPointWithGridSpacing(glyphContainer.Bounds.Location, defaultLengthUnit);
-        int num1 = rectangle1.Left - glyphContainer.Bounds.Left;
-        int num2 = rectangle1.Top - glyphContainer.Bounds.Top;
-        DesignSize designSize3 = service2.DisplaySizeToDesignSizeWithGridSpacing(new Size(num1, num2), defaultLengthUnit);
+        int offsetX = rectangle1.Left - glyphContainer.Bounds.Left;
+        int offsetY = rectangle1.Top - glyphContainer.Bounds.Top;
+        DesignSize designSize3 = service2.DisplaySizeToDesignSizeWithGridSpacing(new Size(offsetX, offsetY), defaultLengthUnit);
         Color designerBackColor = componentDesigner.GetDesignerBackColor();
         if (this.dragDropInfo.DataObjectNavigator.ObjectType == typeof (Line))
         {
@@ -964,54 +964,54 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         // A container cannot shrink below the extent of its children. Other items are limited by
         // the larger of their minimal size and the sizing increment. Lines have no increment. The
         // height branch also converts with ToDisplayWidth.
-        int num1 = designSize == DesignSize.Empty ? Math.Max(size.Width, displaySize.Width) : compDesigner.ConversionService.ToDisplayWidth(designSize.Width);
-        int num2 = designSize == DesignSize.Empty ? Math.Max(size.Height, displaySize.Height) : compDesigner.ConversionService.ToDisplayWidth(designSize.Height);
-        bool flag1 = false;
-        bool flag2 = false;
-        bool flag3 = false;
-        bool flag4 = false;
+        int minWidth = designSize == DesignSize.Empty ? Math.Max(size.Width, displaySize.Width) : compDesigner.ConversionService.ToDisplayWidth(designSize.Width);
+        int minHeight = designSize == DesignSize.Empty ? Math.Max(size.Height, displaySize.Height) : compDesigner.ConversionService.ToDisplayWidth(designSize.Height);
+        bool leftFixed = false;
+        bool leftMoves = false;
+        bool topFixed = false;
+        bool topMoves = false;
         if ((this.Capabilities & SizeMoveCapabilities.CanMoveHorizontally) == SizeMoveCapabilities.CanMoveHorizontally)
         {
           if (width > 0)
           {
             // Example: old width 100, minimum 20, delta +90. Since 100 - 90 < 20, X becomes Right
             // - 20, which keeps a 20-pixel width.
-            if ((double) (oldBounds.Width - width) < (double) num1)
-              bounds1.X = oldBounds.Right - num1;
+            if ((double) (oldBounds.Width - width) < (double) minWidth)
+              bounds1.X = oldBounds.Right - minWidth;
             else
               bounds1.X = Math.Min(oldBounds.Right, oldBounds.Left + width);
           }
           else
             bounds1.X = Math.Max(oldBoundsOrigin.X, oldBounds.Left + width);
           bounds1.Width += oldBounds.Left - bounds1.Left;
-          flag2 = true;
+          leftMoves = true;
         }
         else
         {
           bounds1.Width += width;
-          flag1 = true;
+          leftFixed = true;
         }
         if ((this.Capabilities & SizeMoveCapabilities.CanMoveVertically) == SizeMoveCapabilities.CanMoveVertically)
         {
           if (height > 0)
           {
-            if ((double) (oldBounds.Height - height) < (double) num2)
-              bounds1.Y = oldBounds.Bottom - num2;
+            if ((double) (oldBounds.Height - height) < (double) minHeight)
+              bounds1.Y = oldBounds.Bottom - minHeight;
             else
               bounds1.Y = Math.Min(oldBounds.Bottom, oldBounds.Top + height);
           }
           else
             bounds1.Y = Math.Max(oldBoundsOrigin.Y, oldBounds.Top + height);
           bounds1.Height += oldBounds.Top - bounds1.Top;
-          flag4 = true;
+          topMoves = true;
         }
         else
         {
           bounds1.Height += height;
-          flag3 = true;
+          topFixed = true;
         }
-        bounds1.Width = width == 0 ? bounds1.Width : Math.Max(num1, bounds1.Width);
-        bounds1.Height = height == 0 ? bounds1.Height : Math.Max(num2, bounds1.Height);
+        bounds1.Width = width == 0 ? bounds1.Width : Math.Max(minWidth, bounds1.Width);
+        bounds1.Height = height == 0 ? bounds1.Height : Math.Max(minHeight, bounds1.Height);
         // Inside a parent that cannot move, the item may not grow past the parent's right or
         // bottom edge.
         if (compDesigner.Parent is Designers.ReportItemDesigner parent && parent.ControlGlyph != null && !parent.ControlGlyph.Behavior.CanMoveGlyph(parent.ControlGlyph))
@@ -1034,29 +1034,29 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             bounds1.Height = bounds2.Height;
           }
           bounds1.Offset(oldBoundsOrigin.X, oldBoundsOrigin.Y);
-          if (flag1)
+          if (leftFixed)
           {
             bounds1.Width = bounds1.Right - oldBounds.Left;
             bounds1.X = oldBounds.Left;
           }
-          else if (flag2)
+          else if (leftMoves)
           {
             // Once the width has hit the minimum, the left edge stays pinned so the right edge
             // does not move; it is clamped at zero.
-            if (bounds1.Width == num1 && (double) (oldBounds.Left + width) > (double) oldBoundsOrigin.X)
-              bounds1.X = Math.Max(0, oldBounds.Right - num1);
+            if (bounds1.Width == minWidth && (double) (oldBounds.Left + width) > (double) oldBoundsOrigin.X)
+              bounds1.X = Math.Max(0, oldBounds.Right - minWidth);
             else
               bounds1.Width = oldBounds.Right - bounds1.Left;
           }
-          if (flag3)
+          if (topFixed)
           {
             bounds1.Height = bounds1.Bottom - oldBounds.Top;
             bounds1.Y = oldBounds.Top;
           }
-          else if (flag4)
+          else if (topMoves)
           {
-            if (bounds1.Height == num2 && (double) (oldBounds.Top + height) > (double) oldBoundsOrigin.Y)
-              bounds1.Y = Math.Max(0, oldBounds.Bottom - num2);
+            if (bounds1.Height == minHeight && (double) (oldBounds.Top + height) > (double) oldBoundsOrigin.Y)
+              bounds1.Y = Math.Max(0, oldBounds.Bottom - minHeight);
             else
               bounds1.Height = oldBounds.Bottom - bounds1.Top;
           }
