@@ -243,8 +243,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			foreach (Attribute attr in array)
 			{
 				Type type = attr.GetType();
-				Attribute[] array2 = list.Where((Attribute existing) => existing.GetType() == type).ToArray();
-				foreach (Attribute item in array2)
+				Attribute[] sameTypeAttributes = list.Where((Attribute existing) => existing.GetType() == type).ToArray();
+				foreach (Attribute item in sameTypeAttributes)
 				{
 					list.Remove(item);
 				}
@@ -373,8 +373,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			foreach (Attribute attr in array)
 			{
 				Type type2 = attr.GetType();
-				Attribute[] array2 = propertyAttributes.Where((Attribute pa) => pa.GetType() == type2).ToArray();
-				foreach (Attribute item in array2)
+				Attribute[] sameTypeAttributes = propertyAttributes.Where((Attribute pa) => pa.GetType() == type2).ToArray();
+				foreach (Attribute item in sameTypeAttributes)
 				{
 					propertyAttributes.Remove(item);
 				}
@@ -393,22 +393,22 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// Lookup order, for prefix "Textbox" and property "Value":
 			// "Textbox_Value_Description", then "PropertyValueDescription", then an empty string.
 			// An empty result means no DescriptionAttribute is added.
-			string text = name + "_" + propertyName + "_Description";
-			string text2 = Resources.Ddr.Resources.ResourceManager.GetString(text);
-			if (!string.IsNullOrEmpty(text2))
+			string key = name + "_" + propertyName + "_Description";
+			string resourceText = Resources.Ddr.Resources.ResourceManager.GetString(key);
+			if (!string.IsNullOrEmpty(resourceText))
 			{
 				// A string equal to its own key is treated as missing, the same as null or empty.
-				if (text2 != text)
+				if (resourceText != key)
 				{
-					return text2;
+					return resourceText;
 				}
 			}
 
-			text = "Property" + propertyName + "Description";
-			text2 = Resources.Ddr.Resources.ResourceManager.GetString(text);
-			if (!string.IsNullOrEmpty(text2) && text2 != text)
+			key = "Property" + propertyName + "Description";
+			resourceText = Resources.Ddr.Resources.ResourceManager.GetString(key);
+			if (!string.IsNullOrEmpty(resourceText) && resourceText != key)
 			{
-				return text2;
+				return resourceText;
 			}
 
 			return string.Empty;
@@ -424,18 +424,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				return descriptionAttribute.DisplayName;
 			}
 
-			string text = name + "_" + propertyName + "_DisplayName";
-			string text2 = Resources.Ddr.Resources.ResourceManager.GetString(text);
-			if (!string.IsNullOrEmpty(text2) && text2 != text)
+			string key = name + "_" + propertyName + "_DisplayName";
+			string resourceText = Resources.Ddr.Resources.ResourceManager.GetString(key);
+			if (!string.IsNullOrEmpty(resourceText) && resourceText != key)
 			{
-				return text2;
+				return resourceText;
 			}
 
-			text = "Property" + propertyName;
-			text2 = Resources.Ddr.Resources.ResourceManager.GetString(text);
-			if (!string.IsNullOrEmpty(text2) && text2 != text)
+			key = "Property" + propertyName;
+			resourceText = Resources.Ddr.Resources.ResourceManager.GetString(key);
+			if (!string.IsNullOrEmpty(resourceText) && resourceText != key)
 			{
-				return text2;
+				return resourceText;
 			}
 
 			// With no resource found, the grid shows the bare property name.
