@@ -88,14 +88,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 								return;
 							}
 						}
-						string text2 = _connectionBuilder["User Id"];
-						if (text2 == null || text2.Length == 0)
+						string userId = _connectionBuilder["User Id"];
+						if (userId == null || userId.Length == 0)
 						{
 							return;
 						}
 						// Otherwise lists the schemas whose owner is the current user; with no
 						// user id nothing is listed.
-						dataTable = oleDbConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Schemata, new object[3] { null, null, text2 });
+						dataTable = oleDbConnection.GetOleDbSchemaTable(OleDbSchemaGuid.Schemata, new object[3] { null, null, userId });
 						foreach (DataRow row2 in dataTable.Rows)
 						{
 							base.Items.Add(row2[SchemaName].ToString());
@@ -124,22 +124,22 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		{
 			// Any non-empty value, even "false", switches to SSPI and drops the user name and
 			// password.
-			string text = _connectionBuilder["Integrated Security"];
-			bool flag = false;
-			if (text != null)
+			string integratedSecurity = _connectionBuilder["Integrated Security"];
+			bool useIntegratedSecurity = false;
+			if (integratedSecurity != null)
 			{
-				if (text.Length > 0)
+				if (integratedSecurity.Length > 0)
 				{
-					flag = true;
+					useIntegratedSecurity = true;
 				}
 			}
-			string text2 = _connectionBuilder["Provider"];
-			string text3 = _connectionBuilder["Data Source"];
-			string text4 = _connectionBuilder["User Id"];
-			string text5 = _connectionBuilder["Password"];
+			string provider = _connectionBuilder["Provider"];
+			string dataSource = _connectionBuilder["Data Source"];
+			string userId = _connectionBuilder["User Id"];
+			string password = _connectionBuilder["Password"];
 			// Without a provider and a data source no connection is tried; null tells the caller
 			// to leave the list empty.
-			if (text2.Length == 0 || text3.Length == 0)
+			if (provider.Length == 0 || dataSource.Length == 0)
 			{
 				return null;
 			}
@@ -147,16 +147,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			try
 			{
 				OleDbConnectionStringBuilder builder = new OleDbConnectionStringBuilder();
-				builder.Provider = text2;
-				builder.DataSource = text3;
-				if (flag)
+				builder.Provider = provider;
+				builder.DataSource = dataSource;
+				if (useIntegratedSecurity)
 				{
 					builder["Integrated Security"] = "SSPI";
 				}
 				else
 				{
-					builder["User Id"] = text4;
-					builder["Password"] = text5;
+					builder["User Id"] = userId;
+					builder["Password"] = password;
 				}
 				result = new OleDbConnection(builder.ConnectionString);
 			}
