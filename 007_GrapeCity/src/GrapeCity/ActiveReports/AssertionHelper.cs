@@ -31,15 +31,15 @@ namespace GrapeCity.ActiveReports
 				throw new ArgumentNullException(nameof(permission));
 			if (action == null)
 				throw new ArgumentNullException(nameof(action));
-			// flag means the assert is active and must be reverted; flag2 means the action already
+			// asserted means the assert is active and must be reverted; actionRan means the action already
 			// ran with true.
-			var flag = false;
-			var flag2 = false;
+			var asserted = false;
+			var actionRan = false;
 			try
 			{
 				permission.Assert();
-				flag = true;
-				flag2 = true;
+				asserted = true;
+				actionRan = true;
 				action(true);
 			}
 			catch (SecurityException)
@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports
 			{
 				// An InvalidOperationException thrown from inside the action is rethrown rather
 				// than causing a second run with false.
-				if (flag2)
+				if (actionRan)
 				{
 					throw;
 				}
@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports
 			{
 				// The assert is reverted only if it succeeded, so that no revert happens without a
 				// matching assert.
-				if (flag)
+				if (asserted)
 				{
 					CodeAccessPermission.RevertAssert();
 				}
