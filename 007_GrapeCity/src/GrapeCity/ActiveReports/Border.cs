@@ -523,25 +523,25 @@ namespace GrapeCity.ActiveReports
 			}
 			// The order must match Write: four styles, then four colors, then the shadow flag,
 			// with sides always in top, left, right, bottom order.
-			int num = reader.ReadInt32();
-			int num2 = reader.ReadInt32();
-			int num3 = reader.ReadInt32();
-			int num4 = reader.ReadInt32();
+			int topColor = reader.ReadInt32();
+			int leftColor = reader.ReadInt32();
+			int rightColor = reader.ReadInt32();
+			int bottomColor = reader.ReadInt32();
 			if (fileVersion < 3)
 			{
 				// Old files store the color as R | G<<8 | B<<16 with no alpha, so FromArgb(r, g,
 				// b) gives an opaque color. For example, 0x0000FF becomes pure red.
-				m_crSides[0] = Color.FromArgb((byte)num, (byte)((short)num >> 8), (byte)(num >> 16));
-				m_crSides[1] = Color.FromArgb((byte)num2, (byte)((short)num2 >> 8), (byte)(num2 >> 16));
-				m_crSides[2] = Color.FromArgb((byte)num3, (byte)((short)num3 >> 8), (byte)(num3 >> 16));
-				m_crSides[3] = Color.FromArgb((byte)num4, (byte)((short)num4 >> 8), (byte)(num4 >> 16));
+				m_crSides[0] = Color.FromArgb((byte)topColor, (byte)((short)topColor >> 8), (byte)(topColor >> 16));
+				m_crSides[1] = Color.FromArgb((byte)leftColor, (byte)((short)leftColor >> 8), (byte)(leftColor >> 16));
+				m_crSides[2] = Color.FromArgb((byte)rightColor, (byte)((short)rightColor >> 8), (byte)(rightColor >> 16));
+				m_crSides[3] = Color.FromArgb((byte)bottomColor, (byte)((short)bottomColor >> 8), (byte)(bottomColor >> 16));
 			}
 			else
 			{
-				m_crSides[0] = Color.FromArgb(num);
-				m_crSides[1] = Color.FromArgb(num2);
-				m_crSides[2] = Color.FromArgb(num3);
-				m_crSides[3] = Color.FromArgb(num4);
+				m_crSides[0] = Color.FromArgb(topColor);
+				m_crSides[1] = Color.FromArgb(leftColor);
+				m_crSides[2] = Color.FromArgb(rightColor);
+				m_crSides[3] = Color.FromArgb(bottomColor);
 			}
 			if (fileVersion < 3)
 			{
