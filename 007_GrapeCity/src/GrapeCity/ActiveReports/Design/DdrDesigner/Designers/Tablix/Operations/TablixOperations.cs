@@ -828,36 +828,36 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 			a.ViewModel.Update(false);
 			// Ratios are new size over old, per axis. Example: 4in to 5in gives 1.25, and every
 			// header and column width is multiplied by it.
-			float num2 = c.Width.ToTwips() / b.Width.ToTwips();
-            float num = c.Height.ToTwips() / b.Height.ToTwips();
+			float widthRatio = c.Width.ToTwips() / b.Width.ToTwips();
+            float heightRatio = c.Height.ToTwips() / b.Height.ToTwips();
 			// Math.Abs(x) > 0 excludes zero; scaling by 1 is skipped as it changes nothing.
-			if (Math.Abs(num2) > 0 && num2 != 1)
+			if (Math.Abs(widthRatio) > 0 && widthRatio != 1)
 			{
 				// Widths are scaled on row-hierarchy headers because they lie side by side across
 				// the width.
 				var source = td.RowHierarchy.Members.Flatten(dc => dc.ChildMembers).Where(@do => @do.Header != null).ToList();
 				foreach (var header in source)
 				{
-					header.Header.SetSize(Length.FromTwips(header.Header.Component.Size.ToTwips() * num2, header.Header.Component.Size.OriginalUnit));
+					header.Header.SetSize(Length.FromTwips(header.Header.Component.Size.ToTwips() * widthRatio, header.Header.Component.Size.OriginalUnit));
 				}
 				foreach (var column in td.Body.BodyColumns)
 				{
-					column.SetWidth(Length.FromTwips(column.Component.Width.ToTwips() * num2, column.Component.Width.OriginalUnit));
+					column.SetWidth(Length.FromTwips(column.Component.Width.ToTwips() * widthRatio, column.Component.Width.OriginalUnit));
 				}
 				a.SetWidth(c.Width);
 			}
-			if (Math.Abs(num) > 0 && num != 1)
+			if (Math.Abs(heightRatio) > 0 && heightRatio != 1)
 			{
 				// Heights are scaled on column-hierarchy headers because they are stacked down the
 				// height.
 				var source = td.ColumnHierarchy.Members.Flatten(ds => ds.ChildMembers).Where(dt => dt.Header != null).ToList();
 				foreach (var header in source)
 				{
-					header.Header.SetSize(Length.FromTwips(header.Header.Component.Size.ToTwips() * num, header.Header.Component.Size.OriginalUnit));
+					header.Header.SetSize(Length.FromTwips(header.Header.Component.Size.ToTwips() * heightRatio, header.Header.Component.Size.OriginalUnit));
 				}
 				foreach (var row in td.Body.BodyRows)
 				{
-					row.SetHeight(Length.FromTwips(row.Component.Height.ToTwips() * num, row.Component.Height.OriginalUnit));
+					row.SetHeight(Length.FromTwips(row.Component.Height.ToTwips() * heightRatio, row.Component.Height.OriginalUnit));
 				}
 				a.SetHeight(c.Height);
 			}
@@ -1181,12 +1181,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 			foreach (var cg in a.Cells)
 			{
 				int cgColumnIndex = cg.Column.Index - startColumn;
-				int num2 = cg.Row.Index - startRow;
+				int cgRowIndex = cg.Row.Index - startRow;
 				for (int i = 0; i < cg.RowSpan; i++)
 				{
 					for (int j = 0; j < cg.ColSpan; j++)
 					{
-						array[num2 + i, cgColumnIndex + j] = true;
+						array[cgRowIndex + i, cgColumnIndex + j] = true;
 					}
 				}
 			}
@@ -2517,11 +2517,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 				{
 					rows.Add(a.CreateTotalCell(current2.Cells[i]));
 				}
-				int num3 = totalInsertionPoint;
+				int insertionIndex = totalInsertionPoint;
 				foreach (var current in rows)
 				{
-					current2.Cells.Insert(num3, current);
-					num3++;
+					current2.Cells.Insert(insertionIndex, current);
+					insertionIndex++;
 				}
 			}
             Length deduct = a.ViewModel.Designer.DesignerCultureService.ZeroLength;
