@@ -976,7 +976,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
           {
             // Example: old width 100, minimum 20, delta +90. Since 100 - 90 < 20, X becomes Right
             // - 20, which keeps a 20-pixel width.
-            if ((double) (oldBounds.Width - width) < (double) minWidth)
+            if (oldBounds.Width - width < minWidth)
               bounds1.X = oldBounds.Right - minWidth;
             else
               bounds1.X = Math.Min(oldBounds.Right, oldBounds.Left + width);
@@ -995,7 +995,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         {
           if (height > 0)
           {
-            if ((double) (oldBounds.Height - height) < (double) minHeight)
+            if (oldBounds.Height - height < minHeight)
               bounds1.Y = oldBounds.Bottom - minHeight;
             else
               bounds1.Y = Math.Min(oldBounds.Bottom, oldBounds.Top + height);
@@ -1043,7 +1043,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
           {
             // Once the width has hit the minimum, the left edge stays pinned so the right edge
             // does not move; it is clamped at zero.
-            if (bounds1.Width == minWidth && (double) (oldBounds.Left + width) > (double) oldBoundsOrigin.X)
+            if (bounds1.Width == minWidth && oldBounds.Left + width > oldBoundsOrigin.X)
               bounds1.X = Math.Max(0, oldBounds.Right - minWidth);
             else
               bounds1.Width = oldBounds.Right - bounds1.Left;
@@ -1055,7 +1055,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
           }
           else if (topMoves)
           {
-            if (bounds1.Height == minHeight && (double) (oldBounds.Top + height) > (double) oldBoundsOrigin.Y)
+            if (bounds1.Height == minHeight && oldBounds.Top + height > oldBoundsOrigin.Y)
               bounds1.Y = Math.Max(0, oldBounds.Bottom - minHeight);
             else
               bounds1.Height = oldBounds.Bottom - bounds1.Top;
