@@ -94,11 +94,11 @@ namespace GrapeCity.ActiveReports.PageReportModel
 				throw new ArgumentNullException("context");
 			}
 			List<ValidationEntry> list = new List<ValidationEntry>();
-			bool flag = string.IsNullOrEmpty(DataField);
-			bool flag2 = Value == null || Value.IsEmptyString;
+			bool dataFieldEmpty = string.IsNullOrEmpty(DataField);
+			bool valueEmpty = Value == null || Value.IsEmptyString;
 			// Raises an error when both are empty or both are set. For example, DataField "Amount"
 			// with Value "=1" fails, while DataField "Amount" alone passes.
-			if ((flag && flag2) || (!flag && !flag2))
+			if ((dataFieldEmpty && valueEmpty) || (!dataFieldEmpty && !valueEmpty))
 			{
 				string text = string.Format(Resources.bpqf, Name);
 				list.Add(new ValidationEntry(Severity.Error, text, new InvalidOperationException(text), this));
