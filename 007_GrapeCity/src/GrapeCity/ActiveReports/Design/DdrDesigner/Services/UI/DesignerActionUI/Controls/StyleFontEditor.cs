@@ -397,11 +397,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				{
 					expressionForm.Expression = text;
 				}
-				string text2;
+				string newExpression;
 				if ((_host.GetService(typeof(System.Windows.Forms.Design.IUIService)) as System.Windows.Forms.Design.IUIService).ShowDialog((Form)expressionForm) == DialogResult.OK)
 				{
-					text2 = expressionForm.Expression;
-					_fontFamily.Items[0] = _fontFamilyConverter.ConvertFrom(text2) as ExpressionInfo;
+					newExpression = expressionForm.Expression;
+					_fontFamily.Items[0] = _fontFamilyConverter.ConvertFrom(newExpression) as ExpressionInfo;
 				}
 				else
 				{
@@ -409,7 +409,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 					_fontFamily.Focus();
 					return;
 				}
-				_fontFamily.Text = text2;
+				_fontFamily.Text = newExpression;
 			}
 			// Runs for both the custom slot and a listed family, so the stored expression always
 			// matches the committed item before the style is written.
