@@ -215,38 +215,38 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			{
 				using (new SuspendLayoutTransaction(this, true))
 				{
-					int num = 0;
+					int top = 0;
 					int indention = LayoutUtils.GetIndention(ControlRendering, _labelLogonCaption);
 					int width = this.ClientSize.Width;
-					_labelLogonCaption.SetBounds(indention, num, width - indention, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
+					_labelLogonCaption.SetBounds(indention, top, width - indention, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 					int gap = LayoutUtils.GetGap(ControlRendering, _labelLogonCaption, _labelUserName);
-					num = _labelLogonCaption.Bottom + gap;
+					top = _labelLogonCaption.Bottom + gap;
 					indention = LayoutUtils.GetIndention(ControlRendering, _labelUserName);
 					int gutter = LayoutUtils.GetGutter(ControlRendering, _labelUserName, _textBoxUserName);
 					// The label column is a quarter of the width left after the indent, less a
 					// quarter gutter; for example width 400, indent 8 and gutter 8 give 98 - 2 =
 					// 96.
-					int num2 = (this.ClientSize.Width - indention) / 4 - gutter / 4;
-					_labelUserName.SetBounds(indention, num, num2, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
-					_textBoxUserName.SetBounds(_labelUserName.Right + gutter, num, width - (_labelUserName.Right + gutter), 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
+					int labelWidth = (this.ClientSize.Width - indention) / 4 - gutter / 4;
+					_labelUserName.SetBounds(indention, top, labelWidth, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
+					_textBoxUserName.SetBounds(_labelUserName.Right + gutter, top, width - (_labelUserName.Right + gutter), 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 					gap = LayoutUtils.GetGap(ControlRendering, _labelUserName, _labelPassword);
-					num = _textBoxUserName.Bottom + gap;
+					top = _textBoxUserName.Bottom + gap;
 					indention = LayoutUtils.GetIndention(ControlRendering, _labelUserName);
 					gutter = LayoutUtils.GetGutter(ControlRendering, _labelUserName, _textBoxUserName);
-					num2 = (this.ClientSize.Width - indention) / 4 - gutter / 4;
+					labelWidth = (this.ClientSize.Width - indention) / 4 - gutter / 4;
 					// The password text box is aligned to the user-name label's right edge, so
 					// both text boxes start in the same column.
-					_labelPassword.SetBounds(indention, num, num2, _labelPassword.Height, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
-					_textBoxPassword.SetBounds(_labelUserName.Right + gutter, num, width - (_labelUserName.Right + gutter), 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
+					_labelPassword.SetBounds(indention, top, labelWidth, _labelPassword.Height, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
+					_textBoxPassword.SetBounds(_labelUserName.Right + gutter, top, width - (_labelUserName.Right + gutter), 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 					gap = LayoutUtils.GetGap(ControlRendering, _labelPassword, _checkBoxSaveMyPassword);
-					num = _textBoxPassword.Bottom + gap;
+					top = _textBoxPassword.Bottom + gap;
 					// The checkbox starts at the left edge of the text box column instead of at
 					// the label indent.
-					_checkBoxSaveMyPassword.SetBounds(_textBoxPassword.Left, num, width - _textBoxPassword.Left, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
-					num = _checkBoxSaveMyPassword.Bottom;
+					_checkBoxSaveMyPassword.SetBounds(_textBoxPassword.Left, top, width - _textBoxPassword.Left, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
+					top = _checkBoxSaveMyPassword.Bottom;
 					// Height runs down to the checkbox's bottom edge; width is the control's
 					// current width.
-					_cachedLayoutSize = new Size(this.Width, num);
+					_cachedLayoutSize = new Size(this.Width, top);
 				}
 			}
 			this.ResumeLayout(false);
