@@ -702,26 +702,26 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 				PointF pointF = PointF.Empty;
 				pointF.X = 0f;
 				Section section = _report.Sections[i];
-				float num = section.Height;
-				if (num < 0.0)
+				float sectionHeight = section.Height;
+				if (sectionHeight < 0.0)
 				{
-					num = 0f;
+					sectionHeight = 0f;
 				}
 				if (!DesignSurfaceView.IsSectionExpanded(section))
 				{
-					num = 0f;
+					sectionHeight = 0f;
 				}
 				// Falls back to the section title's default height of 20 when the section has no
 				// title item.
-				float num2 = 20f;
+				float titleHeight = 20f;
 				var sectionTitle = DesignSurfaceView.GetSectionTitle(section);
 				if (sectionTitle != null)
 				{
-					num2 = sectionTitle.Bounds.Height;
+					titleHeight = sectionTitle.Bounds.Height;
 				}
 				// The title height and the section height are both scaled by zoom. At zoom 2, a
 				// 20-pixel title and a 100-unit section give bands of 40 and 200.
-				BandInfo band = new BandInfo(num2 * this._zoom, (pointF.Y - num2) / GridSettings2.dpiY * this._zoom, num * this._zoom);
+				BandInfo band = new BandInfo(titleHeight * this._zoom, (pointF.Y - titleHeight) / GridSettings2.dpiY * this._zoom, sectionHeight * this._zoom);
 				VerticalRuler.Bands.Insert(i, band);
 			}
 		}
