@@ -207,8 +207,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 				// MenuCommandService; the result is cached, including false when no menu service
 				// exists.
 				bool? flag = ((MenuService != null) ? (MenuService.GetType().FullName == "System.ComponentModel.Design.MenuCommandService") : false);
-				bool? flag2 = flag;
-				_isCommandBarMenuService = new bool?(flag2 ?? false);
+				_isCommandBarMenuService = new bool?(flag ?? false);
 				return _isCommandBarMenuService.Value;
 			}
 		}
