@@ -20,7 +20,7 @@ namespace GrapeCity.DataVisualization.Chart
             : base(layoutDefinition, schema, option, plotViewBuilder, plotDataBuilder, encodingsDefinitionBuilder, legendSymbolViewBuilder, legendAdopter)
         {
             _buildEncodings();
-            _visualViewOrderComparer = new CompositeViewComparer3(this);
+            _visualViewOrderComparer = new CartesianCompositeViewComparer(this);
         }
 
         /// <summary>

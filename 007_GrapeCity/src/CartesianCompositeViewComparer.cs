@@ -8,10 +8,10 @@ using ElementType = GrapeCity.DataVisualization.Options.ElementType;
 /// Orders overlapping views by asking a chain of comparers in turn; the first non-zero answer
 /// decides, and zero means the views tie.
 /// </summary>
-internal class CompositeViewComparer3 : GrapeCity.DataVisualization.Chart.IComparer<GrapeCity.DataVisualization.Chart.IView>
+internal class CartesianCompositeViewComparer : GrapeCity.DataVisualization.Chart.IComparer<GrapeCity.DataVisualization.Chart.IView>
 {
   private readonly List<GrapeCity.DataVisualization.Chart.IComparer<IView>> _chain;
-  public CompositeViewComparer3(GrapeCity.DataVisualization.Chart.ICartesianPlotDefinition that)
+  public CartesianCompositeViewComparer(GrapeCity.DataVisualization.Chart.ICartesianPlotDefinition that)
   {
     this._chain = new List<GrapeCity.DataVisualization.Chart.IComparer<IView>>();
     // A user-supplied comparer goes first, so it overrides the built-in ordering whenever it
