@@ -365,16 +365,16 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             {
                 for (int counter = 0; counter < cells.Length; counter++)
                 {
-                    var obj = cells[counter];
+                    var cell = cells[counter];
                     if (row != null && row.Border != null)
                     {
-                        if (obj.Attributes.Border == null)
+                        if (cell.Attributes.Border == null)
                         {
-                            obj.Attributes.Border = new Border();
-                            row.Border.CopyTo(obj.Attributes.Border);
+                            cell.Attributes.Border = new Border();
+                            row.Border.CopyTo(cell.Attributes.Border);
                         }
                     }
-                    List.Add(obj);
+                    List.Add(cell);
                 }
             }
         }
@@ -385,16 +385,16 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             {
                 for (int counter = 0; counter < cells.Count; counter++)
                 {
-                    var obj = cells[counter];
+                    var cell = cells[counter];
                     if (row != null && row.Border != null)
                     {
-                        if (obj.Attributes.Border == null)
+                        if (cell.Attributes.Border == null)
                         {
-                            obj.Attributes.Border = new Border();
-                            row.Border.CopyTo(obj.Attributes.Border);
+                            cell.Attributes.Border = new Border();
+                            row.Border.CopyTo(cell.Attributes.Border);
                         }
                     }
-                    List.Add(obj);
+                    List.Add(cell);
                 }
             }
         }
@@ -432,19 +432,19 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             {
                 for (int counter = 0; counter < cells.Count; counter++)
                 {
-                    var obj = cells[counter];
+                    var cell = cells[counter];
                     if (row != null && row.Border != null)
                     {
-                        if (obj.Attributes.Border == null)
+                        if (cell.Attributes.Border == null)
                         {
-                            obj.Attributes.Border = new Border();
-                            row.Border.CopyTo(obj.Attributes.Border);
+                            cell.Attributes.Border = new Border();
+                            row.Border.CopyTo(cell.Attributes.Border);
                         }
                     }
                     // Incrementing index after each insert keeps the inserted cells in their
                     // source order. For example, inserting cells A and B at 2 gives A at 2 and B
                     // at 3.
-                    List.Insert(index, obj);
+                    List.Insert(index, cell);
                     index++;
                 }
             }
@@ -456,16 +456,16 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             {
                 for (int counter = 0; counter < cells.Length; counter++)
                 {
-                    var obj = cells[counter];
+                    var cell = cells[counter];
                     if (row != null && row.Border != null)
                     {
-                        if (obj.Attributes.Border == null)
+                        if (cell.Attributes.Border == null)
                         {
-                            obj.Attributes.Border = new Border();
-                            row.Border.CopyTo(obj.Attributes.Border);
+                            cell.Attributes.Border = new Border();
+                            row.Border.CopyTo(cell.Attributes.Border);
                         }
                     }
-                    List.Insert(index, obj);
+                    List.Insert(index, cell);
                     index++;
                 }
             }
