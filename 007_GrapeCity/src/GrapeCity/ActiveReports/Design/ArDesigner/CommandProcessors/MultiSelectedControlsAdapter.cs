@@ -412,9 +412,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
             get
             {
                 ICollection selectedObjects = _selectionService.GetSelectedComponents();
-                foreach (object obj2 in selectedObjects)
+                foreach (object selected in selectedObjects)
                 {
-                    ARControl item = obj2 as ARControl;
+                    ARControl item = selected as ARControl;
                     if (item != null)
                     {
                         yield return item;
