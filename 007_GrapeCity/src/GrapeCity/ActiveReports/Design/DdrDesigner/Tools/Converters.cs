@@ -438,9 +438,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 				// This is a culture-sensitive string comparison, so the order can vary with the
 				// current culture.
-				int result = xValue.CompareTo(yValue);
-
-				return result;
+				return xValue.CompareTo(yValue);
 			}
 		}
 
