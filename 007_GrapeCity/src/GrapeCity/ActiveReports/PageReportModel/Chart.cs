@@ -180,9 +180,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 {
                     // Enum.Parse is case-sensitive here and also accepts numeric strings, so a
                     // stored name like "3" parses to that member value.
-                    var result = (ChartPalette)Enum.Parse(typeof(ChartPalette), _chartPalette);
-
-                    return result;
+                    return (ChartPalette)Enum.Parse(typeof(ChartPalette), _chartPalette);
                 }
                 catch
                 {
