@@ -36,7 +36,7 @@ internal class CartesianCompositeViewComparer : GrapeCity.DataVisualization.Char
   public double _compare(IView a, IView b)
   {
     double result = 0;
-    double division = 0;
+    double decisive = 0;
     // Stops at the first comparer that distinguishes the pair; with an empty chain the result
     // stays 0.
     foreach (var item in this._chain)
@@ -44,11 +44,11 @@ internal class CartesianCompositeViewComparer : GrapeCity.DataVisualization.Char
       result = item._compare(a, b);
       if (result != 0)
       {
-        division = result;
+        decisive = result;
         break;
       }
     }
-    return division != 0 ? division : 0;
+    return decisive != 0 ? decisive : 0;
   }
 
 }
