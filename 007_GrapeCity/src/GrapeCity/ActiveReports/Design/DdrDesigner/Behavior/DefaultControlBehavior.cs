@@ -277,78 +277,78 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
       if (!this.TrackingInfo.TrackSize || glyph == null || (glyph.ComponentDesigner == null || glyph.Component == null) || glyph.Component.Site == null)
         return false;
       DefaultControlBehavior.ClearDecorationLayer(glyph.Component);
-      if (!(glyph.ComponentDesigner is Designers.ReportComponentDesigner designer1))
+      if (!(glyph.ComponentDesigner is Designers.ReportComponentDesigner componentDesigner))
         return false;
       Rectangle componentClientRectangle = glyph.ComponentDesigner.Bounds;
       // Half of each border width lies outside the control, so the rectangle is widened by those
       // halves to match the visible outer edge. Example: a 4-pixel left border moves X left by 2.
-      int halfLeftBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Left) / 2;
-      int halfTopBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Top) / 2;
-      int halfRightBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Right) / 2;
-      int halfBottomBorder = designer1.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Bottom) / 2;
+      int halfLeftBorder = componentDesigner.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Left) / 2;
+      int halfTopBorder = componentDesigner.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Top) / 2;
+      int halfRightBorder = componentDesigner.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Right) / 2;
+      int halfBottomBorder = componentDesigner.BorderStyles.GetWidth(Designers.ReportComponentDesigner.Border.Bottom) / 2;
       componentClientRectangle.X -= halfLeftBorder;
       componentClientRectangle.Width += halfLeftBorder + halfRightBorder;
       componentClientRectangle.Y -= halfTopBorder;
       componentClientRectangle.Height += halfTopBorder + halfBottomBorder;
-      Rectangle rectangle1 = Rectangle.Union(componentClientRectangle, glyph.Bounds);
-      Size size = rectangle1.Size;
-      ConversionService service1 = ReportDesignHelpers.GetService<ConversionService>(glyph.Component.Site, "Unable to retrieve ConversionService");
-      DesignSurfaceConstraintsService service2 = ReportDesignHelpers.GetService<DesignSurfaceConstraintsService>(glyph.Component.Site, "Unable to retrieve SizeMoveLayer");
-      Rectangle rectangle2 = this.TrackingInfo.GetNewBounds(glyph, service1.ToDisplaySize(service2.ConstrainedDelta));
-      DesignSize minimalSize = designer1.MinimalSize;
-      Size size1 = service1.ToDisplaySize(minimalSize.Width, minimalSize.Height);
+      Rectangle glyphArea = Rectangle.Union(componentClientRectangle, glyph.Bounds);
+      Size size = glyphArea.Size;
+      ConversionService conversionService = ReportDesignHelpers.GetService<ConversionService>(glyph.Component.Site, "Unable to retrieve ConversionService");
+      DesignSurfaceConstraintsService constraintsService = ReportDesignHelpers.GetService<DesignSurfaceConstraintsService>(glyph.Component.Site, "Unable to retrieve SizeMoveLayer");
+      Rectangle newBounds = this.TrackingInfo.GetNewBounds(glyph, conversionService.ToDisplaySize(constraintsService.ConstrainedDelta));
+      DesignSize minimalSize = componentDesigner.MinimalSize;
+      Size minimalDisplaySize = conversionService.ToDisplaySize(minimalSize.Width, minimalSize.Height);
       // The minimal size is enforced again after GetNewBounds, in case the constraint delta
       // produced a smaller rectangle.
-      if (rectangle2.Width < size1.Width)
-        rectangle2.Width = size1.Width;
-      if (rectangle2.Height < size1.Height)
-        rectangle2.Height = size1.Height;
-      if (rectangle2 != componentClientRectangle)
+      if (newBounds.Width < minimalDisplaySize.Width)
+        newBounds.Width = minimalDisplaySize.Width;
+      if (newBounds.Height < minimalDisplaySize.Height)
+        newBounds.Height = minimalDisplaySize.Height;
+      if (newBounds != componentClientRectangle)
       {
-        ReportItem component1 = glyph.Component as ReportItem;
-        if (component1 != null && component1.Site != null)
+        ReportItem reportItem = glyph.Component as ReportItem;
+        if (reportItem != null && reportItem.Site != null)
         {
-          if (!(component1.Site.GetService(typeof (IDesignerHost)) is IDesignerHost service3))
+          if (!(reportItem.Site.GetService(typeof (IDesignerHost)) is IDesignerHost host))
             return false;
-          IReportItemCompositeDesigner compositeDesigner = service3.GetDesigner((IComponent) component1.Parent) as IReportItemCompositeDesigner ?? glyph.ComponentDesigner.Parent as IReportItemCompositeDesigner;
+          IReportItemCompositeDesigner compositeDesigner = host.GetDesigner((IComponent) reportItem.Parent) as IReportItemCompositeDesigner ?? glyph.ComponentDesigner.Parent as IReportItemCompositeDesigner;
           if (compositeDesigner != null)
           {
             // Undo is disabled while the parent is notified, so live drag updates are not
             // recorded. The previous state is restored in the finally block, even if the
             // notification throws.
-            UndoService service4 = service3.GetService(typeof (UndoService)) as UndoService;
+            UndoService undoService = host.GetService(typeof (UndoService)) as UndoService;
             bool enabled = false;
-            if (service4 != null)
+            if (undoService != null)
             {
-              enabled = service4.Enabled;
-              service4.Enabled = false;
+              enabled = undoService.Enabled;
+              undoService.Enabled = false;
             }
             try
             {
               // The location is converted in the unit of Left and the size in the unit of Width,
               // so each keeps the unit the user typed.
-              Length.Unit originalUnit = component1.Left.OriginalUnit;
-              Size originalSize = rectangle2.Size;
-              DesignPoint point = designer1.ConversionService.DisplayPointToDesignPointWithGridSpacing(rectangle2.Location, originalUnit);
-              originalUnit = component1.Width.OriginalUnit;
-              DesignSize size2 = designer1.ConversionService.DisplaySizeToDesignSizeWithGridSpacing(originalSize, originalUnit);
-              compositeDesigner.NotifyChildBoundsUpdate(component1, point, size2);
+              Length.Unit originalUnit = reportItem.Left.OriginalUnit;
+              Size originalSize = newBounds.Size;
+              DesignPoint point = componentDesigner.ConversionService.DisplayPointToDesignPointWithGridSpacing(newBounds.Location, originalUnit);
+              originalUnit = reportItem.Width.OriginalUnit;
+              DesignSize designSize = componentDesigner.ConversionService.DisplaySizeToDesignSizeWithGridSpacing(originalSize, originalUnit);
+              compositeDesigner.NotifyChildBoundsUpdate(reportItem, point, designSize);
             }
             finally
             {
-              if (service4 != null)
-                service4.Enabled = enabled;
+              if (undoService != null)
+                undoService.Enabled = enabled;
             }
           }
         }
-        Length componentLeft = designer1.ComponentLeft;
-        Length componentTop = designer1.ComponentTop;
-        designer1.Bounds = rectangle2;
+        Length componentLeft = componentDesigner.ComponentLeft;
+        Length componentTop = componentDesigner.ComponentTop;
+        componentDesigner.Bounds = newBounds;
         // The move of the top-left corner, relative to the border-adjusted old rectangle, tells
         // whether the attached fixed-size glyph has to follow.
-        int x = rectangle2.Left - componentClientRectangle.Left - halfLeftBorder;
-        int y = rectangle2.Top - componentClientRectangle.Top - halfTopBorder;
-        Designers.IFixedSizeDesigner fixedSizeDesigner = designer1 as Designers.IFixedSizeDesigner;
+        int x = newBounds.Left - componentClientRectangle.Left - halfLeftBorder;
+        int y = newBounds.Top - componentClientRectangle.Top - halfTopBorder;
+        Designers.IFixedSizeDesigner fixedSizeDesigner = componentDesigner as Designers.IFixedSizeDesigner;
         FixedSizeGlyph fixedSizeGlyph = fixedSizeDesigner != null ? fixedSizeDesigner.FixedSizeGlyph : null;
         if (fixedSizeGlyph != null && (y != 0 || x != 0))
         {
@@ -357,25 +357,25 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         }
         if (glyph is ControlBodyGlyph)
         {
-          BehaviorService service4 = ReportDesignHelpers.GetService<BehaviorService>(glyph.Component.Site, "Unable to get behaviour service");
+          BehaviorService behaviorService = ReportDesignHelpers.GetService<BehaviorService>(glyph.Component.Site, "Unable to get behaviour service");
           // Invalidates the union of the old and new glyph areas, mapped to adorner coordinates
           // and padded by the frame sizes, so both positions repaint.
           Point point1 = componentClientRectangle.Location + size;
-          Size size2 = glyph.Bounds.Size;
-          Point point2 = rectangle2.Location + size2;
-          int unionLeft = Math.Min(componentClientRectangle.Left, rectangle2.Left);
-          int unionTop = Math.Min(componentClientRectangle.Top, rectangle2.Top);
+          Size glyphSize = glyph.Bounds.Size;
+          Point point2 = newBounds.Location + glyphSize;
+          int unionLeft = Math.Min(componentClientRectangle.Left, newBounds.Left);
+          int unionTop = Math.Min(componentClientRectangle.Top, newBounds.Top);
           int unionRight = Math.Max(point1.X, point2.X);
           int unionBottom = Math.Max(point1.Y, point2.Y);
           Rectangle rect = Rectangle.FromLTRB(unionLeft, unionTop, unionRight, unionBottom);
-          rect.Location = service4.MapAdornerWindowPoint(glyph.ComponentDesigner.Parent.Handle, rect.Location);
+          rect.Location = behaviorService.MapAdornerWindowPoint(glyph.ComponentDesigner.Parent.Handle, rect.Location);
           rect.Inflate(ControlBodyGlyph.SelectionFrameSize.Width * 2, ControlBodyGlyph.SelectionFrameSize.Height * 2);
           rect.Size += FixedSizeGlyph.FixedSizeFrameSize;
-          service4.Invalidate(rect);
+          behaviorService.Invalidate(rect);
         }
       }
       this.AddDimensionHelper(glyph);
-      return componentClientRectangle != rectangle2;
+      return componentClientRectangle != newBounds;
     }
 
     protected Size GetSnapToLinesAdjustment(Glyph glyph, Size delta) => Size.Empty;
