@@ -955,7 +955,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
           designSize = itemContainerDesigner.Designers.GetMinimalContainerSize();
         Point oldBoundsOrigin;
         Rectangle oldBounds = DefaultControlBehavior.MouseTrackingInfo.GetOldBounds(compDesigner, out oldBoundsOrigin);
-        Rectangle bounds1 = oldBounds;
+        Rectangle newBounds = oldBounds;
         int width = delta.Width;
         int height = delta.Height;
         DesignSize minimalSize = compDesigner.MinimalSize;
@@ -977,18 +977,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             // Example: old width 100, minimum 20, delta +90. Since 100 - 90 < 20, X becomes Right
             // - 20, which keeps a 20-pixel width.
             if (oldBounds.Width - width < minWidth)
-              bounds1.X = oldBounds.Right - minWidth;
+              newBounds.X = oldBounds.Right - minWidth;
             else
-              bounds1.X = Math.Min(oldBounds.Right, oldBounds.Left + width);
+              newBounds.X = Math.Min(oldBounds.Right, oldBounds.Left + width);
           }
           else
-            bounds1.X = Math.Max(oldBoundsOrigin.X, oldBounds.Left + width);
-          bounds1.Width += oldBounds.Left - bounds1.Left;
+            newBounds.X = Math.Max(oldBoundsOrigin.X, oldBounds.Left + width);
+          newBounds.Width += oldBounds.Left - newBounds.Left;
           leftMoves = true;
         }
         else
         {
-          bounds1.Width += width;
+          newBounds.Width += width;
           leftFixed = true;
         }
         if ((this.Capabilities & SizeMoveCapabilities.CanMoveVertically) == SizeMoveCapabilities.CanMoveVertically)
@@ -996,79 +996,79 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
           if (height > 0)
           {
             if (oldBounds.Height - height < minHeight)
-              bounds1.Y = oldBounds.Bottom - minHeight;
+              newBounds.Y = oldBounds.Bottom - minHeight;
             else
-              bounds1.Y = Math.Min(oldBounds.Bottom, oldBounds.Top + height);
+              newBounds.Y = Math.Min(oldBounds.Bottom, oldBounds.Top + height);
           }
           else
-            bounds1.Y = Math.Max(oldBoundsOrigin.Y, oldBounds.Top + height);
-          bounds1.Height += oldBounds.Top - bounds1.Top;
+            newBounds.Y = Math.Max(oldBoundsOrigin.Y, oldBounds.Top + height);
+          newBounds.Height += oldBounds.Top - newBounds.Top;
           topMoves = true;
         }
         else
         {
-          bounds1.Height += height;
+          newBounds.Height += height;
           topFixed = true;
         }
-        bounds1.Width = width == 0 ? bounds1.Width : Math.Max(minWidth, bounds1.Width);
-        bounds1.Height = height == 0 ? bounds1.Height : Math.Max(minHeight, bounds1.Height);
+        newBounds.Width = width == 0 ? newBounds.Width : Math.Max(minWidth, newBounds.Width);
+        newBounds.Height = height == 0 ? newBounds.Height : Math.Max(minHeight, newBounds.Height);
         // Inside a parent that cannot move, the item may not grow past the parent's right or
         // bottom edge.
         if (compDesigner.Parent is Designers.ReportItemDesigner parent && parent.ControlGlyph != null && !parent.ControlGlyph.Behavior.CanMoveGlyph(parent.ControlGlyph))
         {
-          bounds1.Width = Math.Min(bounds1.Width, compDesigner.ConversionService.ToDisplayWidth(parent.ComponentWidth - compDesigner.ComponentLeft));
-          bounds1.Height = Math.Min(bounds1.Height, compDesigner.ConversionService.ToDisplayHeight(parent.ComponentHeight - compDesigner.ComponentTop));
+          newBounds.Width = Math.Min(newBounds.Width, compDesigner.ConversionService.ToDisplayWidth(parent.ComponentWidth - compDesigner.ComponentLeft));
+          newBounds.Height = Math.Min(newBounds.Height, compDesigner.ConversionService.ToDisplayHeight(parent.ComponentHeight - compDesigner.ComponentTop));
         }
         if (glyph.Component != null)
         {
-          bounds1.Offset(-oldBoundsOrigin.X, -oldBoundsOrigin.Y);
-          Rectangle bounds2 = bounds1;
+          newBounds.Offset(-oldBoundsOrigin.X, -oldBoundsOrigin.Y);
+          Rectangle sizedBounds = newBounds;
           if ((this.Capabilities & SizeMoveCapabilities.CanSizeHorizontally) == SizeMoveCapabilities.CanSizeHorizontally)
           {
-            bounds1.X = bounds2.X;
-            bounds1.Width = bounds2.Width;
+            newBounds.X = sizedBounds.X;
+            newBounds.Width = sizedBounds.Width;
           }
           if ((this.Capabilities & SizeMoveCapabilities.CanSizeVertically) == SizeMoveCapabilities.CanSizeVertically)
           {
-            bounds1.Y = bounds2.Y;
-            bounds1.Height = bounds2.Height;
+            newBounds.Y = sizedBounds.Y;
+            newBounds.Height = sizedBounds.Height;
           }
-          bounds1.Offset(oldBoundsOrigin.X, oldBoundsOrigin.Y);
+          newBounds.Offset(oldBoundsOrigin.X, oldBoundsOrigin.Y);
           if (leftFixed)
           {
-            bounds1.Width = bounds1.Right - oldBounds.Left;
-            bounds1.X = oldBounds.Left;
+            newBounds.Width = newBounds.Right - oldBounds.Left;
+            newBounds.X = oldBounds.Left;
           }
           else if (leftMoves)
           {
             // Once the width has hit the minimum, the left edge stays pinned so the right edge
             // does not move; it is clamped at zero.
-            if (bounds1.Width == minWidth && oldBounds.Left + width > oldBoundsOrigin.X)
-              bounds1.X = Math.Max(0, oldBounds.Right - minWidth);
+            if (newBounds.Width == minWidth && oldBounds.Left + width > oldBoundsOrigin.X)
+              newBounds.X = Math.Max(0, oldBounds.Right - minWidth);
             else
-              bounds1.Width = oldBounds.Right - bounds1.Left;
+              newBounds.Width = oldBounds.Right - newBounds.Left;
           }
           if (topFixed)
           {
-            bounds1.Height = bounds1.Bottom - oldBounds.Top;
-            bounds1.Y = oldBounds.Top;
+            newBounds.Height = newBounds.Bottom - oldBounds.Top;
+            newBounds.Y = oldBounds.Top;
           }
           else if (topMoves)
           {
-            if (bounds1.Height == minHeight && oldBounds.Top + height > oldBoundsOrigin.Y)
-              bounds1.Y = Math.Max(0, oldBounds.Bottom - minHeight);
+            if (newBounds.Height == minHeight && oldBounds.Top + height > oldBoundsOrigin.Y)
+              newBounds.Y = Math.Max(0, oldBounds.Bottom - minHeight);
             else
-              bounds1.Height = oldBounds.Bottom - bounds1.Top;
+              newBounds.Height = oldBounds.Bottom - newBounds.Top;
           }
         }
         // Parents that do not grow to fit their children clip the item to their drag bounds.
         if (!ReportDesignHelpers.ShouldAccommodateChildren(compDesigner.Parent))
         {
           Rectangle dragBounds = ReportDesignHelpers.GetDragBounds(compDesigner.Parent);
-          bounds1.Width = Math.Min(bounds1.Width, dragBounds.Right - bounds1.Left);
-          bounds1.Height = Math.Min(bounds1.Height, dragBounds.Bottom - bounds1.Top);
+          newBounds.Width = Math.Min(newBounds.Width, dragBounds.Right - newBounds.Left);
+          newBounds.Height = Math.Min(newBounds.Height, dragBounds.Bottom - newBounds.Top);
         }
-        return bounds1;
+        return newBounds;
       }
 
       internal static Rectangle GetOldBounds(
