@@ -700,9 +700,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         return;
       this.EnsureDimensionLinesController(glyphContainer);
       ISite site = glyphContainer.Component.Site;
-      DecorationManager service1 = ReportDesignHelpers.GetService<DecorationManager>(site, "DecorationLayer");
-      ConversionService service2 = ReportDesignHelpers.GetService<ConversionService>(site, "Unable to retrieve ConversionService");
-      DesignSurfaceConstraintsService service3 = ReportDesignHelpers.GetService<DesignSurfaceConstraintsService>(site, "Unable to retrieve IDesignSurfaceConstraintsService");
+      DecorationManager decorationManager = ReportDesignHelpers.GetService<DecorationManager>(site, "DecorationLayer");
+      ConversionService conversionService = ReportDesignHelpers.GetService<ConversionService>(site, "Unable to retrieve ConversionService");
+      DesignSurfaceConstraintsService constraintsService = ReportDesignHelpers.GetService<DesignSurfaceConstraintsService>(site, "Unable to retrieve IDesignSurfaceConstraintsService");
       DefaultControlBehavior.ClearDraggedGlyphs(glyphContainer);
       IReportItemCompositeDesigner itemCompositeDesigner = this.dragDropInfo.ContainerGlyph.ComponentDesigner as IReportItemCompositeDesigner;
       Designers.ReportComponentDesigner componentDesigner = this.dragDropInfo.ContainerGlyph.ComponentDesigner as Designers.ReportComponentDesigner;
@@ -711,38 +711,38 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         if (this.dragDropInfo.DataObjectNavigator.ObjectCategory != DataObjectNavigator.Category.ReportItem || itemCompositeDesigner == null || componentDesigner == null)
           return;
         DesignSize preferableSize = DefaultControlBehavior.GetPreferableSize(this.dragDropInfo.DataObjectNavigator.ObjectType, componentDesigner);
-        Size size1 = componentDesigner.ConversionService.ToDisplaySize(preferableSize.Width, preferableSize.Height);
-        Size size2 = service2.ToDisplaySize(service3.ConstrainedDelta);
-        Rectangle rectangle1 = new Rectangle(glyphContainer.Bounds.Location + size2, size1);
-        ReportDesignHelpers.DrawDraggedDataObject(glyphContainer.Component, rectangle1, this.dragDropInfo.DataObjectNavigator.ObjectType, componentDesigner.GetDesignerBackColor());
-        Length.Unit defaultLengthUnit = service2.DefaultLengthUnit;
-        DesignSize designSize1 = service2.DisplaySizeToDesignSizeWithGridSpacing(rectangle1.Size, defaultLengthUnit);
-        DesignSize designSize2 = service2.DisplaySizeToDesignSizeWithGridSpacing(glyphContainer.Bounds.Size, defaultLengthUnit);
-        service2.DisplayPointToDesignPointWithGridSpacing(glyphContainer.Bounds.Location, defaultLengthUnit);
-        int offsetX = rectangle1.Left - glyphContainer.Bounds.Left;
-        int offsetY = rectangle1.Top - glyphContainer.Bounds.Top;
-        DesignSize designSize3 = service2.DisplaySizeToDesignSizeWithGridSpacing(new Size(offsetX, offsetY), defaultLengthUnit);
+        Size preferredDisplaySize = componentDesigner.ConversionService.ToDisplaySize(preferableSize.Width, preferableSize.Height);
+        Size dragOffset = conversionService.ToDisplaySize(constraintsService.ConstrainedDelta);
+        Rectangle draggedBounds = new Rectangle(glyphContainer.Bounds.Location + dragOffset, preferredDisplaySize);
+        ReportDesignHelpers.DrawDraggedDataObject(glyphContainer.Component, draggedBounds, this.dragDropInfo.DataObjectNavigator.ObjectType, componentDesigner.GetDesignerBackColor());
+        Length.Unit defaultLengthUnit = conversionService.DefaultLengthUnit;
+        DesignSize draggedSize = conversionService.DisplaySizeToDesignSizeWithGridSpacing(draggedBounds.Size, defaultLengthUnit);
+        DesignSize containerSize = conversionService.DisplaySizeToDesignSizeWithGridSpacing(glyphContainer.Bounds.Size, defaultLengthUnit);
+        conversionService.DisplayPointToDesignPointWithGridSpacing(glyphContainer.Bounds.Location, defaultLengthUnit);
+        int offsetX = draggedBounds.Left - glyphContainer.Bounds.Left;
+        int offsetY = draggedBounds.Top - glyphContainer.Bounds.Top;
+        DesignSize draggedOffset = conversionService.DisplaySizeToDesignSizeWithGridSpacing(new Size(offsetX, offsetY), defaultLengthUnit);
         Color designerBackColor = componentDesigner.GetDesignerBackColor();
         if (this.dragDropInfo.DataObjectNavigator.ObjectType == typeof (Line))
         {
-          Point location = rectangle1.Location;
-          Point rightBottomInWindow = new Point(location.X + rectangle1.Width, location.Y + rectangle1.Height);
+          Point location = draggedBounds.Location;
+          Point rightBottomInWindow = new Point(location.X + draggedBounds.Width, location.Y + draggedBounds.Height);
           this.DimensionLinesController.AddDimensionHelperLines(HitTestPoints.HitMove, glyphContainer.Bounds, location, rightBottomInWindow, designerBackColor);
         }
         else
-          this.DimensionLinesController.AddDimensionHelper(new RectangleF(designSize3.Width.ToInches(), designSize3.Height.ToInches(), designSize1.Width.ToInches(), designSize1.Height.ToInches()), rectangle1, new RectangleF(0.0f, 0.0f, designSize2.Width.ToInches(), designSize2.Height.ToInches()), glyphContainer.Bounds, HitTestPoints.HitMove, designerBackColor);
+          this.DimensionLinesController.AddDimensionHelper(new RectangleF(draggedOffset.Width.ToInches(), draggedOffset.Height.ToInches(), draggedSize.Width.ToInches(), draggedSize.Height.ToInches()), draggedBounds, new RectangleF(0.0f, 0.0f, containerSize.Width.ToInches(), containerSize.Height.ToInches()), glyphContainer.Bounds, HitTestPoints.HitMove, designerBackColor);
       }
       else
       {
         if (this.dragDropInfo.Glyphs == null || this.dragDropInfo.Glyphs.Count == 0 || (!this.dragDropInfo.CanContainerAccept(true) || itemCompositeDesigner == null || componentDesigner == null) || !this.dragDropInfo.IsInSameContainer || this.dragDropInfo.BehaviorService == null)
           return;
-        Size size = service2.ToDisplaySize(service3.ConstrainedDelta);
+        Size size = conversionService.ToDisplaySize(constraintsService.ConstrainedDelta);
         Point point = new Point(size.Width, size.Height);
         foreach (Glyph glyph in this.dragDropInfo.Glyphs)
         {
-          Rectangle rectangle2 = glyph.Bounds;
-          rectangle2.Offset(point);
-          glyph.DrawDragged(rectangle2);
+          Rectangle glyphBounds = glyph.Bounds;
+          glyphBounds.Offset(point);
+          glyph.DrawDragged(glyphBounds);
         }
         this.DrawDimensionLines(site, point);
       }
