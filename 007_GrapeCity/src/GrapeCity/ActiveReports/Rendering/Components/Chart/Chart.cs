@@ -164,7 +164,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 			// null id throws only for single-theme charts.
 			if (services != null && services.ThemeCount > 1)
 			{
-				// clicking on data points of multi-theme run-time chart doesn't cause monochrome to get applied, #467766
+				// clicking on data points of multi-theme run-time chart doesn't cause monochrome to get applied
 				return ChangeResult.None;
 			}
 
