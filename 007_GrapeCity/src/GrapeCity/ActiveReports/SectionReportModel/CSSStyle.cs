@@ -146,7 +146,6 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			{
 				if (((StyleSheetRule)m_rule).InheritsFontStyle)
 					return null;
-                // bug 16870
                 // From CSS2.1 specification:
                 // Values have the following meanings:
                 // normal, italic
