@@ -250,10 +250,9 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				System.ComponentModel.IComponent root = this._parent._report;
 				if (root != null && root.Site != null)
 				{
-					// AR9189: sometimes we have double Add call with the same ARControl. 
+					// sometimes we have double Add call with the same ARControl. 
 					// to avoid it, explicitly check that control already added and Site is not changed
 					IDesignerHost designerHost = root.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
-					//Fix for Bug #5432
 					bool isDesignSite = root.Site.ToString() == "GrapeCity.ActiveReports.Design.DesignerHost.DesignSite";
 					// Only under the designer's own site type: a control that is already sited
 					// under its own name and already in this list is ignored, so a repeated Add
@@ -635,7 +634,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			{
 				changeService.OnComponentChanging(root, memberDesc);
 			}
-			// AR9198: controls are not now ready to be initialized for measure. loading = true
+			// controls are not now ready to be initialized for measure. loading = true
 			if (this._parent != null)
 				this._parent.Loading = true;
 			try
@@ -678,7 +677,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					{
 						// Frame entries produce no control and are dropped from the loaded layout.
 						case ("ar.frame"):
-							// AR9252: Frame control is removed, just ignore it
+							// Frame control is removed, just ignore it
 							continue;
 						case ("ar.label"):
 							control = CreateARControl(ifc, typeof(Label), ctlName);
@@ -705,7 +704,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 							control = CreateARControl(ifc, typeof(SubReport), ctlName);
 							break;
 						case ("ar.line"):
-							// AR 8101: the control name in 8.0 is AR.Line but the type no ControlLocalizedName 
+							// the control name in 8.0 is AR.Line but the type no ControlLocalizedName 
 							control = CreateARControl(ifc, typeof(Line), ctlName);
 							break;
 						case ("ar.image"):
@@ -846,7 +845,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			// this list.
 			for (int i = this.List.Count - 1; i > -1; i--)
 			{
-				// fix for Issue 2045 - AR: Crash when delete section with control
+				// avoids a crash when a section with controls is deleted
 				p.DestroyComponent(this.List[i] as ARControl);
 			}
 		}
@@ -858,13 +857,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			{
 				return;
 			}
-			// fix for Issue 2045 - AR: Crash when delete section with control
+			// avoids a crash when a section with controls is deleted
 			IComponent root = this._parent._report;
 			if (root == null || root.Site == null)
 			{
 				return;
 			}
-			//Fix for Bug #5432
 			bool isDesignSite = root.Site.ToString() == "GrapeCity.ActiveReports.Design.DesignerHost.DesignSite";
 			if (!isDesignSite)
 			{
@@ -875,7 +873,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			{
 				return;
 			}
-			// Fix for Bug #5901 - Crash after deleting a shape control
+			// avoids a crash after a shape control is deleted
 			if (ifc.Container.Components[a.Name] != null)
 			{
 				ifc.Container.Remove(a);
