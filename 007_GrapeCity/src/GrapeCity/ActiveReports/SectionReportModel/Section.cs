@@ -2633,11 +2633,11 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		{
 			CurrentLocation = sectionPosition;
 			SR_EnsureExecEnvironmentSave();
-			bool isGroupHeaderRepeatingBug5210 =
+			bool isGroupHeaderRepeating =
 				(this.Type == GrapeCity.ActiveReports.Document.Section.SectionType.GroupHeader && this.m_bIsRepeating);
 			// Control expressions are not run here for group footers or for group headers that are
 			// repeating.
-			if (this.Type != GrapeCity.ActiveReports.Document.Section.SectionType.GroupFooter && !isGroupHeaderRepeatingBug5210)
+			if (this.Type != GrapeCity.ActiveReports.Document.Section.SectionType.GroupFooter && !isGroupHeaderRepeating)
 			{
 				RunControlScripts(parent);
 			}
