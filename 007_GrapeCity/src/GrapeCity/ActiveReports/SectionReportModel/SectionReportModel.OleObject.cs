@@ -198,7 +198,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	{
 		get
 		{
-			// Bug 51973 : Not Throw a ArgumentNullException exception.
+			// Not Throw a ArgumentNullException exception.
 			// It is not detrimental in this case.			
 			if( _oleHandler == null )
 				return null ;
