@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 
             // CalroRenamics.Reports namespaces count only in web site projects; Windows Forms
             // projects still use the ActiveReports7 assembly.
-            hasArNamespaces &= isWebSite; // #997279: Winform still uses ActiveReports7 assembly
+            hasArNamespaces &= isWebSite; // Winform still uses ActiveReports7 assembly
 
             if (hasOldNamespaces || hasArNamespaces || requiredTextualReplacements || requiredRegexReplacements)
                 return new CodeFile(processingMode, requiredTextualReplacements || hasOldNamespaces, codeItem, uiService, encodingToWrite);
@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                     filePath = item.FileNames[0];
                     CheckNamespaces(filePath, out hasOldNamespaces, out hasArNamespaces, out requiredTextualReplacements);
                     CheckImplicitAssignments(filePath, out requiredRegexReplacements);
-                    hasArNamespaces &= isWebSite; // #997279: Winform still uses ActiveReports7 assembly
+                    hasArNamespaces &= isWebSite; // Winform still uses ActiveReports7 assembly
                     if (hasOldNamespaces || hasArNamespaces || requiredTextualReplacements || requiredRegexReplacements)
                         return new CodeFile(processingMode, requiredTextualReplacements || hasOldNamespaces, codeItem, uiService, encodingToWrite);
                 }
