@@ -310,7 +310,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 
 						var linesFilled = lines.Count;
 						var endLines = lines;
-						//TABLEOBJ-28274 vertical text contains an additional newline character at its end.
+						//vertical text contains an additional newline character at its end.
 						//It should not be taking into account in measurement, whereas the additional newline in the middle of text should be
 						//so in example '\ntest\n\n\n\n\ntest2\n\n\n\n\ntest3\n\n\n\n\ntest4\n\n\n\n' the fourth line should be ignored,
 						//but in test4 the first line should be interpreted as it is suppreme for resulting text height
@@ -427,7 +427,6 @@ namespace GrapeCity.ActiveReports.Win.Services
 					VerticalText = stringFormat.IsVertical,
 					VertAlignment = StringAlignToVerticalTextAlign(stringFormat.LineAlignment),
 					WrapMode = ConvertWrapMode(stringFormat.WrapMode),
-					// issue-32471
 					Kinsoku = stringFormat.WrapMode == GrapeCity.ActiveReports.Drawing.WrapMode.WordWrap
 				};
 			}
