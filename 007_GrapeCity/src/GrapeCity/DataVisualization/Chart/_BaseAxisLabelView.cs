@@ -13,7 +13,7 @@ namespace GrapeCity.DataVisualization.Chart
         private TextOverflow? _textOverflowOption = null;
         // text and position
         private ITextView _textViewInstance;
-        private bool _needRemeasureMark = false; //FB2489 Some rules will change overflow to Wrap, but the text has no multi words to split, then we will measure twice, please use this mark to re-measure again.
+        private bool _needRemeasureMark = false; //Some rules will change overflow to Wrap, but the text has no multi words to split, then we will measure twice, please use this mark to re-measure again.
 
         // clipping, rotating
         private double? _textAngle;
@@ -142,7 +142,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // label's merged axis text style.
                 IStyle style = _StyleUtility._buildStyle();
 
-                // FB476 the priority of the ConfigOption.textStyle and PlotAreaOption.textStyle will be high than AxisOption.style 
+                // the priority of the ConfigOption.textStyle and PlotAreaOption.textStyle will be high than AxisOption.style 
                 _OptionUtility._applyTextStyleOption(style, this._getAxisView()._getCoordinateSystemView()._getDefinition()._dvConfigOption.textStyle);
                 _OptionUtility._applyTextStyleOption(style, this._getAxisView()._getCoordinateSystemView()._getDefinition()._plotAreaOption.textStyle);
                 _OptionUtility._applyTextStyleOption(style, this._labelTextStyle);
@@ -410,7 +410,7 @@ namespace GrapeCity.DataVisualization.Chart
             // the result is cached, so later label or value changes do not alter it.
             if (me._idCache == null)
             {
-                //FB1590 ID of axis/axis-label is not unique
+                //ID of axis/axis-label is not unique
                 me._idCache = me._getAxisView()._id() + me._createIdentityContent();
             }
             return me._idCache;
