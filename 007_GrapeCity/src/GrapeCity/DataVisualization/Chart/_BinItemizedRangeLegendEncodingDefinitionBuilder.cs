@@ -56,7 +56,7 @@ namespace GrapeCity.DataVisualization.Chart
                     return new _BinItemizedRangeLegendEncodingDefinition(plotDefinition,
                                                             legendType.Value,
                                                             colorBinField,
-                                                            coloringEncodingOption.aggregate._toNonNullEnum(Aggregate.List),//#19383
+                                                            coloringEncodingOption.aggregate._toNonNullEnum(Aggregate.List),
                                                             sortDefinition,
                                                             new _BinItemizedRangeLegendBuilder(adopter));
                 case LegendType.Size:
@@ -83,7 +83,7 @@ namespace GrapeCity.DataVisualization.Chart
                     return new _BinItemizedRangeLegendEncodingDefinition(plotDefinition,
                                                             legendType.Value,
                                                             binField,
-                                                            sizeEncodingOption.aggregate._toNonNullEnum(Aggregate.List),//#19383
+                                                            sizeEncodingOption.aggregate._toNonNullEnum(Aggregate.List),
                                                             sortDefinition,
                                                             new _BinItemizedRangeLegendBuilder(adopter));
             }
