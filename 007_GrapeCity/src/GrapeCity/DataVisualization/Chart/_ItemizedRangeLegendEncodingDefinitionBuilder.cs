@@ -46,7 +46,7 @@ namespace GrapeCity.DataVisualization.Chart
                     return new _ItemizedRangeLegendEncodingDefinition(plotDefinition,
                                                            legendType.Value,
                                                            fieldDefinition,
-                                                           symbolSizeEncodingOption.aggregate._toNonNullEnum(Aggregate.List), //#19383
+                                                           symbolSizeEncodingOption.aggregate._toNonNullEnum(Aggregate.List),
                                                            sortDefinition,
                                                            new _ItemizedRangeLegendBuilder(adopter));
             }
