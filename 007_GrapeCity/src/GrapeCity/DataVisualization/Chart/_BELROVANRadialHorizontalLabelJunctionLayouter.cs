@@ -20,32 +20,32 @@ namespace GrapeCity.DataVisualization.Chart
         public IPoint _getJunction(IMatrix matrix, PointAttachInfo info)
         {
             var rotated = false;
-            double num1 = 0.0, num2 = 0.0, num3 = 0.0;
+            double radialAngle = 0.0, xPosition = 0.0, yPosition = 0.0;
             if (info is _BELROVANPointAttachmenInfo)
             {
-                _BELROVANPointAttachmenInfo glpointattachmeninfo = info as _BELROVANPointAttachmenInfo;
-                rotated = glpointattachmeninfo.swapped;
-                num1 = glpointattachmeninfo.radialAngle;
-                num2 = glpointattachmeninfo.xposition;
-                num3 = glpointattachmeninfo.yposition;
+                _BELROVANPointAttachmenInfo attachInfo = info as _BELROVANPointAttachmenInfo;
+                rotated = attachInfo.swapped;
+                radialAngle = attachInfo.radialAngle;
+                xPosition = attachInfo.xposition;
+                yPosition = attachInfo.yposition;
             }
             IRectangle rectangle = this.shape.Box();
-            if (num2 == 0.0 && num3 == 0.0)
+            if (xPosition == 0.0 && yPosition == 0.0)
                 return _MatrixUtility._transformPoint(matrix, rectangle.center);
 
             // Swapping exchanges which position means across the radius and which means along it.
-            double crossPosition = rotated ? num2 : num3;
-            double alongPosition = rotated ? num3 : num2;
+            double crossPosition = rotated ? xPosition : yPosition;
+            double alongPosition = rotated ? yPosition : xPosition;
             Vector direction;
             if (crossPosition == 0.0)
             {
-                direction = new Vector(Math.cos(num1), Math.sin(num1));
+                direction = new Vector(Math.cos(radialAngle), Math.sin(radialAngle));
                 if (alongPosition < 0.0)
                     direction = direction.reverse();
             }
             else
             {
-                var normal = new Vector(Math.cos(num1 + Math.PI / 2), Math.sin(num1 + Math.PI / 2));
+                var normal = new Vector(Math.cos(radialAngle + Math.PI / 2), Math.sin(radialAngle + Math.PI / 2));
                 if (crossPosition < 0.0)
                     normal = normal.reverse();
                 if (alongPosition == 0.0)
@@ -54,7 +54,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 else
                 {
-                    var radial = new Vector(Math.cos(num1), Math.sin(num1));
+                    var radial = new Vector(Math.cos(radialAngle), Math.sin(radialAngle));
                     if (alongPosition < 0.0)
                         radial = radial.reverse();
                     // Diagonal placement adds the unit radial and normal vectors without
@@ -70,8 +70,8 @@ namespace GrapeCity.DataVisualization.Chart
             IPoint center = rectangle.center;
             // Scaling by the squared diagonal pushes the far end well outside the box (a 4x3 box
             // gives 25), so the segment from the center is sure to cross an edge.
-            double num6 = rectangle.width * rectangle.width + rectangle.height * rectangle.height;
-            offset = offset.scalar(num6);
+            double squaredDiagonal = rectangle.width * rectangle.width + rectangle.height * rectangle.height;
+            offset = offset.scalar(squaredDiagonal);
             IPoint point1 = new Point(center.x + offset.X, center.y + offset.Y);
             IPoint point2 = null;
             var i = 0;
@@ -79,8 +79,8 @@ namespace GrapeCity.DataVisualization.Chart
             // last corner back to the first.
             while (i < 4)
             {
-                var num5 = (i + 1) % 4;
-                point2 = _ShapeUtil.getSegmentsIntersection(rectangleBoxPoints[i], rectangleBoxPoints[num5], point1, center);
+                var nextIndex = (i + 1) % 4;
+                point2 = _ShapeUtil.getSegmentsIntersection(rectangleBoxPoints[i], rectangleBoxPoints[nextIndex], point1, center);
                 if (point2 != null)
                     break;
                 i++;
