@@ -49,10 +49,10 @@ namespace GrapeCity.DataVisualization.Chart
             // at the next quote; a missing key leaves that field null.
             RegExp exp = new RegExp("\"type\":\"(.*?)\"", "");
             RegExp exp2 = new RegExp("\"value\":\"(.*?)\"", "");
-            RegExpArray list3 = StringExtension.match(json, exp);
-            RegExpArray list2 = StringExtension.match(json, exp2);
-            string type = (list3 != null) ? ArrayExtension.get<string>((List<string>)list3, 1) : null;
-            string value = (list2 != null) ? ArrayExtension.get<string>((List<string>)list2, 1) : null;
+            RegExpArray typeMatch = StringExtension.match(json, exp);
+            RegExpArray valueMatch = StringExtension.match(json, exp2);
+            string type = (typeMatch != null) ? ArrayExtension.get<string>((List<string>)typeMatch, 1) : null;
+            string value = (valueMatch != null) ? ArrayExtension.get<string>((List<string>)valueMatch, 1) : null;
             return new StringObject(type, value);
         }
 
@@ -70,28 +70,28 @@ namespace GrapeCity.DataVisualization.Chart
             // The "g" flag makes exec resume from lastIndex, so the loop walks the tokens left to
             // right; the lazy group ends each token at the first "%>".
             RegExp exp = new RegExp("<%(.*?)%>", "g");
-            List<IStringObject> list2 = new List<IStringObject>();
-            double num = 0d;
+            List<IStringObject> items = new List<IStringObject>();
+            double lastEnd = 0d;
 
             RegExpArray array;
             while ((array = exp.exec(str)) != null)
             {
                 double index = array.index;
-                if (index > num)
+                if (index > lastEnd)
                 {
                     // Text between the end of the last token and the start of this one, e.g.
                     // "ab<%x%>" gives text "ab" before the item.
-                    list2.push(new StringObject("text", StringExtension.substr(str, num, index - num)));
+                    items.push(new StringObject("text", StringExtension.substr(str, lastEnd, index - lastEnd)));
                 }
-                list2.push(StringObject.FromJson(ArrayExtension.get<string>((List<string>)array, 1)));
-                num = index + ArrayExtension.get<string>((List<string>)array, 0).Length;
+                items.push(StringObject.FromJson(ArrayExtension.get<string>((List<string>)array, 1)));
+                lastEnd = index + ArrayExtension.get<string>((List<string>)array, 0).Length;
             }
-            if (num < str.Length)
+            if (lastEnd < str.Length)
             {
                 // Trailing text after the last token; an empty input returns an empty list.
-                list2.push(new StringObject("text", StringExtension.substr(str, num, (double)str.Length)));
+                items.push(new StringObject("text", StringExtension.substr(str, lastEnd, (double)str.Length)));
             }
-            return list2;
+            return items;
         }
     }
 }
