@@ -19,37 +19,37 @@ namespace GrapeCity.DataVisualization.Chart
           if (lines == null)
             return;
           TextWritingMode? textWritingMode = renderEngine.textWritingMode;
-          TextWritingMode textWritingMode1 = TextWritingMode.Vertical;
+          TextWritingMode verticalMode = TextWritingMode.Vertical;
           // A null writing mode fails this test, so only an explicit Vertical setting uses the
           // column layout; anything else stacks lines as rows.
-          if (textWritingMode.GetValueOrDefault() == textWritingMode1 & textWritingMode.HasValue)
+          if (textWritingMode.GetValueOrDefault() == verticalMode & textWritingMode.HasValue)
           {
-            double num1 = rectangle.right;
-            double top1 = rectangle.top;
+            double x = rectangle.right;
+            double top = rectangle.top;
             foreach (ILineStringMetricsResult current in lines)
             {
               // Columns run leftward from the right edge: each line's width is taken off the
               // running x before it is drawn, so later lines sit further left.
-              num1 -= current.size.width;
+              x -= current.size.width;
               // In vertical mode the horizontal alignment sets the position along the column: Left
               // is the top, Center the middle, Right the bottom of the rectangle.
               switch (alignment)
               {
                 case HAlign.Left:
-                  renderEngine.drawString(current.text, num1, top1, null, null);
+                  renderEngine.drawString(current.text, x, top, null, null);
                   break;
                 case HAlign.Center:
-                  renderEngine.drawString(current.text, num1, top1 + (rectangle.height - current.size.height) / 2.0, null, null);
+                  renderEngine.drawString(current.text, x, top + (rectangle.height - current.size.height) / 2.0, null, null);
                   break;
                 case HAlign.Right:
-                  renderEngine.drawString(current.text, num1, top1 + rectangle.height - current.size.height, null, null);
+                  renderEngine.drawString(current.text, x, top + rectangle.height - current.size.height, null, null);
                   break;
               }
             }
           }
           else
           {
-            double num = rectangle.left;
+            double x = rectangle.left;
             double top = rectangle.top;
             foreach (ILineStringMetricsResult current in lines)
             {
@@ -60,15 +60,15 @@ namespace GrapeCity.DataVisualization.Chart
               switch (alignment)
               {
                 case HAlign.Left:
-                  renderEngine.drawString(current.text, num, top, null, null);
+                  renderEngine.drawString(current.text, x, top, null, null);
                   break;
                 case HAlign.Center:
                   // Centering adds half the spare width. A width of 100 and a line of 40 put x at
                   // left + 30.
-                  renderEngine.drawString(current.text, num + (rectangle.width - current.size.width) / 2.0, top, null, null);
+                  renderEngine.drawString(current.text, x + (rectangle.width - current.size.width) / 2.0, top, null, null);
                   break;
                 case HAlign.Right:
-                  renderEngine.drawString(current.text, num + rectangle.width - current.size.width, top, null, null);
+                  renderEngine.drawString(current.text, x + rectangle.width - current.size.width, top, null, null);
                   break;
               }
             }
