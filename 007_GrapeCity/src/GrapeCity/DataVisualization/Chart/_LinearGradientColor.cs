@@ -125,9 +125,9 @@ namespace GrapeCity.DataVisualization.Chart
 		public _LinearGradientColor(GradientUnits gradientUnits, double x1, double y1, double x2, double y2, List<IColorStop> colorStops, double degree = double.NaN)
 		{
 			int count;
-			double num;
+			double previousStop;
 			double stop;
-			int num2;
+			int i;
 			this.gradientUnits = gradientUnits;
 			this.x1 = x1;
 			this.y1 = y1;
@@ -145,15 +145,15 @@ namespace GrapeCity.DataVisualization.Chart
 			}
 			// Stops must be in non-decreasing order, so equal neighbours pass (0, 0.5, 0.5, 1 is
 			// accepted) but 0.6 followed by 0.4 throws.
-			num = ArrayExtension.get<IColorStop>(colorStops, 0).stop;
-			for(num2 = 1; num2 < count; num2++)
+			previousStop = ArrayExtension.get<IColorStop>(colorStops, 0).stop;
+			for(i = 1; i < count; i++)
 			{
-				stop = ArrayExtension.get<IColorStop>(colorStops, num2).stop;
-				if(num > stop)
+				stop = ArrayExtension.get<IColorStop>(colorStops, i).stop;
+				if(previousStop > stop)
 				{
 					throw new RuntimeError(ErrorCode.InvalidArgument, new object[]{ colorStops });
 				}
-				num = stop;
+				previousStop = stop;
 			}
 			// The list is stored as given, not copied, so later changes to it by the caller would
 			// bypass the order check.
