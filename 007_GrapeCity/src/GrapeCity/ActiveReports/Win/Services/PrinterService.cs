@@ -171,19 +171,19 @@ namespace GrapeCity.ActiveReports.Win.Services
 			if (!pageSettings.DefaultPaperSource && !isVirtual)
 			{
 				var paperSourceCollection = _printer.PrinterSettings.PaperSources;
-				var num2 = paperSourceCollection.Count;
-				int num;
-				for (num = 0; num < num2; num++) 
+				var sourceCount = paperSourceCollection.Count;
+				int sourceIndex;
+				for (sourceIndex = 0; sourceIndex < sourceCount; sourceIndex++) 
 				{
-					if (PrinterConversions.ToCommon(paperSourceCollection[num].Kind) == pageSettings.PaperSource && (PaperSourceKind.Custom != pageSettings.PaperSource || paperSourceCollection[num].SourceName == pageSettings.PaperSourceName)) 
+					if (PrinterConversions.ToCommon(paperSourceCollection[sourceIndex].Kind) == pageSettings.PaperSource && (PaperSourceKind.Custom != pageSettings.PaperSource || paperSourceCollection[sourceIndex].SourceName == pageSettings.PaperSourceName)) 
 					{
 						break;
 					}
 				}
 				// An unmatched paper source is silently ignored, unlike an unmatched paper size.
-				if (num != num2) 
+				if (sourceIndex != sourceCount) 
 				{
-					_printer.DefaultPageSettings.PaperSource = paperSourceCollection[num];
+					_printer.DefaultPageSettings.PaperSource = paperSourceCollection[sourceIndex];
 				}
 			}
 			if (!isVirtual)
