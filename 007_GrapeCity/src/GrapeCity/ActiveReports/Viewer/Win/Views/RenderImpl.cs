@@ -16,16 +16,16 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			IOrientedPageView orientedPageView = page as IOrientedPageView;
 			// Uses the paper height as the width for non-portrait pages. Without an orientation,
 			// the paper width is used as given.
-			double num = ((orientedPageView == null || !orientedPageView.Orientation.HasValue) ? paperSize.Width : ((orientedPageView.Orientation == Orientation.Portrait) ? paperSize.Width : paperSize.Height));
+			double paperWidth = ((orientedPageView == null || !orientedPageView.Orientation.HasValue) ? paperSize.Width : ((orientedPageView.Orientation == Orientation.Portrait) ? paperSize.Width : paperSize.Height));
 			// The 0.01 tolerance stops a red line appearing from rounding when the page matches
 			// the paper width.
-			if (num < page.Size.Width - 0.01)
+			if (paperWidth < page.Size.Width - 0.01)
 			{
 				// softPageBreakPosition acts as a scale here. For example, paper width 8.5 with X
 				// = 96 puts the line at 816.
-				float num2 = (float)(num * (double)softPageBreakPosition.X);
-				float num3 = (float)((double)page.Size.Height * (double)softPageBreakPosition.Y);
-				g.DrawLine(Pens.Red, num2, 0f, num2, num3);
+				float lineX = (float)(paperWidth * (double)softPageBreakPosition.X);
+				float lineBottom = (float)((double)page.Size.Height * (double)softPageBreakPosition.Y);
+				g.DrawLine(Pens.Red, lineX, 0f, lineX, lineBottom);
 			}
 		}
 	}
