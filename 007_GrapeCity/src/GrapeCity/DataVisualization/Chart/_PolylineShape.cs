@@ -99,9 +99,9 @@ namespace GrapeCity.DataVisualization.Chart
                 // Slope of each endpoint as seen from the query point; when the point sits on the
                 // segment both slopes match, so their difference is near zero. A vertical segment
                 // gives infinite slopes and NaN or infinite differences, which fail the test.
-                double num1 = (aPoint.y - point.y) / (aPoint.x - point.x);
-                double num = (bPoint.y - point.y) / (bPoint.x - point.x);
-                double thita = num1 - num;
+                double slopeA = (aPoint.y - point.y) / (aPoint.x - point.x);
+                double slopeB = (bPoint.y - point.y) / (bPoint.x - point.x);
+                double thita = slopeA - slopeB;
                 // The tolerance is a fixed 0.1 in slope units and does not depend on stroke width,
                 // unlike the stroke test. For example, slopes 1.05 and 1.0 differ by 0.05 and
                 // count as a hit.
