@@ -180,13 +180,13 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			StyleSheetRule styleRule = (StyleSheetRule)m_rule;
 			if (styleRule.InheritsTextDecoration)
 				return null;
-			bool flag = (m_rule.TextDecoration & textDecorationType) != 0;
-			bool? flag2 = styleRule.GetParentTextDecoration(textDecorationType);
-			if (flag2 == flag)
+			bool isDecorated = (m_rule.TextDecoration & textDecorationType) != 0;
+			bool? isParentDecorated = styleRule.GetParentTextDecoration(textDecorationType);
+			if (isParentDecorated == isDecorated)
 			{
 				return null;
 			}
-			return flag;
+			return isDecorated;
 		}
 
 		/// <summary>
@@ -196,10 +196,10 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		private void SetTextDecoration(bool? newValue, ddTextDecorationTypes changeValue, ddTextDecorationTypes anotherValue)
 		{
 			StyleSheetRule styleRule = (StyleSheetRule)m_rule;
-			bool flag = (m_rule.TextDecoration & anotherValue) != 0;
+			bool hasOtherDecoration = (m_rule.TextDecoration & anotherValue) != 0;
 			// The rule reverts to Inherit only when the cleared flag is null and the other flag is
 			// off. Otherwise the other flag would be lost.
-			if (newValue == null && !flag)
+			if (newValue == null && !hasOtherDecoration)
 			{
 				styleRule.TextDecoration = ddTextDecorationTypes.Inherit;
 			}
@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				// A null newValue with the other flag set takes this branch. Example: clearing
 				// underline while line-through is on stores Linethrough alone.
 				ddTextDecorationTypes cssFlags = newValue.GetValueOrDefault() ? changeValue : ddTextDecorationTypes.None;
-				if (flag)
+				if (hasOtherDecoration)
 				{
 					cssFlags |= anotherValue;
 				}
