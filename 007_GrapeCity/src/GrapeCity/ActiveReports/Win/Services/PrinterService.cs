@@ -115,11 +115,11 @@ namespace GrapeCity.ActiveReports.Win.Services
 				else 
 				{
 					var paperSizeCollection = _printer.PaperSizes;
-					int i = paperSizeCollection.Count;
-					int num;
-					for (num = 0; num < i; num++) 
+					int sizeCount = paperSizeCollection.Count;
+					int sizeIndex;
+					for (sizeIndex = 0; sizeIndex < sizeCount; sizeIndex++) 
 					{
-						var size = paperSizeCollection[num];
+						var size = paperSizeCollection[sizeIndex];
 						if (isVirtual)
 						{
 							if (((DDPaperSize)size).Kind != PrinterConversions.ToGdi(pageSettings.PaperKind))
@@ -133,19 +133,19 @@ namespace GrapeCity.ActiveReports.Win.Services
 							break;
 						}
 					}
-					// num equals the count when no size matched, which means the printer lacks
+					// sizeIndex equals the count when no size matched, which means the printer lacks
 					// this paper kind.
-					if (num != i) 
+					if (sizeIndex != sizeCount) 
 					{
 						try 
 						{
 							if (isVirtual)
 							{
-								_printer.PaperKind = ((DDPaperSize)paperSizeCollection[num]).Kind;
+								_printer.PaperKind = ((DDPaperSize)paperSizeCollection[sizeIndex]).Kind;
 							}
 							else
 							{
-								_printer.PaperKind = paperSizeCollection[num].Kind;
+								_printer.PaperKind = paperSizeCollection[sizeIndex].Kind;
 							}
 						} 
 						catch (Exception) 
