@@ -68,12 +68,12 @@ namespace GrapeCity.DataVisualization.Chart
                     // Each line is parsed into string objects and rebuilt from their values only,
                     // so the label keeps just the concatenated values.
                     var strObjects = StringObject._parse(strList.get(i));
-                    var text1 = "";
+                    var lineText = "";
                     foreach (var strObject in strObjects)
                     {
-                        text1 += strObject.value;
+                        lineText += strObject.value;
                     }
-                    strList.set(i, text1);
+                    strList.set(i, lineText);
                 }
             }
 
