@@ -311,23 +311,23 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 return;
             }
-            if (sortDefinition is IFieldSortDefinition _IFieldSortDefinition)
+            if (sortDefinition is IFieldSortDefinition fieldSortDefinition)
             {
                 // Items are compared by the merged data slices of the points mapped to them. An
                 // item with no points compares as an empty slice set.
                 ArrayExtension.sort(items, (_ItemizedLegendItemDataModel a, _ItemizedLegendItemDataModel b) =>
 
                 {
-                    _ItemizedPointLegendItemDataModel _ItemizedPointLegendItemDataModel =  (_ItemizedPointLegendItemDataModel)(a);
-                    _ItemizedPointLegendItemDataModel _ItemizedPointLegendItemDataModel2 = (_ItemizedPointLegendItemDataModel)(b);
-                    var list = this._legend._dataPointKeysMap._get(_ItemizedPointLegendItemDataModel._dataPointKey());
-                    var list2 = this._legend._dataPointKeysMap._get(_ItemizedPointLegendItemDataModel2._dataPointKey());
-                    var sortingFirstList = list ?? new List<IPointView>();
-                    var sortingSecondList = list2 ?? new List<IPointView>();
+                    _ItemizedPointLegendItemDataModel firstItem =  (_ItemizedPointLegendItemDataModel)(a);
+                    _ItemizedPointLegendItemDataModel secondItem = (_ItemizedPointLegendItemDataModel)(b);
+                    var firstPoints = this._legend._dataPointKeysMap._get(firstItem._dataPointKey());
+                    var secondPoints = this._legend._dataPointKeysMap._get(secondItem._dataPointKey());
+                    var sortingFirstList = firstPoints ?? new List<IPointView>();
+                    var sortingSecondList = secondPoints ?? new List<IPointView>();
                     _DataSlicesComparer defaultComparer = _DataSlicesComparer._defaultComparer;
                     IDataSlices first = _DataSlicesUtility._merge(ArrayExtension.map(sortingFirstList, (pointView) => { return pointView._dataSlices; }));
                     IDataSlices second = _DataSlicesUtility._merge(ArrayExtension.map(sortingSecondList, (pointView) => { return pointView._dataSlices; }));
-                    return defaultComparer._compare(first, second, _IFieldSortDefinition);
+                    return defaultComparer._compare(first, second, fieldSortDefinition);
                 });
             }
             // Reversal applies even when the sort definition is not field-based, so descending
