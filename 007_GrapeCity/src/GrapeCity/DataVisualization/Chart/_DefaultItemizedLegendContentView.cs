@@ -77,8 +77,8 @@ namespace GrapeCity.DataVisualization.Chart {
                         if (!firstSymbolColumn) {
                             cellSize = new Size(item.itemSize.width - item.symbolSize.width, item.itemSize.height);
                         }
-                        _LegendItemLayoutRect _LegendItemLayoutRect = new _LegendItemLayoutRect(cellSize, item);
-                        column.push(_LegendItemLayoutRect);
+                        _LegendItemLayoutRect layoutRect = new _LegendItemLayoutRect(cellSize, item);
+                        column.push(layoutRect);
                     }
                 }
                 finally {
@@ -119,8 +119,8 @@ namespace GrapeCity.DataVisualization.Chart {
                         if (!firstSymbolRow) {
                             cellSize = new Size(item.itemSize.width, item.itemSize.height - item.symbolSize.height);
                         }
-                        _LegendItemLayoutRect _LegendItemLayoutRect = new _LegendItemLayoutRect(cellSize, item);
-                        row.push(_LegendItemLayoutRect);
+                        _LegendItemLayoutRect layoutRect = new _LegendItemLayoutRect(cellSize, item);
+                        row.push(layoutRect);
                     }
                 }
                 finally {
