@@ -1015,21 +1015,21 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
             switch (prgCmds[0].cmdID)
             {
                 //Font Name obtain/select
-                case 116:
-                case 118:
+                case PkgCmdIDList.cmdFontCombo:
+                case PkgCmdIDList.cmdSizeCombo:
                     da = DesignerAction.FormatFontName;
                     break;
                 //Format Style obtain/select
-                case 114:
+                case PkgCmdIDList.cmdStyleCombo:
                     da = DesignerAction.FormatStyle;
                     break;
                 //Zoom obtain/select
-                case 57:
+                case PkgCmdIDList.cmdZoomCombo:
                     da = DesignerAction.ZoomValue;
                     break;
                 //(ActiveReports) Save Layout/Open Layout
-                case 1344:
-                case 1346:
+                case PkgCmdIDList.cmdReportSaveLayout:
+                case PkgCmdIDList.cmdReportLoadLayout:
                     // Save Layout and Open Layout are enabled only on the report layout tab.
                     if (this.ActiveTab == DesignerTab.ReportLayout)
                     {
@@ -1053,46 +1053,46 @@ namespace GrapeCity.ActiveReports.VisualStudio.Editor
         {
             switch (cmdId)
             {
-                case 116:
+                case PkgCmdIDList.cmdFontCombo:
                     ProcessInOutCommand(vaIn, vaOut,
                         () => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatFontName), f => this.ExecuteAction(DesignerAction.FormatFontName, f));
                     break;
-                case 117:
+                case PkgCmdIDList.cmdFontComboFill:
                     ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.FontNames, vaOut);
                     break;
-                case 118:
+                case PkgCmdIDList.cmdSizeCombo:
                     ProcessInOutCommand(vaIn, vaOut,
                         () => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatFontSize),
                         (s) => this.ExecuteAction(DesignerAction.FormatFontSize, s));
                     break;
-                case 119:
+                case PkgCmdIDList.cmdSizeComboFill:
                     ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.FontSizeArray, vaOut);
                     break;
-                case 114:
+                case PkgCmdIDList.cmdStyleCombo:
                     ProcessInOutCommand(vaIn, vaOut,
                         () => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.FormatStyle),
                         (s) => this.ExecuteAction(DesignerAction.FormatStyle, s));
                     break;
-                case 115:
+                case PkgCmdIDList.cmdStyleComboFill:
                     var vspi = this.DesignerHost.GetService(typeof(IVsPackageIntegration)) as IVsPackageIntegration;
                     if (vspi != null)
                     {
                         ProcessFillCommand(vspi.GetStyleSheets, vaOut);
                     }
                     break;
-                case 57:
+                case PkgCmdIDList.cmdZoomCombo:
                     ProcessInOutCommand(vaIn, vaOut,
                         () => (string)((IARDesignerService)this).QueryActionValue(DesignerAction.ZoomValue),
                         (s) => this.ExecuteAction(DesignerAction.ZoomValue, s));
                     break;
-                case 58:
+                case PkgCmdIDList.cmdZoomComboFill:
                     ProcessFillCommand(() => ReportDesigner.VsPackageIntegrationService.ZoomLevels, vaOut);
                     break;
                 //(ActiveReports) Save Layout/Open Layout
-                case 1346:
+                case PkgCmdIDList.cmdReportLoadLayout:
                     ((IARDesignerService)this).LoadLayout();
                     return VSConstants.S_OK;
-                case 1344:
+                case PkgCmdIDList.cmdReportSaveLayout:
                     ((IARDesignerService)this).SaveLayout();
                     return VSConstants.S_OK;
                 default:
