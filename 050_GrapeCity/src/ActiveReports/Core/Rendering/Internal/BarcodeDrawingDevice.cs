@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public SizeF MeasureString(string text)
 		{
 			if (_fontInfo == null)
-				return SizeF.Empty; // Bug #135924 Workaround.  Report is empty or has no barcode items.  
+				return SizeF.Empty; // Workaround.  Report is empty or has no barcode items.  
 										// They normally avoid this call, but in some circumstances it is called.
 
 			var result = _metricsProvider.MeasureString(_fontInfo, text, new StringFormatEx
