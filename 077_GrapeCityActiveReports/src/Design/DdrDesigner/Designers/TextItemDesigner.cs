@@ -352,7 +352,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			}
 			catch (InvalidCastException)
 			{
-				// #37432 We may have an unknown font style set in the report, which for us will be a default painting
+				// We may have an unknown font style set in the report, which for us will be a default painting
 			}
 
 			var foreColor = DesignerUtilities.ColorFromString(Evaluator.EvaluateAsString(StyleDesigner.ComputedStyle.Color));
@@ -946,7 +946,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				get
 				{
 					var editBox = _textBoxDesigner._uiService?.GetInPlaceEditor(_textBoxDesigner);
-					// #27056: Use arrow cursor if the enditor is active
+					// Use arrow cursor if the enditor is active
 					return !(editBox?.Focused ?? false) ? base.Cursor : Cursors.Default;
 				}
 			}
