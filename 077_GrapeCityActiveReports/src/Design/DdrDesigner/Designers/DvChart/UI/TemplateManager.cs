@@ -642,7 +642,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			axisY.MajorGrid = true;
 			axisY.MajorGridStyle.BorderStyle.Default = SolidBorderStyle;
 			axisX.MajorGrid = false;
-			//TFS #609331 - When a Plot type is Gauge, the "Series2" field visible in the Legend when it has to be no longer visible
+			//When a Plot type is Gauge, the "Series2" field visible in the Legend when it has to be no longer visible
 			if (existingPlot.Type == Core.ReportItems.Chart.Definition.PlotType.Gauge)
 			{
 				existingPlot.ColorSeries.Mode = LegendMode.None;
@@ -1265,7 +1265,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			plot.Config.Bar.Overlap = 0;
 			plot.Config.Bar.TopWidth = 0.55;
 			plot.Config.Bar.Width = 0.55;
-			//TFS #468390, #648695:
 			plot.ColorSeries.Hidden = false;
 
 			plot.DataSeries.ForEach(a =>
