@@ -280,7 +280,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             var dataObjectService = fieldSelectorDesigner.DataObjectService;
             foreach (var field in dataSet.Fields)
             {
-                // skip nested datasets. Fix for #17417.
+                // skip nested datasets.
                 if (dataSets.Any(a => a.GetParentFieldName() == field.Name && a.GetParentDataSetName() == dataSet.Name))
                 {
                     continue;
