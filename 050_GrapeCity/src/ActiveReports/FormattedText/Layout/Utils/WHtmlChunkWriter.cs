@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.FormattedText.Layout.Utils
 
                 // The computed CSS comes first so the mso table properties and width appended
                 // after it take precedence.
-                var cssText = box.ComputedStyle() != null ? box.ComputedStyle().CssText : string.Empty; //#25061
+                var cssText = box.ComputedStyle() != null ? box.ComputedStyle().CssText : string.Empty;
                 XmlAttribute attr = doc.CreateAttribute("style");
                 attr.Value = string.Format(CultureInfo.InvariantCulture,
                     "{0};mso-cellspacing:{1}in;mso-cellpadding:{2}in;width:{3};mso-padding-alt:0in 0in 0in 0in;",
@@ -276,7 +276,7 @@ namespace GrapeCity.ActiveReports.FormattedText.Layout.Utils
                 }
                 else
                 {
-                    //#36854: The HTML is embedded in the body tag.
+                    //The HTML is embedded in the body tag.
                     if (string.Compare("body", tag, true, CultureInfo.InvariantCulture) == 0)
                     {
                         //Creates a vml shape to contain the content.
@@ -348,7 +348,7 @@ namespace GrapeCity.ActiveReports.FormattedText.Layout.Utils
 
             // An element's own style replaces any style attribute set above, including the font
             // style of a span.
-            if (boxElement is ElementNode) //#25061
+            if (boxElement is ElementNode)
                 WriteStyleInfo((ElementNode)boxElement);
 
             if (boxElement != null)
@@ -458,10 +458,10 @@ namespace GrapeCity.ActiveReports.FormattedText.Layout.Utils
                     var cssTextTokens = cssText.Split(';');
                     foreach (var item in cssTextTokens)
                     {
-                        //#25405: For certain cases Office applications doesn't parse the margin attribute as expected and switches the decimal type value
+                        //For certain cases Office applications doesn't parse the margin attribute as expected and switches the decimal type value
                         //For eg: margin-left: 2..08em, the attribute above may cause problems with Office applications, the hack is to set with mso- extension
                         if (attributesToExclude.IndexOf(item.Split(':')[0]) < 0)
-                            style += (item + ";"); //#27105: Expecting proper styling result if the property has valid attribute name for eg: header { padding: 2px; }
+                            style += (item + ";"); //Expecting proper styling result if the property has valid attribute name for eg: header { padding: 2px; }
                         else
                             style += ("mso-" + item + ";");
                     }
