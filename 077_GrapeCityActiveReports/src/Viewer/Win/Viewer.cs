@@ -137,7 +137,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
 
 		protected override void WndProc(ref Message m)
         {
-            //issue 174528 -ContextMenu open over sidebar, workaround for post, lparam -1 if shift+f10 for
+            //ContextMenu open over sidebar, workaround for post, lparam -1 if shift+f10 for
             if (m.Msg == WmContextMenu)
             {
                 // LParam packs the screen coordinates of the request; it is decoded before any
