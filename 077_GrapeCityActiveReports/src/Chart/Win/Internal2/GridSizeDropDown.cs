@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       // Everything is drawn into an off-screen bitmap first and copied in one call to avoid
       // flicker.
       Bitmap image = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
-      System.Drawing.Graphics graphics2 = System.Drawing.Graphics.FromImage((Image) image);
+      System.Drawing.Graphics graphics2 = System.Drawing.Graphics.FromImage(image);
       graphics2.Clear(this.BackColor);
       Rectangle rect1 = this.ClientRectangle;
       Rectangle rect2 = new Rectangle(rect1.X, rect1.Y, this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 1);
@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
         for (int index = 0; index < tableSize.Width; ++index)
         {
           if (num5 >= num3 && num5 < num4 && index >= num1 && index < num2)
-            graphics2.FillRectangle((Brush) selectedRectColorBrush, rect2);
+            graphics2.FillRectangle(selectedRectColorBrush, rect2);
           graphics2.DrawRectangle(outlineRectColorPen, rect2);
           rect2.Offset(this.DisplayCellSize + this.CellSpacing, 0);
         }
@@ -253,13 +253,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
         LineAlignment = StringAlignment.Center,
         Alignment = StringAlignment.Center
       };
-      graphics2.DrawString(GetTitleText(), this.Font, (Brush) textBrush, (RectangleF) rect2, frmt);
-      graphics1.DrawImage((Image) image, 0, 0);
+      graphics2.DrawString(GetTitleText(), this.Font, textBrush, rect2, frmt);
+      graphics1.DrawImage(image, 0, 0);
       graphics2.Dispose();
       outlineRectColorPen.Dispose();
       selectedRectColorBrush.Dispose();
       textBrush.Dispose();
-      ((Image) image).Dispose();
+      image.Dispose();
     }
 
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
@@ -522,7 +522,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 
     private string GetTitleText()
     {
-      return string.Format(Globalization.strings.ControlGridLayoutTitle, (object) this.GridSize.Width, (object) this.GridSize.Height);
+      return string.Format(Globalization.strings.ControlGridLayoutTitle, this.GridSize.Width, this.GridSize.Height);
     }
 
     private bool IsInTitleArea(int a)
@@ -585,7 +585,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       if (sizeChanged == null)
         return;
       // Handlers receive a copy of the selection at the time of the change.
-      sizeChanged((object) this, new GridSizeEventArgs(this.selectedSize));
+      sizeChanged(this, new GridSizeEventArgs(this.selectedSize));
     }
 
     protected virtual void OnGridSizeSelectedOK()
@@ -593,7 +593,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       ItemActionHandler gridSizeSelected = this.GridSizeSelectedOK;
       if (gridSizeSelected == null)
         return;
-      gridSizeSelected((object) this, new GridSizeEventArgs(this.selectedSize));
+      gridSizeSelected(this, new GridSizeEventArgs(this.selectedSize));
     }
 
     protected virtual void OnGridSizeSelectedCancel()
@@ -601,7 +601,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       SimpleEventHandler gridSizeSelectedCancel = this.GridSizeSelectedCancel;
       if (gridSizeSelectedCancel == null)
         return;
-      gridSizeSelectedCancel((object) this, EventArgs.Empty);
+      gridSizeSelectedCancel(this, EventArgs.Empty);
     }
   }
 }
