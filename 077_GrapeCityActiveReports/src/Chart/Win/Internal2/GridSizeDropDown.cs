@@ -197,40 +197,40 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       Pen outlineRectColorPen = new Pen(OutlineRectColor);
       SolidBrush selectedRectColorBrush = new SolidBrush(SelectedRectColor);
       SolidBrush textBrush = new SolidBrush(textColor);
-      System.Drawing.Graphics graphics1 = e.Graphics;
+      System.Drawing.Graphics screenGraphics = e.Graphics;
       // Everything is drawn into an off-screen bitmap first and copied in one call to avoid
       // flicker.
       Bitmap image = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
-      System.Drawing.Graphics graphics2 = System.Drawing.Graphics.FromImage(image);
-      graphics2.Clear(this.BackColor);
+      System.Drawing.Graphics bufferGraphics = System.Drawing.Graphics.FromImage(image);
+      bufferGraphics.Clear(this.BackColor);
       Rectangle rect1 = this.ClientRectangle;
       Rectangle rect2 = new Rectangle(rect1.X, rect1.Y, this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 1);
-      graphics2.DrawRectangle(outlineRectColorPen, rect2);
+      bufferGraphics.DrawRectangle(outlineRectColorPen, rect2);
       rect2.X = 0;
       rect2.Y = 0;
       rect2.Width = rect2.Height = this.DisplayCellSize;
       // When growing left or up, the selection is anchored to the far corner, so the filled range
       // starts at tableSize minus GridSize.
-      int num1 = expandRight ? 0 : tableSize.Width - GridSize.Width;
-      int num2 = expandRight ? GridSize.Width : tableSize.Width;
-      int num3 = expandDown ? 0 : tableSize.Height - GridSize.Height;
-      int num4 = expandDown ? GridSize.Height : tableSize.Height;
+      int firstSelectedColumn = expandRight ? 0 : tableSize.Width - GridSize.Width;
+      int endSelectedColumn = expandRight ? GridSize.Width : tableSize.Width;
+      int firstSelectedRow = expandDown ? 0 : tableSize.Height - GridSize.Height;
+      int endSelectedRow = expandDown ? GridSize.Height : tableSize.Height;
       rect2.X = CellSpacing;
       // When growing up, the title sits on top, so the cells start below it.
       rect2.Y = CellSpacing + (expandDown ? 0 : titleHeight);
-      int num5 = 0;
-      while (num5 < this.DisplaySize.Height)
+      int row = 0;
+      while (row < this.DisplaySize.Height)
       {
         for (int index = 0; index < tableSize.Width; ++index)
         {
-          if (num5 >= num3 && num5 < num4 && index >= num1 && index < num2)
-            graphics2.FillRectangle(selectedRectColorBrush, rect2);
-          graphics2.DrawRectangle(outlineRectColorPen, rect2);
+          if (row >= firstSelectedRow && row < endSelectedRow && index >= firstSelectedColumn && index < endSelectedColumn)
+            bufferGraphics.FillRectangle(selectedRectColorBrush, rect2);
+          bufferGraphics.DrawRectangle(outlineRectColorPen, rect2);
           rect2.Offset(this.DisplayCellSize + this.CellSpacing, 0);
         }
         rect2.X = this.CellSpacing;
         rect2.Y += this.CellSpacing + this.DisplayCellSize;
-        ++num5;
+        ++row;
       }
       rect2.X = 0;
       rect2.Width = this.ClientRectangle.Width;
@@ -239,23 +239,23 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
         // When growing down, the title strip starts just below the last row of cells.
         rect2.Y = (this.CellSpacing + this.DisplayCellSize) * this.tableSize.Height + this.CellSpacing;
         rect2.Height = this.titleHeight;
-        graphics2.DrawLine(outlineRectColorPen, 0, rect2.Top, rect2.Width, rect2.Top);
+        bufferGraphics.DrawLine(outlineRectColorPen, 0, rect2.Top, rect2.Width, rect2.Top);
         ++rect2.Y;
       }
       else
       {
         rect2.Y = 0;
         rect2.Height = this.titleHeight;
-        graphics2.DrawLine(outlineRectColorPen, 0, this.titleHeight, this.ClientRectangle.Width, this.titleHeight);
+        bufferGraphics.DrawLine(outlineRectColorPen, 0, this.titleHeight, this.ClientRectangle.Width, this.titleHeight);
       }
       StringFormat frmt = new StringFormat()
       {
         LineAlignment = StringAlignment.Center,
         Alignment = StringAlignment.Center
       };
-      graphics2.DrawString(GetTitleText(), this.Font, textBrush, rect2, frmt);
-      graphics1.DrawImage(image, 0, 0);
-      graphics2.Dispose();
+      bufferGraphics.DrawString(GetTitleText(), this.Font, textBrush, rect2, frmt);
+      screenGraphics.DrawImage(image, 0, 0);
+      bufferGraphics.Dispose();
       outlineRectColorPen.Dispose();
       selectedRectColorBrush.Dispose();
       textBrush.Dispose();
@@ -447,10 +447,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       Rectangle rectangle = this.RectangleToScreen(this.ClientRectangle);
       // Free space is measured from the form edge toward the growth direction and turned into a
       // number of whole cells.
-      int num1 = this.expandRight ? Math.Abs(screen.WorkingArea.Right - rectangle.Left) : Math.Abs(rectangle.Left + rectangle.Width - screen.WorkingArea.X);
-      this.maxDisplaySize.Width = (num1 - this.CellSpacing) / (this.DisplayCellSize + this.CellSpacing);
-      int num2 = this.expandDown ? Math.Abs(screen.WorkingArea.Bottom - rectangle.Top) : Math.Abs(rectangle.Bottom - screen.WorkingArea.Y);
-      this.maxDisplaySize.Height = (num2 - this.titleHeight) / (this.DisplayCellSize + this.CellSpacing);
+      int freeWidth = this.expandRight ? Math.Abs(screen.WorkingArea.Right - rectangle.Left) : Math.Abs(rectangle.Left + rectangle.Width - screen.WorkingArea.X);
+      this.maxDisplaySize.Width = (freeWidth - this.CellSpacing) / (this.DisplayCellSize + this.CellSpacing);
+      int freeHeight = this.expandDown ? Math.Abs(screen.WorkingArea.Bottom - rectangle.Top) : Math.Abs(rectangle.Bottom - screen.WorkingArea.Y);
+      this.maxDisplaySize.Height = (freeHeight - this.titleHeight) / (this.DisplayCellSize + this.CellSpacing);
       // An empty MaxGridSize means no limit beyond the screen.
       if (this.maxGridSize.IsEmpty)
         return;
@@ -478,14 +478,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
     {
       Screen screen = Screen.FromPoint(new Point(this.dockRect.X, this.dockRect.Bottom));
       int x = screen.Bounds.X;
-      int num1 = screen.Bounds.X + screen.Bounds.Width;
-      int num2 = screen.Bounds.Y + screen.Bounds.Height;
-      int num3 = this.GetFormWidth();
-      int num4 = this.GetFormHeight();
+      int screenRight = screen.Bounds.X + screen.Bounds.Width;
+      int screenBottom = screen.Bounds.Y + screen.Bounds.Height;
+      int formWidth = this.GetFormWidth();
+      int formHeight = this.GetFormHeight();
       // If the form would cross the right screen edge it is set to grow left, aligned to the right
       // of the docking rectangle when that edge is on the same screen, otherwise to the screen
       // edge.
-      if (this.dockRect.X + num3 <= num1)
+      if (this.dockRect.X + formWidth <= screenRight)
       {
         if (this.dockRect.X < x)
           this.formLocation.X = x;
@@ -496,19 +496,19 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       {
         this.expandRight = false;
         if (Screen.FromPoint(new Point(this.dockRect.X + this.dockRect.Width, 0)) == screen)
-          this.formLocation.X = this.dockRect.Right - num3;
+          this.formLocation.X = this.dockRect.Right - formWidth;
         else
-          this.formLocation.X = num1 - num3;
+          this.formLocation.X = screenRight - formWidth;
       }
       // If there is no room below the docking rectangle, the form opens above it and grows upward.
-      if (this.dockRect.Bottom + num4 <= num2)
+      if (this.dockRect.Bottom + formHeight <= screenBottom)
         this.formLocation.Y = this.dockRect.Bottom;
       else
       {
         // The growth direction is only ever switched off here; once a form opens left or up it
         // stays that way.
         this.expandDown = false;
-        this.formLocation.Y = this.dockRect.Y - num4;
+        this.formLocation.Y = this.dockRect.Y - formHeight;
       }
       this.Location = this.formLocation;
     }
