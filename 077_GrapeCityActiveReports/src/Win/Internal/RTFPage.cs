@@ -44,51 +44,51 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		/// </summary>
 		public TextRun2 FindTextRun( int position )
 		{
-			TextRun2 ex;
-			int num = this._list.Count;
-			int num2 = 0;
-			int num3 = num - 1;
+			TextRun2 run;
+			int count = this._list.Count;
+			int low = 0;
+			int high = count - 1;
 			while( true )
 			{
-				int num4 = num2 + num3 >> 1;
-				// With an empty list num3 is -1, and (0 + -1) >> 1 gives -1, so the search stops
+				int middle = low + high >> 1;
+				// With an empty list high is -1, and (0 + -1) >> 1 gives -1, so the search stops
 				// here with null.
-				if( num4 == -1 )
+				if( middle == -1 )
 				{
 					return null;
 				}
-				ex = this._list[ num4 ];
-				if( num2 == num3 )
+				run = this._list[ middle ];
+				if( low == high )
 				{
 					break;
 				}
-				if( position >= ex.Start )
+				if( position >= run.Start )
 				{
-					if( position < ( ex.Start + ex.Len ) )
+					if( position < ( run.Start + run.Len ) )
 					{
-						return ex;
+						return run;
 					}
-					if( num4 != ( num - 1 ) )
+					if( middle != ( count - 1 ) )
 					{
-						num2 = num4 + 1;
+						low = middle + 1;
 					}
 					else
 					{
-						num2 = num4;
+						low = middle;
 					}
 				}
-				else if( num4 == 0 )
+				else if( middle == 0 )
 				{
-					num3 = 0;
+					high = 0;
 				}
 				else
 				{
-					num3 = num4 - 1;
+					high = middle - 1;
 				}
 			}
-			if( ( position >= ex.Start ) && ( position < ( ex.Start + ex.Len ) ) )
+			if( ( position >= run.Start ) && ( position < ( run.Start + run.Len ) ) )
 			{
-				return ex;
+				return run;
 			}
 			return null;
 		}
@@ -98,25 +98,25 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		/// </summary>
 		public TextRun2 FindNextRun( int position )
 		{
-			int num;
-			TextRun2 ex2 = null;
-			int num2 = this._list.Count;
-			num = num2 - 1;
-			while( num >= 0 )
+			int index;
+			TextRun2 run = null;
+			int count = this._list.Count;
+			index = count - 1;
+			while( index >= 0 )
 			{
-				ex2 = this._list[ num ];
-				if( position >= ex2.Start )
+				run = this._list[ index ];
+				if( position >= run.Start )
 				{
 					break;
 				}
-				num--;
+				index--;
 			}
-			num++;
-			if( num == num2 )
+			index++;
+			if( index == count )
 			{
 				return null;
 			}
-			return ex2;
+			return run;
 		}
 		/// <summary>
 		/// Applies modList to the text from curTextPos for txtLength characters, splitting or
