@@ -125,10 +125,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     public static string ReadUnicodeStringCharsZeroTerminated(BinaryReader br)
     {
       ArrayList arrayList = new ArrayList();
-      short num;
+      short unit;
       // Reads 16-bit units until a zero unit; a stream ending first throws EndOfStreamException.
-      while ((num = br.ReadInt16()) != (short) 0)
-        arrayList.Add((object) num);
+      while ((unit = br.ReadInt16()) != (short) 0)
+        arrayList.Add((object) unit);
       string str = string.Empty;
       foreach (short unicodeChar in (short[]) arrayList.ToArray(typeof (short)))
         str += ((char) unicodeChar).ToString();
@@ -140,30 +140,30 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       short size,
       byte compression)
     {
-      int num = 0;
+      int runCount = 0;
       // Flag bit 8 means a rich-text run count follows; its runs take 4 bytes each and are skipped
       // after the characters.
       if (((int) compression & 8) != 0)
-        num = (int) br.ReadUInt16();
+        runCount = (int) br.ReadUInt16();
       // The size is treated as unsigned, so counts above 32767 read correctly.
       int length = (int) (ushort) size;
-      byte[] numArray;
+      byte[] bytes;
       // Flag bit 1 means two bytes per char; otherwise each byte is widened with a zero high byte.
       if (((int) compression & 1) != 0)
       {
-        numArray = br.ReadBytes(length * 2);
+        bytes = br.ReadBytes(length * 2);
       }
       else
       {
-        numArray = new byte[length * 2];
+        bytes = new byte[length * 2];
         for (int index = 0; index < length; ++index)
         {
-          numArray[index * 2 + 1] = (byte) 0;
-          numArray[index * 2] = br.ReadByte();
+          bytes[index * 2 + 1] = (byte) 0;
+          bytes[index * 2] = br.ReadByte();
         }
       }
-      br.ReadBytes(num * 4);
-      return Encoding.Unicode.GetString(numArray);
+      br.ReadBytes(runCount * 4);
+      return Encoding.Unicode.GetString(bytes);
     }
 
     public static string ReadN1UnicodeString(BinaryReader br)
@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     {
       int charCount;
       bool compression;
-      int num = BiffStringHelper.UnicodeStringBytesCount(text, maxByteCount, out charCount, out compression);
+      int byteCount = BiffStringHelper.UnicodeStringBytesCount(text, maxByteCount, out charCount, out compression);
       // Truncates to the char count that fits before the length is written, so length and body
       // agree.
       text = text.Substring(0, charCount);
@@ -225,7 +225,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       }
       if (!pad)
         return;
-      for (; num < maxByteCount; ++num)
+      for (; byteCount < maxByteCount; ++byteCount)
         writer.Write((byte) 32);
     }
 
@@ -243,10 +243,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       byte[] bytes = Encoding.Unicode.GetBytes(s);
       // The compressed case first assumes one byte per char: "abc" with max 10 gives 3 chars and 3
       // bytes.
-      int num1 = Math.Min(maxByteCount, s.Length);
+      int byteCount = Math.Min(maxByteCount, s.Length);
       compression = true;
-      charCount = num1;
-      for (int index = 0; index < num1; ++index)
+      charCount = byteCount;
+      for (int index = 0; index < byteCount; ++index)
       {
         if ((int) bytes[2 * index + 1] != 0)
         {
@@ -258,9 +258,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       {
         // With any wide char, two bytes per char: max 5 allows 2 chars and 4 bytes.
         charCount = Math.Min(maxByteCount / 2, s.Length);
-        num1 = charCount * 2;
+        byteCount = charCount * 2;
       }
-      return num1;
+      return byteCount;
     }
 
     /// <summary>
@@ -269,24 +269,24 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     /// </summary>
     public static double RkToDouble(int rk)
     {
-      double num1 = 0.0;
+      double value = 0.0;
       if ((rk & 2) != 0)
       {
         // The arithmetic shift keeps the sign: rk = 0x0000000A gives 2.
-        num1 = (double) (rk >> 2);
+        value = (double) (rk >> 2);
       }
       else
       {
         // Clears the two flag bits before using the value as the double's high 32 bits.
-        byte[] bytes1 = BitConverter.GetBytes((int) ((long) rk & 4294967292L));
-        byte[] bytes2 = new byte[8];
-        Array.Clear((Array) bytes2, 0, 4);
-        Array.Copy((Array) bytes1, 0, (Array) bytes2, 4, 4);
-        num1 = BitConverter.ToDouble(bytes2, 0);
+        byte[] highBytes = BitConverter.GetBytes((int) ((long) rk & 4294967292L));
+        byte[] doubleBytes = new byte[8];
+        Array.Clear((Array) doubleBytes, 0, 4);
+        Array.Copy((Array) highBytes, 0, (Array) doubleBytes, 4, 4);
+        value = BitConverter.ToDouble(doubleBytes, 0);
       }
       if ((rk & 1) != 0)
-        num1 /= 100.0;
-      return num1;
+        value /= 100.0;
+      return value;
     }
 
     /// <summary>
@@ -352,26 +352,26 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     public static int N1UnicodeStringBytesCount(BinaryReader br)
     {
       long position = br.BaseStream.Position;
-      int num = BiffStringHelper.GetStringBodyByteCount((int) br.ReadByte(), br) + 1;
+      int byteCount = BiffStringHelper.GetStringBodyByteCount((int) br.ReadByte(), br) + 1;
       br.BaseStream.Position = position;
-      return num;
+      return byteCount;
     }
 
     public static int N2UnicodeStringBytesCount(BinaryReader br)
     {
       long position = br.BaseStream.Position;
-      int num = BiffStringHelper.GetStringBodyByteCount((int) br.ReadInt16(), br) + 2;
+      int byteCount = BiffStringHelper.GetStringBodyByteCount((int) br.ReadInt16(), br) + 2;
       br.BaseStream.Position = position;
-      return num;
+      return byteCount;
     }
 
     private static int GetStringBodyByteCount(int charCount, BinaryReader reader)
     {
-      byte num1 = reader.ReadByte();
-      int num2 = 1;
-      if (((int) num1 & 8) != 0)
-        num2 += 2 + (int) reader.ReadInt16() * 4;
-      return ((int) num1 & 1) == 0 ? num2 + charCount : num2 + charCount * 2;
+      byte options = reader.ReadByte();
+      int byteCount = 1;
+      if (((int) options & 8) != 0)
+        byteCount += 2 + (int) reader.ReadInt16() * 4;
+      return ((int) options & 1) == 0 ? byteCount + charCount : byteCount + charCount * 2;
     }
 
     public static CellRange4 ReadCellReference(BinaryReader br)
