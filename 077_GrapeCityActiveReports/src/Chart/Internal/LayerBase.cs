@@ -47,16 +47,16 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 
       Initialize(device, seriesView);
       AggregatableSeriesData serSetmy = seriesView.Series;
-      Layer.AxisX.GetPointsRange(out var index, out var num2);
-      // Walks the num2 points of the axis range starting at index; arrayOfPoints is filled only
+      Layer.AxisX.GetPointsRange(out var index, out var pointCount);
+      // Walks the pointCount points of the axis range starting at index; arrayOfPoints is filled only
       // for non-empty points.
-      for (int i = 0; i < num2; i++) {
+      for (int i = 0; i < pointCount; i++) {
         if (!serSetmy.IsEmpty(index)) {
           using (var streamRow = new ChartUtilities.MouseHandlerScope(seriesView.ControlMouseHandler, device, index)) {
-            Layer.AxisX.GetPointBounds(index, out var num1, out var num3);
+            Layer.AxisX.GetPointBounds(index, out var startX, out var endX);
             // Each point is drawn at the midpoint of its slot on the X axis.
-            float num4 = (float)((num1 + num3) / 2.0);
-            PositionPoint(device, num4, index, out arrayOfPoints[i]);
+            float centerX = (float)((startX + endX) / 2.0);
+            PositionPoint(device, centerX, index, out arrayOfPoints[i]);
           }
         }
 
