@@ -41,19 +41,19 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.ZLib
                 uint DA2 = 0;
 
                 var buffer = new byte[BuffSize];
-                var num2 = inStream.Read(buffer, 0, buffer.Length);
-                while (num2 != 0)
+                var bytesRead = inStream.Read(buffer, 0, buffer.Length);
+                while (bytesRead != 0)
                 {
                     uint index;
-                    for (index = 0; index < num2; index++)
+                    for (index = 0; index < bytesRead; index++)
                     {
                         // Adler-32 over the raw input: A starts at 1, B at 0, both modulo 65521;
                         // for input "a" (97) A becomes 98 and B 98.
                         DA1 = ((uint)buffer[index] + DA1) % 65521; // MOD_ADLER from zutil
                         DA2 = (DA1 + DA2) % 65521;
                     }
-                    dStream.Write(buffer, 0, num2);
-                    num2 = inStream.Read(buffer, 0, buffer.Length);
+                    dStream.Write(buffer, 0, bytesRead);
+                    bytesRead = inStream.Read(buffer, 0, buffer.Length);
                 }
 
                 // B goes in the high 16 bits and A in the low ones; for "a" this gives 0x00620062.
@@ -85,11 +85,11 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.ZLib
             using (DeflateStream dStream = new DeflateStream(inStream, CompressionMode.Decompress, true))
             {
                 byte[] buffer = new byte[BuffSize];
-                var num2 = dStream.Read(buffer, 0, buffer.Length);
-                while (num2 != 0)
+                var bytesRead = dStream.Read(buffer, 0, buffer.Length);
+                while (bytesRead != 0)
                 {
-                    outStream.Write(buffer, 0, num2);
-                    num2 = dStream.Read(buffer, 0, buffer.Length);
+                    outStream.Write(buffer, 0, bytesRead);
+                    bytesRead = dStream.Read(buffer, 0, buffer.Length);
                 }
             }
 
