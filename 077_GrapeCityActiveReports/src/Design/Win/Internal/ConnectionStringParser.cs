@@ -234,15 +234,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     public override string ToString()
     {
       string str = "";
-      string[] array1 = new string[this.Count];
-      string[] array2 = new string[this.Count];
-      this.propertyTable.Keys.CopyTo((Array) array1, 0);
-      this.propertyTable.Values.CopyTo((Array) array2, 0);
+      string[] keys = new string[this.Count];
+      string[] values = new string[this.Count];
+      this.propertyTable.Keys.CopyTo((Array) keys, 0);
+      this.propertyTable.Values.CopyTo((Array) values, 0);
       for (int index = 0; index < this.Count; ++index)
       {
         if (str.Length != 0)
           str += ";";
-        str = str + array1[index] + "=" + array2[index];
+        str = str + keys[index] + "=" + values[index];
       }
       return str;
     }
