@@ -349,19 +349,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 						return expressionInfo;
 					}
 					string[] pseudoEnums = GetPseudoEnums();
-					foreach (string text2 in pseudoEnums)
+					foreach (string pseudoEnum in pseudoEnums)
 					{
-						if (string.Compare(text2, text, ignoreCase: true, CultureInfo.InvariantCulture) == 0)
+						if (string.Compare(pseudoEnum, text, ignoreCase: true, CultureInfo.InvariantCulture) == 0)
 						{
 							// The list's own spelling is stored, so "GREGORIAN" becomes
 							// "Gregorian".
-							return ExpressionInfo.FromString(text2, ExpressionResultType.String);
+							return ExpressionInfo.FromString(pseudoEnum, ExpressionResultType.String);
 						}
 					}
 					// The error message ends with all allowed names, joined by the culture's list
 					// separator.
-					string text3 = string.Join(culture.TextInfo.ListSeparator + " ", pseudoEnums);
-					throw new ArgumentException(CommonResources.InvalidExpressionEnumerator + text3);
+					string allowedNames = string.Join(culture.TextInfo.ListSeparator + " ", pseudoEnums);
+					throw new ArgumentException(CommonResources.InvalidExpressionEnumerator + allowedNames);
 				}
 				return expressionInfo;
 			}
@@ -381,11 +381,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			if (_standardValues == null)
 			{
 				object[] array = new object[pseudoEnums.Length];
-				int num = 0;
+				int index = 0;
 				string[] array2 = pseudoEnums;
 				foreach (string value in array2)
 				{
-					array[num++] = ExpressionInfo.FromString(value, ExpressionResultType.String);
+					array[index++] = ExpressionInfo.FromString(value, ExpressionResultType.String);
 				}
 				_standardValues = new StandardValuesCollection(array);
 			}
