@@ -382,8 +382,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
 				object[] array = new object[pseudoEnums.Length];
 				int index = 0;
-				string[] array2 = pseudoEnums;
-				foreach (string value in array2)
+				foreach (string value in pseudoEnums)
 				{
 					array[index++] = ExpressionInfo.FromString(value, ExpressionResultType.String);
 				}
