@@ -134,16 +134,16 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			needsCompile = true;
 			engineGeneration++;
-			string text = CodeDomFormulaEngine.moduleNamePrefix + engineGeneration.ToString();
+			string moduleName = CodeDomFormulaEngine.moduleNamePrefix + engineGeneration.ToString();
 			StringBuilder stringBuilder = new StringBuilder();
-			foreach (int num in formulas.Keys)
+			foreach (int formulaId in formulas.Keys)
 			{
-				var info = formulas[num] as FormulaInfo;
-				string text2 = functionTemplate.Replace("$function$", info.functionName).Replace("$expression$", info.expression);
-				stringBuilder.Append("\n").Append(text2);
+				var info = formulas[formulaId] as FormulaInfo;
+				string function = functionTemplate.Replace("$function$", info.functionName).Replace("$expression$", info.expression);
+				stringBuilder.Append("\n").Append(function);
 				info.formulaMethod = null;
 			}
-			string sourceCode = moduleTemplate.Replace("$moduleName$", text).Replace("$functions$", stringBuilder.ToString());
+			string sourceCode = moduleTemplate.Replace("$moduleName$", moduleName).Replace("$functions$", stringBuilder.ToString());
 			try
 			{
 				ICodeCompiler codeCompiler = codeProvider.CreateCompiler();
@@ -151,10 +151,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				if (compilerResults.Errors.Count == 0)
 				{
 					needsCompile = false;
-					Type type = compilerResults.CompiledAssembly.GetType(text, true, true);
-					foreach (int num2 in formulas.Keys)
+					Type type = compilerResults.CompiledAssembly.GetType(moduleName, true, true);
+					foreach (int formulaId in formulas.Keys)
 					{
-						var info2 = formulas[num2] as FormulaInfo;
+						var info2 = formulas[formulaId] as FormulaInfo;
 						info2.formulaMethod = type.GetMethod(info2.functionName);
 					}
 				}
@@ -166,14 +166,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		public override int AddFormula()
 		{
-			int num;
+			int formulaId;
 			FormulaInfo info;
 			int num2 = ++lastFormulaId;
-			num = num2;
+			formulaId = num2;
 			info = new FormulaInfo();
-			info.functionName = "formula" + num.ToString(CultureInfo.InvariantCulture);
-			formulas[num] = info;
-			return num;
+			info.functionName = "formula" + formulaId.ToString(CultureInfo.InvariantCulture);
+			formulas[formulaId] = info;
+			return formulaId;
 		}
 
 		public override void RemoveFormula(int formulaId)
