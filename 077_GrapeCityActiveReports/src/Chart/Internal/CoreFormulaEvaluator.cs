@@ -168,8 +168,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			int formulaId;
 			FormulaInfo info;
-			int num2 = ++lastFormulaId;
-			formulaId = num2;
+			formulaId = ++lastFormulaId;
 			info = new FormulaInfo();
 			info.functionName = "formula" + formulaId.ToString(CultureInfo.InvariantCulture);
 			formulas[formulaId] = info;
