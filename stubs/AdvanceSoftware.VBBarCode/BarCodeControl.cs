@@ -1,5 +1,5 @@
 // Stand-in for the AdvanceSoftware VBBarCode barcode control, written from its callers in
-// 010_TeltavikSlpSlpAdvanceTools (the label designer's barcode preview): it draws Value in the
+// Teltavik.Slp.SlpAdvanceTools (the label designer's barcode preview): it draws Value in the
 // chosen symbology with ZXing.Net, BarWidth by BarHeight, turned by Rotate, and sizes itself to
 // the turned symbol.
 using System;
