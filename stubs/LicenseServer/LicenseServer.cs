@@ -1,4 +1,4 @@
-// STAND-IN for the licence server that the licence manager (051_SyneNor, LicenseClient) posts to.
+// STAND-IN for the licence server that the licence manager (SyneNor, LicenseClient) posts to.
 // The real server cannot be had, so this one grants no licence to anybody: it listens on
 // 127.0.0.1 and answers every activation, deactivation and refresh with a refusal, in the
 // server's reply form (result code in hex, warning flags in hex, a message, one a line).
