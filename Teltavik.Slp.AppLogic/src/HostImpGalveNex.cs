@@ -153,7 +153,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd msgDataOp = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.DTI_MESSAGE, 1, 1);
                         msgDataOp.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        msgDataOp.m_Tag = aModifiedRecords;
+                        msgDataOp.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         aNet4Cmds.Add(msgDataOp);
                     }
 
