@@ -1325,12 +1325,12 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        _cmd.m_Tag = aModifiedRecords;
+                        _cmd.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         aNet25ScaleCmds.Add(_cmd);
                     }
                     // The modified and deleted lists are reused for every table, so they are
-                    // cleared after each one. Clear runs on the list already stored in m_Tag only
-                    // if the next submit returns the same instance.
+                    // cleared after each one. m_Tag holds a copy, so Clear leaves the command's
+                    // list as it is.
                     aModifiedRecords.Clear();
                     aDeletedRecords.Clear();
                 }
@@ -1347,7 +1347,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg1, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        _cmd.m_Tag = aModifiedRecords;
+                        _cmd.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         aNet25ScaleCmds.Add(_cmd);
                     }
                     aModifiedRecords.Clear();
@@ -1367,7 +1367,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Ingredients, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        _cmd.m_Tag = aModifiedRecords;
+                        _cmd.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         aNet25ScaleCmds.Add(_cmd);
                     }
                     aModifiedRecords.Clear();
@@ -1387,7 +1387,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Nutrition, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        _cmd.m_Tag = aModifiedRecords;
+                        _cmd.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         aNet25ScaleCmds.Add(_cmd);
                     }
                     aModifiedRecords.Clear();
@@ -1406,7 +1406,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.DeptName, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        _cmd.m_Tag = aModifiedRecords;
+                        _cmd.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         aNet25ScaleCmds.Add(_cmd);
                     }
                     aModifiedRecords.Clear();
@@ -1425,7 +1425,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.GroupName, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        _cmd.m_Tag = aModifiedRecords;
+                        _cmd.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         aNet25ScaleCmds.Add(_cmd);
                     }
                     aModifiedRecords.Clear();
