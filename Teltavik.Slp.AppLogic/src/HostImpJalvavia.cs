@@ -131,7 +131,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.MESSAGE_RECORDS, 1, 1);
                         scmd.m_bIsSerial = false;
                         aDeletedRecords.Sort();
-                        scmd.m_Tag = aDeletedRecords;
+                        scmd.m_Tag = (ArrayList)aDeletedRecords.Clone();
                         tempcmdarray.Add(scmd);
                     }
                     if (aModifiedRecords.Count > 0)
@@ -139,7 +139,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.MESSAGE_RECORDS, 1, 1);
                         scmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
-                        scmd.m_Tag = aModifiedRecords;
+                        scmd.m_Tag = (ArrayList)aModifiedRecords.Clone();
                         tempcmdarray.Add(scmd);
                     }
 
