@@ -558,6 +558,11 @@ namespace Teltavik.Slp.AppLogic
 
                         bFlag = true;
                     }
+
+                    if (bFlag)
+                    {
+                        break;
+                    }
                 }
             }
             else
