@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using System.Linq;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
@@ -99,6 +100,29 @@ namespace Teltavik.Slp.Tests
 			string[] aLines = File.ReadAllLines(export.m_sFilePath);
 			Assert.Contains("11,4", aLines);
 			Assert.Contains("12,5", aLines);
+		}
+
+		[Fact]
+		public void ZalviMexHostImportHandsNet25ScalesTheChangedPlus()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// a NET25 scale beside the other one: with split commands the NET25 commands come back
+			((SlpScaleDef)theApp.theSetup.m_ScaleSettings.m_aScaleDefs[0]).m_bIsEnabled = true;
+			theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Add(new SlpScaleDef { m_nId = 2, m_sName = "Scale2", m_nModel = SlpScaleModel.NET2501, m_bIsEnabled = true });
+			HostImpZalviMex hostImp = new HostImpZalviMex();
+			hostImp.m_SlpClient = client;
+			hostImp.m_ImportSettings = new SlpSetupImport();
+			hostImp.m_ImportSettings.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "ZalviMexIn.txt");
+			// a PLU line: PLU at 1, every other column 0
+			File.WriteAllLines(hostImp.m_ImportSettings.m_sFilePath, new[] { "HPLU", "P000031".PadRight(107, '0') });
+			int nReqId;
+			ArrayList aScaleIds, aCmds;
+			Assert.Equal(SlpErrCode.OK, hostImp.DoImport(out nReqId, null, true, out aScaleIds, out aCmds));
+			SlpScaleCmd pluCmd = Assert.Single(aCmds.Cast<SlpScaleCmd>(), cmd => cmd.m_nTableId == (int)SlpDataTableId.PLU);
+			Assert.Equal(new ArrayList { 31L }, (ArrayList)pluCmd.m_Tag);
 		}
 
 		[Fact]
