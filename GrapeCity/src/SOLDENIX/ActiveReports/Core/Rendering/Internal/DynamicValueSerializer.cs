@@ -7,6 +7,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class DynamicValueSerializer
     {
+        private static readonly Type[] PlainTypes = { typeof(string), typeof(object), typeof(decimal), typeof(DateTime), typeof(TimeSpan), typeof(DateTimeOffset), typeof(Guid) };
+
         public static object ReadObject(ref Utf8JsonReader reader, JsonSerializerOptions options)
         {
             if (reader.TokenType == JsonTokenType.StartArray)
@@ -56,7 +58,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                     }
                                     else
                                     {
+                                        // Only plain values and arrays of them are built from the type the JSON names.
                                         var newType = Type.GetType(valueType);
+                                        var itemType = newType != null && newType.IsArray ? newType.GetElementType() : newType;
+                                        if (itemType == null || !(itemType.IsPrimitive || itemType.IsEnum || Array.IndexOf(PlainTypes, itemType) >= 0))
+                                            throw new JsonException($"Type '{valueType}' is not a plain value type.");
                                         value = JsonSerializer.Deserialize(ref reader, newType, options);
                                     }
                                     break;
