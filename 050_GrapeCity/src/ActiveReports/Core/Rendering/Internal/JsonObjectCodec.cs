@@ -5,6 +5,8 @@ using System.Text.Json.Serialization;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
   internal static class JsonObjectCodec {
+    private static readonly Type[] PlainTypes = { typeof(string), typeof(object), typeof(decimal), typeof(DateTime), typeof(TimeSpan), typeof(DateTimeOffset), typeof(Guid) };
+
     public static object ReadObject(ref Utf8JsonReader reader, JsonSerializerOptions options) {
       if (reader.TokenType == JsonTokenType.StartArray) {
         return JsonSerializer.Deserialize<object[]>(ref reader, options);
@@ -67,7 +69,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                     } else if (type == TypeCache.GetTypeName(typeof(GrapeCity.ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo))) {
                       result = JsonSerializer.Deserialize<GrapeCity.ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo>(ref reader, options);
                     } else {
+                      // Only plain values and arrays of them are built from the type the JSON names.
                       var backcompatType = Type.GetType(type);
+                      var itemType = backcompatType != null && backcompatType.IsArray ? backcompatType.GetElementType() : backcompatType;
+                      if (itemType == null || !(itemType.IsPrimitive || itemType.IsEnum || Array.IndexOf(PlainTypes, itemType) >= 0))
+                        throw new JsonException($"Type '{type}' is not a plain value type.");
                       result = JsonSerializer.Deserialize(ref reader, backcompatType, options);
                     }
                     break;
