@@ -44,9 +44,9 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 
 		private static object InvokeImpl(Type type, string methodName, object target, object[] args)
 		{
-			// Calls whose target type is System.Type always return null, so reflection members are
-			// not reachable through dispatch.
-			if (type == typeof(Type))
+			// Calls whose target type is System.Type or derives from it (a Type instance's runtime
+			// class) always return null, so reflection members are not reachable through dispatch.
+			if (typeof(Type).IsAssignableFrom(type))
 			{
 				return null;
 			}
