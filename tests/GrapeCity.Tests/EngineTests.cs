@@ -95,6 +95,19 @@ namespace GrapeCity.Tests
             Assert.Equal("Report1/Chart1/3/slice?1/2/2020", key.ToString());
         }
 
+        /// <summary>A value in a saved snapshot is read back as the type the JSON names only when that type is a plain value.</summary>
+        public class SnapshotProbe { public string Name { get; set; } }
+
+        [Fact]
+        public void SnapshotValue_IsBuiltOnlyAsAPlainValueType()
+        {
+            var span = "{\"type\":\"" + typeof(TimeSpan).AssemblyQualifiedName + "\",\"value\":\"01:02:03\"}";
+            var probe = "{\"type\":\"" + typeof(SnapshotProbe).AssemblyQualifiedName + "\",\"value\":{\"Name\":\"a\"}}";
+
+            Assert.Equal(new TimeSpan(1, 2, 3), GrapeCity.ActiveReports.Rendering.DataProcessing.Persistence.SnapshotSerializer.Parse<object>(span));
+            Assert.Throws<System.Text.Json.JsonException>(() => GrapeCity.ActiveReports.Rendering.DataProcessing.Persistence.SnapshotSerializer.Parse<object>(probe));
+        }
+
         [Fact]
         public void ImageInfos_WhoseStreamsWereReadAlready_DifferByTheirBytes()
         {

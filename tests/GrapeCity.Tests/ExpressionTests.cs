@@ -144,6 +144,17 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// Dispatch on a Type instance (its runtime class derives from System.Type) reaches no reflection
+        /// member and gives null, as it does for System.Type itself.
+        /// </summary>
+        [Fact]
+        public void DispatchOnATypeInstanceGivesNull()
+        {
+            Assert.Null(DynamicDispatch.Invoke("Name", typeof(string), null));
+            Assert.Equal(3, DynamicDispatch.Invoke("Length", "abc", null));
+        }
+
+        /// <summary>
         /// Values that compare equal across kinds, such as 1 and 1.0, share a hash, so a hashed set
         /// with Variant.Comparer keeps one of them.
         /// </summary>
