@@ -11,9 +11,8 @@ namespace GrapeCity.ActiveReports.Design.Configuration
     internal sealed class NewDataSourceTypesConfigurationHandler : IConfigurationSectionHandler
     {
         /// <summary>
-        /// This static list is mutated by Create and handed out directly, so clear, remove and add
-        /// change it for the whole process, and a second Create applies the edits again on the
-        /// already changed list.
+        /// The default sequence; Create applies clear, remove and add to a copy of it, so a second
+        /// Create starts again from these defaults.
         /// </summary>
         public static readonly List<DataSourceType> DefaultDataSourceTypesSequence = new List<DataSourceType>
         {
@@ -34,6 +33,7 @@ namespace GrapeCity.ActiveReports.Design.Configuration
         public object Create(object parent, object configContext, XmlNode section)
         {
             // Section must not be null; the caller only passes nodes that were found.
+            var dataSourceTypes = new List<DataSourceType>(DefaultDataSourceTypesSequence);
             foreach (XmlNode node in section.ChildNodes)
             {
                 if (node.NodeType == XmlNodeType.Element)
@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Design.Configuration
                     switch (name)
                     {
                         case ElementClear:
-                            DefaultDataSourceTypesSequence.Clear();
+                            dataSourceTypes.Clear();
                             break;
 
                         case ElementRemove:
@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.Configuration
                             // drops only the first occurrence.
                             if (Enum.TryParse(removeValue, out DataSourceType toRemove))
                             {
-                                DefaultDataSourceTypesSequence.Remove(toRemove);
+                                dataSourceTypes.Remove(toRemove);
                             }
                             break;
 
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.Configuration
                             {
                                 // Duplicates are not checked, so adding an existing type lists it
                                 // twice.
-                                DefaultDataSourceTypesSequence.Add(toAdd);
+                                dataSourceTypes.Add(toAdd);
                             }
                             break;
 
@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Design.Configuration
 
             return new ReportWizardDataSourceTypesConfiguration()
             {
-                DataSourceTypes = DefaultDataSourceTypesSequence
+                DataSourceTypes = dataSourceTypes
             };
         }
     }
