@@ -8,8 +8,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	internal sealed class ReportWizardDataSourceTypesSectionHandler : IConfigurationSectionHandler
 	{
 		/// <summary>
-		/// Shared mutable list: Create edits it in place and returns it, so the edits persist
-		/// across calls and show in every result.
+		/// The default sequence; Create edits and returns a copy of it, so the edits of one call
+		/// do not carry over to the next.
 		/// </summary>
 		public static readonly List<DataSourceType> DefaultDataSourceTypesSequence = new List<DataSourceType>
 		{
@@ -28,6 +28,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public object Create(object parent, object configContext, XmlNode section)
 		{
 			DataSourceType dataSourceType = default(DataSourceType);
+			List<DataSourceType> dataSourceTypes = new List<DataSourceType>(DefaultDataSourceTypesSequence);
 			foreach (XmlNode childNode in section.ChildNodes)
 			{
 				if (childNode.NodeType != XmlNodeType.Element)
@@ -38,28 +39,28 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				switch (name)
 				{
 					case ElementClear:
-						DefaultDataSourceTypesSequence.Clear();
+						dataSourceTypes.Clear();
 						break;
 					case ElementRemove:
 						// A missing or unparsable name attribute skips the element silently.
 						if (!DataSourceType.TryParse(XmlAttributeLookup.FindAttributeIgnoreCase(childNode.Attributes, AttrName), out DataSourceType removingDataSourceType))
 							break;
 
-						DefaultDataSourceTypesSequence.Remove(removingDataSourceType);
+						dataSourceTypes.Remove(removingDataSourceType);
 						break;
 					case ElementAdd:
 						if (!DataSourceType.TryParse(XmlAttributeLookup.FindAttributeIgnoreCase(childNode.Attributes, AttrName), out dataSourceType))
 							break;
 
 						// Adding a type already present gives a duplicate entry.
-						DefaultDataSourceTypesSequence.Add(dataSourceType);
+						dataSourceTypes.Add(dataSourceType);
 						break;
 					default:
 						// Any other element name stops loading of the whole section.
 						throw new ConfigurationErrorsException(string.Format("Unknown element '{0}' in <ReportWizardDataSourceTypes> section.", childNode.Name));
 				}
 			}
-			return new ReportWizardDataSourceTypesConfiguration { DataSourceTypes = DefaultDataSourceTypesSequence };
+			return new ReportWizardDataSourceTypesConfiguration { DataSourceTypes = dataSourceTypes };
 		}
 
 	}
