@@ -342,8 +342,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 			return new CheckedListBox
 			{
 				Font = _textFont,
-				Dock = DockStyle.Fill,
 				Anchor = AnchorStyles.Top,
+				Dock = DockStyle.Fill,
 				CheckOnClick = checkOnClick,
 				HorizontalScrollbar = horizontalScrollbar
 			};
