@@ -323,8 +323,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return new CheckedListBox
 			{
 				Font = _textFont,
-				Dock = DockStyle.Fill,
 				Anchor = AnchorStyles.Top,
+				Dock = DockStyle.Fill,
 				CheckOnClick = checkOnClick,
 				HorizontalScrollbar = horizontalScrollbar
 			};
