@@ -497,8 +497,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // sets Dock to None.
             return new CheckedListBox {
                 Font = _textFont,
-                Dock = DockStyle.Fill,
                 Anchor = AnchorStyles.Top,
+                Dock = DockStyle.Fill,
                 CheckOnClick = checkOnClick,
                 HorizontalScrollbar = horizontalScrollbar
             };
