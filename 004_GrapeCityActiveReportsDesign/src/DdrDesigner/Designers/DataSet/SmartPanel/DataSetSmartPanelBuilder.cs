@@ -21,9 +21,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
         /// </summary>
         static DataSetSmartPanelBuilder()
         {
-            DataSetGeneralPage = Resources.SmartPanels.DataSet.DataSetGeneralCaption;
             GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(
                 new Type[] { typeof(Resources.SmartPanels.DataSet), typeof(Resources.SmartPanels.Common) });
+            DataSetGeneralPage = Resources.SmartPanels.DataSet.DataSetGeneralCaption;
         }
 
         /// <summary>
