@@ -21,11 +21,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 
 		static DataSetWizard()
 		{
-			DataSetGeneralPage = DataSetSmartPanel.DataSetGeneralCaption;
-
 			// Captions used below come from both resource classes, so resources are injected
 			// before any caption is read.
 			EmbeddedResourceManager.InjectTo(typeof (DataSetSmartPanel), typeof (CommonSmartPanel));
+
+			DataSetGeneralPage = DataSetSmartPanel.DataSetGeneralCaption;
 		}
 
 		public static IWizardNavigator BuildDataSetWizard(IServiceProvider serviceProvider, IDataSet dataset, DataSource dataSource, Report report)
