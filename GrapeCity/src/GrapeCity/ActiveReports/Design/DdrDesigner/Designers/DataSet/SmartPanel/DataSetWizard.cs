@@ -27,11 +27,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
         /// </summary>
         static DataSetWizard()
         {
-            DataSetGeneralPage = DataSetSmartPanel.DataSetGeneralCaption;
-
             // Injects embedded resources into the smart panel resource types so their captions and
             // icons resolve.
             GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(new[] { typeof(DataSetSmartPanel), typeof(CommonSmartPanel) });
+
+            DataSetGeneralPage = DataSetSmartPanel.DataSetGeneralCaption;
         }
 
         /// <summary>
