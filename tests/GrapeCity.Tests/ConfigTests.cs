@@ -77,6 +77,28 @@ namespace GrapeCity.Tests
             Assert.DoesNotContain(providers, p => p.InvariantName == "CSV");
         }
 
+        /// <summary>
+        /// The report wizard's data source types section read again (a configuration read anew) starts from the
+        /// default types: the clear and adds of an earlier read reach neither the later read nor leave the earlier result.
+        /// </summary>
+        [Theory]
+        [InlineData("GrapeCity.ActiveReports.Design.Configuration.NewDataSourceTypesConfigurationHandler")]
+        [InlineData("GrapeCity.ActiveReports.Design.Win.Internal.ReportWizardDataSourceTypesSectionHandler")]
+        public void ReportWizardDataSourceTypes_ReadAgainStartsFromTheDefaultTypes(string handler)
+        {
+            var type = typeof(GrapeCity.ActiveReports.Design.Configuration.DataSourceType).Assembly.GetType(handler, true);
+            var first = new XmlDocument();
+            first.LoadXml("<ReportWizardDataSourceTypes><clear /><add name=\"File\" /><add name=\"DataBase\" /></ReportWizardDataSourceTypes>");
+            var second = new XmlDocument();
+            second.LoadXml("<ReportWizardDataSourceTypes><remove name=\"WebAPI\" /></ReportWizardDataSourceTypes>");
+
+            var firstTypes = (GrapeCity.ActiveReports.Design.Configuration.ReportWizardDataSourceTypesConfiguration)((IConfigurationSectionHandler)Activator.CreateInstance(type)).Create(null, null, first.DocumentElement);
+            var secondTypes = (GrapeCity.ActiveReports.Design.Configuration.ReportWizardDataSourceTypesConfiguration)((IConfigurationSectionHandler)Activator.CreateInstance(type)).Create(null, null, second.DocumentElement);
+
+            Assert.Equal(new[] { "File", "DataBase" }, firstTypes.DataSourceTypes.Select(t => t.ToString()));
+            Assert.Equal(new[] { "DataBase", "File", "Programmatic" }, secondTypes.DataSourceTypes.Select(t => t.ToString()));
+        }
+
         private static object Section(string handler, XmlNode section)
         {
             var type = typeof(DefaultConfigurationProvider).Assembly.GetType("GrapeCity.ActiveReports.Internal." + handler);

@@ -660,6 +660,21 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// The checked list box that the wizards' control factories make (the fields page's list of fields) fills its
+        /// cell: docked to fill, as the anchor set with it leaves it.
+        /// </summary>
+        [Theory]
+        [InlineData("GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataWizardUiFactory")]
+        [InlineData("GrapeCity.ActiveReports.Design.Win.Internal.DesignControlFactory")]
+        [InlineData("GrapeCity.ActiveReports.Design.Win.Internal.ControlFactory")]
+        public void CheckedListBoxOfTheWizardFactoriesFillsItsCell(string factory) => OnUiThread(() =>
+        {
+            var create = typeof(ActiveReports.PageReportModel.Tablix).Assembly.GetType(factory, true).GetMethod("CheckedListBox", new[] { typeof(bool), typeof(bool) });
+            using (var list = (CheckedListBox)create.Invoke(null, new object[] { true, true }))
+                Assert.Equal(DockStyle.Fill, list.Dock);
+        });
+
+        /// <summary>
         /// The colours step's preview saves a tablix's styles and puts them back before each colour scheme: a body cell
         /// under a column group's total comes back with its own formatting.
         /// </summary>
