@@ -44,9 +44,11 @@ namespace Teltavik.Slp.AppLogic
             if (m_ImportSettings.m_bColumnTitles) nLn = 1;
             sLine = GetFirstLine(streamReader);
             nLn++;
+            int nLabelFileIdx = m_nLabelWidthIdx;
 
             while (sLine != null)
             {
+                m_nLabelWidthIdx = nLabelFileIdx;
                 int nPriceZoneColumn = 0;
                 int nPriceZone = 0;
                 int nPriceZoneFlag = 0;
