@@ -248,7 +248,7 @@ namespace Teltavik.Slp.AppLogic
 					{
 						if ((int)aOperations[y] == (int)DataOpType.Delete)
 						{
-							PluNo = Convert.ToInt32((((ArrayList)aRecords[y])[0]));
+							PluNo = Convert.ToInt32((((ArrayList)aRecords[y])[aRecordFieldIds.IndexOf(0)]));
 							string sFilter = string.Format("Message_No = {0}", PluNo);
 							DataRow[] aDrSeledPelsanix = dtPelsanix.Select(sFilter);
 							if (aDrSeledPelsanix.Length > 0) //Send requests only for PLUs present in the wine link table
