@@ -7,6 +7,7 @@ using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.SlpApp;
+using Teltavik.Slp.Utils;
 using Xunit;
 
 // theApp is one server per process: its test classes run one after another.
@@ -70,6 +71,38 @@ namespace Teltavik.Slp.Tests
 			export.m_aFieldIds = new SlpArrayList { (int)PLU_FIELDS.PLUNO, (int)PLU_FIELDS.UNITPRICE, (int)PLU_FIELDS.TARE };
 			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
 			Assert.Equal(File.ReadAllLines(import.m_sFilePath), File.ReadAllLines(export.m_sFilePath));
+		}
+
+		[Fact]
+		public void ImportWithACommandColumnWrapsEveryLinesDescriptionToItsLabelWidth()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// a command column before the label width column; label 5 is 3 characters wide, other
+			// labels do not wrap
+			theApp.theSetup.m_GeneralSettings.m_sImportCmdTag = "Cmd";
+			SlpScaleFont font = new SlpScaleFont { m_sName = "Font1" };
+			theApp.theSetup.m_ScaleFontSettings.m_aScaleFonts.Add(font);
+			theApp.theSetup.m_LabelSizeSettings.m_nDefaultDescWidth = 0;
+			theApp.theSetup.m_LabelSizeSettings.m_aLabelSizes.Add(new SlpLabelSize { m_sName = "Label5", m_nLabelNo = 5, m_nDescWidth = 3 * font.m_nCharDispX });
+			SlpSetupImport import = new SlpSetupImport();
+			import.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "PluCmdIn.csv");
+			import.m_nImportData = (int)SlpDataTableId.PLU;
+			import.m_bSendToScales = false;
+			File.WriteAllLines(import.m_sFilePath, new[] { "Cmd,Plu_No,LabelWidth,Line1", "U,31,5,Tea cup", "U,32,5,Tea cup", "U,33,5,Tea cup" });
+			int nReqId;
+			ArrayList aScaleIds, aCmds;
+			Assert.Equal(SlpErrCode.OK, new TextImport(client, import).DoImport(out nReqId, null, false, out aScaleIds, out aCmds));
+			DataTable dt;
+			client.GetTable(SlpDataTableId.PLU).Get(out dt);
+			// the PLUs and the font go again: other cases import PLU 31 with an empty description
+			theApp.theSetup.m_ScaleFontSettings.m_aScaleFonts.Remove(font);
+			foreach (int nPluNo in new[] { 31, 32, 33 })
+				Assert.Equal(SlpErrCode.OK, client.GetTable(SlpDataTableId.PLU).Delete(nPluNo));
+			foreach (int nPluNo in new[] { 31, 32, 33 })
+				Assert.Equal("Tea\r\ncup", SlpDescTextUtils.GetAsText((string)dt.Rows.Find(nPluNo)["DescText"]));
 		}
 
 		[Fact]
