@@ -86,6 +86,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             return true;
         }
 
+        // The interface takes the key first; the class's own callers pass the value first.
+        bool IConnectionBuilderWithKeys.UpdateKey(string key, string value) => UpdateKey(value, key);
+
         public void Remove(string key) => _currentCsBuilder.Remove(key);
 
         protected virtual void OnConnectionPropertyChanged(string key)
