@@ -107,6 +107,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             return true;
         }
 
+        // The interface takes the key first; the class's own callers pass the value first.
+        bool IConnectionBuilderWithKeys.UpdateKey(string key, string value)
+        {
+            return UpdateKey(value, key);
+        }
+
         /// <inheritdoc />
         public void Remove(string key)
         {
