@@ -155,9 +155,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 // An expression cannot be parsed to the universal Json connection string syntax
                 _connectionString = connectionString;
                 _isExpression = true;
-                File = null;
-                // Set directly on the field so the property's side effects and notifications are
-                // skipped.
+                // Set directly on the fields so the properties' side effects and notifications
+                // (which would clear the expression flag) are skipped.
+                _file = null;
                 _data = null;
             }
             else
