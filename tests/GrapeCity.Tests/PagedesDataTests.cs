@@ -653,6 +653,44 @@ namespace GrapeCity.Tests
             }
         }
 
+        /// <summary>
+        /// A data source smart panel builder (the Excel connection's) given a key and its value through its
+        /// IConnectionBuilderWithKeys interface, key first as the interface declares: that key takes the value.
+        /// </summary>
+        [Fact]
+        public void SmartPanelBuilderUpdatedThroughItsInterfaceSetsTheNamedKey()
+        {
+            var library = typeof(PageReport).Assembly;
+            var builders = "GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders.";
+            var builder = Activator.CreateInstance(library.GetType(builders + "ExcelConnectionBuilder", true), true);
+            var keys = library.GetType(builders + "Base.IConnectionBuilderWithKeys", true);
+            keys.GetMethod("UpdateKey").Invoke(builder, new object[] { "Data Source", "cars.xlsx" });
+            Assert.Equal("cars.xlsx", keys.GetProperty("Item").GetValue(builder, new object[] { "Data Source" }));
+        }
+
+        private sealed class TextEvaluator : GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService
+        {
+            public object Evaluate(Enterprise.Data.Expressions.ExpressionInfo expression) => expression.ToString();
+
+            public bool IsValid(Enterprise.Data.Expressions.ExpressionInfo expression) => true;
+        }
+
+        /// <summary>
+        /// The smart panel's JSON connection builder holding a file, given an expression connection string: it keeps
+        /// and gives back the expression.
+        /// </summary>
+        [Fact]
+        public void JsonBuilderHoldingAFileKeepsAnExpressionConnectionString()
+        {
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders.JsonConnectionBuilder", true);
+            var builder = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { Enterprise.Data.Expressions.ExpressionInfo.FromString("jsondoc=cars.json"), new TextEvaluator() }, null);
+            Assert.Equal("cars.json", type.GetProperty("File").GetValue(builder));
+            var expression = Enterprise.Data.Expressions.ExpressionInfo.FromString("=\"jsondoc=\" & Parameters!File.Value");
+            type.GetProperty("ConnectionString").SetValue(builder, expression);
+            Assert.Equal(expression.ToString(), type.GetProperty("ConnectionString").GetValue(builder).ToString());
+        }
+
         private sealed class SortingOwner
         {
             public object Sorting { get; set; }
