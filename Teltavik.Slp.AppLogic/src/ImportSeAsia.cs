@@ -589,20 +589,18 @@ namespace Teltavik.Slp.AppLogic
 
 			string message = "";
 			i = 114;
-			int nLen = 114;
+			int nLen = 114 + numExMsgDigits + PluOffset;
 			if (aChars.Length != (114 + numExMsgDigits + PluOffset))
 			{
-				// nLen grows by 57 + numExMsgDigits + PluOffset per pass while i grows by 57, so
-				// when ExMsg digits or a price zone are present the loop can stop before the last
-				// message line; with numExMsgDigits = 2 and no zone, a 228-byte record runs its
-				// first pass, nLen becomes 173, and the second pass reads from 173.
+				// nLen is the end of the header, ExMsg digits and price zone included, and grows
+				// with i by 57 per pass, so every message line is read.
 				while(nLen < aChars.Length)
 				{
 					// Each 57-byte message line holds 50 text bytes followed by attribute flags
 					// that GetName reads at offsets 51 to 55.
 					message = message + GetName(aChars, i + numExMsgDigits + PluOffset, 50);
 					i += 57;
-					nLen = nLen + 57 + numExMsgDigits + PluOffset;
+					nLen = nLen + 57;
 				}
 			}
 
