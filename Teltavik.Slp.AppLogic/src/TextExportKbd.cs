@@ -262,9 +262,10 @@ namespace Teltavik.Slp.AppLogic
 				else
 				{
 					nErr = kbdKeysTable.Get(nKey,out DtKeys);	// SPC-3644 Get sepcified data from table.
+					// A keyboard with no keys writes no line; the next keyboard follows.
 					if (DtKeys == null || DtKeys.Rows.Count <= 0)
 					{
-						return SlpErrCode.MissingRow;
+						continue;
 					}
 					// Scale details are looked up once per keyboard and reused for each of its key
 					// rows.
