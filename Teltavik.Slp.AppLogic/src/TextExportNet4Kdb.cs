@@ -346,10 +346,14 @@ namespace Teltavik.Slp.AppLogic
 				if (nRetCode != SlpErrCode.OK)
 					return nRetCode;
 
-				// Any keyboard without keys stops the whole export with SLPERR_NO_RECORD, even
-				// when earlier keyboards have already been written.
+				// A keyboard without keys writes no line and the export goes on with the next one;
+				// a single keyboard without keys ends it with SLPERR_NO_RECORD.
 				if (tableKey==null || tableKey.Rows.Count<=0)
-					return SlpErrCode.MissingRow;
+				{
+					if (m_ExportSettings.m_bIsSingleKeyboard && m_ExportSettings.m_nKeyboardNo>0)
+						return SlpErrCode.MissingRow;
+					continue;
+				}
 
 				foreach (DataRow rec in tableKey.Rows)
 				{
