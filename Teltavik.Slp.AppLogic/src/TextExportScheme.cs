@@ -222,8 +222,8 @@ namespace Teltavik.Slp.AppLogic
 					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.SchemeText;
 					aDbFieldList.Add(dbFieldInfoTemp);
                 }
-                // In single-keyboard mode the SchemeTable entries are built but never added, so
-                // the list holds only SchemeTextTable columns.
+                // In single-keyboard mode the SchemeTable columns follow the SchemeTextTable
+                // columns.
                 foreach(SlpDbField dbField1 in SchemeTable.m_aFields)
                 {
 					dbFieldInfoTemp = new SlpDbFieldExtend(dbField1.m_sName, 
@@ -232,6 +232,7 @@ namespace Teltavik.Slp.AppLogic
 						                                   dbField1.m_nSize);
 					dbFieldInfoTemp.m_nColumnIdx = dbField1.m_nColumnIdx;
 					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.Scheme;
+					aDbFieldList.Add(dbFieldInfoTemp);
 				}
 			}
 			else
@@ -385,9 +386,10 @@ namespace Teltavik.Slp.AppLogic
                 {
                     code = SchemeTextTable.Get(nKeyboardId,
                         out tableDataChild);
+					// A keyboard without keys writes no line; the next keyboard follows.
 					if (tableDataChild == null || tableDataChild.Rows.Count <= 0)
 					{
-						return SlpErrCode.MissingRow;
+						continue;
 					}
 
                     // Export URXs for demand generation
