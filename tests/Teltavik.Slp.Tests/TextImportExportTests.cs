@@ -175,6 +175,125 @@ namespace Teltavik.Slp.Tests
 			Assert.Equal(sTitles, File.ReadAllLines(export.m_sFilePath)[0]);
 		}
 
+		// rows of a table with their defaults, each given by its key values in field order
+		private static void PutRows(SlpClient client, SlpDataTableId nTableId, params int[][] aKeys)
+		{
+			SlpDbTable table = client.GetTable(nTableId);
+			DataTable dt;
+			Assert.Equal(SlpErrCode.OK, table.Get(out dt));
+			foreach (int[] aKey in aKeys)
+			{
+				DataRow row = dt.NewRow();
+				table.SetDefaults(row, (long)aKey[aKey.Length - 1]);
+				for (int i = 0; i < aKey.Length; i++)
+				{
+					table.SetValue(row, i, aKey[i]);
+				}
+				dt.Rows.Add(row);
+			}
+			Assert.Equal(SlpErrCode.OK, table.Update(dt));
+		}
+
+		private SlpErrCode ExportAll(SlpClient client, SlpDataTableId nTableId, string sFileName)
+		{
+			SlpSetupExport export = new SlpSetupExport();
+			export.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, sFileName);
+			export.m_nExportData = (int)nTableId;
+			return new TextExport(client, export).DoExport(null);
+		}
+
+		[Fact]
+		public void KeyboardExportGoesOnPastAKeyboardWithoutKeys()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// keyboard 2 has no keys
+			PutRows(client, SlpDataTableId.Keyboard, new[] { 1 }, new[] { 2 }, new[] { 3 });
+			PutRows(client, SlpDataTableId.KeyboardKeys, new[] { 1, 5 }, new[] { 3, 5 });
+			Assert.Equal(SlpErrCode.OK, ExportAll(client, SlpDataTableId.Keyboard, "KbdOut.csv"));
+			Assert.Contains(File.ReadAllLines(Path.Combine(m_server.m_sWorkDirectory, "KbdOut.csv")), sLine => sLine.StartsWith("3,"));
+		}
+
+		[Fact]
+		public void Net4KeyboardExportGoesOnPastAKeyboardWithoutKeys()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// keyboard 2 has no keys
+			PutRows(client, SlpDataTableId.Net4Presets, new[] { 1 }, new[] { 2 }, new[] { 3 });
+			PutRows(client, SlpDataTableId.Net4PresetKeys, new[] { 1, 5 }, new[] { 3, 5 });
+			Assert.Equal(SlpErrCode.OK, ExportAll(client, SlpDataTableId.Net4Presets, "Net4KbdOut.csv"));
+			Assert.Contains(File.ReadAllLines(Path.Combine(m_server.m_sWorkDirectory, "Net4KbdOut.csv")), sLine => sLine.StartsWith("3,"));
+		}
+
+		[Fact]
+		public void SchemeExportGoesOnPastASchemeWithoutTexts()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// scheme 2 has no texts
+			PutRows(client, SlpDataTableId.Scheme, new[] { 1 }, new[] { 2 }, new[] { 3 });
+			PutRows(client, SlpDataTableId.SchemeText, new[] { 1, 5 }, new[] { 3, 5 });
+			Assert.Equal(SlpErrCode.OK, ExportAll(client, SlpDataTableId.Scheme, "SchemeOut.csv"));
+			Assert.Contains(File.ReadAllLines(Path.Combine(m_server.m_sWorkDirectory, "SchemeOut.csv")), sLine => sLine.StartsWith("3,"));
+		}
+
+		[Fact]
+		public void SingleSchemeExportHasTheSchemeColumns()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			PutRows(client, SlpDataTableId.Scheme, new[] { 7 });
+			PutRows(client, SlpDataTableId.SchemeText, new[] { 7, 5 });
+			SlpSetupExport export = new SlpSetupExport();
+			export.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "SchemeOne.csv");
+			export.m_nExportData = (int)SlpDataTableId.Scheme;
+			export.m_bIsSingleKeyboard = true;
+			export.m_nKeyboardNo = 7;
+			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
+			string[] aLines = File.ReadAllLines(export.m_sFilePath);
+			Assert.Contains("SchemeName", aLines[0].Split(','));
+			Assert.Equal(aLines[0].Split(',').Length, aLines[1].Split(',').Length);
+		}
+
+		[Fact]
+		public void SeAsiaPluImportKeepsEveryMessageLine()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// six extra message digits: a 120-byte PLU record, then twelve 57-byte message lines
+			theApp.theSetup.m_GeneralSettings.m_nNumExMsgDigits = 6;
+			System.Text.StringBuilder sb = new System.Text.StringBuilder("000031".PadRight(120, '0'));
+			for (int i = 1; i <= 12; i++)
+			{
+				sb.Append(("Line " + i).PadRight(57));
+			}
+			SlpSetupImport import = new SlpSetupImport();
+			import.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "SeAsiaIn.txt");
+			import.m_nImportData = (int)SlpDataTableId.PLU;
+			import.m_TextFormat = TextFormat.SeAsia;
+			import.m_bSendToScales = false;
+			File.WriteAllLines(import.m_sFilePath, new[] { sb.ToString() });
+			int nReqId;
+			ArrayList aScaleIds, aCmds;
+			Assert.Equal(SlpErrCode.OK, new TextImport(client, import).DoImport(out nReqId, null, false, out aScaleIds, out aCmds));
+			// the PLU goes again: the other cases export all PLUs of this database
+			DataTable dt;
+			client.GetTable(SlpDataTableId.PLU).Get(31, out dt);
+			Assert.Equal(SlpErrCode.OK, client.GetTable(SlpDataTableId.PLU).Delete(31));
+			Assert.EndsWith("Line 12", (string)dt.Rows[0]["DescText"]);
+		}
+
 		[Fact]
 		public void SchedulerImportSkipsRepeatFlagInPlace()
 		{
