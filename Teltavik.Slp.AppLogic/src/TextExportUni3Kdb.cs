@@ -451,10 +451,13 @@ namespace Teltavik.Slp.AppLogic
 				{
 					return nResult;
 				}
-				// A keyboard with no key rows ends the whole export, not just that keyboard.
+				// A keyboard with no key rows writes no line and the export goes on with the next one;
+				// a single keyboard with no key rows ends it with this code.
 				if ( aDataTableKeys == null || aDataTableKeys.Rows.Count <= 0)
 				{
-					return SlpErrCode.MissingRow;
+					if (m_ExportSettings.m_bIsSingleKeyboard == true && m_ExportSettings.m_nKeyboardNo > 0)
+						return SlpErrCode.MissingRow;
+					continue;
 				}
 
 				foreach ( DataRow rowKeys in aDataTableKeys.Rows )
