@@ -231,6 +231,20 @@ namespace Teltavik.Slp.Tests
 		}
 
 		[Fact]
+		public void Uni7KeyboardExportGoesOnPastAKeyboardWithoutKeys()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			// keyboard 2 has no keys
+			PutRows(client, SlpDataTableId.Uni7Presets, new[] { 1 }, new[] { 2 }, new[] { 3 });
+			PutRows(client, SlpDataTableId.Uni7PresetKeys, new[] { 1, 5 }, new[] { 3, 5 });
+			Assert.Equal(SlpErrCode.OK, ExportAll(client, SlpDataTableId.Uni7Presets, "Uni7KbdOut.csv"));
+			Assert.Contains(File.ReadAllLines(Path.Combine(m_server.m_sWorkDirectory, "Uni7KbdOut.csv")), sLine => sLine.StartsWith("0,3,"));
+		}
+
+		[Fact]
 		public void SchemeExportGoesOnPastASchemeWithoutTexts()
 		{
 			SlpClient client = new SlpClient();
