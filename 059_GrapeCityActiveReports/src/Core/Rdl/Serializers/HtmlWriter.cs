@@ -225,8 +225,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
 			WriteTextRunStyle(settings);
 
 			result.Append(">");
-			// The run value is appended as is, without HTML escaping.
-			result.Append(settings.Value);
+			// Plain text is HTML-escaped; a field run's value is its "<%Name/%>" placeholder and stays as is.
+			result.Append(settings.FieldExpression == null ? System.Net.WebUtility.HtmlEncode(settings.Value) : settings.Value);
 			result.Append("</span>");
 		}
 
