@@ -838,7 +838,7 @@ namespace Teltavik.Slp.AppLogic
             try
             {
                 BinaryServerFormatterSinkProvider BinarySinkProvider = new BinaryServerFormatterSinkProvider();
-                BinarySinkProvider.TypeFilterLevel = TypeFilterLevel.Full;
+                BinarySinkProvider.TypeFilterLevel = TypeFilterLevel.Low;
 
                 IDictionary properties = new Hashtable();
                 properties["port"] = 0;
@@ -3460,7 +3460,6 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode GetFileFromServer(int nFileId, string sFileName)
         {
             SlpErrCode nErrCode = SlpErrCode.OK;
-            nFileId = -1;
             try
             {
                 if (IsLocalHost)
