@@ -67,18 +67,18 @@ namespace Teltavik.Slp.AppLogic
 
             SlpXTHeader header = new SlpXTHeader();
 
-            lock (state)
-            {
-                this.ConvertHeaderToBin(state, ref header);
-            }
-
             // The scale lookup also sets the log file name, scale id and model on the state, so
-            // the header is converted before the model is known for this connection.
+            // the header is converted once the model is known for this connection.
             if (this.GetScaleId(state, sIpAddress) == -1)
             {
                 SendNG(state);
                 LogErrEvent(SlpScaleLog.LogError, string.Format("Received data from unexpected scale {0} by SlpScaleServer.", sIpAddress));
                 return SlpTcpSvrErrCode.NG;
+            }
+
+            lock (state)
+            {
+                this.ConvertHeaderToBin(state, ref header);
             }
 
             LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, state.header, nBytesRcvd);
