@@ -42,6 +42,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 			{
 				string width = null;
 				string height = null;
+				float scale = 1;
 
 				// Get the size of the report item in twips
 				var ownerWidth = layoutArea.ContentRange.Owner.Width.ToTwips();
@@ -64,7 +65,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 					// Calculate the image size.
 					var scaleX = availableWidth / imageSize.Width;
 					var scaleY = availableHeight / imageSize.Height;
-					var scale = Math.Min(scaleX, scaleY);
+					scale = Math.Min(scaleX, scaleY);
 					if (scaleX < scaleY)
 					{
 						height = HtmlFormatter.GetTranslatedLength(imageSize.Height * scale, context.MainContext.Units);
@@ -99,11 +100,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 						{
 							if (!String.IsNullOrEmpty(width))
 							{
-								widthPercent = Math.Round(100 * imageSize.Width / availableWidth);
+								widthPercent = Math.Round(100 * imageSize.Width * scale / availableWidth);
 							}
 							if (!String.IsNullOrEmpty(height))
 							{
-								heightPercent = Math.Round(100 * imageSize.Height / availableHeight);
+								heightPercent = Math.Round(100 * imageSize.Height * scale / availableHeight);
 							}
 						}
 					}
