@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
+using System.Security;
 using System.Threading;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Resource;
@@ -66,6 +68,28 @@ namespace SlpService.Tests
 			DataTable plus;
 			Assert.Equal(SlpErrCode.OK, m_server.Client.GetTable(SlpDataTableId.PLU).Get(out plus));
 			return plus.Rows.Cast<DataRow>().Select(r => r["Plu_No"] + ":" + r["UnitPrice"] + ":" + r["Tare"]).OrderBy(s => s).ToArray();
+		}
+
+		[Fact]
+		public void AFileSentToTheServerComesBackWhole()
+		{
+			string sFile = WriteFile("Sent.txt", "line 1", "line 2");
+			int nFileId;
+			Assert.Equal(SlpErrCode.OK, m_server.Client.SendFileToServer(sFile, out nFileId));
+			string sBack = Path.Combine(m_server.m_sql.m_sWorkDirectory, "Back.txt");
+			Assert.Equal(SlpErrCode.OK, m_server.Client.GetFileFromServer(nFileId, sBack));
+			Assert.Equal(File.ReadAllBytes(sFile), File.ReadAllBytes(sBack));
+		}
+
+		[Fact]
+		public void TheClientsChannelTakesNoObjectByReferenceFromAPeer()
+		{
+			// the client's event handler as a peer reaches it through the client's channel; it is
+			// handed the setup server the handler already holds
+			SlpServerEventHandler handler = m_server.Client.m_ClientEventHandler;
+			string sUrl = ((ChannelDataStore)((IChannelReceiver)ChannelServices.GetChannel("SlpTcp")).ChannelData).ChannelUris[0] + "/" + RemotingServices.Marshal(handler).URI.TrimStart('/');
+			SlpServerEventHandler peer = (SlpServerEventHandler)RemotingServices.Connect(typeof(SlpServerEventHandler), sUrl);
+			Assert.Throws<SecurityException>(() => peer.m_SetupServer = handler.m_SetupServer);
 		}
 
 		[Fact]

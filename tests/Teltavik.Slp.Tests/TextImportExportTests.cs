@@ -3,6 +3,9 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
@@ -394,6 +397,35 @@ namespace Teltavik.Slp.Tests
 			Assert.Equal(SlpErrCode.OK, log.WriteScaleStatusLog(new SlpArrayList { new SlpScaleSts { m_sName = "Scale1", m_bIsEnabled = true } }));
 			log.CompactAllLogFile();
 			Assert.Contains(File.ReadAllLines(log.m_sScaleStatusPath), sLine => sLine.Contains("Scale1"));
+		}
+
+		[Fact]
+		public void ScaleTcpServerAnswersTheFirstMessageOfAnAstraXtScale()
+		{
+			// an AstraXT scale at this machine's address
+			Slp4000ScaleDef scaleDef = new Slp4000ScaleDef(SlpScaleModel.AstraXT) { m_nId = 2, m_sName = "Scale2", m_sHostName = "127.0.0.1", m_bIsEnabled = false };
+			theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Add(scaleDef);
+			theApp.theScales.m_aScales.Add(new Slp4000Scale(scaleDef, m_server.m_sWorkDirectory, 0));
+
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			using (TcpClient scale = new TcpClient())
+			{
+				scale.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+				StateObject state = new StateObject { workSocket = listener.AcceptSocket() };
+				listener.Stop();
+				// message 80 in the AstraXT header: number, function, device type, flag, size
+				scale.GetStream().Write(new byte[] { 0x80, 0, 0, 0, 8, 0, 0, 0 }, 0, 8);
+				Task.Run(() => new SlpScaleTcpServer(0).ProcessReceivedDatas(state));
+
+				// message 80 is acknowledged as soon as its header arrives
+				scale.ReceiveTimeout = 10000;
+				byte[] aResponse = new byte[20];
+				int n = 0, nRead;
+				while (n < aResponse.Length && (nRead = scale.GetStream().Read(aResponse, n, aResponse.Length - n)) > 0)
+					n += nRead;
+				Assert.Equal(0x80, aResponse[0]);
+			}
 		}
 
 		[Fact]
