@@ -215,9 +215,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		private void UpdatePropertyValue(string value, string property)
 		{
 			var currentValue = _sqlConnectionBuilder[property];
-			// Values equal apart from letter case are treated as unchanged and not written. An
+			// Only a value that differs, letter case included, is written. An
 			// empty value removes the key instead of storing an empty entry.
-			if (string.Compare(value, currentValue, true, CultureInfo.InvariantCulture) != 0)
+			if (string.CompareOrdinal(value, currentValue) != 0)
 			{
 				if (value == string.Empty)
 				{
