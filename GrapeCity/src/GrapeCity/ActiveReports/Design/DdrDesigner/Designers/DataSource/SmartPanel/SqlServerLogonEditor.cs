@@ -296,8 +296,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         {
             var oldValue = _sqlConnectionBuilder[key];
 
-            // Values equal when case is ignored count as unchanged and are not written.
-            if (string.Compare(value, oldValue, true, CultureInfo.InvariantCulture) == 0 )
+            // Equal values, letter case included, count as unchanged and are not written.
+            if (string.CompareOrdinal(value, oldValue) == 0 )
                 return;
 
 			// An empty value removes the key instead of storing an empty entry.
