@@ -22,11 +22,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
         public override object EditValue(ITypeDescriptorContext context, System.IServiceProvider provider, object value)
         {
-            // Without an axis designer or an editor service there is nothing to edit, and null is
-            // returned.
+            // Without an axis designer or an editor service there is nothing to edit, and the value
+            // is returned unchanged.
             if ((context?.Instance is not AxisDesigner axisDesigner) ||
                 provider?.GetService(typeof(IWindowsFormsEditorService)) is not IWindowsFormsEditorService editorService)
-                return null;
+                return value;
 
             var chart = axisDesigner?.Parent as GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
             // Plots already claimed by another axis of the same type are left out. So with plots
