@@ -29,12 +29,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             var axisDesigner = context?.Instance as AxisDesigner;
             if (axisDesigner == null)
             {
-                return null;
+                return value;
             }
             var service = provider?.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
             if (service == null)
             {
-                return null;
+                return value;
             }
 
             var chart = axisDesigner?.Parent as Chart;
