@@ -691,6 +691,31 @@ namespace GrapeCity.Tests
             Assert.Equal(expression.ToString(), type.GetProperty("ConnectionString").GetValue(builder).ToString());
         }
 
+        /// <summary>
+        /// The SQL Server logon panel of a connection holding a user name and password, each typed again in other
+        /// letter case (the password as typed, the user name as its box is left): the connection takes the new text.
+        /// </summary>
+        [Fact]
+        public void SqlLogonTakesAPasswordAndUserNameChangedOnlyInCase() => OnUiThread(() =>
+        {
+            var library = typeof(PageReport).Assembly;
+            var panels = "GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.";
+            var any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            var builder = Activator.CreateInstance(library.GetType(panels + "ConnectionBuilders.SqlConnectionBuilder", true), any, null,
+                new object[] { Enterprise.Data.Expressions.ExpressionInfo.FromString("Data Source=db;User Id=sa;Password=secret"), new TextEvaluator() }, null);
+            var item = builder.GetType().GetProperty("Item");
+            using (var logon = (Control)Activator.CreateInstance(library.GetType(panels + "SqlServerLogonEditor", true), any, null,
+                new object[] { new ServiceContainer(), builder, new GrapeCity.ActiveReports.PageReportModel.DataSource() }, null))
+            {
+                var userName = (TextBox)logon.GetType().GetField("_textBoxUserName", any).GetValue(logon);
+                ((TextBox)logon.GetType().GetField("_textBoxPassword", any).GetValue(logon)).Text = "SECRET";
+                userName.Text = "SA";
+                logon.GetType().GetMethod("OnControlValidated", any).Invoke(logon, new object[] { userName, EventArgs.Empty });
+                Assert.Equal("SECRET", item.GetValue(builder, new object[] { "Password" }));
+                Assert.Equal("SA", item.GetValue(builder, new object[] { "User Id" }));
+            }
+        });
+
         private sealed class SortingOwner
         {
             public object Sorting { get; set; }
