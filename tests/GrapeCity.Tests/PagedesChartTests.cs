@@ -383,6 +383,32 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>The property grid's side of an editor, with no services.</summary>
+        private sealed class GridContext : ITypeDescriptorContext
+        {
+            public object Instance { get; set; }
+            public IContainer Container => null;
+            public PropertyDescriptor PropertyDescriptor => null;
+            public bool OnComponentChanging() => true;
+            public void OnComponentChanged() { }
+            public object GetService(Type type) => null;
+        }
+
+        /// <summary>
+        /// The axis plots editor opened on two selected axes, or on one axis with no editor service: the plot list
+        /// comes back as it was, so the grid does not clear it.
+        /// </summary>
+        [Fact]
+        public void AxisPlotsEditorWithNothingToEditGivesThePlotsBack()
+        {
+            var editor = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.DvChartAxisPropertyEditor();
+            var axisDesigner = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.AxisDesigner", true);
+            var plots = new System.Collections.ObjectModel.Collection<string> { "Plot1" };
+            var twoAxes = new GridContext { Instance = new[] { Activator.CreateInstance(axisDesigner, true), Activator.CreateInstance(axisDesigner, true) } };
+            Assert.Same(plots, editor.EditValue(twoAxes, new ServiceContainer(), plots));
+            Assert.Same(plots, editor.EditValue(new GridContext { Instance = Activator.CreateInstance(axisDesigner, true) }, new ServiceContainer(), plots));
+        }
+
         private static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding NewValue(Control values) =>
             ((DvChart)Get(values, "Chart")).Plots.Single().Encodings.Values.Single();
     }
