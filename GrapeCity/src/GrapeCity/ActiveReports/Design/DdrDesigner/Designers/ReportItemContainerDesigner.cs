@@ -460,7 +460,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				// already bounds it and the client rectangle with borders taken out is used.
 				e.Graphics.FillRectangle(BackgroundBrush, clipPath != null ? updateRectangle : ControlBounds);
 
-				if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+				if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
 					ReportDesignHelpers.FillBackgroundThroughRectangle(e.Graphics, _designer.MetricsProvider, _designer.BodyDesigner.DesignBackgroundImage, e.ClipRectangle, ControlBounds);
 				else
 					e.Graphics.FillRectangle(GetParentBrush(_designer), e.ClipRectangle);
