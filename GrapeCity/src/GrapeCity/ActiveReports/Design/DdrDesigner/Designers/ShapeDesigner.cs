@@ -106,9 +106,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 // it. Without one, it covers only the control bounds.
                 pe.Graphics.FillRectangle(BackgroundBrush, borderClipPath != null ? pe.ClipRectangle : ControlBounds);
 
-                // The parent background shows through when the body has a design image and the
-                // parent is transparent. Otherwise the parent brush fills the area.
-                if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+                // A transparent shape shows the body's design image when its parents are
+                // transparent too. Otherwise GetParentBrush, which starts at the shape itself,
+                // fills the area.
+                if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
                 {
                     ReportDesignHelpers.FillBackgroundThroughRectangle(
                         pe.Graphics,
