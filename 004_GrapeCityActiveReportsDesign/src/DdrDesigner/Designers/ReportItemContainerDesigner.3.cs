@@ -462,7 +462,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				}
 				a.Graphics.FillRectangle(BackgroundBrush, backgroundPath != null ? insideBorderClientRect : ControlBounds);
 
-				if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+				if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
 					DesignerUtilities.FillBackgroundThroughRectangle(a.Graphics, _designer.MetricsProvider, _designer.BodyDesigner.DesignBackgroundImage, a.ClipRectangle, ControlBounds);
 				else
 					a.Graphics.FillRectangle(GetParentBrush(_designer), a.ClipRectangle);
