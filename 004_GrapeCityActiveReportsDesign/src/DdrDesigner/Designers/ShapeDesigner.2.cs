@@ -78,9 +78,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 // With a clip path the fill covers the clip rectangle and the path trims it;
                 // without one the fill is limited to the control bounds.
                 pe.Graphics.FillRectangle(BackgroundBrush, path != null ? pe.ClipRectangle : ControlBounds);
-                // A transparent parent shows the body's design background image through this item;
-                // otherwise the parent's brush is painted over the clip area.
-                if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+                // A transparent item under transparent parents shows the body's design background
+                // image; otherwise GetParentBrush, which starts at this item, fills the clip area.
+                if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
                     DesignerHelper.FillBackgroundThroughRectangle(pe.Graphics, _designer.MetricsProvider, 
                         _designer.BodyDesigner.DesignBackgroundImage,
                         pe.ClipRectangle, ControlBounds);
