@@ -101,9 +101,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 if (!_designer.IsTransparent)
                     pe.Graphics.FillRectangle(BackgroundBrush, path != null ? pe.ClipRectangle : ControlBounds);
 
-                // With a transparent parent, the body's background image is painted through this
-                // item's bounds, so the item shows what lies behind it.
-                if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+                // A transparent item with transparent parents has the body's background image
+                // painted through its bounds, so the item shows what lies behind it.
+                if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
                 {
                     DesignerUtilities.FillBackgroundThroughRectangle(pe.Graphics, _designer.MetricsProvider, _designer.BodyDesigner.DesignBackgroundImage, pe.ClipRectangle, ControlBounds);
                 }
