@@ -251,6 +251,49 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// A red rectangle and a red shape on a body with a green background image: the surface shows them red (the
+        /// body's image was painted over their own fill, as if they were transparent).
+        /// </summary>
+        [Fact]
+        public void OpaqueItemsOnABodyImageShowTheirOwnColour() => OnUiThread(() =>
+        {
+            string green;
+            using (var image = new System.Drawing.Bitmap(16, 16))
+            using (var stream = new MemoryStream())
+            {
+                using (var g = System.Drawing.Graphics.FromImage(image))
+                    g.Clear(System.Drawing.Color.Lime);
+                image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                green = Convert.ToBase64String(stream.ToArray());
+            }
+            var file = Copy("cars.rdlx");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?><Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\">"
+                + "<EmbeddedImages><EmbeddedImage Name=\"Green\"><MIMEType>image/png</MIMEType><ImageData>" + green + "</ImageData></EmbeddedImage></EmbeddedImages>"
+                + "<Body><Height>2in</Height><Style><BackgroundImage><Source>Embedded</Source><Value>Green</Value><BackgroundRepeat>Repeat</BackgroundRepeat></BackgroundImage></Style><ReportItems>"
+                + "<Rectangle Name=\"RedBox\"><Top>0.25in</Top><Left>0.5in</Left><Width>1in</Width><Height>0.5in</Height><Style><BackgroundColor>Red</BackgroundColor></Style></Rectangle>"
+                + "<Shape Name=\"RedShape\"><Top>0.25in</Top><Left>2in</Left><Width>1in</Width><Height>0.5in</Height><Style><BackgroundColor>Red</BackgroundColor></Style></Shape>"
+                + "</ReportItems></Body><Width>6.5in</Width></Report>");
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, file);
+                var host = Host(designer);
+                var behavior = Get(host.GetDesigner(Item(designer, "RedBox")), "BehaviorService");
+                var adorner = (Control)Get(behavior, "_adornerWindow");
+                Assert.NotNull(Get(host.GetDesigner(Body(designer)), "DesignBackgroundImage"));
+                using (var shot = new System.Drawing.Bitmap(adorner.Width, adorner.Height))
+                {
+                    using (var g = System.Drawing.Graphics.FromImage(shot))
+                        Call(adorner, "OnPaint", new PaintEventArgs(g, new System.Drawing.Rectangle(System.Drawing.Point.Empty, shot.Size)));
+                    foreach (var name in new[] { "RedBox", "RedShape" })
+                    {
+                        var place = (System.Drawing.Rectangle)Call(behavior, "ControlRectInAdornerWindow", host.GetDesigner(Item(designer, name)));
+                        Assert.Equal(System.Drawing.Color.Red.ToArgb(), shot.GetPixel(place.Left + place.Width / 2, place.Top + place.Height / 2).ToArgb());
+                    }
+                }
+            }
+        });
+
         [Fact]
         public void AddsTableFromToolbox() => OnUiThread(() =>
         {
