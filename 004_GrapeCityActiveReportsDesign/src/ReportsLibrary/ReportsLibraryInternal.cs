@@ -65,13 +65,13 @@ namespace GrapeCity.ActiveReports.Design.ReportsLibrary
         internal Image ReportsLibraryNodeImage
         {
             get => _images[rootImageKey];
-            set => _images[rootImageKey] = value;
+            set { _images[rootImageKey] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(rootImageKey)] = value; }
         }
 
         internal Image PageNodeImage
         {
             get => _images["Page"];
-            set => _images["Page"] = value;
+            set { _images["Page"] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey("Page")] = value; }
         }
 
         protected override void OnHandleCreated(EventArgs e)
@@ -504,9 +504,8 @@ namespace GrapeCity.ActiveReports.Design.ReportsLibrary
             public Image this[string key]
             {
                 get => Images.Images[key];
-                // The string setter only replaces the shown image. SourceImages keeps the
-                // original, so setting ReportsLibraryNodeImage or PageNodeImage is undone on the
-                // next inversion.
+                // The string setter only replaces the shown image and leaves SourceImages as it
+                // was; ReportsLibraryNodeImage and PageNodeImage write both lists themselves.
                 set => this[Images.Images.IndexOfKey(key)] = value;
             }
 
