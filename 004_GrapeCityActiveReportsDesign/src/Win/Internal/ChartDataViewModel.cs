@@ -23,12 +23,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 
 		/// <summary>
-		/// Fields and Caption are not set here; only the plot flags and the two sub-models are
-		/// built.
+		/// Caption is not set here; Fields, the plot flags and the two sub-models are built.
 		/// </summary>
 		public ChartDataViewModel(ISchemaField[] fields, DvChartTemplateType plotType, IEnumerable<ISchemaField> selectedValueFields)
 		{
 			PlotType = plotType;
+			Fields = new List<ISchemaField>(fields);
 			IsCategoriesAvailable = CheckCategoriesAvailable(plotType);
 			IsSeriesAvailable = CheckSeriesAvailable(plotType);
 
