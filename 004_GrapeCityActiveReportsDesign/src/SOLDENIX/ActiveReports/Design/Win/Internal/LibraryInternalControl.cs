@@ -56,13 +56,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             set
             {
                 _images[rootImageKey] = value;
+                _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(rootImageKey)] = value;
             }
         }
 
         internal Image PageNodeImage
         {
             get { return _images["Page"]; }
-            set { _images["Page"] = value; }
+            set { _images["Page"] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey("Page")] = value; }
         }
 
         [SuppressMessage("Minor Code Smell", "S1854:Unused assignments should be removed", Justification = "Unused value should be refactored")]
