@@ -120,13 +120,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		internal Image ReportsLibraryNodeImage
 		{
 			get => _images[rootImageKey];
-			set => _images[rootImageKey] = value;
+			set { _images[rootImageKey] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(rootImageKey)] = value; }
 		}
 
 		internal Image PageNodeImage
 		{
 			get => _images[_visibleNodesType.ToString()];
-			set => _images[_visibleNodesType.ToString()] = value;
+			set { _images[_visibleNodesType.ToString()] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(_visibleNodesType.ToString())] = value; }
 		}
 
 		protected override void OnHandleCreated(EventArgs e)
