@@ -71,13 +71,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		internal Image ReportsLibraryNodeImage
 		{
 			get => _images[rootImageKey];
-			set => _images[rootImageKey] = value;
+			set { _images[rootImageKey] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey(rootImageKey)] = value; }
 		}
 
 		internal Image PageNodeImage
 		{
 			get => _images["Page"];
-			set => _images["Page"] = value;
+			set { _images["Page"] = value; _images.SourceImages.Images[_images.SourceImages.Images.IndexOfKey("Page")] = value; }
 		}
 
 		/// <summary>
