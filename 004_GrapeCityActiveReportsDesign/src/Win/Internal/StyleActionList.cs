@@ -105,9 +105,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				if (color.IsEmpty)
 					return CommandStatus.NoError;
 
-				// Here color.Name is stored, whereas the base command converts with ToDdrColor.
-				paramsIn = new string[] { color.Name };
-				paramsOut = CommandParameterConverter.StringToOutputParams(color.Name);
+				string colorString = DesignerUtilities.ToDdrColor(color);
+				paramsIn = new string[] { colorString };
+				paramsOut = CommandParameterConverter.StringToOutputParams(colorString);
 			}
 			if (paramsIn == null)
 			{
