@@ -132,7 +132,8 @@ namespace GrapeCity.ActiveReports.Core.Document.Utility
 
         public static ImageFormat GetImageFormat(BinaryReader binaryReader)
         {
-            return GetImageFormatInfo(binaryReader).ImageFormat;
+            // Bytes that match no marker give a format of an empty Guid, equal to none of the known ones.
+            return GetImageFormatInfo(binaryReader)?.ImageFormat ?? new ImageFormat(Guid.Empty);
         }
 
         public static DecodeImageResult GetDimensions(BinaryReader reader)
