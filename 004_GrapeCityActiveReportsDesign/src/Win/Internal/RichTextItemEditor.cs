@@ -234,7 +234,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Returned to the rich edit control as its OLE callback. Every member except
 		/// QueryAcceptData declines with E_NOTIMPL.
 		/// </summary>
-		private sealed class RichEditOleCallback
+		private sealed class RichEditOleCallback : IRichEditOleCallback
 		{
 			public RichEditOleCallback()
 			{
@@ -293,6 +293,45 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return 0x80004001 /*E_NOTIMPL*/;
 			}
+		}
+
+		/// <summary>
+		/// The rich edit control's OLE callback interface; the methods keep its vtable order.
+		/// </summary>
+		[ComImport]
+		[Guid("00020d03-0000-0000-c000-000000000046")]
+		[InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+		private interface IRichEditOleCallback
+		{
+			[PreserveSig]
+			uint GetNewStorage(IntPtr ppstg);
+
+			[PreserveSig]
+			uint GetInPlaceContext(IntPtr ppFrame, IntPtr ppDoc, IntPtr lpFrameInfo);
+
+			[PreserveSig]
+			uint ShowContainerUI([MarshalAs(UnmanagedType.Bool)] bool fShow);
+
+			[PreserveSig]
+			uint QueryInsertObject(IntPtr lpclsid, IntPtr lpstg, int cp);
+
+			[PreserveSig]
+			uint DeleteObject(IntPtr precOb);
+
+			[PreserveSig]
+			uint QueryAcceptData(IntPtr lpdataobj, ref ushort lpcfFormat, uint reco, int fReally, IntPtr hMetaPict);
+
+			[PreserveSig]
+			uint ContextSensitiveHelp([MarshalAs(UnmanagedType.Bool)] bool fEnterMode);
+
+			[PreserveSig]
+			uint GetClipboardData(IntPtr pchrg, uint reco, IntPtr ppDataObject);
+
+			[PreserveSig]
+			uint GetDragDropEffect([MarshalAs(UnmanagedType.Bool)] bool fDrag, uint grfKeyState, IntPtr pdwEffect);
+
+			[PreserveSig]
+			uint GetContextMenu(ushort seltype, IntPtr lpole, IntPtr chrg, IntPtr hmenu);
 		}
 
 		protected override object CreateRichEditOleCallback()
