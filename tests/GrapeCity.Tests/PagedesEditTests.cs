@@ -267,6 +267,27 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// The in-place rich text editor's OLE callback answers the rich edit's query for IRichEditOleCallback, and its
+        /// QueryAcceptData, called through that interface, turns pasted or dropped data into plain text.
+        /// </summary>
+        [Fact]
+        public void RichTextEditorsOleCallbackTakesPastedDataAsPlainText()
+        {
+            var callback = Activator.CreateInstance(typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.RichTextItemEditor+RichEditOleCallback", true), true);
+            var unknown = System.Runtime.InteropServices.Marshal.GetIUnknownForObject(callback);
+            var iid = new Guid("00020d03-0000-0000-c000-000000000046");
+            Assert.Equal(0, System.Runtime.InteropServices.Marshal.QueryInterface(unknown, ref iid, out var oleCallback));
+            var queryAcceptData = System.Runtime.InteropServices.Marshal.GetDelegateForFunctionPointer<QueryAcceptData>(
+                System.Runtime.InteropServices.Marshal.ReadIntPtr(System.Runtime.InteropServices.Marshal.ReadIntPtr(oleCallback), 8 * IntPtr.Size));
+            ushort format = (ushort)DataFormats.GetFormat(DataFormats.Rtf).Id;
+            Assert.Equal(0u, queryAcceptData(oleCallback, IntPtr.Zero, ref format, 0, 1, IntPtr.Zero));
+            Assert.Equal((ushort)DataFormats.GetFormat(DataFormats.Text).Id, format);
+        }
+
+        [System.Runtime.InteropServices.UnmanagedFunctionPointer(System.Runtime.InteropServices.CallingConvention.StdCall)]
+        private delegate uint QueryAcceptData(IntPtr self, IntPtr dataObject, ref ushort format, uint reco, int really, IntPtr metaPict);
+
+        /// <summary>
         /// A parameter grid's row of an existing parameter whose first edit is cancelled gets its old name back and
         /// stays; the grid's new row, cancelled, goes again.
         /// </summary>

@@ -114,6 +114,23 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// An icon, whose first bytes match none of the known image headers, goes through the GDI image converter and
+        /// comes out as the PNG asked for.
+        /// </summary>
+        [Fact]
+        public void IconGoesThroughTheGdiImageConverterAsPng()
+        {
+            var icon = new MemoryStream();
+            System.Drawing.SystemIcons.Application.Save(icon);
+            icon.Position = 0;
+            var png = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Png;
+            var converted = GdiImageConverterService.Instance.Convert(icon, new[] { png }, false);
+            Assert.Equal(png, converted.ImageFormat);
+            using (var image = System.Drawing.Image.FromStream(converted.MemoryStream))
+                Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, image.RawFormat);
+        }
+
+        /// <summary>
         /// Text set with Windows line breaks: each "\r\n" ends one paragraph, so no empty paragraph comes between the lines.
         /// </summary>
         [Fact]
