@@ -25,11 +25,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             if (axisDesigner == null)
             {
                 // Only AxisDesigner instances get the checklist.
-                return null;
+                return value;
             }
 
             if (!(provider?.GetService(typeof(IWindowsFormsEditorService)) is IWindowsFormsEditorService editorService))
-                return null;
+                return value;
 
             var chart = axisDesigner?.Parent as Chart;
 
