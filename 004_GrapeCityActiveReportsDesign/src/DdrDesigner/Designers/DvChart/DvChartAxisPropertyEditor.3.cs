@@ -18,16 +18,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            // Returning null, not the incoming value, is what the grid gets when the edited object
-            // is not an AxisDesigner or no editor service exists.
+            // The incoming value is what the grid gets back when the edited object is not an
+            // AxisDesigner or no editor service exists.
             if (context?.Instance is not AxisDesigner axisDesigner)
             {
-                return null;
+                return value;
             }
 
             if (provider?.GetService(typeof(IWindowsFormsEditorService)) is not IWindowsFormsEditorService edSvc)
             {
-                return null;
+                return value;
             }
 
             var parent = axisDesigner?.Parent as Chart;
