@@ -27,11 +27,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			var axisDesigner = context?.Instance as AxisDesigner;
 			if (axisDesigner == null)
-				return null;
+				return value;
 
 			var editorService = provider?.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
 			if (editorService == null)
-				return null;
+				return value;
 
 			// Offers only plots not already claimed by another axis of the same type; with no
 			// chart parent the list is empty.
