@@ -542,7 +542,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				}
 				// Paint Content
 			    pe.Graphics.FillRectangle(BackgroundBrush, (path != null) ? clientRect : ControlBounds);
-				if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+				if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
 				{
 					DesignerHelper.FillBackgroundThroughRectangle(pe.Graphics, _designer.MetricsProvider, _designer.BodyDesigner.DesignBackgroundImage, pe.ClipRectangle, ControlBounds);
 				}
