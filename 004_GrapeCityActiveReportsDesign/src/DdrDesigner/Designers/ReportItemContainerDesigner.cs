@@ -583,7 +583,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
                 // This second fill runs whether or not there is a clip path, and in that case it
                 // is restricted to the path.
-                if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+                if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
                     DesignerUtilities.FillBackgroundThroughRectangle(pe.Graphics, _designer.MetricsProvider, _designer.BodyDesigner.DesignBackgroundImage,
                         pe.ClipRectangle, ControlBounds);
                 else if (!_designer.IsTransparent)
