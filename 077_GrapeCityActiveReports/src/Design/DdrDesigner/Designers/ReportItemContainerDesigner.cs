@@ -443,7 +443,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				e.Graphics.FillRectangle(BackgroundBrush, rdmClipPath != null ? controlRect : ControlBounds);
 
 				// Background image drawn after the background to make images on transparent background visible
-				if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+				if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
 				{
 					e.Graphics.FillBackgroundThroughRectangle(_designer.MetricsProvider,
 						_designer.BodyDesigner.DesignBackgroundImage, e.ClipRectangle, ControlBounds);
