@@ -134,9 +134,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 // would keep it from spilling outside the control.
                 pe.Graphics.FillRectangle(BackgroundBrush, path != null ? pe.ClipRectangle : ControlBounds);
 
-                // For a transparent parent, the body's background image is drawn through this
-                // rectangle so the shape shows what lies beneath it.
-                if (_designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
+                // For a transparent shape with transparent parents, the body's background image is
+                // drawn through this rectangle so the shape shows what lies beneath it.
+                if (_designer.IsTransparent && _designer.BodyDesigner.DesignBackgroundImage != null && _designer.IsTransparentParent)
                 {
                     // section is transparent, so get bitmap from underlying report surface
                     // using metricsprovider
