@@ -46,6 +46,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Both grouping models are built whatever the availability flags say.
 			CategoriesViewModel = new CategoriesViewModel( fields, plotType, assignedFields );
 			SeriesViewModel = new SeriesViewModel( fields, plotType );
+			Fields = new List<ISchemaField>( fields );
 		}
 
 		#endregion
