@@ -75,10 +75,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				if (result.IsEmpty)
 					return CommandStatus.NoError;
 
-				// The dialog colour is applied by its name, and the name is also returned as
+				// The dialog colour is applied as a report colour, which is also returned as
 				// output.
-				inParams = new [] { result.Name };
-				outParams = ReportCommandHandler.StringToOutputParams(result.Name);
+				string res = DesignerHelpers.ToDdrColor(result);
+				inParams = new [] { res };
+				outParams = ReportCommandHandler.StringToOutputParams(res);
 			}
 			// A null input queries the current background colour; a single string input sets it,
 			// and anything else is ignored.
