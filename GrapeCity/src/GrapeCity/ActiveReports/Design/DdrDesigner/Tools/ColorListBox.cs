@@ -129,9 +129,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 					throw new ArgumentOutOfRangeException("palette");
 			}
 
-			// Selected positions are shifted by the number of entries expected ahead of the
-			// palette: one for black, two when transparent is also used.
-			int selectedIndexOffset = !useBlack ? 0 : (useTransparent ? 2 : 1);
+			// Selected positions are shifted by the number of entries already ahead of the
+			// palette.
+			int selectedIndexOffset = Items.Count;
 			for (int i = 0; i < paletteColors.Length; i++)
 			{
 				Color c = paletteColors[i];
