@@ -57,9 +57,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				throw new ArgumentOutOfRangeException(nameof(palette));
 			}
 
-			// The selected index is shifted by 1 when capitalize is set, or by 2 when
-			// includeDefault is set too, which assumes that many entries sit ahead of the colors.
-			int offset = capitalize ? includeDefault ? 2 : 1 : 0;
+			// The selected index is shifted by the entries already ahead of the colors.
+			int offset = Items.Count;
 
 			for (var i = 0; i < colors.Length; i++)
 			{
