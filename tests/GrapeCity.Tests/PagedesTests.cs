@@ -986,6 +986,27 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// The designer's colour list selects the colour it is given: filled through the short overload on an empty list
+        /// (red, and the last colour, which is no index past the end), and in a colour drop-down whose one entry ahead of
+        /// the colours is the data visualizer's.
+        /// </summary>
+        [Fact]
+        public void ColorListSelectsTheGivenColorWhateverEntriesPrecedeIt() => OnUiThread(() =>
+        {
+            var type = Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorListBox", true);
+            var palette = Enum.Parse(type.GetNestedType("ColorPalette", Any), "WebColors");
+            var colors = (System.Drawing.Color[])type.GetMethod("GetColors").Invoke(null, new object[] { false });
+            foreach (var color in new[] { System.Drawing.Color.Red, colors.Last() })
+                using (var list = (ListBox)Activator.CreateInstance(type, new ServiceContainer(), null))
+                {
+                    type.GetMethod("AddPaletteItems", new[] { palette.GetType(), typeof(System.Drawing.Color), typeof(bool), typeof(bool) }).Invoke(list, new[] { palette, color, false, false });
+                    Assert.Equal(color, list.SelectedItem);
+                }
+            using (var dropDown = (Control)Activator.CreateInstance(Library.GetType("GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorDropDown", true), null, System.Drawing.Color.Red, new ServiceContainer(), false, false, true))
+                Assert.Equal(System.Drawing.Color.Red, ((ListBox)Get(dropDown, "_colorListBox")).SelectedItem);
+        });
+
+        /// <summary>
         /// The designer's colour drop-down on its own (no editor service): an arrow key held in its list, repeating before
         /// its one release, and then Enter report the chosen colour.
         /// </summary>
