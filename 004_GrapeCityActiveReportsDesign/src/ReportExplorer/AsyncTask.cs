@@ -5,8 +5,8 @@ using GrapeCity.ActiveReports.Design.ReportExplorer.Wrapper;
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {
     /// <summary>
-    /// Base for work run off the UI thread that raises ResultReady once, either after the work ends
-    /// or when an exception is recorded. Aborting or disposing suppresses the notification.
+    /// Base for work run off the UI thread that raises ResultReady once, after the work ends,
+    /// whether or not an exception was recorded. Aborting or disposing suppresses the notification.
     /// </summary>
     internal abstract class AsyncTask : IDisposable
     {
@@ -64,19 +64,11 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         public bool IsAborted => _aborted;
 
         /// <summary>
-        /// Raises ResultReady directly on the calling thread without checking the abort flag.
-        /// Subclasses then call ThreadProc too, so handlers can see a failed task twice.
+        /// Records the exception only; subclasses then call ThreadProc, which raises ResultReady.
         /// </summary>
         public void SetException(Exception e)
         {
             _storedException = e;
-            try
-            {
-                ResultReady?.Invoke(this, null);
-            }
-            catch
-            {
-            }
         }
 
         public bool HasException()
