@@ -426,14 +426,12 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 			{
 				get
 				{
-					// On first access the glyph is created and added to the default adorner, but
-					// null is returned for this call; only later reads return the glyph, so no
-					// caller should assume a non-null result the first time.
+					// On first access the glyph is created and added to the default adorner; every
+					// read returns the glyph.
 					if (_controlGlyph == null)
 					{
 						_controlGlyph = new ChartControlGlyph(this);
 						Designer.BehaviorService.AddToDefaultAdorner(_controlGlyph);
-						return null;
 					}
 
 					return _controlGlyph;
