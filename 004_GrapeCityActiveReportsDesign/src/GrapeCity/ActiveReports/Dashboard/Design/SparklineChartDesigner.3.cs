@@ -970,12 +970,11 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 				get
 				{
 					// On the first access the glyph is created and registered with the default
-					// adorner, but null is returned. Only later calls return the glyph.
+					// adorner. Every call returns the glyph.
 					if (_controlGlyph == null)
 					{
 						_controlGlyph = new ChartControlGlyph(this);
 						Designer.BehaviorService.AddToDefaultAdorner(_controlGlyph);
-						return null;
 					}
 					return _controlGlyph;
 				}
