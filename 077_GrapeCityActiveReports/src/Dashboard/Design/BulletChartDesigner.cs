@@ -997,8 +997,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 			private BulletChartBehavior Behavior { get { return _behavior; } }
 
 			/// <summary>
-			/// The first call creates the glyph, adds it to the default adorner, and returns null.
-			/// Every later call returns that same glyph.
+			/// The first call creates the glyph and adds it to the default adorner. Every call
+			/// returns that same glyph.
 			/// </summary>
 			public override Glyph ControlGlyph
 			{
@@ -1011,7 +1011,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 					}
 					else
 						return _controlGlyph;
-					return null;
+					return _controlGlyph;
 				}
 			}
 
