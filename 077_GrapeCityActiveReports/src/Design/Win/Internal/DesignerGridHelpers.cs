@@ -116,13 +116,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		  SnapPoint2 bounds,
 		  ReportComponentDesigner item)
 		{
-			// The item's own left is added before the loop and then again on the loop's first
-			// pass. The loop needs a BodyDesigner ancestor and fails on a null parent.
+			// The item's own left is added before the loop, and each ancestor's left below the
+			// body in it. The loop needs a BodyDesigner ancestor and fails on a null parent.
 			bounds.ComponentLeft += item.ComponentLeft;
 			for (ReportComponentDesigner reportComponentDesigner = item; !(reportComponentDesigner.Parent is BodyDesigner); reportComponentDesigner = reportComponentDesigner.Parent)
-				bounds.ComponentLeft += reportComponentDesigner.ComponentLeft;
-			// The right edge moves only by the item's own left, not by the ancestor offsets added
-			// to the left edge.
+			{
+				bounds.ComponentLeft += reportComponentDesigner.Parent.ComponentLeft;
+				bounds.ComponentRight += reportComponentDesigner.Parent.ComponentLeft;
+			}
+			// The right edge moves by the item's own left as well as the ancestor offsets.
 			bounds.ComponentRight += item.ComponentLeft;
 			return bounds;
 		}
@@ -133,7 +135,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			bounds.ComponentTop += item.ComponentTop;
 			for (ReportComponentDesigner reportComponentDesigner = item; !(reportComponentDesigner.Parent is BodyDesigner); reportComponentDesigner = reportComponentDesigner.Parent)
-				bounds.ComponentTop += reportComponentDesigner.ComponentTop;
+			{
+				bounds.ComponentTop += reportComponentDesigner.Parent.ComponentTop;
+				bounds.ComponentBottom += reportComponentDesigner.Parent.ComponentTop;
+			}
 			bounds.ComponentBottom += item.ComponentTop;
 			return bounds;
 		}
