@@ -753,5 +753,31 @@ namespace GrapeCity.Tests
             var result = evaluate.Invoke(null, new object[] { Enterprise.Data.Expressions.ExpressionInfo.FromString("=Parameters!P.Value & \"-\" & Parameters!P.Value"), items });
             Assert.Equal("=\"x\" & \"-\" & \"x\"", result.ToString());
         }
+
+        /// <summary>
+        /// The explorer's field load (AsyncFieldsTask) whose source throws: its owner is told once that the load has
+        /// ended, with the error kept; a load aborted before it ends tells nobody.
+        /// </summary>
+        [Fact]
+        public void FailedFieldLoadIsReportedOnceAndNotAfterAnAbort()
+        {
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.ReportExplorer.AsyncFieldsTask", true);
+            var getFields = Delegate.CreateDelegate(type.GetConstructors().Single().GetParameters()[1].ParameterType,
+                typeof(PagedesDataTests).GetMethod(nameof(FieldsSourceThatFails), BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(
+                    type.GetProperty("Fields").PropertyType.GetGenericArguments()[0]));
+            foreach (var abort in new[] { false, true })
+            {
+                var task = Activator.CreateInstance(type, null, getFields);
+                var told = 0;
+                type.GetEvent("ResultReady").AddEventHandler(task, new EventHandler((s, e) => told++));
+                if (abort)
+                    type.GetMethod("Abort").Invoke(task, null);
+                type.GetMethod("ThreadProc").Invoke(task, null);
+                Assert.Equal(abort ? 0 : 1, told);
+                Assert.True((bool)type.GetMethod("HasException").Invoke(task, null));
+            }
+        }
+
+        private static List<T> FieldsSourceThatFails<T>() => throw new InvalidOperationException("no source");
     }
 }
