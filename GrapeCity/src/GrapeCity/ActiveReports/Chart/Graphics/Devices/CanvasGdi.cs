@@ -358,8 +358,6 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
         texture.WrapMode = repeat ? System.Drawing.Drawing2D.WrapMode.Tile : System.Drawing.Drawing2D.WrapMode.Clamp;
         if (!brushTransform.IsIdentity && (double) brushTransform.GetDeterminant() != 0.0)
           texture.MultiplyTransform(brushTransform.ToGdiMatrix(), MatrixOrder.Append);
-        // Any clip set earlier is dropped before the texture fill and is not restored afterwards.
-        this._graphics.ResetClip();
         using (System.Drawing.Drawing2D.GraphicsPath sysPath = path.ToGdiPath())
           this._graphics.FillPath((Brush) texture, sysPath);
       }
