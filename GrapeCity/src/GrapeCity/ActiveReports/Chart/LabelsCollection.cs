@@ -100,7 +100,7 @@ namespace GrapeCity.ActiveReports.Chart
 		/// <summary>
 		/// Copies collection to the value array.
 		/// </summary>
-		public void CopyTo(CustomAxis[] array, int index)
+		public void CopyTo(string[] array, int index)
 		{
 			List.CopyTo(array, index);
 		}
