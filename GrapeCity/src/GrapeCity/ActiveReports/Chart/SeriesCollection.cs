@@ -316,8 +316,8 @@ namespace GrapeCity.ActiveReports.Chart
         }
 
         /// <summary>
-        /// After a removal the remaining names must still be unique. If the check fails, the series
-        /// is inserted back at its old index and the exception is rethrown, which restores the
+        /// After a removal the remaining names must still be unique. If the check fails, the exception
+        /// is rethrown and the base class puts the series back at its old index, which restores the
         /// earlier contents for the caller.
         /// </summary>
         protected override void OnRemoveComplete(int index, object value)
@@ -333,9 +333,6 @@ namespace GrapeCity.ActiveReports.Chart
             }
             catch (ArgumentException ex)
             {
-                // Reinserting goes through OnInsertComplete again, so the series is renamed if
-                // blank, reattached and subscribed to ValueChanged a second time.
-                this.Insert(index, (Series)value);
                 throw ex;
             }
         }
