@@ -312,6 +312,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			// 
 			resources.ApplyResources(this.comboBoxBind5, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53112));
 			this.comboBoxBind5.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53112);
+			this.comboBoxBind5.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
+			this.comboBoxBind5.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
+			this.comboBoxBind5.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue5
 			// 
