@@ -791,7 +791,7 @@ namespace GrapeCity.ActiveReports.Chart
             return (List.Contains(value));
         }
 
-        public void CopyTo(CustomAxis[] array, int index)
+        public void CopyTo(string[] array, int index)
         {
             List.CopyTo(array, index);
         }
