@@ -367,8 +367,6 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
         if (!brushTransform.IsIdentity && brushTransform.GetDeterminant() != 0)
           brush.MultiplyTransform(brushTransform.ToMatrix(), MatrixOrder.Append);
 
-        // This clears any clip set earlier through SetClip, and it stays cleared after the fill.
-        this._g.ResetClip();
         using (var gdiPath = path.ToGdi())
           this._g.FillPath(brush, gdiPath);
       }
