@@ -400,8 +400,8 @@ namespace GrapeCity.ActiveReports.Chart
 
 		/// <summary>
 		/// Runs after the element has left the list. If the remaining series fail CheckValidity,
-		/// the series is put back at its old index and the ArgumentException is rethrown, so the
-		/// removal does not happen.
+		/// the ArgumentException is rethrown and the base class puts the series back at its old
+		/// index, so the removal does not happen.
 		/// </summary>
 		protected override void OnRemoveComplete(int index, object value)
 		{
@@ -419,10 +419,8 @@ namespace GrapeCity.ActiveReports.Chart
 			}
 			catch (ArgumentException)
 			{
-				// Restore deleted series
-				Insert(index, (Series)value);
-				// Rethrows the original exception after the restore, so the caller still sees the
-				// failure.
+				// Rethrows the original exception; the base class restores the deleted series, so the
+				// caller still sees the failure.
 				throw;
 			}
 		}
