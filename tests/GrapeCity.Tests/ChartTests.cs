@@ -214,5 +214,63 @@ namespace GrapeCity.Tests
 
             Assert.Equal("2 of 5", graph.Tooltip);
         }
+
+        [Fact]
+        public void ImageFillKeepsTheClipForItselfAndForLaterDrawing()
+        {
+            var png = new MemoryStream();
+            using (var red = new Bitmap(10, 10))
+            {
+                using (var graphics = System.Drawing.Graphics.FromImage(red))
+                    graphics.Clear(Color.Red);
+                red.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            png.Position = 0;
+            var top = new GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath();
+            top.AddRectangle(new RectangleF(0, 0, 100, 50));
+            var bottom = new GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath();
+            bottom.AddRectangle(new RectangleF(0, 50, 100, 50));
+            using (var bitmap = new Bitmap(100, 100))
+            {
+                using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.White);
+                    var canvas = new CanvasGdi(graphics);
+                    canvas.SetClip(new RectangleF(0, 0, 50, 100));
+                    canvas.FillPath(top, GrapeCity.ActiveReports.Chart.Drawing.Image.FromStream(png), true, 1, System.Numerics.Matrix3x2.Identity);
+                    canvas.FillPath(bottom, Color.Blue);
+                }
+                Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(25, 25).ToArgb());
+                Assert.Equal(Color.Blue.ToArgb(), bitmap.GetPixel(25, 75).ToArgb());
+                // Right of the clip both fills are cut off.
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(75, 25).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(75, 75).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void AxisLabelsAreCopiedIntoAStringArray()
+        {
+            var labels = new ChartArea(true).Axes["AxisX"].Labels;
+            labels.AddRange(new[] { "Q1", "Q2" });
+            var copy = new string[3];
+
+            labels.CopyTo(copy, 1);
+
+            Assert.Equal(new[] { null, "Q1", "Q2" }, copy);
+        }
+
+        [Fact]
+        public void SeriesRemovalRefusedForDuplicateNamesLeavesTheSeriesOnce()
+        {
+            var chart = new SharpGraphCore();
+            var costs = new Series { Name = "Costs" };
+            chart.Series.AddRange(new[] { new Series { Name = "Sales" }, new Series { Name = "Sales" }, costs });
+
+            Assert.Throws<ArgumentException>(() => chart.Series.Remove(costs));
+
+            Assert.Equal(3, chart.Series.Count);
+            Assert.Same(costs, chart.Series[2]);
+        }
     }
 }
