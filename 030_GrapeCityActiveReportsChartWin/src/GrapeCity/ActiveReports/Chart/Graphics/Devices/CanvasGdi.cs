@@ -368,8 +368,6 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
 					brush.MultiplyTransform(brushTransform.ToMatrix(), MatrixOrder.Append);
 				}
 
-				// Clears any clip set earlier, so image fills are limited only by the path.
-				_g.ResetClip();
 				using (var pathGdi = path.ToGdi())
 				{
 					_g.FillPath(brush, pathGdi);
