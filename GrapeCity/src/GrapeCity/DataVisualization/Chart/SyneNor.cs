@@ -66,6 +66,12 @@ namespace GrapeCity.DataVisualization.Chart
                         // every row.
                         var syntaxEngine = _ExcelSyntaxEngine._defaultSyntaxEngine();
                         var syntaxExpression = syntaxEngine.parse(expression);
+                        // An existing schema field with the outputAs name raises OptionError before
+                        // any row is given the new value.
+                        if (null != GrapeCity.DataVisualization.TypeScript.DictionaryExtension.get(dataSource._schema._fields, calculateOption.outputAs))
+                        {
+                            throw new OptionError(ErrorCode.UnexpectedValue, new object[] { calculateOption.outputAs });
+                        }
                         IDataField dataField = null;
                         foreach (var dataItem in dataSource._items)
                         {
@@ -81,12 +87,6 @@ namespace GrapeCity.DataVisualization.Chart
                             // null is stored as the field.
                             if (null == dataField)
                                 dataField = CreateDataField(dataItem, calculateOption.outputAs, dataSource);
-                        }
-                        // An existing schema field with the outputAs name raises OptionError. This
-                        // check runs only after every row has already been given the new value.
-                        if (null != GrapeCity.DataVisualization.TypeScript.DictionaryExtension.get(dataSource._schema._fields, calculateOption.outputAs))
-                        {
-                            throw new OptionError(ErrorCode.UnexpectedValue, new object[] { calculateOption.outputAs });
                         }
                         GrapeCity.DataVisualization.TypeScript.DictionaryExtension.set(dataSource._schema._fields, calculateOption.outputAs, dataField);
                     }
