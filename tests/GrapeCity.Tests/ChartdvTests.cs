@@ -522,5 +522,23 @@ namespace GrapeCity.Tests
 
             Assert.Equal(new[] { "aaaaaa", "bb cc" }, result.lines.Select(l => l.TrimEnd()));
         }
+
+        /// <summary>
+        /// A DV calculate transform whose output name is already a field of the data is refused, and the rows keep
+        /// their values. (The option error's message text lives in a resource this build lacks, so the refusal may
+        /// surface as a missing-resource error.)
+        /// </summary>
+        [Fact]
+        public void DvCalculateTransform_OntoAnExistingField_IsRefusedAndLeavesTheRows()
+        {
+            var row = new Dictionary<string, object> { ["a"] = 5d };
+            var schema = new Dv._DataSchema(new Dictionary<string, Dv.IDataField> { ["a"] = new Dv._NumberDataField("a", "d") }, "d");
+            var sources = new Dv._DataSourceDictionary();
+            sources._add(new Dv._DataSource(new List<object> { row }, null, schema));
+            var option = new GrapeCity.DataVisualization.Options._CalculateTransformOption { calculate = "1", outputAs = "a" };
+
+            Assert.ThrowsAny<Exception>(() => Dv._CalculateDataSourceTransformPlugin._defaultPlugin.transform(sources, option));
+            Assert.Equal(5d, row["a"]);
+        }
     }
 }
