@@ -95,7 +95,7 @@ namespace GrapeCity.BI.Data.DataProviders.Json
 
     /// <summary>
     /// A value opening with '[' or '{' is read up to its matching bracket. Anything else is read up
-    /// to ';', which is consumed. An empty value returns at once, leaving the ';' in the reader.
+    /// to ';', which is left for the caller's skip, as an empty value leaves it too.
     /// </summary>
     private static string ReadJson(StringReader reader)
     {
@@ -157,7 +157,6 @@ namespace GrapeCity.BI.Data.DataProviders.Json
           return sb.ToString();
       }
       sb.Append(ConnectionStringReader.ReadTo(reader, ';'));
-      reader.Read();
       return sb.ToString();
     }
 

@@ -181,8 +181,7 @@ namespace GrapeCity.BI.Data.DataProviders.Json
                     return sb.ToString();
                 default:
                     sb.Append(TextReaderHelper.ReadTo(reader, ';', false));
-                    // Consumes the ';' that ended the value.
-                    reader.Read();
+                    // Leaves the ';' that ended the value for the caller's skip that follows.
                     return sb.ToString();
             }
         }
