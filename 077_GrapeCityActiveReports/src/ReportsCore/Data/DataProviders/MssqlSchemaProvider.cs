@@ -106,12 +106,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 				command.CommandText = ForeignKeysQuery;
 				using (var reader = command.ExecuteReader())
 				{
-					// Source is read from the PK_ columns and target from the FK_ columns, so a
-					// ForeignKeyData points from the referenced table to the referencing one. Rows
+					// Source is read from the FK_ columns and target from the PK_ columns, so a
+					// ForeignKeyData points from the referencing table to the referenced one. Rows
 					// are grouped by key name and both tables to gather a composite key's column
 					// pairs. ToList is required because the reader is disposed when the using
 					// block ends, and a lazy result would read from a closed reader.
-					return reader.ReadAll().Select(f => new { record = f, data = new { name = f.GetString(ForeignKeySchema.Name), sourceTableSchema = f.GetString(ForeignKeySchema.ReferencedTableSchema), sourceTableName = f.GetString(ForeignKeySchema.ReferencedTableName), sourceColumn = f.GetString(ForeignKeySchema.ReferencedColumnName), targetTableSchema = f.GetString(ForeignKeySchema.TableSchema), targetTableName = f.GetString(ForeignKeySchema.TableName), targetColumn = f.GetString(ForeignKeySchema.ColumnName) } }).GroupBy(g => new { name = g.data.name, sourceTableSchema = g.data.sourceTableSchema, sourceTableName = g.data.sourceTableName, targetTableSchema = g.data.targetTableSchema, targetTableName = g.data.targetTableName }, h => h.data).Select(i => new ForeignKeyData(i.Key.name, i.Key.sourceTableSchema, i.Key.sourceTableName, i.Key.targetTableSchema, i.Key.targetTableName, i.Select(b => new ForeignKeyData.Relation(b.sourceColumn, b.targetColumn)))).ToList();
+					return reader.ReadAll().Select(f => new { record = f, data = new { name = f.GetString(ForeignKeySchema.Name), sourceTableSchema = f.GetString(ForeignKeySchema.TableSchema), sourceTableName = f.GetString(ForeignKeySchema.TableName), sourceColumn = f.GetString(ForeignKeySchema.ColumnName), targetTableSchema = f.GetString(ForeignKeySchema.ReferencedTableSchema), targetTableName = f.GetString(ForeignKeySchema.ReferencedTableName), targetColumn = f.GetString(ForeignKeySchema.ReferencedColumnName) } }).GroupBy(g => new { name = g.data.name, sourceTableSchema = g.data.sourceTableSchema, sourceTableName = g.data.sourceTableName, targetTableSchema = g.data.targetTableSchema, targetTableName = g.data.targetTableName }, h => h.data).Select(i => new ForeignKeyData(i.Key.name, i.Key.sourceTableSchema, i.Key.sourceTableName, i.Key.targetTableSchema, i.Key.targetTableName, i.Select(b => new ForeignKeyData.Relation(b.sourceColumn, b.targetColumn)))).ToList();
 				}
 			}
 		}
@@ -259,7 +259,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 		}
 
 		/// <summary>
-		/// Source is the referenced table and Target the referencing one, as filled by
+		/// Source is the referencing table and Target the referenced one, as filled by
 		/// GetForeignKeys. Relations holds one pair per key column.
 		/// </summary>
 		protected struct ForeignKeyData

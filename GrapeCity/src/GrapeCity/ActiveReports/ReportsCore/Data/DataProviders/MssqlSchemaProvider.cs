@@ -173,12 +173,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
                                 .ReadAll()
                                 .Select(ce => new { 
                                     name = ce.GetString(ForeignKeyFields.Name), 
-                                    sourceTableSchema = ce.GetString(ForeignKeyFields.ReferencedTableSchema),
-                                    sourceTableName = ce.GetString(ForeignKeyFields.ReferencedTableName), 
-                                    sourceColumn = ce.GetString(ForeignKeyFields.ReferencedColumnName),  
-                                    targetTableSchema = ce.GetString(ForeignKeyFields.TableSchema), 
-                                    targetTableName  = ce.GetString(ForeignKeyFields.TableName), 
-                                    targetColumn = ce.GetString(ForeignKeyFields.ColumnName)})
+                                    sourceTableSchema = ce.GetString(ForeignKeyFields.TableSchema),
+                                    sourceTableName = ce.GetString(ForeignKeyFields.TableName), 
+                                    sourceColumn = ce.GetString(ForeignKeyFields.ColumnName),  
+                                    targetTableSchema = ce.GetString(ForeignKeyFields.ReferencedTableSchema), 
+                                    targetTableName  = ce.GetString(ForeignKeyFields.ReferencedTableName), 
+                                    targetColumn = ce.GetString(ForeignKeyFields.ReferencedColumnName)})
                                 .GroupBy(ci => new { name = ci.name, sourceTableSchema = ci.sourceTableSchema, sourceTableName = ci.sourceTableName, targetTableSchema = ci.targetTableSchema, targetTableName = ci.targetTableName }, ci => ci)
                                 .Select(ci => new ForeignKeyData(ci.Key.name, ci.Key.sourceTableSchema, ci.Key.sourceTableName, ci.Key.targetTableSchema, ci.Key.targetTableName, ci.Select(by => new ForeignKeyData.Relation(by.sourceColumn, by.targetColumn))))
                                 .ToList();
