@@ -124,12 +124,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 							data = new
 							{
 								name = a.record.GetString(ForeignKeySchema.Name),
-								sourceSchema = a.record.GetString(ForeignKeySchema.ReferencedTableSchema),
-								sourceTable = a.record.GetString(ForeignKeySchema.ReferencedTableName),
-								sourceColumn = a.record.GetString(ForeignKeySchema.ReferencedColumnName),
-								targetSchema = a.sourceTableSchemaValue,
-								targetTable = a.record.GetString(ForeignKeySchema.TableName),
-								targetColumn = a.record.GetString(ForeignKeySchema.ColumnName)
+								sourceSchema = a.sourceTableSchemaValue,
+								sourceTable = a.record.GetString(ForeignKeySchema.TableName),
+								sourceColumn = a.record.GetString(ForeignKeySchema.ColumnName),
+								targetSchema = a.record.GetString(ForeignKeySchema.ReferencedTableSchema),
+								targetTable = a.record.GetString(ForeignKeySchema.ReferencedTableName),
+								targetColumn = a.record.GetString(ForeignKeySchema.ReferencedColumnName)
 							}
 						})
 						.GroupBy(a => new

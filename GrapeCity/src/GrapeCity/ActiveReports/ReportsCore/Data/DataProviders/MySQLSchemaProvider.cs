@@ -111,8 +111,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 
 		/// <summary>
 		/// Reads foreign keys and returns one entry per constraint and table pair, each holding its
-		/// column pairs. The schema named "source" is read from the PK_ columns and "target" from
-		/// the FK_ columns.
+		/// column pairs. The schema named "source" is read from the FK_ columns and "target" from
+		/// the PK_ columns.
 		/// </summary>
 		private static IEnumerable<ForeignKeyData> GetForeignKeys(DbConnection connection)
 		{
@@ -136,12 +136,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 							data = new
 							{
 								name = a.record.GetString("FK_NAME"),
-								sourceTableSchema = a.record.GetString("PK_TABLE_SCHEMA"),
-								sourceTableName = a.record.GetString(("PK_TABLE_NAME")),
-								sourceColumn = a.record.GetString(("PK_COLUMN_NAME")),
-								targetTableSchema = a.sourceTableSchemaValue,
-								targetTableName = a.record.GetString(("FK_TABLE_NAME")),
-								targetColumn = a.record.GetString(("FK_COLUMN_NAME")),
+								sourceTableSchema = a.sourceTableSchemaValue,
+								sourceTableName = a.record.GetString(("FK_TABLE_NAME")),
+								sourceColumn = a.record.GetString(("FK_COLUMN_NAME")),
+								targetTableSchema = a.record.GetString("PK_TABLE_SCHEMA"),
+								targetTableName = a.record.GetString(("PK_TABLE_NAME")),
+								targetColumn = a.record.GetString(("PK_COLUMN_NAME")),
 							},
 						})
 						.GroupBy(a => new
