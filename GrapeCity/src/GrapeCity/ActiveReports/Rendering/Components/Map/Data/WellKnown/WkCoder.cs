@@ -225,7 +225,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown
 			{
 				int offset = 0;
 
-				return ReadShape(bytes, ref offset);
+				return ReadShape((byte[])bytes.Clone(), ref offset);
 			}
 
 			public static GeoShape FromBase64String(string str)
@@ -488,8 +488,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown
 			private static double ReadDouble(byte[] bytes, ref int offset, WkbByteOrder order)
 			{
 				// The bytes are reversed only when the host's endianness differs from the stored
-				// order. The reversal happens in place in the caller's array, so after a read
-				// those bytes are in host order.
+				// order. The reversal happens in place in the decoder's copy of the caller's
+				// array, so after a read those bytes are in host order.
 				if (BitConverter.IsLittleEndian ^ order == WkbByteOrder.LittleEndian)
 				{
 					Array.Reverse(bytes, offset, 8);
