@@ -191,12 +191,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 							data = new
 							{
 								name = record.GetString("FK_NAME"),
-								sourceTableSchema = record.GetString("PK_TABLE_SCHEMA"),
-								sourceTableName = record.GetString("PK_TABLE_NAME"),
-								sourceColumn = record.GetString("PK_COLUMN_NAME"),
-								targetTableSchema = record.GetString("FK_TABLE_SCHEMA"),
-								targetTableName = record.GetString("FK_TABLE_NAME"),
-								targetColumn = record.GetString("FK_COLUMN_NAME"),
+								sourceTableSchema = record.GetString("FK_TABLE_SCHEMA"),
+								sourceTableName = record.GetString("FK_TABLE_NAME"),
+								sourceColumn = record.GetString("FK_COLUMN_NAME"),
+								targetTableSchema = record.GetString("PK_TABLE_SCHEMA"),
+								targetTableName = record.GetString("PK_TABLE_NAME"),
+								targetColumn = record.GetString("PK_COLUMN_NAME"),
 							}
 						})
 						.GroupBy(a => new { a.data.name, a.data.sourceTableSchema, a.data.sourceTableName, a.data.targetTableSchema, a.data.targetTableName }, a => a.data)

@@ -213,12 +213,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 						mapped = new
 						{
 							name = record.GetString("FK_NAME"),
-							sourceTableSchema = record.GetString("PK_TABLE_SCHEMA"),
-							sourceTableName = record.GetString("PK_TABLE_NAME"),
-							sourceColumn = record.GetString("PK_COLUMN_NAME"),
-							targetTableSchema = record.GetString("FK_TABLE_SCHEMA"),
-							targetTableName = record.GetString("FK_TABLE_NAME"),
-							targetColumn = record.GetString("FK_COLUMN_NAME")
+							sourceTableSchema = record.GetString("FK_TABLE_SCHEMA"),
+							sourceTableName = record.GetString("FK_TABLE_NAME"),
+							sourceColumn = record.GetString("FK_COLUMN_NAME"),
+							targetTableSchema = record.GetString("PK_TABLE_SCHEMA"),
+							targetTableName = record.GetString("PK_TABLE_NAME"),
+							targetColumn = record.GetString("PK_COLUMN_NAME")
 						}
 					})
 							group row.mapped by new

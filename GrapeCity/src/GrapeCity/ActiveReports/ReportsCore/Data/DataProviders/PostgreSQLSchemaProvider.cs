@@ -127,21 +127,21 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 
 				using (var records = cmd.ExecuteReader())
 				{
-					// The source fields are read from the PK_ columns and the target fields from
-					// the FK_ columns, so a key's source is the referenced table and its target is
-					// the referencing table. ToList runs the whole query before the reader and
+					// The source fields are read from the FK_ columns and the target fields from
+					// the PK_ columns, so a key's source is the referencing table and its target is
+					// the referenced table. ToList runs the whole query before the reader and
 					// command are disposed; a lazy sequence returned here would be read after
 					// disposal.
 					return (from column in records.ReadAll()
 							select (
 									record: column,
 									data: (name: column.GetString(ForeignKeyColumnNames.Name),
-											sourceTableSchema: column.GetString(ForeignKeyColumnNames.ReferencedTableSchema),
-											sourceTableName: column.GetString(ForeignKeyColumnNames.ReferencedTableName),
-											sourceColumn: column.GetString(ForeignKeyColumnNames.ReferencedColumnName),
-											targetTableSchema: column.GetString(ForeignKeyColumnNames.TableSchema),
-											targetTableName: column.GetString(ForeignKeyColumnNames.TableName),
-											targetColumn: column.GetString(ForeignKeyColumnNames.ColumnName))
+											sourceTableSchema: column.GetString(ForeignKeyColumnNames.TableSchema),
+											sourceTableName: column.GetString(ForeignKeyColumnNames.TableName),
+											sourceColumn: column.GetString(ForeignKeyColumnNames.ColumnName),
+											targetTableSchema: column.GetString(ForeignKeyColumnNames.ReferencedTableSchema),
+											targetTableName: column.GetString(ForeignKeyColumnNames.ReferencedTableName),
+											targetColumn: column.GetString(ForeignKeyColumnNames.ReferencedColumnName))
 									))
 							.GroupBy(item => (item.data.name, item.data.sourceTableSchema, item.data.sourceTableName, item.data.targetTableSchema, item.data.targetTableName),
 									item => item.data)
