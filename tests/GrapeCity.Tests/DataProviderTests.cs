@@ -1,9 +1,11 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.Core.DataProviders.Excel;
+using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.BI.Data.DataProviders.Json;
 using Xunit;
@@ -208,6 +210,67 @@ namespace GrapeCity.Tests
 
             Assert.Equal(new[] { "a" }, names);
             Assert.Equal(new object[] { 1, "x", DBNull.Value }, rows.Select(r => r[0]));
+        }
+
+        [Fact]
+        public void PostgreSqlForeignKeyRunsFromTheReferencingTable()
+        {
+            // Orders.CustomerId references Customers.Id: the key's source is Orders, as the query designer reads it.
+            var tables = new DataTable();
+            foreach (var name in new[] { "TABLE_SCHEMA", "TABLE_NAME", "TABLE_TYPE", "COLUMN_NAME", "DATA_TYPE", "IS_NULLABLE", "IS_PRIMARY_KEY" })
+                tables.Columns.Add(name);
+            tables.Rows.Add("public", "Customers", "BASE TABLE", "Id", "integer", "NO", "1");
+            tables.Rows.Add("public", "Orders", "BASE TABLE", "Id", "integer", "NO", "1");
+            tables.Rows.Add("public", "Orders", "BASE TABLE", "CustomerId", "integer", "YES", "0");
+            var keys = new DataTable();
+            foreach (var name in new[] { "FK_NAME", "FK_TABLE_SCHEMA", "FK_TABLE_NAME", "FK_COLUMN_NAME", "PK_NAME", "PK_TABLE_SCHEMA", "PK_TABLE_NAME", "PK_COLUMN_NAME" })
+                keys.Columns.Add(name);
+            keys.Rows.Add("orders_customer_fk", "public", "Orders", "CustomerId", "customers_pkey", "public", "Customers", "Id");
+
+            var key = new PostgreSQLSchemaProvider().GetSchema(new FakeConnection(tables, keys)).ForeignKeys.Single();
+
+            Assert.Equal("Orders", key.Source.Name.Name);
+            Assert.Equal(new[] { "CustomerId" }, key.SourceColumns.Select(c => c.Name));
+            Assert.Equal("Customers", key.Destination.Name.Name);
+            Assert.Equal(new[] { "Id" }, key.DestinationColumns.Select(c => c.Name));
+        }
+
+        /// <summary>An open connection whose commands read the key table for a foreign key query and the table table otherwise.</summary>
+        private sealed class FakeConnection : DbConnection
+        {
+            private readonly DataTable _tables, _keys;
+            public FakeConnection(DataTable tables, DataTable keys) { _tables = tables; _keys = keys; }
+            public override string ConnectionString { get; set; }
+            public override string Database => "";
+            public override string DataSource => "";
+            public override string ServerVersion => "";
+            public override ConnectionState State => ConnectionState.Open;
+            public override void ChangeDatabase(string databaseName) { }
+            public override void Close() { }
+            public override void Open() { }
+            protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) => throw new NotSupportedException();
+            protected override DbCommand CreateDbCommand() => new FakeCommand(this);
+
+            private sealed class FakeCommand : DbCommand
+            {
+                private readonly FakeConnection _connection;
+                public FakeCommand(FakeConnection connection) { _connection = connection; }
+                public override string CommandText { get; set; }
+                public override int CommandTimeout { get; set; }
+                public override CommandType CommandType { get; set; }
+                public override bool DesignTimeVisible { get; set; }
+                public override UpdateRowSource UpdatedRowSource { get; set; }
+                protected override DbConnection DbConnection { get; set; }
+                protected override DbParameterCollection DbParameterCollection => throw new NotSupportedException();
+                protected override DbTransaction DbTransaction { get; set; }
+                public override void Cancel() { }
+                public override int ExecuteNonQuery() => throw new NotSupportedException();
+                public override object ExecuteScalar() => throw new NotSupportedException();
+                public override void Prepare() { }
+                protected override DbParameter CreateDbParameter() => throw new NotSupportedException();
+                protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) =>
+                    (CommandText.Contains("REFERENTIAL_CONSTRAINTS") ? _connection._keys : _connection._tables).CreateDataReader();
+            }
         }
     }
 }

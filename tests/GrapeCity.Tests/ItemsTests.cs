@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf;
 using GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI;
+using GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -99,6 +100,20 @@ namespace GrapeCity.Tests
                 Assert.Equal(100m, rows[0][0]);
                 Assert.Equal(DBNull.Value, rows[1][0]);
             }
+        }
+
+        [Fact]
+        public void MapWkb_InTheOtherByteOrder_DecodesTwiceTheSameAndLeavesTheBytes()
+        {
+            // A point (1.5, -2) written in the byte order the host does not use.
+            var wkb = WkCoder.ToByteArray(new GeoPoint(1.5, -2), BitConverter.IsLittleEndian ? WkCoder.WkbByteOrder.BigEndian : WkCoder.WkbByteOrder.LittleEndian);
+            var copy = (byte[])wkb.Clone();
+
+            var first = Assert.IsType<GeoPoint>(WkCoder.FromByteArray(wkb));
+            Assert.Equal(copy, wkb);
+            var second = Assert.IsType<GeoPoint>(WkCoder.FromByteArray(wkb));
+            Assert.Equal(new[] { 1.5, -2 }, new[] { first.X, first.Y });
+            Assert.Equal(new[] { 1.5, -2 }, new[] { second.X, second.Y });
         }
 
         private static void WriteBigEndian(BinaryWriter w, int value) => w.Write(Enumerable.Reverse(BitConverter.GetBytes(value)).ToArray());
