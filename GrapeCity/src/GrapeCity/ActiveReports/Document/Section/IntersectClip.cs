@@ -115,11 +115,8 @@ namespace GrapeCity.ActiveReports.Document.Section
           writer.Write(Globals.InchesToTwipsX(_width));
         else
           writer.Write(m_nWidth);
-        // When derived, the height is written 14 twips shorter than the converted inches, e.g. 1
-        // inch becomes 1440 - 14 = 1426 twips if InchesToTwipsY maps one inch to 1440; a stored
-        // raw height is written without this change.
         if (-1 == m_nHeight)
-          writer.Write(Globals.InchesToTwipsY(_height) - 14);
+          writer.Write(Globals.InchesToTwipsY(_height));
         else
           writer.Write(m_nHeight);
       }
