@@ -46,9 +46,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 }
                 else
                 {
-                    // Removing the start break from StartAndEnd leaves End; otherwise the location
-                    // becomes None.
-                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd
+                    // Removing the start break from StartAndEnd or End leaves End; otherwise the
+                    // location becomes None.
+                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd || PageBreak.BreakLocation == BreakLocation.End
                         ? BreakLocation.End
                         : BreakLocation.None;
                 }
@@ -82,9 +82,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 }
                 else
                 {
-                    // Removing the end break from StartAndEnd leaves Start; otherwise the location
-                    // becomes None.
-                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd
+                    // Removing the end break from StartAndEnd or Start leaves Start; otherwise the
+                    // location becomes None.
+                    PageBreak.BreakLocation = PageBreak.BreakLocation == BreakLocation.StartAndEnd || PageBreak.BreakLocation == BreakLocation.Start
                         ? BreakLocation.Start
                         : BreakLocation.None;
                 }
