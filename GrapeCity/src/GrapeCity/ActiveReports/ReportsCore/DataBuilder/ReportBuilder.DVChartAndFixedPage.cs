@@ -183,10 +183,6 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                         rdlFixedPage.Pages.SelectMany(page => Fields(page.Style)),
                         Empty<Region>()
                     ),
-                    grouping == null ?
-
-                    Empty<GrapeCity.Enterprise.Data.DataEngine.Definitions.Filter>() :
-
                     Filters(rdlFixedPage.Filters),
                     Group(grouping ??
                           (useXmlDataSource
