@@ -12,9 +12,9 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override IAnnotation _clone()
         {
-            // The copy carries only the transform info; width, height and rotation start from the
-            // constructor defaults instead of this instance's values.
-            var clone = new _RectangleAnnotation(default(double?), default(double?), default(double?));
+            // The copy carries width, height, rotation (stored in radians, passed in degrees) and
+            // the transform info.
+            var clone = new _RectangleAnnotation(_width, _height, rotate * 180 / System.Math.PI);
             if (_transformInfo != null)
             {
                 clone._transformInfo = _transformInfo.clone();

@@ -1,12 +1,12 @@
 namespace GrapeCity.DataVisualization.Chart {
 
     /// <summary>
-    /// Clone copies only the transform info; width, height and rotation angle start from
-    /// constructor defaults.
+    /// Clone copies width, height, rotation angle and the transform info.
     /// </summary>
     public class _RectangleAnnotation : _RotatableAnnotation {
         public override IAnnotation _clone() {
-            var annotation = new _RectangleAnnotation();
+            // The rotation is stored in radians and the constructor takes degrees.
+            var annotation = new _RectangleAnnotation(this._width, this._height, this.rotate * 180 / GrapeCity.DataVisualization.TypeScript.Math.PI);
             if (this._transformInfo != null) {
                 annotation._transformInfo = this._transformInfo.clone();
             }
