@@ -335,6 +335,19 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A cloned DV rectangle annotation keeps its width, height and rotation: 40 by 20 turned 90 degrees.
+        /// </summary>
+        [Fact]
+        public void DvRectangleAnnotation_Clone_KeepsItsSizeAndRotation()
+        {
+            var clone = (Dv._RectangleAnnotation)new Dv._RectangleAnnotation(40, 20, 90)._clone();
+
+            Assert.Equal(40, clone.width);
+            Assert.Equal(20, clone.height);
+            Assert.Equal(Math.PI / 2, clone.rotate.Value, 9);
+        }
+
+        /// <summary>
         /// Cutting a DV number to a precision keeps its exponent: 1.2345E-20 cut to two decimals is 1.23E-20.
         /// </summary>
         [Fact]
