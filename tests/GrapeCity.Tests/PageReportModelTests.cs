@@ -161,6 +161,19 @@ namespace GrapeCity.Tests
             band.PageBreakAtStart = false;
             Assert.Equal(BreakLocation.End, band.PageBreak.BreakLocation);
         }
+
+        [Fact]
+        public void ClearingOneBreakOfABandedListGroupKeepsTheOther()
+        {
+            var group = new BandedListGroup();
+            group.PageBreakAtStart = true;
+            group.PageBreakAtEnd = false;
+            Assert.Equal(BreakLocation.Start, group.PageBreak.BreakLocation);
+
+            group.PageBreak.BreakLocation = BreakLocation.End;
+            group.PageBreakAtStart = false;
+            Assert.Equal(BreakLocation.End, group.PageBreak.BreakLocation);
+        }
 #pragma warning restore CS0618
 
         [Fact]

@@ -23,5 +23,24 @@ namespace GrapeCity.Tests
             var names = query.Content.Regions.OfType<Definitions.DataSet>().Select(d => d.Name).ToArray();
             Assert.Equal(new[] { "FromCsv", "FromJson", "FromTable", "Cycle" }, names);
         }
+
+        [Fact]
+        public void FixedPageWithoutGroupExpressionsKeepsItsFilters()
+        {
+            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+            var locator = new DefaultResourceLocator(new Uri(folder + Path.DirectorySeparatorChar));
+            var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator).DeserializeRoot(new FileInfo(Path.Combine(folder, "datasets.rdlx")));
+            var fixedPage = new FixedPage { Name = "Cars", DataSetName = "FromCsv" };
+            fixedPage.Pages.Add(new Page());
+            var filter = new Filter { FilterExpression = "=Fields!Kind.Value", Operator = FilterOperator.Equal };
+            filter.FilterValues.Add("Sedan");
+            fixedPage.Filters.Add(filter);
+            report.Body.ReportItems.Add(fixedPage);
+
+            var query = ReportBuilder.Build(new ReportBuilder.Context(report, locator, new ReportStore(report, locator)), report, true);
+
+            var list = query.Content.Regions.OfType<Definitions.DataSet>().Single(d => d.Name == "FromCsv").Content.Regions.OfType<Definitions.List>().Single();
+            Assert.Equal("=Fields!Kind.Value", Assert.Single(list.Filters).Expression.ToString());
+        }
     }
 }

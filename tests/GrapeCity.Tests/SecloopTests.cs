@@ -364,6 +364,21 @@ namespace Sample {
         }
 
         [Fact]
+        public void ClipBuiltInCodeSavedInAnOldFileVersionLoadsBackItsHeight()
+        {
+            var clip = new IntersectClip(new RectangleF(0.5f, 0.25f, 2f, 1f));
+            var stream = new MemoryStream();
+            typeof(IntersectClip).GetMethod("Write", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(clip, new object[] { new BinaryWriter(stream), (short)2 });
+            stream.Position = 0;
+            var reader = new BinaryReader(stream);
+            reader.ReadInt16();
+
+            var loaded = IntersectClip.CreateRead(reader, 2);
+
+            Assert.Equal(new RectangleF(0.5f, 0.25f, 2f, 1f), loaded.Bounds);
+        }
+
+        [Fact]
         public void BorderWithACustomColourComesBackFromItsText()
         {
             var converter = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Border));
