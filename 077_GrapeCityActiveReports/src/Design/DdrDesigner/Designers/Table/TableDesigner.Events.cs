@@ -396,6 +396,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 							tableCell.ReportItems.Clear();
 							itemsWas.ForEach(tableCell.ReportItems.Add);
 							DesignerHelpers.DestroyRecursively(GetDesignerHost(), value, null, true);
+							// An old item of the new item's name was destroyed above to free the
+							// name; with the new item gone it is sited again, and its new designer
+							// takes the cell.
+							if (assigned)
+							{
+								itemsWas.ForEach(item => DesignerHelpers.SiteReportComponent(GetDesignerHost(), item));
+								cell.Designer = GetDesignerHost().GetDesigner(itemsWas.First(item => item.Name == value.Name)) as ReportItemDesigner;
+								BehaviorService.AddToDefaultAdorner(cell.Designer);
+								Controls.Add(cell.Designer);
+							}
 							var service = ((System.Windows.Forms.Design.IUIService)GetDesignerHost().GetService(typeof(System.Windows.Forms.Design.IUIService)));
 							service.ShowMessage(GrapeCity.ActiveReports.Design.Resources.CommonResources.TableOperationRollbackMessage,
 								GrapeCity.ActiveReports.Design.Resources.CommonResources.TableOperationCaption,

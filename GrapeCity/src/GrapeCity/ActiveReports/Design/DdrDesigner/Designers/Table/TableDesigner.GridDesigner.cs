@@ -414,6 +414,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					cellTableCell.ReportItems.Clear();
 					EnumerableExtensions3.ForEach(itemsInCell, cellTableCell.ReportItems.Add);
 					ReportDesignHelpers.DestroyRecursively(GetDesignerHost(), reportItem, removeLocalizedResources: true);
+					// An old item of the new item's name was destroyed above to free the name; with
+					// the new item gone it is sited again, and its new designer takes the cell.
+					if (hasSameReportItem)
+					{
+						EnumerableExtensions3.ForEach(itemsInCell, item => ReportDesignHelpers.SiteReportComponent(GetDesignerHost(), item));
+						cell.Designer = GetDesignerHost().GetDesigner(itemsInCell.First(item => item.Name == reportItem.Name)) as ReportItemDesigner;
+						BehaviorService.AddToDefaultAdorner(cell.Designer);
+						this.Controls.Add(cell.Designer);
+					}
 					var uiService = GetDesignerHost().GetService(typeof(IUIService)) as IUIService;
 					uiService.ShowMessage(Resources.CommonResources.TableOperationRollbackMessage, Resources.CommonResources.TableOperationCaption, MessageBoxButtons.OK);
 					return false;
