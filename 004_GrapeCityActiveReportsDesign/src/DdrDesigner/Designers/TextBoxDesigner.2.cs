@@ -295,8 +295,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     return null;
 
                 EE.ExpressionInfo state = TextBox.ToggleImage.InitialState;
-                // A valid constant is shown as the enum name rather than as a Boolean: true
-                // becomes "Expanded" and false "Collapsed". Non-constant expressions, or a missing
+                // A valid constant is shown as the enum name rather than as a Boolean: as at run
+                // time, true or "Expanded" in any case becomes "Expanded" and any other constant
+                // "Collapsed". Non-constant expressions, or a missing
                 // evaluator service, return the stored expression unchanged.
                 if (state.IsConstant)
                 {
@@ -305,7 +306,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     {
                         if (evaluator.IsValid(state))
                             return EE.ExpressionInfo.Parse(
-                                Convert.ToBoolean(evaluator.Evaluate(state))
+                                Convert.ToString(evaluator.Evaluate(state)) is var text &&
+                                (string.Equals(text, bool.TrueString, StringComparison.OrdinalIgnoreCase) ||
+                                 string.Equals(text, InitialToggleStateValue.Expanded.ToString(), StringComparison.OrdinalIgnoreCase))
                                     ? InitialToggleStateValue.Expanded.ToString()
                                     : InitialToggleStateValue.Collapsed.ToString(),
                                 EE.ExpressionResultType.String);

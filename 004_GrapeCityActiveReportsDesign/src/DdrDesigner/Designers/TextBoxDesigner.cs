@@ -324,14 +324,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					return null;
 				var expression = TextBox.ToggleImage.InitialState;
 				// A constant is shown as Expanded or Collapsed rather than True or False, matching
-				// the names the setter accepts. Expressions, and constants the service cannot
+				// the names the setter accepts; as at run time, True or Expanded in any case shows
+				// Expanded and any other constant Collapsed. Expressions, and constants the service cannot
 				// evaluate, are returned as they are.
 				if (expression.IsConstant)
 				{
 					if (ReportItem.Site.GetService(typeof(IExpressionEvaluatorService)) is IExpressionEvaluatorService expressionEvaluatorService &&
 						expressionEvaluatorService.IsValid(expression))
 					{
-						var value = (Convert.ToBoolean(expressionEvaluatorService.Evaluate(expression)))
+						var text = Convert.ToString(expressionEvaluatorService.Evaluate(expression));
+						var value = (string.Equals(text, bool.TrueString, StringComparison.OrdinalIgnoreCase) || string.Equals(text, InitialToggleStateValue.Expanded.ToString(), StringComparison.OrdinalIgnoreCase))
 							? InitialToggleStateValue.Expanded.ToString()
 							: InitialToggleStateValue.Collapsed.ToString();
 						return ExpressionInfo.FromString(value, ExpressionResultType.String);

@@ -305,14 +305,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         {
             // Shows a constant, valid toggle state as the word Expanded or Collapsed instead of
             // the stored Boolean. A non-constant or invalid expression, or no evaluator service,
-            // passes through unchanged. Returns null when the item is not a text box.
+            // passes through unchanged. Returns null when the item is not a text box. As at run
+            // time, True or Expanded in any case shows Expanded and any other constant Collapsed.
             get => TextBox == null
                 ? null
                 : TextBox.ToggleImage.InitialState is var initial && initial.IsConstant &&
                   ReportItem.Site.GetService(typeof(IExpressionEvaluatorService)) is
                       IExpressionEvaluatorService evaluatorService &&
                   evaluatorService.IsValid(initial)
-                    ? ExpressionInfo.Parse(Convert.ToBoolean(evaluatorService.Evaluate(initial))
+                    ? ExpressionInfo.Parse(Convert.ToString(evaluatorService.Evaluate(initial)) is var text &&
+                                           (string.Equals(text, bool.TrueString, StringComparison.OrdinalIgnoreCase) ||
+                                            string.Equals(text, nameof(InitialToggleStateValue.Expanded), StringComparison.OrdinalIgnoreCase))
                         ? nameof(InitialToggleStateValue.Expanded)
                         : nameof(InitialToggleStateValue.Collapsed), ExpressionResultType.Variant)
                     : initial;

@@ -410,11 +410,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 {
                     var evaluator = ReportItem.Site.GetService(typeof(IExpressionEvaluatorService)) as IExpressionEvaluatorService;
                     // A constant state is shown as the word Expanded or Collapsed rather than
-                    // True/False. Any non-empty string other than True or False makes
-                    // Convert.ToBoolean throw, so only constants the evaluator accepts as valid
-                    // reach this conversion.
+                    // True/False. As when the report is run, True or Expanded in any case means
+                    // expanded and any other constant collapsed.
                     if(evaluator != null && evaluator.IsValid(state))
-                        return ExpressionInfo.Parse(Convert.ToBoolean(evaluator.Evaluate(state)) ? InitialToggleStateValue.Expanded.ToString() : InitialToggleStateValue.Collapsed.ToString(), ExpressionResultType.Variant);
+                    {
+                        var text = Convert.ToString(evaluator.Evaluate(state));
+                        var expanded = string.Equals(text, "True", StringComparison.OrdinalIgnoreCase) || string.Equals(text, InitialToggleStateValue.Expanded.ToString(), StringComparison.OrdinalIgnoreCase);
+                        return ExpressionInfo.Parse(expanded ? InitialToggleStateValue.Expanded.ToString() : InitialToggleStateValue.Collapsed.ToString(), ExpressionResultType.Variant);
+                    }
                 }
 
                 return state;
