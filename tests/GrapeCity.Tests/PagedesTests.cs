@@ -312,6 +312,53 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// A rectangle of the name of a table cell's text box, too wide for the cell, given to that cell: the designer
+        /// says it cannot be done, and the cell keeps its text box, sited in the designer with its designer and value.
+        /// </summary>
+        [Fact]
+        public void TableCellRefusingATooLargeItemOfItsItemsNameKeepsItsItem() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var host = Host(designer);
+                var table = (Table)Item(designer, "CarTable");
+                var tableDesigner = host.GetDesigner(table);
+                var grid = Library.GetType("GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner", true);
+                var cellItems = table.Details.TableRows[0].TableCells[1].ReportItems;
+                var old = (TextBox)cellItems[0];
+                var cell = ((IEnumerable)grid.GetProperty("Cells").GetValue(tableDesigner)).Cast<object>()
+                    .Single(c => c != null && ((IDesigner)Get(c, "Designer")).Component == old);
+                var wide = new GrapeCity.ActiveReports.PageReportModel.Container { Name = old.Name, Width = "1in", Height = "0.25in" };
+                wide.ReportItems.Add(new TextBox { Name = "WideBox", Left = "5in", Width = "1in", Height = "0.25in" });
+                string shown = null;
+                var closer = Watch(f =>
+                {
+                    if (f.GetType().Name != "MessageBoxForm" || !f.Visible)
+                        return false;
+                    shown = f.Text;
+                    f.Close();
+                    return true;
+                });
+                bool assigned;
+                try
+                {
+                    assigned = (bool)grid.GetMethod("AssignReportItemToCell").Invoke(tableDesigner, new object[] { wide, cell });
+                }
+                finally
+                {
+                    closer.Stop();
+                }
+                Assert.False(assigned);
+                Assert.NotNull(shown);
+                Assert.Same(old, cellItems.Cast<ReportItem>().Single());
+                Assert.Equal("PriceCell", old.Site?.Name);
+                Assert.Same(host.GetDesigner(old), Get(cell, "Designer"));
+                Assert.Equal("=Fields!Price.Value", old.Value.ToString());
+            }
+        });
+
+        /// <summary>
         /// A matrix from the toolbox: a static column added before the others (as a field dropped at a cell's left edge
         /// adds it) takes its width entry at its own place, so the columns after it keep theirs; and its Delete Row Group
         /// command run with no group index fails without leaving the designer in an open transaction.
@@ -503,6 +550,29 @@ namespace GrapeCity.Tests
                 var box = Item(designer, "MakeBox");
                 foreach (var label in new[] { "Unicode Bidi", "Calendar", "Direction", "Size", "CanGrow", "CanShrink", "Writing Mode" })
                     Assert.DoesNotMatch("x-axis|Image element|Data Visualization|histrop|Char ", Entry(designer, grid, box, label).PropertyDescriptor.Description);
+            }
+        });
+
+        /// <summary>
+        /// A text box's initial toggle state set to a member name in lower case, which the setter stores as it is, reads
+        /// back as the state the report runs with, Expanded or Collapsed, instead of throwing.
+        /// </summary>
+        [Fact]
+        public void InitialToggleStateInLowerCaseReadsBackAsItsState() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"));
+                var box = (TextBox)Item(designer, "PriceBox");
+                var boxDesigner = Host(designer).GetDesigner(box);
+                var state = boxDesigner.GetType().GetProperty("InitialToggleState");
+                state.SetValue(boxDesigner, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("expanded"));
+                Assert.Equal("expanded", box.ToggleImage.InitialState.ToString());
+                Assert.Equal("Expanded", state.GetValue(boxDesigner).ToString());
+                state.SetValue(boxDesigner, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("collapsed"));
+                Assert.Equal("Collapsed", state.GetValue(boxDesigner).ToString());
+                state.SetValue(boxDesigner, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Expanded"));
+                Assert.Equal("Expanded", state.GetValue(boxDesigner).ToString());
             }
         });
 
