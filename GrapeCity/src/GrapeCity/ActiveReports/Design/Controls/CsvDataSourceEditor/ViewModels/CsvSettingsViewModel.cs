@@ -191,8 +191,8 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels
 
                 switch (e.ListChangedType) {
                     case ListChangedType.ItemAdded:
-                        if (DataType == CsvDataType.Delimited) {
-                            // Delimited columns get the minimum width of 1.
+                        if (DataType == CsvDataType.Fixed) {
+                            // Fixed columns get the minimum width of 1.
                             _columns[e.NewIndex].Column.Width = MinColumWidth;
                         }
                         _csvConnectionString.Columns.Add(_columns[e.NewIndex].Column);
@@ -324,12 +324,12 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels
                 // Both branches mutate columns and separators with previews suppressed or
                 // deferred; one preview follows from the DataType change notification.
                 switch (value) {
-                    case CsvDataType.Delimited:
+                    case CsvDataType.Fixed:
                         ClearDelimitedValues();
                         // Every existing column gets width 1.
                         _columns.ForEach(c => c.Width = MinColumWidth);
                         break;
-                    case CsvDataType.Fixed:
+                    case CsvDataType.Delimited:
                         // Clears the columns, then puts back the default separators, qualifier and
                         // possibly headers.
                         _columns.Clear();
@@ -545,8 +545,8 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels
                         Type = _csvCoreImplementation.ConvertType(column.DataType),
                     })
                     {
-                        // In fixed mode the width is null, which becomes 0 in the column.
-                        Width = (DataType == CsvDataType.Fixed) ? null : new int?(MinColumnWidth)
+                        // In delimited mode the width is null, which becomes 0 in the column.
+                        Width = (DataType == CsvDataType.Delimited) ? null : new int?(MinColumnWidth)
                     };
                     Columns.Add(columnVM);
                 }
