@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels
         public CsvColumnViewModel()
         {
             // A new column starts as an unnamed string column with width 0; the settings view
-            // model sets a width when the list is delimited.
+            // model sets a width when the list is fixed.
             Column = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString.Column();
             Column.Type = GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString.ColumnType.String;
             Column.Name = string.Empty;
