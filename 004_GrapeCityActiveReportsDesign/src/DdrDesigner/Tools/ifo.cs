@@ -212,9 +212,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEdito
 			var component = (T)context.Instance;
 			var provider2 = PropertyItemProvider.Create(component);
 			// Editing is done by running the command on the component's property item provider;
-			// null is returned because the command applies the change itself.
+			// the incoming value is returned because the command applies the change itself.
 			provider2.ExecuteCommand(_commandId, new[] { 0 }, out _);
-			return null;
+			return value;
 		}
 	}
 }

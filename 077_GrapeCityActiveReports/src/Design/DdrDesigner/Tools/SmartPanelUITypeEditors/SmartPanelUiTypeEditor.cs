@@ -34,8 +34,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEdito
 			var propertyProvider = PropertyItemProvider.Create(instance);
 			propertyProvider.ExecuteCommand(_commandId, new int[1], out _);
 
-			// Returns null because the command changes the component directly.
-			return null;
+			// Returns the incoming value because the command changes the component directly.
+			return value;
 		}
 	}
 }

@@ -48,9 +48,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEdito
                     0
                 }, out properties);
 
-            // Returns null rather than the incoming value, so the grid gets nothing back from this
-            // editor.
-            return null;
+            // Returns the incoming value, so the grid keeps the property the panel edited.
+            return value;
         }
     }
 }
