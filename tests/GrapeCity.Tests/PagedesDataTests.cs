@@ -624,6 +624,34 @@ namespace GrapeCity.Tests
         });
 
         /// <summary>
+        /// The CSV connection editor's settings (CsvSettingsViewModel) on a comma file with CRLF lines: opened delimited,
+        /// the comma stays; the columns got from the preview have no width (a width makes the reader cut fixed widths);
+        /// switched to fixed, the separators and qualifier are cleared and each column gets width 1; switched back to
+        /// delimited, the fixed columns go and the comma and double quote come back.
+        /// </summary>
+        [Fact]
+        public void CsvSettingsKeepDelimitedSeparatorsAndGiveOnlyFixedColumnsWidths()
+        {
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels.CsvSettingsViewModel", true);
+            var path = Path.Combine(Path.GetTempPath(), "cars-" + Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllText(path, File.ReadAllText(Path.Combine(DataFolder, "cars.csv")).Replace("\n", "\r\n"));
+            var connection = new GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString("path=" + path + ";hasheaders=True;columnsseparator=,");
+            var settings = Activator.CreateInstance(type, connection, null);
+            Assert.Equal(",", connection.ColumnsSeparator);
+            type.GetMethod("GetFromPreview").Invoke(settings, null);
+            Assert.Equal(new[] { 0, 0, 0 }, connection.Columns.Select(c => c.Width));
+            var dataType = type.GetProperty("DataType");
+            dataType.SetValue(settings, Enum.Parse(dataType.PropertyType, "Fixed"));
+            Assert.Null(connection.ColumnsSeparator);
+            Assert.Null(connection.TextQualifier);
+            Assert.Equal(new[] { 1, 1, 1 }, connection.Columns.Select(c => c.Width));
+            dataType.SetValue(settings, Enum.Parse(dataType.PropertyType, "Delimited"));
+            Assert.Empty(connection.Columns);
+            Assert.Equal(",", connection.ColumnsSeparator);
+            Assert.Equal("\"", connection.TextQualifier);
+        }
+
+        /// <summary>
         /// A connection value holding a ';' (the builder stores it quoted), set through the SQL connection pages' builder
         /// (ConnectionStringWrapper): the connection expression it builds keeps the value whole.
         /// </summary>

@@ -771,6 +771,26 @@ namespace GrapeCity.Tests
             }
         });
 
+        /// <summary>
+        /// The table's Filters entry in the property grid, its ellipsis run (the editor hands the editing to the table's
+        /// panel, any dialog it opens closed): the grid gets the table's filters back as the edited value, not nothing.
+        /// </summary>
+        [Fact]
+        public void PanelEditorGivesTheGridTheFiltersBack() => OnUiThread(() =>
+        {
+            using (var form = new Form { Width = 1200, Height = 800 })
+            {
+                var grid = new PropertyGrid();
+                var designer = Open(form, Path.Combine(DataFolder, "cars.rdlx"), grid);
+                var filters = Entry(designer, grid, Item(designer, "CarTable"), "Filters");
+                var editor = (UITypeEditor)filters.PropertyDescriptor.GetEditor(typeof(UITypeEditor));
+                var before = filters.Value;
+                Assert.NotNull(before);
+                using (Watch(f => { if (!f.Modal || !f.Visible) return false; f.Close(); return true; }))
+                    Assert.Same(before, editor.EditValue((ITypeDescriptorContext)filters, (IServiceProvider)filters, before));
+            }
+        });
+
         [Fact]
         public void ExpressionEditorSetsATextBoxValue() => OnUiThread(() =>
         {
