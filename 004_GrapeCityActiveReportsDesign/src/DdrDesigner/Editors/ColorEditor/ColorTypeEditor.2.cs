@@ -344,7 +344,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
     {
         /// <summary>
         /// The grid holds 64 swatches, 8 by 8. Slots 1 to 48 hold fixed colors and slots 49 to 64
-        /// are custom. mSelectedColor is 1-based, and 0 means no slot.
+        /// are custom. mSelectedColor is 1-based.
         /// </summary>
         public CustomColorsPalette(IWindowsFormsEditorService srv)
         {
@@ -516,7 +516,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
                         if (mSelectedColor > 48 && e.Button == MouseButtons.Right)
                         {
                             OnOpenColorDialog(mpc[mSelectedColor - 1]);
-                            mSelectedColor = 0;
                         }
                         else
                             ChangeSelectionRectangle();
@@ -618,7 +617,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
             r = mSelectionRect;
             int colorIndex = mSelectedColor - 1;
 
-            // An index outside 1 to 64, such as 0, leaves the selection and the color untouched.
+            // An index outside 1 to 64 leaves the selection and the color untouched.
             if (colorIndex < mpc.GetLowerBound(0) || colorIndex > mpc.GetUpperBound(0))
                 return;
 
