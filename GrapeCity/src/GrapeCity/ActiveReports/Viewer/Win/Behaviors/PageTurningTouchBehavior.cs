@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 
 		protected override bool CanFlick
 		{
-			get { return true; }
+			get { return IsActive; }
 		}
 
 		protected override bool ProcessFlick(GestureEventArgs e)
