@@ -100,6 +100,9 @@ namespace GrapeCity.ActiveReports.Win
 							catch (NotSupportedException)
 							{
 							}
+							catch (TargetInvocationException e) when (e.InnerException is NotSupportedException)
+							{
+							}
 							return results;
 						}
 					}

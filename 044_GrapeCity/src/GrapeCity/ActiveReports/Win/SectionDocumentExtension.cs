@@ -138,6 +138,9 @@ namespace GrapeCity.ActiveReports.Win
                             catch (NotSupportedException)
                             {
                             }
+                            catch (TargetInvocationException e) when (e.InnerException is NotSupportedException)
+                            {
+                            }
 
                             return ms;
                         }

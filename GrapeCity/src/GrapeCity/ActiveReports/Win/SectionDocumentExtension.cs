@@ -86,6 +86,8 @@ namespace GrapeCity.ActiveReports.Win
                             }
                             catch (NotSupportedException)
                             { }
+                            catch (TargetInvocationException e) when (e.InnerException is NotSupportedException)
+                            { }
                             // If the exporter throws NotSupportedException, the stream is still
                             // returned and may be empty.
                             return imp;
