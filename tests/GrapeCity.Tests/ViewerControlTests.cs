@@ -839,5 +839,45 @@ namespace GrapeCity.Tests
                 Assert.True(viewer.Model.CurrentPane.ZoomValue > start);
             }
         });
+
+        /// <summary>
+        /// A swipe (a pan gesture that ends with speed) on the single page view turns the page while the viewer scrolls;
+        /// with the viewer's scrolling turned off the pan is refused at its start, and its end turns no page.
+        /// </summary>
+        [Fact]
+        public void SwipeTurnsThePageOnlyWhenItsPanWasTaken() => OnUiThread(() =>
+        {
+            using (var viewer = new ViewerParts())
+            {
+                viewer.Api.LoadDocument(CarsDocument(120));
+                Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
+                var pageView = Descendants(viewer.Pane).Single(c => c.GetType().Name == "SinglePageView");
+                var behaviors = pageView.GetType().GetProperty("Behavior", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(pageView);
+                var infoType = Library.GetType("GrapeCity.ActiveReports.Viewer.Win.Behaviors.NativeMethods+GESTUREINFO", true);
+                var argsType = Library.GetType("GrapeCity.ActiveReports.Viewer.Win.Behaviors.GestureEventArgs", true);
+                var pan = Enum.Parse(Library.GetType("GrapeCity.ActiveReports.Viewer.Win.Behaviors.GestureType", true), "Pan");
+                Action<uint, ulong> gesture = (flags, arguments) =>
+                {
+                    var info = Activator.CreateInstance(infoType);
+                    infoType.GetField("dwFlags", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, flags);
+                    infoType.GetField("ullArguments", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, arguments);
+                    var e = Activator.CreateInstance(argsType, pan, null, null, (Func<Point, Point>)(p => p), info);
+                    behaviors.GetType().GetMethod("OnGesture").Invoke(behaviors, new[] { e });
+                };
+                // Begin (GF_BEGIN), then end (GF_END with GF_INERTIA) at a speed of 20 to the left (-20 as 16 bits): the next page.
+                Action swipe = () => { gesture(1, 0); gesture(4 | 2, (ulong)0xFFEC << 32); };
+
+                swipe();
+                Pump(() => viewer.Page == 1);
+                Assert.Equal(1, viewer.Page);
+
+                viewer.Model.ScrollbarEnabled = false;
+                Pump(() => true);
+                swipe();
+                for (int i = 0; i < 10; i++)
+                    Pump(() => true);
+                Assert.Equal(1, viewer.Page);
+            }
+        });
     }
 }

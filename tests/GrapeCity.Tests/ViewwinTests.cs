@@ -293,5 +293,30 @@ static class Host
                 Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((System.Drawing.Color)rich.GetTextColor(7, 3)).ToArgb());
             }
         }
+
+        /// <summary>An exporter that writes its first bytes and then refuses the rest as not supported.</summary>
+        public sealed class RefusingExport
+        {
+            public void Export(GrapeCity.ActiveReports.Document.SectionDocument document, MemoryStream stream)
+            {
+                stream.Write(new byte[] { 1, 2, 3 }, 0, 3);
+                throw new NotSupportedException("Shapes are not supported.");
+            }
+        }
+
+        /// <summary>
+        /// The copy to the clipboard exports the chosen pages through an exporter found by name: one that refuses the
+        /// export as not supported still gives back its stream with what it wrote (the refusal came wrapped by the call
+        /// through reflection and crashed the copy).
+        /// </summary>
+        [Fact]
+        public void ClipboardCopyKeepsTheStreamOfAnExporterThatRefusesAsNotSupported()
+        {
+            var document = new GrapeCity.ActiveReports.Document.SectionDocument();
+            document.Pages.Add(new Page { Units = Units.Inches, Width = 8.5f, Height = 11f });
+            var copy = typeof(GrapeCity.ActiveReports.Win.SectionDocumentExtension).GetMethod("SetClipboard", BindingFlags.Static | BindingFlags.NonPublic);
+            var stream = (MemoryStream)copy.Invoke(null, new object[] { document, typeof(ViewwinTests).Assembly, typeof(RefusingExport).FullName, 0, 1 });
+            Assert.Equal(new byte[] { 1, 2, 3 }, stream.ToArray());
+        }
     }
 }
