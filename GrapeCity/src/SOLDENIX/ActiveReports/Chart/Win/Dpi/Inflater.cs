@@ -419,9 +419,19 @@ internal sealed class Inflater
 
 		internal void ReadBytes(byte[] buffer, int offset, int count)
 		{
-			int read = stream.Read(buffer, offset, count);
-			// Position counts bits, so bytes read are multiplied by 8.
-			Position += read << 3;
+			// Reads again until count bytes have been copied; a stream that ends first throws.
+			while (count > 0)
+			{
+				int read = stream.Read(buffer, offset, count);
+				if (read <= 0)
+				{
+					throw new EndOfStreamException();
+				}
+				// Position counts bits, so bytes read are multiplied by 8.
+				Position += read << 3;
+				offset += read;
+				count -= read;
+			}
 		}
 	}
 

@@ -409,9 +409,18 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 
 			internal void ReadBytes(byte[] buffer, int offset, int count)
 			{
-				int num = stream.Read(buffer, offset, count);
-				// BitsRead counts the bytes actually read, which may be fewer than asked for.
-				BitsRead += num << 3;
+				// Reads again until count bytes have been copied; a stream that ends first throws.
+				while (count > 0)
+				{
+					int num = stream.Read(buffer, offset, count);
+					if (num <= 0)
+					{
+						throw new EndOfStreamException();
+					}
+					BitsRead += num << 3;
+					offset += num;
+					count -= num;
+				}
 			}
 		}
 
