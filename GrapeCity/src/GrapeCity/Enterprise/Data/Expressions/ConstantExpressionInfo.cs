@@ -631,8 +631,8 @@ namespace GrapeCity.Enterprise.Data.Expressions
 
     /// <summary>
     /// Parses H:MM[:SS] or an hour followed directly by AM/PM, with an optional AM/PM after
-    /// whitespace. An hour over 12 combined with AM/PM fails. PM adds 12, so "3PM" gives 15; AM
-    /// leaves the hour unchanged.
+    /// whitespace. An hour over 12 combined with AM/PM fails. With AM/PM, 12 counts as 0 and PM
+    /// adds 12, so "3PM" gives 15, "12PM" gives 12 and "12AM" gives 0.
     /// </summary>
     private static DateTimeResult IsTime(string s, ref int index, ref int hour, ref int minute, ref int second)
     {
@@ -700,6 +700,7 @@ namespace GrapeCity.Enterprise.Data.Expressions
           {
             return DateTimeResult.Fail;
           }
+          hour %= 12;
           if (isPM)
           {
             hour += 12;
@@ -833,6 +834,7 @@ namespace GrapeCity.Enterprise.Data.Expressions
         {
           return DateTimeResult.Fail;
         }
+        hour %= 12;
         if (isPM)
         {
           hour += 12;
