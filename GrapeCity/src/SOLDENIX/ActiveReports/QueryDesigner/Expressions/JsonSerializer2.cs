@@ -222,13 +222,13 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
                 memberAcc = Expression.Convert(memberAcc, typeof(int));
 
             // Types listed in IsObject go to a Serialize overload. All other member types go to
-            // WriteArray.
+            // WriteArray as object.
             if (!IsObject(memberAcc.Type))
             {
                 return Expression.Call(typeof(JsonSerializer2), nameof(Serialize), Empty, writer, memberAcc);
             }
 
-            return Expression.Call(Expression.Constant(this), nameof(WriteArray), Empty, writer, memberAcc);
+            return Expression.Call(Expression.Constant(this), nameof(WriteArray), Empty, writer, Expression.Convert(memberAcc, typeof(object)));
         }
 
         private static Expression ExprCallWrite(Expression writer, string data) => Expression.Call(writer, WriteString, Expression.Constant(data));
