@@ -21,16 +21,16 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             // thread go straight to the service with no cursor change.
             if (_control.InvokeRequired)
             {
-                // The cursor is set before Invoke blocks and reset after it returns; if the
-                // service throws, Invoke rethrows here and the wait cursor stays set.
-                _control.Cursor = Cursors.WaitCursor;
+                // The cursor is set and reset on the control's thread, around the service call; if
+                // the service throws, Invoke rethrows here and the wait cursor stays set.
                 _control.Invoke(new MethodInvoker(delegate
                 {
+                    _control.Cursor = Cursors.WaitCursor;
                     // The result is captured by the closure because MethodInvoker returns nothing;
                     // Invoke blocks until this runs, so it is assigned before it is read below.
                     result = _service.GetSchema();
+                    _control.Cursor = Cursors.Default;
                 }));
-                _control.Cursor = Cursors.Default;
                 return result;
             }
             return _service.GetSchema();
@@ -41,12 +41,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             QueryDesignerViewModel result = null;
             if (_control.InvokeRequired)
             {
-                _control.Cursor = Cursors.WaitCursor;
                 _control.Invoke(new MethodInvoker(delegate
                 {
+                    _control.Cursor = Cursors.WaitCursor;
                     result = _service.GetViewModel();
+                    _control.Cursor = Cursors.Default;
                 }));
-                _control.Cursor = Cursors.Default;
                 return result;
             }
             return _service.GetViewModel();
@@ -57,12 +57,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             int result = 0;
             if (_control.InvokeRequired)
             {
-                _control.Cursor = Cursors.WaitCursor;
                 _control.Invoke(new MethodInvoker(delegate
                 {
+                    _control.Cursor = Cursors.WaitCursor;
                     result = _service.SaveQuery();
+                    _control.Cursor = Cursors.Default;
                 }));
-                _control.Cursor = Cursors.Default;
                 return result;
             }
             return _service.SaveQuery();
@@ -73,12 +73,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataTable result = null;
             if (_control.InvokeRequired)
             {
-                _control.Cursor = Cursors.WaitCursor;
                 _control.Invoke(new MethodInvoker(delegate
                 {
+                    _control.Cursor = Cursors.WaitCursor;
                     result = _service.Execute();
+                    _control.Cursor = Cursors.Default;
                 }));
-                _control.Cursor = Cursors.Default;
                 return result;
             }
             return _service.Execute();
@@ -89,12 +89,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             string result = null;
             if (_control.InvokeRequired)
             {
-                _control.Cursor = Cursors.WaitCursor;
                 _control.Invoke(new MethodInvoker(delegate
                 {
+                    _control.Cursor = Cursors.WaitCursor;
                     result = _service.Validate();
+                    _control.Cursor = Cursors.Default;
                 }));
-                _control.Cursor = Cursors.Default;
                 return result;
             }
             return _service.Validate();
@@ -105,12 +105,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             QueryDesignerViewModel result = null;
             if (_control.InvokeRequired)
             {
-                _control.Cursor = Cursors.WaitCursor;
                 _control.Invoke(new MethodInvoker(delegate
                 {
+                    _control.Cursor = Cursors.WaitCursor;
                     result = _service.Cancel();
+                    _control.Cursor = Cursors.Default;
                 }));
-                _control.Cursor = Cursors.Default;
                 return result;
             }
             return _service.Cancel();
@@ -121,12 +121,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             QueryDesignerViewModel result = null;
             if (_control.InvokeRequired)
             {
-                _control.Cursor = Cursors.WaitCursor;
                 _control.Invoke(new MethodInvoker(delegate
                 {
+                    _control.Cursor = Cursors.WaitCursor;
                     result = _service.Clear();
+                    _control.Cursor = Cursors.Default;
                 }));
-                _control.Cursor = Cursors.Default;
                 return result;
             }
             return _service.Clear();
