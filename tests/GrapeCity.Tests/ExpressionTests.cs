@@ -83,6 +83,17 @@ namespace GrapeCity.Tests
         }
 
         [Theory]
+        [InlineData("#1/2/2024 12:30 PM#", 12, 30)]
+        [InlineData("#1/2/2024 12:30 AM#", 0, 30)]
+        [InlineData("#1/2/2024 12PM#", 12, 0)]
+        public void TwelveOClockDateLiteralsReadPmAsNoonAndAmAsMidnight(string text, int hour, int minute)
+        {
+            var constant = (ConstantExpressionInfo)ExpressionInfo.FromString(text, ExpressionResultType.Variant);
+
+            Assert.Equal(new DateTime(2024, 1, 2, hour, minute, 0), constant.Value);
+        }
+
+        [Theory]
         [InlineData("a +", "Expression expected.")]
         [InlineData("(1 + 2", "')' expected.")]
         [InlineData("\"abc", "Missing closing quotation mark.")]

@@ -807,5 +807,69 @@ namespace GrapeCity.Tests
         }
 
         private static List<T> FieldsSourceThatFails<T>() => throw new InvalidOperationException("no source");
+
+        /// <summary>
+        /// The query designer's service called from a worker thread, as its web host calls it: the call runs on the
+        /// control's own thread, the wait cursor with it, and the result comes back with the cursor reset.
+        /// </summary>
+        [Fact]
+        public void QueryServiceCalledFromAWorkerThreadSetsItsCursorOnTheControlsThread() => OnUiThread(() =>
+        {
+            var library = typeof(PageReport).Assembly;
+            var service = library.GetType("GrapeCity.ActiveReports.QueryDesigner.Joins.IQueryService", true);
+            var controller = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.QueryDesigner.Joins.QueryDesignerController", true),
+                new NoSchemaHost(), Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.QueryDesigner.Expressions.QueryDefinition", true)));
+            var saved = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                using (var control = new Control())
+                {
+                    control.CreateControl();
+                    var marshaled = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.QueryDesigner.Expressions.MarshaledQueryService", true), controller, control);
+                    object schema = null;
+                    Exception error = null;
+                    var worker = new System.Threading.Thread(() =>
+                    {
+                        try { schema = service.GetMethod("GetSchema").Invoke(marshaled, null); }
+                        catch (TargetInvocationException e) { error = e.InnerException; }
+                    });
+                    worker.Start();
+                    Pump(() => !worker.IsAlive);
+                    Assert.Null(error);
+                    Assert.NotNull(schema);
+                    Assert.Equal(Cursors.Default, control.Cursor);
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = saved;
+            }
+        });
+
+        private sealed class NoSchemaHost : GrapeCity.ActiveReports.QueryDesigner.Implementation.IQueryDesignerHost
+        {
+            public GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel.DataSchema Schema => null;
+            public GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataTable ExecuteQuery(string query, GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.IDataParameter[] parameters, int previewLimit) => null;
+            public string ValidateQuery(string query, GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.IDataParameter[] parameters) => null;
+        }
+
+        /// <summary>The query designer's JSON writer on an object whose members are a nullable number and a list.</summary>
+        [Fact]
+        public void QueryDesignerJsonWritesValueAndListMembers()
+        {
+            var type = typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.QueryDesigner.Expressions.JsonSerializer2", true);
+            var writer = new StringWriter();
+
+            type.GetMethod("Serialize", new[] { typeof(TextWriter), typeof(object) }).Invoke(Activator.CreateInstance(type, true), new object[] { writer, new JsonSample() });
+
+            Assert.Equal("{\"Count\":5,\"Items\":[1,2]}", writer.ToString());
+        }
+
+        public sealed class JsonSample
+        {
+            public int? Count = 5;
+            public List<int> Items = new List<int> { 1, 2 };
+        }
     }
 }
