@@ -286,21 +286,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             public static bool SetColor(IServiceProvider serviceProvider, string color, ref BorderStyleElements styleElements)
             {
                 EnsureColors();
-                Color colorValue;
+                Color colorValue = System.Drawing.Color.FromName(color);
                 // The chooser starts from the current color; if it is cancelled or invalid, the
-                // call fails and leaves the struct unchanged.
+                // call fails and leaves the struct unchanged. The chosen color is kept as it is,
+                // as a custom or theme color has no name.
                 if (Array.IndexOf(defaultColors, color) == 0)
                 {
                     var chooser = new ColorChooser(serviceProvider)
                     {
                         Color = System.Drawing.Color.FromName(styleElements.Color)
                     };
-                    Color tempColor = chooser.Color;
+                    colorValue = chooser.Color;
                     if (!chooser.IsValid)
                         return false;
-                    color = tempColor.Name;
                 }
-                colorValue = System.Drawing.Color.FromName(color);
                 // FromName gives a color with zero ARGB for unknown names, so comparing ARGB with
                 // Empty rejects unrecognised text.
                 if (colorValue.ToArgb() == System.Drawing.Color.Empty.ToArgb())

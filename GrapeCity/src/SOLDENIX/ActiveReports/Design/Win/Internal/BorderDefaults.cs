@@ -249,21 +249,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			public static bool SetColor(System.IServiceProvider serviceProvider, string color, ref BorderSpec spec)
 			{
 				EnsureColors();
+				var parsed = System.Drawing.Color.FromName(color);
 				// Choosing the "More colors" entry opens the color chooser, seeded with the
-				// current color; if the choice is not valid, the spec stays unchanged.
+				// current color; if the choice is not valid, the spec stays unchanged. The
+				// chosen color is kept as it is, as a custom or theme color has no name.
 				if (System.Array.IndexOf(defaultColors, color) == 0)
 				{
 					GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.ColorChooser chooser = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.ColorChooser(serviceProvider) { Color = System.Drawing.Color.FromName(spec.Color) };
-					var chosen = chooser.Color;
+					parsed = chooser.Color;
 					if (!chooser.IsValid)
 					{
 						return false;
 					}
-
-					color = chosen.Name;
 				}
-
-				var parsed = System.Drawing.Color.FromName(color);
 
 				int argb = parsed.ToArgb();
 				// An unrecognized name gives a color whose ARGB equals Color.Empty, so it is
