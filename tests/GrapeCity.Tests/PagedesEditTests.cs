@@ -449,5 +449,54 @@ namespace GrapeCity.Tests
                 Assert.Equal(new[] { "System.Xml" }, report.CodeModules.Cast<string>());
             }
         });
+
+        /// <summary>
+        /// "More colors" in the border color list opens the chooser, where a custom color (one with no name, as
+        /// FromArgb makes it) is clicked: that color becomes the border color.
+        /// </summary>
+        [Fact]
+        public void CustomColorPickedThroughMoreColorsBecomesTheBorderColor() => OnUiThread(() =>
+        {
+            var defaults = typeof(Designer).Assembly.GetType("GrapeCity.ActiveReports.Design.Win.Internal.BorderDefaults", true);
+            var specType = defaults.GetNestedType("BorderSpec", BindingFlags.NonPublic);
+            var moreColors = ((string[])defaults.GetProperty("BorderColors").GetValue(null))[0];
+            var services = new ServiceContainer();
+            var ui = new ClickingUIService(System.Drawing.Color.FromArgb(255, 192, 192));
+            services.AddService(typeof(System.Windows.Forms.Design.IUIService), ui);
+            var args = new object[] { services, moreColors, Activator.CreateInstance(specType, "Solid", "1 pt", "Black") };
+
+            var set = (bool)specType.GetMethod("SetColor").Invoke(null, args);
+
+            Assert.Equal(1, ui.Shown);
+            Assert.True(set);
+            Assert.Equal("#FFC0C0", specType.GetProperty("Color").GetValue(args[2]));
+        });
+
+        /// <summary>Stands for the designer's UI service: clicks the box of the given color in a dialog it is to show.</summary>
+        private sealed class ClickingUIService : System.Windows.Forms.Design.IUIService
+        {
+            private readonly System.Drawing.Color color;
+            public int Shown;
+            public ClickingUIService(System.Drawing.Color color) { this.color = color; }
+            public DialogResult ShowDialog(Form form)
+            {
+                Shown++;
+                var box = Descendants(form).First(c => c.GetType().Name == "ColorBox" && c.BackColor.ToArgb() == color.ToArgb());
+                typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { EventArgs.Empty });
+                return form.DialogResult;
+            }
+            public System.Collections.IDictionary Styles { get; } = new System.Collections.Hashtable();
+            public bool CanShowComponentEditor(object component) => false;
+            public IWin32Window GetDialogOwnerWindow() => null;
+            public void SetUIDirty() { }
+            public bool ShowComponentEditor(object component, IWin32Window parent) => false;
+            public void ShowError(string message) { }
+            public void ShowError(Exception ex) { }
+            public void ShowError(Exception ex, string message) { }
+            public void ShowMessage(string message) { }
+            public void ShowMessage(string message, string caption) { }
+            public DialogResult ShowMessage(string message, string caption, MessageBoxButtons buttons) => DialogResult.None;
+            public bool ShowToolWindow(Guid toolWindow) => false;
+        }
     }
 }
