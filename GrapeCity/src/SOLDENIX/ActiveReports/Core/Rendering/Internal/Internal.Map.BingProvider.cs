@@ -315,9 +315,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             private readonly int timeoutMilliseconds;
             public TimeoutWebClient(int timeout)
             {
-                // The value is taken as seconds here: a timeout of 5 gives 5000 ms on each
-                // request.
-                timeoutMilliseconds = (timeout * 1000);
+                // The timeout is taken and stored as milliseconds.
+                timeoutMilliseconds = timeout;
             }
 
             protected override WebRequest GetWebRequest(Uri address)
