@@ -37,6 +37,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			var offsetX = (float)_polygon.OffsetX;
 			var offsetY = (float)_polygon.OffsetY;
 
+			if (Math.Abs(offsetX) > float.Epsilon || Math.Abs(offsetY) > float.Epsilon)
+			{
+				// The offset is prepended before the scale is, so it is added after the scale and
+				// before the map transform.
+				transform = MapTransforms.PrependOffset(transform, offsetX, offsetY);
+			}
+
 			// Scaling about the shape's bounds center keeps the center fixed: with scale 2 and
 			// centerX 10, x maps to 2x - 10, so 10 stays 10 and 15 becomes 20. A scale of zero, a
 			// negative scale, or one within float.Epsilon of 1 leaves the transform unchanged.
@@ -51,13 +58,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// The scale is applied to the raw shape coordinates before the incoming map
 				// transform.
 				transform = MapTransforms.Concat(scaleTransform, transform);
-			}
-
-			if (Math.Abs(offsetX) > float.Epsilon || Math.Abs(offsetY) > float.Epsilon)
-			{
-				// The offset is prepended, so it is added before the scale and map transforms are
-				// applied.
-				transform = MapTransforms.PrependOffset(transform, offsetX, offsetY);
 			}
 
 			switch (level)

@@ -29,6 +29,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			float scale = (float)element.ScaleFactor;
 			float offsetX = (float)element.OffsetX;
 			float offsetY = (float)element.OffsetY;
+			// The offset is prepended before the scale is, so it is applied after any scaling, and
+			// scaling is not done around a point that has already moved.
+			if (Math.Abs(offsetX) > float.Epsilon || Math.Abs(offsetY) > float.Epsilon)
+			{
+				geoToPointTransformer = TransformHelper.PrependOffset(geoToPointTransformer, offsetX, offsetY);
+			}
 			// A zero or negative scale factor is ignored, as is one equal to 1, so the transform
 			// is left unchanged in those cases.
 			if (scale > 0f && Math.Abs(scale - 1f) > float.Epsilon)
@@ -40,12 +46,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// point p maps to scale*p + (1-scale)*centre. With scale 2 and centre 10, the
 				// point 12 moves to 14 and 10 stays at 10.
 				geoToPointTransformer = TransformHelper.Concat(new MatrixTransform(new Matrix3x2(scale, 0f, 0f, scale, -scale * centerX + centerX, -scale * centerY + centerY)), geoToPointTransformer);
-			}
-			// The offset is applied after any scaling, so scaling is not done around a point that
-			// has already moved.
-			if (Math.Abs(offsetX) > float.Epsilon || Math.Abs(offsetY) > float.Epsilon)
-			{
-				geoToPointTransformer = TransformHelper.PrependOffset(geoToPointTransformer, offsetX, offsetY);
 			}
 			switch (level)
 			{
