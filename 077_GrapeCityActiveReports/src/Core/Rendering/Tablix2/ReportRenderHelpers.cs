@@ -28,15 +28,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2 {
       double f = x / Math.Pow(10, exp);
 
       double nf;
-      // When rounding, f between 2.5 and 3.0 maps to 2.0 while f between 1.5 and 2.5 maps to 2.5,
-      // so the result does not grow with f over that span.
+      // When rounding, f between 1.5 and 2.5 maps to 2.0 and f between 2.5 and 3.0 maps to 2.5,
+      // so the result grows with f.
       if (round) {
         if (f < 1.5)
           nf = 1.0;
         else if (f < 2.5)
-          nf = 2.5;
-        else if (f < 3.0)
           nf = 2.0;
+        else if (f < 3.0)
+          nf = 2.5;
         else if (f < 7.0)
           nf = 5.0;
         else

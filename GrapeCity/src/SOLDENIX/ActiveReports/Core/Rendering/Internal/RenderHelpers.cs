@@ -40,11 +40,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				}
 				else if (fraction < 2.5)
 				{
-					result = 2.5;
+					result = 2.0;
 				}
 				else if (fraction < 3.0)
 				{
-					result = 2.0;
+					result = 2.5;
 				}
 				else if (fraction < 7.0)
 				{
