@@ -1,5 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
+using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Rendering.Components.Barcode;
 using Xunit;
@@ -92,6 +100,62 @@ namespace GrapeCity.Tests
 
             // A rise of 20000 in boxes of 10 makes 2000 boxes, past the limit of 1000: the box size doubles to 20.
             Assert.Equal(1000, ((System.Collections.ICollection)arguments[2]).Count);
+        }
+
+        [Fact]
+        public void NiceNumber_RoundedStepGrowsWithTheFraction()
+        {
+            var nice = typeof(BarcodeUtils).Assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.RenderHelpers", true)
+                .GetMethod("CalculateNiceNumber");
+
+            // A fraction of 1.6 rounds to 2 and the larger 2.7 to 2.5, not the other way round.
+            Assert.Equal(2.0, (double)nice.Invoke(null, new object[] { 1.6, true }), 6);
+            Assert.Equal(2.5, (double)nice.Invoke(null, new object[] { 2.7, true }), 6);
+        }
+
+        [Fact]
+        public void ScaledMapPolygon_MovesByItsOffsetUnscaled()
+        {
+            var assembly = typeof(BarcodeUtils).Assembly;
+            var square = new GeoPolygon(new[] { new GeoLinearRing(new[] { new GeoPoint(0, 0), new GeoPoint(10, 0), new GeoPoint(10, 10), new GeoPoint(0, 10), new GeoPoint(0, 0) }) });
+            var shadow = new Length("1pt");
+            var style = Fake<GrapeCity.ActiveReports.Extensibility.Rendering.Components.IStyle>.Of(new Dictionary<string, Func<object[], object>> { ["ShadowOffset"] = a => shadow });
+            var element = Fake<IMapPolygonElement>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["Shape"] = a => square, ["ScaleFactor"] = a => 2d, ["OffsetX"] = a => 5d, ["OffsetY"] = a => 0d,
+                ["Style"] = a => style, ["ShadowIntensity"] = a => 50d, ["Transparency"] = a => 0d,
+            });
+            PathEx drawn = null;
+            var canvas = Fake<GrapeCity.ActiveReports.Drawing.IDrawingCanvas>.Of(new Dictionary<string, Func<object[], object>>
+            {
+                ["CreateSolidBrush"] = a => null, ["DrawAndFillPath"] = a => { drawn = (PathEx)a[2]; return null; },
+            });
+            var device = Fake<GrapeCity.ActiveReports.Rendering.Components.Map.IMapRenderDevice>.Of(new Dictionary<string, Func<object[], object>> { ["Canvas"] = a => canvas });
+            var identity = Activator.CreateInstance(assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.MatrixTransform", true), System.Numerics.Matrix3x2.Identity);
+            var renderer = Activator.CreateInstance(assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.PolygonElementRenderer", true), element);
+            var shadowLevel = Enum.ToObject(assembly.GetType("GrapeCity.ActiveReports.Rendering.Components.Map.MapLayerLevel", true), 0);
+            renderer.GetType().GetMethod("Render").Invoke(renderer, new[] { device, identity, shadowLevel });
+
+            // Scaled by 2 about its centre the square spans -5 to 15; moved by 5 it spans 0 to 20, and the shadow shifts that.
+            Assert.Equal(0f + shadow.ToTwips(), drawn.PathPoints.Min(p => p.X), 3);
+            Assert.Equal(20f + shadow.ToTwips(), drawn.PathPoints.Max(p => p.X), 3);
+        }
+
+        // An interface whose members answer from a table by name (a property by its name, without "get_").
+        private sealed class Fake<T> : RealProxy
+        {
+            private readonly Dictionary<string, Func<object[], object>> _members;
+            private Fake(Dictionary<string, Func<object[], object>> members) : base(typeof(T)) => _members = members;
+            public static T Of(Dictionary<string, Func<object[], object>> members) => (T)new Fake<T>(members).GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var name = call.MethodName.StartsWith("get_") ? call.MethodName.Substring(4) : call.MethodName;
+                return _members.TryGetValue(name, out var member)
+                    ? new ReturnMessage(member(call.Args), null, 0, call.LogicalCallContext, call)
+                    : new ReturnMessage(new NotSupportedException(call.MethodName), call);
+            }
         }
 
         private static string CompositeBars(string value)
