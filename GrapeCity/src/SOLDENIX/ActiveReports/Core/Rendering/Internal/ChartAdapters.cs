@@ -229,13 +229,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			pathGraph.Translate(_bounds.X, _bounds.Y);
 			var fill = createFill();
 			var stroke = createStroke();
-			// The path, with its fill, is drawn only when a stroke exists.
-			if (stroke != null)
+			// The path is always filled; its outline is drawn only when a stroke exists.
+			using (stroke)
 			{
-				using (stroke)
-				{
-					_canvas.DrawAndFillPath(stroke, fill, pathGraph);
-				}
+				_canvas.DrawAndFillPath(stroke, fill, pathGraph);
 			}
 		}
 
