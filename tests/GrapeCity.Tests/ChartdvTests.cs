@@ -553,5 +553,26 @@ namespace GrapeCity.Tests
             Assert.ThrowsAny<Exception>(() => Dv._CalculateDataSourceTransformPlugin._defaultPlugin.transform(sources, option));
             Assert.Equal(5d, row["a"]);
         }
+
+        /// <summary>
+        /// The DV chart's render engine on a page canvas fills a path whose stroke is too thin for a pen, as an area
+        /// series without an outline: the canvas gets the path with its fill and no pen.
+        /// </summary>
+        [Fact]
+        public void DvRenderEngine_PathWithoutAStroke_IsStillFilled()
+        {
+            var canvas = new Recorder();
+            var type = typeof(TextMetricsProvider).Assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.ChartRenderEngine", true);
+            var engine = (Dv.IRenderEngine)Activator.CreateInstance(type, canvas, TextMetricsProvider.Default, new RectangleF(0, 0, 1500, 1500));
+            engine.fill = new Dv._CssColor("red");
+            engine.strokeWidth = 0;
+            var path = new Dv._Path(new List<Dv.IPathCommand> { new Dv._MoveToPathCommand(0, 0), new Dv._LineToPathCommand(10, 0), new Dv._LineToPathCommand(10, 10) });
+
+            engine.drawPath(path, GrapeCity.DataVisualization.Options.PathFillType.Nonzero, GrapeCity.DataVisualization.Options.LineCap.Butt, GrapeCity.DataVisualization.Options.LineJoin.Miter);
+
+            var item = Assert.Single(canvas.Items.OfType<MetaCanvas.DrawAndFillPathCanvasItem>());
+            Assert.Null(item.Pen);
+            Assert.NotNull(item.Brush);
+        }
     }
 }
