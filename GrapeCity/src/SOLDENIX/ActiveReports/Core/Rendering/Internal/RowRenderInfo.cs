@@ -38,8 +38,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     }
 
     /// <summary>
-    /// Applies parameter values. It reports itself as a Slice action and has no bookmark, hyperlink
-    /// or drillthrough.
+    /// Applies parameter values. It reports itself as an ApplyParameters action and has no bookmark,
+    /// hyperlink or drillthrough.
     /// </summary>
     internal sealed class ParameterizedAction : ApplyParametersAction, IAction
     {
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         IDrillthrough IAction.Drillthrough => null;
 
-        ActionType IAction.ActionType => ActionType.Slice;
+        ActionType IAction.ActionType => ActionType.ApplyParameters;
 
         /// <summary>
         /// An empty parameter array makes the action empty.
@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     }
 
     /// <summary>
-    /// Carries slicer values. Like ParameterizedAction, it reports Slice and has no link targets.
+    /// Carries slicer values. It reports Slice and, like ParameterizedAction, has no link targets.
     /// </summary>
     internal sealed class SlicerAction : GrapeCity.ActiveReports.Extensibility.Rendering.Components.SliceAction, IAction
     {
