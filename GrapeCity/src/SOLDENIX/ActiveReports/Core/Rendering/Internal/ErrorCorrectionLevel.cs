@@ -16,12 +16,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
         public static readonly ErrorCorrectionLevel Quartile = new ErrorCorrectionLevel(2, 3, "Q");
         
         /// <summary>
-        /// Indexed by the argument to forBits, not by Bits or ordinal: 0 gives Medium, 1 Low, 2
-        /// Quartile.
+        /// Indexed by Bits, not by ordinal: 0 gives Medium, 1 Low, 3 Quartile; 2 has no level here.
         /// </summary>
         private static readonly ErrorCorrectionLevel[] FOR_BITS = new ErrorCorrectionLevel[] {
                 Medium,
                 Low,
+                null,
                 Quartile};
         private int ordinalValue;
         private int bits;
@@ -57,9 +57,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
         }
         
         public static ErrorCorrectionLevel forBits(int bits) {
-            // Only 0 to 2 are accepted; anything else throws ArgumentException without a message.
+            // Only 0, 1 and 3 are accepted; anything else throws ArgumentException without a message.
             if (((bits < 0) 
-                        || (bits >= FOR_BITS.Length))) {
+                        || (bits >= FOR_BITS.Length) 
+                        || (FOR_BITS[bits] == null))) {
                 throw new ArgumentException();
             }
             return FOR_BITS[bits];
