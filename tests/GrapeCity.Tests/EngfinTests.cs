@@ -120,6 +120,23 @@ namespace GrapeCity.Tests
                 Assert.Equal("ENGFIN-17", new PDF417Reader().decode(Binary(page)).Text);
         }
 
+        /// <summary>
+        /// The Micro QR error correction level read back from its format bits: the Bits of Low, Medium and Quartile
+        /// (1, 0 and 3) each give that level, and 2, a code no level here has, is refused.
+        /// </summary>
+        [Fact]
+        public void ErrorCorrectionLevelForTheBitsOfEachLevel_IsThatLevel()
+        {
+            var level = typeof(ReportProcessor).Assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.ErrorCorrectionLevel", true);
+            var forBits = level.GetMethod("forBits");
+            foreach (var name in new[] { "Low", "Medium", "Quartile" })
+            {
+                var each = level.GetField(name).GetValue(null);
+                Assert.Same(each, forBits.Invoke(null, new[] { level.GetProperty("Bits").GetValue(each) }));
+            }
+            Assert.IsType<ArgumentException>(Assert.Throws<TargetInvocationException>(() => forBits.Invoke(null, new object[] { 2 })).InnerException);
+        }
+
         private static string Decode(Bitmap page) => new QRCodeReader().decode(Binary(page)).Text;
 
         private static BinaryBitmap Binary(Bitmap page)

@@ -260,6 +260,23 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A text box whose action applies a parameter value: the processed item's action reports itself as an
+        /// apply-parameters action (what viewers and renderers look for to apply it), not as a slice.
+        /// </summary>
+        [Fact]
+        public void TextBoxActionThatAppliesAParameter_ReportsTheApplyParametersType()
+        {
+            var report = Load("pages.rdlx");
+            var apply = new GrapeCity.ActiveReports.PageReportModel.ApplyParametersAction();
+            apply.Parameters.Add(new ApplyParameter { Name = "Make", Type = GrapeCity.ActiveReports.PageReportModel.ApplyParameterType.Set, Value = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Car1") });
+            report.Body.ReportItems[0].Action = new GrapeCity.ActiveReports.PageReportModel.Action { ApplyParameters = apply };
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = args => Cars(3) };
+            var processed = new ReportProcessor(report, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)), config).Process(false);
+
+            Assert.Equal(ActionType.ApplyParameters, processed.Body.ReportItems.First().Action.ActionType);
+        }
+
+        /// <summary>
         /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
         /// </summary>
         private sealed class TextRecorder : IGenerator
