@@ -145,11 +145,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                                 {
                                                     if (pMinHeight.IfNotNull(f => f.CssText).Equals("0"))
                                                     {
-                                                        // Compares each value in its own unit, so 1em and
-                                                        // 16px count as different even when they render the
-                                                        // same.
-                                                        double cMarginDouble = cMargin.GetFloatValue(cMargin.PrimitiveType);
-                                                        double pMarginDouble = pMargin.GetFloatValue(pMargin.PrimitiveType);
+                                                        // Values in different units are compared in px, so 1em
+                                                        // and 16px count as equal when they render the same.
+                                                        var unit = cMargin.PrimitiveType == pMargin.PrimitiveType ? cMargin.PrimitiveType : CssPrimitiveType.Px;
+                                                        double cMarginDouble = cMargin.GetFloatValue(unit);
+                                                        double pMarginDouble = pMargin.GetFloatValue(unit);
 
                                                         // With equal margins the parent keeps its own value
                                                         // and the child's is removed.
@@ -214,8 +214,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                                     {
                                                         // Nullable, so a missing margin compares unequal and
                                                         // makes the comparison below false.
-                                                        double? cMarginDouble = cMargin?.GetFloatValue(cMargin.IfNotNull(m => m.PrimitiveType));
-                                                        double? pMarginDouble = pMarginBttm?.GetFloatValue(pMarginBttm.IfNotNull(m => m.PrimitiveType));
+                                                        var unit = cMargin?.PrimitiveType == pMarginBttm?.PrimitiveType ? cMargin.IfNotNull(m => m.PrimitiveType) : CssPrimitiveType.Px;
+                                                        double? cMarginDouble = cMargin?.GetFloatValue(unit);
+                                                        double? pMarginDouble = pMarginBttm?.GetFloatValue(unit);
 
                                                         if (pMarginDouble == cMarginDouble)
                                                         {
@@ -269,10 +270,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                         // in-flow block-level sibling, unless that sibling has clearance.
                                         // collapse bottom of child with top of next
 
-                                        double cMarginDouble = cMargin.IfNotNull(m => m).GetFloatValue(cMargin.IfNotNull(m => m.PrimitiveType));
+                                        var unit = cMargin.IfNotNull(m => m.PrimitiveType) == pMarginBttm.IfNotNull(m => m.PrimitiveType) ? cMargin.IfNotNull(m => m.PrimitiveType) : CssPrimitiveType.Px;
+                                        double cMarginDouble = cMargin.IfNotNull(m => m).GetFloatValue(unit);
                                         // Assumes both margins are lengths; a non-length value
                                         // makes the cast above yield null.
-                                        double pMarginDouble = pMarginBttm.IfNotNull(m => m).GetFloatValue(pMarginBttm.IfNotNull(m => m.PrimitiveType));
+                                        double pMarginDouble = pMarginBttm.IfNotNull(m => m).GetFloatValue(unit);
 
                                         if (cMarginDouble == pMarginDouble)
                                         {
