@@ -105,6 +105,19 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void ATopMarginInEmsLargerThanTheBottomMarginInPixelsAboveItIsKept()
+        {
+            var block = Create("<html><body style='margin: 0'><p style='margin: 0 0 10px 0'>a</p><p style='margin: 2em 0 0 0'>b</p></body></html>");
+
+            block.Measure(new SizeF(5000, 5000));
+
+            var second = Boxes(block).Where(b => (string)Get(b, "LocalName") == "p").ElementAt(1);
+            var margin = Style(second, "margin-top");
+            Assert.EndsWith("px", margin);
+            Assert.True(double.Parse(margin.Substring(0, margin.Length - 2), System.Globalization.CultureInfo.InvariantCulture) > 10, margin);
+        }
+
+        [Fact]
         public void MarkupWithoutABodyGivesNoBlock()
         {
             var factory = Library.GetType("GrapeCity.ActiveReports.FormattedText.Layout.Boxes.ContainingBlockFactory", true);
