@@ -45,15 +45,10 @@ namespace GrapeCity.DataVisualization.Chart
 
                             string valuesName = null;
                             DataValueType value = null;
-                            if (self._definition._dataFieldDefinitions != null)
+                            // A null or empty field list still creates entries, with a null
+                            // values name, so the legend lists the series names alone.
+                            if (self._definition._dataFieldDefinitions != null && self._definition._dataFieldDefinitions.Count > 0)
                             {
-                                // An empty but non-null field list skips every point, so the
-                                // legend ends up with no entries. A null list still creates
-                                // entries, with a null values name.
-                                if (self._definition._dataFieldDefinitions.Count <= 0)
-                                {
-                                    continue;
-                                }
                                 var dataField = self._definition._dataFieldDefinitions[0]._dataField;
                                 // The list aggregate collects the field's values for this point,
                                 // and string concatenation turns that result into the grouping key
