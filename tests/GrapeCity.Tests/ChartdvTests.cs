@@ -574,5 +574,29 @@ namespace GrapeCity.Tests
             Assert.Null(item.Pen);
             Assert.NotNull(item.Brush);
         }
+
+        /// <summary>
+        /// A DV chart of two values whose color field is only the VALUESNAME keyword (as the chart wizard sets it for
+        /// more than one value) draws a legend with an entry, a small square swatch, for each value.
+        /// </summary>
+        [Fact]
+        public void DvValuesNameColorLegend_OfTwoValues_DrawsAnEntryForEach()
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".rdlx");
+            File.WriteAllText(file, File.ReadAllText(Path.Combine(DataFolder, "dvchart.rdlx")).Replace("</Values>",
+                "<Value><Field fieldType=\"Simple\"><Value><FieldItem>=Max(Fields!Seats.Value)</FieldItem></Value></Field></Value></Values>" +
+                "<Color><Field fieldType=\"Simple\"><Value><FieldItem>VALUESNAME</FieldItem></Value></Field></Color>"));
+            try
+            {
+                var page = Assert.Single(Render(file).Pages);
+                var swatches = page.Items.OfType<MetaCanvas.FillRectangleCanvasItem>()
+                    .Where(i => i.Rect.Width == i.Rect.Height && i.Rect.Width < 300).Select(i => i.Rect.Location).Distinct();
+                Assert.Equal(2, swatches.Count());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
